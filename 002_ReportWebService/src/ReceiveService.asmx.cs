@@ -2,16 +2,11 @@ using System;
 using System.Linq;
 using System.Web;
 using System.Web.Services;
-using Common;
-using RepBLL;
-using ReportWebService.DAL;
 using System.Data.SqlClient;
 using System;
 using System.Linq;
 using System.Web;
 using System.Web.Services;
-using ExtensionReport;
-using DbComTable;
 using Newtonsoft.Json;
 namespace ReportWebService
 {

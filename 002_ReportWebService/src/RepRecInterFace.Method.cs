@@ -14,25 +14,15 @@ using System.Security.Cryptography;
 
 
 
-using BusinessRule.SecuBase;
 
 
 using System.Reflection.Emit;
 using Newtonsoft.Json;
 
 using Newtonsoft.Json.Linq;
-using DBComTables.Query;
-using BusinessRule.TWBase;
-using ReportWebService.ReportEntity;
-using BusinessRule.DataAccess;  
 using ReportWebService;
 
 using DBComTables.Charges;
-using DBComTables.HouseSource;
-using DBComTables.Charges.PropFees;
-using DBComTables.SecuBase;
-using BusinessRule.TWBase.Interface;
-using BusinessRule.TWBase.ModuleImplement;
 
 namespace ReportWebService
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using System.Web.Services;
 using System.Data;
-using DBComTables.System;
 using BusinessRule;
 
 namespace ReportWebService

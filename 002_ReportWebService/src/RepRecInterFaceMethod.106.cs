@@ -3,11 +3,10 @@ using System.Data;
 using System.Text;
 using DBComTables.House;
 using BusinessRule;
-using AppEnumSpace;
 
 namespace ReportWebService
 {
-	public class RepRecInterFaceMethod : RepRecInterFace
+	public partial class RepRecInterFaceMethod : RepRecInterFace
 	{
         /// <summary>
         /// 生成缴费通知单数据，同时生成通知单文字头

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using DBComTables.CityMana;
 using System.Text;
 using Dapper;
 using DBComTables;

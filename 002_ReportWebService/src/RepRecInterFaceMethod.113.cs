@@ -16,7 +16,7 @@ namespace ReportWebService
     /// commands, and stores it through Report_Arrearage_Base_Insert, but only when at least one
     /// outstanding fee row is found.
     /// </summary>
-    public class RepRecInterFaceMethod : RepRecInterFace
+    public partial class RepRecInterFaceMethod : RepRecInterFace
     {
         //1 楼盘、集团欠费催缴单号+房间
         public void CreArrearageRepName_Room_ALL(string LoginSQLConnStr,
@@ -706,35 +706,6 @@ namespace ReportWebService
             }
 
             dt.Dispose();
-        }
-
-        //SQL 文本转义
-        private static string SqlText(string value)
-        {
-            // A null value is returned as null, and when concatenated it yields an empty literal.
-            if (value == null)
-                return value;
-            // Doubling single quotes keeps the value inside the surrounding '...' literal. For
-            // example, O'Neil becomes O''Neil.
-            return value.Replace("'", "''");
-        }
-
-        //仅保留数字与逗号
-        private static string SqlIdList(string value)
-        {
-            // An empty or null input is returned unchanged, so callers must check before building
-            // the IN list.
-            if (string.IsNullOrEmpty(value))
-                return value;
-            StringBuilder result = new StringBuilder();
-            foreach (char c in value)
-            {
-                // Every other character is dropped without a separator being inserted. For
-                // example, "12, 5;7" becomes "12,57".
-                if (char.IsDigit(c) || c == ',')
-                    result.Append(c);
-            }
-            return result.ToString();
         }
     }
 }

@@ -1,8 +1,5 @@
 using BusinessRule;
 using DBComTables.Charges;
-using DBComTables.Customers;
-using DBComTables.EventManage;
-using DBComTables.FinancialManage;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -10,7 +7,7 @@ using System.Data.SqlClient;
 
 namespace ReportWebService
 {
-    public class RepRecInterFaceMethod: RepRecInterFace
+    public partial class RepRecInterFaceMethod: RepRecInterFace
     {
         /// <summary>
         /// 生成欠费催缴通知单数据（根据客户ID）
@@ -120,28 +117,6 @@ namespace ReportWebService
             }
             // The table is disposed on both paths, but not if an exception is thrown earlier.
             myTemp.Dispose();            
-        }
-
-        /// <summary>
-        /// Returns a comma list of parsed ids. Null gives "", and unparseable parts are dropped.
-        /// For example, " 3,x, 7" becomes "3,7".
-        /// </summary>
-        private static string ToIdList(string ids)
-        {
-            if (ids == null)
-            {
-                return "";
-            }
-            List<string> list = new List<string>();
-            foreach (string part in ids.Split(','))
-            {
-                long id;
-                if (long.TryParse(part.Trim(), out id))
-                {
-                    list.Add(id.ToString());
-                }
-            }
-            return string.Join(",", list);
         }
     }
 }

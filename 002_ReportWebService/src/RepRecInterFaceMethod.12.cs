@@ -13,7 +13,7 @@ namespace ReportWebService
     /// <summary>
     /// 生成打印内容.
     /// </summary>
-    public class RepRecInterFaceMethod : RepRecInterFace
+    public partial class RepRecInterFaceMethod : RepRecInterFace
     {
         /// <summary>
         /// 生成收费收据或预收收据

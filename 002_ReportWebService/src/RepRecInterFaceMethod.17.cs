@@ -7,8 +7,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using DBComTables.Charges;
 using BusinessRule;
-using DBComTables.Reports;
-using DBComTables.Charges.FeeParas;
 using System.Text;
 
 namespace ReportWebService

@@ -6,7 +6,7 @@ using BusinessRule;
 
 namespace ReportWebService
 {
-    public class RepRecInterFaceMethod : RepRecInterFace
+    public partial class RepRecInterFaceMethod : RepRecInterFace
     {
         #region 热敏打印模式 其他收费收据
         /// <summary>

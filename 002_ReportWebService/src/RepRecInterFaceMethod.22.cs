@@ -1,8 +1,6 @@
 using System.Data;
 using System.Text;
 using Dapper;
-using Aspose.Cells;
-using DBComTypes;
 using BusinessRule;
 
 namespace ReportWebService

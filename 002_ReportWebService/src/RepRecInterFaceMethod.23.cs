@@ -7,9 +7,7 @@ using System.Text;
 using Newtonsoft.Json;
 using BusinessRule;
 using System.Net.Mail;
-using DBComTables.Repair;
 using DBComTables.Charges;
-using DBComTables.MsgCenter;
 
 
 namespace ReportWebService

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Web;
 
-using DBComTables.WXOnLine;
 
 
 namespace ReportWebService

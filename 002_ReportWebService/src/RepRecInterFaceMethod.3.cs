@@ -4,7 +4,7 @@ using System.Data;
 
 namespace ReportWebService
 {
-    public class RepRecInterFaceMethod : RepRecInterFace
+    public partial class RepRecInterFaceMethod : RepRecInterFace
     {
 
         public void CreReceiptPrint_SWFP4h1329CD(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)

@@ -5,7 +5,7 @@ using System.Web;
 using DBComTables.Charges;
 namespace ReportWebService
 {
-    public class RepRecInterFaceMethod : RepRecInterFace
+    public partial class RepRecInterFaceMethod : RepRecInterFace
     {
         public void CreReceiptPrint_CQFXL(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
         {

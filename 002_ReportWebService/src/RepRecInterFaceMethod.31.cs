@@ -3,21 +3,9 @@ using System.Linq;
 using System.Web;
 using System.Data;
 using System.Text;
-using DBComTables.xttj;
 using BusinessRule;
-using DBComTables.SysUsers;
-using DBComTables.BaseInfo;
-using DBComTables.SysControl;
 using DBComTables.Charges;
 using DBComTables.HSPR;
-using DBComTables.TownshipEnerManage;
-using BusinessRule.ARSettlement;
-using F_Sign;
-using DBComTables.DataConvert;
-using DBComTables.SysExeport;
-using DBComTables.HardWare;
-using DBComTables.Free;
-using DBComTables.HC;
 
 namespace ReportWebService
 {

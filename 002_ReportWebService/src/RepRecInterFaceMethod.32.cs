@@ -5,7 +5,6 @@ using System.Data;
 
 using DBComTables;
 using BusinessRule;
-using DBComTables.Reports;
 
 namespace ReportWebService
 {

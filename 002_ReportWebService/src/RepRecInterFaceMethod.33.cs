@@ -3,11 +3,9 @@ using System.Data;
 using System.Linq;
 using System.Web;
 using DBComTables;
-using DBComTables.ComBase;
 using DBComTables.Charges;
 using BusinessRule;
 using System.Text;
-using BusinessDll;
 
 
 namespace ReportWebService {

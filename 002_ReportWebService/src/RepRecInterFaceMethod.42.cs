@@ -8,7 +8,7 @@ namespace ReportWebService
     /// <summary>
     /// 报表打印方法
     /// </summary>
-    public class RepRecInterFaceMethod : RepRecInterFace
+    public partial class RepRecInterFaceMethod : RepRecInterFace
     {
 
         #region 

@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 using System.Web;
 using DBComTables;
 using DBComTables.Charges;
-using DBComTables.HW;
 
 namespace ReportWebService
 {

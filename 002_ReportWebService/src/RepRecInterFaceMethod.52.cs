@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 
 using System.Web.Services;
 
-using DBComTables.Csm;
 using BusinessRule;
 
 namespace ReportWebService

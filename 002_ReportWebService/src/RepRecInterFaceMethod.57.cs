@@ -12,7 +12,7 @@ namespace ReportWebService
     /// <summary>
     /// 预收收据打印
     /// </summary>
-    public class RepRecInterFaceMethod : RepRecInterFace
+    public partial class RepRecInterFaceMethod : RepRecInterFace
     {
 
         /// <summary>

@@ -4,10 +4,7 @@ using System.Web;
 using System.Data;
 using BusinessRule;
 using DBComTables;
-using DBComTables.BusStr;
-using DBComTables.WorkFlow;
 using DBComTables.Charges;
-using SmallInterface;
 using System.Text;
 
 namespace ReportWebService

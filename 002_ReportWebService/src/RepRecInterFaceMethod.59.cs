@@ -14,7 +14,7 @@ namespace ReportWebService
     /// names, the padding count and the cell commands differ, so a template for one layout cannot
     /// be fed by another method.
     /// </summary>
-    public class RepRecInterFaceMethod : RepRecInterFace
+    public partial class RepRecInterFaceMethod : RepRecInterFace
     {
         #region //预交金收据打印
         /// <summary>

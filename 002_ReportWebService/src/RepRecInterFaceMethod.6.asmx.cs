@@ -1028,13 +1028,6 @@ namespace ReportWebService
 
         }
 
-        private static string EscapeSqlText(string value)
-        {
-            // Single quotes are doubled so that the value stays inside its SQL quotes. A null
-            // value becomes an empty string.
-            return (value ?? "").Replace("'", "''");
-        }
-
         private static string FilterIdList(string value)
         {
             // Every character except digits and commas is removed, and null becomes empty. If the

@@ -9,7 +9,7 @@ namespace ReportWebService
 	/// <summary>
     /// 报表接口业务实现类
     /// </summary>
-    public class RepRecInterFaceMethod : RepRecInterFace
+    public partial class RepRecInterFaceMethod : RepRecInterFace
 	{
         /// <summary>
         /// 创建打印数据-收费凭证（4寸192#，新模板）

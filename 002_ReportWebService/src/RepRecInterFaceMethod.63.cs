@@ -10,7 +10,7 @@ namespace ReportWebService
 /// commands, stored so the receipt printer can fill its template. Each method reads its rows
 /// through TWBusinRule and writes one record through it.
 /// </summary>
-public class RepRecInterFaceMethod : RepRecInterFace
+public partial class RepRecInterFaceMethod : RepRecInterFace
     {
     /// <summary>
     /// Prepaid-fee refund receipt. An empty or "0" receipt ID, or a receipt with no matching rows,

@@ -755,14 +755,5 @@ namespace ReportWebService
                 }
             }
         }
-
-        /// <summary>
-        /// Doubles single quotes so that a value can sit inside a quoted SQL literal; null becomes
-        /// an empty string.
-        /// </summary>
-        private static string EscapeSqlText(string strValue)
-        {
-            return strValue == null ? "" : strValue.Replace("'", "''");
-        }
     }
 }

@@ -11,10 +11,6 @@ using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using BusinessRule;
-using ReportWebService.Dto;
-using ReportWebService.RespComm;
-using ReportWebService.BusinessRule;
-using ReportWebService.BusinessRule.CorpMethod;
 using System.Security.Cryptography;
 using System.Runtime.CompilerServices;
 using System.Data.Odbc;
@@ -22,10 +18,7 @@ using System.Net.Sockets;
 using DBComTables;
 using System.Web.Services.Protocols;
 using System.Security.Principal;
-using ReportWebService.Common;
 using System.Dynamic;
-using ReportWebService.Common.Common;
-using ReportWebService.Common.Extend;
 
 namespace ReportWebService
 {

@@ -3,16 +3,12 @@ using System.Data;
 using System.Linq;
 using System.Web;
 using System.Web.Services;
-using DBComTables.WebService;
-using CorpCode;
 using BusinessRule;
-using DBComTables.PreCharges;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Text;
 using System.Globalization;
 using System.Transactions;
-using App.LogHandler;
 
 namespace ReportWebService
 {

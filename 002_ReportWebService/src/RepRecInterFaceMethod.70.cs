@@ -4,18 +4,10 @@ using BusinessRule;
 using System.Security.Cryptography;
 using System.Data.SqlClient;
 using System.Data.OleDb;
-using DBComTables.Customers;
-using DBComTables.Leases;
-using DBComTables.Basics;
-using DBComTables.Users;
 using DBComTables.Charges;
-using DBComTables.Companies;
-using DBComTables.Others;
-using DBComTables.Supplier;
 using DBComTables;
 using Newtonsoft.Json;
 using System.Data;
-using DBComTables.ToWeb;
 using System.IO.Compression;
 
 namespace ReportWebService

@@ -7,13 +7,7 @@ using System.Data.Common;
 using Dapper;
 using BusinessRule;
 using DBComTables;
-using DBComTables.Tenancy;
 using DBComTables.Charges;//2010年8月9日添加
-using Leasing;
-using Lease_SIS;
-using Lease_SIS.CommBase;
-using RenviTroHouse.BusinessRule;
-using Lease_SIS.BusinessModel;
 
 
 namespace ReportWebService

@@ -13,7 +13,7 @@ namespace ReportWebService
     /// Builds twelve-line dunning-notice pages for one customer's unpaid fees due in a date range
     /// and stores each page whose amount passes the strCompSymbol/deAmount test.
     /// </summary>
-    public class RepRecInterFaceMethod : RepRecInterFace
+    public partial class RepRecInterFaceMethod : RepRecInterFace
     {
         /// <summary>
         /// 催缴单打印

@@ -15,7 +15,7 @@ namespace ReportWebService
     /// <summary>
     /// 自定义方法类
     /// </summary>
-    public class RepRecInterFaceMethod : RepRecInterFace
+    public partial class RepRecInterFaceMethod : RepRecInterFace
     {
         #region "打印通知书(按业主打印)---A4"
         /// <summary>
@@ -901,22 +901,6 @@ namespace ReportWebService
 
             // Only digits, commas and minus signs survive. For example, "12; drop" becomes "12".
             return Regex.Replace(strValue, @"[^0-9,\-]", "");
-        }
-
-        /// <summary>
-        /// 转义单引号
-        /// </summary>
-        private static string SqlText(string strValue)
-        {
-            // A null input becomes an empty string, so the quoted SQL literal comes out empty.
-            if (strValue == null)
-            {
-                return "";
-            }
-
-            // Doubling each quote keeps the value inside its quoted SQL literal. For example,
-            // "O'Neil" becomes "O''Neil".
-            return strValue.Replace("'", "''");
         }
     }
 }

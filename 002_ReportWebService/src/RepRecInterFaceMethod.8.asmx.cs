@@ -1,4 +1,3 @@
-using DBComTables.CommManages;
 using DBComTables.Charges;
 using System;
 using System.Data;
@@ -10,7 +9,6 @@ using System.Data.SqlClient;
 using DBComTables;
 using System.Collections.Generic;
 using System.Linq;
-using DBComTables.SysManages;
 using System.Drawing.Imaging;
 using Newtonsoft.Json;
 

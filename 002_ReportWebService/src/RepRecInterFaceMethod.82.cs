@@ -7,14 +7,8 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Schema;
 using System.Text;
-using DBComTables.Rec;
 using DBComTables.Charges;
 using DBComTables.House;
-using DBComTables.Cust;
-using DBComTables.Sys;
-using DBComTables.RunRec;
-using DBComTables.Build;
-using DBComTables.Incident;
 
 namespace ReportWebService
 {

@@ -11,24 +11,9 @@ using Newtonsoft.Json;
 using System.Text;
 using System.Data.SqlClient;
 using System.Text.RegularExpressions;
-using DBComTables.State;
-using DBComTables.User;
-using DBComTables.User.Organize;
-using DBComTables.Asset;
-using DBComTables.Asset.Communitys;
 using BusinessRule;
-using BusinessRule.TR;
-using DBComTables.Log;
 using DBComTables.Charges;
-using DBComTables.Cost;
-using DBComTables.Resident;
-using DBComTables.Resident.HouseHolds;
 using Dapper;
-using DBComTables.ParkCharge;
-using DBComTables.Asset.Rooms;
-using DBComTables.Charges.CarFee;
-using DBComTables.Bill;
-using DBComTables.Codes;
 
 namespace ReportWebService
 {

@@ -820,35 +820,6 @@ namespace ReportWebService
             }
         }
 
-        /// <summary>
-        /// Doubles single quotes so the value stays inside a SQL string literal. null is returned
-        /// unchanged.
-        /// </summary>
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? value : value.Replace("'", "''");
-        }
-
-        /// <summary>
-        /// Reduces the input to digits and commas so it can be placed in an IN list. null or a
-        /// string with no digits gives an empty result.
-        /// </summary>
-        private static string ToSqlIdList(string strIDs)
-        {
-            StringBuilder sbIDs = new StringBuilder();
-            if (strIDs != null)
-            {
-                foreach (char c in strIDs)
-                {
-                    if ((c >= '0' && c <= '9') || c == ',')
-                    {
-                        sbIDs.Append(c);
-                    }
-                }
-            }
-            return sbIDs.ToString();
-        }
-
 
     }
 }

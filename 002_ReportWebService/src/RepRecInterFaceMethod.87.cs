@@ -10,7 +10,6 @@ using System.Web.Services.Protocols;
 
 using BusinessRule;
 using DBComTables.Charges;
-using DBComTables.System;
 
 namespace ReportWebService
 {

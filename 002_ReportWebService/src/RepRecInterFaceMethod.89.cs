@@ -2,9 +2,7 @@ using System.Data;
 using System;
 using System.Text;
 using BusinessRule;
-using BusinessRule.Base;
 
-using DBComTables.Comm;
 using DBComTables.Charges;
 
 

@@ -9,7 +9,6 @@ using Dapper;
 
 
 using System.IO.Compression;
-using ZipUtility;
 using System.Web.Configuration;
 using Newtonsoft.Json;
 

@@ -1482,27 +1482,5 @@ namespace ReportWebService
         {
             return value == null ? "" : value.Replace("'", "''");
         }
-
-        /// <summary>
-        /// Keeps only digits, commas and spaces, so the result can only form a number or a list of
-        /// numbers. For example, "12a, 3)" becomes "12, 3". A null value gives an empty string,
-        /// which leaves the SQL clause with no value.
-        /// </summary>
-        private static string SqlIdList(string value)
-        {
-            if (value == null)
-            {
-                return "";
-            }
-            StringBuilder sb = new StringBuilder();
-            foreach (char c in value)
-            {
-                if ((c >= '0' && c <= '9') || c == ',' || c == ' ')
-                {
-                    sb.Append(c);
-                }
-            }
-            return sb.ToString();
-        }
     }
 }

@@ -4,11 +4,8 @@ using System.Text;
 using System.Data;
 using System.Data.SqlClient;
 
-using Common;
-using ReportDesign;
 using System.Net.Mail;
 using BusinessRule;
-using DBComTables.CommOA;
 using DBComTables.Charges;
 
 namespace ReportWebService

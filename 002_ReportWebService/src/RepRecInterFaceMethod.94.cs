@@ -7,8 +7,6 @@ using System.Web;
 using Newtonsoft.Json;
 using BusinessRule;
 using DBComTables;
-using DBComTables.Enterprise;
-using DBComTables.Station;
 
 namespace ReportWebService
 {

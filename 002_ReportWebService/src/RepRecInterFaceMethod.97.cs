@@ -841,16 +841,6 @@ namespace ReportWebService
         }
 
         /// <summary>
-        /// 转义SQL字符串常量中的单引号
-        /// </summary>
-        private static string ToSqlLiteral(string value)
-        {
-            // Quotes are doubled so the date text stays inside its SQL string literal. Null
-            // becomes an empty string.
-            return value == null ? "" : value.Replace("'", "''");
-        }
-
-        /// <summary>
         /// 只允许整数写入SQL条件
         /// </summary>
         private static string ToSqlNumber(string value)

@@ -2,7 +2,6 @@ using System;
 using System.Web;
 using System.Data;
 using DBComTables.Charges;
-using DBComTables.Reports;
 using BusinessRule;
 
 namespace ReportWebService

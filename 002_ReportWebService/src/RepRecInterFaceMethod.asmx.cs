@@ -8,7 +8,6 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
 using System.Dynamic;
-using Journal;
 using DBComTables;
 
 using Dapper;

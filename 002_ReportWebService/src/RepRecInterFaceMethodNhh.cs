@@ -3,7 +3,6 @@ using System.Data;
 using System.Web;
 using System.Web.Services;
 using System.Data.SqlClient;
-using Common;
 using BusinessRule;
 using Newtonsoft.Json;
 namespace ReportWebService

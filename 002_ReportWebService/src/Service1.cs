@@ -1,7 +1,4 @@
 using BusinessRule;
-using DBComTables.Customers;
-using DBComTables.EventManage;
-using DBComTables.FinancialManage;
 using System.ComponentModel;
 using System.Data.SqlClient;
 using System.Web;

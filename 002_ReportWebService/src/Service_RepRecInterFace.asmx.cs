@@ -13,23 +13,6 @@ namespace ReportWebService
 {
     public partial class RepRecInterFaceMethod : RepRecInterFace
     {
-        /// <summary>
-        /// Each comma-separated piece is trimmed and converted to a long, then written back as
-        /// text, so only plain integers reach the SQL IN list. For example, " 5, 7" becomes "5,7".
-        /// </summary>
-        private static string ToSqlIdList(string ids)
-        {
-            return string.Join(",", (ids ?? "").Split(',').Select(id => AppGlobal.StrToLong(id.Trim()).ToString()));
-        }
-
-        /// <summary>
-        /// This doubles every single quote so the value stays inside its quoted SQL literal. For
-        /// example, "O'Neil" becomes "O''Neil". A null value becomes an empty literal.
-        /// </summary>
-        private static string ToSqlLiteral(string text)
-        {
-            return (text ?? "").Replace("'", "''");
-        }
 
         /// <summary>
         /// This builds printable arrears notices for one customer, and optionally for one room. It

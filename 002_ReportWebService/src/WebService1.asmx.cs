@@ -11,10 +11,7 @@ using DBComTables;
 using DBComTables.Charges;
 using BusinessRule;
 
-using AppInterface;
-using GlobalLog;
 
-using DBConstDefine;
 
 namespace ReportWebService
 {
@@ -681,29 +678,6 @@ namespace ReportWebService
                     }
                 }
             }
-        }
-
-        /// <summary>
-        /// Each comma-separated entry is reparsed as a long, so the list can be embedded in an IN
-        /// clause. Empty entries are dropped, so "1,,2" becomes "1,2".
-        /// </summary>
-        private static string SqlIdList(string strIDs)
-        {
-            string[] parts = strIDs.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-            for (int i = 0; i < parts.Length; i++)
-            {
-                parts[i] = AppGlobal.StrToLong(parts[i].Trim()).ToString();
-            }
-            return string.Join(",", parts);
-        }
-
-        /// <summary>
-        /// Doubles single quotes so the value can sit inside a quoted SQL literal. Null is treated
-        /// as an empty string.
-        /// </summary>
-        private static string SqlText(string strValue)
-        {
-            return (strValue ?? "").Replace("'", "''");
         }
 
         #endregion

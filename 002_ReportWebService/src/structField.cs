@@ -4,7 +4,6 @@ using System.Web.Services;
 using System.Data.SqlClient;            //For SqlClient classes
 using System.Data.OleDb;                //For OleDb classes (used by Excel and Access)
 using System.Data.Odbc;                 //for odbc class (used by Oracle)
-using BusinessRuleLayer;
 using DBComTables;
 using System.Xml.XPath;
 using Dapper;
