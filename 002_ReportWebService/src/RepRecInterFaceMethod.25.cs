@@ -5,6 +5,7 @@ using System.Web;
 using System.Web.Security;
 using System.Data;
 using DBComTables;
+using Charges = DBComTables.Charges;
 using BusinessRule;
 
 namespace ReportWebService
