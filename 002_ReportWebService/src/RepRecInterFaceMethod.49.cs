@@ -16,7 +16,7 @@ namespace ReportWebService
     /// Consecutive lines of the same fee whose periods follow on day by day are merged into one
     /// line first. The amount cells are filled on the last page only.
     /// </summary>
-    public void CreFeesConSignReceiptPrintAll_SYREVEL(long ReceID, string LoginSQLConnStr, string LoginCommID, string LoginUserCode, string CommName, string CorpName, string UserName)
+    public void CreFeesConSignReceiptPrintAll_LSWY(long ReceID, string LoginSQLConnStr, string LoginCommID, string LoginUserCode, string CommName, string CorpName, string UserName)
     {
       string HashKey1 = "";
       string ReceMemo = "";

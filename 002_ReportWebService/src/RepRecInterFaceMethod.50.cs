@@ -12,7 +12,7 @@ namespace ReportWebService
         /// 收费收据
         /// </summary>
         /// <param name="LoginSQLConnStr"></param>
-        public void CreFeesConSignReceiptPrintA_EVNELIA(Int64 ReceID, string LoginSQLConnStr, string LoginCommID, string LoginUserCode, string CommName, string CorpName, string UserName)
+        public void CreFeesConSignReceiptPrintA_SDDSZN(Int64 ReceID, string LoginSQLConnStr, string LoginCommID, string LoginUserCode, string CommName, string CorpName, string UserName)
         {
             // A zero receipt id produces no print jobs. The string form of an Int64 is never
             // empty, so only the zero check can return.

@@ -21,7 +21,7 @@ namespace ReportWebService
         /// <param name="LoginCommID">小区编号</param>
         /// <param name="CommName">小区名称</param>
         /// <param name="UserName">操作员名称</param>
-        public void CreFeesConSignReceiptPrintA_DORTEZA(long ReceID, string LoginSQLConnStr, string LoginCommID, string LoginUserCode, string CommName, string CorpName, string UserName)
+        public void CreFeesConSignReceiptPrintA_SDDSWY(long ReceID, string LoginSQLConnStr, string LoginCommID, string LoginUserCode, string CommName, string CorpName, string UserName)
         {
             #region 定义
             // The fields loaded below are the defaults if no receipt row matches ReceID. The
@@ -377,7 +377,7 @@ namespace ReportWebService
         /// <param name="LoginCommID">小区编号</param>
         /// <param name="CommName">小区名称</param>
         /// <param name="UserName">操作员名称</param>
-        public void CreFeesConSignReceiptPrint_OBREVIK(long ReceID, string LoginSQLConnStr, string LoginCommID, string LoginUserCode, string CommName, string CorpName, string UserName)
+        public void CreFeesConSignReceiptPrint_LHTC(long ReceID, string LoginSQLConnStr, string LoginCommID, string LoginUserCode, string CommName, string CorpName, string UserName)
         {
             #region 变量定义
             string MyReceMemo = "";
@@ -688,7 +688,7 @@ namespace ReportWebService
         /// <param name="LoginCommID">小区编号</param>
         /// <param name="CommName">小区名称</param>
         /// <param name="UserName">操作员名称</param>
-        public void CreFeesConSignReceiptPrint_TALVORO(long ReceID, string LoginSQLConnStr, string LoginCommID, string LoginUserCode, string CommName, string CorpName, string UserName)
+        public void CreFeesConSignReceiptPrint_RXFP(long ReceID, string LoginSQLConnStr, string LoginCommID, string LoginUserCode, string CommName, string CorpName, string UserName)
         {
             #region 变量定义
             string MyReceMemo = "";

@@ -18,7 +18,7 @@ namespace ReportWebService
         /// <summary>
         /// 生成缴费通知书单条打印
         /// </summary>
-        public void CreFeesConSignReceiptPrint_VELTERO(long ReceID, string LoginSQLConnStr, string LoginCommID, string LoginUserCode, string CommName, string CorpName, string UserName)
+        public void CreFeesConSignReceiptPrint_LZJD(long ReceID, string LoginSQLConnStr, string LoginCommID, string LoginUserCode, string CommName, string CorpName, string UserName)
         {
 
             string ReceMemo = "";
@@ -271,7 +271,7 @@ namespace ReportWebService
             }
         }
         //打印明细项目
-        public void CreFeesConSignReceiptPrint_EVRETO5H(long ReceID, string LoginSQLConnStr, string LoginCommID, string LoginUserCode, string CommName, string CorpName, string UserName)
+        public void CreFeesConSignReceiptPrint_JAL5H(long ReceID, string LoginSQLConnStr, string LoginCommID, string LoginUserCode, string CommName, string CorpName, string UserName)
         {
 
             string ReceMemo = "";
@@ -510,7 +510,7 @@ namespace ReportWebService
             }
         }
         //打印明细项目,没有合计,余额为计算余额
-        public void CreFeesConSignReceiptPrint_EVRETO6H(long ReceID, string LoginSQLConnStr, string LoginCommID, string LoginUserCode, string CommName, string CorpName, string UserName)
+        public void CreFeesConSignReceiptPrint_JAL6H(long ReceID, string LoginSQLConnStr, string LoginCommID, string LoginUserCode, string CommName, string CorpName, string UserName)
         {
 
             string ReceMemo = "";

@@ -25,7 +25,7 @@ namespace ReportWebService
         /// <param name="UserCode">打印人编码</param>
         /// <param name="strImage">图片路径1备用</param>
         /// <param name="strInscribeName">题头题尾名称</param>
-        public void CrePaymentRepName_CustName_DORRONIX(string LoginSQLConnStr, string strCustID, string strRoomID, string strCommID, string strCorpID, 
+        public void CrePaymentRepName_CustName_KJWY(string LoginSQLConnStr, string strCustID, string strRoomID, string strCommID, string strCorpID, 
             string FeesStateDate, string FeesEndDate, string PrintContent, string IsProperty, string strCostIDs, 
             string CorpName, string CommName, string UserCode, string strImage, string strInscribeName, int iFeesDueDateType, 
             int iStartNum, int iCreat, string MeterStartDate, string MeterEndDate, long UseRepID, string strIsComb, string strCompSymbol, decimal deAmount)

@@ -21,7 +21,7 @@ namespace ReportWebService
         /// utility and other charges. The strCorpID, strImage and strInscribeName parameters are
         /// not read here.
         /// </summary>
-        public void CreArrearageRepName_DALVENIX(string LoginSQLConnStr, string strCustID, string strRoomID, string strCommID, string strCorpID, string FeesStateDate, string PrintContent, string IsProperty, string strCostIDs, string CorpName, string CommName, string UserCode, string strImage, string strInscribeName)
+        public void CreArrearageRepName_CXWY(string LoginSQLConnStr, string strCustID, string strRoomID, string strCommID, string strCorpID, string FeesStateDate, string PrintContent, string IsProperty, string strCostIDs, string CorpName, string CommName, string UserCode, string strImage, string strInscribeName)
         {
             decimal dDebtsAmount;
             decimal dWYAmount;
@@ -125,7 +125,7 @@ namespace ReportWebService
         /// This layout shows the overall total and the billing period only, with no breakdown. It
         /// also stores a print command that places a logo image on each row.
         /// </summary>
-        public void CreArrearageRepName_JALDAVAN(string LoginSQLConnStr, string strCustID, string strRoomID, string strCommID, string strCorpID, string FeesStateDate, string PrintContent, string IsProperty, string strCostIDs, string CorpName, string CommName, string UserCode, string strImage, string strInscribeName)
+        public void CreArrearageRepName_SDHT(string LoginSQLConnStr, string strCustID, string strRoomID, string strCommID, string strCorpID, string FeesStateDate, string PrintContent, string IsProperty, string strCostIDs, string CorpName, string CommName, string UserCode, string strImage, string strInscribeName)
         {
             decimal dDebtsAmount;
             decimal dWYAmount;
@@ -210,10 +210,10 @@ namespace ReportWebService
         }
 
         /// <summary>
-        /// Has the same query and buckets as CreArrearageRepName_DALVENIX. Only the notice wording
+        /// Has the same query and buckets as CreArrearageRepName_CXWY. Only the notice wording
         /// differs, and the utility label adds gas.
         /// </summary>
-        public void CreArrearageRepName_TALSAVO(string LoginSQLConnStr, string strCustID, string strRoomID, string strCommID, string strCorpID, string FeesStateDate, string PrintContent, string IsProperty, string strCostIDs, string CorpName, string CommName, string UserCode, string strImage, string strInscribeName)
+        public void CreArrearageRepName_YXWY(string LoginSQLConnStr, string strCustID, string strRoomID, string strCommID, string strCorpID, string FeesStateDate, string PrintContent, string IsProperty, string strCostIDs, string CorpName, string CommName, string UserCode, string strImage, string strInscribeName)
         {
             decimal dDebtsAmount;
             decimal dWYAmount;
