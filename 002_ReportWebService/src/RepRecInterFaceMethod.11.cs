@@ -50,19 +50,19 @@ namespace ReportWebService
             string strAuditUserName = "";
             string strAuditDate = "";
 
-            string strProjName = SPClass.Report.AppGlobal.GetCommName(SPClass.Report.AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
-            string strCorpName = SPClass.Report.AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);
+            string strProjName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
+            string strCorpName = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);
             string strHand = "";
 
-            long lngReceID = SPClass.Report.AppGlobal.StrToLong(strReceID);
-            int intCommID = SPClass.Report.AppGlobal.StrToInt(LoginCommID);
+            long lngReceID = AppGlobal.StrToLong(strReceID);
+            int intCommID = AppGlobal.StrToInt(LoginCommID);
 
             long lngUseRepID = 0;
             decimal decReceTotalAmount = 0;
             decimal decOffsetTotalAmount = 0;
             int intIsDelete = 0;
 
-            int limit_count = SPClass.Report.AppGlobal.LimitCount;
+            int limit_count = AppGlobal.LimitCount;
 
             string strHandName = "";
             string strLateFeeDate = "";
@@ -137,16 +137,16 @@ namespace ReportWebService
                 strCustName = My_dr["CustName"].ToString();
                 strRoomSign = My_dr["RoomSign"].ToString();
                 strAuditUserName = My_dr["AuditUserName"].ToString();
-                decPerSurplus = SPClass.Report.AppGlobal.StrToDec(My_dr["PerSurplus"].ToString());
+                decPerSurplus = AppGlobal.StrToDec(My_dr["PerSurplus"].ToString());
                 strRenderCustName = My_dr["RenderCustName"].ToString();
                 // With no payer name on the receipt, the customer name is used in its place.
                 if (strRenderCustName == "")
                     strRenderCustName = strCustName;
-                decSurplusAmount = SPClass.Report.AppGlobal.StrToDec(My_dr["SurplusAmount"].ToString());
-                lngUseRepID = SPClass.Report.AppGlobal.StrToLong(My_dr["UseRepID"].ToString());
+                decSurplusAmount = AppGlobal.StrToDec(My_dr["SurplusAmount"].ToString());
+                lngUseRepID = AppGlobal.StrToLong(My_dr["UseRepID"].ToString());
 
-                decReceTotalAmount = SPClass.Report.AppGlobal.StrToDec(My_dr["PrecAmount"].ToString());
-                intIsDelete = SPClass.Report.AppGlobal.StrToInt(My_dr["IsDelete"].ToString());
+                decReceTotalAmount = AppGlobal.StrToDec(My_dr["PrecAmount"].ToString());
+                intIsDelete = AppGlobal.StrToInt(My_dr["IsDelete"].ToString());
 
                 strBillBankName = My_dr["BillBankName"].ToString();
                 strBankAccount = My_dr["BankAccount"].ToString();
@@ -154,7 +154,7 @@ namespace ReportWebService
 
                 // The audit date is taken from the bills date. The "hh" gives a 12-hour clock, so
                 // morning and evening times print the same.
-                strAuditDate = SPClass.Report.AppGlobal.StrToDate(My_dr["BillsDate"].ToString()).ToString("yyyy-MM-dd hh:mm:ss");
+                strAuditDate = AppGlobal.StrToDate(My_dr["BillsDate"].ToString()).ToString("yyyy-MM-dd hh:mm:ss");
             }
 
             // The user code falls back to the login user when the receipt has none.
@@ -196,26 +196,26 @@ namespace ReportWebService
             // cover every row, merged or not, so the page total does not depend on merging.
             foreach (System.Data.DataRow dr in feesdt.Rows)
             {
-                lngCostID = SPClass.Report.AppGlobal.StrToLong(dr["CostID"].ToString());
-                lngCustID = SPClass.Report.AppGlobal.StrToLong(dr["CustID"].ToString());
-                lngRoomID = SPClass.Report.AppGlobal.StrToLong(dr["RoomID"].ToString());
+                lngCostID = AppGlobal.StrToLong(dr["CostID"].ToString());
+                lngCustID = AppGlobal.StrToLong(dr["CustID"].ToString());
+                lngRoomID = AppGlobal.StrToLong(dr["RoomID"].ToString());
                 strFeesMemo = dr["StanMemo"].ToString();
                 strMeterSign = dr["MeterSign"].ToString();
-                lngHandID = SPClass.Report.AppGlobal.StrToLong(dr["HandID"].ToString());
+                lngHandID = AppGlobal.StrToLong(dr["HandID"].ToString());
                 strHand = dr["FeesMemo"].ToString();
                 strCostName = dr["CostName"].ToString();
                 strLateFeeDate = dr["FeesDueDate"].ToString();
-                strPrintFeesEndDate = SPClass.Report.AppGlobal.StrDateToDate(dr["FeesStateDate"].ToString());
-                strFeesEndDate2 = SPClass.Report.AppGlobal.StrDateToDate(dr["FeesEndDate"].ToString());
+                strPrintFeesEndDate = AppGlobal.StrDateToDate(dr["FeesStateDate"].ToString());
+                strFeesEndDate2 = AppGlobal.StrDateToDate(dr["FeesEndDate"].ToString());
                 strRoomSign = dr["RoomSign"].ToString();
 
                 // The month text is only set when a due date exists. Otherwise it keeps the value
                 // from an earlier row.
                 if (strLateFeeDate != "")
-                    strMonth = SPClass.Report.AppGlobal.StrToDate(strLateFeeDate).ToString("yyyy年MM月");
+                    strMonth = AppGlobal.StrToDate(strLateFeeDate).ToString("yyyy年MM月");
 
-                decTotalAmount = SPClass.Report.AppGlobal.StrToDec(dr["DueAmount"].ToString());
-                decLateFeeAmount = SPClass.Report.AppGlobal.StrToDec(dr["LateFeeAmount"].ToString());
+                decTotalAmount = AppGlobal.StrToDec(dr["DueAmount"].ToString());
+                decLateFeeAmount = AppGlobal.StrToDec(dr["LateFeeAmount"].ToString());
                 decTotalAmount2 += decTotalAmount;
                 decLateFeeAmount2 += decLateFeeAmount;
                 // The line amount is the due amount plus the late fee, e.g. 100.00 + 2.50 =
@@ -236,13 +236,13 @@ namespace ReportWebService
 
                     System.Data.DataRow dri = feesdt.Rows[feesdtcounti2];
 
-                    lngCostID2 = SPClass.Report.AppGlobal.StrToLong(dri["CostID"].ToString());
-                    lngCustID2 = SPClass.Report.AppGlobal.StrToLong(dri["CustID"].ToString());
-                    lngRoomID2 = SPClass.Report.AppGlobal.StrToLong(dri["RoomID"].ToString());
+                    lngCostID2 = AppGlobal.StrToLong(dri["CostID"].ToString());
+                    lngCustID2 = AppGlobal.StrToLong(dri["CustID"].ToString());
+                    lngRoomID2 = AppGlobal.StrToLong(dri["RoomID"].ToString());
                     strMeterSign2 = dri["MeterSign"].ToString();
-                    strFeesStartDateK = SPClass.Report.AppGlobal.StrDateToDate(dri["FeesStateDate"].ToString());
-                    lngHandID2 = SPClass.Report.AppGlobal.StrToLong(dri["HandID"].ToString());
-                    strFeesEndDateK = SPClass.Report.AppGlobal.StrDateToDate(dri["FeesEndDate"].ToString());
+                    strFeesStartDateK = AppGlobal.StrDateToDate(dri["FeesStateDate"].ToString());
+                    lngHandID2 = AppGlobal.StrToLong(dri["HandID"].ToString());
+                    strFeesEndDateK = AppGlobal.StrDateToDate(dri["FeesEndDate"].ToString());
 
                     // Two rows can merge only when they share charge, customer, room, meter and
                     // hand id.
@@ -252,7 +252,7 @@ namespace ReportWebService
                         // one ends. For example, an end of 2023-01-31 and a next start of
                         // 2023-02-01 merge, and the row is only added to the running start, end
                         // and amount.
-                        if (SPClass.Report.AppGlobal.StrToDate(strFeesEndDate2).AddDays(1) == SPClass.Report.AppGlobal.StrToDate(strFeesStartDateK))
+                        if (AppGlobal.StrToDate(strFeesEndDate2).AddDays(1) == AppGlobal.StrToDate(strFeesStartDateK))
                         {
                             // The first row of a chain fixes the printed start date. Later rows
                             // only move the end date.
@@ -278,18 +278,18 @@ namespace ReportWebService
 
                             System.Data.DataRow dtrow5 = dt5.NewRow();
                             dtrow5["fy"] = strCostName;
-                            dtrow5["rate"] = SPClass.Report.AppGlobal.GetStanMemoValue(strFeesMemo, "StanAmount");
+                            dtrow5["rate"] = AppGlobal.GetStanMemoValue(strFeesMemo, "StanAmount");
                             if (strMeterSign != "")
                             {
-                                dtrow5["sy"] = SPClass.Report.AppGlobal.GetStanMemoValue(strFeesMemo, "StartDegree");
-                                dtrow5["by"] = SPClass.Report.AppGlobal.GetStanMemoValue(strFeesMemo, "EndDegree");
-                                dtrow5["sl"] = SPClass.Report.AppGlobal.GetStanMemoValue(strFeesMemo, "Dosage");
+                                dtrow5["sy"] = AppGlobal.GetStanMemoValue(strFeesMemo, "StartDegree");
+                                dtrow5["by"] = AppGlobal.GetStanMemoValue(strFeesMemo, "EndDegree");
+                                dtrow5["sl"] = AppGlobal.GetStanMemoValue(strFeesMemo, "Dosage");
                             }
                             else
                             {
                                 dtrow5["sy"] = strFeesStartDate;
                                 dtrow5["by"] = strFeesEndDate;
-                                string strdosage = SPClass.Report.AppGlobal.GetStanMemoValue(strFeesMemo, "Num");
+                                string strdosage = AppGlobal.GetStanMemoValue(strFeesMemo, "Num");
                                 if (strdosage != "")
                                 {
                                     strdosage = strdosage + "㎡";
@@ -301,12 +301,12 @@ namespace ReportWebService
                             dtrow5["je"] = decDueAmount.ToString();
                             // The period is printed as month and day only, such as "1月1日--3月31日".
                             // The year is dropped, so a period that crosses a year shows no year.
-                            dtrow5["qzsj"] = SPClass.Report.AppGlobal.StrToDate(strFeesStartDate).Month.ToString() + "月" + SPClass.Report.AppGlobal.StrToDate(strFeesStartDate).Day.ToString() + "日" + "--" + SPClass.Report.AppGlobal.StrToDate(strFeesEndDate).Month.ToString() + "月" + SPClass.Report.AppGlobal.StrToDate(strFeesEndDate).Day.ToString() + "日";
+                            dtrow5["qzsj"] = AppGlobal.StrToDate(strFeesStartDate).Month.ToString() + "月" + AppGlobal.StrToDate(strFeesStartDate).Day.ToString() + "日" + "--" + AppGlobal.StrToDate(strFeesEndDate).Month.ToString() + "月" + AppGlobal.StrToDate(strFeesEndDate).Day.ToString() + "日";
                             // The park name set here is always overwritten by strHand on the next
                             // line.
                             if (lngHandID != 0)
                             {
-                                dtrow5["bz"] = SPClass.Report.AppGlobal.GetStanMemoValue(strFeesMemo, "ParkName");
+                                dtrow5["bz"] = AppGlobal.GetStanMemoValue(strFeesMemo, "ParkName");
                             }
                             dtrow5["bz"] = strHand;
                             dt5.Rows.Add(dtrow5);
@@ -323,18 +323,18 @@ namespace ReportWebService
 
                         System.Data.DataRow dtrow5 = dt5.NewRow();
                         dtrow5["fy"] = strCostName;
-                        dtrow5["rate"] = SPClass.Report.AppGlobal.GetStanMemoValue(strFeesMemo, "StanAmount");
+                        dtrow5["rate"] = AppGlobal.GetStanMemoValue(strFeesMemo, "StanAmount");
                         if (strMeterSign != "")
                         {
-                            dtrow5["sy"] = SPClass.Report.AppGlobal.GetStanMemoValue(strFeesMemo, "StartDegree");
-                            dtrow5["by"] = SPClass.Report.AppGlobal.GetStanMemoValue(strFeesMemo, "EndDegree");
-                            dtrow5["sl"] = SPClass.Report.AppGlobal.GetStanMemoValue(strFeesMemo, "Dosage");
+                            dtrow5["sy"] = AppGlobal.GetStanMemoValue(strFeesMemo, "StartDegree");
+                            dtrow5["by"] = AppGlobal.GetStanMemoValue(strFeesMemo, "EndDegree");
+                            dtrow5["sl"] = AppGlobal.GetStanMemoValue(strFeesMemo, "Dosage");
                         }
                         else
                         {
                             dtrow5["sy"] = strFeesStartDate;
                             dtrow5["by"] = strFeesEndDate;
-                            string strdosage = SPClass.Report.AppGlobal.GetStanMemoValue(strFeesMemo, "Num");
+                            string strdosage = AppGlobal.GetStanMemoValue(strFeesMemo, "Num");
                             if (strdosage != "")
                             {
                                 strdosage = strdosage + "㎡";
@@ -344,10 +344,10 @@ namespace ReportWebService
                                 dtrow5["sl"] = "";
                         }
                         dtrow5["je"] = decDueAmount.ToString();
-                        dtrow5["qzsj"] = SPClass.Report.AppGlobal.StrToDate(strFeesStartDate).Month.ToString() + "月" + SPClass.Report.AppGlobal.StrToDate(strFeesStartDate).Day.ToString() + "日" + "--" + SPClass.Report.AppGlobal.StrToDate(strFeesEndDate).Month.ToString() + "月" + SPClass.Report.AppGlobal.StrToDate(strFeesEndDate).Day.ToString() + "日";
+                        dtrow5["qzsj"] = AppGlobal.StrToDate(strFeesStartDate).Month.ToString() + "月" + AppGlobal.StrToDate(strFeesStartDate).Day.ToString() + "日" + "--" + AppGlobal.StrToDate(strFeesEndDate).Month.ToString() + "月" + AppGlobal.StrToDate(strFeesEndDate).Day.ToString() + "日";
                         if (lngHandID != 0)
                         {
-                            dtrow5["bz"] = SPClass.Report.AppGlobal.GetStanMemoValue(strFeesMemo, "ParkName");
+                            dtrow5["bz"] = AppGlobal.GetStanMemoValue(strFeesMemo, "ParkName");
                         }
                         dtrow5["bz"] = strHand;
                         dt5.Rows.Add(dtrow5);
@@ -387,18 +387,18 @@ namespace ReportWebService
 
                     System.Data.DataRow dtrow5 = dt5.NewRow();
                     dtrow5["fy"] = strCostName;
-                    dtrow5["rate"] = SPClass.Report.AppGlobal.GetStanMemoValue(strFeesMemo, "StanAmount");
+                    dtrow5["rate"] = AppGlobal.GetStanMemoValue(strFeesMemo, "StanAmount");
                     if (strMeterSign != "")
                     {
-                        dtrow5["sy"] = SPClass.Report.AppGlobal.GetStanMemoValue(strFeesMemo, "StartDegree");
-                        dtrow5["by"] = SPClass.Report.AppGlobal.GetStanMemoValue(strFeesMemo, "EndDegree");
-                        dtrow5["sl"] = SPClass.Report.AppGlobal.GetStanMemoValue(strFeesMemo, "Dosage");
+                        dtrow5["sy"] = AppGlobal.GetStanMemoValue(strFeesMemo, "StartDegree");
+                        dtrow5["by"] = AppGlobal.GetStanMemoValue(strFeesMemo, "EndDegree");
+                        dtrow5["sl"] = AppGlobal.GetStanMemoValue(strFeesMemo, "Dosage");
                     }
                     else
                     {
                         dtrow5["sy"] = strFeesStartDate;
                         dtrow5["by"] = strFeesEndDate;
-                        string strdosage = SPClass.Report.AppGlobal.GetStanMemoValue(strFeesMemo, "Num");
+                        string strdosage = AppGlobal.GetStanMemoValue(strFeesMemo, "Num");
                         if (strdosage != "")
                         {
                             strdosage = strdosage + "㎡";
@@ -408,10 +408,10 @@ namespace ReportWebService
                             dtrow5["sl"] = "";
                     }
                     dtrow5["je"] = decDueAmount.ToString();
-                    dtrow5["qzsj"] = SPClass.Report.AppGlobal.StrToDate(strFeesStartDate).Month.ToString() + "月" + SPClass.Report.AppGlobal.StrToDate(strFeesStartDate).Day.ToString() + "日" + "--" + SPClass.Report.AppGlobal.StrToDate(strFeesEndDate).Month.ToString() + "月" + SPClass.Report.AppGlobal.StrToDate(strFeesEndDate).Day.ToString() + "日";
+                    dtrow5["qzsj"] = AppGlobal.StrToDate(strFeesStartDate).Month.ToString() + "月" + AppGlobal.StrToDate(strFeesStartDate).Day.ToString() + "日" + "--" + AppGlobal.StrToDate(strFeesEndDate).Month.ToString() + "月" + AppGlobal.StrToDate(strFeesEndDate).Day.ToString() + "日";
                     if (lngHandID != 0)
                     {
-                        dtrow5["bz"] = SPClass.Report.AppGlobal.GetStanMemoValue(strFeesMemo, "ParkName");
+                        dtrow5["bz"] = AppGlobal.GetStanMemoValue(strFeesMemo, "ParkName");
                     }
                     dtrow5["bz"] = strHand;
                     dt5.Rows.Add(dtrow5);
@@ -449,7 +449,7 @@ namespace ReportWebService
                 sb.Append("<ROW>");
                 // The bills date is split into year, month and day with full-width spaces between
                 // them, so the parts line up with the printed form's boxes.
-                sb.Append("<nyr>" + SPClass.Report.AppGlobal.StrToDate(strBillsDate).Year + "\u3000     " + SPClass.Report.AppGlobal.StrToDate(strBillsDate).Month + "\u3000    " + SPClass.Report.AppGlobal.StrToDate(strBillsDate).Day + "</nyr>");
+                sb.Append("<nyr>" + AppGlobal.StrToDate(strBillsDate).Year + "\u3000     " + AppGlobal.StrToDate(strBillsDate).Month + "\u3000    " + AppGlobal.StrToDate(strBillsDate).Day + "</nyr>");
                 sb.Append("<yqr>" + strCustName + "</yqr>");
                 sb.Append("<dybh>" + strRoomSign + "</dybh>");
                 sb.Append("<pjh>" + strBillsSign + "</pjh>");
@@ -514,7 +514,7 @@ namespace ReportWebService
                 {
                     for (int i = 0; i < offsetDt.Rows.Count; i++)
                     {
-                        decOffsetTotalAmount += SPClass.Report.AppGlobal.StrToDec(offsetDt.Rows[i]["OffsetAmount"].ToString());
+                        decOffsetTotalAmount += AppGlobal.StrToDec(offsetDt.Rows[i]["OffsetAmount"].ToString());
                     }
                 }
                 offsetDt.Dispose();
@@ -617,8 +617,8 @@ namespace ReportWebService
                 // own print count is.
                 tbh.RepID = 0;
                 tbh.PrintDate = strBillsDate;
-                tbh.CustID = SPClass.Report.AppGlobal.StrToLong(strCustID);
-                tbh.RoomID = SPClass.Report.AppGlobal.StrToLong(strRoomID);
+                tbh.CustID = AppGlobal.StrToLong(strCustID);
+                tbh.RoomID = AppGlobal.StrToLong(strRoomID);
                 tbh.PrintTimes = 1;
                 // The record is saved under the login user, the same key the earlier delete
                 // cleared, so the next print run replaces these pages.

@@ -51,15 +51,15 @@ namespace ReportWebService
             decimal OffsetPrecAmount = 0;
             decimal OffsetAmount = 0;
 
-            string CommName2 = Entity.Func.AppGlobal.GetCommName(Entity.Func.AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
+            string CommName2 = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
             string CorpName2 = CorpName;
             string HadBillsDate = "";
 
             // Every query below uses this copy of the receipt ID, both as the bill ID and for the
             // detail and print-history lookups.
             long TempBillID = ReceID;
-            int CommID = Entity.Func.AppGlobal.StrToInt(LoginCommID);
-            int MaxCountRows = Entity.Func.AppGlobal.LimitCount;
+            int CommID = AppGlobal.StrToInt(LoginCommID);
+            int MaxCountRows = AppGlobal.LimitCount;
 
 
             #region 协议书收款 
@@ -83,7 +83,7 @@ namespace ReportWebService
                 CustName = dr["CustName"].ToString();
                 RoomSign = dr["RoomSign"].ToString();
                 PayerRemark = "";
-                PerSurplus = Entity.Func.AppGlobal.StrToDec(dr["PerSurplus"].ToString());
+                PerSurplus = AppGlobal.StrToDec(dr["PerSurplus"].ToString());
                 PersonRemark = "";
                 // PersonRemark was just set to empty, so this branch is always taken and the payer
                 // remark is always the customer name.
@@ -91,14 +91,14 @@ namespace ReportWebService
                 {
                     PersonRemark = CustName;//缴款人备注   
                 }
-                SurplusAmount = Entity.Func.AppGlobal.StrToDec(dr["SurplusAmount"].ToString());
-                UseRepID = Entity.Func.AppGlobal.StrToLong(dr["UseRepID"].ToString());
-                PrecAmount = Entity.Func.AppGlobal.StrToDec(dr["PrecAmount"].ToString());
-                IsDelete = Entity.Func.AppGlobal.StrToInt(dr["IsDelete"].ToString());
+                SurplusAmount = AppGlobal.StrToDec(dr["SurplusAmount"].ToString());
+                UseRepID = AppGlobal.StrToLong(dr["UseRepID"].ToString());
+                PrecAmount = AppGlobal.StrToDec(dr["PrecAmount"].ToString());
+                IsDelete = AppGlobal.StrToInt(dr["IsDelete"].ToString());
                 ShouldTitle = "";
                 PaidTitle = "";
                 WaivTitle = "";
-                HadBillsDate = Entity.Func.AppGlobal.StrToDate(dr["BillsDate"].ToString()).ToString("yyyy-MM-dd hh:mm:ss");
+                HadBillsDate = AppGlobal.StrToDate(dr["BillsDate"].ToString()).ToString("yyyy-MM-dd hh:mm:ss");
             }
             // When the record has no collector code, the logged-in user's code is used instead.
             if (UserCode == "")
@@ -126,7 +126,7 @@ namespace ReportWebService
             {
                 ChargeMode = _ChargeMode_;
             }
-            int IntTimes = Entity.Func.AppGlobal.StrToInt(PrintTimes);
+            int IntTimes = AppGlobal.StrToInt(PrintTimes);
             string MsgInfo = "";
             int Iter = 1;
             // Print history text is fetched only for receipts printed more than once. Otherwise
@@ -287,8 +287,8 @@ namespace ReportWebService
                 ReportReceiptEntityModel.CommID = CommID;
                 ReportReceiptEntityModel.RepID = 0;
                 ReportReceiptEntityModel.PrintDate = BillsDate;
-                ReportReceiptEntityModel.CustID = Entity.Func.AppGlobal.StrToLong(CustID);
-                ReportReceiptEntityModel.RoomID = Entity.Func.AppGlobal.StrToLong(RoomID);
+                ReportReceiptEntityModel.CustID = AppGlobal.StrToLong(CustID);
+                ReportReceiptEntityModel.RoomID = AppGlobal.StrToLong(RoomID);
                 // Every page is saved with print count 1 and the login user's code, whatever the
                 // stored PrintTimes or collector code are.
                 ReportReceiptEntityModel.PrintTimes = 1;
@@ -344,13 +344,13 @@ namespace ReportWebService
             decimal OffsetPrecAmount = 0;
             decimal OffsetAmount = 0;
 
-            string CommName2 = Entity.Func.AppGlobal.GetCommName(Entity.Func.AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
+            string CommName2 = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
             string CorpName2 = CorpName;
             string HadBillsDate = "";
 
             long TempBillID = ReceID;
-            int CommID = Entity.Func.AppGlobal.StrToInt(LoginCommID);
-            int MaxCountRows = Entity.Func.AppGlobal.LimitCount;
+            int CommID = AppGlobal.StrToInt(LoginCommID);
+            int MaxCountRows = AppGlobal.LimitCount;
 
 
             #region 协议书收款 
@@ -372,20 +372,20 @@ namespace ReportWebService
                 CustName = dr["CustName"].ToString();
                 RoomSign = dr["RoomSign"].ToString();
                 PayerRemark = "";
-                PerSurplus = Entity.Func.AppGlobal.StrToDec(dr["PerSurplus"].ToString());
+                PerSurplus = AppGlobal.StrToDec(dr["PerSurplus"].ToString());
                 PersonRemark = "";
                 if (PersonRemark == "")
                 {
                     PersonRemark = CustName;//缴款人备注   
                 }
-                SurplusAmount = Entity.Func.AppGlobal.StrToDec(dr["SurplusAmount"].ToString());
-                UseRepID = Entity.Func.AppGlobal.StrToLong(dr["UseRepID"].ToString());
-                PrecAmount = Entity.Func.AppGlobal.StrToDec(dr["PrecAmount"].ToString());
-                IsDelete = Entity.Func.AppGlobal.StrToInt(dr["IsDelete"].ToString());
+                SurplusAmount = AppGlobal.StrToDec(dr["SurplusAmount"].ToString());
+                UseRepID = AppGlobal.StrToLong(dr["UseRepID"].ToString());
+                PrecAmount = AppGlobal.StrToDec(dr["PrecAmount"].ToString());
+                IsDelete = AppGlobal.StrToInt(dr["IsDelete"].ToString());
                 ShouldTitle = "";
                 PaidTitle = "";
                 WaivTitle = "";
-                HadBillsDate = Entity.Func.AppGlobal.StrToDate(dr["BillsDate"].ToString()).ToString("yyyy-MM-dd hh:mm:ss");
+                HadBillsDate = AppGlobal.StrToDate(dr["BillsDate"].ToString()).ToString("yyyy-MM-dd hh:mm:ss");
             }
             if (UserCode == "")
             {
@@ -415,7 +415,7 @@ namespace ReportWebService
             {
                 ChargeMode = _ChargeMode_;
             }
-            int IntTimes = Entity.Func.AppGlobal.StrToInt(PrintTimes);
+            int IntTimes = AppGlobal.StrToInt(PrintTimes);
             string MsgInfo = "";
             int Iter = 1;
             if (IntTimes > 1)
@@ -500,8 +500,8 @@ namespace ReportWebService
                 ReportReceiptEntityModel.CommID = CommID;
                 ReportReceiptEntityModel.RepID = 0;
                 ReportReceiptEntityModel.PrintDate = BillsDate;
-                ReportReceiptEntityModel.CustID = Entity.Func.AppGlobal.StrToLong(CustID);
-                ReportReceiptEntityModel.RoomID = Entity.Func.AppGlobal.StrToLong(RoomID);
+                ReportReceiptEntityModel.CustID = AppGlobal.StrToLong(CustID);
+                ReportReceiptEntityModel.RoomID = AppGlobal.StrToLong(RoomID);
                 ReportReceiptEntityModel.PrintTimes = 1;
                 ReportReceiptEntityModel.UserCode = LoginUserCode;
                 ReportReceiptEntityModel.BillsSign = BillsSign;

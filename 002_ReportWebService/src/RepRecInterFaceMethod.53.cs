@@ -5,6 +5,7 @@ namespace ReportWebService
     using System.Text;
     using System.Web;
     using DBComTables;
+    using Charges = DBComTables.Charges;
 
     public partial class RepRecInterFaceMethod : RepRecInterFace
     {

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Text;
 using DBComTables;
+using Charges = DBComTables.Charges;
 using BusinessRule;
 
 namespace ReportWebService

@@ -132,7 +132,7 @@ namespace ReportWebService
 
 			DataTable dTableTemp = this.CreDataTableTemp();
 			DataTable dTable = new DataTable();
-			IDbConnection conn = new SqlConnection(LoginSQLConnStr);
+			IDbConnection conn = new Npgsql.NpgsqlConnection(LoginSQLConnStr);
             var param = new DynamicParameters();
             param.Add("@CommID", iCommID);
             param.Add("@ReceID", iReceID);
