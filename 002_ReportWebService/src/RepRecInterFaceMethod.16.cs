@@ -17,7 +17,7 @@ namespace ReportWebService
         /// Builds one report row per page of four printed lines for one receipt. Consecutive
         /// periods of the same fee can be merged first when strIsComb is "1".
         /// </summary>
-        public void CreReceiptPrint_SYREVEL(string LoginSQLConnStr,
+        public void CreReceiptPrint_LSWY(string LoginSQLConnStr,
             string LoginCorpRegionCode,
             string LoginCommID,
             string LoginUserCode,

@@ -367,7 +367,7 @@ namespace ReportWebService
         /// <param name="strRepType">打印类型</param>
         /// <param name="strIsComb">是否合并行</param>
         /// <param name="strReceiptType">0:所有收据，1:收费收据 2:商网收费收据 3:垫付</param>        
-        public void CreReceiptPrint_GARVENEX(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
+        public void CreReceiptPrint_CDJYJWY(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
         {
             #region 单据无数据
             // Only an empty ID or "0" returns early. Any other text goes on to StrToLong and a

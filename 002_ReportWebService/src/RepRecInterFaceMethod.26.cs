@@ -25,7 +25,7 @@ namespace ReportWebService {
         /// <param name="strReceID">收据ID</param>
         /// <param name="strRepType">报表类型</param>
 
-        public void CreReceiptPrint_LORNEDEX(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
+        public void CreReceiptPrint_ZTBD(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
         {
             // An empty or "0" receipt ID is the only case that skips all the work; nothing is
             // looked up or stored for it.
@@ -320,7 +320,7 @@ namespace ReportWebService {
         /// Builds the receipt pages for this client's layout: same data steps and totals as the
         /// first layout, but a 24-row page stride and the report head in the title.
         /// </summary>
-        public void CreReceiptPrint_SOLLAREL(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
+        public void CreReceiptPrint_HLWY(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
         {
             if ((!((strReceID == "") || (strReceID == "0")))) {
                 string strReceMemo;

@@ -16,7 +16,7 @@ namespace ReportWebService
         /// <param name="strRepType">功能类型</param>
         /// <param name="strIsComb">是否合并费项摘要</param>
         /// <param name="strReceiptType">收据类型</param>
-        public void CreReceiptPrint_RALDARIO5h(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
+        public void CreReceiptPrint_JGWYTD5h(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
         {
             // Receipt ID "" or "0" means there is nothing to print, so the method returns before
             // any lookup or delete.

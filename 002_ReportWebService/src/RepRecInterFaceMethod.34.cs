@@ -6,7 +6,7 @@ namespace ReportWebService
 {
 	public partial class RepRecInterFaceMethod : RepRecInterFace
 	{
-		public void CreReceiptPrint_ZALDATIX(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
+		public void CreReceiptPrint_JHWY(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
 		{
 			// An empty or zero receipt ID produces nothing. No earlier pages are cleared in that
 			// case either.

@@ -644,7 +644,7 @@ namespace ReportWebService
 		}
 
 		/// <summary>专用收据打印(B5横格式)</summary>
-		public void CreReceiptPrintB5hZalretro(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
+		public void CreReceiptPrintB5hNpwy(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
 		{
 			
 			// No receipt id means nothing to print, so the method returns before any database

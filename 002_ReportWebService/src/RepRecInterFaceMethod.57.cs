@@ -519,7 +519,7 @@ namespace ReportWebService
         /// <summary>
         /// 预收票据打印
         /// </summary>
-        public void CreReceiptPrePrint_SYREVEL(string LoginSQLConnStr, string LoginCorpRegionCode
+        public void CreReceiptPrePrint_LSWY(string LoginSQLConnStr, string LoginCorpRegionCode
             , string LoginCommID, string LoginUserName, string LoginUserCode, string strReceID)
         {
             if (strReceID == "" || strReceID == "0")

@@ -625,5 +625,118 @@ namespace ReportWebService
             }
         }
         #endregion
+
+        #region 收款收据打印（与预交收据同版）
+        /// <summary>
+        /// 收款收据打印：成都浩佳预交收据同版，每页4行
+        /// </summary>
+        public void CreReceiptPrint_CDHJ(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
+        {
+            CreReceiptPrintTemplate(LoginSQLConnStr, LoginCommID, LoginUserCode, strReceID, strIsComb, strReceiptType, 4,
+                "<xmmc>$CommName$</xmmc><year>$Year$</year><month>$Month$</month><day>$Day$</day><yqr>$CustName$　　　$RoomSign$</yqr>",
+                "<dxss>$PaidAmount$</dxss><xxss>$PaidAmount$</xxss>", "<skr>$UserName$</skr>", 14,
+                new int[,] { { 2, 2 }, { 3, 2 }, { 4, 6 }, { 4, 8 }, { 4, 10 }, { 5, 2 }, { 5, 8 }, { 6, 2 }, { 6, 4 }, { 6, 14 }, { 11, 2 }, { 11, 4 }, { 12, 2 }, { 13, 3 }, { 13, 9 }, { 13, 14 } }, null);
+        }
+
+        /// <summary>
+        /// 收款收据打印：成都泰和预交收据同版（带票据号），每页4行
+        /// </summary>
+        public void CreReceiptPrint_CDTH(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
+        {
+            CreReceiptPrintTemplate(LoginSQLConnStr, LoginCommID, LoginUserCode, strReceID, strIsComb, strReceiptType, 4,
+                "<year>$Year$</year><month>$Month$</month><day>$Day$</day><yqr>$CustName$　　　$RoomSign$</yqr><pjh>$BillsSign$</pjh>",
+                "<dxss>$PaidAmount$</dxss><xxss>$PaidAmount$</xxss>", "<skr>$UserName$</skr>", 14,
+                new int[,] { { 2, 2 }, { 3, 2 }, { 4, 6 }, { 4, 8 }, { 4, 10 }, { 4, 15 }, { 5, 2 }, { 5, 8 }, { 6, 2 }, { 6, 4 }, { 6, 14 }, { 11, 2 }, { 11, 4 }, { 12, 2 }, { 13, 3 }, { 13, 9 }, { 13, 14 } }, null);
+        }
+
+        /// <summary>
+        /// 收款收据打印，用于与预交收据同版的纸张：读取收费收据(1)或垫付收据(3)及其明细，每页 iLimitRows 行
+        /// (fy/zy/je)，表头、合计、表尾模板由 GetPageRow 填写后逐页保存。NotPrintCells 为每张
+        /// iCellStep 行的模板中不打印的格(行,列)；DigitCells 不为空时，实收金额去掉小数点后由分起
+        /// 逐位写入这些格（只在末页）。
+        /// </summary>
+        private void CreReceiptPrintTemplate(string LoginSQLConnStr, string LoginCommID, string LoginUserCode, string strReceID, string strIsComb, string strReceiptType,
+            int iLimitRows, string strHead, string strFoot, string strBottom, int iCellStep, int[,] NotPrintCells, string[] DigitCells)
+        {
+            if (strReceID == "" || strReceID == "0")
+            {
+                return;
+            }
+            int iCommID = AppGlobal.StrToInt(LoginCommID);
+            long lngReceID = AppGlobal.StrToLong(strReceID);
+            DataTable dtReceipt = LoadReceiptsBase(lngReceID, AppGlobal.StrToInt(strReceiptType), LoginSQLConnStr);
+            // Without a receipt row every header value prints empty or 0, as in the other layouts.
+            DataRow dr = dtReceipt.Rows.Count > 0 ? dtReceipt.Rows[0] : dtReceipt.NewRow();
+            string strRenderCustName = dr["RenderCustName"].ToString() != "" ? dr["RenderCustName"].ToString() : dr["CustName"].ToString();
+            decimal dcPerSurplus = AppGlobal.StrToDec(dr["PerSurplus"].ToString());
+            decimal dcSurplusAmount = AppGlobal.StrToDec(dr["SurplusAmount"].ToString());
+            decimal dcPrecAmount = AppGlobal.StrToDec(dr["PrecAmount"].ToString());
+
+            new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(iCommID, LoginUserCode);
+            DataTable dtRows = CreDataTableTemp();
+            decimal dcSumAmount = 0, dcChargeAmount = 0, dcLateAmount = 0, dcWaivAmount = 0;
+            CombRows(new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(iCommID, lngReceID, AppGlobal.StrToInt(strReceiptType)), strIsComb, LoginCommID,
+                "起数:$StartDegree$;止数:$EndDegree$;用量:$Dosage$;单价:$Price$", "$FeesStateDate$至$FeesEndDate$",
+                ref dtRows, ref dcSumAmount, ref dcChargeAmount, ref dcLateAmount, ref dcWaivAmount, LoginSQLConnStr);
+            decimal dcOffsetPrecAmount = LoadPreAmount(iCommID, lngReceID, LoginSQLConnStr);
+            string strChargeMode = LoadChargeMode(lngReceID, LoginSQLConnStr);
+            if (strChargeMode == "")
+            {
+                strChargeMode = dr["ChargeMode"].ToString();
+            }
+            int iPrintTimes = AppGlobal.StrToInt(dr["PrintTimes"].ToString());
+            string strPrintHis = iPrintTimes > 1 ? GetPrintHis(lngReceID, iCommID, dr["BillsSign"].ToString(), iPrintTimes, 1, LoginSQLConnStr) : "";
+            decimal dcPaidAmount = dcChargeAmount + dcLateAmount + dcPerSurplus;
+
+            StringBuilder sDigits = new StringBuilder("");
+            string strDigits = dcPaidAmount.ToString().Replace(".", "");
+            for (int k = 0; DigitCells != null && k < strDigits.Length; k++)
+            {
+                sDigits.Append("<" + DigitCells[k] + ">" + strDigits[strDigits.Length - 1 - k] + "</" + DigitCells[k] + ">");
+            }
+            StringBuilder sCommand = new StringBuilder("");
+            for (int k = 0; k < NotPrintCells.GetLength(0); k++)
+            {
+                sCommand.Append("<COMMAND>AddNotPrintCell ( " + NotPrintCells[k, 0] + "+(" + iCellStep + "* $RowNum$))," + NotPrintCells[k, 1] + "</COMMAND>");
+            }
+            string strCommName = AppGlobal.GetCommName(iCommID, LoginSQLConnStr);
+            string[] ColNames = { "fy", "zy", "je" };
+            string[] ColVals = { "CostName", "Summary", "TotalAmount" };
+            // Ceiling division: 9 rows at 4 a page give 3 pages; no rows store nothing.
+            int iPages = (dtRows.Rows.Count + iLimitRows - 1) / iLimitRows;
+            for (int i = 0; i < iPages; i++)
+            {
+                StringBuilder sRow = new StringBuilder("");
+                StringBuilder sPageCommand = new StringBuilder(sCommand.ToString());
+                GetPageRow(dtRows, iPages, i, iLimitRows, ref sRow, ref sPageCommand, "", strCommName, dr["CustName"].ToString(), dr["RoomSign"].ToString(), dr["BillsDate"].ToString(), dr["BillsSign"].ToString(),
+                    dcSumAmount + dcLateAmount, dcPaidAmount, dcWaivAmount, dcPrecAmount, dcOffsetPrecAmount, dcPrecAmount - dcOffsetPrecAmount, dcSurplusAmount - dcPerSurplus, dcPerSurplus, dcSurplusAmount,
+                    strChargeMode, dr["BillBankName"].ToString(), dr["BankAccount"].ToString(), dr["ReceMemo"].ToString(), dr["UserName"].ToString(), strRenderCustName, dr["ReferReason"].ToString(), dr["AuditUserName"].ToString(),
+                    strPrintHis, iPrintTimes, AppGlobal.StrToInt(dr["IsDelete"].ToString()), iCommID, strHead, i + 1 == iPages ? strFoot + sDigits : strFoot, strBottom, ColNames, ColVals, true);
+                InsertReportReceipt(iCommID, dr["BillsDate"].ToString(), dr["CustID"].ToString(), dr["RoomID"].ToString(), LoginUserCode, dr["BillsSign"].ToString(), sRow.ToString(), sPageCommand.ToString(), LoginSQLConnStr);
+            }
+        }
+
+        /// <summary>
+        /// 读取收据主表：3 垫付收据，4 托收确认单，其余为收费收据
+        /// </summary>
+        private DataTable LoadReceiptsBase(long ReceID, int iReceiptType, string LoginSQLConnStr)
+        {
+            if (iReceiptType == 3)
+            {
+                TbHSPRAdvanceFeesReceipts tbAdvanceReceipts = new TbHSPRAdvanceFeesReceipts();
+                tbAdvanceReceipts.ReceID = ReceID;
+                return new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref tbAdvanceReceipts);
+            }
+            if (iReceiptType == 4)
+            {
+                TbHSPRFeesConSign tbConSign = new TbHSPRFeesConSign();
+                tbConSign.ReceID = ReceID;
+                return new TWBusinRule(LoginSQLConnStr).HSPR_FeesConSign_Base_Filter(ref tbConSign);
+            }
+            TbHSPRFeesReceipts tbReceipts = new TbHSPRFeesReceipts();
+            tbReceipts.ReceID = ReceID;
+            return new TWBusinRule(LoginSQLConnStr).HSPR_FeesReceipts_Base_Filter(ref tbReceipts);
+        }
+        #endregion
     }
 }

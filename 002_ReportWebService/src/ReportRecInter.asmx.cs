@@ -591,7 +591,7 @@ namespace ReportWebService
         /// This builds and saves the template whose amounts are printed one digit per cell, with up
         /// to five lines and a logo image.
         /// </summary>
-        public void CreReceiptRefundPrePrint_SYREVEL(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserName, string LoginUserCode, string strReceID)
+        public void CreReceiptRefundPrePrint_LSWY(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserName, string LoginUserCode, string strReceID)
         {
 
             if (strReceID == "" || strReceID == "0")
