@@ -18,7 +18,7 @@ namespace ReportWebService
         /// <summary>
         /// 打印物管费类接口
         /// </summary>
-        public void CreReceiptPrintRENVINIA(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode,
+        public void CreReceiptPrintJWL(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode,
             string strReceID, string strRepType, string strIsComb, string strReceiptType)
         {
             // An empty or zero receipt id means there is nothing to print.
@@ -346,12 +346,12 @@ namespace ReportWebService
 
 
         /// <summary>
-        /// Same flow as CreReceiptPrintRENVINIA, but for a different layout. The date goes in a
+        /// Same flow as CreReceiptPrintJWL, but for a different layout. The date goes in a
         /// single nyr tag, there is no bill-number tag and no dxss tag, the line template leaves
         /// out the fee period, the memo is not added to the remark, and each page adds not-print
         /// cell commands.
         /// </summary>
-        public void CreReceiptPrintRENVINIA2(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode,
+        public void CreReceiptPrintJWL2(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode,
             string strReceID, string strRepType, string strIsComb, string strReceiptType)
         {
             // An empty or zero receipt id means there is nothing to print.

@@ -22,7 +22,7 @@ namespace ReportWebService
         /// <param name="strRepType"></param>
         /// <param name="strIsComb">是否合并</param>
         /// <param name="strReceiptType">单据类型</param>
-        public void CreReceiptPrintA3_torvibex(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode,
+        public void CreReceiptPrintA3_yjsc(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode,
                                 string strReceID, string strRepType, string strIsComb, string strReceiptType)
         {
             if (strReceID == "" || strReceID == "0")

@@ -556,7 +556,7 @@ namespace ReportWebService {
         /// Builds the receipt pages for this client's layout: 4 rows per page, three columns,
         /// detail text templates for combined rows, and a fixed set of cell commands on every page.
         /// </summary>
-        public void CreReceiptPrint_DALROTRO(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
+        public void CreReceiptPrint_CDHJ(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
         {
             if ((!((strReceID == "") || (strReceID == "0")))) {
                 string strReceMemo;

@@ -18,7 +18,7 @@ namespace ReportWebService
         /// <param name="strRepType">类型</param>
         /// <param name="strIsComb">是否合并相同费项</param>
         /// <param name="strReceiptType">收据类型:1：收费；3：垫付收款</param>
-        public void CreReceiptPrint_LANREVAN(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
+        public void CreReceiptPrint_CDTH(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
         {
             if (strReceID == "" || strReceID == "0")
             {

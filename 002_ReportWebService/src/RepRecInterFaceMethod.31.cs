@@ -22,7 +22,7 @@ namespace ReportWebService
         /// <param name="strRepType">收据类型</param>
         /// <param name="strIsComb">近似费用是否合并</param>
         /// <param name="strReceiptType">收据类型</param>
-        public void CreReceiptPrint_MELVOTO(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
+        public void CreReceiptPrint_LBYX(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
         {
             // An empty or "0" receipt ID returns before any database work, so no report rows are
             // deleted or written.

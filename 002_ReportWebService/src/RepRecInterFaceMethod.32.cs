@@ -10,7 +10,7 @@ namespace ReportWebService
 {
     public partial class RepRecInterFaceMethod : RepRecInterFace
     {
-        public void CreReceiptPrint_ELRERA10h(string LoginSQLConnStr
+        public void CreReceiptPrint_CDWX10h(string LoginSQLConnStr
             , string LoginCorpRegionCode
             , string LoginCommID
             , string LoginUserCode
@@ -257,7 +257,7 @@ namespace ReportWebService
         /// This layout works like the ten-row version but has six rows per page, shorter meter
         /// labels and no late-fee field in either summary template.
         /// </summary>
-        public void CreReceiptPrint_ELRERA6h(string LoginSQLConnStr
+        public void CreReceiptPrint_CDWX6h(string LoginSQLConnStr
             , string LoginCorpRegionCode
             , string LoginCommID
             , string LoginUserCode
@@ -474,7 +474,7 @@ namespace ReportWebService
         /// the charge mode, memo, user and bill date in their own tags instead of inside one memo
         /// text.
         /// </summary>
-        public void CreReceiptPrint_GALLETOR(string LoginSQLConnStr
+        public void CreReceiptPrint_SHJY(string LoginSQLConnStr
             , string LoginCorpRegionCode
             , string LoginCommID
             , string LoginUserCode

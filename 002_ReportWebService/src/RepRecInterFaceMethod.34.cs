@@ -273,7 +273,7 @@ namespace ReportWebService
 			}
 		}
 
-		public void CreReceiptPrint_VALNETIA(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
+		public void CreReceiptPrint_CDDSWY(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
 		{
 			if (strReceID == "" || strReceID == "0")
 			{
@@ -444,7 +444,7 @@ namespace ReportWebService
 			}
 		}
 
-		public void CreReceiptPrint_BRANOVIA(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
+		public void CreReceiptPrint_CDSSJX(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, string strRepType, string strIsComb, string strReceiptType)
 		{
 			if (strReceID == "" || strReceID == "0")
 			{
