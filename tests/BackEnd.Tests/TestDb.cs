@@ -4,12 +4,12 @@ using Npgsql;
 namespace BackEnd.Tests
 {
     /// <summary>
-    /// The stand-in database the tests seed and read: BACKEND_CONN, or the one the start script creates.
+    /// The stand-in database the tests seed and read: the one the start script creates (BACKEND_DB, or backend).
     /// </summary>
     public static class TestDb
     {
-        public static readonly string ConnStr = Environment.GetEnvironmentVariable("BACKEND_CONN")
-            ?? "Server=127.0.0.1;Port=5432;Database=backend;User Id=backend;Password=backend";
+        public static readonly string ConnStr = "Server=127.0.0.1;Port=5432;Database="
+            + (Environment.GetEnvironmentVariable("BACKEND_DB") ?? "backend") + ";User Id=backend;Password=backend";
 
         public static void Exec(string sql, params object[] args)
         {
