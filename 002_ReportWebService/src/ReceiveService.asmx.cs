@@ -872,8 +872,8 @@ namespace ReportWebService
                                         FeesStateDate, FeesEndDate, PrintContent, IsProperty, strCostIDs, CorpName, CommName, UserCode, strInscribeName, iFeesDueDateType, iStartNum, UseRepID, strIsComb, strCompSymbol, deAmount, RoomState);
                                         break;
                                     case 2: //按客户
-                                        RepImpl.CrePaymentRepName_RoomYH(LoginSQLConnStr, strCustID, strCommID, strCorpID,
-                                        FeesStateDate, FeesEndDate, PrintContent, IsProperty, strCostIDs, CorpName, CommName, UserCode, strImage, strInscribeName, iFeesDueDateType, iStartNum, UseRepID, strIsComb, strCompSymbol, deAmount, RoomState);
+                                        RepImpl.CrePaymentRepName_RoomYH(LoginSQLConnStr, strCustID, strRoomID, strCommID, strCorpID,
+                                        FeesStateDate, FeesEndDate, PrintContent, IsProperty, strCostIDs, CorpName, CommName, UserCode, strInscribeName, iFeesDueDateType, iStartNum, UseRepID, strIsComb, strCompSymbol, deAmount, RoomState);
                                         break;
                                 }
                                 break;
@@ -1483,8 +1483,8 @@ namespace ReportWebService
                                         FeesStateDate, FeesEndDate, PrintContent, IsProperty, strCostIDs, CorpName, CommName, UserCode, strInscribeName, iFeesDueDateType, iStartNum, UseRepID, strIsComb, strCompSymbol, deAmount);
                                         break;
                                     case 2:
-                                        RepImpl.CrePaymentRepName_Room1415(LoginSQLConnStr, strCustID, strCommID, strCorpID,
-                                        FeesStateDate, FeesEndDate, PrintContent, IsProperty, strCostIDs, CorpName, CommName, UserCode, strImage, strInscribeName, iFeesDueDateType, iStartNum, UseRepID, strIsComb, strCompSymbol, deAmount);
+                                        RepImpl.CrePaymentRepName_Room1415(LoginSQLConnStr, strCustID, strRoomID, strCommID, strCorpID,
+                                        FeesStateDate, FeesEndDate, PrintContent, IsProperty, strCostIDs, CorpName, CommName, UserCode, strInscribeName, iFeesDueDateType, iStartNum, UseRepID, strIsComb, strCompSymbol, deAmount);
                                         break;
                                 }
                                 break;
