@@ -92,14 +92,22 @@ begin
         || ' order by custid, roomid, costid, feesstatedate, id';
 end $$;
 
--- ReceiptType says which header (1 fee, 3 advance, 4 either) the ReceID belongs to; the lines are
--- found by ReceID alone.
+-- ReceiptType says which header (1 fee, 3 advance, 4 consignment) the ReceID belongs to; fee and
+-- advance lines are found here by ReceID alone, a consignment receipt's lines in tbhsprfeesconsigndetail
+-- (30_fees.sql; only the consignment layouts pass 4), returned by column name in this table's shape.
 create or replace function proc_hspr_new_feesreceipts_detailfilter("CommID" integer, "ReceID" bigint, "ReceiptType" integer)
-returns setof tbhsprfeesreceiptsdetail language sql as $$
-    select * from tbhsprfeesreceiptsdetail
+returns setof tbhsprfeesreceiptsdetail language plpgsql as $$
+begin
+    if "ReceiptType" = 4 then
+        return query select d.* from tbhsprfeesconsigndetail c, jsonb_populate_record(null::tbhsprfeesreceiptsdetail, to_jsonb(c)) d
+        where ("CommID" = 0 or c.commid = "CommID") and ("ReceID" = 0 or c.receid = "ReceID")
+        order by c.custid, c.roomid, c.costid, c.feesstatedate, c.id;
+        return;
+    end if;
+    return query select * from tbhsprfeesreceiptsdetail
     where ("CommID" = 0 or commid = "CommID") and ("ReceID" = 0 or receid = "ReceID")
-    order by custid, roomid, costid, feesstatedate, id
-$$;
+    order by custid, roomid, costid, feesstatedate, id;
+end $$;
 
 create or replace function proc_hspr_new_feesreceipts_detail_cddsfilter("CommID" integer, "ReceID" bigint, "ReceiptType" integer)
 returns setof tbhsprfeesreceiptsdetail language sql as $$
