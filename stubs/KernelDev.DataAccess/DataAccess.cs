@@ -80,20 +80,37 @@ namespace KernelDev.DataAccess
 
         public DataTable DataTable(DbParamters parameter)
         {
-            using (NpgsqlCommand cmd = Command(parameter))
-            using (NpgsqlDataAdapter adapter = new NpgsqlDataAdapter(cmd))
+            try
             {
-                DataTable dt = new DataTable();
-                adapter.Fill(dt);
-                return dt;
+                using (NpgsqlCommand cmd = Command(parameter))
+                using (NpgsqlDataAdapter adapter = new NpgsqlDataAdapter(cmd))
+                {
+                    DataTable dt = new DataTable();
+                    adapter.Fill(dt);
+                    return dt;
+                }
+            }
+            catch
+            {
+                // The caller's Dispose only follows a call that succeeds: release the connection here.
+                Dispose();
+                throw;
             }
         }
 
         public void Excute(DbParamters parameter)
         {
-            using (NpgsqlCommand cmd = Command(parameter))
+            try
             {
-                cmd.ExecuteNonQuery();
+                using (NpgsqlCommand cmd = Command(parameter))
+                {
+                    cmd.ExecuteNonQuery();
+                }
+            }
+            catch
+            {
+                Dispose();
+                throw;
             }
         }
 

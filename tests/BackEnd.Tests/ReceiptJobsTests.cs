@@ -1,0 +1,97 @@
+using System;
+using Xunit;
+
+namespace BackEnd.Tests
+{
+    /// <summary>
+    /// Receipt printing as users call it: ReceiveService.SetRepName and ALLSetRepName, and
+    /// RepRecInterFaceMethod.asmx's CreReceiptPrintA, each storing the receipt's pages in tbreportreceipt.
+    /// </summary>
+    public class ReceiptJobsTests
+    {
+        /// <summary>
+        /// A fee (table tbhsprfeesreceipts) or advance (tbhspradvancefeesreceipts) receipt of 张三, room A-101,
+        /// with a property fee and a water fee line; returns its ReceID.
+        /// </summary>
+        private static long SeedReceipt(int commID, string table)
+        {
+            long receID = DateTime.Now.Ticks;
+            TestDb.Exec("insert into " + table + " (receid, commid, custid, roomid, custname, roomsign, billssign, billsdate, chargemode, username, printtimes)"
+                + " values (@p0, @p1, 31, 41, '张三', 'A-101', 'B0001', '2024-03-05 10:00', '现金', '李四', 1)", receID, commID);
+            TestDb.Exec("insert into tbhsprfeesreceiptsdetail (commid, receid, custid, roomid, roomsign, costid, costname, feesstatedate, feesenddate, dueamount, chargeamount)"
+                + " values (@p0, @p1, 31, 41, 'A-101', 1, '物业费', '2024-02-01', '2024-02-29', 200, 200), (@p0, @p1, 31, 41, 'A-101', 2, '水费', '2024-02-01', '2024-02-29', 36, 36)",
+                commID, receID);
+            return receID;
+        }
+
+        private static string Pages(int commID, string user)
+        {
+            return Convert.ToString(TestDb.Scalar("select count(*) || ':' || string_agg(rowdata, '|') from tbreportreceipt where commid = @p0 and usercode = @p1", commID, user));
+        }
+
+        private static void AssertReceiptPage(string pages)
+        {
+            Assert.StartsWith("1:", pages);
+            foreach (string text in new[] { "张三", "A-101", "No.B0001", "物业费", "200.00", "水费", "36.00" })
+            {
+                Assert.Contains(text, pages);
+            }
+        }
+
+        [Fact]
+        public void SetRepName_PrintsAnAdvanceReceipt()
+        {
+            const int CommID = 991101;
+            long receID = SeedReceipt(CommID, "tbhspradvancefeesreceipts");
+
+            Soap.Call("ReceiveService.asmx", "SetRepName", "LoginSQLConnStr", TestDb.ConnStr, "LoginCorpRegionCode", "01", "LoginCommID", CommID,
+                "LoginUserCode", "j1", "strRepName", "收款收据", "strReceID", receID, "strRepType", "1", "strIsComb", "0", "strReceiptType", "3");
+
+            string pages = Pages(CommID, "j1");
+            AssertReceiptPage(pages);
+            Assert.Contains("专用收据(垫付)", pages);
+        }
+
+        [Fact]
+        public void ALLSetRepName_PrintsTheReprintListOfAFeeReceipt()
+        {
+            const int CommID = 991102;
+            long receID = SeedReceipt(CommID, "tbhsprfeesreceipts");
+            // The reprint list adds its pages to the user's earlier ones, so each run prints as a new user.
+            string user = "j1" + receID;
+
+            Soap.Call("ReceiveService.asmx", "ALLSetRepName", "strRepName", "收据补打列表", "ReceID", receID, "LoginSQLConnStr", TestDb.ConnStr,
+                "LoginCommID", CommID, "LoginUserCode", user, "CommName", "绿苑小区", "CorpName", "物业公司", "UserName", "李四");
+
+            AssertReceiptPage(Pages(CommID, user));
+        }
+
+        [Fact]
+        public void CreReceiptPrintA_WebMethodPrintsAFeeReceipt()
+        {
+            const int CommID = 991103;
+            long receID = SeedReceipt(CommID, "tbhsprfeesreceipts");
+
+            Soap.Call("RepRecInterFaceMethod.asmx", "CreReceiptPrintA", "LoginSQLConnStr", TestDb.ConnStr, "LoginCorpRegionCode", "01", "LoginCommID", CommID,
+                "LoginUserCode", "j1", "strReceID", receID, "strRepType", "1", "strIsComb", "0", "strReceiptType", "1");
+
+            AssertReceiptPage(Pages(CommID, "j1"));
+        }
+
+        [Fact]
+        public void SetRepName_WithoutAReceiptStoresNothingAndKeepsEarlierPages()
+        {
+            const int CommID = 991104;
+            TestDb.Exec("delete from tbreportreceipt where commid = @p0", CommID);
+            TestDb.Exec("insert into tbreportreceipt (commid, usercode, rowdata) values (@p0, 'j1', '<ROW>earlier</ROW>')", CommID);
+
+            foreach (string receID in new[] { "", "0" })
+            {
+                Soap.Call("ReceiveService.asmx", "SetRepName", "LoginSQLConnStr", TestDb.ConnStr, "LoginCorpRegionCode", "01", "LoginCommID", CommID,
+                    "LoginUserCode", "j1", "strRepName", "收款收据", "strReceID", receID, "strRepType", "1", "strIsComb", "0", "strReceiptType", "1");
+            }
+
+            Assert.Equal("1:<ROW>earlier</ROW>", Pages(CommID, "j1"));
+        }
+    }
+}
