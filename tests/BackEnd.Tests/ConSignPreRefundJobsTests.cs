@@ -62,6 +62,28 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void FiveRowConsignmentReceiptHasFiveLinesAPage()
+        {
+            long receID = NewID();
+            SeedNames(9326);
+            TestDb.Exec("insert into tbhsprfeesconsign (receid, commid, custid, roomid, custname, roomsign, billssign, billsdate, username, printtimes)"
+                + " values (@p0, 9326, 71, 81, '李四', 'C-201', 'T0002', '2024-03-05', '王五', 1)", receID);
+            TestDb.Exec("insert into tbhsprfeesconsigndetail (commid, receid, custid, roomid, costid, costname, roomsign, feesstatedate, feesenddate, dueamount, chargeamount) values"
+                + " (9326, @p0, 71, 81, 1, '物业费', 'C-201', '2024-01-01', '2024-01-31', 123.45, 123.45)", receID);
+            TestDb.Exec("delete from tbreportreceipt where commid = 9326 and usercode = @p0", UserCode);
+
+            Soap.Call("ReceiveService.asmx", "ALLSetFeesConSignRepName", "strRepName", "成都居安乐收款收据5行", "ReceID", receID, "LoginSQLConnStr", TestDb.ConnStr,
+                "LoginCommID", "9326", "LoginUserCode", UserCode, "CommName", "测试小区", "CorpName", "测试公司", "UserName", "王五");
+
+            string row = (string)TestDb.Scalar("select string_agg(rowdata, '|') from tbreportreceipt where commid = 9326 and usercode = @p0", UserCode);
+            Assert.Contains("<yqr>客户名称:C-201(李四)</yqr>", row);
+            Assert.Contains("<fymc1>物业费</fymc1>", row);
+            Assert.Contains("<je1>123.45</je1>", row);
+            Assert.Contains("<dybh5></dybh5>", row);
+            Assert.DoesNotContain("<dybh6>", row);
+        }
+
+        [Fact]
         public void PrepaidReceiptStoresOnePageWithEachPrepaidLine()
         {
             long receID = NewID();

@@ -53,6 +53,23 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void SetRepName_PrintsTheLSWYReceiptWithAmountsByDigit()
+        {
+            const int CommID = 991105;
+            long receID = SeedReceipt(CommID, "tbhsprfeesreceipts");
+
+            Soap.Call("ReceiveService.asmx", "SetRepName", "LoginSQLConnStr", TestDb.ConnStr, "LoginCorpRegionCode", "01", "LoginCommID", CommID,
+                "LoginUserCode", "j1", "strRepName", "丽盛物业票据", "strReceID", receID, "strRepType", "1", "strIsComb", "0", "strReceiptType", "1");
+
+            string pages = Pages(CommID, "j1");
+            Assert.StartsWith("1:", pages);
+            Assert.Contains("<yqr>张三(A-101)</yqr><pjh>B0001</pjh>", pages);
+            Assert.Contains("<zy2>水费时间:", pages);
+            Assert.Contains("<y2>6</y2><s2>3</s2>", pages);
+            Assert.Contains("<dxss>236.00</dxss>", pages);
+        }
+
+        [Fact]
         public void ALLSetRepName_PrintsTheReprintListOfAFeeReceipt()
         {
             const int CommID = 991102;
