@@ -6,5 +6,4 @@ for p in fastcgi paycode; do
   [ -f run/$p.pid ] && kill "$(cat run/$p.pid)" 2>/dev/null
   rm -f run/$p.pid
 done
-pkill -f "fastcgi-mono-server4.exe /applications=/:$(pwd)/" 2>/dev/null
 exit 0

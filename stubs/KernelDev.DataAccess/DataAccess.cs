@@ -40,13 +40,8 @@ namespace KernelDev.DataAccess
             {
                 case SqlDbType.BigInt: return NpgsqlDbType.Bigint;
                 case SqlDbType.Int: return NpgsqlDbType.Integer;
-                case SqlDbType.SmallInt: case SqlDbType.TinyInt: return NpgsqlDbType.Smallint;
-                case SqlDbType.Bit: return NpgsqlDbType.Boolean;
-                case SqlDbType.Decimal: case SqlDbType.Money: case SqlDbType.SmallMoney: return NpgsqlDbType.Numeric;
-                case SqlDbType.Float: return NpgsqlDbType.Double;
-                case SqlDbType.Real: return NpgsqlDbType.Real;
-                case SqlDbType.DateTime: case SqlDbType.SmallDateTime: case SqlDbType.DateTime2: case SqlDbType.Date:
-                    return NpgsqlDbType.Timestamp;
+                case SqlDbType.SmallInt: return NpgsqlDbType.Smallint;
+                case SqlDbType.Decimal: return NpgsqlDbType.Numeric;
                 default: return NpgsqlDbType.Text;
             }
         }

@@ -37,17 +37,24 @@ namespace BackEnd.Tests
             return receID;
         }
 
+        /// <summary>A consignment receipt of 李四, room C-201, with a property fee and a water fee line.</summary>
+        private static long SeedConsignment(int commID, string billsSign)
+        {
+            long receID = NewID();
+            SeedNames(commID);
+            TestDb.Exec("insert into tbhsprfeesconsign (receid, commid, custid, roomid, custname, roomsign, billssign, billsdate, username, printtimes)"
+                + " values (@p0, @p1, 71, 81, '李四', 'C-201', @p2, '2024-03-05', '王五', 1)", receID, commID, billsSign);
+            TestDb.Exec("insert into tbhsprfeesconsigndetail (commid, receid, custid, roomid, costid, costname, roomsign, feesstatedate, feesenddate, dueamount, chargeamount) values"
+                + " (@p0, @p1, 71, 81, 1, '物业费', 'C-201', '2024-01-01', '2024-01-31', 123.45, 123.45),"
+                + " (@p0, @p1, 71, 81, 2, '水费', 'C-201', '2024-02-01', '2024-02-28', 20, 20)", commID, receID);
+            TestDb.Exec("delete from tbreportreceipt where commid = @p0 and usercode = @p1", commID, UserCode);
+            return receID;
+        }
+
         [Fact]
         public void ConsignmentReceiptPrintsTheConsignmentLines()
         {
-            long receID = NewID();
-            SeedNames(9321);
-            TestDb.Exec("insert into tbhsprfeesconsign (receid, commid, custid, roomid, custname, roomsign, billssign, billsdate, username, printtimes)"
-                + " values (@p0, 9321, 71, 81, '李四', 'C-201', 'T0001', '2024-03-05', '王五', 1)", receID);
-            TestDb.Exec("insert into tbhsprfeesconsigndetail (commid, receid, custid, roomid, costid, costname, roomsign, feesstatedate, feesenddate, dueamount, chargeamount) values"
-                + " (9321, @p0, 71, 81, 1, '物业费', 'C-201', '2024-01-01', '2024-01-31', 123.45, 123.45),"
-                + " (9321, @p0, 71, 81, 2, '水费', 'C-201', '2024-02-01', '2024-02-28', 20, 20)", receID);
-            TestDb.Exec("delete from tbreportreceipt where commid = 9321 and usercode = @p0", UserCode);
+            long receID = SeedConsignment(9321, "T0001");
 
             Soap.Call("ReceiveService.asmx", "ALLSetFeesConSignRepName", "strRepName", "通用收据", "ReceID", receID, "LoginSQLConnStr", TestDb.ConnStr,
                 "LoginCommID", "9321", "LoginUserCode", UserCode, "CommName", "测试小区", "CorpName", "测试公司", "UserName", "王五");
@@ -64,13 +71,7 @@ namespace BackEnd.Tests
         [Fact]
         public void FiveRowConsignmentReceiptHasFiveLinesAPage()
         {
-            long receID = NewID();
-            SeedNames(9326);
-            TestDb.Exec("insert into tbhsprfeesconsign (receid, commid, custid, roomid, custname, roomsign, billssign, billsdate, username, printtimes)"
-                + " values (@p0, 9326, 71, 81, '李四', 'C-201', 'T0002', '2024-03-05', '王五', 1)", receID);
-            TestDb.Exec("insert into tbhsprfeesconsigndetail (commid, receid, custid, roomid, costid, costname, roomsign, feesstatedate, feesenddate, dueamount, chargeamount) values"
-                + " (9326, @p0, 71, 81, 1, '物业费', 'C-201', '2024-01-01', '2024-01-31', 123.45, 123.45)", receID);
-            TestDb.Exec("delete from tbreportreceipt where commid = 9326 and usercode = @p0", UserCode);
+            long receID = SeedConsignment(9326, "T0002");
 
             Soap.Call("ReceiveService.asmx", "ALLSetFeesConSignRepName", "strRepName", "成都居安乐收款收据5行", "ReceID", receID, "LoginSQLConnStr", TestDb.ConnStr,
                 "LoginCommID", "9326", "LoginUserCode", UserCode, "CommName", "测试小区", "CorpName", "测试公司", "UserName", "王五");

@@ -13,18 +13,7 @@ namespace BackEnd.Tests
 
         public static void Exec(string sql, params object[] args)
         {
-            using (NpgsqlConnection conn = new NpgsqlConnection(ConnStr))
-            {
-                conn.Open();
-                using (NpgsqlCommand cmd = new NpgsqlCommand(sql, conn))
-                {
-                    for (int i = 0; i < args.Length; i++)
-                    {
-                        cmd.Parameters.AddWithValue("p" + i, args[i] ?? DBNull.Value);
-                    }
-                    cmd.ExecuteNonQuery();
-                }
-            }
+            Scalar(sql, args);
         }
 
         public static object Scalar(string sql, params object[] args)
