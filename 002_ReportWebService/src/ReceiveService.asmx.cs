@@ -267,7 +267,7 @@ namespace ReportWebService
                     break;
                 case "诚信垫付收款收据":
                     //垫付
-                    RepImpl.CreReceiptPrint_XC(LoginSQLConnStr, LoginCorpRegionCode, LoginCommID, LoginUserCode, strReceID, strRepType, strIsComb, strReceiptType);
+                    RepImpl.CreReceiptPrint_CXSJ(LoginSQLConnStr, LoginCorpRegionCode, LoginCommID, LoginUserCode, strReceID, strRepType, strIsComb, strReceiptType);
                     break;
                 case "瑞信物业收据":
                     //垫付
