@@ -101,6 +101,7 @@ namespace ReportWebService
 
             // The parentheses keep the date OR from widening the customer, IsCharge and debt
             // conditions.
+            string SQLExListed = SQLEx;
             SQLEx = SQLEx + " and (" + strWhereDate + ")";
 
             FeesBR = new TWBusinRule(LoginSQLConnStr);
@@ -238,9 +239,8 @@ namespace ReportWebService
                     if (strIsComb == "1")  //是否合并打印
                     {
                         int nextIndex = j + 1;                       
-                        // The last row wraps around to row 0 as its "next" row. If row 0 has the
-                        // same keys and its start follows this row's end, the last row is only
-                        // added to the running totals and no line is written for it.
+                        // The last row reads row 0 as its "next" row, but it is always treated as
+                        // different from it, so the last row's line is always written.
                         if (nextIndex >= intFeesRowsCount) nextIndex = 0;
                         DataRow row = sFeesTable.Rows[nextIndex];
 
@@ -259,7 +259,7 @@ namespace ReportWebService
                         endDatePre = AppGlobal.StrDateToDate(row["FeesEndDate"].ToString());
 
                         //与下一条数据进行比较
-                        if (intCostIDPre == intCostID && intCustIDPre == intfeesCustID && intRoomIDPre == intRoomID
+                        if (j + 1 < intFeesRowsCount && intCostIDPre == intCostID && intCustIDPre == intfeesCustID && intRoomIDPre == intRoomID
                             && intHandIDPre == intHandID && strMeterSignPre == strMeterSign && intIncidentID == intIncidentIDPre
                             && intLeaseContID == intLeaseContIDPre && intContID == intContIDPre && PerAmount == PerAmountPre)
                         {
@@ -643,9 +643,13 @@ namespace ReportWebService
             // filters by customer only.
             SQLEx2 = SQLEx2 + " and CustID = " + AppGlobal.StrToLong(strCustID).ToString() + " and RoomID= " + AppGlobal.StrToLong(strRoomID).ToString() + " ";
             SQLEx2 += " and DebtsAmount > 0 ";
-            // Arrears are charges due strictly before the notice's start date, so they cannot
-            // overlap with the lines listed above.
+            // Arrears are charges due strictly before the notice's start date. With type 2,
+            // the charges listed above for their new due date in the range are left out here.
             SQLEx2 = SQLEx2 + " and AccountsDueDate < '" + Cust6008EscapeSql(FeesStateDate) + "' ";
+            if (iFeesDueDateType == 2)
+            {
+                SQLEx2 = SQLEx2 + " and (NewAccountsDuedate is null or not (NewAccountsDuedate between '" + Cust6008EscapeSql(FeesStateDate) + "' and '" + Cust6008EscapeSql(FeesEndDate) + "' " + SQLExListed + ")) ";
+            }
             SQLEx2 += "  and isnull(IsPrec,0) = 0  ";
 
             TbHSPRFees sFees2 = new TbHSPRFees();
@@ -656,9 +660,9 @@ namespace ReportWebService
 
                 for (int ic = 0; ic < sFeesTable2.Rows.Count; ic++)
                 {
-                    // The arrears total is the sum of DueAmount over all matching earlier rows.
+                    // The arrears total is the sum of DebtsAmount over all matching earlier rows.
                     // With no rows it stays 0.
-                    strAllAmount = strAllAmount + AppGlobal.StrToDec(sFeesTable2.Rows[ic]["DueAmount"].ToString());
+                    strAllAmount = strAllAmount + AppGlobal.StrToDec(sFeesTable2.Rows[ic]["DebtsAmount"].ToString());
 
                 }
             }
@@ -689,7 +693,12 @@ namespace ReportWebService
 
                 // sumAmount is declared outside the page loop, so it keeps growing across pages.
                 // The last page prints the total of all lines, and each page's amount check uses
-                // the total up to and including that page.
+                // the total of the whole notice.
+                decimal totalAmount = 0;
+                foreach (DataRow tr in sTable.Rows)
+                {
+                    totalAmount = totalAmount + AppGlobal.StrToDec(tr["je"].ToString());
+                }
                 decimal sumAmount = 0;
                 for (int i = 0; i < nPageCount; i++)
                 {
@@ -714,7 +723,7 @@ namespace ReportWebService
                     sPara.Append("<ROW>");
                     // The customer name comes from the first fetched fee row. sTable can only have
                     // rows when sFeesTable had rows, so row 0 exists here.
-                    sPara.Append("<yqr>" + "致：" + CommName + "  " + sFeesTable.Rows[0]["CustName"].ToString() + "</yqr>");
+                    sPara.Append("<yqr>" + "致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(sFeesTable.Rows[0]["CustName"].ToString()) + "</yqr>");
                     sPara.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
 
                     // Lines are numbered 1 to 8 within each page, so the slot tags (dybh1, fymc1,
@@ -723,10 +732,10 @@ namespace ReportWebService
                     {
                         NotEmptyCol++;
                         strReplaceSign = "dybh" + NotEmptyCol.ToString();
-                        sPara.Append("<" + strReplaceSign + ">" + sTable.Rows[j]["dybh"].ToString() + "</" + strReplaceSign + ">");
+                        sPara.Append("<" + strReplaceSign + ">" + System.Security.SecurityElement.Escape(sTable.Rows[j]["dybh"].ToString()) + "</" + strReplaceSign + ">");
 
                         strReplaceSign = "fymc" + NotEmptyCol.ToString();
-                        sPara.Append("<" + strReplaceSign + ">" + sTable.Rows[j]["fymc"].ToString() + "</" + strReplaceSign + ">");//费用名称
+                        sPara.Append("<" + strReplaceSign + ">" + System.Security.SecurityElement.Escape(sTable.Rows[j]["fymc"].ToString()) + "</" + strReplaceSign + ">");//费用名称
 
                         strReplaceSign = "qj" + NotEmptyCol.ToString();
                         sPara.Append("<" + strReplaceSign + ">" + sTable.Rows[j]["qj"].ToString() + "</" + strReplaceSign + ">");//期间
@@ -799,7 +808,7 @@ namespace ReportWebService
                         sPara.Append("<qqqf>" + strAllAmount + "</qqqf>");
                         sPara.Append("<ljyj>" + dpAmount.ToString() + "</ljyj>");
                         sPara.Append("<yjye>" + PrepareAmount + "</yjye>");
-                        sPara.Append("<wznr>" + PrintContent + "</wznr>");
+                        sPara.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         sPara.Append("<xqmc>" + CorpName + " " + strinscribename + "</xqmc>");
                         sPara.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         sPara.Append("<zbrq>" + OrderDate + "</zbrq>");
@@ -818,7 +827,7 @@ namespace ReportWebService
                             sPara.Append("<qqqf>" + strAllAmount + "</qqqf>");
                             sPara.Append("<ljyj>" + dpAmount.ToString() + "</ljyj>");
                             sPara.Append("<yjye>" + PrepareAmount + "</yjye>");
-                            sPara.Append("<wznr>" + PrintContent + "</wznr>");
+                            sPara.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             sPara.Append("<xqmc>" + CorpName + " " + strinscribename + "</xqmc>");
                             sPara.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                             sPara.Append("<zbrq>" + OrderDate + "</zbrq>");
@@ -835,7 +844,7 @@ namespace ReportWebService
                             sPara.Append("<qqqf>" + "" + "</qqqf>");
                             sPara.Append("<ljyj>" + "" + "</ljyj>");
                             sPara.Append("<yjye>" + "" + "</yjye>");
-                            sPara.Append("<wznr>" + PrintContent + "</wznr>");
+                            sPara.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             sPara.Append("<xqmc>" + strinscribename + "</xqmc>");
                             sPara.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                             sPara.Append("<zbrq>" + OrderDate + "</zbrq>");
@@ -866,27 +875,27 @@ namespace ReportWebService
                         switch (strCompSymbol)
                         {
                             case "<>":
-                                // Each page is saved separately, but only when the running total
-                                // up to that page meets the chosen comparison against deAmount.
-                                if (sumAmount != deAmount)
+                                // Each page is saved separately, but only when the notice's total
+                                // meets the chosen comparison against deAmount.
+                                if (totalAmount != deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sPara.ToString(), sName.ToString(), intFeesRows, 1,  UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
-                                if (sumAmount >= deAmount)
+                                if (totalAmount >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sPara.ToString(), sName.ToString(), intFeesRows, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
-                                if (sumAmount > deAmount)
+                                if (totalAmount > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sPara.ToString(), sName.ToString(), intFeesRows, 1,  UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
-                                if (sumAmount == deAmount)
+                                if (totalAmount == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sPara.ToString(), sName.ToString(), intFeesRows, 1,  UseRepID, LoginSQLConnStr);
                                 }
