@@ -170,8 +170,8 @@ namespace ReportWebService
                     totalAmount += myDueAmount;
                     decBzAmount = myDueAmount;
                     // This looks ahead to the row after the current one. On the last row the index
-                    // wraps to 0, so that row is compared with the first row. With a single row it
-                    // is compared with itself.
+                    // wraps to 0, so that row is compared with the first row (with a single row,
+                    // with itself), but the last row never merges and is always written.
                     int indexi = noup+1;
                     if (indexi >= max)
                     {
@@ -193,7 +193,7 @@ namespace ReportWebService
                     // unit, meter reading, meter sign, incident, both contract ids and the
                     // per-standard amount. If any one differs, the current row closes its group
                     // and is written on its own.
-                    if (nextCostID == myCostID && nextCustID == myCustID && nextRoomID == myRoomID && nextHandID == myHandID && nextMeterSign == myMeterSign&&myIncidentID==nextIncidentID&&myLeaseContID==nextLeaseContID&&myContID==nextContID&&myPerStanAmount==nextPerStanAmount)
+                    if (noup + 1 < max && nextCostID == myCostID && nextCustID == myCustID && nextRoomID == myRoomID && nextHandID == myHandID && nextMeterSign == myMeterSign&&myIncidentID==nextIncidentID&&myLeaseContID==nextLeaseContID&&myContID==nextContID&&myPerStanAmount==nextPerStanAmount)
                     {
 
                         if (myMeterSign == "")
@@ -542,14 +542,14 @@ namespace ReportWebService
                     {
                         // The addressee comes from the first fetched row. Every row shares the
                         // same customer and unit because of the filter.
-                        dstr.Append("<dybh>尊敬的" + dataTable.Rows[0]["RoomSign"].ToString() + "业主/住户：" + dataTable.Rows[0]["CustName"].ToString() + "</dybh>");
+                        dstr.Append("<dybh>尊敬的" + System.Security.SecurityElement.Escape(dataTable.Rows[0]["RoomSign"].ToString()) + "业主/住户：" + System.Security.SecurityElement.Escape(dataTable.Rows[0]["CustName"].ToString()) + "</dybh>");
                         // The slot tags are numbered from 1 on each page (fymc1, qj1 and so on).
                         // rcnt restarts per page.
                         for (int j = i * qrows; j < minint; j++)
                         {
                             rcnt++;
                             strFieldName = "fymc" + rcnt.ToString();
-                            dstr.Append("<" + strFieldName + ">" + dt.Rows[j]["fymc"].ToString() + "</" + strFieldName + ">");
+                            dstr.Append("<" + strFieldName + ">" + System.Security.SecurityElement.Escape(dt.Rows[j]["fymc"].ToString()) + "</" + strFieldName + ">");
                             strFieldName = "qj" + rcnt.ToString();
                             dstr.Append("<" + strFieldName + ">" + dt.Rows[j]["qj"].ToString() + "</" + strFieldName + ">");
                             strFieldName = "qd" + rcnt.ToString();
@@ -565,7 +565,7 @@ namespace ReportWebService
                             strFieldName = "je" + rcnt.ToString();
                             dstr.Append("<" + strFieldName + ">" + dt.Rows[j]["je"].ToString() + "</" + strFieldName + ">");
                             strFieldName = "bz" + rcnt.ToString();
-                            dstr.Append("<" + strFieldName + ">" + dt.Rows[j]["bz"].ToString() + "</" + strFieldName + ">");
+                            dstr.Append("<" + strFieldName + ">" + System.Security.SecurityElement.Escape(dt.Rows[j]["bz"].ToString()) + "</" + strFieldName + ">");
                             // allAmount is not reset between pages, so it carries a running total.
                             // The last page therefore shows the total for all lines, not only its
                             // own.
@@ -682,7 +682,7 @@ namespace ReportWebService
             if (dt.Rows.Count > 0)
             {
 
-                          dstr.Append("<yqr>" + dt.Rows[0]["CustName"].ToString() + "(" + dt.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                          dstr.Append("<yqr>" + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                           dstr.Append("<jzsj1>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "</jzsj1>");
                           // The fee period runs from the first row's due date to the last row's.
                           // This relies on the order in which the procedure returns the rows.
@@ -757,8 +757,8 @@ namespace ReportWebService
             dstr.Append("<ROW>");
             // PrintContent is printed as the contact phone line, and the title joins the company
             // and community names.
-            dstr.Append("<lxdh>" + PrintContent + "</lxdh>");
-            dstr.Append("<bt>" + CorpName + CommName + "催缴通知单</bt>");
+            dstr.Append("<lxdh>" + System.Security.SecurityElement.Escape(PrintContent) + "</lxdh>");
+            dstr.Append("<bt>" + CorpName + System.Security.SecurityElement.Escape(CommName) + "催缴通知单</bt>");
             decOverAmount = 0;
             decBzAmount7 = 0;
          
@@ -782,7 +782,7 @@ namespace ReportWebService
 
             if (dt.Rows.Count>0)
             {
-                       dstr.Append("<yqr>尊敬的: " + dt.Rows[0]["CustName"].ToString() + "(" + dt.Rows[0]["RoomSign"].ToString() + ")  商户</yqr>");
+                       dstr.Append("<yqr>尊敬的: " + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + ")  商户</yqr>");
                 
 
                 foreach (DataRow dr in dt.Rows)
@@ -830,7 +830,7 @@ namespace ReportWebService
                 // by a cent.
                 dstr.Append("<tzd>    感谢您对我们工作给予的支持和配合，现致函提示您，物业服务费及相关费用缴费期限已过，请您接此欠费催缴通知后，请在锦程商场5楼收银台结清逾期物业服务费及相关费用。物管费 "+ decimal.Round(decBzAmount2,2).ToString()  +" 元，电费 "+ decimal.Round(decBzAmount1,2).ToString()  +" 元，公摊费 "+ decimal.Round(decBzAmount3,2).ToString()  +" 元，其它费 "+ decimal.Round(decBzAmount5,2).ToString()  +" 元，滞纳金 "+ decimal.Round(decBzAmount7,2).ToString()  +" 元（滞纳金按租凭合同的3‰收取），总合计："+ decimal.Round(decOverAmount,2).ToString() + "元 。（截至预交金额：" + decimal.Round(decBzAmount,2).ToString() + " 元）。</tzd>");
                 
-                dstr.Append("<xqmc>" + CommName + "</xqmc>");
+                dstr.Append("<xqmc>" + System.Security.SecurityElement.Escape(CommName) + "</xqmc>");
                 dstr.Append("<dwmc>" + CorpName + "</dwmc>");
                 dstr.Append("<date1>" + DateTime.Now.ToString("yyyy年MM月dd日") + "</date1>");
               dstr.Append("</ROW>");
