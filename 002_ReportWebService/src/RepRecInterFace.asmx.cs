@@ -227,7 +227,8 @@ namespace ReportWebService
                         //检索是否是下一条可以合并的记录
                         iIndex = iIndex + 1;
                         // iIndex moves in step with the loop, so row i is compared with row i+1.
-                        // After the last row it wraps to row 0.
+                        // After the last row it wraps to row 0, but the last row never merges
+                        // with it, so its line is always written.
                         if (iIndex >= iRowCount)
                         {
                             iIndex = 0;
@@ -249,7 +250,7 @@ namespace ReportWebService
                         // Rows can only merge when fee, customer, room, hand, incident, lease
                         // contract, contract, meter sign and per-standard amount all match. Any
                         // difference ends the current group.
-                        if (ilbCostID == ilCostID && ilbCustID == ilCustID && ilbRoomID == ilRoomID && ilbHandID == ilHandID && strbMeterSign == StrMeterSign
+                        if (iIndex != 0 && ilbCostID == ilCostID && ilbCustID == ilCustID && ilbRoomID == ilRoomID && ilbHandID == ilHandID && strbMeterSign == StrMeterSign
                                 && ilIncidentID == ilbIncidentID && ilLeaseContID == ilbLeaseContID && ilContID == ilbContID
                                 && decPerStanAmount == decdbPerStanAmount)
                         {
@@ -743,9 +744,9 @@ namespace ReportWebService
             {
                 for (int i = 0; i < dtyufei1.Rows.Count; i++)
                 {
-                    // ScaCost is the total DueAmount of those earlier rows. It is printed as qqqf
+                    // ScaCost is the total DebtsAmount of those earlier rows. It is printed as qqqf
                     // and added to the notice total on the last page.
-                    ScaCost = ScaCost + AppGlobal.StrToDec(dtyufei1.Rows[i]["DueAmount"].ToString());
+                    ScaCost = ScaCost + AppGlobal.StrToDec(dtyufei1.Rows[i]["DebtsAmount"].ToString());
                 }
             }
 
@@ -776,8 +777,14 @@ namespace ReportWebService
 
                 // decAll is declared outside the page loop, so it is a running total. On page j it
                 // covers all lines up to the end of that page. The last page therefore shows the
-                // total of every line, and each page's insert check compares that running figure.
+                // total of every line. Each page's insert check compares decFeesAll, the total of
+                // every line on the notice.
                 decimal decAll = 0;
+                decimal decFeesAll = 0;
+                foreach (DataRow drAll in dtFees.Rows)
+                {
+                    decFeesAll += AppGlobal.StrToDec(drAll["je"].ToString());
+                }
                 for (int j = 0; j < iprinTable; j++)
                 {
 
@@ -793,40 +800,40 @@ namespace ReportWebService
                         index = dtFees.Rows.Count;
                     }
                     StrXmlData.Append("<ROW>");
-                    StrXmlData.Append("<dz>" + Address + "</dz>");
+                    StrXmlData.Append("<dz>" + System.Security.SecurityElement.Escape(Address) + "</dz>");
 
                     // Addressee format depends on the community. This first test reads the first
                     // four characters of strCommID, so a shorter ID throws here. The customer and
                     // room text is always taken from the first fee row.
                     if (strCommID.ToString().Substring(0, 4) == "1295")
                     {
-                        StrXmlData.Append("<yqr>致：" + CommName + "  (" + dtyufei.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        StrXmlData.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dtyufei.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
 
                     }
                     else if (strCommID == "128001" || strCommID == "119601")
                     {
-                        StrXmlData.Append("<yqr>致：" + CommName + "  (" + dtyufei.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        StrXmlData.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dtyufei.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     }
                     else if (strCommID == "126201")
                     {
-                        StrXmlData.Append("<yqr>致：" + CommName + "  (" + dtyufei.Rows[0]["RoomSign"].ToString() + ")" + dtyufei.Rows[0]["RoomSign"].ToString().Substring(0, 1) + "</yqr>");
+                        StrXmlData.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dtyufei.Rows[0]["RoomSign"].ToString()) + ")" + System.Security.SecurityElement.Escape(dtyufei.Rows[0]["RoomSign"].ToString().Substring(0, 1)) + "</yqr>");
                     }
                     else if (strCommID == "147304")
                     {
-                        StrXmlData.Append("<yqr>致：" + CommName + "  " + dtyufei.Rows[0]["RoomSign"].ToString() + "</yqr>");
+                        StrXmlData.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dtyufei.Rows[0]["RoomSign"].ToString()) + "</yqr>");
                     }
                     else if (strCommID == "127501")
                     {
-                        StrXmlData.Append("<yqr>致：" + CommName + "  " + dtyufei.Rows[0]["CustName"].ToString() + " 女士/先生 钧鉴 (" + dtyufei.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        StrXmlData.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dtyufei.Rows[0]["CustName"].ToString()) + " 女士/先生 钧鉴 (" + System.Security.SecurityElement.Escape(dtyufei.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     }
                     else if (strCommID == "100001" || strCommID == "100002" || strCommID == "100003" || strCommID == "100004")
                     {
-                        StrXmlData.Append("<yqr>" + dtyufei.Rows[0]["CustName"].ToString() + "</yqr>");
-                        StrXmlData.Append("<RoomSign>" + dtyufei.Rows[0]["RoomSign"].ToString() + "</RoomSign>");
+                        StrXmlData.Append("<yqr>" + System.Security.SecurityElement.Escape(dtyufei.Rows[0]["CustName"].ToString()) + "</yqr>");
+                        StrXmlData.Append("<RoomSign>" + System.Security.SecurityElement.Escape(dtyufei.Rows[0]["RoomSign"].ToString()) + "</RoomSign>");
                     }
                     else
                     {
-                        StrXmlData.Append("<yqr>致：" + CommName + "  " + dtyufei.Rows[0]["CustName"].ToString() + "(" + dtyufei.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        StrXmlData.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dtyufei.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dtyufei.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     }
 
                     // Community 120502 prints an empty charging period. Everyone else prints the
@@ -841,13 +848,13 @@ namespace ReportWebService
                     }
 
                     // Slot tags are numbered from 1 within the page, for example fymc1..fymc10.
-                    // The XML key is "dj" while the table column is "ddj". Values are appended
-                    // without XML escaping.
+                    // The XML key is "dj" while the table column is "ddj". The fee name is
+                    // escaped; the other values are dates and numbers.
                     for (int k = j * iRowRecord; k < index; k++)
                     {
                         jj++;
                         strindex = "fymc" + jj.ToString();
-                        StrXmlData.Append("<" + strindex + ">" + dtFees.Rows[k]["fymc"].ToString() + "</" + strindex + ">");
+                        StrXmlData.Append("<" + strindex + ">" + System.Security.SecurityElement.Escape(dtFees.Rows[k]["fymc"].ToString()) + "</" + strindex + ">");
                         strindex = "qj" + jj.ToString();
                         StrXmlData.Append("<" + strindex + ">" + dtFees.Rows[k]["qj"].ToString() + "</" + strindex + ">");
 
@@ -933,7 +940,7 @@ namespace ReportWebService
                         StrXmlData.Append("<qqqf>" + ScaCost + "</qqqf>");
                         StrXmlData.Append("<ljyj>" + decsumall.ToString() + "</ljyj>");
                         StrXmlData.Append("<yjye>" + decPrec + "</yjye>");
-                        StrXmlData.Append("<wznr>" + PrintContent + "</wznr>");
+                        StrXmlData.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         StrXmlData.Append("<xqmc>" + CorpName + " " + tiaowen + "</xqmc>");
                         StrXmlData.Append("<nyr>" + System.DateTime.Now.ToString("yyyy年MM月dd日") + "</nyr>");
                     }
@@ -953,7 +960,7 @@ namespace ReportWebService
                             StrXmlData.Append("<qqqf>" + ScaCost + "</qqqf>");
                             StrXmlData.Append("<ljyj>" + decsumall.ToString() + "</ljyj>");
                             StrXmlData.Append("<yjye>" + decPrec + "</yjye>");
-                            StrXmlData.Append("<wznr>" + PrintContent + "</wznr>");
+                            StrXmlData.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             StrXmlData.Append("<xqmc>" + CorpName + " " + tiaowen + "</xqmc>");
                             StrXmlData.Append("<nyr>" + System.DateTime.Now.ToString("yyyy年MM月dd日") + "</nyr>");
                         }
@@ -967,7 +974,7 @@ namespace ReportWebService
                             StrXmlData.Append("<qqqf></qqqf>");
                             StrXmlData.Append("<ljyj></ljyj>");
                             StrXmlData.Append("<yjye></yjye>");
-                            StrXmlData.Append("<wznr>" + PrintContent + "</wznr>");
+                            StrXmlData.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             StrXmlData.Append("<xqmc>" + tiaowen + "</xqmc>");
                             StrXmlData.Append("<nyr>" + System.DateTime.Now.ToString("yyyy年MM月dd日") + "</nyr>");
                         }
@@ -976,7 +983,7 @@ namespace ReportWebService
                     // The fee table is disposed on each page, while later pages still read their
                     // header values from dtyufei.Rows[0].
                     dtyufei.Dispose();
-                    // The page is stored only when a comparison symbol is supplied and the running
+                    // The page is stored only when a comparison symbol is supplied and the full
                     // total satisfies it against deAmount. Any symbol other than the four listed
                     // stores nothing.
                     if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
@@ -984,18 +991,18 @@ namespace ReportWebService
                         switch (strCompSymbol)
                         {
                             case "<>":
-                                // Uses the running total up to this page, so on a multi-page
-                                // notice, earlier pages are checked against a partial sum.
-                                if (decAll != deAmount)
+                                // Uses the full notice total, so every page of a multi-page
+                                // notice is checked against the same sum.
+                                if (decFeesAll != deAmount)
                                 {
                                     //执行插入
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, StrXmlData.ToString(),
                                                         strPicData.ToString(), ibRecordCount, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
-                            // Stores the page when the running total is at least deAmount.
+                            // Stores the page when the full total is at least deAmount.
                             case ">=":
-                                if (decAll >= deAmount)
+                                if (decFeesAll >= deAmount)
                                 {
                                     //执行插入
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, StrXmlData.ToString(),
@@ -1004,7 +1011,7 @@ namespace ReportWebService
                                 break;
                             // Strictly greater. A total equal to deAmount is not stored.
                             case ">":
-                                if (decAll > deAmount)
+                                if (decFeesAll > deAmount)
                                 {
                                     //执行插入
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, StrXmlData.ToString(),
@@ -1014,7 +1021,7 @@ namespace ReportWebService
                             // Exact decimal equality, so the scale does not matter. For example,
                             // 100.00 equals 100.
                             case "=":
-                                if (decAll == deAmount)
+                                if (decFeesAll == deAmount)
                                 {
                                     //执行插入
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, StrXmlData.ToString(),
