@@ -593,7 +593,7 @@ namespace ReportWebService
 
                 // These are the footer tags for single digits of the paid amount, ordered from the
                 // rightmost digit leftward. ConName[0] receives the last digit.
-                string[] ConName = new string[7] { "xxf", "xxj", "xxy", "xxs", "xxb", "xxq", "xxw" };
+                string[] ConName = new string[9] { "xxf", "xxj", "xxy", "xxs", "xxb", "xxq", "xxw", "xxsw", "xxbw" };
 
                 string CommName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
                 string CorpRegionCode = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);
@@ -725,9 +725,9 @@ namespace ReportWebService
 
                 // The C5 header is filled with names and room directly, while the date parts stay
                 // placeholders.
-                StrTabHead.Append("<xmmc>"+AppGlobal.GetCommName(intCommID)+"</xmmc>");
-                StrTabHead.Append("<yqr>"+strCustName.ToString()+"</yqr>");
-                StrTabHead.Append("<dybh>" + RoomSign.ToString() + "</dybh>");
+                StrTabHead.Append("<xmmc>"+System.Security.SecurityElement.Escape(AppGlobal.GetCommName(intCommID))+"</xmmc>");
+                StrTabHead.Append("<yqr>"+System.Security.SecurityElement.Escape(strCustName.ToString())+"</yqr>");
+                StrTabHead.Append("<dybh>" + System.Security.SecurityElement.Escape(RoomSign.ToString()) + "</dybh>");
                 StrTabHead.Append("<nd>$Year$</nd>");
                 StrTabHead.Append("<yf>$Month$</yf>");
                 StrTabHead.Append("<ts>$Day$</ts>");
@@ -781,7 +781,8 @@ namespace ReportWebService
                     h4 = PerSurplus;
 
                     //大小写
-                    for (int x1 = 0; x1 < arListcount; x1++)
+                    StrTabFoot.Length = strDXSS.Length + strXXSS.Length;
+                    for (int x1 = y; x1 <= y; x1++)
                     {
                         // pStr1 is the end line index for page x1, capped at the row count. For
                         // example, 9 lines give 4, 8 and 9.
@@ -789,7 +790,7 @@ namespace ReportWebService
                         if (pStr1 > dtb.Rows.Count) { pStr1 = dtb.Rows.Count; }
 
                         //如果末行  非末行时字段内容赋空
-                        string VarChar1 = PaidAmount.ToString().Replace(".", "").ToString();
+                        string VarChar1 = PaidAmount.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture).Replace(".", "").ToString();
 
                         char[] sss = VarChar1.ToCharArray();
 
@@ -797,7 +798,7 @@ namespace ReportWebService
                         {
                             // Digits are written from the rightmost one. For "12345", xxf gets 5,
                             // xxj 4, xxy 3, xxs 2 and xxb 1.
-                            for (int i = sss.Length - 1; i >= 0; i--)
+                            for (int i = sss.Length - 1; i >= 0 && sss.Length - 1 - i < ConName.Length; i--)
                             {
                                 StrTabFoot.Append("<" + ConName[sss.Length - 1 - i].ToString() + ">" + sss[i].ToString() + "</" + ConName[sss.Length - 1 - i].ToString() + ">");
                             }
@@ -809,7 +810,7 @@ namespace ReportWebService
                             // page.
                             if ((x1 + 1) == arListcount)
                             {
-                                for (int i = sss.Length - 1; i >= 0; i--)
+                                for (int i = sss.Length - 1; i >= 0 && sss.Length - 1 - i < ConName.Length; i--)
                                 {
                                     StrTabFoot.Append("<" + ConName[sss.Length - 1 - i].ToString() + ">" + sss[i].ToString() + "</" + ConName[sss.Length - 1 - i].ToString() + ">");
                                 }
