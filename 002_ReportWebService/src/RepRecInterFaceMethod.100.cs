@@ -215,7 +215,7 @@ namespace ReportWebService
 
                         #region 合并区间
                         // This is the index of the following row. For the last row it wraps to the
-                        // first row, so the last row is compared with the first.
+                        // first row, but the last row never merges with it and is always written.
                         int i3 = i2 + 1;
                         if (i3 >= n2)
                         {
@@ -239,7 +239,7 @@ namespace ReportWebService
 
                         // Rows can join one line only if cost, customer, room, meter hand-over,
                         // incident, contracts, meter sign and unit price all match.
-                        if (CostID2 == CostID && CustID2 == CustID && RoomID2 == RoomID && HandID2 == HandID
+                        if (i2 + 1 < n2 && CostID2 == CostID && CustID2 == CustID && RoomID2 == RoomID && HandID2 == HandID
                             && MeterSign2 == MeterSign
                             && IncidentID == IncidentID2 && LeaseContID == LeaseContID2 && ContID == ContID2
                             && tdPerStanAmount == tdPerStanAmount2
@@ -376,6 +376,9 @@ namespace ReportWebService
                                     StartDegreeValue2 = "";
                                     EndDegreeValue2 = "";
                                     tdDebtAmount2 = 0;
+                                    tdDueAmount2 = 0;
+                                    tdWaivAmount2 = 0;
+                                    tdPrecAmount2 = 0;
                                 }
                             }
                             else
@@ -681,13 +684,12 @@ namespace ReportWebService
             DBComTables.Charges.TbHSPRFees hsprfees = new DBComTables.Charges.TbHSPRFees();
             hsprfees.SQLEx = strFilter;
             DataTable dt2 = new TWBusinRule(LoginSQLConnStr).HSPR_Fees_Base_Filter(ref hsprfees);
-            // Arrears are the sum of DueAmount, not DebtsAmount, over unpaid rows due before the
-            // range start.
+            // Arrears are the sum of DebtsAmount over unpaid rows due before the range start.
             if (dt2.Rows.Count > 0)
             {
                 for (int i = 0; i < dt2.Rows.Count; i++)
                 {
-                    heDebtAmount += AppGlobal.StrToDec(dt2.Rows[i]["DueAmount"].ToString());
+                    heDebtAmount += AppGlobal.StrToDec(dt2.Rows[i]["DebtsAmount"].ToString());
                 }
             }
             #endregion
@@ -708,6 +710,12 @@ namespace ReportWebService
                 // By the last page it holds the total of every line. For 15 lines it covers all
                 // 15.
                 decimal tdPrecAmount = 0;
+                // The total of every line of the notice, which each page's filter compares.
+                decimal tdNoticeAmount = 0;
+                for (int k = 0; k < dt.Rows.Count; k++)
+                {
+                    tdNoticeAmount += AppGlobal.StrToDec(dt.Rows[k]["ljje"].ToString());
+                }
 
                 for (int j = 0; j < z; j++)
                 {
@@ -732,23 +740,23 @@ namespace ReportWebService
                     // must exist. Both hold only because the lines came from that table.
                     if (strCommID.ToString().Substring(0, 4) == "1295")
                     {
-                        strXML.Append("<yqr>致：" + CommName + "  (" + dtHSPR_ContributionsFees.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        strXML.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dtHSPR_ContributionsFees.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     }
                     else
                     {
                         if (strCommID == "128001" || strCommID == "119601")
                         {
-                            strXML.Append("<yqr>致：" + CommName + "  (" + dtHSPR_ContributionsFees.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                            strXML.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dtHSPR_ContributionsFees.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                         }
                         else if (strCommID == "126201")
                         {
                             // Community 126201 also appends the first character of the room sign,
                             // so the room sign must not be empty.
-                            strXML.Append("<yqr>致：" + CommName + "  (" + dtHSPR_ContributionsFees.Rows[0]["RoomSign"].ToString() + ")" + dtHSPR_ContributionsFees.Rows[0]["RoomSign"].ToString().Substring(0, 1) + "</yqr>");
+                            strXML.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dtHSPR_ContributionsFees.Rows[0]["RoomSign"].ToString()) + ")" + System.Security.SecurityElement.Escape(dtHSPR_ContributionsFees.Rows[0]["RoomSign"].ToString().Substring(0, 1)) + "</yqr>");
                         }
                         else
                         {
-                            strXML.Append("<yqr>致：" + CommName + "  " + dtHSPR_ContributionsFees.Rows[0]["CustName"].ToString() + "(" + dtHSPR_ContributionsFees.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                            strXML.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dtHSPR_ContributionsFees.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dtHSPR_ContributionsFees.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                         }
                     }
                     if (strCommID == "120502")
@@ -766,7 +774,7 @@ namespace ReportWebService
                         iII++;
                         //费用描述
                         itemsName = "fymc" + iII.ToString();
-                        strXML.Append("<" + itemsName + ">" + dt.Rows[i]["fymc"].ToString() + "</" + itemsName + ">");
+                        strXML.Append("<" + itemsName + ">" + System.Security.SecurityElement.Escape(dt.Rows[i]["fymc"].ToString()) + "</" + itemsName + ">");
                         //帐期
                         itemsName = "qj" + iII.ToString();
                         strXML.Append("<" + itemsName + ">" + dt.Rows[i]["qj"].ToString() + "</" + itemsName + ">");
@@ -884,7 +892,7 @@ namespace ReportWebService
 
                         strXML.Append("<ljyj>" + DebtAmountTotal.ToString() + "</ljyj>");
                         strXML.Append("<yjye>" + tdAmountDX + "</yjye>");
-                        strXML.Append("<wznr>" + PrintContent + "</wznr>");
+                        strXML.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
 
                         strXML.Append("<xqmc>" + CorpName + " " + strInscribeName2 + "</xqmc>");
                         strXML.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
@@ -904,7 +912,7 @@ namespace ReportWebService
 
                             strXML.Append("<ljyj>" + DebtAmountTotal.ToString() + "</ljyj>");
                             strXML.Append("<yjye>" + tdAmountDX + "</yjye>");
-                            strXML.Append("<wznr>" + PrintContent + "</wznr>");
+                            strXML.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
 
                             strXML.Append("<xqmc>" + CorpName + " " + strInscribeName2 + "</xqmc>");
                             strXML.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
@@ -918,7 +926,7 @@ namespace ReportWebService
 
                             strXML.Append("<ljyj></ljyj>");
                             strXML.Append("<yjye></yjye>");
-                            strXML.Append("<wznr>" + PrintContent + "</wznr>");
+                            strXML.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
 
                             // Pages other than the last show only the inscription, without the
                             // corp name.
@@ -930,27 +938,27 @@ namespace ReportWebService
 
                     strXML.Append("</ROW>");
                     dtHSPR_ContributionsFees.Dispose();
-                    // The filter compares the running total, not the total for this page. So a
-                    // page may be saved or skipped depending on the pages before it.
+                    // The filter compares the total of the whole notice, so all its pages are
+                    // saved or skipped together.
                     if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                     {
                         // Any symbol other than these four saves nothing.
                         switch (strCompSymbol)
                         {
                             case "<>":
-                                if (tdPrecAmount != deAmount)
+                                if (tdNoticeAmount != deAmount)
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXML.ToString(), strXML2.ToString(), resultCount, 1, UseRepID, LoginSQLConnStr);
                                 break;
                             case ">=":
-                                if (tdPrecAmount >= deAmount)
+                                if (tdNoticeAmount >= deAmount)
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXML.ToString(), strXML2.ToString(), resultCount, 1, UseRepID, LoginSQLConnStr);
                                 break;
                             case ">":
-                                if (tdPrecAmount > deAmount)
+                                if (tdNoticeAmount > deAmount)
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXML.ToString(), strXML2.ToString(), resultCount, 1, UseRepID, LoginSQLConnStr);
                                 break;
                             case "=":
-                                if (tdPrecAmount == deAmount)
+                                if (tdNoticeAmount == deAmount)
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXML.ToString(), strXML2.ToString(), resultCount, 1, UseRepID, LoginSQLConnStr);
                                 break;
                         }
