@@ -135,9 +135,8 @@ namespace ReportWebService
                     {
                         int j;
                         j = i + 1;
-                        // The last row wraps around to row 0 as its "next" row. The last charge is
-                        // compared with the first, and when they differ, the run collected so far
-                        // is emitted.
+                        // The last row wraps around to row 0 as its "next" row, but it never
+                        // merges with it, so the run collected so far is always emitted.
                         j = j < iCount ? j : 0;
                         DataRow dr2;
                         dr2 = dt.Rows[j];
@@ -155,7 +154,7 @@ namespace ReportWebService
                         // Rows merge only when every identifying field matches the next row,
                         // including the per-unit standard amount. Any difference closes the
                         // current run.
-                        if (CostID1 == llID1 && CustID1 == llID2 && RoomID1 == llID3 && HandID1 == llID4 && MeterSign1 == strMeterSign && llID5 == IncidentID1 && llID6 == LeaseContID1 && llID7 == ContID1 && PerStanAmount1 == PerStanAmount2)//同一费用单元数据合并
+                        if (i + 1 < iCount && CostID1 == llID1 && CustID1 == llID2 && RoomID1 == llID3 && HandID1 == llID4 && MeterSign1 == strMeterSign && llID5 == IncidentID1 && llID6 == LeaseContID1 && llID7 == ContID1 && PerStanAmount1 == PerStanAmount2)//同一费用单元数据合并
                         {
                             if (strMeterSign == "")//不是抄表费用
                             {
@@ -264,6 +263,12 @@ namespace ReportWebService
                                     dr1["ljje"] = DebtsAmount3.ToString();
                                     dt1.Rows.Add(dr1);
                                     dt1.AcceptChanges();
+                                    FeesStartDate1 = "";
+                                    FeesEndDate1 = "";
+                                    DebtsAmount3 = 0;
+                                    deDueAmount3 = 0;
+                                    dePrecAmount3 = 0;
+                                    deWaivAmount3 = 0;
                                 }
                             }
                             else
@@ -354,6 +359,12 @@ namespace ReportWebService
                                     dr1["ljje"] = DebtsAmount3.ToString();
                                     dt1.Rows.Add(dr1);
                                     dt1.AcceptChanges();
+                                    FeesStartDate1 = "";
+                                    FeesEndDate1 = "";
+                                    DebtsAmount3 = 0;
+                                    deDueAmount3 = 0;
+                                    dePrecAmount3 = 0;
+                                    deWaivAmount3 = 0;
                                 }
                             }
                         }
@@ -501,7 +512,7 @@ namespace ReportWebService
                 }
             }
             // Prior arrears are the customer's unpaid, non-prepaid fees that were due before the
-            // window start. They are summed by DueAmount into decDegree.
+            // window start. They are summed by DebtsAmount into decDegree.
             strSQL = " and IsCharge = 0 ";
             // The ?? "" has no effect here, because string concatenation never yields null.
             strSQL = strSQL + " and CustID = " + AppGlobal.StrToLong(strCustID.ToString()).ToString() ?? "";
@@ -518,7 +529,7 @@ namespace ReportWebService
             {
                 for (int i = 0; i < dtFees.Rows.Count; i++)
                 {
-                    decDegree += AppGlobal.StrToDec(dtFees.Rows[i]["DueAmount"].ToString());
+                    decDegree += AppGlobal.StrToDec(dtFees.Rows[i]["DebtsAmount"].ToString());
                 }
             }
 
@@ -539,6 +550,11 @@ namespace ReportWebService
                 }
 
                 decimal deSumAmounts = 0;
+                decimal deNoticeAmounts = 0;
+                for (int k = 0; k < dt1.Rows.Count; k++)
+                {
+                    deNoticeAmounts += AppGlobal.StrToDec(dt1.Rows[k]["ljje"].ToString());
+                }
 
                 for (int i1 = 0; i1 < nPageCount1; i1++)
                 {
@@ -556,7 +572,7 @@ namespace ReportWebService
                     sb.Append("<ROW>");
                     // The customer name is taken from the first fetched charge row. dt1 has rows
                     // only when dt had rows, so row 0 exists here.
-                    sb.Append("<yqr>" + "至：" + CommName + "  " + dt.Rows[0]["CustName"].ToString() + "</yqr>");
+                    sb.Append("<yqr>" + "至：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + "</yqr>");
                     sb.Append("<fysj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fysj>");
 
 
@@ -567,10 +583,10 @@ namespace ReportWebService
                         nRowIndex += 1;
 
                         CELLID = "dybh" + nRowIndex.ToString();
-                        sb.Append("<" + CELLID + ">" + dt1.Rows[i]["dybh"].ToString() + "</" + CELLID + ">");
+                        sb.Append("<" + CELLID + ">" + System.Security.SecurityElement.Escape(dt1.Rows[i]["dybh"].ToString()) + "</" + CELLID + ">");
 
                         CELLID = "fymc" + nRowIndex.ToString();
-                        sb.Append("<" + CELLID + ">" + dt1.Rows[i]["fymc"].ToString() + "</" + CELLID + ">");
+                        sb.Append("<" + CELLID + ">" + System.Security.SecurityElement.Escape(dt1.Rows[i]["fymc"].ToString()) + "</" + CELLID + ">");
 
                         CELLID = "qj" + nRowIndex.ToString();
                         sb.Append("<" + CELLID + ">" + dt1.Rows[i]["qj"].ToString() + "</" + CELLID + ">");
@@ -681,7 +697,7 @@ namespace ReportWebService
                         sb.Append("<qqqf>" + decDegree + "</qqqf>");
                         sb.Append("<ljyj>" + DebtsAmounts.ToString() + "</ljyj>");
                         sb.Append("<yjye>" + DebtsAmount + "</yjye>");
-                        sb.Append("<wznr>" + PrintContent + "</wznr>");
+                        sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         sb.Append("<xqmc>" + strInscribeName1 + "</xqmc>");
                         sb.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                     }
@@ -695,7 +711,7 @@ namespace ReportWebService
                             sb.Append("<qqqf>" + decDegree + "</qqqf>");
                             sb.Append("<ljyj>" + DebtsAmounts.ToString() + "</ljyj>");
                             sb.Append("<yjye>" + DebtsAmount + "</yjye>");
-                            sb.Append("<wznr>" + PrintContent + "</wznr>");
+                            sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             sb.Append("<xqmc>" + strInscribeName1 + "</xqmc>");
                             sb.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -705,7 +721,7 @@ namespace ReportWebService
                             sb.Append("<qqqf></qqqf>");
                             sb.Append("<ljyj></ljyj>");
                             sb.Append("<yjye></yjye>");
-                            sb.Append("<wznr>" + PrintContent + "</wznr>");
+                            sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             sb.Append("<xqmc>" + strInscribeName1 + "</xqmc>");
                             sb.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -722,35 +738,34 @@ namespace ReportWebService
                     // strCompSymbol decides whether a comparison happens.
                     if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                     {
-                        // Each page is saved only when the running total so far passes the chosen
+                        // Each page is saved only when the whole notice total passes the chosen
                         // comparison with deAmount. A symbol not listed here, or an empty one,
                         // saves no page.
                         switch (strCompSymbol)
                         {
                             case "<>":
-                                // Because deSumAmounts grows page by page, an early page can fail
-                                // a test that a later page passes. The result is that only some
-                                // pages of one notice get saved.
-                                if (deSumAmounts != deAmount)
+                                // The whole notice total is used, so every page of one notice
+                                // is saved or none is.
+                                if (deNoticeAmounts != deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, MeteID, sb.ToString(), sb1.ToString(), nPageCount, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
 
                             case ">=":
-                                if (deSumAmounts >= deAmount)
+                                if (deNoticeAmounts >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, MeteID, sb.ToString(), sb1.ToString(), nPageCount, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
-                                if (deSumAmounts > deAmount)
+                                if (deNoticeAmounts > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, MeteID, sb.ToString(), sb1.ToString(), nPageCount, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
-                                if (deSumAmounts == deAmount)
+                                if (deNoticeAmounts == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, MeteID, sb.ToString(), sb1.ToString(), nPageCount, 2, UseRepID, LoginSQLConnStr);
                                 }
