@@ -228,8 +228,9 @@ namespace ReportWebService
 
                         // Rows count as the same charge only when the cost, customer, room, hand,
                         // incident, lease, contract, meter sign and unit price all match. Any
-                        // difference writes out the current group as one item.
-                        if (nextCostID == costID && nextCustID == custID && nextRoomID == roomID && nextHandID == handID && nextMeterSign == meterSign && incidentID == nextIncidentID && leaseContID == nextLeaseContID && contID == nextContID && perStanAmount == nextPerStanAmount)
+                        // difference writes out the current group as one item, and so does the
+                        // last row.
+                        if (rowIndex + 1 < feeCount && nextCostID == costID && nextCustID == custID && nextRoomID == roomID && nextHandID == handID && nextMeterSign == meterSign && incidentID == nextIncidentID && leaseContID == nextLeaseContID && contID == nextContID && perStanAmount == nextPerStanAmount)
                         {
                             // The meter and non-meter branches below follow the same steps. In
                             // both, merging depends only on whether the dates join up.
@@ -610,6 +611,11 @@ namespace ReportWebService
                 // therefore sees the running total of all items so far, and the last page shows
                 // the total for every item.
                 decimal totalje = 0m;
+                decimal grandTotal = 0m;
+                foreach (DataRow oTotalRow in oDt.Rows)
+                {
+                    grandTotal = grandTotal + AppGlobal.StrToDec(oTotalRow["je"].ToString());
+                }
 
                 for (int p = 0; p < pagecount; p++)
                 {
@@ -634,14 +640,14 @@ namespace ReportWebService
 
                     // Customer name and room sign come from the first fee row. These rows are
                     // assumed to belong to one customer and room, as the filter requires.
-                    pptjmxstr.Append("<yqr>   尊敬的 " + CommName + " " + oDtFees.Rows[0]["CustName"].ToString() + "(" + oDtFees.Rows[0]["RoomSign"].ToString() + ") 住户，您截止到" + AppGlobal.StrToDate(FeesEndDate).Year.ToString() + "年" + AppGlobal.StrToDate(FeesEndDate).Month.ToString() + "月的费用总数如下，请于25日前到管理处缴费，谢谢！本通知书仅为善意提醒，如收到本通知书时您的费用已缴讫，敬请见谅！如有疑问请致电：12345678，物业公司上班收费时间：8:30-19:00  为了不影响您的正常生活，请按时缴纳费用。</yqr>");
+                    pptjmxstr.Append("<yqr>   尊敬的 " + System.Security.SecurityElement.Escape(CommName) + " " + System.Security.SecurityElement.Escape(oDtFees.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(oDtFees.Rows[0]["RoomSign"].ToString()) + ") 住户，您截止到" + AppGlobal.StrToDate(FeesEndDate).Year.ToString() + "年" + AppGlobal.StrToDate(FeesEndDate).Month.ToString() + "月的费用总数如下，请于25日前到管理处缴费，谢谢！本通知书仅为善意提醒，如收到本通知书时您的费用已缴讫，敬请见谅！如有疑问请致电：12345678，物业公司上班收费时间：8:30-19:00  为了不影响您的正常生活，请按时缴纳费用。</yqr>");
                     pptjmxstr.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
                     //pptjmxstr里存放的就是一段话。这是打印通知书的计费语言。
                     for (int i = p * 5; i < max; i++)
                     {
                         j = j + 1;
                         tntr = "fymc" + j.ToString();    //费用名称
-                        pptjmxstr.Append("<" + tntr + ">" + oDt.Rows[i]["fymc"].ToString() + "</" + tntr + ">");//拼插入数据
+                        pptjmxstr.Append("<" + tntr + ">" + System.Security.SecurityElement.Escape(oDt.Rows[i]["fymc"].ToString()) + "</" + tntr + ">");//拼插入数据
                         tntr = "qj" + j.ToString();    //时间区间
                         pptjmxstr.Append("<" + tntr + ">" + oDt.Rows[i]["qj"].ToString() + "</" + tntr + ">");
                         tntr = "qd" + j.ToString();    //起度 
@@ -718,7 +724,7 @@ namespace ReportWebService
                         pptjmxstr.Append("<ljyj>" + yjje.ToString() + "</ljyj>");//累计应缴
                         pptjmxstr.Append("<ljyjdx>" + yjje.ToString() + "</ljyjdx>");//大写转换
                         pptjmxstr.Append("<yjye>" + oldYJY + "</yjye>");//余额
-                        pptjmxstr.Append("<wznr>"+ PrintContent +"</wznr>");//温馨提示
+                        pptjmxstr.Append("<wznr>"+ System.Security.SecurityElement.Escape(PrintContent) +"</wznr>");//温馨提示
                         // The inscription name only follows the company name on a single-page
                         // notice. Multi-page notices show only the company name.
                         pptjmxstr.Append("<xqmc>" + CorpName + " " + inscribeName + "</xqmc>");//小区名称
@@ -738,7 +744,7 @@ namespace ReportWebService
                             pptjmxstr.Append("<ljyj>" + yjje.ToString() + "</ljyj>");
                             pptjmxstr.Append("<ljyjdx>" + yjje.ToString() + "</ljyjdx>");
                             pptjmxstr.Append("<yjye>" + oldYJY + "</yjye>");
-                            pptjmxstr.Append("<wznr>" + PrintContent + "</wznr>");
+                            pptjmxstr.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             pptjmxstr.Append("<xqmc>" + CorpName + "</xqmc>");
                             pptjmxstr.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -752,7 +758,7 @@ namespace ReportWebService
                             pptjmxstr.Append("<ljyj></ljyj>");//当打印不在最后一面的通知单的时候，这行开始就不需要打印其余费用了，故而以上几行全不用操作
                             pptjmxstr.Append("<ljyjdx></ljyjdx>");
                             pptjmxstr.Append("<yjye></yjye>");
-                            pptjmxstr.Append("<wznr>" + PrintContent + "</wznr>");
+                            pptjmxstr.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             pptjmxstr.Append("<xqmc>" + CorpName + "</xqmc>");
                             pptjmxstr.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -764,34 +770,33 @@ namespace ReportWebService
                     oDtFees.Dispose();
 
                     // Only these four operators store a page. Any other symbol stores nothing. The
-                    // test uses the running total, so an earlier page is judged by its total so
-                    // far, not by the grand total.
+                    // test uses the grand total, so every page is judged alike.
                     if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                     {
 
                         switch (strCompSymbol)
                         {
                             case "=":
-                                if (totalje == deAmount)
+                                if (grandTotal == deAmount)
                                 {
                                     // Each page that passes is stored as its own notice record.
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, pptjmxstr.ToString(), pptjmxtypestr.ToString(), showtyp, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "<>":
-                                if (totalje != deAmount)
+                                if (grandTotal != deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, pptjmxstr.ToString(), pptjmxtypestr.ToString(), showtyp, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
-                                if (totalje > deAmount)
+                                if (grandTotal > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, pptjmxstr.ToString(), pptjmxtypestr.ToString(), showtyp, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
-                                if (totalje >= deAmount)
+                                if (grandTotal >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, pptjmxstr.ToString(), pptjmxtypestr.ToString(), showtyp, 1, UseRepID, LoginSQLConnStr);
                                 }
