@@ -222,9 +222,8 @@ namespace ReportWebService
                         // and the latest end and last closing reading are taken.
                         if (strIsComb == "1")
                         {
-                            // The index wraps to 0 on the last row, so the final row is compared
-                            // with the first row. If the two match and are contiguous, the final
-                            // row's totals are never written out.
+                            // The index wraps to 0 on the last row, but the final row never
+                            // merges with the first row, so its totals are always written out.
                             int jj = intCurFeeType + 1;
                             if (jj >= intCount)
                             {
@@ -250,7 +249,7 @@ namespace ReportWebService
                             // hand-entry, incident, both contract IDs, meter sign and unit
                             // standard amount are all equal. Any difference closes the current
                             // group and prints it.
-                            if (lngHistCostID == lngCostID && lngHistCustID == lngCustID && lngHistRoomID == lngRoomID && lngHistHandID == lngHandID && strHistMeterSign == strMeterSign &&
+                            if (intCurFeeType + 1 < intCount && lngHistCostID == lngCostID && lngHistCustID == lngCustID && lngHistRoomID == lngRoomID && lngHistHandID == lngHandID && strHistMeterSign == strMeterSign &&
                                 lngHistIncidentID == lngIncidentID && lngHistLeaseContID == lngLeaseContID && lngHistContID == lngContID && deStanAmount == deHistStanAmount)
                             {
                                 if (strMeterSign == "")
@@ -689,7 +688,7 @@ namespace ReportWebService
                 {
                     for (int ff = 0; ff < dtFeesForm.Rows.Count; ff++)
                     {
-                        deSubAmount += AppGlobal.StrToDec(dtFeesForm.Rows[ff]["DueAmount"].ToString());
+                        deSubAmount += AppGlobal.StrToDec(dtFeesForm.Rows[ff]["DebtsAmount"].ToString());
                     }
                 }
 
@@ -709,10 +708,17 @@ namespace ReportWebService
                     }
 
                     // curAmount is declared outside the page loop, so it runs as a total across
-                    // pages. Each page's comparison, and the amount printed on the last page,
-                    // therefore covers every line up to and including that page.
+                    // pages. The amount printed on the last page therefore covers every line up
+                    // to and including that page.
                     decimal curAmount;
                     curAmount = 0;
+
+                    // The whole notice's total, used by every page's comparison.
+                    decimal deNoticeAmount = 0;
+                    foreach (DataRow drTotal in tb.Rows)
+                    {
+                        deNoticeAmount += AppGlobal.StrToDec(drTotal["je"].ToString()) + AppGlobal.StrToDec(drTotal["znj"].ToString());
+                    }
 
                     for (int cc = 0; cc < intPage; cc++)
                     {
@@ -743,23 +749,23 @@ namespace ReportWebService
                             // This header relies on dtFees having at least one row. That holds
                             // only if every line in tb came from dtFees, which is true because tb
                             // is filled only from dtFees.
-                            sb.Append("<yqr>致：" + CommName + "  (" + dtFees.Rows[0]["RoomSign"].ToString() + ")" + "</yqr>");
+                            sb.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dtFees.Rows[0]["RoomSign"].ToString()) + ")" + "</yqr>");
                         }
                         else
                         {
                             if (strCommID == "128001" || strCommID == "119601")
                             {
-                                sb.Append("<yqr>致：" + CommName + "  (" + dtFees.Rows[0]["RoomSign"].ToString() + ")" + "</yqr>");
+                                sb.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dtFees.Rows[0]["RoomSign"].ToString()) + ")" + "</yqr>");
                             }
                             else if (strCommID == "126201")
                             {
                                 // This community adds the first character of RoomSign after the
                                 // bracketed room sign, so RoomSign must not be empty.
-                                sb.Append("<yqr>致：" + CommName + "  (" + dtFees.Rows[0]["RoomSign"].ToString() + ")" + dtFees.Rows[0]["RoomSign"].ToString().Substring(0, 1) + "</yqr>");
+                                sb.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dtFees.Rows[0]["RoomSign"].ToString()) + ")" + System.Security.SecurityElement.Escape(dtFees.Rows[0]["RoomSign"].ToString().Substring(0, 1)) + "</yqr>");
                             }
                             else
                             {
-                                sb.Append("<yqr>致：" + CommName + "  " + dtFees.Rows[0]["CustName"].ToString() + "(" + dtFees.Rows[0]["RoomSign"].ToString() + ")" + "</yqr>");
+                                sb.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dtFees.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dtFees.Rows[0]["RoomSign"].ToString()) + ")" + "</yqr>");
                             }
                         }                        
 
@@ -898,7 +904,7 @@ namespace ReportWebService
                             sb.Append("<qqqf>" + deSubAmount + "</qqqf>");
                             sb.Append("<ljyj>" + allAmount.ToString() + "</ljyj>");
                             sb.Append("<yjye>" + deSubPayAmount + "</yjye>");
-                            sb.Append("<wznr>" + PrintContent + "</wznr>");
+                            sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             sb.Append("<xqmc>" + CorpName + " " + strSignUser + "</xqmc>");
                             sb.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -916,7 +922,7 @@ namespace ReportWebService
                                 sb.Append("<qqqf>" + deSubAmount + "</qqqf>");
                                 sb.Append("<ljyj>" + allAmount.ToString() + "</ljyj>");
                                 sb.Append("<yjye>" + deSubPayAmount + "</yjye>");
-                                sb.Append("<wznr>" + PrintContent + "</wznr>");
+                                sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                                 sb.Append("<xqmc>" + CorpName + " " + strSignUser + "</xqmc>");
                                 sb.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                             }
@@ -927,7 +933,7 @@ namespace ReportWebService
                                 sb.Append("<qqqf></qqqf>");
                                 sb.Append("<ljyj></ljyj>");
                                 sb.Append("<yjye></yjye>");
-                                sb.Append("<wznr>" + PrintContent + "</wznr>");
+                                sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                                 sb.Append("<xqmc>" + strSignUser + "</xqmc>");
                                 sb.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                             }
@@ -945,31 +951,30 @@ namespace ReportWebService
                         // listed stores nothing.
                         if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                         {
-                            // Each page is checked against the running total reached so far, so
-                            // with several pages one notice may store some pages and leave out
-                            // others.
+                            // Each page is checked against the total of the whole notice, so
+                            // all pages of one notice are stored or left out together.
                             switch (strCompSymbol)
                             {
                                 case "<>":
-                                    if (curAmount != deAmount)
+                                    if (deNoticeAmount != deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), sb_reverse.ToString(), i, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">=":
-                                    if (curAmount >= deAmount)
+                                    if (deNoticeAmount >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), sb_reverse.ToString(), i, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">":
-                                    if (curAmount > deAmount)
+                                    if (deNoticeAmount > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), sb_reverse.ToString(), i, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case "=":
-                                    if (curAmount == deAmount)
+                                    if (deNoticeAmount == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), sb_reverse.ToString(), i, 1, UseRepID, LoginSQLConnStr);
                                     }
@@ -1017,22 +1022,22 @@ namespace ReportWebService
             sb_reverse = new StringBuilder("");
 
             sb.Append("<ROW>");
-            sb.Append("<xq>" + CommName + "交费通知单</xq>");
+            sb.Append("<xq>" + System.Security.SecurityElement.Escape(CommName) + "交费通知单</xq>");
             // Community 146906 leaves the customer name out of the room heading.
             if (strCommID == "146906")
             {
-                sb.Append("<dybh>房屋编号:" + strRoomSign + "</dybh>");
+                sb.Append("<dybh>房屋编号:" + System.Security.SecurityElement.Escape(strRoomSign) + "</dybh>");
             }
             else
             {
-                sb.Append("<dybh>房屋编号:" + strRoomSign + "(" + strCustName + ")" + "</dybh>");
+                sb.Append("<dybh>房屋编号:" + System.Security.SecurityElement.Escape(strRoomSign) + "(" + System.Security.SecurityElement.Escape(strCustName) + ")" + "</dybh>");
             }
 
-            sb.Append("<xmmc>" + CommName + "管理处</xmmc>");
+            sb.Append("<xmmc>" + System.Security.SecurityElement.Escape(CommName) + "管理处</xmmc>");
 
             sb.Append("<rq>日期:" + System.DateTime.Now.Year.ToString() + "年" + System.DateTime.Now.Month.ToString() + "月" + System.DateTime.Now.Day.ToString() + "日</rq>");
 
-            sb.Append("<wznr>" + PrintContent + "</wznr>");
+            sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
 
             decimal deWuyeAmount = 0;
             decimal deCarAmount = 0;
