@@ -166,7 +166,8 @@ namespace ReportWebService
 
                         int iNext = cost_count + 1;
                         // The row after the last one wraps to row 0, so the final row is compared
-                        // with the first row instead of reading past the end of the table.
+                        // with the first row instead of reading past the end of the table. The
+                        // final row never merges with it, so its line is always written.
                         if (iNext >= costcount)
                         {
                             iNext = 0;
@@ -187,7 +188,7 @@ namespace ReportWebService
                         // A row can merge with the next one only when charge, customer, room,
                         // meter reading, meter sign, incident, lease, contract and unit price all
                         // match. Any difference closes the current run at this row.
-                        if (lCostID_b == lCostID && lCustID_b == lCustID &&
+                        if (iNext != 0 && lCostID_b == lCostID && lCustID_b == lCustID &&
                             lRoomID_b == lRoomID && lHandID_b == lHandID
                             && strMeterSign_b == strMeterSign && lIncidentID_b == lIncidentID && lLeaseContID_b == lLeaseContID
                             && lContID_b == lContID && dePerStanAmount_b == dePerStanAmount)
@@ -565,9 +566,9 @@ namespace ReportWebService
             {
                 for (int i = 0; i < dt3.Rows.Count; i++)
                 {
-                    // The due amounts are summed into the earlier-arrears figure. For example, 120
-                    // and 80 give 200.
-                    dePrecAmount += AppGlobal.StrToDec(dt3.Rows[i]["DueAmount"].ToString());
+                    // The outstanding debts are summed into the earlier-arrears figure. For example,
+                    // 120 and 80 give 200.
+                    dePrecAmount += AppGlobal.StrToDec(dt3.Rows[i]["DebtsAmount"].ToString());
                 }
 
             }
@@ -588,6 +589,12 @@ namespace ReportWebService
                     irow = dt1.Rows.Count / 7 + 1;
                 }
                 decimal Cost_jeall = 0;
+                // The total of every detail line in the notice decides whether its pages are saved.
+                decimal deNoticeTotal = 0;
+                for (int t = 0; t < dt1.Rows.Count; t++)
+                {
+                    deNoticeTotal += AppGlobal.StrToDec(dt1.Rows[t]["je"].ToString());
+                }
                 for (int j = 0; j < irow; j++)
                 {
                     // The end index is capped at the line count. For example, with 15 lines the
@@ -605,7 +612,7 @@ namespace ReportWebService
                     strXML.Append("<ROW>");
                     // Reading row 0 is valid here, because detail lines exist only when the fee
                     // query returned rows.
-                    strXML.Append("<yqr>" + "致：" + CommName + "  " + dt.Rows[0]["CustName"].ToString() + "</yqr>");
+                    strXML.Append("<yqr>" + "致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + "</yqr>");
                     strXML.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日")
                         + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
 
@@ -614,7 +621,7 @@ namespace ReportWebService
                     {
                         j1++;
                         strfymc = "fymc" + j1.ToString();
-                        strXML.Append("<" + strfymc + ">" + dt1.Rows[i]["fymc"].ToString() + "</" + strfymc + ">");
+                        strXML.Append("<" + strfymc + ">" + System.Security.SecurityElement.Escape(dt1.Rows[i]["fymc"].ToString()) + "</" + strfymc + ">");
                         strfyqj = "qj" + j1.ToString();
                         strXML.Append("<" + strfyqj + ">" + dt1.Rows[i]["qj"].ToString() + "</" + strfyqj + ">");
                         strfydj = "qd" + j1.ToString();
@@ -682,7 +689,7 @@ namespace ReportWebService
                         strXML.Append("<qqqf>" + dePrecAmount + "</qqqf>");
                         strXML.Append("<ljyj>" + deall.ToString() + "</ljyj>");
                         strXML.Append("<yjye>" + qqk_je + "</yjye>");
-                        strXML.Append("<wznr>" + PrintContent + "</wznr>");
+                        strXML.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         strXML.Append("<xqmc>" + CorpName + " " + strInscribeNameVaule + "</xqmc>");
                         strXML.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
 
@@ -699,7 +706,7 @@ namespace ReportWebService
                             strXML.Append("<qqqf>" + dePrecAmount + "</qqqf>");
                             strXML.Append("<ljyj>" + deall.ToString() + "</ljyj>");
                             strXML.Append("<yjye>" + qqk_je + "</yjye>");
-                            strXML.Append("<wznr>" + PrintContent + "</wznr>");
+                            strXML.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             strXML.Append("<xqmc>" + CorpName + " " + strInscribeNameVaule + "</xqmc>");
                             strXML.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
 
@@ -714,7 +721,7 @@ namespace ReportWebService
                             strXML.Append("<qqqf>" + "</qqqf>");
                             strXML.Append("<ljyj>" + "</ljyj>");
                             strXML.Append("<yjye>" + "</yjye>");
-                            strXML.Append("<wznr>" + PrintContent + "</wznr>");
+                            strXML.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             strXML.Append("<xqmc>" + strInscribeNameVaule + "</xqmc>");
                             strXML.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -732,15 +739,15 @@ namespace ReportWebService
                         switch (strCompSymbol)
                         {
 
-                            // Each page is tested against the running total up to and including
-                            // that page, so earlier pages can pass or fail on a partial sum.
+                            // Each page is tested against the total of the whole notice, so all
+                            // pages of a notice pass or fail together.
                             case "<>":
                                 {
-                                    if (Cost_jeall != deAmount)
+                                    if (deNoticeTotal != deAmount)
                                     {
-                                        // A page is saved only when its running total meets the
-                                        // chosen comparison. Pages that fail are dropped, while
-                                        // the pages around them are still saved.
+                                        // A page is saved only when the notice total meets the
+                                        // chosen comparison, so a notice is saved whole or not
+                                        // at all.
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate,
                                            UserCode, strCustID, strRoomID, strXML.ToString(),
                                            strGLInfo.ToString(), strFlag, 1, UseRepID, LoginSQLConnStr);
@@ -751,7 +758,7 @@ namespace ReportWebService
                             case ">=":
                                 {
                                     //比如假设大于本期应收：
-                                    if (Cost_jeall >= deAmount)
+                                    if (deNoticeTotal >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate,
                                            UserCode, strCustID, strRoomID, strXML.ToString(),
@@ -762,7 +769,7 @@ namespace ReportWebService
                                 }
                             case ">":
                                 {
-                                    if (Cost_jeall > deAmount)
+                                    if (deNoticeTotal > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate,
                                            UserCode, strCustID, strRoomID, strXML.ToString(),
@@ -774,7 +781,7 @@ namespace ReportWebService
                             case "=":
                                 {
                                     //比如假设等于于本期应收：
-                                    if (Cost_jeall == deAmount)
+                                    if (deNoticeTotal == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate,
                                            UserCode, strCustID, strRoomID, strXML.ToString(),
