@@ -185,9 +185,8 @@ namespace ReportWebService
                 // returned by the filter.
                 if (strIsComb == "1")
                 {
-                    // For the last row the index wraps back to row 0, so the last row is compared
-                    // with the first. When the two do not chain, the pending merged line is
-                    // written out at that point.
+                    // For the last row the index wraps back to row 0, but the last row never
+                    // chains with it, so the pending merged line is written out at that point.
                     int i = j + 1;
                     if (i >= counts)
                     {
@@ -210,7 +209,7 @@ namespace ReportWebService
                     fStateDate_Sym_Pub = AppGlobal.StrDateToDate(dr2["FeesStateDate"].ToString());
                     fEndDate_Sym_Pub = AppGlobal.StrDateToDate(dr2["FeesEndDate"].ToString());
 
-                    if ((costid1 == costid) && (custid1 == custid) && (roomid1 == roomid) && (handid1 == handid) && (meterSign_Sym == meterSign) && (incidentid1 == incidentid) && (leasecontid1 == leasecontid) && (contid1 == contid) && (PerStanAmount == PerStanAmount1))
+                    if ((i != 0) && (costid1 == costid) && (custid1 == custid) && (roomid1 == roomid) && (handid1 == handid) && (meterSign_Sym == meterSign) && (incidentid1 == incidentid) && (leasecontid1 == leasecontid) && (contid1 == contid) && (PerStanAmount == PerStanAmount1))
                     {
                         if (meterSign == "")
                         {
@@ -567,7 +566,8 @@ namespace ReportWebService
             }
 
             // Earlier arrears are unpaid fees for this customer and room that fell due before the
-            // start of the range. Their due amounts are summed and shown on the last page as qqqf.
+            // start of the range. Their outstanding debts are summed and shown on the last page
+            // as qqqf.
             strExpress = " and IsCharge = 0 ";
             strExpress = strExpress + " and CustID = " + AppGlobal.StrToLong(strCustID.ToString()).ToString() + " and RoomID= " + AppGlobal.StrToLong(strRoomID.ToString()).ToString() + " ";
             strExpress += " and DebtsAmount > 0 ";
@@ -582,7 +582,7 @@ namespace ReportWebService
             {
                 for (int i = 0; i < dtFees.Rows.Count; i++)
                 {
-                    dueAmount_sum = dueAmount_sum + AppGlobal.StrToDec(dtFees.Rows[i]["DueAmount"].ToString());
+                    dueAmount_sum = dueAmount_sum + AppGlobal.StrToDec(dtFees.Rows[i]["DebtsAmount"].ToString());
                 }
             } 
 
@@ -610,9 +610,14 @@ namespace ReportWebService
                 }
                 // jeamount is declared outside the page loop and is never reset. On page N it
                 // therefore holds the sum of every line on pages 1 through N. The totals on the
-                // last page and the threshold check on each page both use this running figure, not
-                // the amount on that page alone.
+                // last page use this running figure, not the amount on that page alone. The
+                // threshold check on each page uses the total of all lines of the notice.
                 decimal jeamount = 0;
+                decimal totalJeAmount = 0;
+                for (int k = 0; k < tempdt.Rows.Count; k++)
+                {
+                    totalJeAmount += AppGlobal.StrToDec(tempdt.Rows[k]["je"].ToString());
+                }
                 for (int ii = 0; ii < totalpage; ii++)
                 {
                     int maxRow = (ii + 1) * curPageRow;
@@ -627,7 +632,7 @@ namespace ReportWebService
                     reportParam1.Append("<ROW>");
                     // The addressee name is read from the first detail row. This block runs only
                     // when at least one line exists, so that row is present.
-                    reportParam1.Append("<yqr>致：" + CommName + "  " + dtHsprDetail.Rows[0]["CustName"].ToString() + "</yqr>");
+                    reportParam1.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dtHsprDetail.Rows[0]["CustName"].ToString()) + "</yqr>");
                     reportParam1.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
 
                     // Line tags are numbered from 1 on every page, for example fymc1 to fymc12, so
@@ -636,7 +641,7 @@ namespace ReportWebService
                     {
                         row++;
                         tempStr = "fymc" + row.ToString();
-                        reportParam1.Append("<" + tempStr + ">" + tempdt.Rows[i]["fymc"].ToString() + "</" + tempStr + ">");
+                        reportParam1.Append("<" + tempStr + ">" + System.Security.SecurityElement.Escape(tempdt.Rows[i]["fymc"].ToString()) + "</" + tempStr + ">");
                         tempStr = "qj" + row.ToString();
                         reportParam1.Append("<" + tempStr + ">" + tempdt.Rows[i]["qj"].ToString() + "</" + tempStr + ">");
                         tempStr = "qd" + row.ToString();
@@ -702,7 +707,7 @@ namespace ReportWebService
                         reportParam1.Append("<qqqf>" + dueAmount_sum + "</qqqf>");
                         reportParam1.Append("<ljyj>" + AmountAll.ToString() + "</ljyj>");
                         reportParam1.Append("<yjye>" + JyAmount + "</yjye>");
-                        reportParam1.Append("<wznr>" + PrintContent + "</wznr>");
+                        reportParam1.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         reportParam1.Append("<xqmc>" + CorpName + " " + tempInscribeName + "</xqmc>");
                         reportParam1.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                     }
@@ -717,7 +722,7 @@ namespace ReportWebService
                             reportParam1.Append("<qqqf>" + dueAmount_sum + "</qqqf>");
                             reportParam1.Append("<ljyj>" + AmountAll.ToString() + "</ljyj>");
                             reportParam1.Append("<yjye>" + JyAmount + "</yjye>");
-                            reportParam1.Append("<wznr>" + PrintContent + "</wznr>");
+                            reportParam1.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             reportParam1.Append("<xqmc>" + CorpName + " " + tempInscribeName+ "</xqmc>");
                             reportParam1.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
 
@@ -729,7 +734,7 @@ namespace ReportWebService
                             reportParam1.Append("<qqqf></qqqf>");
                             reportParam1.Append("<ljyj></ljyj>");
                             reportParam1.Append("<yjye></yjye>");
-                            reportParam1.Append("<wznr>" + PrintContent + "</wznr>");
+                            reportParam1.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             reportParam1.Append("<xqmc>" + tempInscribeName + "</xqmc>");
                             reportParam1.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -739,8 +744,8 @@ namespace ReportWebService
                    
 
 
-                        // Each page is stored only when the running amount satisfies the chosen
-                        // comparison against deAmount. Any symbol other than "<>", ">=", ">" or
+                        // Each page is stored only when the total amount of all lines satisfies the
+                        // chosen comparison against deAmount. Any symbol other than "<>", ">=", ">" or
                         // "=" matches no case, so nothing is stored. An empty symbol skips the
                         // check, and again nothing is stored.
                         if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
@@ -748,28 +753,28 @@ namespace ReportWebService
                             switch (strCompSymbol)
                             {
                                 case "<>":
-                                    if (jeamount != deAmount)
+                                    if (totalJeAmount != deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, reportParam1.ToString(),
                                             reportParam2.ToString(), rownum, 1, UseRepID, LoginSQLConnStr); 
                                     }
                                     break;
                                 case ">=":
-                                     if (jeamount >= deAmount)
+                                     if (totalJeAmount >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, reportParam1.ToString(),
                                             reportParam2.ToString(), rownum, 1, UseRepID, LoginSQLConnStr); 
                                     }
                                     break;
                                 case ">":
-                                     if (jeamount > deAmount)
+                                     if (totalJeAmount > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, reportParam1.ToString(),
                                             reportParam2.ToString(), rownum, 1, UseRepID, LoginSQLConnStr); 
                                     }
                                     break;
                                 case "=":
-                                     if (jeamount == deAmount)
+                                     if (totalJeAmount == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, reportParam1.ToString(),
                                             reportParam2.ToString(), rownum, 1, UseRepID, LoginSQLConnStr); 
