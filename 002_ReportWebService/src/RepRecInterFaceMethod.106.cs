@@ -68,16 +68,16 @@ namespace ReportWebService
             }
 
             StringBuilderNew.Append("<ROW>");
-            StringBuilderNew.Append("<head>" + CommName + "客户缴费通知单</head>");
-            StringBuilderNew.Append("<yqr>业主姓名:" + UserName + "</yqr>");
-            StringBuilderNew.Append("<dybh>房屋编号:" + RoomSign + "</dybh>");
+            StringBuilderNew.Append("<head>" + System.Security.SecurityElement.Escape(CommName) + "客户缴费通知单</head>");
+            StringBuilderNew.Append("<yqr>业主姓名:" + System.Security.SecurityElement.Escape(UserName) + "</yqr>");
+            StringBuilderNew.Append("<dybh>房屋编号:" + System.Security.SecurityElement.Escape(RoomSign) + "</dybh>");
             StringBuilderNew.Append("<jzmj>面积:" + strBuildArea + "</jzmj>");
 
             // The print date is taken from the server clock when the notice is built, not from the
             // fee period.
             StringBuilderNew.Append("<dyrq>打印日期:" +  DateTime.Now.Year.ToString() + "年" +  DateTime.Now.Month.ToString() + "月" + DateTime.Now.Day.ToString() + "日</dyrq>");
-            StringBuilderNew.Append("<wznr>" + PrintContent + "</wznr>");
-            StringBuilderNew.Append("<xqmc>" + CommName + "客服中心</xqmc>");
+            StringBuilderNew.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+            StringBuilderNew.Append("<xqmc>" + System.Security.SecurityElement.Escape(CommName) + "客服中心</xqmc>");
             decWYAmount = 0;
             decSFAmount = 0;
             decDFAmount = 0;
