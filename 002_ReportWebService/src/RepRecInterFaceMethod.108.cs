@@ -199,10 +199,9 @@ namespace ReportWebService
 
                     if (strIsComb == "1")//合并单元格逻辑数据取值
                     {
-                        // Looks one row ahead. On the last row the index wraps to row 0, so the
-                        // last charge is compared with the first. It merges only if row 0 happens
-                        // to match its keys and continues its dates. Otherwise the final group is
-                        // closed and written.
+                        // Looks one row ahead. On the last row the index wraps to row 0, but the
+                        // last charge never merges with it, so the final group is closed and
+                        // written.
                         int xx = i + 1;
                         if (xx >= iRow)
                         {
@@ -226,7 +225,7 @@ namespace ReportWebService
                         // cost item, customer, room, meter reading, incident, lease, contract,
                         // meter sign and unit price. Any difference closes the group and writes it
                         // out.
-                        if (bCostID == lCostID && bCustID == lCustID && bRoomID == lRoomID && bHandID == lHandID && strbMeterSign == strMeterSign && bIncidentID == lIncidentID
+                        if (xx != 0 && bCostID == lCostID && bCustID == lCustID && bRoomID == lRoomID && bHandID == lHandID && strbMeterSign == strMeterSign && bIncidentID == lIncidentID
                             && bLeaseContID == lLeaseContID && bContID == lContID && decPreStanAmount == decbPreStanAmount)//被收费项目
                         {
                             if (strMeterSign == "")//不为抄表记录
@@ -552,7 +551,7 @@ namespace ReportWebService
                         }
 
                         newDr["znj"] = decYcsAmount.ToString();
-                        newDr["je"] = decAccountsDueAmount.ToString();
+                        newDr["je"] = (decAccountsDueAmount + decYcsAmount).ToString();
                         Ark.Rows.Add(newDr);
                         Ark.AcceptChanges();
                     }
@@ -605,7 +604,7 @@ namespace ReportWebService
             {
                 for (int i = 0; i < ldtb2.Rows.Count; i++)
                 {
-                    decArrearsAmount = decArrearsAmount + AppGlobal.StrToDec(ldtb2.Rows[i]["DueAmount"].ToString());
+                    decArrearsAmount = decArrearsAmount + AppGlobal.StrToDec(ldtb2.Rows[i]["DebtsAmount"].ToString());
 
                 }
             }
@@ -635,9 +634,15 @@ namespace ReportWebService
                 }
                 decimal ljyjAmount;
                 ljyjAmount = 0;
+                // The total of every line of the notice, which each page's threshold test uses.
+                decimal decNoticeAmount = 0;
+                foreach (DataRow drTotal in Ark.Rows)
+                {
+                    decNoticeAmount += AppGlobal.StrToDec(drTotal["je"].ToString());
+                }
 
-                // ljyjAmount is never reset between pages, so each page's "bcyj" and threshold
-                // test use the running total of every page so far, not just that page.
+                // ljyjAmount is never reset between pages, so each page's "bcyj" uses the
+                // running total of every page so far, not just that page.
                 for (int i = 0; i < iUsePage; i++)
                 {
                     int iMax = (i + 1) * MaxRow;
@@ -654,21 +659,21 @@ namespace ReportWebService
                     // Substring(0, 4) throws if strCommID is shorter than four characters.
                     if (strCommID.ToString().Substring(0, 4) == "1295")
                     {
-                        sbArk.Append("<yqr>致：" + CommName + "  (" + ldtb.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        sbArk.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(ldtb.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     }
                     else if (strCommID == "128001" || strCommID == "119601")
                     {
-                        sbArk.Append("<yqr>致：" + CommName + "  (" + ldtb.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        sbArk.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(ldtb.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     }
                     else if (strCommID == "126201")
                     {
                         // Appends the first character of RoomSign after the bracket. Substring
                         // throws if RoomSign is empty.
-                        sbArk.Append("<yqr>致：" + CommName + "  (" + ldtb.Rows[0]["RoomSign"].ToString() + ")" + ldtb.Rows[0]["RoomSign"].ToString().Substring(0, 1) + "</yqr>");
+                        sbArk.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(ldtb.Rows[0]["RoomSign"].ToString()) + ")" + System.Security.SecurityElement.Escape(ldtb.Rows[0]["RoomSign"].ToString().Substring(0, 1)) + "</yqr>");
                     }
                     else
                     {
-                        sbArk.Append("<yqr>致：" + CommName + "  " + ldtb.Rows[0]["CustName"].ToString() + "(" + ldtb.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        sbArk.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(ldtb.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(ldtb.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     }
 
 
@@ -688,9 +693,9 @@ namespace ReportWebService
                     {
                         k = k + 1;
                         field = "dybh" + k.ToString();
-                        sbArk.Append("<" + field + ">" + Ark.Rows[j]["dybh"].ToString() + "</" + field + ">");
+                        sbArk.Append("<" + field + ">" + System.Security.SecurityElement.Escape(Ark.Rows[j]["dybh"].ToString()) + "</" + field + ">");
                         field = "fymc" + k.ToString();
-                        sbArk.Append("<" + field + ">" + Ark.Rows[j]["fymc"].ToString() + "</" + field + ">");
+                        sbArk.Append("<" + field + ">" + System.Security.SecurityElement.Escape(Ark.Rows[j]["fymc"].ToString()) + "</" + field + ">");
                         field = "qj" + k.ToString();
                         sbArk.Append("<" + field + ">" + Ark.Rows[j]["qj"].ToString() + "</" + field + ">");
                         field = "qd" + k.ToString();
@@ -770,7 +775,7 @@ namespace ReportWebService
                         sbArk.Append("<qqqf>" + decArrearsAmount + "</qqqf>");
                         sbArk.Append("<ljyj>" + zojAmount.ToString() + "</ljyj>");
                         sbArk.Append("<yjye>" + decPrecAmount + "</yjye>");
-                        sbArk.Append("<wznr>" + PrintContent + "</wznr>");
+                        sbArk.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         sbArk.Append("<xqmc>" + CorpName + " " + strInscribeName + "</xqmc>");
                         sbArk.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                     }
@@ -787,7 +792,7 @@ namespace ReportWebService
                             sbArk.Append("<qqqf>" + decArrearsAmount + "</qqqf>");
                             sbArk.Append("<ljyj>" + zojAmount.ToString() + "</ljyj>");
                             sbArk.Append("<yjye>" + decPrecAmount + "</yjye>");
-                            sbArk.Append("<wznr>" + PrintContent + "</wznr>");
+                            sbArk.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             sbArk.Append("<xqmc>" + CorpName + " " + strInscribeName + "</xqmc>");
                             sbArk.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -801,7 +806,7 @@ namespace ReportWebService
                             sbArk.Append("<qqqf>" + decArrearsAmount + "</qqqf>");
                             sbArk.Append("<ljyj>" + zojAmount.ToString() + "</ljyj>");
                             sbArk.Append("<yjye>" + decPrecAmount + "</yjye>");
-                            sbArk.Append("<wznr>" + PrintContent + "</wznr>");
+                            sbArk.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             sbArk.Append("<xqmc>" + CorpName + " " + strInscribeName + "</xqmc>");
                             sbArk.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -837,28 +842,28 @@ namespace ReportWebService
                     {
                         switch (strCompSymbol)
                         {
-                            // Each page is saved only when the running total meets the chosen
-                            // comparison against deAmount. Pages that fail it are dropped.
+                            // Each page is saved only when the notice total meets the chosen
+                            // comparison against deAmount, so all its pages pass or fail together.
                             case "<>":
-                                if (ljyjAmount != deAmount)
+                                if (decNoticeAmount != deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbArk.ToString(), sbArkNo.ToString(), qianzhui, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
-                                if (ljyjAmount >= deAmount)
+                                if (decNoticeAmount >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbArk.ToString(), sbArkNo.ToString(), qianzhui, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
-                                if (ljyjAmount > deAmount)
+                                if (decNoticeAmount > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbArk.ToString(), sbArkNo.ToString(), qianzhui, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
-                                if (ljyjAmount == deAmount)
+                                if (decNoticeAmount == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbArk.ToString(), sbArkNo.ToString(), qianzhui, 1, UseRepID, LoginSQLConnStr);
                                 }
