@@ -226,8 +226,8 @@ namespace ReportWebService
                 // the next row continues it, and a fee line is written when the chain ends.
                 if (strIsComb == "1")
                 {
-                    // The last row wraps around and is compared with row 0. Unless it matches row
-                    // 0's keys and dates, it takes a branch that writes its line.
+                    // The last row wraps around to row 0 but is never merged with it, so it always
+                    // takes a branch that writes its line.
                     int feesdtcounti2 = feesdt2 + 1;
                     if (feesdtcounti2 >= feesdtcount2)
                     {
@@ -246,7 +246,7 @@ namespace ReportWebService
 
                     // Two rows can merge only when they share charge, customer, room, meter and
                     // hand id.
-                    if (lngCostID2 == lngCostID && lngCustID2 == lngCustID && lngRoomID2 == lngRoomID && strMeterSign2 == strMeterSign && lngHandID2 == lngHandID)
+                    if (feesdtcounti2 != 0 && lngCostID2 == lngCostID && lngCustID2 == lngCustID && lngRoomID2 == lngRoomID && strMeterSign2 == strMeterSign && lngHandID2 == lngHandID)
                     {
                         // The periods are back-to-back when the next row starts the day after this
                         // one ends. For example, an end of 2023-01-31 and a next start of
@@ -311,6 +311,11 @@ namespace ReportWebService
                             dtrow5["bz"] = strHand;
                             dt5.Rows.Add(dtrow5);
                             dt5.AcceptChanges();
+
+                            strFeesStartDate = "";
+                            strFeesEndDate = "";
+                            decPerSurplus2 = decimal.Zero;
+                            decDueAmount = decimal.Zero;
                         }
                     }
                     else
@@ -416,6 +421,7 @@ namespace ReportWebService
                     dtrow5["bz"] = strHand;
                     dt5.Rows.Add(dtrow5);
                     dt5.AcceptChanges();
+                    strFeesStartDate = "";
                 }
 
                 feesdt2 += 1;
@@ -450,8 +456,8 @@ namespace ReportWebService
                 // The bills date is split into year, month and day with full-width spaces between
                 // them, so the parts line up with the printed form's boxes.
                 sb.Append("<nyr>" + AppGlobal.StrToDate(strBillsDate).Year + "\u3000     " + AppGlobal.StrToDate(strBillsDate).Month + "\u3000    " + AppGlobal.StrToDate(strBillsDate).Day + "</nyr>");
-                sb.Append("<yqr>" + strCustName + "</yqr>");
-                sb.Append("<dybh>" + strRoomSign + "</dybh>");
+                sb.Append("<yqr>" + System.Security.SecurityElement.Escape(strCustName) + "</yqr>");
+                sb.Append("<dybh>" + System.Security.SecurityElement.Escape(strRoomSign) + "</dybh>");
                 sb.Append("<pjh>" + strBillsSign + "</pjh>");
 
                 // The slot numbers run from 1 to 8 on each page. They name the fields of the form,
@@ -462,9 +468,9 @@ namespace ReportWebService
                     izi += 1;
 
                     strHandName = "fymc" + izi.ToString();
-                    // Values go into the element text without escaping. A fee name or remark
-                    // holding "<" or "&" would break the row markup.
-                    sb.Append("<" + strHandName + ">" + dt5.Rows[i]["fy"].ToString() + "</" + strHandName + ">");
+                    // Values are escaped before they go into the element text, so a fee name or
+                    // remark holding "<" or "&" keeps the row markup intact.
+                    sb.Append("<" + strHandName + ">" + System.Security.SecurityElement.Escape(dt5.Rows[i]["fy"].ToString()) + "</" + strHandName + ">");
                     strHandName = "rate" + izi.ToString();
                     sb.Append("<" + strHandName + ">" + dt5.Rows[i]["rate"].ToString() + "</" + strHandName + ">");
                     strHandName = "sy" + izi.ToString();
@@ -478,7 +484,7 @@ namespace ReportWebService
                     strHandName = "qzsj" + izi.ToString();
                     sb.Append("<" + strHandName + ">" + dt5.Rows[i]["qzsj"].ToString() + "</" + strHandName + ">");
                     strHandName = "bz" + izi.ToString();
-                    sb.Append("<" + strHandName + ">" + dt5.Rows[i]["bz"].ToString() + "</" + strHandName + ">");
+                    sb.Append("<" + strHandName + ">" + System.Security.SecurityElement.Escape(dt5.Rows[i]["bz"].ToString()) + "</" + strHandName + ">");
                 }
 
                 // Unused slots on a short page are written as empty elements, so every page
@@ -552,7 +558,7 @@ namespace ReportWebService
                     // A deleted receipt is marked void in the footer note.
                     if (intIsDelete == 1)
                         strHand += "(作废)";
-                    sb.Append("<sm>" + strHand.ToString() + "</sm>");
+                    sb.Append("<sm>" + System.Security.SecurityElement.Escape(strHand.ToString()) + "</sm>");
                 }
                 else
                 {
@@ -566,7 +572,7 @@ namespace ReportWebService
                         strHand = strHand + ";收款方式:" + strChargeMode.ToString();
                         if (intIsDelete == 1)
                             strHand += "(作废)";
-                        sb.Append("<sm>" + strHand.ToString() + "</sm>");
+                        sb.Append("<sm>" + System.Security.SecurityElement.Escape(strHand.ToString()) + "</sm>");
                     }
                     else
                     {
