@@ -187,9 +187,8 @@ namespace ReportWebService
 
                     if (strIsComb == "1")
                     {
-                        // Merging looks one row ahead. On the last row the index wraps to 0, so
-                        // the last row is compared with the first row of the result rather than
-                        // with nothing.
+                        // Merging looks one row ahead. On the last row the index wraps to 0, and
+                        // a wrapped index always closes the run so the last row is written out.
                         int Nowindex = index + 1; //合并开始
                         if (Nowindex >= maxIndex)
                         {
@@ -212,7 +211,7 @@ namespace ReportWebService
                         // Rows merge only when cost, customer, room, hand, meter sign, incident,
                         // lease contract, contract and unit standard amount all match the next
                         // row; any difference closes the current run.
-                        if ( nextCostID == CostID && nextCustID == CustID && nextRoomID == RoomID && nextHandID == HandID && nextMeterSign == MeterSign
+                        if ( Nowindex != 0 && nextCostID == CostID && nextCustID == CustID && nextRoomID == RoomID && nextHandID == HandID && nextMeterSign == MeterSign
                             && IncidentID == nextIncidentID && LeaseContID == nextLeaseContID && ContID == nextContID && PerStanAmount == nextPerStanAmount)  //相等，开始合并
                         {
                             if (MeterSign == "")
@@ -612,7 +611,7 @@ namespace ReportWebService
             {
                 for (int i = 0; i < oldResult.Rows.Count; i++)
                 {
-                    BeforeBalance = BeforeBalance + AppGlobal.StrToDec(oldResult.Rows[i]["DueAmount"].ToString());  //累计金额
+                    BeforeBalance = BeforeBalance + AppGlobal.StrToDec(oldResult.Rows[i]["DebtsAmount"].ToString());  //累计金额
                 }
             }
             // Pages are built only when at least one line exists, so nothing is stored for a
@@ -662,7 +661,7 @@ namespace ReportWebService
                         PageEndCount = mydt.Rows.Count;
                     }
                     cXml.Append("<ROW>");
-                    cXml.Append("<yqr>致：" + CommName + "  " + tbFeesInfo.Rows[0]["CustName"].ToString() + "</yqr>");
+                    cXml.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName + "  " + tbFeesInfo.Rows[0]["CustName"].ToString()) + "</yqr>");
                     cXml.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
 
 
@@ -672,10 +671,10 @@ namespace ReportWebService
                     {
                         PageRowCount = PageRowCount + 1;
                         MsgTitle = "dybh" + PageRowCount.ToString();
-                        cXml.Append("<" + MsgTitle + ">" + mydt.Rows[i]["dybh"].ToString() + "</" + MsgTitle + ">");
+                        cXml.Append("<" + MsgTitle + ">" + System.Security.SecurityElement.Escape(mydt.Rows[i]["dybh"].ToString()) + "</" + MsgTitle + ">");
 
                         MsgTitle = "fymc" + PageRowCount.ToString();
-                        cXml.Append("<" + MsgTitle + ">" + mydt.Rows[i]["fymc"].ToString() + "</" + MsgTitle + ">");
+                        cXml.Append("<" + MsgTitle + ">" + System.Security.SecurityElement.Escape(mydt.Rows[i]["fymc"].ToString()) + "</" + MsgTitle + ">");
 
                         MsgTitle = "qj" + PageRowCount.ToString();
                         cXml.Append("<" + MsgTitle + ">" + mydt.Rows[i]["qj"].ToString() + "</" + MsgTitle + ">");
@@ -761,8 +760,8 @@ namespace ReportWebService
                         cXml.Append("<qqqf>" + BeforeBalance + "</qqqf>");
                         cXml.Append("<ljyj>" + AllAmount.ToString() + "</ljyj>");
                         cXml.Append("<yjye>" + aa + "</yjye>");
-                        cXml.Append("<wznr>" + PrintContent + "</wznr>");
-                        cXml.Append("<xqmc>" + CorpName + " " + strDelInscribeName + "</xqmc>");
+                        cXml.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                        cXml.Append("<xqmc>" + System.Security.SecurityElement.Escape(CorpName + " " + strDelInscribeName) + "</xqmc>");
                         cXml.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                     }
                     else
@@ -777,8 +776,8 @@ namespace ReportWebService
                             cXml.Append("<qqqf>" + BeforeBalance + "</qqqf>");
                             cXml.Append("<ljyj>" + AllAmount.ToString() + "</ljyj>");
                             cXml.Append("<yjye>" + aa + "</yjye>");
-                            cXml.Append("<wznr>" +PrintContent + "</wznr>");
-                            cXml.Append("<xqmc>" + CorpName + " " + strDelInscribeName + "</xqmc>");
+                            cXml.Append("<wznr>" +System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                            cXml.Append("<xqmc>" + System.Security.SecurityElement.Escape(CorpName + " " + strDelInscribeName) + "</xqmc>");
                             cXml.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                         }
                         else
@@ -788,8 +787,8 @@ namespace ReportWebService
                             cXml.Append("<qqqf></qqqf>");
                             cXml.Append("<ljyj></ljyj>");
                             cXml.Append("<yjye></yjye>");
-                            cXml.Append("<wznr>" + PrintContent + "</wznr>");
-                            cXml.Append("<xqmc>" + strDelInscribeName + "</xqmc>");
+                            cXml.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                            cXml.Append("<xqmc>" + System.Security.SecurityElement.Escape(strDelInscribeName) + "</xqmc>");
                             cXml.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                         }
                     }
