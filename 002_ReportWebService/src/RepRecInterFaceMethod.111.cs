@@ -222,8 +222,8 @@ namespace ReportWebService
                     {
                         //判断是否为同一项费用
                         int K1;
-                        // The next row's index. On the last row it wraps to row 0, so the last row
-                        // is compared with the first.
+                        // The next row's index. On the last row it wraps to row 0 so a row can be
+                        // read, but the last row always closes its group.
                         K1 = k + 1;
                         if (K1 >= iFeesCount)
                         {
@@ -257,7 +257,7 @@ namespace ReportWebService
                         // and price.
                         if (CorpName.Contains("cyvonex") && strCostName.IndexOf("公摊") > -1)
                         {
-                            if (iCostID_1 == iCostID && iCustID_1 == iCustID && iRoomID_1 == iRoomID)
+                            if (K1 > 0 && iCostID_1 == iCostID && iCustID_1 == iCustID && iRoomID_1 == iRoomID)
                             {
                                 if (AppGlobal.StrToDate(strStateDate) == AppGlobal.StrToDate(strBeginDate) && AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strEndDate) && strPrice == strPrice_2)
                                 {
@@ -442,7 +442,7 @@ namespace ReportWebService
                             // For all other rows, a group requires nine matching fields between
                             // this row and the next: cost, customer, room, hand, meter sign,
                             // incident, lease contract, contract and per-standard amount.
-                            if (iCostID_1 == iCostID && iCustID_1 == iCustID && iRoomID_1 == iRoomID && iHandID_1 == iHandID && strMeterSign_1 == strMeterSign && iIncidentID_1 == iIncidentID && iLeaseContID_1 == iLeaseContID && iContID_1 == iContID && decPerStanAmount_1 == decPerStanAmount)
+                            if (K1 > 0 && iCostID_1 == iCostID && iCustID_1 == iCustID && iRoomID_1 == iRoomID && iHandID_1 == iHandID && strMeterSign_1 == strMeterSign && iIncidentID_1 == iIncidentID && iLeaseContID_1 == iLeaseContID && iContID_1 == iContID && decPerStanAmount_1 == decPerStanAmount)
                             {
                                 if (strMeterSign == "")
                                 {
@@ -827,9 +827,9 @@ namespace ReportWebService
             {
                 for (int i = 0; i < OldFeesTable.Rows.Count; i++)
                 {
-                    // Every earlier due amount is added into decUnDueAmount, shown later as
+                    // Every earlier outstanding debt is added into decUnDueAmount, shown later as
                     // "qqqf".
-                    decUnDueAmount += AppGlobal.StrToDec(OldFeesTable.Rows[i]["DueAmount"].ToString());
+                    decUnDueAmount += AppGlobal.StrToDec(OldFeesTable.Rows[i]["DebtsAmount"].ToString());
                 }
             }
             string PubTempRow;
@@ -873,7 +873,7 @@ namespace ReportWebService
                     }
                     sbTemp.Append("<ROW>");
                     //油气热致谁
-                    sbTemp.Append("<yqr>致：" + CommName + "  " + ListTable.Rows[0]["CustName"].ToString() + "</yqr>");
+                    sbTemp.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName + "  " + ListTable.Rows[0]["CustName"].ToString()) + "</yqr>");
                     sbTemp.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
 
                     // Line tags are numbered from 1 within each page, e.g. dybh1..dybh6,
@@ -882,9 +882,9 @@ namespace ReportWebService
                     {
                         j++;
                         PubTempRow = "dybh" + j.ToString();
-                        sbTemp.Append("<" + PubTempRow + ">" + TempTablePub.Rows[q]["dybh"].ToString() + "</" + PubTempRow + ">");
+                        sbTemp.Append("<" + PubTempRow + ">" + System.Security.SecurityElement.Escape(TempTablePub.Rows[q]["dybh"].ToString()) + "</" + PubTempRow + ">");
                         PubTempRow = "fymc" + j.ToString();
-                        sbTemp.Append("<" + PubTempRow + ">" + TempTablePub.Rows[q]["fymc"].ToString() + "</" + PubTempRow + ">");
+                        sbTemp.Append("<" + PubTempRow + ">" + System.Security.SecurityElement.Escape(TempTablePub.Rows[q]["fymc"].ToString()) + "</" + PubTempRow + ">");
                         PubTempRow = "qj" + j.ToString();
                         sbTemp.Append("<" + PubTempRow + ">" + TempTablePub.Rows[q]["qj"].ToString() + "</" + PubTempRow + ">");
                         PubTempRow = "qd" + j.ToString();
@@ -956,8 +956,8 @@ namespace ReportWebService
                         sbTemp.Append("<qqqf>" + decUnDueAmount + "</qqqf>");
                         sbTemp.Append("<ljyj>" + decTotalAmount_1.ToString() + "</ljyj>");
                         sbTemp.Append("<yjye>" + decCellAmount_1 + "</yjye>");
-                        sbTemp.Append("<wznr>" + PrintContent + "</wznr>");
-                        sbTemp.Append("<xqmc>" + CorpName + " " + strInscriber + "</xqmc>");
+                        sbTemp.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                        sbTemp.Append("<xqmc>" + System.Security.SecurityElement.Escape(CorpName + " " + strInscriber) + "</xqmc>");
                         sbTemp.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                     }
                     else
@@ -972,8 +972,8 @@ namespace ReportWebService
                             sbTemp.Append("<qqqf>" + decUnDueAmount + "</qqqf>");
                             sbTemp.Append("<ljyj>" + decTotalAmount_1.ToString() + "</ljyj>");
                             sbTemp.Append("<yjye>" + decCellAmount_1 + "</yjye>");
-                            sbTemp.Append("<wznr>" + PrintContent + "</wznr>");
-                            sbTemp.Append("<xqmc>" + CorpName + " " + strInscriber + "</xqmc>");
+                            sbTemp.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                            sbTemp.Append("<xqmc>" + System.Security.SecurityElement.Escape(CorpName + " " + strInscriber) + "</xqmc>");
                             sbTemp.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
                         else
@@ -985,8 +985,8 @@ namespace ReportWebService
                             sbTemp.Append("<qqqf></qqqf>");
                             sbTemp.Append("<ljyj></ljyj>");
                             sbTemp.Append("<yjye></yjye>");
-                            sbTemp.Append("<wznr>" + PrintContent + "</wznr>");
-                            sbTemp.Append("<xqmc>" + strInscriber + "</xqmc>");
+                            sbTemp.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                            sbTemp.Append("<xqmc>" + System.Security.SecurityElement.Escape(strInscriber) + "</xqmc>");
                             sbTemp.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
                     }
