@@ -393,7 +393,7 @@ namespace ReportWebService
                 sbRows.Append("<year>" + AppGlobal.StrToDate(strBillsDate).Year + "</year>");
                 sbRows.Append("<month>" + AppGlobal.StrToDate(strBillsDate).Month + "</month>");
                 sbRows.Append("<day>" + AppGlobal.StrToDate(strBillsDate).Day + "</day>");
-                sbRows.Append("<yqr>" + strCustName + "(" + strRoomSign + ")</yqr>");
+                sbRows.Append("<yqr>" + System.Security.SecurityElement.Escape(strCustName + "(" + strRoomSign + ")") + "</yqr>");
 
                 int n = 0;
                 // Page p lists the rows from index p to the end as zy1, zy2, and so on, numbered
@@ -402,7 +402,7 @@ namespace ReportWebService
                 {
                     n = n + 1;
                     strDate = "zy" + n;
-                    sbRows.Append("<" + strDate + ">" + dtRows.Rows[j]["zy"].ToString() + "</" + strDate + ">");
+                    sbRows.Append("<" + strDate + ">" + System.Security.SecurityElement.Escape(dtRows.Rows[j]["zy"].ToString()) + "</" + strDate + ">");
 
                 }
                 // Writes an empty zy1 tag only when no row was listed on this page.
@@ -418,6 +418,7 @@ namespace ReportWebService
                 // Sums all non-voided offset amounts for this receipt. The sum is printed as the
                 // offset figure in the summary text.
                 System.Data.DataTable dt = (new TWBusinRule(LoginSQLConnStr)).HSPR_OffsetPreDetail_Base_Filter(ref oTbHSPROffsetPreDetail);
+                decPreAmount = 0;
                 if (dt.Rows.Count > 0)
                 {
                     for (int i = 0; i < dt.Rows.Count; i++)
@@ -748,7 +749,7 @@ namespace ReportWebService
                 }
                 sbRows.Append("<sm>" + strReceFeesDue.ToString() + "</sm>");
 
-                sbRows.Append("<bz>" + strReceMemo + "</bz>");
+                sbRows.Append("<bz>" + System.Security.SecurityElement.Escape(strReceMemo) + "</bz>");
                 sbRows.Append("<skr>" + strUserName.ToString() + "</skr>");
                 sbRows.Append("</ROW>");
 
