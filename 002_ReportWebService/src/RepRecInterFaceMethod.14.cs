@@ -212,8 +212,8 @@ namespace ReportWebService
                 if (strIsComb == "1")
                 {
                     int i = RecordNumber + 1;
-                    // On the last row the look-ahead index wraps to row 0, so the last line is
-                    // compared with the first line rather than with a row past the end.
+                    // On the last row the look-ahead index wraps to row 0 so a row can be read,
+                    // but the last line always closes its group.
                     if (i >= TempRecordCount) { i = 0; }
                     DataRow dr1 = TempDataTable.Rows[i];
                     TempCostID1 = AppGlobal.StrToLong(dr1["CostID"].ToString());
@@ -236,7 +236,7 @@ namespace ReportWebService
                         // The periods are consecutive when this line's end date equals the next
                         // line's start date. The amount is then only added to the running group,
                         // and output waits until the chain breaks.
-                        if (AppGlobal.StrToDate(FeesEndDate) == AppGlobal.StrToDate(TempFeesStateDate1))
+                        if (i != 0 && AppGlobal.StrToDate(FeesEndDate) == AppGlobal.StrToDate(TempFeesStateDate1))
                         {
                             // The group's start date is taken only from its first line, so a
                             // merged row spans from the first start date to the last end date.
@@ -402,14 +402,14 @@ namespace ReportWebService
                 Str.Append("<month>" + AppGlobal.StrToDate(BillsDate).Month + "</month>");
                 Str.Append("<day>" + AppGlobal.StrToDate(BillsDate).Day + "</day>");
 
-                Str.Append("<yqr>" + CustName + "(" + RoomSign + ")</yqr>");
+                Str.Append("<yqr>" + System.Security.SecurityElement.Escape(CustName + "(" + RoomSign + ")") + "</yqr>");
 
                 int RecordCount = 0;
                 for (int k = j * 2; k < end; k++)
                 {
                     RecordCount++;
                     LableName = "zy" + RecordCount.ToString();
-                    Str.Append("<" + LableName + ">" + tempTable.Rows[k]["zy"].ToString() + "</" + LableName + ">");
+                    Str.Append("<" + LableName + ">" + System.Security.SecurityElement.Escape(tempTable.Rows[k]["zy"].ToString()) + "</" + LableName + ">");
                     // The decimal point is dropped and the digits are placed from the right, in
                     // the order fen, jiao, yuan and upward through BigNumArr. For example,
                     // "123.45" gives f=5, j=4, y=3, s=2 and b=1. The nine names cover at most nine
@@ -552,7 +552,7 @@ namespace ReportWebService
                 {
                     ReceiptMemo += "(作废)";
                 }
-                Str.Append("<sm>" + ReceiptMemo.ToString() + "</sm>");
+                Str.Append("<sm>" + System.Security.SecurityElement.Escape(ReceiptMemo.ToString()) + "</sm>");
                 Str.Append("<skr>" + UserName.ToString() + "</skr>");
                 Str.Append("</ROW>");
 
