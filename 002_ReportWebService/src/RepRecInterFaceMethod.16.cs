@@ -183,7 +183,7 @@ namespace ReportWebService
 
                 sumPreAmount = AppGlobal.StrToDec(pobj["PrecAmount"].ToString());
 
-                if (LoadOldSumPrecAmount(iCommID, lngReceID, LoginSQLConnStr) == 0)
+                if (LoadOldSumPrecAmount(iCommID, lngReceID, LoginSQLConnStr) != 0)
                 {
                     sumPreAmount = LoadOldSumPrecAmount(iCommID, lngReceID, LoginSQLConnStr);
                 }
@@ -277,8 +277,8 @@ namespace ReportWebService
 
                 if (strIsComb == "1")
                 {
-                    // funcCounter is the index of the next row. For the last row it wraps to 0, so
-                    // the last row is compared with the first row of the table.
+                    // funcCounter is the index of the next row. For the last row it wraps to 0 so
+                    // a row can be read, but the last row always closes its run.
                     funcCounter = (iCounter + 1);//循环
                     if (!(funcCounter < iMaximum))
                     {
@@ -303,12 +303,12 @@ namespace ReportWebService
                         }
                         // The test compares text, so a zero late fee stored with decimals, such as
                         // 0.00, still adds a late-fee note.
-                        if (decJanLateFeeAmount1.ToString() != "0")
+                        if (decLateFeeAmount.ToString() != "0")
                         {
-                            counterName = counterName + "滞纳金:" + decJanLateFeeAmount1.ToString();
+                            counterName = counterName + "滞纳金:" + decLateFeeAmount.ToString();
                         }
                         jsJaRow["zy"] = counterName;
-                        jsJaRow["je"] = totalDueAmount.ToString();
+                        jsJaRow["je"] = decPayAmount.ToString();
                         YstatementTable.Rows.Add(jsJaRow);
                         YstatementTable.AcceptChanges();
                     }
@@ -335,7 +335,7 @@ namespace ReportWebService
                         Price4 = AppGlobal.GetStanMemoValue(JanRow["StanMemo"].ToString(), "Price");
 
                         //判断同一费用下连锁起始
-                        if (lngCosrID == lngCosrID2 && lngCustID == lngCustID2 && lngRoomID == lngRoomID2 && lngHandID == lngHandID2 && strStanMemo2 == strMeterSign && lngIncidentID == lngIncidentID2 && lngLeaseContID == lngLeaseContID2 && lngContID == lngContID2 && PerStanAmount == PerStanAmount2)
+                        if (funcCounter != 0 && lngCosrID == lngCosrID2 && lngCustID == lngCustID2 && lngRoomID == lngRoomID2 && lngHandID == lngHandID2 && strStanMemo2 == strMeterSign && lngIncidentID == lngIncidentID2 && lngLeaseContID == lngLeaseContID2 && lngContID == lngContID2 && PerStanAmount == PerStanAmount2)
                         {
                             // A run continues when the next row starts on the day after this row
                             // ends, or on the same day it ends. For example, a period ending on
@@ -585,7 +585,7 @@ namespace ReportWebService
                 Rowfafung.Append("<year>" + AppGlobal.StrToDate(strBillsDate).Year + "</year>");
                 Rowfafung.Append("<month>" + AppGlobal.StrToDate(strBillsDate).Month + "</month>");
                 Rowfafung.Append("<day>" + AppGlobal.StrToDate(strBillsDate).Day + "</day>");
-                Rowfafung.Append("<yqr>" + strCustName + "(" + strRoomSign + ")" + "</yqr>");
+                Rowfafung.Append("<yqr>" + System.Security.SecurityElement.Escape(strCustName + "(" + strRoomSign + ")") + "</yqr>");
 
                 if (iRowCount == 1)
                 {
@@ -623,7 +623,7 @@ namespace ReportWebService
                     Rowfafung.Append("<" + al + "" + "></" + al + "" + ">");
 
                     al = "zy" + counter.ToString();
-                    Rowfafung.Append("<" + al + ">" + YstatementTable.Rows[fafungtable1]["zy"].ToString() + "</" + al + ">");
+                    Rowfafung.Append("<" + al + ">" + System.Security.SecurityElement.Escape(YstatementTable.Rows[fafungtable1]["zy"].ToString()) + "</" + al + ">");
 
                     // The decimal point is removed and the amount's own scale sets the digit
                     // positions. For example 123.45 gives "12345", but 12.5 gives "125", so its 5
@@ -753,7 +753,7 @@ namespace ReportWebService
                     strFeesMemo += "(作废)";
                 }
                 strFeesMemo += strReceMemo;
-                Rowfafung.Append("<bz>" + strFeesMemo.ToString() + "</bz>");
+                Rowfafung.Append("<bz>" + System.Security.SecurityElement.Escape(strFeesMemo.ToString()) + "</bz>");
 
                 Rowfafung.Append("<skr>" + strUserName.ToString() + "</skr>");
                 Rowfafung.Append("</ROW>");
