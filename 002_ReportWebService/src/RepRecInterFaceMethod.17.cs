@@ -214,7 +214,7 @@ namespace ReportWebService
             statStr.Append("<ri>$Day$</ri>");
             // The room sign is joined in directly as text, while the customer name stays a
             // placeholder to be filled later.
-            statStr.Append("<yqr>　$CustName$ " + RoomSign + "</yqr>");
+            statStr.Append("<yqr>　$CustName$ " + System.Security.SecurityElement.Escape(RoomSign) + "</yqr>");
             statStr.Append("<xqm>　$CommName$ </xqm>");
             // The "(page/total)" suffix is added to the bill number only when the receipt spans
             // more than one page.
@@ -250,9 +250,10 @@ namespace ReportWebService
             if (isDelete == 1)
                 BzStr += "(作废)";
             // The memo text is added after any void mark.
-            BzStr = BzStr + ";备注：" + ReceMemo;
+            BzStr = BzStr + ";备注：" + System.Security.SecurityElement.Escape(ReceMemo);
 
             statStr5.Append("<bz>" + BzStr + "</bz>");
+            int statStr5Len = statStr5.Length;
 
             //备注
             StringBuilder statStr6 = new StringBuilder("");
@@ -271,6 +272,7 @@ namespace ReportWebService
                 decimal CountMoney = TotalAmount + decGrantAmount + decPerSurplus;
                 //金额合计
                 decimal SummMoney = DebitAmount +　decGrantAmount;
+                statStr5.Length = statStr5Len;
                 // The offset is the advance amount minus what was paid. For example, 500 minus 300
                 // gives an offset of 200.
                 OffsetPrecAmount = decPrecAmount - PaidAmount;
@@ -535,7 +537,7 @@ namespace ReportWebService
             statStr.Append("<nyr> $Year$  $Month$  $Day$ 　</nyr>");
             // The room sign is joined in directly as text, while the customer name stays a
             // placeholder.
-            statStr.Append("<yqr>　$CustName$　　　　" + RoomSign + "</yqr>");
+            statStr.Append("<yqr>　$CustName$　　　　" + System.Security.SecurityElement.Escape(RoomSign) + "</yqr>");
 
 
             string[] RowArray = new string[3];
@@ -561,6 +563,7 @@ namespace ReportWebService
                 BzStr += "(作废)";
 
             statStr5.Append("<bz>" + BzStr + "</bz>");
+            int statStr5Len = statStr5.Length;
 
             //备注
             StringBuilder statStr6 = new StringBuilder("");
@@ -580,6 +583,7 @@ namespace ReportWebService
                 decimal CountMoney = TotalAmount + decGrantAmount + decPerSurplus;
                 //金额合计
                 decimal SummMoney = DebitAmount + decGrantAmount;
+                statStr5.Length = statStr5Len;
                 // The offset is the advance amount minus what was paid. For example, 500 minus 300
                 // gives 200.
                 OffsetPrecAmount = decPrecAmount - PaidAmount;
