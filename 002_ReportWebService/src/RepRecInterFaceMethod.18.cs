@@ -200,7 +200,7 @@ namespace ReportWebService
             sHead.Append("<nyr> $Year$   $Month$   $Day$  　</nyr>");
             // The room sign is concatenated directly into the head template, while the customer
             // name stays a placeholder.
-            sHead.Append("<yqr>　$CustName$　　　　" + strRoomSign + "</yqr>");
+            sHead.Append("<yqr>　$CustName$　　　　" + System.Security.SecurityElement.Escape(strRoomSign) + "</yqr>");
             string[] ColNameList = { "fy", "zy", "je" };
             string[] SqlColNameList = { "CostName", "Summary", "TotalAmount" };
 
@@ -215,6 +215,7 @@ namespace ReportWebService
                 strReMarkMoHuan += "(作废)";
             }
             sSumm.Append("<bz>" + strReMarkMoHuan + "</bz>");
+            int iSummLen = sSumm.Length;
 
             System.Text.StringBuilder sCheck = new System.Text.StringBuilder("");
             sCheck.Append("<skr>$UserName$</skr>");
@@ -225,6 +226,7 @@ namespace ReportWebService
             {
                 System.Text.StringBuilder sRow = new System.Text.StringBuilder("");
                 System.Text.StringBuilder sField = new System.Text.StringBuilder("");
+                sSumm.Length = iSummLen;
                 // Carry-over for this receipt, from the combined amounts plus the overpayment. For
                 // example, 100 + 20 + 5 gives 125, and this value is also turned into capital
                 // digits below.
