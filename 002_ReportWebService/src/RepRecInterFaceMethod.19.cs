@@ -194,8 +194,8 @@ namespace ReportWebService
                 if (strIsComb == "1")
                 {
                     // Looks ahead to the next detail row to decide whether the current run
-                    // continues. On the last row the index wraps to row 0, so the last row is
-                    // compared with the first.
+                    // continues. On the last row the index wraps to row 0 so a row can be read,
+                    // but the last row always closes its run.
                     int getIndex = count + 1;
                     if (getIndex >= rows)
                     {
@@ -209,7 +209,7 @@ namespace ReportWebService
                     strNextEndDate = AppGlobal.StrDateToDate(drt["FeesEndDate"].ToString());
                     // A run can only continue across rows with the same charge, the same customer
                     // and the same room.
-                    if (lngTempCostID == lngCostID && lngTempCostCustID == lngCostCustID && lngTempCostRoomID == lngCostRoomID)
+                    if (getIndex != 0 && lngTempCostID == lngCostID && lngTempCostCustID == lngCostCustID && lngTempCostRoomID == lngCostRoomID)
                     {
                         // Periods count as consecutive when the next period starts the day after
                         // this one ends. For example, a period ending on the 31st followed by one
@@ -244,6 +244,10 @@ namespace ReportWebService
                             drTb["je"] = tempSumAmt.ToString();
                             Print_Data.Rows.Add(drTb);
                             Print_Data.AcceptChanges();
+                            tempSDate = "";
+                            tempEDate = "";
+                            tempAmt = 0;
+                            tempSumAmt = 0;
                         }
                     }
                     else
@@ -302,6 +306,7 @@ namespace ReportWebService
                     drTb["je"] = tempSumAmt.ToString();
                     Print_Data.Rows.Add(drTb);
                     Print_Data.AcceptChanges();
+                    tempSDate = "";
                 }
                 count++;
             }
@@ -351,8 +356,8 @@ namespace ReportWebService
                 strRowDataSum.Append("<ROW>");
 
                 strRowDataSum.Append("<fph>" + strBillsSign + "</fph>");
-                strRowDataSum.Append("<yqr>" + strCustName + "</yqr>");
-                strRowDataSum.Append("<dybh>" + strRoomSign + "</dybh>");
+                strRowDataSum.Append("<yqr>" + System.Security.SecurityElement.Escape(strCustName) + "</yqr>");
+                strRowDataSum.Append("<dybh>" + System.Security.SecurityElement.Escape(strRoomSign) + "</dybh>");
                 strRowDataSum.Append("<year>" + AppGlobal.StrToDate(strBillsDates).Year + "</year>");
                 strRowDataSum.Append("<month>" + AppGlobal.StrToDate(strBillsDates).Month + "</month>");
                 strRowDataSum.Append("<day>" + AppGlobal.StrToDate(strBillsDates).Day + "</day>");
@@ -365,7 +370,7 @@ namespace ReportWebService
                 {
                     aa = aa + 1;
                     strSplitBox = "fymc" + aa.ToString();
-                    strRowDataSum.Append("<" + strSplitBox + ">" + Print_Data.Rows[i]["fy"].ToString() + "</" + strSplitBox + ">"); //款项
+                    strRowDataSum.Append("<" + strSplitBox + ">" + System.Security.SecurityElement.Escape(Print_Data.Rows[i]["fy"].ToString()) + "</" + strSplitBox + ">"); //款项
 
                     strSplitBox = "qn" + aa.ToString();
                     // Substring(2) keeps the last two digits of a four-digit year.
@@ -546,7 +551,7 @@ namespace ReportWebService
                 {
                     strStanMemo = strStanMemo + "(作废)";
                 }
-                strRowDataSum.Append("<sm>" + strStanMemo.ToString() + "</sm>");
+                strRowDataSum.Append("<sm>" + System.Security.SecurityElement.Escape(strStanMemo.ToString()) + "</sm>");
                 strRowDataSum.Append("<skr>" + strUserName.ToString() + "</skr>");
 
                 strRowDataSum.Append("</ROW>");
