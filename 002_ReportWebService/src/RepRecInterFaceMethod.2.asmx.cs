@@ -153,6 +153,8 @@ namespace ReportWebService
                 file = CorpRegionName + "·" + RepHead + "专用收据(垫付)";
             }
 
+            PubThisSumPrecAmount = LoadPreAmount(CommID, ReceID, LoginSQLConnStr);
+
             string newChargeMode = LoadChargeMode(ReceID, LoginSQLConnStr);
             if (newChargeMode != "")
             { PubChargeMode = newChargeMode; }
@@ -394,6 +396,8 @@ namespace ReportWebService
             Temp_1.Append(";止数:$EndDegree$");
             Temp_1.Append(";用量:$Dosage$");
             Temp_2.Append("$FeesStateDate$--$FeesEndDate$");
+
+            PubThisSumPrecAmount = LoadPreAmount(CommID, ReceID, LoginSQLConnStr);
 
             //设置报表行
             CombRows(dtCC, strIsComb, LoginCommID, Temp_1.ToString(), Temp_2.ToString(), ref dtRe, ref PubSumDueAmount,
