@@ -390,7 +390,7 @@ namespace ReportWebService
                                     strTPaidAmount += dPaidAmount;
                                     strTLateFeeAmount += dLateFeeAmount;
 
-                                    // The room's calc area is loaded only when plain rows merge.
+                                    // The room's calc area is loaded when plain rows merge and when a plain line is emitted.
                                     // It is later used as the quantity for non-utility fees.
                                     DBComTables.House.TbHSPRRoom dsHSPR_Room_R = new DBComTables.House.TbHSPRRoom();
                                     dsHSPR_Room_R.SQLEx = " and CommID =" + AppGlobal.StrToLong(LoginCommID) + " and RoomID = " + lRoomID + " ";
@@ -493,6 +493,16 @@ namespace ReportWebService
                         // Plain rows keep the last row's memo. Only the dates and amounts reflect
                         // the whole run.
                         strStanMemo = strStanMemo;
+                    }
+
+                    strCalcArea = "";
+                    if (strMeterSign == "" && strStanMemo.IndexOf("ShareDosage") < 0)
+                    {
+                        DBComTables.House.TbHSPRRoom dsHSPR_Room_C = new DBComTables.House.TbHSPRRoom();
+                        dsHSPR_Room_C.SQLEx = " and CommID =" + AppGlobal.StrToLong(LoginCommID) + " and RoomID = " + lRoomID + " ";
+                        DataTable dTableRoomC = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_Room_Base_Filter(ref dsHSPR_Room_C);
+                        if (dTableRoomC.Rows.Count > 0)
+                            strCalcArea = AppGlobal.StrToDec(dTableRoomC.Rows[0]["CalcArea"].ToString()).ToString("#0.00");
                     }
 
                     // Argument order matters here: dSumChargeAmount goes into the iPaidAmount
@@ -621,7 +631,7 @@ namespace ReportWebService
                             strBeginNum = strStartDegree;
                             strEndNum = strEndDegree;
 
-                            if (strCommID.Substring(4) == "1200")
+                            if (strCommID.Substring(0, 4) == "1200")
                             {
                                 strBeginNum = strFeesStateDate;
                                 strEndNum = strFeesEndDate;
