@@ -98,9 +98,10 @@ namespace ReportWebService
                 SurplusAmount = AppGlobal.StrToDec(dtrow["SurplusAmount"].ToString());
                 UseRepID = AppGlobal.StrToLong(dtrow["UseRepID"].ToString());
                 PrecAmount = AppGlobal.StrToDec(dtrow["PrecAmount"].ToString());
-                if (LoadOldSumPrecAmount(LngCommID, LngReceID, LoginSQLConnStr) == 0)
+                decimal OldSumPrecAmount = LoadOldSumPrecAmount(LngCommID, LngReceID, LoginSQLConnStr);
+                if (OldSumPrecAmount != 0)
                 {
-                    PrecAmount = LoadOldSumPrecAmount(LngCommID, LngReceID, LoginSQLConnStr);
+                    PrecAmount = OldSumPrecAmount;
                 }
                 IsDelete = AppGlobal.StrToInt(dtrow["IsDelete"].ToString());
                 BillBankName = dtrow["BillBankName"].ToString();
@@ -343,9 +344,10 @@ namespace ReportWebService
                 SurplusAmount = AppGlobal.StrToDec(dtrow["SurplusAmount"].ToString());
                 UseRepID = AppGlobal.StrToLong(dtrow["UseRepID"].ToString());
                 PrecAmount = AppGlobal.StrToDec(dtrow["PrecAmount"].ToString());
-                if (LoadOldSumPrecAmount(LngCommID, LngReceID, LoginSQLConnStr) == 0)
+                decimal OldSumPrecAmount = LoadOldSumPrecAmount(LngCommID, LngReceID, LoginSQLConnStr);
+                if (OldSumPrecAmount != 0)
                 {
-                    PrecAmount = LoadOldSumPrecAmount(LngCommID, LngReceID, LoginSQLConnStr);
+                    PrecAmount = OldSumPrecAmount;
                 }
                 IsDelete = AppGlobal.StrToInt(dtrow["IsDelete"].ToString());
                 BillBankName = dtrow["BillBankName"].ToString();
@@ -738,7 +740,7 @@ namespace ReportWebService
 
             StringBuilder oSectionBf = new StringBuilder(""); //页眉 
             oSectionBf.Append("<head>$RepHead$</head>");
-            oSectionBf.Append("<xmmc>项目名称：" + CommName + "</xmmc>");
+            oSectionBf.Append("<xmmc>项目名称：" + System.Security.SecurityElement.Escape(CommName) + "</xmmc>");
             oSectionBf.Append("<skrq>$F_BillsDate$</skrq>");
             // The page counter ($Page$/$Multiples$) is added to the receipt number only when the
             // receipt spans several pages. A single page shows the plain number.
