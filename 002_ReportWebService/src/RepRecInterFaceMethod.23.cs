@@ -227,7 +227,7 @@ namespace ReportWebService
             StringBuilder sbFee = new StringBuilder("");
             sbFee.Append("<dxss>$PaidAmount$</dxss>");
             sbFee.Append("<xxss>$PaidAmount$</xxss>");
-            string ReceMemoDesc = strReceMemo + "本次冲抵金额:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
+            string ReceMemoDesc = System.Security.SecurityElement.Escape(strReceMemo) + "本次冲抵金额:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
             // Voided receipts still print, but the memo is marked "(作废)".
             if (IsDelete == 1)
             {
@@ -260,11 +260,12 @@ namespace ReportWebService
                 // than seven digits would run past strCnum.
                 char[] charArr = PaidAmount.ToString().Replace(".", "").ToCharArray();
 
-                // sbFee is built once outside the page loop, so each page appends another full set
-                // of digit tags to it. Page 2 carries the page-1 digits plus its own copy.
+                // sbFee is built once outside the page loop; each page appends its digit tags to
+                // its own copy of it.
+                StringBuilder sbPageFee = new StringBuilder(sbFee.ToString());
                 for (int i = charArr.Length - 1; i >= 0; i--)
                 {
-                    sbFee.Append("<" + strCnum[(charArr.Length - 1) - i] + ">" + charArr[i] + "</" + strCnum[(charArr.Length - 1) - i] + ">");
+                    sbPageFee.Append("<" + strCnum[(charArr.Length - 1) - i] + ">" + charArr[i] + "</" + strCnum[(charArr.Length - 1) - i] + ">");
                 }
 
                 //decStrik  冲抵金额 传收预交金时有值             
@@ -275,7 +276,7 @@ namespace ReportWebService
                 GetPageRow(OutTable, Multiples, init, count, ref sbRow, ref sbSup, isHisPrint, CommName, CustName, RoomSign, strBillsDate, strBillsSign, TotalMonAmount, PaidAmount, decPerSurplus,
                     decStrik, decYWPrecAmount, dYjjAmount, ThisSurplusAmount, dPerSurplus, SurplusAmount, strChargeMode, BillBankName,
                     BankAccount, strReceMemo, strUserName, RenderCustName, ReferReason, AuditUserName, printDesc, TimesNum, IsDelete, iCommID,
-                    sbHeader.ToString(), sbFee.ToString(), sbFooter.ToString(), strLabelName, strReplaceValue, true);
+                    sbHeader.ToString(), sbPageFee.ToString(), sbFooter.ToString(), strLabelName, strReplaceValue, true);
 
                 if (Multiples > 1)
                 {
