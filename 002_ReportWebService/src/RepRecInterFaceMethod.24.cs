@@ -260,8 +260,8 @@ namespace ReportWebService
                     if (strIsComb == "1")
                     {
                         // models is the index of the line after this one. The last line wraps to
-                        // index 0, so it is compared with the first line. With 4 lines, line 3 is
-                        // compared with line 0.
+                        // index 0 so a row can be read, but the last line always closes its run.
+                        // With 4 lines, line 3 reads line 0.
                         int models = t + 1;
 
                         if (models >= leng)
@@ -269,8 +269,8 @@ namespace ReportWebService
                             models = 0;
                         }
 
-                        // A receipt with one line prints it directly. Its amount is the due amount
-                        // rather than the charge plus late fee.
+                        // A receipt with one line prints it directly, with its charge plus late
+                        // fee.
                         if (leng == 1)
                         {
 
@@ -289,13 +289,13 @@ namespace ReportWebService
                             {
                                 Zhek = Zhek + AppGlobal.StrToDate(strFeesStateDate).ToShortDateString() + "-" + AppGlobal.StrToDate(strFeesEndDate).ToShortDateString();
                             }
-                            if (colLateFee.ToString() != "0")
+                            if (lateFee.ToString() != "0")
                             {
-                                Zhek = Zhek + "滞纳金:" + colLateFee.ToString();
+                                Zhek = Zhek + "滞纳金:" + lateFee.ToString();
                             }
 
                             BRow["zy"] = Zhek;
-                            BRow["je"] = Due.ToString();
+                            BRow["je"] = rowlateFee.ToString();
 
                             dtDetail.Rows.Add(BRow);
                             dtDetail.AcceptChanges();
@@ -328,7 +328,7 @@ namespace ReportWebService
                             // Two lines belong to the same run only when cost, customer, room,
                             // meter reading, meter sign, incident, lease contract, contract and
                             // standard amount all match.
-                            if (colCostID == lngCostID && colCustID == lngCustID && colRoomID == lngRoomID && colHandID == lngHandID && colMeterSign == strMeterSign
+                            if (models != 0 && colCostID == lngCostID && colCustID == lngCustID && colRoomID == lngRoomID && colHandID == lngHandID && colMeterSign == strMeterSign
                                 && lngIncidentID == colIncidentID && lngLeaseContID == colLeaseContID && lngContID == colContID && decPerStanAmount == colPerStanAmount)
                             {
                                 // A period continues the run when the next one starts the day
@@ -432,6 +432,16 @@ namespace ReportWebService
 
                                     dtDetail.Rows.Add(BRow);
                                     dtDetail.AcceptChanges();
+
+                                    startDate = "";
+                                    endDate = "";
+
+                                    combstandegree = "";
+                                    combenddegree = "";
+                                    combdosage = "";
+
+                                    colLateFee = 0;
+                                    colMonCharge = 0;
                                 }
                             }
                             else
@@ -578,7 +588,7 @@ namespace ReportWebService
                     BuilderRowData.Append("<year>" + AppGlobal.StrToDate(strBillsDate).Year + "</year>");
                     BuilderRowData.Append("<month>" + AppGlobal.StrToDate(strBillsDate).Month + "</month>");
                     BuilderRowData.Append("<day>" + AppGlobal.StrToDate(strBillsDate).Day + "</day>");
-                    BuilderRowData.Append("<yqr>" + strCustName + "(" + strRoomSign + ")" + "</yqr>");
+                    BuilderRowData.Append("<yqr>" + System.Security.SecurityElement.Escape(strCustName + "(" + strRoomSign + ")") + "</yqr>");
                     // Single-page receipts show the bare bill number. Multi-page receipts append
                     // the page position, for example "(2/3)".
                     if (cp == 1)
@@ -596,7 +606,7 @@ namespace ReportWebService
                     {
                         g = g + 1;
                         Colname = "zy" + g.ToString();
-                        BuilderRowData.Append("<" + Colname + ">" + dtDetail.Rows[i]["zy"].ToString() + "</" + Colname + ">");
+                        BuilderRowData.Append("<" + Colname + ">" + System.Security.SecurityElement.Escape(dtDetail.Rows[i]["zy"].ToString()) + "</" + Colname + ">");
 
                         // The amount text loses its decimal point and is spread over digit cells
                         // from the right. For example, "123.45" becomes "12345", giving f=5, j=4,
@@ -735,7 +745,7 @@ namespace ReportWebService
                     }
                     strPrintMemo = strPrintMemo + strReceMemo;
 
-                    BuilderRowData.Append("<bz>" + strPrintMemo.ToString() + "</bz>");
+                    BuilderRowData.Append("<bz>" + System.Security.SecurityElement.Escape(strPrintMemo.ToString()) + "</bz>");
 
 
 
