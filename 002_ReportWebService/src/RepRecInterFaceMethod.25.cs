@@ -86,7 +86,7 @@ namespace ReportWebService
             DataTable oReceipt = null;
 
             // Only types "1" and "3" load a header. For "0", "2" or any other value oReceipt stays
-            // null, and the Rows.Count check below throws a NullReferenceException.
+            // null and no header fields are read.
             if (strReceiptType == "1")
             {
                 //收据表
@@ -105,7 +105,7 @@ namespace ReportWebService
 
             // When no header row exists, every field keeps its empty or zero default. The receipt
             // is then still cleared and built with blank header values.
-            if (oReceipt.Rows.Count > 0)
+            if (oReceipt != null && oReceipt.Rows.Count > 0)
             {
                 DataRow oRow = oReceipt.Rows[0];
 
@@ -129,14 +129,14 @@ namespace ReportWebService
                 SurplusAmount = AppGlobal.StrToDec(oRow["SurplusAmount"].ToString());
                 UseRepID = AppGlobal.StrToLong(oRow["UseRepID"].ToString());
                 // The prepaid balance is taken from the header first. The next step replaces it
-                // only when the stored old balance is exactly zero.
+                // only when the stored old balance is non-zero.
                 SumPrecAmount = AppGlobal.StrToDec(oRow["PrecAmount"].ToString());
-                // LoadOldSumPrecAmount is queried twice. When the first result is 0, the second
-                // call assigns its return value, so SumPrecAmount becomes that second result
-                // rather than keeping the header's PrecAmount.
-                if (LoadOldSumPrecAmount(CommID, ReceID, LoginSQLConnStr) == 0)
+                // LoadOldSumPrecAmount is queried once. A non-zero result replaces the header's
+                // PrecAmount; a zero result keeps it.
+                decimal OldSumPrecAmount = LoadOldSumPrecAmount(CommID, ReceID, LoginSQLConnStr);
+                if (OldSumPrecAmount != 0)
                 {
-                    SumPrecAmount = LoadOldSumPrecAmount(CommID, ReceID, LoginSQLConnStr);
+                    SumPrecAmount = OldSumPrecAmount;
                 }
 
                 IsDelete = AppGlobal.StrToInt(oRow["IsDelete"].ToString());
@@ -151,7 +151,7 @@ namespace ReportWebService
             // A header with no recorded collector is attributed to the user who is printing.
             if (UserCode == "") { UserCode = LoginUserCode; }
 
-            oReceipt.Dispose();
+            if (oReceipt != null) { oReceipt.Dispose(); }
             #endregion
 
             #region 记录清理
@@ -424,8 +424,8 @@ namespace ReportWebService
 
             DataTable oReceipt = null;
 
-            // Only types "1" and "3" load a header. For any other type oReceipt stays null, and
-            // the Rows.Count check below throws.
+            // Only types "1" and "3" load a header. For any other type oReceipt stays null and
+            // no header fields are read.
             if (strReceiptType == "1")
             {
                 //收据表
@@ -442,7 +442,7 @@ namespace ReportWebService
             }
 
 
-            if (oReceipt.Rows.Count > 0)
+            if (oReceipt != null && oReceipt.Rows.Count > 0)
             {
                 DataRow oRow = oReceipt.Rows[0];
 
@@ -463,12 +463,13 @@ namespace ReportWebService
                 if (RenderCustName == "") { RenderCustName = CustName; }
                 SurplusAmount = AppGlobal.StrToDec(oRow["SurplusAmount"].ToString());
                 UseRepID = AppGlobal.StrToLong(oRow["UseRepID"].ToString());
-                // As in the other variants, a zero result from the first LoadOldSumPrecAmount call
-                // causes the second call's result to replace the header's PrecAmount.
+                // As in the other variants, a non-zero result from LoadOldSumPrecAmount
+                // replaces the header's PrecAmount.
                 SumPrecAmount = AppGlobal.StrToDec(oRow["PrecAmount"].ToString());
-                if (LoadOldSumPrecAmount(CommID, ReceID, LoginSQLConnStr) == 0)
+                decimal OldSumPrecAmount = LoadOldSumPrecAmount(CommID, ReceID, LoginSQLConnStr);
+                if (OldSumPrecAmount != 0)
                 {
-                    SumPrecAmount = LoadOldSumPrecAmount(CommID, ReceID, LoginSQLConnStr);
+                    SumPrecAmount = OldSumPrecAmount;
                 }
 
                 IsDelete = AppGlobal.StrToInt(oRow["IsDelete"].ToString());
@@ -481,7 +482,7 @@ namespace ReportWebService
 
             if (UserCode == "") { UserCode = LoginUserCode; }
 
-            oReceipt.Dispose();
+            if (oReceipt != null) { oReceipt.Dispose(); }
             #endregion
 
             #region 记录清理
@@ -754,8 +755,8 @@ namespace ReportWebService
 
             DataTable oReceipt = null;
 
-            // Only types "1" and "3" load a header. For any other type oReceipt stays null, and
-            // the Rows.Count check below throws.
+            // Only types "1" and "3" load a header. For any other type oReceipt stays null and
+            // no header fields are read.
             if (strReceiptType == "1")
             {
                 //收据表
@@ -772,7 +773,7 @@ namespace ReportWebService
             }
 
 
-            if (oReceipt.Rows.Count > 0)
+            if (oReceipt != null && oReceipt.Rows.Count > 0)
             {
                 DataRow oRow = oReceipt.Rows[0];
 
@@ -794,11 +795,11 @@ namespace ReportWebService
                 SurplusAmount = AppGlobal.StrToDec(oRow["SurplusAmount"].ToString());
                 UseRepID = AppGlobal.StrToLong(oRow["UseRepID"].ToString());
                 SumPrecAmount = AppGlobal.StrToDec(oRow["PrecAmount"].ToString());
-                // A zero result from the first LoadOldSumPrecAmount call causes the second call's
-                // result to replace the header's PrecAmount.
-                if (LoadOldSumPrecAmount(CommID, ReceID, LoginSQLConnStr) == 0)
+                // A non-zero result from LoadOldSumPrecAmount replaces the header's PrecAmount.
+                decimal OldSumPrecAmount = LoadOldSumPrecAmount(CommID, ReceID, LoginSQLConnStr);
+                if (OldSumPrecAmount != 0)
                 {
-                    SumPrecAmount = LoadOldSumPrecAmount(CommID, ReceID, LoginSQLConnStr);
+                    SumPrecAmount = OldSumPrecAmount;
                 }
 
                 IsDelete = AppGlobal.StrToInt(oRow["IsDelete"].ToString());
@@ -812,7 +813,7 @@ namespace ReportWebService
 
             if (UserCode == "") { UserCode = LoginUserCode; }
 
-            oReceipt.Dispose();
+            if (oReceipt != null) { oReceipt.Dispose(); }
 
             //房间
             DBComTables.House.TbHSPRRoom reqRoom1 = new DBComTables.House.TbHSPRRoom();
@@ -901,7 +902,7 @@ namespace ReportWebService
 
             // The region name is written into the template directly, not through a placeholder, so
             // it is fixed before GetPageRow runs.
-            s5.Append("<yqr>组团名称:" + RegionName + "   客户名称:$CustName$</yqr>");
+            s5.Append("<yqr>组团名称:" + System.Security.SecurityElement.Escape(RegionName) + "   客户名称:$CustName$</yqr>");
             s5.Append("<skrq>$F_BillsDate$</skrq>");
 
             if (DValue == 1)
