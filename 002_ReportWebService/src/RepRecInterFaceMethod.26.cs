@@ -137,7 +137,7 @@ namespace ReportWebService {
                     decPrecAmount = ReportWebService.AppGlobal.StrToDec(TempRow["PrecAmount"].ToString());
                     // The older prepaid total is compared against zero before the row's prepaid
                     // amount is replaced with it.
-                    if ((LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr) == 0m)) {
+                    if ((LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr) != 0m)) {
                         decPrecAmount = LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr);
                     }
                     intIsDelete = ReportWebService.AppGlobal.StrToInt(TempRow["IsDelete"].ToString());
@@ -221,7 +221,7 @@ namespace ReportWebService {
                 // This layout prints a fixed head text rather than the $RepHead$ placeholder, so
                 // the report head built above is not shown on it.
                 TempHeadStr.Append("<head>示例企业财务专用收据</head>");
-                TempHeadStr.Append("<yqr>组团名称:" + strRegionName + "   客户名称:$CustName$</yqr>");
+                TempHeadStr.Append("<yqr>组团名称:" + System.Security.SecurityElement.Escape(strRegionName) + "   客户名称:$CustName$</yqr>");
                 TempHeadStr.Append("<skrq>$F_BillsDate$</skrq>");
                 // The page marker "(page/count)" is added only when there is more than one page,
                 // so a single-page receipt shows just the number.
@@ -421,7 +421,7 @@ namespace ReportWebService {
                     }
                     decSurplusAmount = ReportWebService.AppGlobal.StrToDec(TempRow["SurplusAmount"].ToString());
                     decPrecAmount = ReportWebService.AppGlobal.StrToDec(TempRow["PrecAmount"].ToString());
-                    if ((LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr) == 0m)) {
+                    if ((LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr) != 0m)) {
                         decPrecAmount = LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr);
                     }
                     intIsDelete = ReportWebService.AppGlobal.StrToInt(TempRow["IsDelete"].ToString());
@@ -657,7 +657,7 @@ namespace ReportWebService {
                     }
                     decSurplusAmount = ReportWebService.AppGlobal.StrToDec(TempRow["SurplusAmount"].ToString());
                     decPrecAmount = ReportWebService.AppGlobal.StrToDec(TempRow["PrecAmount"].ToString());
-                    if ((LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr) == 0m)) {
+                    if ((LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr) != 0m)) {
                         decPrecAmount = LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr);
                     }
                     intIsDelete = ReportWebService.AppGlobal.StrToInt(TempRow["IsDelete"].ToString());
@@ -719,7 +719,7 @@ namespace ReportWebService {
                 }
                 StringBuilder TempHeadStr;
                 TempHeadStr = new StringBuilder("");
-                TempHeadStr.Append(("<xmmc>" + (strCommName + "</xmmc>")));
+                TempHeadStr.Append(("<xmmc>" + (System.Security.SecurityElement.Escape(strCommName) + "</xmmc>")));
                 TempHeadStr.Append("<head>$RepHead$</head>");
                 TempHeadStr.Append("<year>$Year$</year>");
                 TempHeadStr.Append("<month>$Month$</month>");
@@ -742,7 +742,7 @@ namespace ReportWebService {
                 string TempPreStr;
                 // The memo, offset, carry-over and charge-mode text is built once and shared by
                 // every page; a receipt marked as deleted gets the void mark appended to it.
-                TempPreStr = (strReceMemo + "本次冲抵金额:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$");
+                TempPreStr = (System.Security.SecurityElement.Escape(strReceMemo) + "本次冲抵金额:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$");
                 if ((intIsDelete == 1)) {
                     TempPreStr = (TempPreStr + "(作废)");
                 }
