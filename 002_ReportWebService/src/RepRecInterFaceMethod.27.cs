@@ -108,10 +108,10 @@ namespace ReportWebService
                 lonUseRepID = AppGlobal.StrToLong(dtbFeesReceipts.Rows[0]["UseRepID"].ToString());
                 dec_SumSurplusQcAmount_Old = AppGlobal.StrToDec(dtbFeesReceipts.Rows[0]["PrecAmount"].ToString());
 
-                // The query runs twice. The stored PrecAmount is replaced only when the lookup
-                // gives 0, so the value written is always 0. Any nonzero result leaves PrecAmount
+                // The query runs twice. The stored PrecAmount is replaced whenever the lookup
+                // gives a nonzero value. A zero result leaves PrecAmount
                 // in place.
-                if (LoadOldSumPrecAmount(lonCommID, lonReceID, LoginSQLConnStr) == 0)
+                if (LoadOldSumPrecAmount(lonCommID, lonReceID, LoginSQLConnStr) != 0)
                 {
                     dec_SumSurplusQcAmount_Old = LoadOldSumPrecAmount(lonCommID, lonReceID, LoginSQLConnStr);
                 }
@@ -219,7 +219,7 @@ namespace ReportWebService
 
             #region "两页版"
             StringBuilder SbInsertRow = new StringBuilder("");
-            SbInsertRow.Append(@"<xmmc>" + strCommName + "</xmmc>");
+            SbInsertRow.Append(@"<xmmc>" + System.Security.SecurityElement.Escape(strCommName) + "</xmmc>");
             SbInsertRow.Append(@"<head>$RepHead$</head>");
             SbInsertRow.Append(@"<year>$Year$</year>");
             SbInsertRow.Append(@"<month>$Month$</month>");
@@ -243,7 +243,7 @@ namespace ReportWebService
             StringBuilder SbinsertRowSum = new StringBuilder("");
             SbinsertRowSum.Append(@"<dxss>$PaidAmount$</dxss>");
             SbinsertRowSum.Append(@"<xxss>$PaidAmount$</xxss>");
-            string strBzs = strReceMemo + "本次冲抵金额:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
+            string strBzs = System.Security.SecurityElement.Escape(strReceMemo) + "本次冲抵金额:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
             // A voided receipt (IsDelete = 1) gets a "voided" marker added to its remark text.
             if (lonIsDelete == 1)
             {
@@ -415,7 +415,7 @@ namespace ReportWebService
                 lonUseRepID = AppGlobal.StrToLong(dtbFeesReceipts.Rows[0]["UseRepID"].ToString());
                 dec_SumSurplusQcAmount_Old = AppGlobal.StrToDec(dtbFeesReceipts.Rows[0]["PrecAmount"].ToString());
                 //本次清理上期余额 使用以前的值（改造原因：第一次从收费界面生成收据后，清理前期余额，上期余额与预收余额不同 ）
-                if (LoadOldSumPrecAmount(lonCommID, lonReceID, LoginSQLConnStr) == 0)
+                if (LoadOldSumPrecAmount(lonCommID, lonReceID, LoginSQLConnStr) != 0)
                 {
                     dec_SumSurplusQcAmount_Old = LoadOldSumPrecAmount(lonCommID, lonReceID, LoginSQLConnStr);
                 }
