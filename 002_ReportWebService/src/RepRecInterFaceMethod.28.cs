@@ -269,7 +269,7 @@ namespace ReportWebService
                         ii = 0;
                     }
                     // With a single fee row there is nothing to merge. The line shows the row's
-                    // DueAmount rather than the charge-plus-late-fee sum.
+                    // charge-plus-late-fee sum and its own late fee.
                     if (RowCount == 1)
                     {
                         DataRow dr = dt.NewRow();
@@ -285,13 +285,13 @@ namespace ReportWebService
                         {
                             szZY = szZY + AppGlobal.StrToDate(FeesStateDate).ToShortDateString() + "-" + AppGlobal.StrToDate(FeesEndDate).ToShortDateString();
                         }
-                        if (curLateFeeAmount2.ToString() != "0")
+                        if (lastLateFeeAmount.ToString() != "0")
                         {
-                            szZY = szZY + "滞纳金:" + curLateFeeAmount2.ToString();
+                            szZY = szZY + "滞纳金:" + lastLateFeeAmount.ToString();
                         }
 
                         dr["zy"] = szZY;
-                        dr["je"] = (curDueAmount).ToString();
+                        dr["je"] = (lastCostAmount).ToString();
                         dt.Rows.Add(dr);
                         dt.AcceptChanges();
                     }
@@ -421,6 +421,13 @@ namespace ReportWebService
                                 dr["je"] = (curCostAmount2).ToString();
                                 dt.Rows.Add(dr);
                                 dt.AcceptChanges();
+                                OldStateDate = "";
+                                OldEndDate = "";
+                                curOldCreDate = "";
+                                curOldEndDate2 = "";
+                                curOldDosage = "";
+                                curLateFeeAmount2 = 0; //滞纳金额
+                                curCostAmount2 = 0;
                             }
                         }
                         else
@@ -463,9 +470,7 @@ namespace ReportWebService
                             dr["je"] = (curCostAmount2).ToString();
                             dt.Rows.Add(dr);
                             dt.AcceptChanges();
-                            // The accumulators are cleared so the next group starts fresh. The
-                            // merging branch above never resets them, which is why its totals
-                            // carry into this group.
+                            // The accumulators are cleared so the next group starts fresh.
                             OldStateDate = "";
                             OldEndDate = "";
                             curOldCreDate = "";
@@ -564,7 +569,7 @@ namespace ReportWebService
                 }
                 rowdatamx.Append("<month>" + AppGlobal.StrToDate(BillsDate).Month + "</month>");
                 rowdatamx.Append("<day>" + AppGlobal.StrToDate(BillsDate).Day + "</day>");
-                rowdatamx.Append("<yqr>" + CustName + "(" + RoomSign + ")" + "</yqr>");
+                rowdatamx.Append("<yqr>" + System.Security.SecurityElement.Escape(CustName) + "(" + System.Security.SecurityElement.Escape(RoomSign) + ")" + "</yqr>");
                 int j = 0;
                 for (int jjj = i * 4; jjj < intRowCount; jjj++)
                 {
@@ -591,7 +596,7 @@ namespace ReportWebService
                     // "zy" is written a second time, this time with the summary text, after its
                     // empty placeholder above.
                     canshu = "zy" + j.ToString();
-                    rowdatamx.Append("<" + canshu + ">" + dt.Rows[jjj]["zy"].ToString() + "</" + canshu + ">");
+                    rowdatamx.Append("<" + canshu + ">" + System.Security.SecurityElement.Escape(dt.Rows[jjj]["zy"].ToString()) + "</" + canshu + ">");
 
                     // The amount string loses its decimal point and is written from the rightmost
                     // digit leftwards. arrCArea[0] ("f") gets the last digit, "j" the one before
@@ -712,10 +717,6 @@ namespace ReportWebService
                         rowdatamx.Append("<" + "xw" + ">" + "" + "</" + "xw" + ">");
                     }
                 }
-                if (IsDelete == 1)
-                {
-                    Remark += "(作废)";
-                }
                 // The remark is rebuilt from the receipt-level amounts on each page, so every page
                 // shows the same remark text.
                 Remark = "本次冲抵金额:" + YJCDAmount.ToString();
@@ -724,6 +725,10 @@ namespace ReportWebService
 
 
                 Remark = Remark + ";收款方式:" + ChargeMode.ToString();
+                if (IsDelete == 1)
+                {
+                    Remark += "(作废)";
+                }
                 // Community 121005 prints an empty remark cell.
                 if (CommID == 121005)
                 {
