@@ -258,7 +258,7 @@ namespace ReportWebService
                     if (rid >= idd)
                         rid = 0;//循环体内加1有可能数据越界，用此方法防止，rid不可能为负值
                     // With exactly one detail row there is nothing to merge with. The line shows
-                    // DueAmount, while the other branches show charge plus late fee.
+                    // charge plus late fee, like the other branches.
                     if (idd == 1)
                     {//单星费项
                         DataRow dr;
@@ -280,7 +280,7 @@ namespace ReportWebService
                         if (v2_LateFeeAmount.ToString() != "0")
                             szy = szy + "滞纳金:" + v2_LateFeeAmount.ToString();
                         dr["zy"] = szy;
-                        dr["je"] = v2_DueAmount.ToString();
+                        dr["je"] = v2_sumAmount.ToString();
                         dtRowData.Rows.Add(dr);
                         dtRowData.AcceptChanges();
                     }
@@ -384,10 +384,9 @@ namespace ReportWebService
                                     cAmount = v2_sumAmount;
                                 }
 
-                                // This branch writes the line but, unlike the key-mismatch branch
-                                // below, does not reset the running c* values. The next group
-                                // therefore starts from the same accumulated start, reading,
-                                // dosage and amount.
+                                // This branch writes the line and, like the key-mismatch branch
+                                // below, then resets the running c* values so the next group
+                                // starts from empty.
                                 DataRow dr = dtRowData.NewRow();
                                 szy = v_CostName;//摘要
                                 if (v_MeterSign != "")
@@ -409,6 +408,14 @@ namespace ReportWebService
                                 dr["je"] = cAmount.ToString();
                                 dtRowData.Rows.Add(dr);
                                 dtRowData.AcceptChanges();
+
+                                cStateDate = "";
+                                cEndDate = "";
+                                cFeesSateDate = "";
+                                cFeesEndDate = "";
+                                cDosage = "";
+                                cLateFeeAmount = 0;
+                                cAmount = 0;
                             }
                         }
                         else
@@ -540,7 +547,7 @@ namespace ReportWebService
                 sbRowDate.Append("<year>" + AppGlobal.StrToDate(strBillsDate).Year + "</year>");
                 sbRowDate.Append("<month>" + AppGlobal.StrToDate(strBillsDate).Month + "</month>");
                 sbRowDate.Append("<day>" + AppGlobal.StrToDate(strBillsDate).Day + "</day>");
-                sbRowDate.Append("<yqr>" + strCustName + "(" + strRoomSign + ")" + "</yqr>");
+                sbRowDate.Append("<yqr>" + System.Security.SecurityElement.Escape(strCustName) + "(" + System.Security.SecurityElement.Escape(strRoomSign) + ")" + "</yqr>");
 
                 int cj = 0;//计数
                 for (int x = z * 5; x < shag; x++)
@@ -565,13 +572,13 @@ namespace ReportWebService
                     sbRowDate.Append("<" + strT + ">" + "</" + strT + ">");
 
                     strT = "zy" + cj.ToString();
-                    sbRowDate.Append("<" + strT + ">" + dtRowData.Rows[x]["zy"].ToString() + "</" + strT + ">");
+                    sbRowDate.Append("<" + strT + ">" + System.Security.SecurityElement.Escape(dtRowData.Rows[x]["zy"].ToString()) + "</" + strT + ">");
 
                     // Removing the decimal point leaves the digits from least to most significant
                     // when read from the end. For example, "123.45" becomes "12345", giving f=5,
-                    // j=4, y=3, s=2, b=1. Amounts with more than seven digits overrun lsj_macrod.
+                    // j=4, y=3, s=2, b=1. Only as many digits as lsj_macrod has cells are laid out.
                     char[] arr = dtRowData.Rows[x]["je"].ToString().Replace(".", "").ToCharArray();//小写金额
-                    for (int i = arr.Length - 1; i >= 0; i--)
+                    for (int i = arr.Length - 1; i >= 0 && arr.Length - 1 - i < lsj_macrod.Length; i--)
                     {
                         // arr.Length-1-i counts from the rightmost digit, so the last character
                         // always lands on "f".
@@ -605,8 +612,8 @@ namespace ReportWebService
                 sql = " and ReceID = " + vReceID + " and IsDelete = 0 ";
                 DBComTables.Charges.TbHSPROffsetPreDetail vHSPROffsetPreDetail = new DBComTables.Charges.TbHSPROffsetPreDetail();
                 vHSPROffsetPreDetail.SQLEx = sql;
-                // The offset details are read again on every page, and taxAmount is never reset.
-                // Each later page therefore adds the same offsets again.
+                // The offset details are read again on every page, so taxAmount is reset first.
+                taxAmount = 0;
                 DataTable dt3 = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_OffsetPreDetail_Base_Filter(ref vHSPROffsetPreDetail);
                 if (dt3.Rows.Count > 0)
                 {
@@ -640,7 +647,7 @@ namespace ReportWebService
                 if (vTotalRows == 1)
                 {
                     sbRowDate.Append("<dxss>" + dsj.ToString() + "</dxss>"); // 总大写金额
-                    for (int i = arrs.Length - 1; i >= 0; i--)
+                    for (int i = arrs.Length - 1; i >= 0 && arrs.Length - 1 - i < x1_macrod.Length; i--)
                     {
                         sbRowDate.Append("<" + x1_macrod[arrs.Length - 1 - i].ToString() + ">" + arrs[i].ToString() + "</" + x1_macrod[arrs.Length - 1 - i].ToString() + ">");
                         sbRowDate.Append("<" + x2_macrod[arrs.Length - 1 - i].ToString() + ">" + arrs[i].ToString() + "</" + x2_macrod[arrs.Length - 1 - i].ToString() + ">");
@@ -651,7 +658,7 @@ namespace ReportWebService
                     if (z + 1 == vTotalRows)
                     { //打印最后一行
                         sbRowDate.Append("<dxss>" + dsj.ToString() + "</dxss>"); // 总大写金额
-                        for (int i = arrs.Length - 1; i >= 0; i--)
+                        for (int i = arrs.Length - 1; i >= 0 && arrs.Length - 1 - i < x1_macrod.Length; i--)
                         {
                             sbRowDate.Append("<" + x1_macrod[arrs.Length - 1 - i].ToString() + ">" + arrs[i].ToString() + "</" + x1_macrod[arrs.Length - 1 - i].ToString() + ">");
                             sbRowDate.Append("<" + x2_macrod[arrs.Length - 1 - i].ToString() + ">" + arrs[i].ToString() + "</" + x2_macrod[arrs.Length - 1 - i].ToString() + ">");
@@ -680,17 +687,16 @@ namespace ReportWebService
                         sbRowDate.Append("<xw></xw>");
                     }
                 }
-                if (vIsDelete == 1)
-                {
-                    // The void marker added here is overwritten by the next assignment, so it
-                    // never reaches the printout.
-                    strReceMemo = strReceMemo + "(作废)";
-                }
-
                 strReceMemo = "本次冲抵金额:" + taxAmount.ToString();
                 strReceMemo = strReceMemo + ";本次结转:" + PerSurplus.ToString();
                 strReceMemo = strReceMemo + ";本次结转余额:" + SurplusAmount.ToString();
                 strReceMemo = strReceMemo + ";收款方式:" + strChargeMode.ToString();
+                if (vIsDelete == 1)
+                {
+                    // The void marker is appended after the remark is built, so it reaches the
+                    // printout.
+                    strReceMemo = strReceMemo + "(作废)";
+                }
                 // Community 121005 prints an empty remark.
                 if (CommID != 121005)
                 {
