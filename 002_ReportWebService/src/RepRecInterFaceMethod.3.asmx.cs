@@ -57,9 +57,9 @@ namespace ReportWebService
                 // fen, jiao, yuan, ten, hundred, thousand, ten-thousand. Position k from the right
                 // of the digit string goes to strRepContent[k].
                 string[] strRepContent = new string[] { "f", "j", "y", "s", "b", "q", "w" };//分、角、元、十、百、千、万     
-                // These are the same digit positions for the receipt total, with tags prefixed
-                // "xx". They are filled from decAmount on the last page only.
-                string[] strDaXiaRepContent = new string[] { "xxf", "xxj", "xxy", "xxs", "xxb", "xxq", "xxw" };//分、角、元、十、百、千、万     
+                // These are the same digit positions plus hundred-thousand for the receipt total,
+                // with tags prefixed "xx". They are filled from decAmount on the last page only.
+                string[] strDaXiaRepContent = new string[] { "xxf", "xxj", "xxy", "xxs", "xxb", "xxq", "xxw", "xxsw" };//分、角、元、十、百、千、万、十万
 
                 string strXmlContent = "";
 
@@ -240,8 +240,8 @@ namespace ReportWebService
                         // row 0.
                         int j = intRowIndex + 1;
                         if (j >= iRowCount) { j = 0; }
-                        // A single detail row is printed as is. Its amount is the DueAmount
-                        // column, and at this point the late-fee accumulator is still zero.
+                        // A single detail row is printed as is. Its amount is its charge plus
+                        // late fee, and its late fee is its own.
                         if (iRowCount == 1)
                         {//数据行一行就直接放入数据       
                             DataRow dr_detail = drDetail.NewRow();
@@ -269,14 +269,14 @@ namespace ReportWebService
                                     strDetailMemo = strDetailMemo + "时间:" + AppGlobal.StrToDate(mFeesStateDate).Year.ToString() + "/" + AppGlobal.StrToDate(mFeesStateDate).Month.ToString() + "-" + AppGlobal.StrToDate(mFeesEndDate).Year.ToString() + "/" + AppGlobal.StrToDate(mFeesEndDate).Month.ToString();
                                 }
                             }
-                            // The late-fee text is added only when the accumulated value's text
+                            // The late-fee text is added only when the row's late fee text
                             // differs from "0".
-                            if (decCloseStateDateCostAmount.ToString() != "0")
+                            if (mLateFeeAmount.ToString() != "0")
                             {
-                                strDetailMemo = strDetailMemo + "滞纳金:" + decCloseStateDateCostAmount.ToString();
+                                strDetailMemo = strDetailMemo + "滞纳金:" + mLateFeeAmount.ToString();
                             }
                             dr_detail["zy"] = strDetailMemo;
-                            dr_detail["je"] = mRowDueAmount.ToString();
+                            dr_detail["je"] = mDueAmount.ToString();
                             drDetail.Rows.Add(dr_detail);
                             drDetail.AcceptChanges();
                         }
@@ -334,7 +334,7 @@ namespace ReportWebService
                                 {
                                     // With matching keys but a gap in periods, a line is written
                                     // from the accumulated values, including this row. The dates,
-                                    // readings, usage and amounts are not cleared on this path.
+                                    // readings, usage and amounts are then cleared for the next line.
                                     if (mCombFeesStateDate == "") { mCombFeesStateDate = mFeesStateDate; }
                                     mCombFeesEndDate = mFeesEndDate;
                                     if (sStartDegree == "") { sStartDegree = sMyStartDegree; }
@@ -391,6 +391,13 @@ namespace ReportWebService
                                     dr_detail["je"] = mChargeAmount.ToString();
                                     drDetail.Rows.Add(dr_detail);
                                     drDetail.AcceptChanges();
+                                    mCombFeesStateDate = "";
+                                    mCombFeesEndDate = "";
+                                    sStartDegree = "";
+                                    sEndDegree = "";
+                                    sDosage = "";
+                                    decCloseStateDateCostAmount = 0;
+                                    mChargeAmount = 0;
                                 }
                             }
                             else//值不相等        
@@ -535,7 +542,7 @@ namespace ReportWebService
                     strCommand.Append("<day>" + AppGlobal.StrToDate(strBillsDate).Day + "</day>");
                     // strRoomSign here holds the value from the last detail row read, because the
                     // loop overwrote the header value.
-                    strCommand.Append("<yqr>" + strCustName + "(" + strRoomSign + ")" + "</yqr>");
+                    strCommand.Append("<yqr>" + System.Security.SecurityElement.Escape(strCustName) + "(" + System.Security.SecurityElement.Escape(strRoomSign) + ")" + "</yqr>");
 
                     int j = 0;
                     // j numbers the slots on the page from 1 to 3, while i indexes drDetail.
@@ -563,10 +570,10 @@ namespace ReportWebService
                         strCommand.Append("<" + strXmlContent + "></" + strXmlContent + ">");
 
                         strXmlContent = "zy" + j.ToString();
-                        strCommand.Append("<" + strXmlContent + ">" + drDetail.Rows[i]["zy"].ToString() + "</" + strXmlContent + ">");
+                        strCommand.Append("<" + strXmlContent + ">" + System.Security.SecurityElement.Escape(drDetail.Rows[i]["zy"].ToString()) + "</" + strXmlContent + ">");
                         //
                         char[] cm = drDetail.Rows[i]["je"].ToString().Replace(".", "").ToCharArray();//转换成数组
-                        for (int ij = cm.Length - 1; ij >= 0; ij--)
+                        for (int ij = cm.Length - 1; ij >= 0 && cm.Length - 1 - ij < strRepContent.Length; ij--)
                         {
                             strXmlContent = strRepContent[cm.Length - 1 - ij].ToString() + j.ToString();
                             strCommand.Append("<" + strXmlContent + ">" + cm[ij].ToString() + "</" + strXmlContent + ">");
@@ -602,6 +609,7 @@ namespace ReportWebService
                     TbHSPROffsetPreDetail tDetail = new TbHSPROffsetPreDetail();
                     tDetail.SQLEx = strSQLEx;
                     DataTable dr_Det = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_OffsetPreDetail_Base_Filter(ref tDetail);
+                    decOffsetAmount = 0;
                     if (dr_Det.Rows.Count > 0)
                     {
                         for (int jh = 0; jh < dr_Det.Rows.Count; jh++)
@@ -634,7 +642,7 @@ namespace ReportWebService
                     {
                         strCommand.Append("<dxss>" + decAmount.ToString() + "</dxss>");
                         //大写数据        
-                        for (int ih = chrDaXie.Length - 1; ih >= 0; ih--)
+                        for (int ih = chrDaXie.Length - 1; ih >= 0 && chrDaXie.Length - 1 - ih < strDaXiaRepContent.Length; ih--)
                         {
                             strCommand.Append("<" + strDaXiaRepContent[chrDaXie.Length - 1 - ih].ToString() + ">" + chrDaXie[ih].ToString() + "</" + strDaXiaRepContent[chrDaXie.Length - 1 - ih].ToString() + ">");
                         }
@@ -645,7 +653,7 @@ namespace ReportWebService
                         {
                             strCommand.Append("<dxss>" + decAmount.ToString() + "</dxss>");
                             //大写        
-                            for (int ih = chrDaXie.Length - 1; ih >= 0; ih--)
+                            for (int ih = chrDaXie.Length - 1; ih >= 0 && chrDaXie.Length - 1 - ih < strDaXiaRepContent.Length; ih--)
                             {
                                 strCommand.Append("<" + strDaXiaRepContent[chrDaXie.Length - 1 - ih].ToString() + ">" + chrDaXie[ih].ToString() + "</" + strDaXiaRepContent[chrDaXie.Length - 1 - ih].ToString() + ">");
                             }
@@ -664,19 +672,16 @@ namespace ReportWebService
                         }
                     }
                     //    
-
-                    if (blnIsDelete == 1)//已作废        
-                    {
-                        mMemo = mMemo + "(作废)";
-                    }
-
-                    //    
                     mMemo = "本次冲抵金额:" + decOffsetAmount.ToString();//显示本次冲抵金额        
                     // The remark line carries the offset amount, the carried surplus, the
                     // remaining surplus and the payment method.
                     mMemo = mMemo + ";本次结转:" + decPerSurplus.ToString();//显示本次结转        
                     mMemo = mMemo + ";本次结转余额:" + decSurplusAmount.ToString();
                     mMemo = mMemo + ";收款方式:" + strChargeMode.ToString();
+                    if (blnIsDelete == 1)
+                    {
+                        mMemo = mMemo + "(作废)";
+                    }
                     //    
                     strCommand.Append("<bz>" + mMemo.ToString() + "</bz>");
                     strCommand.Append("<skr>" + strUserName.ToString() + "</skr>");
