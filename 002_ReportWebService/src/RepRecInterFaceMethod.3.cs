@@ -253,7 +253,7 @@ namespace ReportWebService
                     if (!(HidRowsCSID < RowsCSID)) HidRowsCSID = 0;
 
                     // A single-line receipt has no neighbour to compare against, so it is printed
-                    // directly using DueAmount as its amount.
+                    // directly using its charge plus late fee as its amount.
                     if (RowsCSID == 1)
                     {
                         DataRow dr = newDT.NewRow();
@@ -276,9 +276,9 @@ namespace ReportWebService
 
                         // Compares the decimal's text with "0", so a value such as 0.00 is not
                         // equal and the late fee text is still appended.
-                        if (SumLateFeeAmount.ToString() != "0") strzy = strzy + "滞纳金:" + SumLateFeeAmount.ToString();
+                        if (LateFeeAmount.ToString() != "0") strzy = strzy + "滞纳金:" + LateFeeAmount.ToString();
                         dr["zy"] = strzy;
-                        dr["je"] = DueAmount.ToString();
+                        dr["je"] = PaidAmount.ToString();
 
                         newDT.Rows.Add(dr);
                         newDT.AcceptChanges();
@@ -527,8 +527,8 @@ namespace ReportWebService
                 commandString.Append("<year>" + AppGlobal.StrToDate(BillsDate).Year + "</year>");
                 commandString.Append("<month>" + AppGlobal.StrToDate(BillsDate).Month + "</month>");
                 commandString.Append("<day>" + AppGlobal.StrToDate(BillsDate).Day + "</day>");
-                commandString.Append("<yqr>" + CustName + "</yqr>");
-                commandString.Append("<fwbh>" + RoomSign + "</fwbh>");
+                commandString.Append("<yqr>" + System.Security.SecurityElement.Escape(CustName) + "</yqr>");
+                commandString.Append("<fwbh>" + System.Security.SecurityElement.Escape(RoomSign) + "</fwbh>");
 
                 int ii = 0;
                 for (int i = j * 4; i < upperLimit; i++)
@@ -552,7 +552,7 @@ namespace ReportWebService
                     commandString.Append("<" + strMsg + "></" + strMsg + ">");
 
                     strMsg = "zy" + ii.ToString();
-                    commandString.Append("<" + strMsg + ">" + newDT.Rows[i]["zy"].ToString() + "</" + strMsg + ">");
+                    commandString.Append("<" + strMsg + ">" + System.Security.SecurityElement.Escape(newDT.Rows[i]["zy"].ToString()) + "</" + strMsg + ">");
 
                     // Strips the decimal point and writes digits from the right: "123.45" becomes
                     // 12345, so f=5, j=4, y=3, s=2, b=1. Index into WeiMoneySZ is the position
