@@ -90,10 +90,9 @@ namespace ReportWebService
                 decSurplusAmount = AppGlobal.StrToDec(drReceRe["SurplusAmount"].ToString());
                 lngUseRepID = AppGlobal.StrToLong(drReceRe["UseRepID"].ToString());
                 decPrecAmount = AppGlobal.StrToDec(drReceRe["PrecAmount"].ToString());
-                // A stored PrecAmount is kept unless the old summed prepayment total comes back as
-                // exactly zero, in which case the zero replaces it; the lookup runs a second time
-                // to fetch that same zero.
-                if (LoadOldSumPrecAmount(lngCommID, lngReceID, LoginSQLConnStr) == 0)
+                // A stored PrecAmount is kept unless the old summed prepayment total is non-zero,
+                // in which case that total replaces it; the lookup runs a second time to fetch it.
+                if (LoadOldSumPrecAmount(lngCommID, lngReceID, LoginSQLConnStr) != 0)
                 {
                     decPrecAmount = LoadOldSumPrecAmount(lngCommID, lngReceID, LoginSQLConnStr);
                 }
@@ -189,7 +188,7 @@ namespace ReportWebService
             sbReceiptA4Foot.Append("<xxss>$PaidAmount$</xxss>");
             // The memo is placed ahead of the offset, carried and balance amounts and the payment
             // method in a single remark.
-            string strRemark = strReceMemo + "本次冲抵金额:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
+            string strRemark = System.Security.SecurityElement.Escape(strReceMemo) + "本次冲抵金额:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
             // Receipts flagged as deleted still print, with a marker appended to the remark.
             if (intIsDelete == 1)
             {
