@@ -290,7 +290,7 @@ namespace ReportWebService
                             strintXMLIDcheck = 0;
                         }
                         // A single detail row has nothing to merge with and is written directly,
-                        // with DueAmount as its amount.
+                        // with PreAmount as its amount.
                         if (dt_txt.Rows.Count == 1)
                         {
                             DataRow dtrow = tempdt.NewRow();
@@ -340,7 +340,7 @@ namespace ReportWebService
                                 }
                                 dtrow["dj"] = perStanAmount;
                             }
-                            dtrow["je"] = DueAmount.ToString();
+                            dtrow["je"] = PreAmount.ToString();
                             dtrow["skfs"] = strChargeMode;
                             tempdt.Rows.Add(dtrow);
                             tempdt.AcceptChanges();
@@ -761,11 +761,11 @@ namespace ReportWebService
                     }
                     //1、打印起始头
                     dataset.Append("<ROW>");
-                    dataset.Append("<head>" + echoCorpRegionCode + echocommname + "专用收据</head>");
+                    dataset.Append("<head>" + echoCorpRegionCode + System.Security.SecurityElement.Escape(echocommname) + "专用收据</head>");
                     // The leading spaces position the customer name in the printed payer field.
                     string strPrintCustName = "        " + strCustName;
-                    dataset.Append("<yqr>    " + strPrintCustName + "</yqr>");
-                    dataset.Append("<dybh>" + strRoomSign + "</dybh>");
+                    dataset.Append("<yqr>    " + System.Security.SecurityElement.Escape(strPrintCustName) + "</yqr>");
+                    dataset.Append("<dybh>" + System.Security.SecurityElement.Escape(strRoomSign) + "</dybh>");
                     dataset.Append("<pjh>" + strBillsSign + "</pjh>");
 
                     int decTemp = 0;
@@ -777,7 +777,7 @@ namespace ReportWebService
                         decTemp++;
 
                         strKey = "fymc" + decTemp;
-                        dataset.Append("<" + strKey + ">" + tempdt.Rows[j]["fymc"] + "</" + strKey + ">");
+                        dataset.Append("<" + strKey + ">" + System.Security.SecurityElement.Escape(tempdt.Rows[j]["fymc"].ToString()) + "</" + strKey + ">");
                         strKey = "fyqj" + decTemp;
                         dataset.Append("<" + strKey + ">" + tempdt.Rows[j]["fyqj"] + "</" + strKey + ">");
                         strKey = "ksrq" + decTemp;
@@ -862,7 +862,7 @@ namespace ReportWebService
                     dataset.Append("<dxss>" + sumInt.ToString() + "</dxss>");
                     dataset.Append("<xxss>" + sumInt.ToString() + "</xxss>");
                     dataset.Append("<sksj>" + strBillsDateTime.ToString() + "</sksj>");
-                    dataset.Append("<zbz>" + strPrintMemo.ToString() + "</zbz>");
+                    dataset.Append("<zbz>" + System.Security.SecurityElement.Escape(strPrintMemo.ToString()) + "</zbz>");
                     dataset.Append("<skr>" + strUserName.ToString() + "</skr>");
 
                     //5、小写金额按位打印，只在最后一页显示
