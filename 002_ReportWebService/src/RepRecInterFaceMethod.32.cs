@@ -101,9 +101,9 @@ namespace ReportWebService
                 decSurplusAmount = AppGlobal.StrToDec(dr["SurplusAmount"].ToString());
                 i64UseRepID = AppGlobal.StrToLong(dr["UseRepID"].ToString());
                 decPrecAmount = AppGlobal.StrToDec(dr["PrecAmount"].ToString());
-                // Only a zero result from LoadOldSumPrecAmount replaces the advance amount read
+                // Only a non-zero result from LoadOldSumPrecAmount replaces the advance amount read
                 // from the receipt row.
-                if (LoadOldSumPrecAmount(iCommID, i64ReceiptID, LoginSQLConnStr) == 0)
+                if (LoadOldSumPrecAmount(iCommID, i64ReceiptID, LoginSQLConnStr) != 0)
                 {
                     decPrecAmount = LoadOldSumPrecAmount(iCommID, i64ReceiptID, LoginSQLConnStr); 
                 }
@@ -207,7 +207,7 @@ namespace ReportWebService
             DZFormatStr2.Append("<dxss>$PaidAmount$</dxss>");
             DZFormatStr2.Append("<xxss>$PaidAmount$</xxss>");
 
-            string memoString = strReceMemo + "本次冲抵金额:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
+            string memoString = System.Security.SecurityElement.Escape(strReceMemo) + "本次冲抵金额:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
             // A deleted receipt still prints, with the void marker appended to the memo.
             if (iIsDelete == 1)
             {
@@ -345,9 +345,9 @@ namespace ReportWebService
                 decSurplusAmount = AppGlobal.StrToDec(dr["SurplusAmount"].ToString());
                 i64UseRepID = AppGlobal.StrToLong(dr["UseRepID"].ToString());
                 decPrecAmount = AppGlobal.StrToDec(dr["PrecAmount"].ToString());
-                // Only a zero result from LoadOldSumPrecAmount replaces the advance amount read
+                // Only a non-zero result from LoadOldSumPrecAmount replaces the advance amount read
                 // from the receipt row.
-                if (LoadOldSumPrecAmount(iCommID, i64ReceiptID, LoginSQLConnStr) == 0)
+                if (LoadOldSumPrecAmount(iCommID, i64ReceiptID, LoginSQLConnStr) != 0)
                 {
                     decPrecAmount = LoadOldSumPrecAmount(iCommID, i64ReceiptID, LoginSQLConnStr);
                 }
@@ -435,7 +435,7 @@ namespace ReportWebService
             StringBuilder DZFormatStr2 = new StringBuilder("");
             DZFormatStr2.Append("<dxss>$PaidAmount$</dxss>");
             DZFormatStr2.Append("<xxss>$PaidAmount$</xxss>");
-            string memoString = strReceMemo + "本次冲抵:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
+            string memoString = System.Security.SecurityElement.Escape(strReceMemo) + "本次冲抵:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
             // A deleted receipt still prints, with the void marker appended to the memo.
             if (iIsDelete == 1)
             {
