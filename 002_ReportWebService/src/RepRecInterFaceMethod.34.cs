@@ -140,7 +140,7 @@ namespace ReportWebService
 			pageCount = ((receiptTable.Rows.Count % pageSize != 0) ? (receiptTable.Rows.Count / pageSize + 1) : (receiptTable.Rows.Count / pageSize));
 			StringBuilder headBuilder = new StringBuilder("");
 			headBuilder.Append("<head>$RepHead$</head>");
-			headBuilder.Append("<xqmc>小区名称:" + commName + "</xqmc>");
+			headBuilder.Append("<xqmc>小区名称:" + System.Security.SecurityElement.Escape(commName) + "</xqmc>");
 			headBuilder.Append("<yqr>客户名称:$CustName$</yqr>");
 			headBuilder.Append("<skrq>$F_BillsDate$</skrq>");
 			// A single page shows the bare bill number. Multi-page receipts add a page-of-total
@@ -202,7 +202,7 @@ namespace ReportWebService
 			// community name in the total block.
 			if (LoginCommID.Substring(0, 4) == "1300")
 			{
-				totalBuilder.Append("<lk>收款单位:" + commName + "（盖章）</lk>");
+				totalBuilder.Append("<lk>收款单位:" + System.Security.SecurityElement.Escape(commName) + "（盖章）</lk>");
 			}
 			StringBuilder footBuilder = new StringBuilder("");
 			footBuilder.Append("<zbz>$ReceMemo$</zbz>");
@@ -345,9 +345,9 @@ namespace ReportWebService
 				}
 				surplusAmount = AppGlobal.StrToDec(dataRow["SurplusAmount"].ToString());
 				precAmount = AppGlobal.StrToDec(dataRow["PrecAmount"].ToString());
-				// When the old prepaid sum loads as zero, the prepaid balance is replaced with
+				// When the old prepaid sum loads as non-zero, the prepaid balance is replaced with
 				// that value.
-				if (LoadOldSumPrecAmount(commID, receID, LoginSQLConnStr) == 0m)
+				if (LoadOldSumPrecAmount(commID, receID, LoginSQLConnStr) != 0m)
 				{
 					precAmount = LoadOldSumPrecAmount(commID, receID, LoginSQLConnStr);
 				}
@@ -419,7 +419,7 @@ namespace ReportWebService
 			totalBuilder.Append("<xxss>$PaidAmount$</xxss>");
 			// The remark cell carries the offset, the carry-over and the carry-over balance after
 			// the receipt memo. A voided receipt gets a void marker appended.
-			string value = memo + "冲抵:$OffsetPrecAmount$;结转:$ThisPerSurplus$;结转余额:$SurplusAmount$";
+			string value = System.Security.SecurityElement.Escape(memo) + "冲抵:$OffsetPrecAmount$;结转:$ThisPerSurplus$;结转余额:$SurplusAmount$";
 			if (isDelete == 1)
 			{
 				value += "(作废)";
@@ -597,7 +597,7 @@ namespace ReportWebService
 			totalBuilder.Append("<xxss>$PaidAmount$</xxss>");
 			// The remark shows prepaid, offset, remaining prepaid, carry-over and carry-over
 			// balance after the memo. Deleted receipts get a void marker.
-			string value = memo + "预交金额:$LastSumPrecAmount$;本次冲抵金额:$OffsetPrecAmount$;冲抵余额:$ThisSumPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;";
+			string value = System.Security.SecurityElement.Escape(memo) + "预交金额:$LastSumPrecAmount$;本次冲抵金额:$OffsetPrecAmount$;冲抵余额:$ThisSumPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;";
 			if (isDelete == 1)
 			{
 				value += "(作废)";
