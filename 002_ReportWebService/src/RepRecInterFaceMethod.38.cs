@@ -306,11 +306,11 @@ namespace ReportWebService
                                 + "-" + AppGlobal.StrToDate(lSzFeesEndDate).Year.ToString()
                                 + "." + AppGlobal.StrToDate(lSzFeesEndDate).Month.ToString();
                         }
-                        if (dcLateFeeAmount.ToString() != "0")
+                        if (ldcLateFeeAmount.ToString() != "0")
                         {
-                            lSZFymxstrTemp = lSZFymxstrTemp + " 滞纳金:" + dcLateFeeAmount.ToString();
+                            lSZFymxstrTemp = lSZFymxstrTemp + " 滞纳金:" + ldcLateFeeAmount.ToString();
                         }
-                        lSZFymxstrTemp = lSZFymxstrTemp + " " + ldcDueAmount.ToString();
+                        lSZFymxstrTemp = lSZFymxstrTemp + " " + ldcSumFeesAmount.ToString();
                         dtrTemp["fymx"] = lSZFymxstrTemp;
                         dtlTemp.Rows.Add(dtrTemp);
                         dtlTemp.AcceptChanges();
@@ -449,6 +449,13 @@ namespace ReportWebService
                                 dtlTemp.Rows.Add(dtrTemp);
                                 dtlTemp.AcceptChanges();
 
+                                lSZSubtotal = "";
+                                lSZFymxCompStr = "";
+                                lSzStartDegree = "";
+                                lSzEndDegree = "";
+                                lSzTotal = "";
+                                dcLateFeeAmount = 0;
+                                dcChargeAmount = 0;
                             }
                         } //开始日期当前截止日期的明细不同项目就打印上一条明细
                         else
@@ -479,14 +486,13 @@ namespace ReportWebService
                             }
                             else
                             {
-                                // The period printed here uses only this row's own start and end
-                                // dates, not lSZSubtotal. A run ended by an item change therefore
-                                // shows the dates of its last row.
+                                // The period printed here runs from the run's start date in
+                                // lSZSubtotal to its end date in lSZFymxCompStr.
                                 lSZFymxstrTemp = lSZFymxstrTemp + " " + AppGlobal
-                                    .StrToDate(lSzFeesStateDate).Year.ToString() + "."
-                                    + AppGlobal.StrToDate(lSzFeesStateDate).Month.ToString()
-                                    + "-" + AppGlobal.StrToDate(lSzFeesEndDate).Year.ToString()
-                                    + "." + AppGlobal.StrToDate(lSzFeesEndDate).Month.ToString();
+                                    .StrToDate(lSZSubtotal).Year.ToString() + "."
+                                    + AppGlobal.StrToDate(lSZSubtotal).Month.ToString()
+                                    + "-" + AppGlobal.StrToDate(lSZFymxCompStr).Year.ToString()
+                                    + "." + AppGlobal.StrToDate(lSZFymxCompStr).Month.ToString();
                             }
                             if (dcLateFeeAmount.ToString() != "0")
                             {
@@ -598,7 +604,7 @@ namespace ReportWebService
                 ldtReportRow.Append("<ROW>");
                 ldtReportRow.Append("<pjh>" + strBillsSign + "</pjh>");
                 ldtReportRow.Append("<skrq>" + AppGlobal.StrToDate(strBillsDate).Year + " " + AppGlobal.StrToDate(strBillsDate).Month + " " + AppGlobal.StrToDate(strBillsDate).Day + "</skrq>");
-                ldtReportRow.Append("<yqr>" + strCustName + "(" + strRoomSign + ")" + "</yqr>");
+                ldtReportRow.Append("<yqr>" + System.Security.SecurityElement.Escape(strCustName) + "(" + System.Security.SecurityElement.Escape(strRoomSign) + ")" + "</yqr>");
 
                 int ldtReportRowNum = 0;
                 // Each row index is emitted twice: first as an empty element, then with its text.
@@ -611,7 +617,7 @@ namespace ReportWebService
                     ldtReportRow.Append("<" + fymx + "></" + fymx + ">");
 
                     fymx = "fymx" + ldtReportRowNum.ToString();
-                    ldtReportRow.Append("<" + fymx + ">" + dtlTemp.Rows[j]["fymx"].ToString() + "</" + fymx + ">");
+                    ldtReportRow.Append("<" + fymx + ">" + System.Security.SecurityElement.Escape(dtlTemp.Rows[j]["fymx"].ToString()) + "</" + fymx + ">");
 
                 }
                 // The page always ends up with the columns fymx1 and fymx2, padded with empty
@@ -672,15 +678,15 @@ namespace ReportWebService
                         ldtReportRow.Append("<xxje></xxje>");//合计
                     }
                 }
-                if (lintIsDelete == 1)
-                {
-                    strReceMemo += "(作废)";
-                }
                 // This assignment replaces the memo read from the receipt header with the offset
                 // and carry-over figures.
                 strReceMemo = "本次冲抵金额:" + dcOffsetPrecAmount.ToString();
                 strReceMemo = strReceMemo + ";本次结转:" + dcPerSurplus.ToString();
                 strReceMemo = strReceMemo + ";本次结转余额:" + dcSurplusAmount.ToString();
+                if (lintIsDelete == 1)
+                {
+                    strReceMemo += "(作废)";
+                }
                 ldtReportRow.Append("<skfs>" + strChargeMode + "</skfs>");
 
                 ldtReportRow.Append("<bz>" + strReceMemo + "</bz>");
@@ -936,7 +942,7 @@ namespace ReportWebService
             lSbCommand.Append("<xxss>$PaidAmount$</xxss>");
             // The stored receipt memo comes first, followed by the prepaid and offset figures,
             // with the void marker appended last.
-            string lSzMemoBottom = strReceMemo + "预交金额:$LastSumPrecAmount$;本次冲抵金额:$OffsetPrecAmount$;冲抵余额:$ThisSumPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;";
+            string lSzMemoBottom = System.Security.SecurityElement.Escape(strReceMemo) + "预交金额:$LastSumPrecAmount$;本次冲抵金额:$OffsetPrecAmount$;冲抵余额:$ThisSumPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;";
             if (lintIsDelete == 1)
             {
                 lSzMemoBottom += "(作废)";
