@@ -296,6 +296,11 @@ namespace ReportWebService
                             vRow["je"] = zSumChargeAmount1.ToString();
                             ReceiptTbl1.Rows.Add(vRow);
                             ReceiptTbl1.AcceptChanges();
+
+                            zStartDegree = "";
+                            zEndDegree = "";
+                            zSumYJAmount = 0;
+                            zSumChargeAmount1 = 0;
                         }
                     }
                     else
@@ -421,7 +426,7 @@ namespace ReportWebService
                 // The full-width spaces position the year, month and day in the fixed receipt
                 // layout.
                 xRow.Append("<nyr>" + AppGlobal.StrToDate(zBillsDate).Year + "　　" + AppGlobal.StrToDate(zBillsDate).Month + "　　" + AppGlobal.StrToDate(zBillsDate).Day + "　　　　　　</nyr>");
-                xRow.Append("<yqr>　　　　　　　　　　" + zCustName + "　　　　　　　" + zRoomSign + "　　　　</yqr>");
+                xRow.Append("<yqr>　　　　　　　　　　" + System.Security.SecurityElement.Escape(zCustName) + "　　　　　　　" + System.Security.SecurityElement.Escape(zRoomSign) + "　　　　</yqr>");
 
                 int k1 = 0;
                 for (int k2 = p * 5; k2 < xCount; k2++)
@@ -429,7 +434,7 @@ namespace ReportWebService
                     k1 = k1 + 1;
                     // The tags are numbered 1 to 5 within a page, not across the whole receipt.
                     Tag = "fy" + k1.ToString();
-                    xRow.Append("<" + Tag + ">" + ReceiptTbl1.Rows[k2]["fy"].ToString() + "</" + Tag + ">");
+                    xRow.Append("<" + Tag + ">" + System.Security.SecurityElement.Escape(ReceiptTbl1.Rows[k2]["fy"].ToString()) + "</" + Tag + ">");
                     Tag = "zy" + k1.ToString();
                     xRow.Append("<" + Tag + ">" + ReceiptTbl1.Rows[k2]["zy"].ToString() + "</" + Tag + ">");
                     Tag = "je" + k1.ToString();
