@@ -109,9 +109,9 @@ namespace ReportWebService
                     UseRepID = AppGlobal.StrToLong(dr0["UseRepID"].ToString());
                     PrecAmount = AppGlobal.StrToDec(dr0["PrecAmount"].ToString());
 
-                    // When LoadOldSumPrecAmount returns zero, PrecAmount is replaced by that
-                    // result, which is zero. Otherwise the header's PrecAmount is kept.
-                    if (LoadOldSumPrecAmount(CommID0, ReceID, LoginSQLConnStr) == 0)
+                    // When LoadOldSumPrecAmount returns a non-zero sum, PrecAmount is replaced by
+                    // it. Otherwise the header's PrecAmount is kept.
+                    if (LoadOldSumPrecAmount(CommID0, ReceID, LoginSQLConnStr) != 0)
                     {
                         PrecAmount = LoadOldSumPrecAmount(CommID0, ReceID, LoginSQLConnStr);
                     }
@@ -203,7 +203,7 @@ namespace ReportWebService
                 {
                     strTemplate1.Append("<pjh>No.$BillsSign$($Page$/$Multiples$)</pjh>");
                 }
-                strTemplate1.Append("<RoomName>" + RoomName + "</RoomName>");
+                strTemplate1.Append("<RoomName>" + System.Security.SecurityElement.Escape(RoomName) + "</RoomName>");
                 
                 // _rowNames and _fieldNames are paired by index. Each template tag takes the value
                 // of the field at the same position, so both arrays must keep the same length and
@@ -483,7 +483,7 @@ namespace ReportWebService
 
                 if (tempReceiptType == "1")
                 {
-                    // Looks ahead one row. The last row wraps around to compare with row 0.
+                    // Looks ahead one row. The last row wraps around to row 0 but never merges.
                     int indexRow = tempOldRow + 1;
                     if (indexRow >= tempRowCount) indexRow = 0;
                     DataRow dr2 = dt_new.Rows[indexRow]; //下一行...
@@ -495,7 +495,7 @@ namespace ReportWebService
 
                     // A merge is possible only when the cost, customer and room all match the next
                     // row.
-                    if (tempCostID1 == tempCostID2 && tempCustID1 == tempCustID2 && tempRoomID1 == tempRoomID2)
+                    if ((tempOldRow + 1) < tempRowCount && tempCostID1 == tempCostID2 && tempCustID1 == tempCustID2 && tempRoomID1 == tempRoomID2)
                     {
                         // Periods are contiguous when this row's end date plus one day equals the
                         // next row's start date. For example, an end of 2020-01-31 followed by a
@@ -533,8 +533,8 @@ namespace ReportWebService
                             }
 
                             // When the next row has the same cost, customer and room but its
-                            // period is not contiguous, a line is written here. This branch does
-                            // not clear the accumulators afterwards.
+                            // period is not contiguous, a line is written here and the
+                            // accumulators are cleared afterwards.
                             DataRow drClone = dt2.NewRow();
                             drClone["dybh"] = RoomSign;
                             drClone["fy"] = CostName;
@@ -572,6 +572,11 @@ namespace ReportWebService
                             drClone["je"] = tempSumAmount.ToString();
                             dt2.Rows.Add(drClone);
                             dt2.AcceptChanges();
+
+                            tempStateDate = "";
+                            tempEndDate = "";
+                            tempSumLateFee = 0;
+                            tempSumAmount = 0;
                         }
                     }
                     else
@@ -712,8 +717,8 @@ namespace ReportWebService
                 rowdata.Append("<ROW>");
                 rowdata.Append("<head>" + strTemplate + "</head>");
 
-                rowdata.Append("<xqmc>项目名称：" + CommName0 + "</xqmc>");
-                rowdata.Append("<khmc>" + CustName + "</khmc>");
+                rowdata.Append("<xqmc>项目名称：" + System.Security.SecurityElement.Escape(CommName0) + "</xqmc>");
+                rowdata.Append("<khmc>" + System.Security.SecurityElement.Escape(CustName) + "</khmc>");
                 // The page suffix appears only on multi-page receipts.
                 if (RowMaxInt == 1)
                 {
@@ -731,9 +736,9 @@ namespace ReportWebService
                 {
                     n = n + 1;
                     _name = "dybh" + n.ToString();
-                    rowdata.Append("<" + _name + ">" + dt2.Rows[i]["dybh"].ToString() + "</" + _name + ">");
+                    rowdata.Append("<" + _name + ">" + System.Security.SecurityElement.Escape(dt2.Rows[i]["dybh"].ToString()) + "</" + _name + ">");
                     _name = "fymc" + n.ToString();
-                    rowdata.Append("<" + _name + ">" + dt2.Rows[i]["fy"].ToString() + "</" + _name + ">");
+                    rowdata.Append("<" + _name + ">" + System.Security.SecurityElement.Escape(dt2.Rows[i]["fy"].ToString()) + "</" + _name + ">");
                     _name = "fyqj" + n.ToString();
                     rowdata.Append("<" + _name + ">" + dt2.Rows[i]["ny"].ToString() + "</" + _name + ">");
                     _name = "qd" + n.ToString();
@@ -860,10 +865,10 @@ namespace ReportWebService
                     }
                 }
                 //补充部分
-                rowdata.Append("<zbz>" + ReceMemo.ToString() + "</zbz>");
+                rowdata.Append("<zbz>" + System.Security.SecurityElement.Escape(ReceMemo.ToString()) + "</zbz>");
                 // ReceDateTime uses the "hh" 12-hour format set when the header was read.
                 rowdata.Append("<skr>" + _UserName.ToString() + "  收款时间:" + ReceDateTime.ToString() + "</skr>");
-                rowdata.Append("<jkr2>" + RenderCustName.ToString() + "</jkr2>");
+                rowdata.Append("<jkr2>" + System.Security.SecurityElement.Escape(RenderCustName.ToString()) + "</jkr2>");
 
                 // The note shows the number this print will have. With a stored count of 2 it
                 // reads as the 3rd print. The decrement below restores the count so that every
