@@ -137,8 +137,8 @@ namespace ReportWebService
                         nextIndex = 0;
                     }
 
-                    // With one detail row nothing is merged. The line shows the row's DueAmount,
-                    // while the other paths use charge plus late fee.
+                    // With one detail row nothing is merged. The line shows the row's charge
+                    // plus late fee, like the other paths.
                     if (detailCount == 1)
                     {
                         summary = costName;
@@ -157,7 +157,7 @@ namespace ReportWebService
                         {
                             summary += "滞纳金:" + mergedLateFee.ToString();
                         }
-                        AddReceiptLine(lines, summary, dueAmount.ToString());
+                        AddReceiptLine(lines, summary, lineAmount.ToString());
                     }
                     else
                     {
@@ -337,7 +337,7 @@ namespace ReportWebService
                 rowData.Append("<year>" + AppGlobal.StrToDate(billsDate).Year + "</year>");
                 rowData.Append("<month>" + AppGlobal.StrToDate(billsDate).Month + "</month>");
                 rowData.Append("<day>" + AppGlobal.StrToDate(billsDate).Day + "</day>");
-                rowData.Append("<yqr>" + custName + "</yqr>");
+                rowData.Append("<yqr>" + System.Security.SecurityElement.Escape(custName) + "</yqr>");
 
                 int lineNo = 0;
                 for (int i = page * 4; i < lastLine; i++)
@@ -347,7 +347,7 @@ namespace ReportWebService
                     // not reach still appear, blank.
                     AppendEmptyLineTags(rowData, lineNo);
                     string summaryTag = "zy" + lineNo.ToString();
-                    rowData.Append("<" + summaryTag + ">" + lines.Rows[i]["zy"].ToString() + "</" + summaryTag + ">");
+                    rowData.Append("<" + summaryTag + ">" + System.Security.SecurityElement.Escape(lines.Rows[i]["zy"].ToString()) + "</" + summaryTag + ">");
                     AppendDigitTags(rowData, digitTags, lineNo.ToString(), lines.Rows[i]["je"].ToString());
                 }
                 // Positions after the last used line, up to 5, are written empty so each page
