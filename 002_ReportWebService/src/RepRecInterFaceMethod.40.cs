@@ -302,6 +302,10 @@ namespace ReportWebService
 
                             objDetail.Rows.Add(readRow);
                             objDetail.AcceptChanges();
+                            mergeStartDate = "";
+                            mergeEndDate = "";
+                            mergeLateFee = 0;
+                            mergeAmount = 0;
 
                         }
 
@@ -469,8 +473,8 @@ namespace ReportWebService
                 // The ideographic spaces separate year, month and day so they land in the
                 // pre-printed date boxes.
                 xmlRowData.Append("<nyr>" + AppGlobal.StrToDate(billsDate).Year + "\u3000     " + AppGlobal.StrToDate(billsDate).Month + "\u3000     " + AppGlobal.StrToDate(billsDate).Day + "</nyr>");
-                xmlRowData.Append("<yqr>" + custName + "</yqr>");
-                xmlRowData.Append("<dybh>" + roomSign + "</dybh>");
+                xmlRowData.Append("<yqr>" + System.Security.SecurityElement.Escape(custName) + "</yqr>");
+                xmlRowData.Append("<dybh>" + System.Security.SecurityElement.Escape(roomSign) + "</dybh>");
                 xmlRowData.Append("<pjh>" + billsSign + "</pjh>");
 
                 int rowcount = 0;
@@ -482,7 +486,7 @@ namespace ReportWebService
                     // exactly these names.
                     tagName = "fymc" + rowcount.ToString();
 
-                    xmlRowData.Append("<" + tagName + ">" + objDetail.Rows[i11]["fy"].ToString() + "</" + tagName + ">");
+                    xmlRowData.Append("<" + tagName + ">" + System.Security.SecurityElement.Escape(objDetail.Rows[i11]["fy"].ToString()) + "</" + tagName + ">");
                     tagName = "rate" + rowcount.ToString();
 
                     xmlRowData.Append("<" + tagName + ">" + objDetail.Rows[i11]["rate"].ToString() + "</" + tagName + ">");
@@ -507,7 +511,7 @@ namespace ReportWebService
                     xmlRowData.Append("<" + tagName + ">" + objDetail.Rows[i11]["qzsj"].ToString() + "</" + tagName + ">");
                     tagName = "bz" + rowcount.ToString();
 
-                    xmlRowData.Append("<" + tagName + ">" + objDetail.Rows[i11]["bz"].ToString() + "</" + tagName + ">");
+                    xmlRowData.Append("<" + tagName + ">" + System.Security.SecurityElement.Escape(objDetail.Rows[i11]["bz"].ToString()) + "</" + tagName + ">");
 
 
                 }
