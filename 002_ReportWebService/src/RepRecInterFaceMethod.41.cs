@@ -346,7 +346,7 @@ namespace ReportWebService
                 MyStr.Append("<day>" + AppGlobal.StrToDate(billsDate).Day + "</day>");
                 // The payee is printed as the customer name with the room sign in parentheses, for
                 // example "Name(A-101)".
-                MyStr.Append("<yqr>" + custName + "(" + roomSign + ")</yqr>");
+                MyStr.Append("<yqr>" + System.Security.SecurityElement.Escape(custName) + "(" + System.Security.SecurityElement.Escape(roomSign) + ")</yqr>");
                 int intj1 = 0;
                 // Row i lists the entries from i to the end, numbered zy1, zy2, and so on. For
                 // example, with 3 entries, row 0 gets zy1 to zy3 and row 2 gets only zy1.
@@ -354,7 +354,7 @@ namespace ReportWebService
                 {
                     intj1 = intj1 + 1;
                     hj1 = "zy" + intj1.ToString();
-                    MyStr.Append("<" + hj1 + ">" + taxTable.Rows[n]["zy"].ToString() + "</" + hj1 + ">");
+                    MyStr.Append("<" + hj1 + ">" + System.Security.SecurityElement.Escape(taxTable.Rows[n]["zy"].ToString()) + "</" + hj1 + ">");
                 }
                 /// 终止取数据
                 for (int n = intj1 + 1; n <= 1; n++)
@@ -370,12 +370,13 @@ namespace ReportWebService
                 TbHSPROffsetPreDetail offsetDR = new TbHSPROffsetPreDetail();
                 offsetDR.SQLEx = strSQL;
                 System.Data.DataTable offsetTable = (new TWBusinRule(LoginSQLConnStr)).HSPR_OffsetPreDetail_Base_Filter(ref offsetDR);
+                tolFundAmount = 0;
                 if (offsetTable.Rows.Count > 0)
                 {
                     for (int k = 0; k < offsetTable.Rows.Count; k++)
                     {
-                        // tolFundAmount is declared outside the row loop and is not reset, so each
-                        // printed row adds the offsets again.
+                        // tolFundAmount is reset before this loop, so each printed row sums the
+                        // offsets once.
                         tolFundAmount = tolFundAmount + AppGlobal.StrToDec(offsetTable.Rows[k]["OffsetAmount"].ToString());
                     }
                 }
@@ -402,12 +403,11 @@ namespace ReportWebService
                 // A single-row receipt always prints the amount cells on its only row.
                 if (RecCount == 1)
                 {
-                    // Nine characters fill every cell from <f> up to <bw>. Only this length also
-                    // writes the <dxss> and <xxss> total text.
+                    MyStr.Append("<dxss>" + tolSumAmount + "</dxss>");
+                    MyStr.Append("<xxss>" + tolSumAmount + "</xxss>");
+                    // Nine characters fill every cell from <f> up to <bw>.
                     if (amountDX.Length == 9)
                     {
-                        MyStr.Append("<dxss>" + tolSumAmount + "</dxss>");
-                        MyStr.Append("<xxss>" + tolSumAmount + "</xxss>");
                         MyStr.Append("<f>" + amountDX[8] + "</f>");
                         MyStr.Append("<j>" + amountDX[7] + "</j>");
                         MyStr.Append("<y>" + amountDX[6] + "</y>");
@@ -689,7 +689,7 @@ namespace ReportWebService
 
 
                 MyStr.Append("<sm>" + feesMemo.ToString() + "</sm>");
-                MyStr.Append("<bz>" + bzText + "</bz>");
+                MyStr.Append("<bz>" + System.Security.SecurityElement.Escape(bzText) + "</bz>");
                 MyStr.Append("<skr>" + userName.ToString() + "</skr>");
                 MyStr.Append("</ROW>");
 
