@@ -427,7 +427,7 @@ namespace ReportWebService
                 }
 
                 RowHeadValues.Append("<ROW>");
-                RowHeadValues.Append("<yqr>" + strCustName + "(" + strRoomSign + ")</yqr>");
+                RowHeadValues.Append("<yqr>" + System.Security.SecurityElement.Escape(strCustName) + "(" + System.Security.SecurityElement.Escape(strRoomSign) + ")</yqr>");
                 RowHeadValues.Append("<year>" + AppGlobal.StrToDate(strBillsDate).Year + "</year>");
                 RowHeadValues.Append("<month>" + AppGlobal.StrToDate(strBillsDate).Month + "</month>");
                 RowHeadValues.Append("<day>" + AppGlobal.StrToDate(strBillsDate).Day + "</day>");
@@ -437,7 +437,7 @@ namespace ReportWebService
                 {
                     index++;
                     strToken = "fymc" + index.ToString();
-                    RowHeadValues.Append("<" + strToken + ">" + dtFeeDetail.Rows[i1]["fy"].ToString() + "</" + strToken + ">");
+                    RowHeadValues.Append("<" + strToken + ">" + System.Security.SecurityElement.Escape(dtFeeDetail.Rows[i1]["fy"].ToString()) + "</" + strToken + ">");
                     strToken = "dw" + index.ToString();
                     RowHeadValues.Append("<" + strToken + ">" + dtFeeDetail.Rows[i1]["dw"].ToString() + "</" + strToken + ">");
                     strToken = "sl" + index.ToString();
@@ -448,12 +448,11 @@ namespace ReportWebService
                     // The amount string has its decimal point removed and is laid out from the
                     // last character backwards, so the last digit goes to the "f" cell, the one
                     // before it to "j", then "y", "s", "b", "q". For example "123.45" becomes
-                    // "12345": f=5, j=4, y=3, s=2, b=1. An amount with more than six digits would
-                    // index past the end of d_arr_Token, and an amount without two decimal places
-                    // would shift every digit into the wrong cell.
-                    char[] _iLetter2 = dtFeeDetail.Rows[i1]["je"].ToString().Replace(".", "").ToCharArray();
+                    // "12345": f=5, j=4, y=3, s=2, b=1. The amount is first written with two decimal
+                    // places, and only as many digits as d_arr_Token has cells are laid out.
+                    char[] _iLetter2 = AppGlobal.StrToDec(dtFeeDetail.Rows[i1]["je"].ToString()).ToString("0.00").Replace(".", "").ToCharArray();
 
-                    for (int k2 = _iLetter2.Length - 1; k2 >= 0; k2--)
+                    for (int k2 = _iLetter2.Length - 1; k2 >= 0 && _iLetter2.Length - 1 - k2 < d_arr_Token.Length; k2--)
                     {
                         strToken = d_arr_Token[_iLetter2.Length - 1 - k2].ToString() + index.ToString();
                         RowHeadValues.Append("<" + strToken + ">" + _iLetter2[k2].ToString() + "</" + strToken + ">");
@@ -529,12 +528,12 @@ namespace ReportWebService
                 // The grand total goes only on the last page. Earlier pages get empty total cells.
                 if (iMaxCol == 1)
                 {
-                    for (int j = _iDigital1.Length - 1; j >= 0; j--)
+                    for (int j = _iDigital1.Length - 1; j >= 0 && _iDigital1.Length - 1 - j < d_arr_HJ_Token.Length; j--)
                     {
                         RowHeadValues.Append("<" + d_arr_HJ_Token[_iDigital1.Length - 1 - j].ToString() + ">" + _iDigital1[j].ToString() + "</" + d_arr_HJ_Token[_iDigital1.Length - 1 - j].ToString() + ">");
                     }
 
-                    for (int k1 = _iLetter1.Length - 1; k1 >= 0; k1--)
+                    for (int k1 = _iLetter1.Length - 1; k1 >= 0 && _iLetter1.Length - 1 - k1 < d_arr_XJ_Token.Length; k1--)
                     {
                         RowHeadValues.Append("<" + d_arr_XJ_Token[_iLetter1.Length - 1 - k1].ToString() + ">" + _iLetter1[k1].ToString() + "</" + d_arr_XJ_Token[_iLetter1.Length - 1 - k1].ToString() + ">");
                     }
@@ -543,12 +542,12 @@ namespace ReportWebService
                 {
                     if ((ic + 1) == iMaxCol)
                     {
-                        for (int j = _iDigital1.Length - 1; j >= 0; j--)
+                        for (int j = _iDigital1.Length - 1; j >= 0 && _iDigital1.Length - 1 - j < d_arr_HJ_Token.Length; j--)
                         {
                             RowHeadValues.Append("<" + d_arr_HJ_Token[_iDigital1.Length - 1 - j].ToString() + ">" + _iDigital1[j].ToString() + "</" + d_arr_HJ_Token[_iDigital1.Length - 1 - j].ToString() + ">");
                         }
 
-                        for (int k1 = _iLetter1.Length - 1; k1 >= 0; k1--)
+                        for (int k1 = _iLetter1.Length - 1; k1 >= 0 && _iLetter1.Length - 1 - k1 < d_arr_XJ_Token.Length; k1--)
                         {
                             RowHeadValues.Append("<" + d_arr_XJ_Token[_iLetter1.Length - 1 - k1].ToString() + ">" + _iLetter1[k1].ToString() + "</" + d_arr_XJ_Token[_iLetter1.Length - 1 - k1].ToString() + ">");
                         }
