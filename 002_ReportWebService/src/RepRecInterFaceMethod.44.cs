@@ -183,7 +183,7 @@ namespace ReportWebService
             if (LoginCommID.Substring(0, 4) == "1862")
             {
                 RepHead.Append("<yqr>$CustName$</yqr>");
-                RepHead.Append("<RoomSign>" + F_RoomSign + "</RoomSign>");
+                RepHead.Append("<RoomSign>" + System.Security.SecurityElement.Escape(F_RoomSign) + "</RoomSign>");
             }
             else
             {
@@ -598,10 +598,10 @@ namespace ReportWebService
                     }
                 }
 
-                // Logo placement for the 1258 group, with the row offset written as $RowNum$ * 24.
+                // Logo placement for the 1258 group, with the row offset written as $RowNum$ * 18.
                 if (LoginCommID.Substring(0, 4) == "1258")
                 {
-                    cmCs.Append("<COMMAND>InsertCellImage ( 1 + $RowNum$ * 24),2,\"../images/logo_hj01.jpg\",402</COMMAND>");
+                    cmCs.Append("<COMMAND>InsertCellImage ( 1 + $RowNum$ * 18),2,\"../images/logo_hj01.jpg\",402</COMMAND>");
                 }
 
                 TbReportReceipt cls_repCs = new TbReportReceipt();
@@ -780,11 +780,11 @@ namespace ReportWebService
             // opposite orders. All others use the $CustName$ placeholder.
             if (LoginCommID.Substring(0, 4) == "1579")
             {
-                RepHead.Append("<yqr>客户名称:" + F_RoomSign.ToString() + "(" + F_CustName.ToString() + ")</yqr>");
+                RepHead.Append("<yqr>客户名称:" + System.Security.SecurityElement.Escape(F_RoomSign.ToString()) + "(" + System.Security.SecurityElement.Escape(F_CustName.ToString()) + ")</yqr>");
             }
             else if (LoginCommID.Substring(0, 4) == "1698")
             {
-                RepHead.Append("<yqr>客户名称:" + F_CustName.ToString() + "(" + F_RoomSign.ToString() + ")</yqr>");
+                RepHead.Append("<yqr>客户名称:" + System.Security.SecurityElement.Escape(F_CustName.ToString()) + "(" + System.Security.SecurityElement.Escape(F_RoomSign.ToString()) + ")</yqr>");
             }
             else
             {
