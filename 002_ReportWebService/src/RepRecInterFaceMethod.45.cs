@@ -475,10 +475,9 @@ namespace ReportWebService
             {
                 StringBuilder RowdataPrintP = new StringBuilder("");
                 StringBuilder CommandPrintP = new StringBuilder("");
-                // In this layout the total is built from the due amount and not from the
-                // cumulative received amount. For example, SumDueAmount 300, PaidAmount 50 and
-                // PerSurplus 20 give 370.
-                TotalSsAmount = SumDueAmount + PaidAmount + PerSurplus;
+                // The total is built from the cumulative received amount, as in the other
+                // layout. For example, SumSsAmount 300, PaidAmount 50 and PerSurplus 20 give 370.
+                TotalSsAmount = SumSsAmount + PaidAmount + PerSurplus;
                 RecAmount = SumDueAmount + PaidAmount;
                 // Same arithmetic as the other layout: PrecAmount 500 minus SMNAmount_ 200 gives
                 // 300.
