@@ -195,9 +195,8 @@ namespace ReportWebService
                 {
                     #region 明细小写
 
-                    // For the last row the next index wraps to 0, so the last row is compared with
-                    // the first. If they share fee, customer and room, the open group is not
-                    // written as a line.
+                    // For the last row the next index wraps to 0. That wrapped row is not treated
+                    // as continuing the group, so the open group is always written as a line.
                     int intNextRow = intRow + 1;
                     if (intNextRow >= intRows)
                     {
@@ -215,7 +214,7 @@ namespace ReportWebService
                     // Same fee, customer and room as the next row: add this row to the open group
                     // and write nothing yet. The group's start date is kept from its first row,
                     // and its end date moves to this row's end.
-                    if (intCostID2 == intCostID && intCustID2 == intCustID && intRoomID2 == intRoomID)
+                    if (intNextRow != 0 && intCostID2 == intCostID && intCustID2 == intCustID && intRoomID2 == intRoomID)
                     //下一条与当前条的费用、租户及房间相同
                     {
                         //金额累加
@@ -258,6 +257,10 @@ namespace ReportWebService
                         //将当前条赋值到临时表
                         //清空变量
 
+                        if (strDateFyMemo == "")
+                        {
+                            strDateFyMemo = strZfDate;
+                        }
                         strEndDateFyMemo = strEndDate;
 
                         // A single-row group starts at zero here, so this leaves just this row's
@@ -285,9 +288,9 @@ namespace ReportWebService
                         }
                         else
                         {
-                            // For a group that started on an earlier row, strDateFyMemo is still
-                            // empty only if this row is alone. The lone-row start is not set on
-                            // this path, so the start date column is empty for a single-row group.
+                            // For a group that started on an earlier row, strDateFyMemo holds that
+                            // row's start date. For a lone row it is set to this row's start date
+                            // above.
                             dr2["sy"] = strDateFyMemo;
                             dr2["by"] = strEndDateFyMemo;
                             string strSLMemo = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
@@ -432,8 +435,8 @@ namespace ReportWebService
                 // Full-width spaces separate year, month and day to line up with the printed
                 // form's date boxes.
                 strRowData.Append("<nyr>" + AppGlobal.StrToDate(fM_BillsDate).Year + "　     " + AppGlobal.StrToDate(fM_BillsDate).Month + "　     " + AppGlobal.StrToDate(fM_BillsDate).Day + "</nyr>"); //日期
-                strRowData.Append("<yqr>" + fM_CustName + "</yqr>"); //租户
-                strRowData.Append("<dybh>" + fM_RoomSign + "</dybh>"); //单元编号
+                strRowData.Append("<yqr>" + System.Security.SecurityElement.Escape(fM_CustName) + "</yqr>"); //租户
+                strRowData.Append("<dybh>" + System.Security.SecurityElement.Escape(fM_RoomSign) + "</dybh>"); //单元编号
 
                 strRowData.Append("<pjh>" + fM_BillsSign + "</pjh>"); //票据号
 
@@ -444,7 +447,7 @@ namespace ReportWebService
                     // Slot tags are numbered 1..8 within the page (fymc1..fymc8 and so on), not by
                     // absolute line index.
                     fy = "fymc" + j.ToString();
-                    strRowData.Append("<" + fy + ">" + dtS.Rows[irow]["fy"].ToString() + "</" + fy + ">"); //费用名称   名称为：columnfymc1
+                    strRowData.Append("<" + fy + ">" + System.Security.SecurityElement.Escape(dtS.Rows[irow]["fy"].ToString()) + "</" + fy + ">"); //费用名称   名称为：columnfymc1
 
                     fy = "rate" + j.ToString();
                     strRowData.Append("<" + fy + ">" + dtS.Rows[irow]["rate"].ToString() + "</" + fy + ">"); //费率
@@ -465,7 +468,7 @@ namespace ReportWebService
                     strRowData.Append("<" + fy + ">" + dtS.Rows[irow]["qzsj"].ToString() + "</" + fy + ">"); //起止时间
 
                     fy = "bz" + j.ToString();
-                    strRowData.Append("<" + fy + ">" + dtS.Rows[irow]["bz"].ToString() + "</" + fy + ">"); //备注
+                    strRowData.Append("<" + fy + ">" + System.Security.SecurityElement.Escape(dtS.Rows[irow]["bz"].ToString()) + "</" + fy + ">"); //备注
                 }
                 // Pad the unused slots with empty tags so every page emits all eight sets of tags.
                 for (int j1 = j + 1; j1 <= 8; j1++)
