@@ -167,8 +167,8 @@ namespace ReportWebService
         {
           //合并开始
           int nextI = i + 1;
-          // On the last row the look-ahead wraps to row 0, so the last row is compared against the
-          // first row rather than against a row that follows it.
+          // On the last row the look-ahead wraps to row 0 only to read a row; the last row always
+          // closes the open run.
           if (!(nextI < rowcount)) { nextI = 0; }
           DataRow ndata = dt.Rows[nextI];
           nextcostid = AppGlobal.StrToLong(ndata["CostID"].ToString());
@@ -185,7 +185,7 @@ namespace ReportWebService
           // Rows merge only when every key matches: fee, customer, room, hand, meter, incident,
           // lease contract, contract and per-unit standard amount. Any difference ends the current
           // run and writes out a line.
-          if (nextcostid == lastcostid && nextcustid == lastcustid && nextroomid == lastroomid && nexthandid == lasthandid && nextmetersign == lastmetersign && nextincidentid == lastincidentid && nextleaselongcontid == lastleaselongcontid && nextprecontid == lastprecontid && nextstanamount == stanamount)
+          if (i + 1 < rowcount && nextcostid == lastcostid && nextcustid == lastcustid && nextroomid == lastroomid && nexthandid == lasthandid && nextmetersign == lastmetersign && nextincidentid == lastincidentid && nextleaselongcontid == lastleaselongcontid && nextprecontid == lastprecontid && nextstanamount == stanamount)
           {
             // The periods count as contiguous when this row's end date plus one day equals the
             // next row's start date. Both branches extend the run, so a gap with matching keys
@@ -318,7 +318,7 @@ namespace ReportWebService
         rowdata.Append("<year>" + AppGlobal.StrToDate(BillsDate).Year + "</year>");
         rowdata.Append("<month>" + AppGlobal.StrToDate(BillsDate).Month + "</month>");
         rowdata.Append("<day>" + AppGlobal.StrToDate(BillsDate).Day + "</day>");
-        rowdata.Append("<yqr>" + CustName + "(" + RoomSign + ")" + "</yqr>");
+        rowdata.Append("<yqr>" + System.Security.SecurityElement.Escape(CustName) + "(" + System.Security.SecurityElement.Escape(RoomSign) + ")" + "</yqr>");
         if (totalpages == 1)
         {
           rowdata.Append("<pjh>" + BillsSign + "</pjh>");
@@ -334,7 +334,7 @@ namespace ReportWebService
         {
           wIndex = wIndex + 1;
           HashKey1 = "zy" + wIndex.ToString();
-          rowdata.Append("<" + HashKey1 + ">" + dtTemp.Rows[j]["zy"].ToString() + "</" + HashKey1 + ">");
+          rowdata.Append("<" + HashKey1 + ">" + System.Security.SecurityElement.Escape(dtTemp.Rows[j]["zy"].ToString()) + "</" + HashKey1 + ">");
           HashKey1 = "sw" + wIndex.ToString();
           // Every digit cell for the slot is first written empty. The filled cells written below
           // come after these empty tags in the row text.
@@ -356,10 +356,10 @@ namespace ReportWebService
 
           // The amount string loses its decimal point and its digits go right to left into f, j,
           // y, s, b, q, w, sw. For example, "123.45" becomes "12345", giving f=5, j=4, y=3, s=2,
-          // b=1. This relies on the amount text having exactly two decimals. More than eight
-          // digits run past NumberArr and throw IndexOutOfRangeException.
+          // b=1. This relies on the amount text having exactly two decimals. Only as many digits
+          // as NumberArr has cells are laid out.
           char[] carr = dtTemp.Rows[j]["je"] .ToString ().Replace (".","").ToCharArray();
-          for (int q = carr.Length - 1; q >= 0; q--)
+          for (int q = carr.Length - 1; q >= 0 && carr.Length - 1 - q < NumberArr.Length; q--)
           {
             HashKey1 = NumberArr[carr.Length - 1 - q].ToString() + wIndex.ToString();
             rowdata.Append("<" + HashKey1 + ">" + carr[q].ToString() + "</" + HashKey1 + ">");
@@ -430,7 +430,7 @@ namespace ReportWebService
           rowdata.Append("<xxq></xxq>");
           rowdata.Append("<xxw></xxw>");
           rowdata.Append("<xxsw></xxsw>");
-          for (int q = tarr.Length - 1; q >= 0; q--)
+          for (int q = tarr.Length - 1; q >= 0 && tarr.Length - 1 - q < xNumberArr.Length; q--)
           {
             rowdata.Append("<" + xNumberArr[tarr.Length - 1 - q].ToString() + ">" + tarr[q].ToString() + "</" + xNumberArr[tarr.Length - 1 - q].ToString() + ">");
           }
@@ -450,7 +450,7 @@ namespace ReportWebService
             rowdata.Append("<xxq></xxq>");
             rowdata.Append("<xxw></xxw>");
             rowdata.Append("<xxsw></xxsw>");
-            for (int q = tarr.Length - 1; q >= 0; q--)
+            for (int q = tarr.Length - 1; q >= 0 && tarr.Length - 1 - q < xNumberArr.Length; q--)
             {
               rowdata.Append("<" + xNumberArr[tarr.Length - 1 - q].ToString() + ">" + tarr[q].ToString() + "</" + xNumberArr[tarr.Length - 1 - q].ToString() + ">");
             }
