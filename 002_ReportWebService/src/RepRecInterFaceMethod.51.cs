@@ -137,12 +137,13 @@ namespace ReportWebService
                         iCurIndex = dtHSPR_FeesOnline_Receipts_Detail.Rows.Count;
 
                     #region 3、填充数据【单笔交费信息】
-                    // The page total is reset for each page. The total printed on the last page
-                    // therefore covers only that page's lines, not the whole receipt.
-                    PrecAmount = 0;
+                    // The total is reset only before the first page. The total printed on the last
+                    // page therefore covers every line of the receipt.
+                    if (k == 0)
+                        PrecAmount = 0;
                     RowData.Append("<ROW>");
-                    RowData.Append("<yqr>" + CustName + "</yqr>");
-                    RowData.Append("<fh>" + "房号:" + RoomSign + "</fh>");
+                    RowData.Append("<yqr>" + System.Security.SecurityElement.Escape(CustName) + "</yqr>");
+                    RowData.Append("<fh>" + "房号:" + System.Security.SecurityElement.Escape(RoomSign) + "</fh>");
                     RowData.Append("<year>" + AppGlobal.StrToDate(BillsDate).Year + "</year>");
                     RowData.Append("<month>" + AppGlobal.StrToDate(BillsDate).Month + "</month>");
                     RowData.Append("<day>" + AppGlobal.StrToDate(BillsDate).Day + "</day>");
@@ -217,7 +218,7 @@ namespace ReportWebService
                                                  AppGlobal.StrToDate(dtHSPR_FeesOnline_Receipts_Detail.Rows[i]["FeesEndDate"].ToString()).Month + "-15").ToString("yyyy-MM-dd");
                         }
 
-                        RowData.Append("<" + TempStr + ">" + curCostName + "</" + TempStr + ">");
+                        RowData.Append("<" + TempStr + ">" + System.Security.SecurityElement.Escape(curCostName) + "</" + TempStr + ">");
 
                         PrecAmount = PrecAmount + AppGlobal.StrToDec(dtHSPR_FeesOnline_Receipts_Detail.Rows[i]["ChargeAmount"].ToString());
 
@@ -226,7 +227,7 @@ namespace ReportWebService
                         // b=1. This lines up correctly only when the text carries exactly two
                         // decimals.
                         char[] curCharArray = dtHSPR_FeesOnline_Receipts_Detail.Rows[i]["ChargeAmount"].ToString().Replace(".", "").ToCharArray();
-                        for (int n = curCharArray.Length - 1; n >= 0; n--)
+                        for (int n = curCharArray.Length - 1; n >= 0 && curCharArray.Length - 1 - n < Col_dxss.Length; n--)
                         {
                             TempStr = Col_dxss[curCharArray.Length - 1 - n].ToString() + itemindex.ToString();
                             RowData.Append("<" + TempStr + ">" + curCharArray[n].ToString() + "</" + TempStr + ">");
@@ -285,7 +286,7 @@ namespace ReportWebService
                     if (iPrintPaper == 1)
                     {
                         RowData.Append("<dxss>" + PrecAmount.ToString() + "</dxss>");
-                        for (int n = HJs.Length - 1; n >= 0; n--)
+                        for (int n = HJs.Length - 1; n >= 0 && HJs.Length - 1 - n < Col_xxss.Length; n--)
                         {
                             RowData.Append("<" + Col_xxss[HJs.Length - 1 - n].ToString() + ">" + HJs[n].ToString() + "</" + Col_xxss[HJs.Length - 1 - n].ToString() + ">");
                         }
@@ -297,7 +298,7 @@ namespace ReportWebService
                         if ((k + 1) == iPrintPaper)
                         {
                             RowData.Append("<dxss>" + PrecAmount.ToString() + "</dxss>");
-                            for (int n = HJs.Length - 1; n >= 0; n--)
+                            for (int n = HJs.Length - 1; n >= 0 && HJs.Length - 1 - n < Col_xxss.Length; n--)
                             {
                                 RowData.Append("<" + Col_xxss[HJs.Length - 1 - n].ToString() + ">" + HJs[n].ToString() + "</" + Col_xxss[HJs.Length - 1 - n].ToString() + ">");
                             }
