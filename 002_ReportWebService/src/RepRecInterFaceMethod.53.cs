@@ -30,7 +30,7 @@ namespace ReportWebService
             decimal paidTotal = 0M;
             decimal offsetTotal = 0M;
             string[] digitTags = new string[] { "f", "j", "y", "s", "b", "q", "w" };
-            string[] totalDigitTags = new string[] { "xxf", "xxj", "xxy", "xxs", "xxb", "xxq", "xxw" };
+            string[] totalDigitTags = new string[] { "xxf", "xxj", "xxy", "xxs", "xxb", "xxq", "xxw", "xxsw" };
             string command = "";
             string mergeMode = "1";
             long receID = ReceID;
@@ -141,8 +141,7 @@ namespace ReportWebService
                         index = 0;
                     }
                     // With exactly one detail row there is nothing to merge. The line uses that
-                    // row's own dates and degrees and shows DueAmount rather than charge plus late
-                    // fee.
+                    // row's own dates and degrees and shows charge plus late fee.
                     if (rowCount == 1)
                     {
                         DataRow singleRow = lineTable.NewRow();
@@ -170,7 +169,7 @@ namespace ReportWebService
                             summary = summary + "滞纳金:" + mergeLateFee.ToString();
                         }
                         singleRow["zy"] = summary;
-                        singleRow["je"] = dueAmount.ToString();
+                        singleRow["je"] = rowAmount.ToString();
                         lineTable.Rows.Add(singleRow);
                         lineTable.AcceptChanges();
                     }
@@ -398,7 +397,7 @@ namespace ReportWebService
                 rowBuilder.Append("<year>" + AppGlobal.StrToDate(sksj).Year + "</year>");
                 rowBuilder.Append("<month>" + AppGlobal.StrToDate(sksj).Month + "</month>");
                 rowBuilder.Append("<day>" + AppGlobal.StrToDate(sksj).Day + "</day>");
-                rowBuilder.Append("<yqr>" + custName + "(" + roomSign + ")</yqr>");
+                rowBuilder.Append("<yqr>" + System.Security.SecurityElement.Escape(custName) + "(" + System.Security.SecurityElement.Escape(roomSign) + ")</yqr>");
                 int slot = 0;
                 for (int j = i * 4; j < endIndex; j++)
                 {
@@ -422,14 +421,14 @@ namespace ReportWebService
                     command = "f" + slot.ToString();
                     rowBuilder.Append("<" + command + "></" + command + ">");
                     command = "zy" + slot.ToString();
-                    rowBuilder.Append("<" + command + ">" + lineTable.Rows[j]["zy"].ToString() + "</" + command + ">");
+                    rowBuilder.Append("<" + command + ">" + System.Security.SecurityElement.Escape(lineTable.Rows[j]["zy"].ToString()) + "</" + command + ">");
                     // Digits are written right to left: the last character goes to "f", the one
                     // before to "j", and so on through "w". For example, "123.45" becomes "12345",
                     // giving f=5, j=4, y=3, s=2, b=1. Only the decimal point is removed, so the
-                    // cell positions assume the text has exactly two fractional digits. More than
-                    // seven digits would index past the end of digitTags.
+                    // cell positions assume the text has exactly two fractional digits. Only as many
+                    // digits as digitTags has cells are laid out.
                     char[] amountChars = lineTable.Rows[j]["je"].ToString().Replace(".", "").ToCharArray();
-                    for (int k = amountChars.Length - 1; k >= 0; k--)
+                    for (int k = amountChars.Length - 1; k >= 0 && amountChars.Length - 1 - k < digitTags.Length; k--)
                     {
                         // The index (amountChars.Length - 1) - k counts from 0 at the rightmost
                         // character, so the units-of-cents digit always lands in the "f" cell
@@ -491,18 +490,18 @@ namespace ReportWebService
                 if (pageCount == 1)
                 {
                     rowBuilder.Append("<dxss>" + paidTotal.ToString() + "</dxss>");
-                    for (int p = paidChars.Length - 1; p >= 0; p--)
+                    for (int p = paidChars.Length - 1; p >= 0 && paidChars.Length - 1 - p < totalDigitTags.Length; p--)
                     {
                         // This works the same way as the line amounts, using the "xx" tags: the
-                        // rightmost digit goes to "xxf". More than seven digits would overrun
-                        // totalDigitTags.
+                        // rightmost digit goes to "xxf". Only as many digits as totalDigitTags has
+                        // cells are laid out.
                         rowBuilder.Append(string.Concat(new string[] { "<", totalDigitTags[(paidChars.Length - 1) - p].ToString(), ">", paidChars[p].ToString(), "</", totalDigitTags[(paidChars.Length - 1) - p].ToString(), ">" }));
                     }
                 }
                 else if ((i + 1) == pageCount)
                 {
                     rowBuilder.Append("<dxss>" + paidTotal.ToString() + "</dxss>");
-                    for (int p = paidChars.Length - 1; p >= 0; p--)
+                    for (int p = paidChars.Length - 1; p >= 0 && paidChars.Length - 1 - p < totalDigitTags.Length; p--)
                     {
                         rowBuilder.Append(string.Concat(new string[] { "<", totalDigitTags[(paidChars.Length - 1) - p].ToString(), ">", paidChars[p].ToString(), "</", totalDigitTags[(paidChars.Length - 1) - p].ToString(), ">" }));
                     }
