@@ -69,9 +69,9 @@ namespace ReportWebService
                 //将查询数据加入网格
 
                 strRowdata.Append("<ROW>");
-                strRowdata.Append("<xmmc>" + strCommName + "</xmmc>");
-                strRowdata.Append("<yqr>" + officeDT.Rows[0]["CustName"].ToString() + "</yqr>");
-                strRowdata.Append("<dybh>" + officeDT.Rows[0]["RoomSign"].ToString() + "</dybh>");
+                strRowdata.Append("<xmmc>" + System.Security.SecurityElement.Escape(strCommName) + "</xmmc>");
+                strRowdata.Append("<yqr>" + System.Security.SecurityElement.Escape(officeDT.Rows[0]["CustName"].ToString()) + "</yqr>");
+                strRowdata.Append("<dybh>" + System.Security.SecurityElement.Escape(officeDT.Rows[0]["RoomSign"].ToString()) + "</dybh>");
                 strRowdata.Append("<nd>" + AppGlobal.StrToDate(officeDT.Rows[0]["PrecDate"].ToString()).Year + "</nd>");
                 strRowdata.Append("<yf>" + AppGlobal.StrToDate(officeDT.Rows[0]["PrecDate"].ToString()).Month + "</yf>");
                 strRowdata.Append("<ts>" + AppGlobal.StrToDate(officeDT.Rows[0]["PrecDate"].ToString()).Day + "</ts>");
@@ -84,7 +84,7 @@ namespace ReportWebService
                     sFeild = "fy" + i.ToString();
                     if (officeDT.Rows[j]["RepCostNames"].ToString() != "")
                     {
-                        strRowdata.Append("<" + sFeild + ">" + officeDT.Rows[j]["RepCostNames"].ToString() + "</" + sFeild + ">");
+                        strRowdata.Append("<" + sFeild + ">" + System.Security.SecurityElement.Escape(officeDT.Rows[j]["RepCostNames"].ToString()) + "</" + sFeild + ">");
                     }
                     else
                     {
@@ -109,7 +109,7 @@ namespace ReportWebService
                     {
                         sTerms += officeDT.Rows[j]["PrecMemo"].ToString();
                     }
-                    strRowdata.Append("<" + sFeild + ">" + sTerms + "</" + sFeild + ">");
+                    strRowdata.Append("<" + sFeild + ">" + System.Security.SecurityElement.Escape(sTerms) + "</" + sFeild + ">");
                     //金额
                     sFeild = "je" + i.ToString();
                     decimal dbTotalDue = AppGlobal.StrToDec(officeDT.Rows[j]["PrecAmount"].ToString());
@@ -212,8 +212,8 @@ namespace ReportWebService
                 strRowdata.Append("<nyr>" + AppGlobal.StrToDate(officeDT.Rows[0]["PrecDate"].ToString()).Year
                     + "\u3000     " + AppGlobal.StrToDate(officeDT.Rows[0]["PrecDate"].ToString()).Month
                     + "\u3000     " + AppGlobal.StrToDate(officeDT.Rows[0]["PrecDate"].ToString()).Day + "</nyr>");                
-                strRowdata.Append("<yqr>" + officeDT.Rows[0]["CustName"].ToString() + "</yqr>");
-                strRowdata.Append("<dybh>" + officeDT.Rows[0]["RoomSign"].ToString()  + "</dybh>");
+                strRowdata.Append("<yqr>" + System.Security.SecurityElement.Escape(officeDT.Rows[0]["CustName"].ToString()) + "</yqr>");
+                strRowdata.Append("<dybh>" + System.Security.SecurityElement.Escape(officeDT.Rows[0]["RoomSign"].ToString())  + "</dybh>");
                 
                 //收费项目
                 for (int j = 0; j < officeDT.Rows.Count; j++)
@@ -224,7 +224,7 @@ namespace ReportWebService
                     sFeild = "fy" + i.ToString();
                     if (officeDT.Rows[j]["RepCostNames"].ToString() != "")
                     {
-                        strRowdata.Append("<" + sFeild + ">" + officeDT.Rows[j]["RepCostNames"].ToString() + "</" + sFeild + ">");
+                        strRowdata.Append("<" + sFeild + ">" + System.Security.SecurityElement.Escape(officeDT.Rows[j]["RepCostNames"].ToString()) + "</" + sFeild + ">");
                     }
                     else
                     {
@@ -251,7 +251,7 @@ namespace ReportWebService
                     // reading and quantity tags are written empty because the detail rows carry no
                     // reading data.
                     sFeild = "rate" + i.ToString();
-                    strRowdata.Append("<" + sFeild + ">" + sTerms + "</" + sFeild + ">");
+                    strRowdata.Append("<" + sFeild + ">" + System.Security.SecurityElement.Escape(sTerms) + "</" + sFeild + ">");
                     //上月表底
                     sFeild = "sy" + i.ToString();
                     strRowdata.Append("<" + sFeild + "></" + sFeild + ">");
@@ -415,8 +415,8 @@ namespace ReportWebService
                     + "\u3000\u3000" + AppGlobal.StrToDate(officeDT.Rows[0]["PrecDate"].ToString()).Day + "\u3000\u3000\u3000\u3000\u3000\u3000</nyr>");
                 // Customer name and room sign share one yqr tag. Runs of full-width spaces place
                 // each value under its printed box.
-                strRowdata.Append("<yqr>\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000" + officeDT.Rows[0]["CustName"].ToString() 
-                    + "\u3000\u3000\u3000\u3000\u3000\u3000\u3000" + officeDT.Rows[0]["RoomSign"].ToString() 
+                strRowdata.Append("<yqr>\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000" + System.Security.SecurityElement.Escape(officeDT.Rows[0]["CustName"].ToString()) 
+                    + "\u3000\u3000\u3000\u3000\u3000\u3000\u3000" + System.Security.SecurityElement.Escape(officeDT.Rows[0]["RoomSign"].ToString()) 
                    + "\u3000\u3000\u3000\u3000</yqr>");
                 //收费项目
                 for (int j = 0; j < officeDT.Rows.Count; j++)
@@ -428,7 +428,7 @@ namespace ReportWebService
                     // value prints as the "all fees" text.
                     if (officeDT.Rows[j]["CostNames"].ToString() != "")
                     {
-                        strRowdata.Append("<" + sFeild + ">" + officeDT.Rows[j]["CostNames"].ToString() + "</" + sFeild + ">");
+                        strRowdata.Append("<" + sFeild + ">" + System.Security.SecurityElement.Escape(officeDT.Rows[j]["CostNames"].ToString()) + "</" + sFeild + ">");
                     }
                     else
                     {
@@ -451,7 +451,7 @@ namespace ReportWebService
                     {
                         sTerms += officeDT.Rows[j]["PrecMemo"].ToString();
                     }
-                    strRowdata.Append("<" + sFeild + ">" + sTerms + "</" + sFeild + ">");
+                    strRowdata.Append("<" + sFeild + ">" + System.Security.SecurityElement.Escape(sTerms) + "</" + sFeild + ">");
                     //金额
                     sFeild = "je" + i.ToString();
                     decimal dbTotalDue = AppGlobal.StrToDec(officeDT.Rows[j]["PrecAmount"].ToString());
@@ -569,7 +569,7 @@ namespace ReportWebService
                 strRowdata.Append("<year>" + AppGlobal.StrToDate(officeDT.Rows[0]["PrecDate"].ToString()).Year + "</year>");
                 strRowdata.Append("<month>" + AppGlobal.StrToDate(officeDT.Rows[0]["PrecDate"].ToString()).Month + "</month>");
                 strRowdata.Append("<day>" + AppGlobal.StrToDate(officeDT.Rows[0]["PrecDate"].ToString()).Day + "</day>");
-                strRowdata.Append("<yqr>" + officeDT.Rows[0]["CustName"].ToString() + "(" + officeDT.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                strRowdata.Append("<yqr>" + System.Security.SecurityElement.Escape(officeDT.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(officeDT.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                 strRowdata.Append("<pjh>" + officeDT.Rows[0]["BillsSign"].ToString() + "</pjh>");
                 //收费项目
                 for (int j = 0; j < officeDT.Rows.Count; j++)
@@ -599,7 +599,7 @@ namespace ReportWebService
                     {
                         sTerms += officeDT.Rows[j]["PrecMemo"].ToString();
                     }
-                    strRowdata.Append("<" + sFeild + ">" + sTerms + "</" + sFeild + ">");
+                    strRowdata.Append("<" + sFeild + ">" + System.Security.SecurityElement.Escape(sTerms) + "</" + sFeild + ">");
                     //金额 拆分96还差5个汉字大写标记
                     decimal dbTotalDue = AppGlobal.StrToDec(officeDT.Rows[j]["PrecAmount"].ToString());
                     if (dbTotalDue < decimal.Zero)
@@ -611,7 +611,7 @@ namespace ReportWebService
                     // amount's text keeps. For 123.45 the text is "12345", giving f=5, j=4, y=3,
                     // s=2, b=1, each tag suffixed with the item number i.
                     char[] s = dbTotalDue.ToString().Replace(".", "").ToCharArray();
-                    for (int k = s.Length - 1; k >= 0; k--)
+                    for (int k = s.Length - 1; k >= 0 && s.Length - 1 - k < strChar.Length; k--)
                     {
                         // For k = s.Length - 1 the index is 0, so the last character goes to
                         // strChar[0]. Walking k down moves one position further left in the
@@ -650,7 +650,7 @@ namespace ReportWebService
                 // The same unformatted total goes into both the dxss tag and the per-digit tags.
                 // No amount-in-words text is built here.
                 strRowdata.Append("<dxss>" + TotalFee + "</dxss>");//金额大写
-                for (int k = ch.Length - 1; k >= 0; k--)
+                for (int k = ch.Length - 1; k >= 0 && ch.Length - 1 - k < strCharXX.Length; k--)
                 {
                     strRowdata.Append("<" + strCharXX[ch.Length - 1 - k].ToString() + ">" + ch[k].ToString() + "</" + strCharXX[ch.Length - 1 - k].ToString() + ">");
                 }
