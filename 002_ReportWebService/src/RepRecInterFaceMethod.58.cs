@@ -60,7 +60,7 @@ namespace ReportWebService
                 XMLRow.Append("<day>" + AppGlobal.StrToDate(dtPreCostsDetail.Rows[0]["PrecDate"].ToString()).Day + "</day>");
 
                 // The full-width spaces keep the customer name and room apart in the printed cell.
-                XMLRow.Append("<yqr>" + dtPreCostsDetail.Rows[0]["CustName"].ToString() + "　　　" + dtPreCostsDetail.Rows[0]["RoomSign"].ToString() + "</yqr>");
+                XMLRow.Append("<yqr>" + System.Security.SecurityElement.Escape(dtPreCostsDetail.Rows[0]["CustName"].ToString() + "　　　" + dtPreCostsDetail.Rows[0]["RoomSign"].ToString()) + "</yqr>");
 
                 // Each detail line fills one numbered set of cells: fy1/zy1/je1 for the first
                 // line, fy2/zy2/je2 for the second, and so on.
@@ -73,7 +73,7 @@ namespace ReportWebService
                     // so the cell shows the "all fees" label.
                     if (dtPreCostsDetail.Rows[iPreCostsDetailRows]["RepCostNames"].ToString() != "")
                     {
-                        XMLRow.Append("<" + sValue + ">" + dtPreCostsDetail.Rows[iPreCostsDetailRows]["RepCostNames"].ToString() + "</" + sValue + ">");
+                        XMLRow.Append("<" + sValue + ">" + System.Security.SecurityElement.Escape(dtPreCostsDetail.Rows[iPreCostsDetailRows]["RepCostNames"].ToString()) + "</" + sValue + ">");
                     }
                     else
                     {
@@ -101,7 +101,7 @@ namespace ReportWebService
                         sZY += dtPreCostsDetail.Rows[iPreCostsDetailRows]["PrecMemo"].ToString();
                     }
 
-                    XMLRow.Append("<" + sValue + ">" + sZY + "</" + sValue + ">");
+                    XMLRow.Append("<" + sValue + ">" + System.Security.SecurityElement.Escape(sZY) + "</" + sValue + ">");
 
                     sValue = "je" + iIndexPreCostsDetail.ToString();
 
@@ -194,8 +194,8 @@ namespace ReportWebService
                 XMLRow.Append("<yue>" + AppGlobal.StrToDate(dtPreCostsDetail.Rows[0]["PrecDate"].ToString()).Month + "</yue>");
                 XMLRow.Append("<ri>" + AppGlobal.StrToDate(dtPreCostsDetail.Rows[0]["PrecDate"].ToString()).Day + "</ri>");
 
-                XMLRow.Append("<yqr>" + dtPreCostsDetail.Rows[0]["CustName"].ToString() + "　" + dtPreCostsDetail.Rows[0]["RoomSign"].ToString() + "</yqr>");
-                XMLRow.Append("<xqm>" + sCommName + "</xqm>");
+                XMLRow.Append("<yqr>" + System.Security.SecurityElement.Escape(dtPreCostsDetail.Rows[0]["CustName"].ToString()) + "　" + System.Security.SecurityElement.Escape(dtPreCostsDetail.Rows[0]["RoomSign"].ToString()) + "</yqr>");
+                XMLRow.Append("<xqm>" + System.Security.SecurityElement.Escape(sCommName) + "</xqm>");
                 XMLRow.Append("<pjh>" + dtPreCostsDetail.Rows[0]["BillsSign"].ToString() + "</pjh>");
 
                 for (int iPreCostsDetailRows = 0; iPreCostsDetailRows < dtPreCostsDetail.Rows.Count; iPreCostsDetailRows++)
@@ -205,7 +205,7 @@ namespace ReportWebService
                     sValue = "fy" + iIndexPreCostsDetail.ToString();
                     if (dtPreCostsDetail.Rows[iPreCostsDetailRows]["RepCostNames"].ToString() != "")
                     {
-                        XMLRow.Append("<" + sValue + ">" + dtPreCostsDetail.Rows[iPreCostsDetailRows]["RepCostNames"].ToString() + "</" + sValue + ">");
+                        XMLRow.Append("<" + sValue + ">" + System.Security.SecurityElement.Escape(dtPreCostsDetail.Rows[iPreCostsDetailRows]["RepCostNames"].ToString()) + "</" + sValue + ">");
                     }
                     else
                     {
@@ -231,7 +231,7 @@ namespace ReportWebService
                         sZY += dtPreCostsDetail.Rows[iPreCostsDetailRows]["PrecMemo"].ToString();
                     }
 
-                    XMLRow.Append("<" + sValue + ">" + sZY + "</" + sValue + ">");
+                    XMLRow.Append("<" + sValue + ">" + System.Security.SecurityElement.Escape(sZY) + "</" + sValue + ">");
 
                     sValue = "je" + iIndexPreCostsDetail.ToString();
 
@@ -324,7 +324,7 @@ namespace ReportWebService
                 string sCorpRegionName = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);
 
                 XMLRow.Append("<ROW>");
-                XMLRow.Append("<yqr>" + dtPreCostsDetail.Rows[0]["CustName"].ToString() + "</yqr>");
+                XMLRow.Append("<yqr>" + System.Security.SecurityElement.Escape(dtPreCostsDetail.Rows[0]["CustName"].ToString()) + "</yqr>");
                 // The date is printed as one string in the 年/月/日 form, not split into separate
                 // cells.
                 XMLRow.Append("<skrq>" + AppGlobal.StrToDate(dtPreCostsDetail.Rows[0]["PrecDate"].ToString()).ToString("yyyy年MM月dd日") + "</skrq>");
@@ -338,7 +338,7 @@ namespace ReportWebService
                     sValue = "fymc" + iIndexPreCostsDetail.ToString();
                     if (dtPreCostsDetail.Rows[iPreCostsDetailRows]["RepCostNames"].ToString() != "")
                     {
-                        XMLRow.Append("<" + sValue + ">" + dtPreCostsDetail.Rows[iPreCostsDetailRows]["RepCostNames"].ToString() + "</" + sValue + ">");
+                        XMLRow.Append("<" + sValue + ">" + System.Security.SecurityElement.Escape(dtPreCostsDetail.Rows[iPreCostsDetailRows]["RepCostNames"].ToString()) + "</" + sValue + ">");
                     }
                     else
                     {
@@ -357,7 +357,7 @@ namespace ReportWebService
                     // padding below only covers slots after the last detail line.
                     if (sZY != "")
                     {
-                        XMLRow.Append("<" + sValue + ">" + sZY + "</" + sValue + ">");
+                        XMLRow.Append("<" + sValue + ">" + System.Security.SecurityElement.Escape(sZY) + "</" + sValue + ">");
                     }
 
                     // This is overwritten on every pass, so after the loop it holds the last
@@ -430,7 +430,7 @@ namespace ReportWebService
                 XMLRow.Append("<jkr1>" + skr + "</jkr1>");
                 // The payer's signature field repeats the customer name, and the cashier field
                 // repeats the line's user name.
-                XMLRow.Append("<jkr2>" + dtPreCostsDetail.Rows[0]["CustName"].ToString() + "</jkr2>");
+                XMLRow.Append("<jkr2>" + System.Security.SecurityElement.Escape(dtPreCostsDetail.Rows[0]["CustName"].ToString()) + "</jkr2>");
                 XMLRow.Append("</ROW>");
 
                 TbReportPreReceipt ReportPreReceipt = new TbReportPreReceipt();
@@ -502,7 +502,7 @@ namespace ReportWebService
 
                 XMLRow.Append("<pjh>" + dtPreCostsDetail.Rows[0]["BillsSign"].ToString() + "</pjh>");
                 // In this layout the room is shown in brackets after the customer name.
-                XMLRow.Append("<yqr>" + dtPreCostsDetail.Rows[0]["CustName"].ToString() + "(" + dtPreCostsDetail.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                XMLRow.Append("<yqr>" + System.Security.SecurityElement.Escape(dtPreCostsDetail.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dtPreCostsDetail.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
 
                 for (int iPreCostsDetailRows = 0; iPreCostsDetailRows < dtPreCostsDetail.Rows.Count; iPreCostsDetailRows++)
                 {
@@ -535,7 +535,7 @@ namespace ReportWebService
                         sZY += ";" + dtPreCostsDetail.Rows[iPreCostsDetailRows]["PrecMemo"].ToString();
                     }
                     sValue = "zy" + iIndexPreCostsDetail.ToString();
-                    XMLRow.Append("<" + sValue + ">" + sZY + "</" + sValue + ">");
+                    XMLRow.Append("<" + sValue + ">" + System.Security.SecurityElement.Escape(sZY) + "</" + sValue + ">");
 
                     decimal jea = AppGlobal.StrToDec(dtPreCostsDetail.Rows[iPreCostsDetailRows]["PrecAmount"].ToString());
                     if (jea < 0)
