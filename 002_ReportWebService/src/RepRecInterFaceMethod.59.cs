@@ -61,13 +61,13 @@ namespace ReportWebService
                 string DepName = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);//科室名称
                 sb.Append("<ROW>");
 
-                sb.Append("<xmmc>" + HospitalName + "</xmmc>");
+                sb.Append("<xmmc>" + System.Security.SecurityElement.Escape(HospitalName) + "</xmmc>");
                 sb.Append("<year>" + AppGlobal.StrToDate(dtdata.Rows[0]["PrecDate"].ToString()).Year + "</year>");
                 sb.Append("<month>" + AppGlobal.StrToDate(dtdata.Rows[0]["PrecDate"].ToString()).Month + "</month>");
                 sb.Append("<day>" + AppGlobal.StrToDate(dtdata.Rows[0]["PrecDate"].ToString()).Day + "</day>");
                 // Payer and room are joined by three full-width spaces, so both print inside the
                 // single yqr cell.
-                sb.Append("<yqr>" + dtdata.Rows[0]["CustName"].ToString() + "　　　" + dtdata.Rows[0]["RoomSign"].ToString() + "</yqr>");
+                sb.Append("<yqr>" + System.Security.SecurityElement.Escape(dtdata.Rows[0]["CustName"].ToString()) + "　　　" + System.Security.SecurityElement.Escape(dtdata.Rows[0]["RoomSign"].ToString()) + "</yqr>");
 
                 for (int i = 0; i < dtdata.Rows.Count; i++)
                 {
@@ -79,7 +79,7 @@ namespace ReportWebService
                     // the line reads as covering all fees.
                     if (dtdata.Rows[i]["RepCostNames"].ToString() != "")
                     {
-                        sb.Append("<" + strTemp1 + ">" + dtdata.Rows[i]["RepCostNames"].ToString() + "</" + strTemp1 + ">");   //费用
+                        sb.Append("<" + strTemp1 + ">" + System.Security.SecurityElement.Escape(dtdata.Rows[i]["RepCostNames"].ToString()) + "</" + strTemp1 + ">");   //费用
                     }
                     else
                     {
@@ -104,7 +104,7 @@ namespace ReportWebService
                     {
                         strMemo += dtdata.Rows[i]["PrecMemo"].ToString();
                     }
-                    sb.Append("<" + strTemp1 + ">" + strMemo + "</" + strTemp1 + ">");
+                    sb.Append("<" + strTemp1 + ">" + System.Security.SecurityElement.Escape(strMemo) + "</" + strTemp1 + ">");
 
                     strTemp1 = "je" + intNum.ToString();
                     decimal decTempValue = AppGlobal.StrToDec(dtdata.Rows[i]["PrecAmount"].ToString());
@@ -213,7 +213,7 @@ namespace ReportWebService
                 sb.Append("<year>" + AppGlobal.StrToDate(dtdata.Rows[0]["PrecDate"].ToString()).Year + "</year>");
                 sb.Append("<month>" + AppGlobal.StrToDate(dtdata.Rows[0]["PrecDate"].ToString()).Month + "</month>");
                 sb.Append("<day>" + AppGlobal.StrToDate(dtdata.Rows[0]["PrecDate"].ToString()).Day + "</day>");
-                sb.Append("<yqr>" + dtdata.Rows[0]["CustName"].ToString() + "　　　" + dtdata.Rows[0]["RoomSign"].ToString() + "</yqr>");
+                sb.Append("<yqr>" + System.Security.SecurityElement.Escape(dtdata.Rows[0]["CustName"].ToString()) + "　　　" + System.Security.SecurityElement.Escape(dtdata.Rows[0]["RoomSign"].ToString()) + "</yqr>");
                 // This layout differs from the one above by printing the bill number in the pjh
                 // tag and having an extra cell command for it at row 4, column 15.
                 sb.Append("<pjh>" + dtdata.Rows[0]["BillsSign"].ToString() + "</pjh>");
@@ -223,7 +223,7 @@ namespace ReportWebService
                     strTemp1 = "fy" + intNum.ToString();
                     if (dtdata.Rows[i]["RepCostNames"].ToString() != "")
                     {
-                        sb.Append("<" + strTemp1 + ">" + dtdata.Rows[i]["RepCostNames"].ToString() + "</" + strTemp1 + ">");   //费用
+                        sb.Append("<" + strTemp1 + ">" + System.Security.SecurityElement.Escape(dtdata.Rows[i]["RepCostNames"].ToString()) + "</" + strTemp1 + ">");   //费用
                     }
                     else
                     {
@@ -245,7 +245,7 @@ namespace ReportWebService
                     {
                         strMemo += dtdata.Rows[i]["PrecMemo"].ToString();
                     }
-                    sb.Append("<" + strTemp1 + ">" + strMemo + "</" + strTemp1 + ">");
+                    sb.Append("<" + strTemp1 + ">" + System.Security.SecurityElement.Escape(strMemo) + "</" + strTemp1 + ">");
 
                     strTemp1 = "je" + intNum.ToString();
                     decimal decTempValue = AppGlobal.StrToDec(dtdata.Rows[i]["PrecAmount"].ToString());
@@ -344,12 +344,12 @@ namespace ReportWebService
                 string DepName = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);//科室名称
                 sb.Append("<ROW>");
 
-                sb.Append("<xqmc>" + HospitalName + "</xqmc>");
+                sb.Append("<xqmc>" + System.Security.SecurityElement.Escape(HospitalName) + "</xqmc>");
                 sb.Append("<nd>" + AppGlobal.StrToDate(dtdata.Rows[0]["PrecDate"].ToString()).Year + "</nd>");
                 sb.Append("<yf>" + AppGlobal.StrToDate(dtdata.Rows[0]["PrecDate"].ToString()).Month + "</yf>");
                 sb.Append("<ts>" + AppGlobal.StrToDate(dtdata.Rows[0]["PrecDate"].ToString()).Day + "</ts>");
                 sb.Append("<pjh>" + dtdata.Rows[0]["BillsSign"].ToString() + "</pjh>");
-                sb.Append("<yqr>" + dtdata.Rows[0]["CustName"].ToString() + "　　　" + dtdata.Rows[0]["RoomSign"].ToString() + "</yqr>");
+                sb.Append("<yqr>" + System.Security.SecurityElement.Escape(dtdata.Rows[0]["CustName"].ToString()) + "　　　" + System.Security.SecurityElement.Escape(dtdata.Rows[0]["RoomSign"].ToString()) + "</yqr>");
 
                 // Tags for each digit position of a line amount, from lowest to highest. The order
                 // must match how the digits are read from the right in the loop below.
@@ -360,7 +360,7 @@ namespace ReportWebService
                     strTemp1 = "fy" + intNum.ToString();
                     if (dtdata.Rows[i]["RepCostNames"].ToString() != "")
                     {
-                        sb.Append("<" + strTemp1 + ">" + dtdata.Rows[i]["RepCostNames"].ToString() + "</" + strTemp1 + ">");   //费用
+                        sb.Append("<" + strTemp1 + ">" + System.Security.SecurityElement.Escape(dtdata.Rows[i]["RepCostNames"].ToString()) + "</" + strTemp1 + ">");   //费用
                     }
                     else
                     {
@@ -382,7 +382,7 @@ namespace ReportWebService
                     {
                         strMemo += dtdata.Rows[i]["PrecMemo"].ToString();
                     }
-                    sb.Append("<" + strTemp1 + ">" + strMemo + "</" + strTemp1 + ">");
+                    sb.Append("<" + strTemp1 + ">" + System.Security.SecurityElement.Escape(strMemo) + "</" + strTemp1 + ">");
 
                     strTemp1 = "je" + intNum.ToString();
                     decimal decTempValue = AppGlobal.StrToDec(dtdata.Rows[i]["PrecAmount"].ToString());
@@ -437,14 +437,14 @@ namespace ReportWebService
                 // ss=2, bb=0.
                 string[] strWord1 = new string[7] { "ff", "jj", "yy", "ss", "bb", "qq", "ww" };
                 char[] charArr = decTotal.ToString().Replace(".", "").ToCharArray();
-                for (int i = charArr.Length - 1; i >= 0; i--)
+                for (int i = charArr.Length - 1; i >= Math.Max(0, charArr.Length - strWord1.Length); i--)
                 {
                     sb.Append("<" + strWord1[charArr.Length - 1 - i] + ">" + charArr[i].ToString() + "</" + strWord1[charArr.Length - 1 - i] + ">");
                 }
 
                 sb.Append("<skr>" + dtdata.Rows[0]["UserName"].ToString() + "</skr>");
                 // The bz tag shows the memo of the first row only.
-                sb.Append("<bz>" + dtdata.Rows[0]["PrecMemo"].ToString() + "</bz>");
+                sb.Append("<bz>" + System.Security.SecurityElement.Escape(dtdata.Rows[0]["PrecMemo"].ToString()) + "</bz>");
                 sb.Append("</ROW>");
 
                 //保存到临时报表中
@@ -509,7 +509,7 @@ namespace ReportWebService
                 sb.Append("<day>" + AppGlobal.StrToDate(dtdata.Rows[0]["PrecDate"].ToString()).Day + "</day>");
                 // Here the room is wrapped in parentheses after the payer name, instead of being
                 // separated by spaces.
-                sb.Append("<yqr>" + dtdata.Rows[0]["CustName"].ToString() + "(" + dtdata.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                sb.Append("<yqr>" + System.Security.SecurityElement.Escape(dtdata.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dtdata.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
 
                 for (int i = 0; i < dtdata.Rows.Count; i++)
                 {
@@ -540,7 +540,7 @@ namespace ReportWebService
                     {
                         strMemo += dtdata.Rows[i]["PrecMemo"].ToString();
                     }
-                    sb.Append("<" + strTemp1 + ">" + strMemo + "</" + strTemp1 + ">");
+                    sb.Append("<" + strTemp1 + ">" + System.Security.SecurityElement.Escape(strMemo) + "</" + strTemp1 + ">");
 
                     decimal decTempValue = AppGlobal.StrToDec(dtdata.Rows[i]["PrecAmount"].ToString());
                     if (decTempValue < 0)
@@ -550,7 +550,7 @@ namespace ReportWebService
                     // This is the same right-to-left digit split as in the layout above. For
                     // example, 80.00 gives f1=0, j1=0, y1=0, s1=8.
                     char[] charArr1 = decTempValue.ToString().Replace(".", "").ToCharArray();
-                    for (int j = charArr1.Length - 1; j >= 0; j--)
+                    for (int j = charArr1.Length - 1; j >= Math.Max(0, charArr1.Length - strWord.Length); j--)
                     {
                         strTemp1 = "" + strWord[charArr1.Length - 1 - j] + "" + intNum + "";
                         sb.Append("<" + strTemp1 + ">" + charArr1[j].ToString() + "</" + strTemp1 + ">");
@@ -584,7 +584,7 @@ namespace ReportWebService
                 string strTemKeepValue = decTotal.ToString().Replace(".", "").ToString();
                 char[] charArr = strTemKeepValue.ToCharArray();
                 sb.Append("<dxss>" + decTotal + "</dxss>");
-                for (int i = charArr.Length - 1; i >= 0; i--)
+                for (int i = charArr.Length - 1; i >= Math.Max(0, charArr.Length - strWord1.Length); i--)
                 {
                     sb.Append("<" + strWord1[charArr.Length - 1 - i] + ">" + charArr[i].ToString() + "</" + strWord1[charArr.Length - 1 - i] + ">");
                 }
