@@ -168,8 +168,8 @@ namespace ReportWebService
                         if (strIsComb == "1")
                         {
                             int i2 = (i1 + 1);
-                            // Past the last row, the lookahead wraps to row 0. The last row is
-                            // then checked against the first row instead of a following one.
+                            // Past the last row, the lookahead wraps to row 0. The last row never
+                            // counts as a match, so its pending run is always written out.
                             if (!(i2 < dr)) { i2 = 0; }
                             DataRow dw2 = dtFees_Filter.Rows[i2];
 
@@ -192,7 +192,7 @@ namespace ReportWebService
                             // this row.
                             if (vCostID == lCostID && vCustID == lCustID && vRoomID == lRoomID && vHandID == lHandID
                                 && vMeterSign == MeterSign && vIncidentID == lIncidentID && vLeaseContID == lLeaseContID
-                                && vContID == lContID && deStanAmount == vStanAmount)
+                                && vContID == lContID && deStanAmount == vStanAmount && i2 != 0)
                             {
                                 if (MeterSign == "")//非表记
                                 {
@@ -442,6 +442,11 @@ namespace ReportWebService
                     decimal iTotalSF = 0;
                     decimal iTotalJM = 0;
                     decimal tt = 0;
+                    decimal deFullSF = 0;
+                    foreach (DataRow drRep in dtRep.Rows)
+                    {
+                        deFullSF += AppGlobal.StrToDec(drRep["je"].ToString());
+                    }
                     for (int j = 0; j < i1; j++)
                     {
                         // This is the exclusive end index of the page. It is capped at the row
@@ -460,17 +465,17 @@ namespace ReportWebService
 
                         // The header uses the first fetched fee row. This block only runs when
                         // that table had rows, because dtRep is filled from it.
-                        builder1.Append("<yqr>" + dtFees_Filter.Rows[0]["RoomSign"].ToString() + "(" + dtFees_Filter.Rows[0]["CustName"].ToString() + ")</yqr>");
+                        builder1.Append("<yqr>" + System.Security.SecurityElement.Escape(dtFees_Filter.Rows[0]["RoomSign"].ToString()) + "(" + System.Security.SecurityElement.Escape(dtFees_Filter.Rows[0]["CustName"].ToString()) + ")</yqr>");
                         builder1.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
 
                         for (int K = j * 6; K < iTArow; K++)
                         {
                             iTAcol++;
                             strItemTag = "dybh" + iTAcol.ToString();
-                            builder1.Append("<" + strItemTag + ">" + dtRep.Rows[K]["dybh"].ToString() + "</" + strItemTag + ">");
+                            builder1.Append("<" + strItemTag + ">" + System.Security.SecurityElement.Escape(dtRep.Rows[K]["dybh"].ToString()) + "</" + strItemTag + ">");
 
                             strItemTag = "fymc" + iTAcol.ToString();
-                            builder1.Append("<" + strItemTag + ">" + dtRep.Rows[K]["fymc"].ToString() + "</" + strItemTag + ">");
+                            builder1.Append("<" + strItemTag + ">" + System.Security.SecurityElement.Escape(dtRep.Rows[K]["fymc"].ToString()) + "</" + strItemTag + ">");
 
                             strItemTag = "zy" + iTAcol.ToString();
                             builder1.Append("<" + strItemTag + ">" + dtRep.Rows[K]["zy"].ToString() + "</" + strItemTag + ">");
@@ -478,9 +483,8 @@ namespace ReportWebService
                             strItemTag = "je" + iTAcol.ToString();
                             builder1.Append("<" + strItemTag + ">" + dtRep.Rows[K]["je"].ToString() + "</" + strItemTag + ">");
 
-                            // The totals are never reset between pages. Each page's comparison
-                            // below uses the running total so far, and only the last page prints
-                            // the full total.
+                            // The totals are never reset between pages, and only the last page
+                            // prints the full total.
                             iTotalSF = iTotalSF + AppGlobal.StrToDec(dtRep.Rows[K]["je"].ToString());
                             iTotalJM = iTotalJM + AppGlobal.StrToDec(dtRep.Rows[K]["jmje"].ToString());
                         }
@@ -529,8 +533,8 @@ namespace ReportWebService
                             builder1.Append("<hjje>" + tt.ToString() + "</hjje>");
                             builder1.Append("<hjxxje>" + tt.ToString() + "</hjxxje>");
 
-                            builder1.Append("<wznr>" + PrintContent + "</wznr>");
-                            builder1.Append("<xqmc>" + strXQMC + "</xqmc>");
+                            builder1.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                            builder1.Append("<xqmc>" + System.Security.SecurityElement.Escape(strXQMC) + "</xqmc>");
                             builder1.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                         }
                         else
@@ -546,9 +550,9 @@ namespace ReportWebService
                                 builder1.Append("<hjje>" + tt.ToString() + "</hjje>");
                                 builder1.Append("<hjxxje>" + tt.ToString() + "</hjxxje>");
 
-                                builder1.Append("<wznr>" + PrintContent + "</wznr>");
+                                builder1.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
 
-                                builder1.Append("<xqmc>" + strXQMC + "</xqmc>");
+                                builder1.Append("<xqmc>" + System.Security.SecurityElement.Escape(strXQMC) + "</xqmc>");
                                 builder1.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                             }
                             else
@@ -562,9 +566,9 @@ namespace ReportWebService
                                 builder1.Append("<hjje></hjje>");
                                 builder1.Append("<hjxxje></hjxxje>");
 
-                                builder1.Append("<wznr>" + PrintContent + "</wznr>");
+                                builder1.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
 
-                                builder1.Append("<xqmc>" + strXQMC + "</xqmc>");
+                                builder1.Append("<xqmc>" + System.Security.SecurityElement.Escape(strXQMC) + "</xqmc>");
                                 builder1.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
 
                             }
@@ -581,29 +585,29 @@ namespace ReportWebService
                         {
 
                             // Each page is saved on its own, with report type 1, and only when the
-                            // running amount-due total meets the condition.
+                            // full amount-due total of the receipt meets the condition.
                             switch (strCompSymbol)
                             {
                                 case "<>":
-                                    if (iTotalSF != deAmount)
+                                    if (deFullSF != deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, builder1.ToString(), builder2.ToString(), iIsNull, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">=":
-                                    if (iTotalSF >= deAmount)
+                                    if (deFullSF >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, builder1.ToString(), builder2.ToString(), iIsNull, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">":
-                                    if (iTotalSF > deAmount)
+                                    if (deFullSF > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, builder1.ToString(), builder2.ToString(), iIsNull, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case "=":
-                                    if (iTotalSF == deAmount)
+                                    if (deFullSF == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, builder1.ToString(), builder2.ToString(), iIsNull, 1, UseRepID, LoginSQLConnStr);
                                     }
@@ -804,6 +808,11 @@ namespace ReportWebService
                         i1 = dtRep.Rows.Count / 4 + 1;
                     }
                     decimal iTotalSF = 0;
+                    decimal deFullSF = 0;
+                    foreach (DataRow drRep in dtRep.Rows)
+                    {
+                        deFullSF += AppGlobal.StrToDec(drRep["je"].ToString());
+                    }
 
                     for (int j = 0; j < i1; j++)
                     {
@@ -820,7 +829,7 @@ namespace ReportWebService
                         builder1.Append("<ROW>");
                         //*********公共参数*********
                         builder1.Append("<mj>" + strMj + "</mj>");
-                        builder1.Append("<dybh>" + dtFees_Filter.Rows[0]["RoomSign"] + "</dybh>");
+                        builder1.Append("<dybh>" + System.Security.SecurityElement.Escape(dtFees_Filter.Rows[0]["RoomSign"].ToString()) + "</dybh>");
                         // The notice date is always the 25th of the current month.
                         builder1.Append("<tzsj>" + System.DateTime.Now.Year + "年" + System.DateTime.Now.Month + "月" + 25 + "日</tzsj>");
                         builder1.Append("<dyrq>" + System.DateTime.Now.ToShortDateString() + "</dyrq>");
@@ -828,7 +837,7 @@ namespace ReportWebService
                         {
                             iTAcol++;
                             strItemTag = "fymc" + iTAcol.ToString();
-                            builder1.Append("<" + strItemTag + ">" + dtRep.Rows[K]["fymc"].ToString() + "</" + strItemTag + ">");
+                            builder1.Append("<" + strItemTag + ">" + System.Security.SecurityElement.Escape(dtRep.Rows[K]["fymc"].ToString()) + "</" + strItemTag + ">");
 
                             strItemTag = "qj" + iTAcol.ToString();
                             builder1.Append("<" + strItemTag + ">" + dtRep.Rows[K]["qj"].ToString() + "</" + strItemTag + ">");
@@ -849,8 +858,8 @@ namespace ReportWebService
                             builder1.Append("<" + strItemTag + ">" + dtRep.Rows[K]["je"].ToString() + "</" + strItemTag + ">");
 
 
-                            // Just as on receipts, this total runs across pages, and the
-                            // comparison below uses the running value.
+                            // Just as on receipts, this total runs across pages, and only the
+                            // last page prints it.
                             iTotalSF = iTotalSF + AppGlobal.StrToDec(dtRep.Rows[K]["je"].ToString());
                         }
 
@@ -936,7 +945,7 @@ namespace ReportWebService
 
                         //上期欠费说明
                         builder1.Append("<sfqj>" + wzTQRMemo + "</sfqj>");
-                        builder1.Append("<qqqfsm>" + strOverException + "</qqqfsm>");
+                        builder1.Append("<qqqfsm>" + System.Security.SecurityElement.Escape(strOverException) + "</qqqfsm>");
 
                         //表记
                         builder1.Append("<sb1></sb1>");
@@ -991,30 +1000,30 @@ namespace ReportWebService
                         if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")//比较逻辑关系不为空
                         {
 
-                            // Notice pages are saved with report type 2, using the same per-page
-                            // amount condition.
+                            // Notice pages are saved with report type 2, using the same
+                            // amount condition on the full total.
                             switch (strCompSymbol)
                             {
                                 case "<>":
-                                    if (iTotalSF != deAmount)
+                                    if (deFullSF != deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, builder1.ToString(), builder2.ToString(), iIsNull, 2, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">=":
-                                    if (iTotalSF >= deAmount)
+                                    if (deFullSF >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, builder1.ToString(), builder2.ToString(), iIsNull, 2, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">":
-                                    if (iTotalSF > deAmount)
+                                    if (deFullSF > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, builder1.ToString(), builder2.ToString(), iIsNull, 2, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case "=":
-                                    if (iTotalSF == deAmount)
+                                    if (deFullSF == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, builder1.ToString(), builder2.ToString(), iIsNull, 2, UseRepID, LoginSQLConnStr);
                                     }
