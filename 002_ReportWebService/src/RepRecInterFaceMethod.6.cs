@@ -177,7 +177,7 @@ namespace ReportWebService
             }
             else if (intCommID.ToString().Substring(0, 4) == "1706")
             {
-                tmpHeadFilter.Append("<yqr>客户名称:$CustName$(" + strRoomSign + ")</yqr>");
+                tmpHeadFilter.Append("<yqr>客户名称:$CustName$(" + System.Security.SecurityElement.Escape(strRoomSign) + ")</yqr>");
             }
             else
             {
@@ -359,9 +359,9 @@ namespace ReportWebService
                 decSurplusAmount = AppGlobal.StrToDec(tmpDataRow["SurplusAmount"].ToString());//年底利息
                 lngUseRepID = AppGlobal.StrToLong(tmpDataRow["UseRepID"].ToString());
                 decSumPrecAmount = AppGlobal.StrToDec(tmpDataRow["PrecAmount"].ToString());  //预存金额-原始
-                // When the older prepaid lookup returns zero, the original prepaid amount is
-                // replaced with that lookup's result.
-                if (LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr) == 0) { decSumPrecAmount = LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr); } //旧的实收预存 
+                // When the older prepaid lookup returns a nonzero amount, it replaces the original
+                // prepaid amount.
+                decimal decOldSumPrecAmount = LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr); if (decOldSumPrecAmount != 0) { decSumPrecAmount = decOldSumPrecAmount; } //旧的实收预存 
                 intIsDelete = AppGlobal.StrToInt(tmpDataRow["IsDelete"].ToString());
                 strBankName = tmpDataRow["BillBankName"].ToString();
                 strBankAccount = tmpDataRow["BankAccount"].ToString();
@@ -501,30 +501,30 @@ namespace ReportWebService
                 tmpHeadFilter.Append("<yqr>项目名称:$CommName$   客户名称:$CustName$</yqr>");
             }
             else if (intCommID.ToString().Substring(0, 4) == "1227")
-            { tmpHeadFilter.Append("<yqr>(" + strAppName + ")客户:$CustName$</yqr>"); }
+            { tmpHeadFilter.Append("<yqr>(" + System.Security.SecurityElement.Escape(strAppName) + ")客户:$CustName$</yqr>"); }
             else if (intCommID.ToString().Substring(0, 4) == "1276")
             {
-                tmpHeadFilter.Append("<yqr>(项目名称:" + strAppName + ")客户:$CustName$</yqr>");
+                tmpHeadFilter.Append("<yqr>(项目名称:" + System.Security.SecurityElement.Escape(strAppName) + ")客户:$CustName$</yqr>");
             }
             else if (intCommID.ToString() == "130602")
             {
-                tmpHeadFilter.Append("<yqr>(项目名称:" + strAppName + ")$CustName$</yqr>");
+                tmpHeadFilter.Append("<yqr>(项目名称:" + System.Security.SecurityElement.Escape(strAppName) + ")$CustName$</yqr>");
             }
             else if (intCommID.ToString().Substring(0, 4) == "1866")
             {
-                tmpHeadFilter.Append("<yqr>项目名称:" + strAppName + "$CustName$(" + strRoomSign + ")</yqr>");
+                tmpHeadFilter.Append("<yqr>项目名称:" + System.Security.SecurityElement.Escape(strAppName) + "$CustName$(" + System.Security.SecurityElement.Escape(strRoomSign) + ")</yqr>");
             }
             else if (intCommID.ToString().Substring(0, 4) == "1578")
             {
-                tmpHeadFilter.Append("<yqr>客户:$CustName$(" + strRoomSign + ")</yqr>");
+                tmpHeadFilter.Append("<yqr>客户:$CustName$(" + System.Security.SecurityElement.Escape(strRoomSign) + ")</yqr>");
             }
             else if (intCommID.ToString().Substring(0, 4) == "1579")
             {
-                tmpHeadFilter.Append("<yqr>客户名称:" + strRoomSign.ToString() + "(" + strCustName.ToString() + ")</yqr>");
+                tmpHeadFilter.Append("<yqr>客户名称:" + System.Security.SecurityElement.Escape(strRoomSign.ToString()) + "(" + System.Security.SecurityElement.Escape(strCustName.ToString()) + ")</yqr>");
             }
             else if (intCommID.ToString().Substring(0, 4) == "1706")
             {
-                tmpHeadFilter.Append("<yqr>客户:$CustName$(" + strRoomSign + ")</yqr>");
+                tmpHeadFilter.Append("<yqr>客户:$CustName$(" + System.Security.SecurityElement.Escape(strRoomSign) + ")</yqr>");
             }
             else
             {
@@ -532,8 +532,8 @@ namespace ReportWebService
             }
             // The customer name and the adjusted room number are written as literal text, not
             // placeholders. They are fixed once and shared by every page.
-            tmpHeadFilter.Append("<yqr2>" + strCustName + "</yqr2>");
-            tmpHeadFilter.Append("<hdfh>(核定后房号:" + strRoomName + ")</hdfh>");
+            tmpHeadFilter.Append("<yqr2>" + System.Security.SecurityElement.Escape(strCustName) + "</yqr2>");
+            tmpHeadFilter.Append("<hdfh>(核定后房号:" + System.Security.SecurityElement.Escape(strRoomName) + ")</hdfh>");
             tmpHeadFilter.Append("<skrq>$F_BillsDate$</skrq>");
             // Community 130602 always prints an empty bill number, on single and multi-page
             // receipts alike.
