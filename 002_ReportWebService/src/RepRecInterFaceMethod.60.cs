@@ -84,7 +84,7 @@ namespace ReportWebService
                     RowStr.Append("<day>" + AppGlobal.StrToDate(StrTable.Rows[0]["PrecDate"].ToString()).Day + "</day>");
                     // The payer cell shows the customer name followed by the room sign in
                     // parentheses.
-                    RowStr.Append("<yqr>" + StrTable.Rows[0]["CustName"].ToString() + "(" + StrTable.Rows[0]["RoomSign"].ToString() + ")" + "</yqr>");
+                    RowStr.Append("<yqr>" + System.Security.SecurityElement.Escape(StrTable.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(StrTable.Rows[0]["RoomSign"].ToString()) + ")" + "</yqr>");
 
                     for (int i = 0; i < StrTable.Rows.Count; i++)
                     {
@@ -110,7 +110,7 @@ namespace ReportWebService
                         if (AccountWay == TypeRule.TWAccountWay.PreRefund) thezymemo = thezymemo + "预交余额退款";
                         if (StrTable.Rows[i]["PrecMemo"].ToString() != "") thezymemo = thezymemo + StrTable.Rows[i]["PrecMemo"].ToString();
 
-                        RowStr.Append("<" + strvalue + ">" + thezymemo + "</" + strvalue + ">");
+                        RowStr.Append("<" + strvalue + ">" + System.Security.SecurityElement.Escape(thezymemo) + "</" + strvalue + ">");
 
 
                         decimal theamount = AppGlobal.StrToDec(StrTable.Rows[i]["PrecAmount"].ToString());
@@ -123,7 +123,7 @@ namespace ReportWebService
                         // b=1. The f slot lines up with the smallest unit only when the amount's
                         // string carries two decimal places.
                         char[] charArray = theamount.ToString().Replace(".", "").ToCharArray();
-                        for (int m = charArray.Length - 1; m >= 0; m--)
+                        for (int m = charArray.Length - 1; m >= 0 && charArray.Length - 1 - m < strfiled.Length; m--)
                         {
                             // The slot index counts from the right end of the string, so index 0
                             // is the last character.
@@ -165,7 +165,7 @@ namespace ReportWebService
 
                     // dxss holds the whole total as one number, next to the split digit cells.
                     RowStr.Append("<dxss>" + ramount + "</dxss>");
-                    for (int n = dxssArray.Length - 1; n >= 0; n--)
+                    for (int n = dxssArray.Length - 1; n >= 0 && dxssArray.Length - 1 - n < strxxfiled.Length; n--)
                     {
                         RowStr.Append("<" + strxxfiled[dxssArray.Length - 1 - n].ToString() + ">" + dxssArray[n].ToString() + "</" + strxxfiled[dxssArray.Length - 1 - n].ToString() + ">");
                         RowStr.Append("<" + strxfiled[dxssArray.Length - 1 - n].ToString() + ">" + dxssArray[n].ToString() + "</" + strxfiled[dxssArray.Length - 1 - n].ToString() + ">");
@@ -275,7 +275,7 @@ namespace ReportWebService
                 RowStr.Append("<day>" + AppGlobal.StrToDate(StrTable.Rows[0]["PrecDate"].ToString()).Day + "</day>");
                 // The name and the room sign are separated by three full-width spaces instead of
                 // parentheses.
-                RowStr.Append("<yqr>" + StrTable.Rows[0]["CustName"].ToString() + "　　　" + StrTable.Rows[0]["RoomSign"].ToString() + "</yqr>");
+                RowStr.Append("<yqr>" + System.Security.SecurityElement.Escape(StrTable.Rows[0]["CustName"].ToString()) + "　　　" + System.Security.SecurityElement.Escape(StrTable.Rows[0]["RoomSign"].ToString()) + "</yqr>");
 
                 for (int i = 0; i < StrTable.Rows.Count; i++)
                 {
@@ -285,7 +285,7 @@ namespace ReportWebService
                     strvalue = "fy" + j.ToString();
                     //费用名
                     if (StrTable.Rows[i]["RepCostNames"].ToString() != "")
-                        RowStr.Append("<" + strvalue + ">" + StrTable.Rows[i]["RepCostNames"].ToString() + "</" + strvalue + ">");
+                        RowStr.Append("<" + strvalue + ">" + System.Security.SecurityElement.Escape(StrTable.Rows[i]["RepCostNames"].ToString()) + "</" + strvalue + ">");
                     else
                         RowStr.Append("<" + strvalue + ">全部费用</" + strvalue + ">");
 
@@ -299,7 +299,7 @@ namespace ReportWebService
                     if (AccountWay == TypeRule.TWAccountWay.PreCosts) thezymemo = thezymemo + "预交收款";
                     if (AccountWay == TypeRule.TWAccountWay.PreRefund) thezymemo = thezymemo + "预交余额退款";
                     if (StrTable.Rows[i]["PrecMemo"].ToString() != "") thezymemo = thezymemo + StrTable.Rows[i]["PrecMemo"].ToString();
-                    RowStr.Append("<" + strvalue + ">" + thezymemo + "</" + strvalue + ">");
+                    RowStr.Append("<" + strvalue + ">" + System.Security.SecurityElement.Escape(thezymemo) + "</" + strvalue + ">");
 
                     strvalue = "je" + j.ToString();
                     decimal theamount = AppGlobal.StrToDec(StrTable.Rows[i]["PrecAmount"].ToString());
@@ -402,8 +402,8 @@ namespace ReportWebService
                     RowStr.Append("<head>示例物业服务公司专用收据</head>");
                     // The leading spaces push the customer name to the right inside its cell. The
                     // room sign has its own dybh cell.
-                    RowStr.Append("<yqr>           " + StrTable.Rows[0]["CustName"].ToString() +  "</yqr>");
-                    RowStr.Append("<dybh>" + StrTable.Rows[0]["RoomSign"].ToString() + "</dybh>");
+                    RowStr.Append("<yqr>           " + System.Security.SecurityElement.Escape(StrTable.Rows[0]["CustName"].ToString()) +  "</yqr>");
+                    RowStr.Append("<dybh>" + System.Security.SecurityElement.Escape(StrTable.Rows[0]["RoomSign"].ToString()) + "</dybh>");
                     // The bill number is printed on the form and is also saved as BillsSign below.
                     RowStr.Append("<pjh>" + StrTable.Rows[0]["BillsSign"].ToString() + "</pjh>");
 
@@ -413,7 +413,7 @@ namespace ReportWebService
                         //费用名
                         strvalue = "fy" + j.ToString();
                         if (StrTable.Rows[i]["RepCostNames"].ToString() != "")
-                            RowStr.Append("<" + strvalue + ">" + StrTable.Rows[i]["RepCostNames"].ToString() + "</" + strvalue + ">");
+                            RowStr.Append("<" + strvalue + ">" + System.Security.SecurityElement.Escape(StrTable.Rows[i]["RepCostNames"].ToString()) + "</" + strvalue + ">");
                         else
                             RowStr.Append("<" + strvalue + ">全部费用</" + strvalue + ">");
 
@@ -425,7 +425,7 @@ namespace ReportWebService
                         if (AccountWay == TypeRule.TWAccountWay.PreCosts) thezymemo = thezymemo + "预交收款";
                         if (AccountWay == TypeRule.TWAccountWay.PreRefund) thezymemo = thezymemo + "预交余额退款";
                         if (StrTable.Rows[i]["PrecMemo"].ToString() != "") thezymemo = thezymemo + StrTable.Rows[i]["PrecMemo"].ToString();
-                        RowStr.Append("<" + strvalue + ">" + thezymemo + "</" + strvalue + ">");
+                        RowStr.Append("<" + strvalue + ">" + System.Security.SecurityElement.Escape(thezymemo) + "</" + strvalue + ">");
 
                         //收款方式
                         strvalue = "skfs" + j.ToString();
@@ -469,7 +469,7 @@ namespace ReportWebService
                     // gives "125000", so xxf=0, xxj=0, xxy=5, xxs=2, xxb=1 and xxq=0.
                     string thedxss = ramount.ToString().Replace(".", "").ToString();
                     char[] dxssArray = thedxss.ToCharArray();
-                    for (int n = dxssArray.Length - 1; n >= 0; n--)
+                    for (int n = dxssArray.Length - 1; n >= 0 && dxssArray.Length - 1 - n < strxxfiled.Length; n--)
                     {
                         RowStr.Append("<" + strxxfiled[dxssArray.Length - 1 - n].ToString() + ">" + dxssArray[n].ToString() + "</" + strxxfiled[dxssArray.Length - 1 - n].ToString() + ">");
                     }
@@ -572,8 +572,8 @@ namespace ReportWebService
                 // format.
                 RowStr.Append("<skrq>" + AppGlobal.StrToDate(StrTable.Rows[0]["PrecDate"].ToString()).ToShortDateString() + "</skrq>");
                 RowStr.Append("<pjh>" + StrTable.Rows[0]["BillsSign"].ToString() + "</pjh>");
-                RowStr.Append("<yqr>" + StrTable.Rows[0]["CustName"].ToString() + "</yqr>");
-                RowStr.Append("<dybh>" + StrTable.Rows[0]["RoomSign"].ToString() + "</dybh>");
+                RowStr.Append("<yqr>" + System.Security.SecurityElement.Escape(StrTable.Rows[0]["CustName"].ToString()) + "</yqr>");
+                RowStr.Append("<dybh>" + System.Security.SecurityElement.Escape(StrTable.Rows[0]["RoomSign"].ToString()) + "</dybh>");
 
                 for (int i = 0; i < StrTable.Rows.Count; i++)
                 {
@@ -581,7 +581,7 @@ namespace ReportWebService
                     //费用名
                     strvalue = "fy" + j.ToString();
                     if (StrTable.Rows[i]["RepCostNames"].ToString() != "")
-                        RowStr.Append("<" + strvalue + ">" + StrTable.Rows[i]["RepCostNames"].ToString() + "</" + strvalue + ">");
+                        RowStr.Append("<" + strvalue + ">" + System.Security.SecurityElement.Escape(StrTable.Rows[i]["RepCostNames"].ToString()) + "</" + strvalue + ">");
                     else
                         RowStr.Append("<" + strvalue + ">全部费用</" + strvalue + ">");
 
@@ -593,7 +593,7 @@ namespace ReportWebService
                     if (AccountWay == TypeRule.TWAccountWay.PreCosts) thezymemo = thezymemo + "预交收款";
                     if (AccountWay == TypeRule.TWAccountWay.PreRefund) thezymemo = thezymemo + "预交余额退款";
                     if (StrTable.Rows[i]["PrecMemo"].ToString() != "") thezymemo = thezymemo + StrTable.Rows[i]["PrecMemo"].ToString();
-                    RowStr.Append("<" + strvalue + ">" + thezymemo + "</" + strvalue + ">");
+                    RowStr.Append("<" + strvalue + ">" + System.Security.SecurityElement.Escape(thezymemo) + "</" + strvalue + ">");
 
                     //金额
                     strvalue = "je" + j.ToString();
@@ -697,8 +697,8 @@ namespace ReportWebService
                     // format.
                     RowStr.Append("<skrq>" + AppGlobal.StrToDate(StrTable.Rows[0]["PrecDate"].ToString()).ToShortDateString() + "</skrq>");
                     RowStr.Append("<pjh>" + StrTable.Rows[0]["BillsSign"].ToString() + "</pjh>");
-                    RowStr.Append("<yqr>" + StrTable.Rows[0]["CustName"].ToString() + "</yqr>");
-                    RowStr.Append("<dybh>" + StrTable.Rows[0]["RoomSign"].ToString() + "</dybh>");
+                    RowStr.Append("<yqr>" + System.Security.SecurityElement.Escape(StrTable.Rows[0]["CustName"].ToString()) + "</yqr>");
+                    RowStr.Append("<dybh>" + System.Security.SecurityElement.Escape(StrTable.Rows[0]["RoomSign"].ToString()) + "</dybh>");
 
                     for (int i = 0; i < StrTable.Rows.Count; i++)
                     {
@@ -706,7 +706,7 @@ namespace ReportWebService
                         //费用名
                         strvalue = "fy" + j.ToString();
                         if (StrTable.Rows[i]["RepCostNames"].ToString() != "")
-                            RowStr.Append("<" + strvalue + ">" + StrTable.Rows[i]["RepCostNames"].ToString()+ "</" + strvalue + ">");
+                            RowStr.Append("<" + strvalue + ">" + System.Security.SecurityElement.Escape(StrTable.Rows[i]["RepCostNames"].ToString())+ "</" + strvalue + ">");
                         else
                             RowStr.Append("<" + strvalue + ">全部费用</" + strvalue + ">");
 
@@ -718,7 +718,7 @@ namespace ReportWebService
                         if (AccountWay == TypeRule.TWAccountWay.PreCosts) thezymemo = thezymemo + "预交收款";
                         if (AccountWay == TypeRule.TWAccountWay.PreRefund) thezymemo = thezymemo + "预交余额退款";
                         if (StrTable.Rows[i]["PrecMemo"].ToString() != "") thezymemo = thezymemo + StrTable.Rows[i]["PrecMemo"].ToString();
-                        RowStr.Append("<" + strvalue + ">" + thezymemo + "</" + strvalue + ">");
+                        RowStr.Append("<" + strvalue + ">" + System.Security.SecurityElement.Escape(thezymemo) + "</" + strvalue + ">");
 
                         //金额
                         strvalue = "je" + j.ToString();
