@@ -51,15 +51,15 @@ public partial class RepRecInterFaceMethod : RepRecInterFace
             m_Sb_Rowdata.Append("<day>" + AppGlobal.StrToDate(modforDtTable.Rows[0]["PrecDate"].ToString()).Day + "</day>");
             // The three full-width spaces separate customer name and room sign inside a single
             // printed cell.
-            m_Sb_Rowdata.Append("<yqr>" + modforDtTable.Rows[0]["CustName"].ToString() + "　　　"
-                + modforDtTable.Rows[0]["RoomSign"].ToString() + "</yqr>");
+            m_Sb_Rowdata.Append("<yqr>" + System.Security.SecurityElement.Escape(modforDtTable.Rows[0]["CustName"].ToString()) + "　　　"
+                + System.Security.SecurityElement.Escape(modforDtTable.Rows[0]["RoomSign"].ToString()) + "</yqr>");
             for (int i = 0; i < modforDtTable.Rows.Count; i++)
             {
                 xuhao++;
                 strNames = "fy" + xuhao.ToString();
                 if (modforDtTable.Rows[i]["RepCostNames"].ToString() != "")
                 {
-                    m_Sb_Rowdata.Append("<" + strNames + ">" + modforDtTable.Rows[i]["RepCostNames"].ToString() + "</" + strNames + ">");
+                    m_Sb_Rowdata.Append("<" + strNames + ">" + System.Security.SecurityElement.Escape(modforDtTable.Rows[i]["RepCostNames"].ToString()) + "</" + strNames + ">");
                 }
                 else
                 {
@@ -74,7 +74,7 @@ public partial class RepRecInterFaceMethod : RepRecInterFace
                 {
                     strzy = modforDtTable.Rows[i]["PrecMemo"].ToString();
                 }
-                m_Sb_Rowdata.Append("<" + strNames + ">" + strzy + "</" + strNames + ">");
+                m_Sb_Rowdata.Append("<" + strNames + ">" + System.Security.SecurityElement.Escape(strzy) + "</" + strNames + ">");
                 strNames = "je" + xuhao.ToString();
                 decimal dec = AppGlobal.StrToDec(modforDtTable.Rows[i]["PrecAmount"].ToString());
 
@@ -188,19 +188,19 @@ public partial class RepRecInterFaceMethod : RepRecInterFace
             string strCorpRegionCode = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);
             m_Sb_Rowdata.Append("<ROW>");
             // The community name is looked up from LoginCommID, not read from the detail rows.
-            m_Sb_Rowdata.Append("<xmmc>" + strCommName + "</xmmc>");
+            m_Sb_Rowdata.Append("<xmmc>" + System.Security.SecurityElement.Escape(strCommName) + "</xmmc>");
             m_Sb_Rowdata.Append("<year>" + AppGlobal.StrToDate(modforDtTable.Rows[0]["PrecDate"].ToString()).Year + "</year>");
             m_Sb_Rowdata.Append("<month>" + AppGlobal.StrToDate(modforDtTable.Rows[0]["PrecDate"].ToString()).Month + "</month>");
             m_Sb_Rowdata.Append("<day>" + AppGlobal.StrToDate(modforDtTable.Rows[0]["PrecDate"].ToString()).Day + "</day>");
-            m_Sb_Rowdata.Append("<yqr>" + modforDtTable.Rows[0]["CustName"].ToString() + "　　　"
-                + modforDtTable.Rows[0]["RoomSign"].ToString() + "</yqr>");
+            m_Sb_Rowdata.Append("<yqr>" + System.Security.SecurityElement.Escape(modforDtTable.Rows[0]["CustName"].ToString()) + "　　　"
+                + System.Security.SecurityElement.Escape(modforDtTable.Rows[0]["RoomSign"].ToString()) + "</yqr>");
             for (int i = 0; i < modforDtTable.Rows.Count; i++)
             {
                 xuhao++;
                 strNames = "fy" + xuhao.ToString();
                 if (modforDtTable.Rows[i]["RepCostNames"].ToString() != "")
                 {
-                    m_Sb_Rowdata.Append("<" + strNames + ">" + modforDtTable.Rows[i]["RepCostNames"].ToString() + "</" + strNames + ">");
+                    m_Sb_Rowdata.Append("<" + strNames + ">" + System.Security.SecurityElement.Escape(modforDtTable.Rows[i]["RepCostNames"].ToString()) + "</" + strNames + ">");
                 }
                 else
                 {
@@ -212,7 +212,7 @@ public partial class RepRecInterFaceMethod : RepRecInterFace
                 {
                     strzy = modforDtTable.Rows[i]["PrecMemo"].ToString();
                 }
-                m_Sb_Rowdata.Append("<" + strNames + ">" + strzy + "</" + strNames + ">");
+                m_Sb_Rowdata.Append("<" + strNames + ">" + System.Security.SecurityElement.Escape(strzy) + "</" + strNames + ">");
                 strNames = "je" + xuhao.ToString();
                 decimal dec = AppGlobal.StrToDec(modforDtTable.Rows[i]["PrecAmount"].ToString());
 
@@ -311,15 +311,15 @@ public partial class RepRecInterFaceMethod : RepRecInterFace
             m_Sb_Rowdata.Append("<year>" + AppGlobal.StrToDate(modforDtTable.Rows[0]["PrecDate"].ToString()).Year + "</year>");
             m_Sb_Rowdata.Append("<month>" + AppGlobal.StrToDate(modforDtTable.Rows[0]["PrecDate"].ToString()).Month + "</month>");
             m_Sb_Rowdata.Append("<day>" + AppGlobal.StrToDate(modforDtTable.Rows[0]["PrecDate"].ToString()).Day + "</day>");
-            m_Sb_Rowdata.Append("<yqr>" + modforDtTable.Rows[0]["CustName"].ToString() + "　　　"
-                + modforDtTable.Rows[0]["RoomSign"].ToString() + "</yqr>");
+            m_Sb_Rowdata.Append("<yqr>" + System.Security.SecurityElement.Escape(modforDtTable.Rows[0]["CustName"].ToString()) + "　　　"
+                + System.Security.SecurityElement.Escape(modforDtTable.Rows[0]["RoomSign"].ToString()) + "</yqr>");
             for (int i = 0; i < modforDtTable.Rows.Count; i++)
             {
                 xuhao++;
                 strNames = "fy" + xuhao.ToString();
                 if (modforDtTable.Rows[i]["RepCostNames"].ToString() != "")
                 {
-                    m_Sb_Rowdata.Append("<" + strNames + ">" + modforDtTable.Rows[i]["RepCostNames"].ToString() + "</" + strNames + ">");
+                    m_Sb_Rowdata.Append("<" + strNames + ">" + System.Security.SecurityElement.Escape(modforDtTable.Rows[i]["RepCostNames"].ToString()) + "</" + strNames + ">");
                 }
                 else
                 {
@@ -331,7 +331,7 @@ public partial class RepRecInterFaceMethod : RepRecInterFace
                 {
                     strzy = modforDtTable.Rows[i]["PrecMemo"].ToString();
                 }
-                m_Sb_Rowdata.Append("<" + strNames + ">" + strzy + "</" + strNames + ">");
+                m_Sb_Rowdata.Append("<" + strNames + ">" + System.Security.SecurityElement.Escape(strzy) + "</" + strNames + ">");
                 strNames = "je" + xuhao.ToString();
                 decimal dec = AppGlobal.StrToDec(modforDtTable.Rows[i]["PrecAmount"].ToString());
 
@@ -455,21 +455,21 @@ public partial class RepRecInterFaceMethod : RepRecInterFace
             {
                 m_Sb_Rowdata.Append("<gsmc>" + strCorpRegionCode + "</gsmc>");
             }
-            m_Sb_Rowdata.Append("<xqmc>" + strCommName + "</xqmc>");
+            m_Sb_Rowdata.Append("<xqmc>" + System.Security.SecurityElement.Escape(strCommName) + "</xqmc>");
             // For community 130602 the customer is shown with the community name in brackets in
             // front. For 155001 the room sign follows in brackets. Elsewhere only the name is
             // shown.
             if (LoginCommID == "130602")
             {
-                m_Sb_Rowdata.Append("<yqr>(" + strCommName + ")" + modforDtTable.Rows[0]["CustName"].ToString() + "</yqr>");
+                m_Sb_Rowdata.Append("<yqr>(" + System.Security.SecurityElement.Escape(strCommName) + ")" + System.Security.SecurityElement.Escape(modforDtTable.Rows[0]["CustName"].ToString()) + "</yqr>");
             }
             else if (LoginCommID == "155001")
             {
-                m_Sb_Rowdata.Append("<yqr>" + modforDtTable.Rows[0]["CustName"].ToString() + "(" + modforDtTable.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                m_Sb_Rowdata.Append("<yqr>" + System.Security.SecurityElement.Escape(modforDtTable.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(modforDtTable.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
             }
             else
             {
-                m_Sb_Rowdata.Append("<yqr>" + modforDtTable.Rows[0]["CustName"].ToString() + "</yqr>");
+                m_Sb_Rowdata.Append("<yqr>" + System.Security.SecurityElement.Escape(modforDtTable.Rows[0]["CustName"].ToString()) + "</yqr>");
             }
             m_Sb_Rowdata.Append("<nyr>" + AppGlobal.StrToDate(modforDtTable.Rows[0]["RefundDate"].ToString()).ToString("yyyy-MM-dd") + "</nyr>");
             // Community 130602 prints no bill number, so its fph tag stays empty.
@@ -489,13 +489,15 @@ public partial class RepRecInterFaceMethod : RepRecInterFace
             {
                 xuhao++;
                 strNames = "dybh" + xuhao.ToString();
-                m_Sb_Rowdata.Append("<" + strNames + ">" + modforDtTable.Rows[i]["RoomSign"].ToString() + "</" + strNames + ">");
+                m_Sb_Rowdata.Append("<" + strNames + ">" + System.Security.SecurityElement.Escape(modforDtTable.Rows[i]["RoomSign"].ToString()) + "</" + strNames + ">");
                 strNames = "fymc" + xuhao.ToString();
-                m_Sb_Rowdata.Append("<" + strNames + ">" + modforDtTable.Rows[i]["CostName"].ToString() + "</" + strNames + ">");
+                m_Sb_Rowdata.Append("<" + strNames + ">" + System.Security.SecurityElement.Escape(modforDtTable.Rows[i]["CostName"].ToString()) + "</" + strNames + ">");
                 // Fee names are joined with no separator. For example, "水费" and "电费" become "水费电费"
                 // in the fymcs tag.
                 strCostTypeName += modforDtTable.Rows[i]["CostName"].ToString();
                 strNames = "fyqj" + xuhao.ToString();
+                fyqj1 = "";
+                fyqj2 = "";
                 if (modforDtTable.Rows[i]["FeesStateDate"].ToString() != "")
                 {
                     fyqj1 = AppGlobal.StrToDate(modforDtTable.Rows[i]["FeesStateDate"].ToString()).ToString("yyyy-MM-dd");
@@ -518,7 +520,7 @@ public partial class RepRecInterFaceMethod : RepRecInterFace
                 strNames = "tkje" + xuhao.ToString();
                 m_Sb_Rowdata.Append("<" + strNames + ">" + modforDtTable.Rows[i]["RefundAllAmount"].ToString() + "</" + strNames + ">");
                 strNames = "tkbz" + xuhao.ToString();
-                m_Sb_Rowdata.Append("<" + strNames + ">" + modforDtTable.Rows[i]["RefundMemo"].ToString() + "</" + strNames + ">");
+                m_Sb_Rowdata.Append("<" + strNames + ">" + System.Security.SecurityElement.Escape(modforDtTable.Rows[i]["RefundMemo"].ToString()) + "</" + strNames + ">");
             }
             // Pads up to six line slots with empty tags so the template always finds all eight
             // fields for slots 1..6.
@@ -561,7 +563,7 @@ public partial class RepRecInterFaceMethod : RepRecInterFace
             m_Sb_Rowdata.Append("<zjhm>" + modforDtTable.Rows[0]["PaperCode"].ToString() + "</zjhm>");
             // Trimming and removing the literal "&nbsp;" text keeps HTML placeholder text out of
             // the printed notes.
-            m_Sb_Rowdata.Append("<bz>" + modforDtTable.Rows[0]["Memo"].ToString().Trim().Replace("&nbsp;", "") + "</bz>");
+            m_Sb_Rowdata.Append("<bz>" + System.Security.SecurityElement.Escape(modforDtTable.Rows[0]["Memo"].ToString().Trim().Replace("&nbsp;", "")) + "</bz>");
             m_Sb_Rowdata.Append("<tkfs>" + modforDtTable.Rows[0]["ReFundMode"].ToString().Trim().Replace("&nbsp;", "") + "</tkfs>");
             m_Sb_Rowdata.Append("<shr>" + modforDtTable.Rows[0]["AuditUserName"].ToString().Trim().Replace("&nbsp;", "") + "</shr>");
             m_Sb_Rowdata.Append("<jbr>" + modforDtTable.Rows[0]["UserName"].ToString().Trim().Replace("&nbsp;", "") + "</jbr>");
@@ -584,7 +586,7 @@ public partial class RepRecInterFaceMethod : RepRecInterFace
 
             }
 
-            m_Sb_Rowdata.Append("<fymcs>" + strCostTypeName + "</fymcs>");
+            m_Sb_Rowdata.Append("<fymcs>" + System.Security.SecurityElement.Escape(strCostTypeName) + "</fymcs>");
             m_Sb_Rowdata.Append("<stdx2>" + modforDtTable.Rows[0]["RefundAmount"].ToString() + "</stdx2>");
             m_Sb_Rowdata.Append("<stxx2>" + modforDtTable.Rows[0]["RefundAmount"].ToString() + "</stxx2>");
             m_Sb_Rowdata.Append("<cs>" + strCounts + "</cs>");
