@@ -45,8 +45,8 @@ namespace ReportWebService
                 // names must match the printed template, so renaming a tag blanks that field on
                 // paper.
                 sbReport.Append("<ROW>");
-                sbReport.Append("<xqmc>" + strCommName + "</xqmc>");
-                sbReport.Append("<yqr>" + dtReceipt.Rows[0]["CustName"].ToString() + "</yqr>");
+                sbReport.Append("<xqmc>" + System.Security.SecurityElement.Escape(strCommName) + "</xqmc>");
+                sbReport.Append("<yqr>" + System.Security.SecurityElement.Escape(dtReceipt.Rows[0]["CustName"].ToString()) + "</yqr>");
                 sbReport.Append("<nyr>" + AppGlobal.StrToDate(dtReceipt.Rows[0]["RefundDate"].ToString()).ToString("yyyy-MM-dd") + "</nyr>");
                 sbReport.Append("<fph>" + dtReceipt.Rows[0]["RefundBillSnum"].ToString() + "</fph>");
 
@@ -62,16 +62,18 @@ namespace ReportWebService
                 {
                     //退款金额合计
                     decAllRefundAmount += AppGlobal.StrToDec(dtReceipt.Rows[i]["RefundAllAmount"].ToString());
+                    strFeesState = "";
+                    strFeesEnd = "";
 
                     // intCount tracks the last slot written. The padding loop starts right after
                     // it.
                     intCount++;
 
                     strTagName = "dybh" + intCount.ToString();
-                    sbReport.Append("<" + strTagName + ">" + dtReceipt.Rows[i]["RoomSign"].ToString() + "</" + strTagName + ">");
+                    sbReport.Append("<" + strTagName + ">" + System.Security.SecurityElement.Escape(dtReceipt.Rows[i]["RoomSign"].ToString()) + "</" + strTagName + ">");
 
                     strTagName = "fymc" + intCount.ToString();
-                    sbReport.Append("<" + strTagName + ">" + dtReceipt.Rows[i]["CostName"].ToString() + "</" + strTagName + ">");
+                    sbReport.Append("<" + strTagName + ">" + System.Security.SecurityElement.Escape(dtReceipt.Rows[i]["CostName"].ToString()) + "</" + strTagName + ">");
 
                     strTagName = "fyqj" + intCount.ToString();
 
@@ -101,7 +103,7 @@ namespace ReportWebService
                     sbReport.Append("<" + strTagName + ">" + dtReceipt.Rows[i]["RefundAllAmount"].ToString() + "</" + strTagName + ">");
 
                     strTagName = "tkbz" + intCount.ToString();
-                    sbReport.Append("<" + strTagName + ">" + dtReceipt.Rows[i]["RefundMemo"].ToString() + "</" + strTagName + ">");
+                    sbReport.Append("<" + strTagName + ">" + System.Security.SecurityElement.Escape(dtReceipt.Rows[i]["RefundMemo"].ToString()) + "</" + strTagName + ">");
                 }
 
                 // The template has six fee slots. Missing slots are written as empty tags so every
@@ -150,7 +152,7 @@ namespace ReportWebService
                 sbReport.Append("<zjhm>" + dtReceipt.Rows[0]["PaperCode"].ToString() + "</zjhm>");
                 // Free-text fields are trimmed and have literal &nbsp; entities removed. This is
                 // so entity text stored from web forms does not print.
-                sbReport.Append("<bz>" + dtReceipt.Rows[0]["Memo"].ToString().Trim().Replace("&nbsp;", "") + "</bz>");
+                sbReport.Append("<bz>" + System.Security.SecurityElement.Escape(dtReceipt.Rows[0]["Memo"].ToString().Trim().Replace("&nbsp;", "")) + "</bz>");
                 sbReport.Append("<shr>" + dtReceipt.Rows[0]["AuditUserName"].ToString().Trim().Replace("&nbsp;", "") + "</shr>");
                 sbReport.Append("<jbr>" + dtReceipt.Rows[0]["UserName"].ToString().Trim().Replace("&nbsp;", "") + "</jbr>");
                 // The cs slot holds the refund time. A print count of exactly "1" prints only that
@@ -269,8 +271,8 @@ namespace ReportWebService
 
                 sbReport.Append("<ROW>");
                 sbReport.Append("<gsmc>" + strCorpName + "</gsmc>");
-                sbReport.Append("<xqmc>" + strCommName + "</xqmc>");
-                sbReport.Append("<yqr>" + dtReceipt.Rows[0]["CustName"].ToString() + "</yqr>");
+                sbReport.Append("<xqmc>" + System.Security.SecurityElement.Escape(strCommName) + "</xqmc>");
+                sbReport.Append("<yqr>" + System.Security.SecurityElement.Escape(dtReceipt.Rows[0]["CustName"].ToString()) + "</yqr>");
                 sbReport.Append("<nyr>" + AppGlobal.StrToDate(dtReceipt.Rows[0]["RefundDate"].ToString()).ToString("yyyy-MM-dd") + "</nyr>");
                 sbReport.Append("<fph>" + dtReceipt.Rows[0]["RefundBillSnum"].ToString() + "</fph>");
 
@@ -283,13 +285,15 @@ namespace ReportWebService
                 // from the lines.
                 for (int i = 0; i < dtReceipt.Rows.Count; i++)
                 {
+                    strFeesState = "";
+                    strFeesEnd = "";
                     intCount++;
 
                     strTagName = "dybh" + intCount.ToString();
-                    sbReport.Append("<" + strTagName + ">" + dtReceipt.Rows[i]["RoomSign"].ToString() + "</" + strTagName + ">");
+                    sbReport.Append("<" + strTagName + ">" + System.Security.SecurityElement.Escape(dtReceipt.Rows[i]["RoomSign"].ToString()) + "</" + strTagName + ">");
 
                     strTagName = "fymc" + intCount.ToString();
-                    sbReport.Append("<" + strTagName + ">" + dtReceipt.Rows[i]["CostName"].ToString() + "</" + strTagName + ">");
+                    sbReport.Append("<" + strTagName + ">" + System.Security.SecurityElement.Escape(dtReceipt.Rows[i]["CostName"].ToString()) + "</" + strTagName + ">");
 
                     strTagName = "fyqj" + intCount.ToString();
 
@@ -317,7 +321,7 @@ namespace ReportWebService
                     sbReport.Append("<" + strTagName + ">" + dtReceipt.Rows[i]["RefundAllAmount"].ToString() + "</" + strTagName + ">");
 
                     strTagName = "tkbz" + intCount.ToString();
-                    sbReport.Append("<" + strTagName + ">" + dtReceipt.Rows[i]["RefundMemo"].ToString() + "</" + strTagName + ">");
+                    sbReport.Append("<" + strTagName + ">" + System.Security.SecurityElement.Escape(dtReceipt.Rows[i]["RefundMemo"].ToString()) + "</" + strTagName + ">");
                 }
 
                 // Pads slots up to six, so the template always finds all six fee slot sets when
@@ -362,7 +366,7 @@ namespace ReportWebService
 
                 sbReport.Append("<zjmc>身份证</zjmc>");
                 sbReport.Append("<zjhm>" + dtReceipt.Rows[0]["PaperCode"].ToString() + "</zjhm>");
-                sbReport.Append("<bz>" + dtReceipt.Rows[0]["Memo"].ToString().Trim().Replace("&nbsp;", "") + "</bz>");
+                sbReport.Append("<bz>" + System.Security.SecurityElement.Escape(dtReceipt.Rows[0]["Memo"].ToString().Trim().Replace("&nbsp;", "")) + "</bz>");
                 sbReport.Append("<shr>" + dtReceipt.Rows[0]["AuditUserName"].ToString().Trim().Replace("&nbsp;", "") + "</shr>");
                 sbReport.Append("<jbr>" + dtReceipt.Rows[0]["UserName"].ToString().Trim().Replace("&nbsp;", "") + "</jbr>");
                 // Reprint text as in the B layout. The reprinting user here is the UserName passed
@@ -429,8 +433,8 @@ namespace ReportWebService
                 int intPrintTimes = AppGlobal.StrToInt(dtReceipt.Rows[0]["PrintTime"].ToString());
 
                 sbReport.Append("<ROW>");
-                sbReport.Append("<xqmc>" + strCommName + "</xqmc>");
-                sbReport.Append("<yqr>" + dtReceipt.Rows[0]["CustName"].ToString() + "</yqr>");
+                sbReport.Append("<xqmc>" + System.Security.SecurityElement.Escape(strCommName) + "</xqmc>");
+                sbReport.Append("<yqr>" + System.Security.SecurityElement.Escape(dtReceipt.Rows[0]["CustName"].ToString()) + "</yqr>");
                 sbReport.Append("<nyr>" + AppGlobal.StrToDate(dtReceipt.Rows[0]["RefundDate"].ToString()).ToString("yyyy-MM-dd") + "</nyr>");
                 sbReport.Append("<fph>" + dtReceipt.Rows[0]["RefundBillSnum"].ToString() + "</fph>");
 
@@ -443,13 +447,15 @@ namespace ReportWebService
                 // the header RefundAmount is used below.
                 for (int i = 0; i < dtReceipt.Rows.Count; i++)
                 {
+                    strFeesState = "";
+                    strFeesEnd = "";
                     intCount++;
 
                     strTagName = "dybh" + intCount.ToString();
-                    sbReport.Append("<" + strTagName + ">" + dtReceipt.Rows[i]["RoomSign"].ToString() + "</" + strTagName + ">");
+                    sbReport.Append("<" + strTagName + ">" + System.Security.SecurityElement.Escape(dtReceipt.Rows[i]["RoomSign"].ToString()) + "</" + strTagName + ">");
 
                     strTagName = "fymc" + intCount.ToString();
-                    sbReport.Append("<" + strTagName + ">" + dtReceipt.Rows[i]["CostName"].ToString() + "</" + strTagName + ">");
+                    sbReport.Append("<" + strTagName + ">" + System.Security.SecurityElement.Escape(dtReceipt.Rows[i]["CostName"].ToString()) + "</" + strTagName + ">");
 
                     strTagName = "fyqj" + intCount.ToString();
 
@@ -477,7 +483,7 @@ namespace ReportWebService
                     sbReport.Append("<" + strTagName + ">" + dtReceipt.Rows[i]["RefundAllAmount"].ToString() + "</" + strTagName + ">");
 
                     strTagName = "tkbz" + intCount.ToString();
-                    sbReport.Append("<" + strTagName + ">" + dtReceipt.Rows[i]["RefundMemo"].ToString() + "</" + strTagName + ">");
+                    sbReport.Append("<" + strTagName + ">" + System.Security.SecurityElement.Escape(dtReceipt.Rows[i]["RefundMemo"].ToString()) + "</" + strTagName + ">");
                 }
 
                 // Empty tags are written for unused slots up to six, keeping the slot set complete
@@ -521,7 +527,7 @@ namespace ReportWebService
 
                 sbReport.Append("<zjmc>身份证</zjmc>");
                 sbReport.Append("<zjhm>" + dtReceipt.Rows[0]["PaperCode"].ToString() + "</zjhm>");
-                sbReport.Append("<bz>" + dtReceipt.Rows[0]["Memo"].ToString().Trim().Replace("&nbsp;", "") + "</bz>");
+                sbReport.Append("<bz>" + System.Security.SecurityElement.Escape(dtReceipt.Rows[0]["Memo"].ToString().Trim().Replace("&nbsp;", "")) + "</bz>");
                 sbReport.Append("<shr>" + dtReceipt.Rows[0]["AuditUserName"].ToString().Trim().Replace("&nbsp;", "") + "</shr>");
                 sbReport.Append("<jbr>" + dtReceipt.Rows[0]["UserName"].ToString().Trim().Replace("&nbsp;", "") + "</jbr>");
                 string strPrintTime = "退款时间:" + dtReceipt.Rows[0]["RefundDate"].ToString();
