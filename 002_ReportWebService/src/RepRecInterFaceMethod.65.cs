@@ -200,8 +200,8 @@ namespace ReportWebService
                 if (strIsComb == "1")
                 {
                     // When merging, each row is compared with the row after it. On the last row
-                    // the index wraps to 0, so the last row is compared with the first. If they
-                    // match and are contiguous, the last row's accumulated run is not written.
+                    // the index wraps to 0, so the last row is compared with the first. The last
+                    // row never counts as a match, so its accumulated run is always written.
                     int j = iRowIndex + 1;
                     if (j >= RowsCount)
                     {
@@ -224,7 +224,7 @@ namespace ReportWebService
                     // its name, _deWaivAmount holds PerStanAmount, not the waiver. Any difference
                     // flushes the current run as its own row.
                     if (_NlCostID == _lCostID && _NlCustID == _lCustID && _NlRoomID == _lRoomID && _NlHandID == _lHandID && _NsMeterSign == _sMeterSign && _NlIncidentID == _lIncidentID && _NlLeaseContID == _lLeaseContID
-                        && _NlContID == _lContID && _deWaivAmount == _NdeAmount)
+                        && _NlContID == _lContID && _deWaivAmount == _NdeAmount && iRowIndex + 1 < RowsCount)
                     {
                         if (_sMeterSign == "")
                         {
@@ -610,7 +610,7 @@ namespace ReportWebService
             //取欠费
             string whereStr_ = " and IsCharge = 0 ";
             // Prior arrears are the unpaid positive debts of this customer and room due before the
-            // requested start date. Their DueAmount values are summed into qqqf.
+            // requested start date. Their DebtsAmount values are summed into qqqf.
             whereStr_ += " and CustID = " + strSafeCustID + " and RoomID= " + strSafeRoomID + " ";
             whereStr_ += " and DebtsAmount > 0 ";
             whereStr_ = whereStr_ + " and AccountsDueDate < '" + strSafeStateDate + "' ";
@@ -622,7 +622,7 @@ namespace ReportWebService
             {
                 for (int j = 0; j < dtblHSPRFees.Rows.Count; j++)
                 {
-                    deFYDebtsAmount = deFYDebtsAmount + AppGlobal.StrToDec(dtblHSPRFees.Rows[j]["DueAmount"].ToString());
+                    deFYDebtsAmount = deFYDebtsAmount + AppGlobal.StrToDec(dtblHSPRFees.Rows[j]["DebtsAmount"].ToString());
                 }
             }
 
@@ -648,9 +648,14 @@ namespace ReportWebService
                 }
                 // deYNAmount is declared outside the page loop, so it is a running total across
                 // pages, not a per-page sum. Example: pages of 300 and 120 give 300 on the first
-                // page and 420 on the last. The comparison below tests this running value, so a
-                // later page can pass where an earlier one did not.
+                // page and 420 on the last. The comparison below tests the whole notice total, so
+                // every page of a notice is stored or none is.
                 decimal deYNAmount = 0;
+                decimal deTotalAmount = 0;
+                foreach (DataRow drTotal in dtbl.Rows)
+                {
+                    deTotalAmount += AppGlobal.StrToDec(drTotal["je"].ToString());
+                }
                 for (int z = 0; z < ye; z++)
                 {
                     int zk = (z + 1) * zrs;
@@ -664,59 +669,59 @@ namespace ReportWebService
                         zk = dtbl.Rows.Count;
                     }
                     strXml.Append("<ROW>");
-                    strXml.Append("<dz>" + strReceAddress + "</dz>");
+                    strXml.Append("<dz>" + System.Security.SecurityElement.Escape(strReceAddress) + "</dz>");
                     // The community prefix test takes the first four characters, so strCommID must
                     // be at least four characters long. Header details come from the first fee
                     // row.
                     if (strCommID.ToString().Substring(0, 4) == "1295")
                     {
-                        strXml.Append("<yqr>致：" + CommName + "  (" + dtFees.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        strXml.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dtFees.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     }
-                    if (strCommID.ToString().Substring(0, 4) == "1853")
+                    else if (strCommID.ToString().Substring(0, 4) == "1853")
                     {
-                        strXml.Append("<yqr>致：" + CommName + "  " + dtFees.Rows[0]["CustName"].ToString() + "(" + dtFees.Rows[0]["RoomName"].ToString() + ")</yqr>");
+                        strXml.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dtFees.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dtFees.Rows[0]["RoomName"].ToString()) + ")</yqr>");
                     }
-                    if (strCommID.ToString().Substring(0, 4) == "1854")
+                    else if (strCommID.ToString().Substring(0, 4) == "1854")
                     {
-                        strXml.Append("<yqr>致：" + CommName + "  " + dtFees.Rows[0]["CustName"].ToString() + "(" + dtFees.Rows[0]["RoomName"].ToString() + ")</yqr>");
+                        strXml.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dtFees.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dtFees.Rows[0]["RoomName"].ToString()) + ")</yqr>");
                     }
-                    if (strCommID.ToString().Substring(0, 4) == "1855")
+                    else if (strCommID.ToString().Substring(0, 4) == "1855")
                     {
-                        strXml.Append("<yqr>致：" + CommName + "  " + dtFees.Rows[0]["CustName"].ToString() + "(" + dtFees.Rows[0]["RoomName"].ToString() + ")</yqr>");
+                        strXml.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dtFees.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dtFees.Rows[0]["RoomName"].ToString()) + ")</yqr>");
                     }
                     else if (strCommID == "128001" || strCommID == "119601")
                     {
-                        strXml.Append("<yqr>致：" + CommName + "  (" + dtFees.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        strXml.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dtFees.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     }
                     else if (strCommID == "126201")
                     {
                         // The header appends the first character of RoomSign, so RoomSign must not
                         // be empty for this community.
-                        strXml.Append("<yqr>致：" + CommName + "  (" + dtFees.Rows[0]["RoomSign"].ToString() + ")" + dtFees.Rows[0]["RoomSign"].ToString().Substring(0, 1) + "</yqr>");
+                        strXml.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dtFees.Rows[0]["RoomSign"].ToString()) + ")" + System.Security.SecurityElement.Escape(dtFees.Rows[0]["RoomSign"].ToString().Substring(0, 1)) + "</yqr>");
                     }
                     else if (strCommID == "147304")
                     {
-                        strXml.Append("<yqr>致：" + CommName + "  " + dtFees.Rows[0]["RoomSign"].ToString() + "</yqr>");
+                        strXml.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dtFees.Rows[0]["RoomSign"].ToString()) + "</yqr>");
                     }
                     else if (strCommID == "127501")
                     {
-                        strXml.Append("<yqr>致：" + CommName + "  " + dtFees.Rows[0]["CustName"].ToString() + " 女士/先生 钧鉴 (" + dtFees.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        strXml.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dtFees.Rows[0]["CustName"].ToString()) + " 女士/先生 钧鉴 (" + System.Security.SecurityElement.Escape(dtFees.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     }
                     else if (strCommID == "147204")
                     {
-                        strXml.Append("<yqr>致：" + CommName + "    (" + dtFees.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        strXml.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "    (" + System.Security.SecurityElement.Escape(dtFees.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     }
                     else if (strCommID == "174406")
                     {
-                        strXml.Append("<yqr>致：(" + dtFees.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        strXml.Append("<yqr>致：(" + System.Security.SecurityElement.Escape(dtFees.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     }
                     else if (strCommID == "176601")
                     {
-                        strXml.Append("<yqr>致：" + CommName + "  (" + dtFees.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        strXml.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dtFees.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     }
                     else
                     {
-                        strXml.Append("<yqr>致：" + CommName + "  " + dtFees.Rows[0]["CustName"].ToString() + "(" + dtFees.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        strXml.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dtFees.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dtFees.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     }
                     // Community 120502 prints an empty billing period. Others print the requested
                     // range as full dates.
@@ -733,7 +738,7 @@ namespace ReportWebService
                     {
                         k = k + 1;
                         strTmp = "fymc" + k.ToString();
-                        strXml.Append("<" + strTmp + ">" + dtbl.Rows[i]["fymc"].ToString() + "</" + strTmp + ">");
+                        strXml.Append("<" + strTmp + ">" + System.Security.SecurityElement.Escape(dtbl.Rows[i]["fymc"].ToString()) + "</" + strTmp + ">");
                         strTmp = "qj" + k.ToString();
                         strXml.Append("<" + strTmp + ">" + dtbl.Rows[i]["qj"].ToString() + "</" + strTmp + ">");
                         strTmp = "qd" + k.ToString();
@@ -813,8 +818,8 @@ namespace ReportWebService
                         strXml.Append("<qqqf>" + deFYDebtsAmount + "</qqqf>");
                         strXml.Append("<ljyj>" + PAmount.ToString() + "</ljyj>");
                         strXml.Append("<yjye>" + deDepositeAmount + "</yjye>");
-                        strXml.Append("<wznr>" + PrintContent + "</wznr>");
-                        strXml.Append("<xqmc>" + CorpName + " " + strFootReportContent + "</xqmc>");
+                        strXml.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                        strXml.Append("<xqmc>" + CorpName + " " + System.Security.SecurityElement.Escape(strFootReportContent) + "</xqmc>");
                         strXml.Append("<nyr>" + DateTime.Now.ToString("yyyy年MM月dd日") + "</nyr>");
                         strXml.Append("<nyr>" + DateTime.Now.ToString("yyyy年MM月dd日") + "</nyr>");
                     }
@@ -832,8 +837,8 @@ namespace ReportWebService
                             strXml.Append("<qqqf>" + deFYDebtsAmount + "</qqqf>");
                             strXml.Append("<ljyj>" + PAmount.ToString() + "</ljyj>");
                             strXml.Append("<yjye>" + deDepositeAmount + "</yjye>");
-                            strXml.Append("<wznr>" + PrintContent + "</wznr>");
-                            strXml.Append("<xqmc>" + CorpName + " " + strFootReportContent + "</xqmc>");
+                            strXml.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                            strXml.Append("<xqmc>" + CorpName + " " + System.Security.SecurityElement.Escape(strFootReportContent) + "</xqmc>");
                             strXml.Append("<nyr>" + DateTime.Now.ToString("yyyy年MM月dd日") + "</nyr>");
                         }
                         else
@@ -848,15 +853,15 @@ namespace ReportWebService
                             strXml.Append("<qqqf>" + "" + "</qqqf>");
                             strXml.Append("<ljyj>" + "" + "</ljyj>");
                             strXml.Append("<yjye>" + "" + "</yjye>");
-                            strXml.Append("<wznr>" + PrintContent + "</wznr>");
-                            strXml.Append("<xqmc>" + strFootReportContent + "</xqmc>");
+                            strXml.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                            strXml.Append("<xqmc>" + System.Security.SecurityElement.Escape(strFootReportContent) + "</xqmc>");
                             strXml.Append("<nyr>" + DateTime.Now.ToString("yyyy年MM月dd日") + "</nyr>");
                         }
                     }
                     strXml.Append("</ROW>");
                     dtFees.Dispose();
 
-                    // A page is stored only when its running total satisfies the requested
+                    // A page is stored only when the notice total satisfies the requested
                     // comparison against deAmount. An empty or unknown symbol stores nothing.
                     // Since deAmount is a decimal, its text form is never empty, so only the
                     // symbol decides.
@@ -865,7 +870,7 @@ namespace ReportWebService
                         switch (strCompSymbol)
                         {
                             case "<>":
-                                if (deYNAmount != deAmount)
+                                if (deTotalAmount != deAmount)
                                 {
                                     // Each qualifying page is inserted as a separate report record
                                     // under the same range, customer and room.
@@ -873,19 +878,19 @@ namespace ReportWebService
                                 }
                                 break;
                             case ">=":
-                                if (deYNAmount >= deAmount)
+                                if (deTotalAmount >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXml.ToString(), strFName.ToString(), iPNum, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
-                                if (deYNAmount > deAmount)
+                                if (deTotalAmount > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXml.ToString(), strFName.ToString(), iPNum, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
-                                if (deYNAmount == deAmount)
+                                if (deTotalAmount == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXml.ToString(), strFName.ToString(), iPNum, 1, UseRepID, LoginSQLConnStr);
                                 }
