@@ -180,8 +180,8 @@ namespace ReportWebService
                         if (!(iNext < iDtFeesCnt))
                         {
                             // For the last row there is no next row, so it is compared with the
-                            // first row of the table instead; when the two match, the last row
-                            // goes through the same contiguous-or-flush test as any other row.
+                            // first row of the table instead; it never counts as a match, so the
+                            // last row always closes and writes out its run.
                             iNext = 0;
                         }
                         DataRow drNext = dtFees.Rows[iNext];
@@ -206,7 +206,7 @@ namespace ReportWebService
                         if ((rNextCostID == rCostID) && (rNextCustID == rCustID) && (rNextRoomID == rRoomID) && (rNextHandID == rHandID)
                             && (rNextMeterSign == rMeterSign) && (rNextIncidentID == rIncidentID) && (rNextLeaseContID == rLeaseContID)
                             && (rNextContID == ContID)
-                            && rNextPerStanAmount == rPerStanAmount)
+                            && rNextPerStanAmount == rPerStanAmount && iNext != 0)
                         {
                             //合并
                             if (rMeterSign == "")
@@ -551,7 +551,7 @@ namespace ReportWebService
 
             #region 收费项目N天以前N月欠费
             // Earlier arrears are charges for the same customer that were due before the period
-            // start. Their due amounts are summed into deYinQiao and printed as a single figure.
+            // start. Their outstanding debts are summed into deYinQiao and printed as a single figure.
             string strsql01 = " and IsCharge = 0 ";
             strsql01 = strsql01 + " and CustID = " + AppGlobal.StrToLong(strCustID).ToString();
             strsql01 += " and DebtsAmount > 0 ";
@@ -566,27 +566,32 @@ namespace ReportWebService
             {
                 for (int t1 = 0; t1 < dtFees1.Rows.Count; t1++)
                 {
-                    deYinQiao += AppGlobal.StrToDec(dtFees1.Rows[t1]["DueAmount"].ToString());
+                    deYinQiao += AppGlobal.StrToDec(dtFees1.Rows[t1]["DebtsAmount"].ToString());
                 }
             }
             #endregion
-            // The page count is the number of rows divided by 10 and rounded up, for example 23
-            // rows give 3 pages. Each page then takes the slice from j*12 to (j+1)*12, capped at
+            // The page count is the number of rows divided by 12 and rounded up, for example 23
+            // rows give 2 pages. Each page then takes the slice from j*12 to (j+1)*12, capped at
             // the row count.
             if (dt.Rows.Count > 0)
             {
                 int iFrom = 0;
-                if (dt.Rows.Count % 10 == 0)
+                if (dt.Rows.Count % 12 == 0)
                 {
-                    iFrom = dt.Rows.Count / 10;
+                    iFrom = dt.Rows.Count / 12;
                 }
                 else
                 {
-                    iFrom = dt.Rows.Count / 10 + 1;
+                    iFrom = dt.Rows.Count / 12 + 1;
                 }
                 // decur is declared outside the page loop, so it keeps growing across pages and
                 // holds the notice total by the last page.
                 decimal decur = 0;
+                decimal decNoticeTotal = 0;
+                foreach (DataRow drTotal in dt.Rows)
+                {
+                    decNoticeTotal += AppGlobal.StrToDec(drTotal["je"].ToString());
+                }
                 for (int j = 0; j < iFrom; j++)
                 {
                     int dtFromRows = (j + 1) * 12;
@@ -604,7 +609,7 @@ namespace ReportWebService
                     strXMLRecs11.Append("<ROW>");
                     // The customer name is read from the first fee row; that row exists whenever
                     // dt has rows, because dt is filled only from dtFees.
-                    strXMLRecs11.Append("<yqr>至：" + CommName + "  " + dtFees.Rows[0]["CustName"].ToString() + "</yqr>");
+                    strXMLRecs11.Append("<yqr>至：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dtFees.Rows[0]["CustName"].ToString()) + "</yqr>");
 
                     strXMLRecs11.Append("<fysj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fysj>");
 
@@ -612,9 +617,9 @@ namespace ReportWebService
                     {
                         irow++;
                         dName = "dybh" + irow.ToString();
-                        strXMLRecs11.Append("<" + dName + ">" + dt.Rows[i]["dybh"].ToString() + "</" + dName + ">");
+                        strXMLRecs11.Append("<" + dName + ">" + System.Security.SecurityElement.Escape(dt.Rows[i]["dybh"].ToString()) + "</" + dName + ">");
                         dName = "fymc" + irow.ToString();
-                        strXMLRecs11.Append("<" + dName + ">" + dt.Rows[i]["fymc"].ToString() + "</" + dName + ">");
+                        strXMLRecs11.Append("<" + dName + ">" + System.Security.SecurityElement.Escape(dt.Rows[i]["fymc"].ToString()) + "</" + dName + ">");
                         dName = "qj" + irow.ToString();
                         strXMLRecs11.Append("<" + dName + ">" + dt.Rows[i]["qj"].ToString() + "</" + dName + ">");
                         dName = "qd" + irow.ToString();
@@ -681,8 +686,8 @@ namespace ReportWebService
                         strXMLRecs11.Append("<qqqf>" + deYinQiao + "</qqqf>");
                         strXMLRecs11.Append("<ljyj>" + decurYE.ToString() + "</ljyj>");
                         strXMLRecs11.Append("<yjye>" + deYuE + "</yjye>");
-                        strXMLRecs11.Append("<wznr>" + PrintContent + "</wznr>");
-                        strXMLRecs11.Append("<xqmc>" + OutInscribeName + "</xqmc>");
+                        strXMLRecs11.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                        strXMLRecs11.Append("<xqmc>" + System.Security.SecurityElement.Escape(OutInscribeName) + "</xqmc>");
                         strXMLRecs11.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                     }
                     else
@@ -695,8 +700,8 @@ namespace ReportWebService
                             strXMLRecs11.Append("<qqqf>" + deYinQiao + "</qqqf>");
                             strXMLRecs11.Append("<ljyj>" + decurYE.ToString() + "</ljyj>");
                             strXMLRecs11.Append("<yjye>" + deYuE + "</yjye>");
-                            strXMLRecs11.Append("<wznr>" + PrintContent + "</wznr>");
-                            strXMLRecs11.Append("<xqmc>" + OutInscribeName + "</xqmc>");
+                            strXMLRecs11.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                            strXMLRecs11.Append("<xqmc>" + System.Security.SecurityElement.Escape(OutInscribeName) + "</xqmc>");
                             strXMLRecs11.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
                         else
@@ -705,8 +710,8 @@ namespace ReportWebService
                             strXMLRecs11.Append("<qqqf></qqqf>");
                             strXMLRecs11.Append("<ljyj></ljyj>");
                             strXMLRecs11.Append("<yjye></yjye>");
-                            strXMLRecs11.Append("<wznr>" + PrintContent + "</wznr>");
-                            strXMLRecs11.Append("<xqmc>" + OutInscribeName + "</xqmc>");
+                            strXMLRecs11.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                            strXMLRecs11.Append("<xqmc>" + System.Security.SecurityElement.Escape(OutInscribeName) + "</xqmc>");
                             strXMLRecs11.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
                     }
@@ -719,32 +724,32 @@ namespace ReportWebService
                     // template's $RowNum$, 22 units per row.
                     strXMLRecs22.Append("<COMMAND>InsertCellImage ( 2 + $RowNum$ * " + 22 + "),2,\"" + strImage + "\"," + 402 + "</COMMAND>");
 
-                    // Each page is stored only when the running total up to that page passes the
-                    // chosen comparison with deAmount. An unknown symbol stores nothing.
+                    // Each page is stored only when the notice total passes the chosen
+                    // comparison with deAmount. An unknown symbol stores nothing.
                     if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                     {
                         switch (strCompSymbol)
                         {
                             case "<>":
-                                if (decur != deAmount)
+                                if (decNoticeTotal != deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strType, strXMLRecs11.ToString(), strXMLRecs22.ToString(), iLock, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
-                                if (decur >= deAmount)
+                                if (decNoticeTotal >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strType, strXMLRecs11.ToString(), strXMLRecs22.ToString(), iLock, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
-                                if (decur > deAmount)
+                                if (decNoticeTotal > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strType, strXMLRecs11.ToString(), strXMLRecs22.ToString(), iLock, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
-                                if (decur == deAmount)
+                                if (decNoticeTotal == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strType, strXMLRecs11.ToString(), strXMLRecs22.ToString(), iLock, 2, UseRepID, LoginSQLConnStr);
                                 }
