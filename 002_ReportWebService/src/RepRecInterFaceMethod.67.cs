@@ -226,8 +226,8 @@ namespace ReportWebService
                     if (strIsComb == "1")
                     {
 
-                        // On the last row the lookahead wraps to row 0, so the last row is
-                        // compared with the first one.
+                        // On the last row the lookahead wraps to row 0; the last row never
+                        // counts as a match, so its open run is always written.
                         int iNext = i + 1;
                         if (iNext >= iAccount)
                         {
@@ -253,7 +253,7 @@ namespace ReportWebService
                         // Merging is considered only when the next row has the same cost,
                         // customer, room, hand, meter sign, incident, lease contract and contract
                         // ids, and the same per-unit amount.
-                        if (iPrevCostID == iNowCostID && iPrevCustID == iNowCustID && iPrevRoomID == iNowRoomID && iPrevHandID == iNowHandID && sMeterSignPrev == sMeterSignNow && iPrevIncidentID == iNowIncidentID && iPrevLeaseContID == iNowLeaseContID && iPrevContID == iNowContID && deAccountsPer == deNowAccounts)
+                        if (iPrevCostID == iNowCostID && iPrevCustID == iNowCustID && iPrevRoomID == iNowRoomID && iPrevHandID == iNowHandID && sMeterSignPrev == sMeterSignNow && iPrevIncidentID == iNowIncidentID && iPrevLeaseContID == iNowLeaseContID && iPrevContID == iNowContID && deAccountsPer == deNowAccounts && iNext != 0)
                         {
                             // Unmetered charges take this branch and metered charges take the else
                             // branch. Both use the same adjacency rule and differ only in the text
@@ -713,9 +713,9 @@ namespace ReportWebService
             {
                 for (int h = 0; h < dt2.Rows.Count; h++)
                 {
-                    // priorAmount is the sum of those arrears' DueAmount. It appears only in the
+                    // priorAmount is the sum of those arrears' DebtsAmount. It appears only in the
                     // summary fields of the closing page.
-                    priorAmount = priorAmount + AppGlobal.StrToDec(dt2.Rows[h]["DueAmount"].ToString());
+                    priorAmount = priorAmount + AppGlobal.StrToDec(dt2.Rows[h]["DebtsAmount"].ToString());
                 }
             }
             #endregion
@@ -743,9 +743,15 @@ namespace ReportWebService
                 }
 
                 // TotalAccount is declared outside the page loop and is never reset. On page k it
-                // holds the sum of pages 1 through k, so the last page shows the grand total and
-                // each page's amount test sees the running total.
+                // holds the sum of pages 1 through k, so the last page shows the grand total. Each
+                // page's amount test sees the total of all pages.
                 decimal TotalAccount = 0;
+                decimal AllAccount = 0;
+                foreach (DataRow tbRow in tb.Rows)
+                {
+                    AllAccount += AppGlobal.StrToDec(tbRow["je"].ToString());
+                }
+                PrintContent = System.Security.SecurityElement.Escape(PrintContent);
 
                 for (int iPag = 0; iPag < AllPages; iPag++)
                 {
@@ -760,31 +766,31 @@ namespace ReportWebService
                     {
                         MaxRowNumber = tb.Rows.Count;
                     }
-                    // Each page is a single <ROW> element. Printed text is appended without XML
-                    // escaping.
+                    // Each page is a single <ROW> element. Address, names, room sign, fee name and
+                    // print content are XML-escaped before they are appended.
                     queryString.Append("<ROW>");
-                    queryString.Append("<dz>" + strAddress + "</dz>");
+                    queryString.Append("<dz>" + System.Security.SecurityElement.Escape(strAddress) + "</dz>");
 
                     //非标准的凭证抬头
                     if (strCommID.ToString().Substring(0, 4) == "1295")
                     {
-                        queryString.Append("<yqr>致：" + CommName + "  (" + dt.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        queryString.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     }
                     else if (strCommID == "128001" || strCommID == "119601")
                     {
-                        queryString.Append("<yqr>致：" + CommName + "  (" + dt.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        queryString.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     }
                     else if (strCommID == "126201")
                     {
-                        queryString.Append("<yqr>致：" + CommName + "  (" + dt.Rows[0]["RoomSign"].ToString() + ")" + dt.Rows[0]["RoomSign"].ToString().Substring(0, 1) + "</yqr>");
+                        queryString.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + ")" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString().Substring(0, 1)) + "</yqr>");
                     }
                     else if (strCommID == "147304")
                     {
-                        queryString.Append("<yqr>致：" + CommName + "  " + dt.Rows[0]["RoomSign"].ToString() + "</yqr>");
+                        queryString.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + "</yqr>");
                     }
                     else if (strCommID == "127501")
                     {
-                        queryString.Append("<yqr>致：" + CommName + "  " + dt.Rows[0]["CustName"].ToString() + " 女士/先生 钧鉴 (" + dt.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        queryString.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + " 女士/先生 钧鉴 (" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     }
                     else if (strCommID == "100001" || strCommID == "100002"
                         || strCommID == "100003" || strCommID == "100004"
@@ -794,12 +800,12 @@ namespace ReportWebService
                     {
                         // Communities 100001 to 100010 print the customer name alone and put
                         // RoomSign in a tag of its own.
-                        queryString.Append("<yqr>" + dt.Rows[0]["CustName"].ToString() + "</yqr>");
-                        queryString.Append("<RoomSign>" + dt.Rows[0]["RoomSign"].ToString() + "</RoomSign>");
+                        queryString.Append("<yqr>" + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + "</yqr>");
+                        queryString.Append("<RoomSign>" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + "</RoomSign>");
                     }
                     else
                     {
-                        queryString.Append("<yqr>致：" + CommName + "  " + dt.Rows[0]["CustName"].ToString() + "(" + dt.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        queryString.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     }
                     // Community 120502 leaves the period header empty.
                     if (strCommID == "120502")
@@ -816,7 +822,7 @@ namespace ReportWebService
                     {
                         n++;
                         strNum = "fymc" + n.ToString();
-                        queryString.Append("<" + strNum + ">" + tb.Rows[j]["fymc"].ToString() + "</" + strNum + ">");
+                        queryString.Append("<" + strNum + ">" + System.Security.SecurityElement.Escape(tb.Rows[j]["fymc"].ToString()) + "</" + strNum + ">");
                         strNum = "qj" + n.ToString();
                         queryString.Append("<" + strNum + ">" + tb.Rows[j]["qj"].ToString() + "</" + strNum + ">");
                         strNum = "nian" + n.ToString();
@@ -944,9 +950,9 @@ namespace ReportWebService
                         switch (strCompSymbol)
                         {
                             case "<>":
-                                // The test uses the running total up to this page, not this page's
-                                // own lines.
-                                if (TotalAccount != deAmount)
+                                // The test uses the total of all pages, not this page's own
+                                // lines.
+                                if (AllAccount != deAmount)
                                 {
                                     // XML is always passed as an empty string, and the page flag
                                     // is always 1.
@@ -954,20 +960,20 @@ namespace ReportWebService
                                 }
                                 break;
                             case ">=":
-                                if (TotalAccount >= deAmount)
+                                if (AllAccount >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, queryString.ToString(), XML.ToString(), TotalRow, 1, UseRepID, LoginSQLConnStr);
 
                                 }
                                 break;
                             case ">":
-                                if (TotalAccount > deAmount)
+                                if (AllAccount > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, queryString.ToString(), XML.ToString(), TotalRow, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
-                                if (TotalAccount == deAmount)
+                                if (AllAccount == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, queryString.ToString(), XML.ToString(), TotalRow, 1, UseRepID, LoginSQLConnStr);
                                 }
