@@ -193,9 +193,8 @@ namespace ReportWebService
                     {
                         //读取下一行数据
                         int z = dcI + 1;
-                        // Past the last row the lookahead wraps to row 0, so the final row is
-                        // compared with the first row rather than with nothing. Whether the final
-                        // row is emitted or left in the accumulators depends on that comparison.
+                        // Past the last row the lookahead wraps to row 0. The final row never
+                        // counts as a match, so it is always emitted with its accumulated run.
                         if (z >= dcRow)
                         {
                             z = 0;
@@ -217,7 +216,7 @@ namespace ReportWebService
 
                         //合并逻辑
                         if (nNewCostID == nCostID && nNewCustID == nCustID && nNewRoomID == nRoomID && nNewHandID == nHandID &&
-                            strNewMeterSign == strMeterSign && nIncidentID == nNewIncidentID && nLeaseContID == nNewLeaseContID && nContID == nNewContID && dcNewPerStanAmount == dcPerStanAmount)
+                            strNewMeterSign == strMeterSign && nIncidentID == nNewIncidentID && nLeaseContID == nNewLeaseContID && nContID == nNewContID && dcNewPerStanAmount == dcPerStanAmount && z != 0)
                         {
                             #region
                             if (strMeterSign == "")
@@ -619,8 +618,8 @@ namespace ReportWebService
 
             #region 查询合计余量
             // Past arrears are unpaid charges due strictly before the range start. They sum
-            // DueAmount, not DebtsAmount, and feed the qqqf field and the cumulative total on the
-            // final page.
+            // DebtsAmount, the amount still owed, and feed the qqqf field and the cumulative
+            // total on the final page.
             strRetMsg = " and IsCharge = 0 ";
             strRetMsg += " and CustID = " + strSqlCustID + " and RoomID= " + strSqlRoomID + " ";
             strRetMsg += " and DebtsAmount > 0 ";
@@ -633,7 +632,7 @@ namespace ReportWebService
             {
                 for (int i = 0; i < dtb.Rows.Count; i++)
                 {
-                    dcBalanceAmount += AppGlobal.StrToDec(dtb.Rows[i]["DueAmount"].ToString());
+                    dcBalanceAmount += AppGlobal.StrToDec(dtb.Rows[i]["DebtsAmount"].ToString());
                 }
             }
             #endregion
@@ -660,9 +659,14 @@ namespace ReportWebService
                 }
                 // dcTotalFee is declared outside the page loop, so it accumulates across pages. On
                 // page p it holds the total of pages 0..p. With 23 rows at 10 per page, page 0
-                // compares the first 10 amounts, page 1 the first 20, and page 2 all 23. The last
+                // sums the first 10 amounts, page 1 the first 20, and page 2 all 23. The last
                 // page therefore prints the grand total.
                 decimal dcTotalFee = 0;
+                decimal dcNoticeFee = 0;
+                foreach (DataRow drFee in dtsFeeResult.Rows)
+                {
+                    dcNoticeFee += AppGlobal.StrToDec(drFee["je"].ToString());
+                }
                 for (int p = 0; p < pageCount; p++)
                 {
                     //当前循环分页得到的上限值
@@ -689,23 +693,23 @@ namespace ReportWebService
                     {
                         // The header always uses the first fetched row for the room and customer
                         // name, so it is the same on every page.
-                        xmlHJF.Append("<yqr>致：" + CommName + "  (" + dtbALLResult.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        xmlHJF.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dtbALLResult.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     }
                     else
                     {
                         if (strCommID == "128001" || strCommID == "119601")
                         {
-                            xmlHJF.Append("<yqr>致：" + CommName + "  (" + dtbALLResult.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                            xmlHJF.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dtbALLResult.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                         }
                         else if (strCommID == "126201")
                         {
                             // For community 126201 the first character of the room sign is
                             // appended, so the room sign must not be empty.
-                            xmlHJF.Append("<yqr>致：" + CommName + "  (" + dtbALLResult.Rows[0]["RoomSign"].ToString() + ")" + dtbALLResult.Rows[0]["RoomSign"].ToString().Substring(0, 1) + "</yqr>");
+                            xmlHJF.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dtbALLResult.Rows[0]["RoomSign"].ToString()) + ")" + System.Security.SecurityElement.Escape(dtbALLResult.Rows[0]["RoomSign"].ToString().Substring(0, 1)) + "</yqr>");
                         }
                         else
                         {
-                            xmlHJF.Append("<yqr>致：" + CommName + "  " + dtbALLResult.Rows[0]["CustName"].ToString() + "(" + dtbALLResult.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                            xmlHJF.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dtbALLResult.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dtbALLResult.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                         }
                     }
 
@@ -729,7 +733,7 @@ namespace ReportWebService
                         //项目名称
                         string name = "";
                         name = "fymc" + num.ToString();
-                        xmlHJF.Append("<" + name + ">" + dtsFeeResult.Rows[i]["fymc"].ToString() + "</" + name + ">");
+                        xmlHJF.Append("<" + name + ">" + System.Security.SecurityElement.Escape(dtsFeeResult.Rows[i]["fymc"].ToString()) + "</" + name + ">");
                         //抄表周期
                         name = "qj" + num.ToString();
                         xmlHJF.Append("<" + name + ">" + dtsFeeResult.Rows[i]["qj"].ToString() + "</" + name + ">");
@@ -821,8 +825,8 @@ namespace ReportWebService
                         xmlHJF.Append("<qqqf>" + dcBalanceAmount + "</qqqf>");
                         xmlHJF.Append("<ljyj>" + dcAmount.ToString() + "</ljyj>");
                         xmlHJF.Append("<yjye>" + dcMemoAmount + "</yjye>");
-                        xmlHJF.Append("<wznr>" + PrintContent + "</wznr>");
-                        xmlHJF.Append("<xqmc>" + CorpName + " " + strPaymenstName2 + "</xqmc>");
+                        xmlHJF.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                        xmlHJF.Append("<xqmc>" + CorpName + " " + System.Security.SecurityElement.Escape(strPaymenstName2) + "</xqmc>");
                         xmlHJF.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                     }
                     else
@@ -836,8 +840,8 @@ namespace ReportWebService
                             xmlHJF.Append("<qqqf>" + dcBalanceAmount + "</qqqf>");
                             xmlHJF.Append("<ljyj>" + dcAmount.ToString() + "</ljyj>");
                             xmlHJF.Append("<yjye>" + dcMemoAmount + "</yjye>");
-                            xmlHJF.Append("<wznr>" + PrintContent + "</wznr>");
-                            xmlHJF.Append("<xqmc>" + CorpName + " " + strPaymenstName2 + "</xqmc>");
+                            xmlHJF.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                            xmlHJF.Append("<xqmc>" + CorpName + " " + System.Security.SecurityElement.Escape(strPaymenstName2) + "</xqmc>");
                             xmlHJF.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                         }
                         else
@@ -847,8 +851,8 @@ namespace ReportWebService
                             xmlHJF.Append("<qqqf></qqqf>");
                             xmlHJF.Append("<ljyj></ljyj>");
                             xmlHJF.Append("<yjye></yjye>");
-                            xmlHJF.Append("<wznr>" + PrintContent + "</wznr>");
-                            xmlHJF.Append("<xqmc>" + strPaymenstName2 + "</xqmc>");
+                            xmlHJF.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                            xmlHJF.Append("<xqmc>" + System.Security.SecurityElement.Escape(strPaymenstName2) + "</xqmc>");
                             xmlHJF.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                         }
                     }
@@ -861,13 +865,13 @@ namespace ReportWebService
                     // deAmount is a decimal, so its string is never empty, and only strCompSymbol
                     // decides whether the check runs. A page is stored only for the four operators
                     // below. Any other symbol, including an empty one, stores nothing, and the
-                    // comparison always uses the running total described above.
+                    // comparison always uses the full total of the whole notice.
                     if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                     {
                         switch (strCompSymbol)
                         {
                             case ">":
-                                if (dcTotalFee > deAmount)
+                                if (dcNoticeFee > deAmount)
                                 {
                                     // Every stored page uses the same range, customer and room and
                                     // the same UseRepID. xmlHJM is always empty.
@@ -875,19 +879,19 @@ namespace ReportWebService
                                 }
                                 ; break;
                             case "=":
-                                if (dcTotalFee == deAmount)
+                                if (dcNoticeFee == deAmount)
                                 {
                                     this.InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, xmlHJF.ToString(), xmlHJM.ToString(), AppGlobal.StrToInt(strResult), 1, UseRepID, LoginSQLConnStr);
                                 }
                                 ; break;
                             case "<>":
-                                if (dcTotalFee != deAmount)
+                                if (dcNoticeFee != deAmount)
                                 {
                                     this.InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, xmlHJF.ToString(), xmlHJM.ToString(), AppGlobal.StrToInt(strResult), 1, UseRepID, LoginSQLConnStr);
                                 }
                                 ; break;
                             case ">=":
-                                if (dcTotalFee >= deAmount)
+                                if (dcNoticeFee >= deAmount)
                                 {
                                     this.InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, xmlHJF.ToString(), xmlHJM.ToString(), AppGlobal.StrToInt(strResult), 1, UseRepID, LoginSQLConnStr);
                                 }
