@@ -154,7 +154,7 @@ namespace ReportWebService
                 // The account number is masked for printing. An account of eight or more
                 // characters keeps its first eight characters and gets five asterisks appended, so
                 // "1234567890123" prints as "12345678*****".
-                if (strBankAccount != "")
+                if (strBankAccount.Length >= 8)
                 {
                     strBankAccount = strBankAccount.Substring(0, 8) + "*****";
                 }
@@ -214,26 +214,26 @@ namespace ReportWebService
                 }
                 else if (LoginCommID.Substring(0, 4) == "1295")
                 {
-                    strReportTitle = strCommName + "项目专用收据";
+                    strReportTitle = System.Security.SecurityElement.Escape(strCommName) + "项目专用收据";
                 }
                 else if (LoginCommID.Substring(0, 4) == "2098")
                 {
-                    strReportTitle = strCommName + "项目专用收据";
+                    strReportTitle = System.Security.SecurityElement.Escape(strCommName) + "项目专用收据";
                 }
                 else if (LoginCommID.Substring(0, 4) == "1552")
                 {
-                    strReportTitle = strCommName + "物业服务中心";
+                    strReportTitle = System.Security.SecurityElement.Escape(strCommName) + "物业服务中心";
                 }
                 else
                 {
-                    strReportTitle = strCorpRegionCode + strCommName + "项目专用收据";
+                    strReportTitle = strCorpRegionCode + System.Security.SecurityElement.Escape(strCommName) + "项目专用收据";
                 }
             }
             else if (strReceiptType == "3")
             {
                 // Type "3" receipts use one title pattern with an advance-payment suffix, whatever
                 // the property.
-                strReportTitle = strCorpRegionCode + strCommName + "项目专用收据(垫付)";
+                strReportTitle = strCorpRegionCode + System.Security.SecurityElement.Escape(strCommName) + "项目专用收据(垫付)";
             }
 
             // The previous advance balance is loaded separately rather than read from the header
@@ -297,7 +297,7 @@ namespace ReportWebService
             strRep.Append("<head>$RepHead$</head>");//单位名称
 
             strRep.Append("<yqr>业主名称：$CustName$</yqr>");
-            strRep.Append("<RoomSign>房屋编号：" + strRoomSign + "</RoomSign>");
+            strRep.Append("<RoomSign>房屋编号：" + System.Security.SecurityElement.Escape(strRoomSign) + "</RoomSign>");
             strRep.Append("<skrq>$F_BillsDate$</skrq>");
             // The page marker "(page/total)" is only added when the receipt spans more than one
             // page.
@@ -355,7 +355,7 @@ namespace ReportWebService
             // Only properties whose id starts with "1300" get the payee-and-seal line.
             if (LoginCommID.Substring(0, 4) == "1300")
             {
-                strFooter.Append("<lk>收款单位:" + strCommName + "（盖章）</lk>");
+                strFooter.Append("<lk>收款单位:" + System.Security.SecurityElement.Escape(strCommName) + "（盖章）</lk>");
             }
 
             StringBuilder strReceMemoRep = new StringBuilder("");
@@ -668,12 +668,12 @@ namespace ReportWebService
 
             if (strReceiptType == "1")
             {
-                strReportTitle = strCorpRegionCode + strCommName + "专用收据";
+                strReportTitle = strCorpRegionCode + System.Security.SecurityElement.Escape(strCommName) + "专用收据";
 
             }
             else if (strReceiptType == "3")
             {
-                strReportTitle = strCorpRegionCode + strCommName + "专用收据(垫付)";
+                strReportTitle = strCorpRegionCode + System.Security.SecurityElement.Escape(strCommName) + "专用收据(垫付)";
             }
 
             // The previous advance balance comes from LoadPreAmount, and a non-empty charge mode
@@ -1029,11 +1029,11 @@ namespace ReportWebService
             if (strReceiptType == "1")
             {
                 // The region name and property name are joined with "·" in the title.
-                strReportTitle = strCorpRegionCode + "·" + strCommName + "专用收据";
+                strReportTitle = strCorpRegionCode + "·" + System.Security.SecurityElement.Escape(strCommName) + "专用收据";
             }
             else if (strReceiptType == "3")
             {
-                strReportTitle = strCorpRegionCode + "·" + strCommName + "专用收据(垫付)";
+                strReportTitle = strCorpRegionCode + "·" + System.Security.SecurityElement.Escape(strCommName) + "专用收据(垫付)";
             }
 
             // The previous advance balance and the charge-mode override are read here, and a
