@@ -170,7 +170,8 @@ namespace ReportWebService
                             t = 0;
                         }
                         // The row after the current one is compared; past the last row the index
-                        // wraps to 0, so the last row is compared with the first row.
+                        // wraps to 0, and the last row never counts as a match, so its run is
+                        // always written.
                         DataRow drNext = dtCommRoom.Rows[t];
 
                         lnCostIDNext = AppGlobal.StrToLong(drNext["CostID"].ToString());
@@ -190,7 +191,7 @@ namespace ReportWebService
                         // standard amount; any difference closes the run and emits a row.
                         if (lnCostIDNext == lnCostID && lnCustIDNext == lnCustID
                             && lnRoomIDNext == lnRoomID && lnHandIDNext == lnHandID && strMeterSignNext == strMeterSign && lnIncidentIDNext == lnIncidentID
-                            && lnLeaseContIDNext == lnLeaseContID && lnContIDNext == lnContID && decPerStanAmount == decPerStanAmountNext)
+                            && lnLeaseContIDNext == lnLeaseContID && lnContIDNext == lnContID && decPerStanAmount == decPerStanAmountNext && t != 0)
                         {
                             if (strMeterSign == "")
                             {
@@ -547,7 +548,7 @@ namespace ReportWebService
             }
 
             // Earlier arrears are unpaid, non-prepaid fees for the same customer whose due date is
-            // before the period start; they are summed from DueAmount.
+            // before the period start; they are summed from DebtsAmount.
             string strSSQL1 = " and IsCharge = 0 ";
             strSSQL1 = strSSQL1 + " and CustID = " + AppGlobal.StrToLong(strCustID).ToString() + "";
             strSSQL1 = strSSQL1 + " and DebtsAmount > 0 ";
@@ -565,7 +566,7 @@ namespace ReportWebService
             {
                 for (int i = 0; i < dtFees.Rows.Count; i++)
                 {
-                    deBepLastAmount = deBepLastAmount + AppGlobal.StrToDec(dtFees.Rows[i]["DueAmount"].ToString());
+                    deBepLastAmount = deBepLastAmount + AppGlobal.StrToDec(dtFees.Rows[i]["DebtsAmount"].ToString());
                 }
             }
             if (pft.Rows.Count > 0)
@@ -583,6 +584,11 @@ namespace ReportWebService
                 }
                 decimal decBJ;
                 decBJ = 0;
+                decimal decAllBJ = 0;
+                foreach (DataRow drBJ in pft.Rows)
+                {
+                    decAllBJ += AppGlobal.StrToDec(drBJ["je"].ToString());
+                }
                 for (int df = 0; df < iRow; df++)
                 {
                     // _num is the end index of this page's rows, capped at the row count for the
@@ -600,17 +606,17 @@ namespace ReportWebService
 
                     sb.Append("<ROW>");
                     // The customer name comes from the first fee line of the filtered set.
-                    sb.Append("<yqr>至：" + CommName + "  " + dtCommRoom.Rows[0]["CustName"].ToString() + "</yqr>");
+                    sb.Append("<yqr>至：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dtCommRoom.Rows[0]["CustName"].ToString()) + "</yqr>");
                     sb.Append("<fysj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fysj>");
 
                     for (int j = (df * 12); j < _num; j++)
                     {
                         strG = strG + 1;
                         fieldName = "dybh" + strG.ToString();
-                        sb.Append("<" + fieldName + ">" + pft.Rows[j]["dybh"].ToString() + "</" + fieldName + ">");
+                        sb.Append("<" + fieldName + ">" + System.Security.SecurityElement.Escape(pft.Rows[j]["dybh"].ToString()) + "</" + fieldName + ">");
 
                         fieldName = "fymc" + strG.ToString();
-                        sb.Append("<" + fieldName + ">" + pft.Rows[j]["fymc"].ToString() + "</" + fieldName + ">");
+                        sb.Append("<" + fieldName + ">" + System.Security.SecurityElement.Escape(pft.Rows[j]["fymc"].ToString()) + "</" + fieldName + ">");
 
                         fieldName = "qj" + strG.ToString();
                         sb.Append("<" + fieldName + ">" + pft.Rows[j]["qj"].ToString() + "</" + fieldName + ">");
@@ -711,8 +717,8 @@ namespace ReportWebService
                         sb.Append("<yjye>" + decYE.ToString() + "</yjye>");//预缴款 余额
 
 
-                        sb.Append("<wznr>" + PrintContent + "</wznr>");//文字内容
-                        sb.Append("<xqmc>" + strInscribe + "</xqmc>");//小区名称
+                        sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");//文字内容
+                        sb.Append("<xqmc>" + System.Security.SecurityElement.Escape(strInscribe) + "</xqmc>");//小区名称
                         // The print date uses the server's short date format, so it changes with
                         // the server culture.
                         sb.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
@@ -730,8 +736,8 @@ namespace ReportWebService
                             sb.Append("<yjye>" + decYE.ToString() + "</yjye>");//预缴款 余额
 
 
-                            sb.Append("<wznr>" + PrintContent + "</wznr>");//文字内容
-                            sb.Append("<xqmc>" + strInscribe + "</xqmc>");//小区名称
+                            sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");//文字内容
+                            sb.Append("<xqmc>" + System.Security.SecurityElement.Escape(strInscribe) + "</xqmc>");//小区名称
                             sb.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
                         else
@@ -741,8 +747,8 @@ namespace ReportWebService
                             sb.Append("<ljyj></ljyj>");//累计欠费
                             sb.Append("<yjye></yjye>");//预缴款 余额
 
-                            sb.Append("<wznr>" + PrintContent + "</wznr>");//文字内容
-                            sb.Append("<xqmc>" + strInscribe + "</xqmc>");//小区名称
+                            sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");//文字内容
+                            sb.Append("<xqmc>" + System.Security.SecurityElement.Escape(strInscribe) + "</xqmc>");//小区名称
                             sb.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
                     }
@@ -757,7 +763,7 @@ namespace ReportWebService
                     stb.Append("<COMMAND>InsertCellImage ( 2 + $RowNum$ * " + 22 + "),2,\"" + strImage + "\",402</COMMAND>");
 
 
-                    // The page is saved only when its running total satisfies the chosen
+                    // The page is saved only when the notice total satisfies the chosen
                     // comparison with deAmount; any other symbol saves nothing.
                     if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")//生成符合条件的报表（录入的金额和报表的金额大小比较）
                     {
@@ -767,7 +773,7 @@ namespace ReportWebService
                             // uses the total of that page and all earlier pages.
                             case "<>":
                                 {
-                                    if (decBJ != deAmount)
+                                    if (decAllBJ != deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strw_Left, sb.ToString(), stb.ToString(), sign, 2, UseRepID, LoginSQLConnStr);
                                     }
@@ -775,7 +781,7 @@ namespace ReportWebService
                                 }
                             case ">=":
                                 {
-                                    if (decBJ >= deAmount)
+                                    if (decAllBJ >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strw_Left, sb.ToString(), stb.ToString(), sign, 2, UseRepID, LoginSQLConnStr);
 
@@ -784,7 +790,7 @@ namespace ReportWebService
                                 }
                             case ">":
                                 {
-                                    if (decBJ > deAmount)
+                                    if (decAllBJ > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strw_Left, sb.ToString(), stb.ToString(), sign, 2, UseRepID, LoginSQLConnStr);
 
@@ -793,7 +799,7 @@ namespace ReportWebService
                                 }
                             case "=":
                                 {
-                                    if (decBJ == deAmount)
+                                    if (decAllBJ == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strw_Left, sb.ToString(), stb.ToString(), sign, 2, UseRepID, LoginSQLConnStr);
 
