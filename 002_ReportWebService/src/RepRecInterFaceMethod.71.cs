@@ -204,7 +204,7 @@ namespace ReportWebService
                             // next starting 2023-04-01. No line is printed yet: the run keeps its
                             // first start date and start degree, takes this row's end date and end
                             // degree, and adds this row's amount.
-                            if (AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(strFeesStateDateSeco))
+                            if ((intValueSeco != 0) && (AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(strFeesStateDateSeco)))
                             {
                                 if (strFeesStateDatePrev == "")
                                 {
@@ -264,11 +264,12 @@ namespace ReportWebService
                                             Convert.ToDateTime(AppGlobal.StrToDate(strFeesEndDatePrev).Year + "-" +
                                                     AppGlobal.StrToDate(strFeesEndDatePrev).Month + "-15").ToString("yyyy-MM-dd");
                                     }
-                                    // The reading text comes from the current row's StanMemo,
-                                    // which is the last row of the run. For example, readings 1200
+                                    // The end reading comes from the current row's StanMemo, the
+                                    // last row of the run, and the start reading from the run's
+                                    // first row. For example, readings 1200
                                     // and 1150, ratio 1 and price 0.6 give "(1200度-1150度)*1*0.6元".
                                     strValue = strValue + "(" + AppGlobal.Round(AppGlobal.StrToDec(AppGlobal.GetStanMemoValue(strStanMemo, "EndDegree")), 0) + "度";
-                                    strValue = strValue + "-" + AppGlobal.Round(AppGlobal.StrToDec(AppGlobal.GetStanMemoValue(strStanMemo, "StartDegree")), 0) + "度)*" + AppGlobal.GetStanMemoValue(strStanMemo, "Ratio");
+                                    strValue = strValue + "-" + AppGlobal.Round(AppGlobal.StrToDec(strStartDegreePrev), 0) + "度)*" + AppGlobal.GetStanMemoValue(strStanMemo, "Ratio");
                                     strValue = strValue + "*" + AppGlobal.Round(AppGlobal.StrToDec(AppGlobal.GetStanMemoValue(strStanMemo, "Price")), 2) + "元";
                                     #endregion
                                 }
@@ -518,7 +519,7 @@ namespace ReportWebService
 
                     // The header is taken from the first fee row. This is reachable only when fee
                     // rows exist, because dtPrintData is filled only from them.
-                    sbPrintContent.Append("<yqr>("+dtGetFeesData.Rows[0]["RoomSign"].ToString()+")"+dtGetFeesData.Rows[0]["CustName"].ToString() + "</yqr>");
+                    sbPrintContent.Append("<yqr>("+System.Security.SecurityElement.Escape(dtGetFeesData.Rows[0]["RoomSign"].ToString())+")"+System.Security.SecurityElement.Escape(dtGetFeesData.Rows[0]["CustName"].ToString()) + "</yqr>");
                     sbPrintContent.Append("<fdrq>" + DateTime.Now.ToString("yyyy-MM-dd") + "</fdrq>");
                     // Slot tags are numbered 1 to 11 within the page, not by the line's position
                     // in the whole list.
@@ -528,9 +529,9 @@ namespace ReportWebService
                         iFeesCount++;
 
                         strValue = "mc" + iFeesCount.ToString();
-                        sbPrintContent.Append("<" + strValue + ">" + dtPrintData.Rows[j]["fymc"].ToString() + "</" + strValue + ">");
+                        sbPrintContent.Append("<" + strValue + ">" + System.Security.SecurityElement.Escape(dtPrintData.Rows[j]["fymc"].ToString()) + "</" + strValue + ">");
                         strValue = "zy" + iFeesCount.ToString();
-                        sbPrintContent.Append("<" + strValue + ">" + dtPrintData.Rows[j]["zy"].ToString() + "</" + strValue + ">");
+                        sbPrintContent.Append("<" + strValue + ">" + System.Security.SecurityElement.Escape(dtPrintData.Rows[j]["zy"].ToString()) + "</" + strValue + ">");
                         strValue = "qj" + iFeesCount.ToString();
                         sbPrintContent.Append("<" + strValue + ">" + dtPrintData.Rows[j]["qj"].ToString() + "</" + strValue + ">");
                         strValue = "je" + iFeesCount.ToString();
