@@ -155,8 +155,8 @@ namespace ReportWebService
                     if (strIsComb == "1")
                     {
                         // With merging on, each row is compared with the next row. For the last
-                        // row the index wraps to 0, so it is compared with the first row. If that
-                        // comparison does not continue, the last row's open chain is written out.
+                        // row the index wraps to 0; the last row never counts as a match, so its
+                        // open chain is always written out.
                         int LastY = intCurID + 1;//y是一个区分是否是最后一行表格的值(某个费用下应给该值小于总输出行数)
                                                  //取得下一行的值
                         if (LastY >= serialNumber)
@@ -180,7 +180,7 @@ namespace ReportWebService
 
 
                         //判断 费用，业态，表计符号是否一致
-                        if (CostIDEx == CostID && CustIDEx == CustID && RoomIDEx == RoomID && HandIDEx == HandID && MeterSignEx == MeterSign && IncidentIDEx == IncidentID && LeaseContIDEx == LeaseContID && ContID == ContIDEx && StanAmount == StanAmountEx)
+                        if (CostIDEx == CostID && CustIDEx == CustID && RoomIDEx == RoomID && HandIDEx == HandID && MeterSignEx == MeterSign && IncidentIDEx == IncidentID && LeaseContIDEx == LeaseContID && ContID == ContIDEx && StanAmount == StanAmountEx && LastY != 0)
                         {
                             // The metered and unmetered branches carry identical logic. Only the
                             // MeterSign test inside each written line decides which columns are
@@ -594,9 +594,9 @@ namespace ReportWebService
             {
                 for (int i = 0; i < DebtsTable1.Rows.Count; i++)
                 {
-                    // Only DueAmount is summed here. Late fees are left out, unlike in the line
+                    // Only DebtsAmount is summed here. Late fees are left out, unlike in the line
                     // amounts.
-                    violate_Total = violate_Total + AppGlobal.StrToDec(DebtsTable1.Rows[i]["DueAmount"].ToString());
+                    violate_Total = violate_Total + AppGlobal.StrToDec(DebtsTable1.Rows[i]["DebtsAmount"].ToString());
                 }
             }
             if (PrintTable.Rows.Count > 0)
@@ -613,10 +613,15 @@ namespace ReportWebService
                     rowlines = PrintTable.Rows.Count / 12 + 1;
                 }
 
-                // This total is declared outside the page loop. Each page's bcyj and its
-                // comparison with deAmount therefore use the sum of all lines up to and including
-                // that page, not just the page's own lines.
+                // This total is declared outside the page loop. Each page's bcyj therefore uses
+                // the sum of all lines up to and including that page, not just the page's own
+                // lines. Every page is compared with deAmount using the total of all lines.
                 decimal CurFeesAmount = 0;//本次金额
+                decimal AllFeesAmount = 0;
+                foreach (DataRow feeRow in PrintTable.Rows)
+                {
+                    AllFeesAmount += AppGlobal.StrToDec(feeRow["je"].ToString());
+                }
 
                 for (int num = 0; num < rowlines; num++)
                 {
@@ -634,7 +639,7 @@ namespace ReportWebService
                     strRow.Append("<ROW>");
                     // DebtsTable.Rows[0] exists here because PrintTable only gets rows when
                     // DebtsTable has them.
-                    strRow.Append("<yqr>" + "至：" + CommName + "  " + DebtsTable.Rows[0]["CustName"].ToString() + "" + "</yqr>");
+                    strRow.Append("<yqr>" + "至：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(DebtsTable.Rows[0]["CustName"].ToString()) + "" + "</yqr>");
                     strRow.Append("<fysj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fysj>");
 
                     for (int row = (num * 12); row < lineNum; row++)
@@ -643,9 +648,9 @@ namespace ReportWebService
                         // Tag names are suffixed with the line's position on the page, from 1 to
                         // 12, not with its index in PrintTable.
                         RowValueStr = "dybh" + intRow.ToString();
-                        strRow.Append("<" + RowValueStr + ">" + PrintTable.Rows[row]["dybh"].ToString() + "</" + RowValueStr + ">");
+                        strRow.Append("<" + RowValueStr + ">" + System.Security.SecurityElement.Escape(PrintTable.Rows[row]["dybh"].ToString()) + "</" + RowValueStr + ">");
                         RowValueStr = "fymc" + intRow.ToString();
-                        strRow.Append("<" + RowValueStr + ">" + PrintTable.Rows[row]["fymc"].ToString() + "</" + RowValueStr + ">");
+                        strRow.Append("<" + RowValueStr + ">" + System.Security.SecurityElement.Escape(PrintTable.Rows[row]["fymc"].ToString()) + "</" + RowValueStr + ">");
                         RowValueStr = "qj" + intRow.ToString();
                         strRow.Append("<" + RowValueStr + ">" + PrintTable.Rows[row]["qj"].ToString() + "</" + RowValueStr + ">");
                         RowValueStr = "qd" + intRow.ToString();
@@ -712,7 +717,7 @@ namespace ReportWebService
                         strRow.Append("<qqqf>" + violate_Total + "</qqqf>");
                         strRow.Append("<ljyj>" + CumuCreditAmount.ToString() + "</ljyj>");
                         strRow.Append("<yjye>" + PrecAmount + "</yjye>");
-                        strRow.Append("<wznr>" + PrintContent + "</wznr>");
+                        strRow.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         strRow.Append("<xqmc>" + strInscribeNameEx + "</xqmc>");
                         strRow.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                     }
@@ -726,7 +731,7 @@ namespace ReportWebService
                             strRow.Append("<qqqf>" + violate_Total + "</qqqf>");
                             strRow.Append("<ljyj>" + CumuCreditAmount.ToString() + "</ljyj>");
                             strRow.Append("<yjye>" + PrecAmount + "</yjye>");
-                            strRow.Append("<wznr>" + PrintContent + "</wznr>");
+                            strRow.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             strRow.Append("<xqmc>" + strInscribeNameEx + "</xqmc>");
                             strRow.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -736,7 +741,7 @@ namespace ReportWebService
                             strRow.Append("<qqqf></qqqf>");
                             strRow.Append("<ljyj></ljyj>");
                             strRow.Append("<yjye></yjye>");
-                            strRow.Append("<wznr>" + PrintContent + "</wznr>");
+                            strRow.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             strRow.Append("<xqmc>" + strInscribeNameEx + "</xqmc>");
                             strRow.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -749,14 +754,14 @@ namespace ReportWebService
                     strRowImage.Append("<COMMAND>InsertCellImage ( 2 + $RowNum$ * " + 22 + "),2,\"" + strImage + "\",402</COMMAND>");
 
                     // A page is stored only when the comparison symbol is one of the four listed
-                    // cases and the running amount satisfies it. An empty or unrecognised symbol
+                    // cases and the total amount of all lines satisfies it. An empty or unrecognised symbol
                     // stores nothing.
                     if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                     {
                         switch (strCompSymbol)
                         {
                             case "<>":
-                                if (CurFeesAmount != deAmount)
+                                if (AllFeesAmount != deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID),
                                                                   FeesStateDate,
@@ -767,7 +772,7 @@ namespace ReportWebService
                                 }
                                 break;
                             case ">=":
-                                if (CurFeesAmount >= deAmount)
+                                if (AllFeesAmount >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID),
                                                                   FeesStateDate,
@@ -778,7 +783,7 @@ namespace ReportWebService
                                 }
                                 break;
                             case ">":
-                                if (CurFeesAmount > deAmount)
+                                if (AllFeesAmount > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID),
                                                                   FeesStateDate,
@@ -789,7 +794,7 @@ namespace ReportWebService
                                 }
                                 break;
                             case "=":
-                                if (CurFeesAmount == deAmount)
+                                if (AllFeesAmount == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID),
                                                                   FeesStateDate,
