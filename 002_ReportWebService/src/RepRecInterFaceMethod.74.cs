@@ -12,8 +12,8 @@ namespace ReportWebService
     public partial class RepRecInterFaceMethod : RepRecInterFace
     {
         /// <summary>
-        /// Builds the fee-payment notice pages for one customer's room and stores each page whose
-        /// running amount meets the comparison given by strCompSymbol and deAmount. Community
+        /// Builds the fee-payment notice pages for one customer's room and stores each page when the
+        /// notice's total amount meets the comparison given by strCompSymbol and deAmount. Community
         /// 122706 gets a four-column layout with ten charge slots per page. Every other community
         /// gets a seven-column layout with six slots per page, plus past arrears and a grand total.
         /// </summary>
@@ -46,7 +46,7 @@ namespace ReportWebService
             // Only digits and commas survive, so the cost list can sit directly inside "in ( )".
             // For example, "12, 3a" becomes "12,3".
             string sqlCostIDs = new string((strCostIDs ?? "").Where(c => char.IsDigit(c) || c == ',').ToArray());
-            // This branch is used only for community 122706. Its table has only the fymc, qj, je
+            // This branch is used only for community 122706. Its pages show only the fymc, qj, je
             // and zy columns.
             if (strCommID == "122706")
             {
@@ -60,6 +60,10 @@ namespace ReportWebService
                 AcctTable.Columns.Add("qj", typeof(string));
                 AcctTable.Columns.Add("je", typeof(string));
                 AcctTable.Columns.Add("zy", typeof(string));
+                AcctTable.Columns.Add("qd", typeof(string));
+                AcctTable.Columns.Add("zd", typeof(string));
+                AcctTable.Columns.Add("yl", typeof(string));
+                AcctTable.Columns.Add("dj", typeof(string));
                 string sSql = " and IsCharge = 0 ";
                 // The customer and room IDs go through StrToLong before being joined in, so only
                 // numeric text reaches the filter.
@@ -177,7 +181,7 @@ namespace ReportWebService
                                 // The next period continues this one if it starts on this row's
                                 // end date or the day after. For example, a row ending on the 31st
                                 // joins a row starting on the 1st of the next month.
-                                if (AppGlobal.StrToDate(feesendDate) == AppGlobal.StrToDate(Afeesstatedate) || ((AppGlobal.StrToDate(feesendDate)).AddDays(1) == AppGlobal.StrToDate(Afeesstatedate)))
+                                if (cmb != 0 && (AppGlobal.StrToDate(feesendDate) == AppGlobal.StrToDate(Afeesstatedate) || ((AppGlobal.StrToDate(feesendDate)).AddDays(1) == AppGlobal.StrToDate(Afeesstatedate))))
                                 {
                                     // Only the first row of a run sets the run start. Later rows
                                     // in the run only move the run end forward.
@@ -384,18 +388,20 @@ namespace ReportWebService
                 if (AcctTable.Rows.Count > 0)
                 {
                     int j = 0;
-                    // Pages are counted by dividing the number of notice lines by 7 and rounding
-                    // up. For example, 15 lines give 3 pages.
-                    if (AcctTable.Rows.Count % 7 == 0)
+                    // Pages are counted by dividing the number of notice lines by 10 and rounding
+                    // up. For example, 15 lines give 2 pages.
+                    if (AcctTable.Rows.Count % 10 == 0)
                     {
-                        j = AcctTable.Rows.Count / 7;
+                        j = AcctTable.Rows.Count / 10;
                     }
                     else
                     {
-                        j = (AcctTable.Rows.Count / 7) + 1;
+                        j = (AcctTable.Rows.Count / 10) + 1;
                     }
                     decimal lastamount = 0;
 
+                    decimal lastamountAll = 0;
+                    for (int iAll = 0; iAll < AcctTable.Rows.Count; iAll++) lastamountAll += AppGlobal.StrToDec(AcctTable.Rows[iAll]["je"].ToString());
                     for (int k = 0; k < j; k++)
                     {
                         // Each page reads the slice from k*10 up to (k+1)*10, capped at the number
@@ -412,20 +418,20 @@ namespace ReportWebService
                         sbTR.Append("<nyr1>" + System.DateTime.Now.ToShortDateString() + "</nyr1>");
                         // The room sign comes from the first fee row, since every row belongs to
                         // the same room.
-                        sbTR.Append("<dybh>" + AccountsTable.Rows[0]["RoomSign"].ToString() + "</dybh>");
+                        sbTR.Append("<dybh>" + System.Security.SecurityElement.Escape(AccountsTable.Rows[0]["RoomSign"].ToString()) + "</dybh>");
                         for (int tri = k * 10; tri < trnum; tri++)
                         {
                             fyh = fyh + 1;
                             // The slot tags are numbered fymc1, fyqj1, je1, zy1 and so on, one
                             // number per line on the page.
                             bduedate = "fymc" + fyh.ToString();
-                            sbTR.Append("<" + bduedate + ">" + AcctTable.Rows[tri]["fymc"].ToString() + "</" + bduedate + ">");
+                            sbTR.Append("<" + bduedate + ">" + System.Security.SecurityElement.Escape(AcctTable.Rows[tri]["fymc"].ToString()) + "</" + bduedate + ">");
                             bduedate = "fyqj" + fyh.ToString();
                             sbTR.Append("<" + bduedate + ">" + AcctTable.Rows[tri]["qj"].ToString() + "</" + bduedate + ">");
                             bduedate = "je" + fyh.ToString();
                             sbTR.Append("<" + bduedate + ">" + AcctTable.Rows[tri]["je"].ToString() + "</" + bduedate + ">");
                             bduedate = "zy" + fyh.ToString();
-                            sbTR.Append("<" + bduedate + ">" + AcctTable.Rows[tri]["zy"].ToString() + "</" + bduedate + ">");
+                            sbTR.Append("<" + bduedate + ">" + System.Security.SecurityElement.Escape(AcctTable.Rows[tri]["zy"].ToString()) + "</" + bduedate + ">");
                             // lastamount is never reset between pages, so on each page it is the
                             // running total of all lines up to and including that page.
                             lastamount += AppGlobal.StrToDec(AcctTable.Rows[tri]["je"].ToString());
@@ -491,7 +497,7 @@ namespace ReportWebService
                             switch (strCompSymbol)
                             {
                                 case "<>":
-                                    if (lastamount != deAmount)
+                                    if (lastamountAll != deAmount)
                                     {
                                         // Each page that meets the condition is stored as its own
                                         // record, together with its XML row and its command text.
@@ -499,19 +505,19 @@ namespace ReportWebService
                                     }
                                     break;
                                 case ">=":
-                                    if (lastamount >= deAmount)
+                                    if (lastamountAll >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTR.ToString(), sbF.ToString(), i, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">":
-                                    if (lastamount > deAmount)
+                                    if (lastamountAll > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTR.ToString(), sbF.ToString(), i, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case "=":
-                                    if (lastamount == deAmount)
+                                    if (lastamountAll == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTR.ToString(), sbF.ToString(), i, 1, UseRepID, LoginSQLConnStr);
                                     }
@@ -634,7 +640,7 @@ namespace ReportWebService
                             {
                                 // The merge rule is the same as above: the next period starts on
                                 // this row's end date or the day after.
-                                if (AppGlobal.StrToDate(feesendDate) == AppGlobal.StrToDate(Afeesstatedate) || ((AppGlobal.StrToDate(feesendDate)).AddDays(1) == AppGlobal.StrToDate(Afeesstatedate)))
+                                if (cmb != 0 && (AppGlobal.StrToDate(feesendDate) == AppGlobal.StrToDate(Afeesstatedate) || ((AppGlobal.StrToDate(feesendDate)).AddDays(1) == AppGlobal.StrToDate(Afeesstatedate))))
                                 {
                                     if (ustatedate == "")
                                     {
@@ -889,9 +895,9 @@ namespace ReportWebService
                 {
                     for (int li = 0; li < lsTable.Rows.Count; li++)
                     {
-                        // prefeesamount is the sum of DueAmount over every arrears row. It stays 0
+                        // prefeesamount is the sum of DebtsAmount over every arrears row. It stays 0
                         // when there are none.
-                        prefeesamount = prefeesamount + AppGlobal.StrToDec(lsTable.Rows[li]["DueAmount"].ToString());
+                        prefeesamount = prefeesamount + AppGlobal.StrToDec(lsTable.Rows[li]["DebtsAmount"].ToString());
                     }
                 }
                 if (AcctTable.Rows.Count > 0)
@@ -909,6 +915,8 @@ namespace ReportWebService
                     }
                     decimal lastamount = 0;
 
+                    decimal lastamountAll = 0;
+                    for (int iAll = 0; iAll < AcctTable.Rows.Count; iAll++) lastamountAll += AppGlobal.StrToDec(AcctTable.Rows[iAll]["je"].ToString());
                     for (int k = 0; k < j; k++)
                     {
                         // Each page reads the slice from k*6 up to (k+1)*6, capped at the number
@@ -925,12 +933,12 @@ namespace ReportWebService
                         sbTR.Append("<ROW>");
                         sbTR.Append("<zdrq>" + System.DateTime.Now.ToShortDateString() + "</zdrq>");
                         // The customer name and room sign share one cell, separated by a newline.
-                        sbTR.Append("<dybh>" + AccountsTable.Rows[0]["CustName"].ToString() + "\n" + AccountsTable.Rows[0]["RoomSign"].ToString() + "</dybh>");
+                        sbTR.Append("<dybh>" + System.Security.SecurityElement.Escape(AccountsTable.Rows[0]["CustName"].ToString()) + "\n" + System.Security.SecurityElement.Escape(AccountsTable.Rows[0]["RoomSign"].ToString()) + "</dybh>");
                         for (int tri = k * 6; tri < trnum; tri++)
                         {
                             fyh = fyh + 1;
                             bduedate = "fymc" + fyh.ToString();
-                            sbTR.Append("<" + bduedate + ">" + AcctTable.Rows[tri]["fymc"].ToString() + "</" + bduedate + ">");
+                            sbTR.Append("<" + bduedate + ">" + System.Security.SecurityElement.Escape(AcctTable.Rows[tri]["fymc"].ToString()) + "</" + bduedate + ">");
                             bduedate = "fyqj" + fyh.ToString();
                             sbTR.Append("<" + bduedate + ">" + AcctTable.Rows[tri]["qj"].ToString() + "</" + bduedate + ">");
                             bduedate = "qd" + fyh.ToString();
@@ -1014,38 +1022,38 @@ namespace ReportWebService
                             }
                         }
                         // PrintContent is inserted as free text on every page.
-                        sbTR.Append("<wznr>" + PrintContent + "</wznr>");
+                        sbTR.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         sbTR.Append("</ROW>");
                         AccountsTable.Dispose();
                         // The image is placed at row 2 + $RowNum$ * 18, so its position follows
                         // the page row it belongs to.
                         sbF.Append("<COMMAND>InsertCellImage ( 2 + $RowNum$ * " + 18 + "),2,\"../images/logo_wsd01yx.jpg\",402</COMMAND>");
-                        // The comparison uses this page's running lastamount, which does not
+                        // The comparison uses the total of all lines, lastamountAll, which does not
                         // include past arrears.
                         if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                         {
                             switch (strCompSymbol)
                             {
                                 case "<>":
-                                    if (lastamount != deAmount)
+                                    if (lastamountAll != deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTR.ToString(), sbF.ToString(), i, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">=":
-                                    if (lastamount >= deAmount)
+                                    if (lastamountAll >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTR.ToString(), sbF.ToString(), i, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">":
-                                    if (lastamount > deAmount)
+                                    if (lastamountAll > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTR.ToString(), sbF.ToString(), i, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case "=":
-                                    if (lastamount == deAmount)
+                                    if (lastamountAll == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTR.ToString(), sbF.ToString(), i, 1, UseRepID, LoginSQLConnStr);
                                     }
