@@ -65,7 +65,7 @@ namespace ReportWebService
             sSQLEx += " and CustID = " + AppGlobal.StrToLong(strCustID).ToString() + " and RoomID= " + AppGlobal.StrToLong(strRoomID).ToString() + " ";
             sSQLEx += " and DebtsAmount > 0 ";
             // Prior arrears are unpaid, non-prepaid items whose due date falls before the start of
-            // the range. They are summed from DueAmount.
+            // the range. They are summed from DebtsAmount.
             sSQLEx = sSQLEx + " and AccountsDueDate < '" + s_SafeStateDate + "' ";
             sSQLEx += "  and isnull(IsPrec,0) = 0  ";
 
@@ -77,7 +77,7 @@ namespace ReportWebService
             {
                 for (int i = 0; i < dt_PreSub.Rows.Count; i++)
                 {
-                    d_preWaterAmount += AppGlobal.StrToDec(dt_PreSub.Rows[i]["DueAmount"].ToString());
+                    d_preWaterAmount += AppGlobal.StrToDec(dt_PreSub.Rows[i]["DebtsAmount"].ToString());
                 }
             }
 
@@ -198,7 +198,7 @@ namespace ReportWebService
                             // same day this one ends, or on the day after. For example, an end of
                             // 2024-01-31 joins a next start of 2024-02-01, but not a start of
                             // 2024-02-02.
-                            if (AppGlobal.StrToDate(s_FeesEndDate) == AppGlobal.StrToDate(tesStartDate) || AppGlobal.StrToDate(s_FeesEndDate).AddDays(1) == AppGlobal.StrToDate(tesStartDate))
+                            if (nextCompInx != 0 && (AppGlobal.StrToDate(s_FeesEndDate) == AppGlobal.StrToDate(tesStartDate) || AppGlobal.StrToDate(s_FeesEndDate).AddDays(1) == AppGlobal.StrToDate(tesStartDate)))
                             {
                                 // The group start date and start degree are taken only from the
                                 // first row of a run. They stay set until a printed row clears
@@ -299,6 +299,11 @@ namespace ReportWebService
                                 tesStartDate2 = s_FeesStateDate;
                             }
                             tesEndDate2 = s_FeesEndDate;
+                            if (tesStartDegree == "")
+                            {
+                                tesStartDegree = s_StartDegree;
+                            }
+                            tesEndDegree = s_EndDegree;
                             totalLastCompAmount += d_temp;
                             System.Data.DataRow dr_temp1 = dt_temp.NewRow();
                             dr_temp1["fymc"] = s_CostName;
@@ -313,11 +318,11 @@ namespace ReportWebService
 
                             if (meterSign != "")
                             {
-                                // Here the metered readings come from this row's own StanMemo, not
-                                // from the group start degree that was gathered earlier.
-                                dr_temp1["qd"] = AppGlobal.GetStanMemoValue(StanMemo, "StartDegree");
-                                dr_temp1["zd"] = AppGlobal.GetStanMemoValue(StanMemo, "EndDegree");
-                                dr_temp1["yl"] = AppGlobal.GetStanMemoValue(StanMemo, "Dosage");
+                                // Here the metered readings span the whole group, from the group
+                                // start degree gathered earlier to this row's end degree.
+                                dr_temp1["qd"] = tesStartDegree;
+                                dr_temp1["zd"] = tesEndDegree;
+                                dr_temp1["yl"] = (AppGlobal.StrToDec(tesEndDegree) - AppGlobal.StrToDec(tesStartDegree)).ToString();
                                 dr_temp1["dj"] = AppGlobal.GetStanMemoValue(StanMemo, "Price");
                             }
                             else
@@ -456,6 +461,13 @@ namespace ReportWebService
                     recordpageCou = dt_temp.Rows.Count / 6 + 1;
                 }
                 decimal d_ysqAmount = 0;
+                // The amount filter compares the charge total of all rows, so all pages of one
+                // customer are stored or skipped together.
+                decimal d_allAmount = 0;
+                for (int r = 0; r < dt_temp.Rows.Count; r++)
+                {
+                    d_allAmount += AppGlobal.StrToDec(dt_temp.Rows[r]["je"].ToString());
+                }
                 for (int k = 0; k < recordpageCou; k++)
                 {
                     // pageCou is the exclusive end index of this page. It is capped at the row
@@ -472,14 +484,14 @@ namespace ReportWebService
                     strRowValue.Append("<ROW>");
                     // The payer header is built from the first fee row, so every page shows the
                     // same customer and room sign.
-                    strRowValue.Append("<yqr>" + dt_Fees.Rows[0]["CustName"].ToString() + "(" + dt_Fees.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                    strRowValue.Append("<yqr>" + System.Security.SecurityElement.Escape(dt_Fees.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dt_Fees.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     // Page k covers rows k*6 up to pageCou-1. With 13 rows, page 0 covers rows
                     // 0–5, page 1 covers rows 6–11 and page 2 covers row 12.
                     for (int i = k * 6; i < pageCou; i++)
                     {
                         m++;
                         s_field = "fymc" + m.ToString();
-                        strRowValue.Append("<" + s_field + ">" + dt_temp.Rows[i]["fymc"].ToString() + "</" + s_field + ">");
+                        strRowValue.Append("<" + s_field + ">" + System.Security.SecurityElement.Escape(dt_temp.Rows[i]["fymc"].ToString()) + "</" + s_field + ">");
                         s_field = "fyqj" + m.ToString();
                         strRowValue.Append("<" + s_field + ">" + dt_temp.Rows[i]["qj"].ToString() + "</" + s_field + ">");
                         s_field = "qd" + m.ToString();
@@ -494,8 +506,7 @@ namespace ReportWebService
                         strRowValue.Append("<" + s_field + ">" + dt_temp.Rows[i]["je"].ToString() + "</" + s_field + ">");
                         // d_ysqAmount is declared outside the page loop and is never reset. Each
                         // page therefore sees the running total of every row printed so far, not
-                        // just its own six. The amount test below and the bqyj/ljyj fields both
-                        // use this running value.
+                        // just its own six. The bqyj/ljyj fields use this running value.
                         d_ysqAmount += AppGlobal.StrToDec(dt_temp.Rows[i]["je"].ToString());
                     }
                     if (dt_temp.Rows.Count > 0)
@@ -575,7 +586,7 @@ namespace ReportWebService
                     strRowValue.Append("</ROW>");
 
                     dt_Fees.Dispose();
-                    // A page is stored only when its running total meets the chosen comparison
+                    // A page is stored only when the total of all rows meets the chosen comparison
                     // with deAmount. An empty symbol, or a symbol other than <>, >=, > or =,
                     // stores nothing.
                     if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
@@ -584,7 +595,7 @@ namespace ReportWebService
                         {
                             case "<>":  //不等于
                                 {
-                                    if (d_ysqAmount != deAmount)
+                                    if (d_allAmount != deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strRowValue.ToString(),
                                                                                             strNullValue.ToString(), i_repErr, 1, UseRepID, LoginSQLConnStr);
@@ -593,7 +604,7 @@ namespace ReportWebService
                                 }
                             case ">=":  //大于等于
                                 {
-                                    if (d_ysqAmount >= deAmount)
+                                    if (d_allAmount >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strRowValue.ToString(),
                                                                                             strNullValue.ToString(), i_repErr, 1, UseRepID, LoginSQLConnStr);
@@ -602,7 +613,7 @@ namespace ReportWebService
                                 }
                             case ">":  //大于
                                 {
-                                    if (d_ysqAmount > deAmount)
+                                    if (d_allAmount > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strRowValue.ToString(),
                                                                                             strNullValue.ToString(), i_repErr, 1, UseRepID, LoginSQLConnStr);
@@ -611,7 +622,7 @@ namespace ReportWebService
                                 }
                             case "="://等于
                                 {
-                                    if (d_ysqAmount == deAmount)
+                                    if (d_allAmount == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strRowValue.ToString(),
                                                                                             strNullValue.ToString(), i_repErr, 1, UseRepID, LoginSQLConnStr);
