@@ -7,6 +7,7 @@ using Dapper;
 using Newtonsoft.Json;
 using BusinessRule;
 using System.Text.RegularExpressions;
+using System.Security;
 using DBComTables;
 using DBComTables.Charges;
 
@@ -698,7 +699,7 @@ namespace ReportWebService
             {
                 for (int x = 0; x < recTemp.Rows.Count; x++)
                 {
-                    deNDebtTotalAmount = deNDebtTotalAmount + AppGlobal.StrToDec(recTemp.Rows[x]["DueAmount"].ToString());
+                    deNDebtTotalAmount = deNDebtTotalAmount + AppGlobal.StrToDec(recTemp.Rows[x]["DebtsAmount"].ToString());
                 }
             }
 
@@ -724,10 +725,12 @@ namespace ReportWebService
 
                 // deXJMJ is declared outside the page loop and is never reset. Each page therefore
                 // carries the running total of all pages so far. For example, pages of 100 and 50
-                // give 100, then 150. The amount test and the dxje/xxje totals both use this
-                // running figure.
+                // give 100, then 150. The dxje/xxje totals use this running figure; the
+                // amount test uses deXJMJAll, the total of all lines.
                 decimal deXJMJ = 0;
 
+                decimal deXJMJAll = 0;
+                for (int iAll = 0; iAll < dt.Rows.Count; iAll++) deXJMJAll += AppGlobal.StrToDec(dt.Rows[iAll]["je"].ToString());
                 for (int j = 0; j < iForCount; j++)
                 {
                     // The end is exclusive and is clamped to the row count so that the last page
@@ -748,7 +751,7 @@ namespace ReportWebService
 
                     // The header takes the room sign and customer name from the first charge row.
                     // All rows share them because the filter fixes CustID and RoomID.
-                    strSuccXMLData.Append("<dybh>尊敬的" + recTable.Rows[0]["RoomSign"].ToString() + "业主/住户：" + recTable.Rows[0]["CustName"].ToString() + "</dybh>");
+                    strSuccXMLData.Append("<dybh>尊敬的" + SecurityElement.Escape(recTable.Rows[0]["RoomSign"].ToString()) + "业主/住户：" + SecurityElement.Escape(recTable.Rows[0]["CustName"].ToString()) + "</dybh>");
                     strSuccXMLData.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
 
 
@@ -759,7 +762,7 @@ namespace ReportWebService
                         ix1 = ix1 + 1;
 
                         strArrayValue = "fymc" + ix1.ToString();
-                        strSuccXMLData.Append("<" + strArrayValue + ">" + dt.Rows[i]["fymc"].ToString() + "</" + strArrayValue + ">");
+                        strSuccXMLData.Append("<" + strArrayValue + ">" + SecurityElement.Escape(dt.Rows[i]["fymc"].ToString()) + "</" + strArrayValue + ">");
                         strArrayValue = "qj" + ix1.ToString();
                         strSuccXMLData.Append("<" + strArrayValue + ">" + dt.Rows[i]["qj"].ToString() + "</" + strArrayValue + ">");
                         strArrayValue = "qd" + ix1.ToString();
@@ -775,7 +778,7 @@ namespace ReportWebService
                         strArrayValue = "je" + ix1.ToString();
                         strSuccXMLData.Append("<" + strArrayValue + ">" + dt.Rows[i]["je"].ToString() + "</" + strArrayValue + ">");
                         strArrayValue = "bz" + ix1.ToString();
-                        strSuccXMLData.Append("<" + strArrayValue + ">" + dt.Rows[i]["bz"].ToString() + "</" + strArrayValue + ">");
+                        strSuccXMLData.Append("<" + strArrayValue + ">" + SecurityElement.Escape(dt.Rows[i]["bz"].ToString()) + "</" + strArrayValue + ">");
                         deXJMJ = deXJMJ + AppGlobal.StrToDec(dt.Rows[i]["je"].ToString());
                     }
 
@@ -841,14 +844,14 @@ namespace ReportWebService
 
                     recTable.Dispose();
 
-                    // The page is stored only when its running total passes the chosen comparison
+                    // The page is stored only when the total of all lines passes the chosen comparison
                     // with deAmount. A symbol that is not one of these four stores nothing.
                     if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                     {
                         switch (strCompSymbol)
                         {
                             case "<>":
-                                if (deXJMJ != deAmount)
+                                if (deXJMJAll != deAmount)
                                 {
                                     // Each qualifying page is stored as its own record, tagged
                                     // with the community, the date range, the user, the customer,
@@ -858,14 +861,14 @@ namespace ReportWebService
                                 }
                                 break;
                             case ">=":
-                                if (deXJMJ >= deAmount)
+                                if (deXJMJAll >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID,
                                         strSuccXMLData.ToString(), strErrXMLData.ToString(), iStartNum, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
-                                if (deXJMJ > deAmount)
+                                if (deXJMJAll > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID,
                                         strSuccXMLData.ToString(), strErrXMLData.ToString(), iStartNum, 1, UseRepID, LoginSQLConnStr);
@@ -873,7 +876,7 @@ namespace ReportWebService
 
                                 break;
                             case "=":
-                                if (deXJMJ == deAmount)
+                                if (deXJMJAll == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID,
                                         strSuccXMLData.ToString(), strErrXMLData.ToString(), iStartNum, 1, UseRepID, LoginSQLConnStr);
