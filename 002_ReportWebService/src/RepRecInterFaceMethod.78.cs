@@ -9,6 +9,10 @@ namespace ReportWebService
 {
     public partial class RepRecInterFaceMethod : RepRecInterFace
     {
+        private static string EscapeRepXml_1249(string s)
+        {
+            return System.Security.SecurityElement.Escape(s);
+        }
         /// <summary>
         /// 生成费用通知单
         /// </summary>
@@ -147,8 +151,8 @@ namespace ReportWebService
                     {
                         int iNext = ii + 1;
                         // The last row has no successor, so it is compared against the first row
-                        // instead. Because of this the last row can match the first one and stay
-                        // in the running accumulation.
+                        // instead. It never counts as continuing into the first row, so the last row
+                        // always closes its run.
                         if (!(iNext < iTableRowCount))
                         {
                             iNext = 0;
@@ -179,7 +183,7 @@ namespace ReportWebService
                                 // row's end date or on the day after it. For example, an end of
                                 // 2023-01-31 followed by a start of 2023-02-01 merges into one
                                 // line.
-                                if (AppGlobal.StrToDate(strEndDate) == AppGlobal.StrToDate(strSSDate) || AppGlobal.StrToDate(strEndDate).AddDays(1) == AppGlobal.StrToDate(strSSDate)) //计量日期间隔
+                                if (iNext != 0 && (AppGlobal.StrToDate(strEndDate) == AppGlobal.StrToDate(strSSDate) || AppGlobal.StrToDate(strEndDate).AddDays(1) == AppGlobal.StrToDate(strSSDate))) //计量日期间隔
                                 {
                                     // Only the first row of a run sets the start date and start
                                     // degree. Later rows in the run only move the end values
@@ -274,7 +278,7 @@ namespace ReportWebService
                             {
                                 // This is the metered counterpart of the continuity test above,
                                 // with the same end-date or next-day rule.
-                                if (AppGlobal.StrToDate(strEndDate) == AppGlobal.StrToDate(strSSDate) || AppGlobal.StrToDate(strEndDate).AddDays(1) == AppGlobal.StrToDate(strSSDate))
+                                if (iNext != 0 && (AppGlobal.StrToDate(strEndDate) == AppGlobal.StrToDate(strSSDate) || AppGlobal.StrToDate(strEndDate).AddDays(1) == AppGlobal.StrToDate(strSSDate)))
                                 {
                                     if (strDueDateqd == "")
                                     {
@@ -517,9 +521,9 @@ namespace ReportWebService
             {
                 for (int i2 = 0; i2 < dt2.Rows.Count; i2++)
                 {
-                    // The arrears total is the sum of DueAmount over every matching row. It stays
+                    // The arrears total is the sum of DebtsAmount over every matching row. It stays
                     // 0 when none are found.
-                    deQQmoney += AppGlobal.StrToDec(dt2.Rows[i2]["DueAmount"].ToString());
+                    deQQmoney += AppGlobal.StrToDec(dt2.Rows[i2]["DebtsAmount"].ToString());
                 }
             }
             if (dtDetial.Rows.Count > 0)
@@ -538,6 +542,11 @@ namespace ReportWebService
                 // This total is declared outside the page loop, so it keeps growing across pages.
                 // On page j it holds the sum of every line up to the end of that page.
                 decimal deyje; deyje = 0;
+                decimal deTotalAmount; deTotalAmount = 0;
+                foreach (DataRow drTotal in dtDetial.Rows)
+                {
+                    deTotalAmount += AppGlobal.StrToDec(drTotal["je"].ToString());
+                }
 
                 for (int j = 0; j < strMaxCount; j++)
                 {
@@ -555,7 +564,7 @@ namespace ReportWebService
                     strXmlSB.Append("<ROW>");
                     // Customer name and room sign come from the first fee row. Detail lines exist
                     // only when that table returned rows.
-                    strXmlSB.Append("<yqr>致：" + CommName + "  " + dt.Rows[0]["CustName"].ToString() + "(" + dt.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                    strXmlSB.Append("<yqr>致：" + EscapeRepXml_1249(CommName + "  " + dt.Rows[0]["CustName"].ToString() + "(" + dt.Rows[0]["RoomSign"].ToString() + ")") + "</yqr>");
                     strXmlSB.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
 
                     //对字段重新赋值并编号
@@ -565,7 +574,7 @@ namespace ReportWebService
                         // Each line's fields are numbered 1 to 6 within the page, for example
                         // fymc1 through je1, to match the six fixed slots on the notice.
                         ColName = "fymc" + cnt.ToString();//fymc,qj,qd,zd,yl,DJ,je
-                        strXmlSB.Append("<" + ColName + ">" + dtDetial.Rows[j1]["fymc"].ToString() + "</" + ColName + ">");
+                        strXmlSB.Append("<" + ColName + ">" + EscapeRepXml_1249(dtDetial.Rows[j1]["fymc"].ToString()) + "</" + ColName + ">");
                         ColName = "qj" + cnt.ToString();//fymc,qj,qd,zd,yl,DJ,je
                         strXmlSB.Append("<" + ColName + ">" + dtDetial.Rows[j1]["qj"].ToString() + "</" + ColName + ">");
                         ColName = "qd" + cnt.ToString();//fymc,qj,qd,zd,yl,DJ,je
@@ -628,8 +637,8 @@ namespace ReportWebService
                         strXmlSB.Append("<qqqf>" + deQQmoney + "</qqqf>");
                         strXmlSB.Append("<ljyj>" + deljyj.ToString() + "</ljyj>");
                         strXmlSB.Append("<yjye>" + deQianQianmoney + "</yjye>");
-                        strXmlSB.Append("<wznr>" + PrintContent + "</wznr>");
-                        strXmlSB.Append("<xqmc>" + strCommName + "</xqmc>");
+                        strXmlSB.Append("<wznr>" + EscapeRepXml_1249(PrintContent) + "</wznr>");
+                        strXmlSB.Append("<xqmc>" + EscapeRepXml_1249(strCommName) + "</xqmc>");
                         strXmlSB.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
 
                     }
@@ -647,8 +656,8 @@ namespace ReportWebService
                             strXmlSB.Append("<qqqf>" + deQQmoney + "</qqqf>");
                             strXmlSB.Append("<ljyj>" + deljyj.ToString() + "</ljyj>");
                             strXmlSB.Append("<yjye>" + deQianQianmoney + "</yjye>");
-                            strXmlSB.Append("<wznr>" + PrintContent + "</wznr>");
-                            strXmlSB.Append("<xqmc>" + strCommName + "</xqmc>");
+                            strXmlSB.Append("<wznr>" + EscapeRepXml_1249(PrintContent) + "</wznr>");
+                            strXmlSB.Append("<xqmc>" + EscapeRepXml_1249(strCommName) + "</xqmc>");
                             strXmlSB.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
 
                         }
@@ -659,8 +668,8 @@ namespace ReportWebService
                             strXmlSB.Append("<qqqf></qqqf>");
                             strXmlSB.Append("<ljyj></ljyj>");
                             strXmlSB.Append("<yjye></yjye>");
-                            strXmlSB.Append("<wznr>" + PrintContent + "</wznr>");
-                            strXmlSB.Append("<xqmc>" + strCommName + "</xqmc>");
+                            strXmlSB.Append("<wznr>" + EscapeRepXml_1249(PrintContent) + "</wznr>");
+                            strXmlSB.Append("<xqmc>" + EscapeRepXml_1249(strCommName) + "</xqmc>");
                             strXmlSB.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                         }
                     }
@@ -673,12 +682,12 @@ namespace ReportWebService
                     {
                         if (deAmount.ToString() != "")
                         {
-                            // Each page is compared using the running total at that point. Symbols
+                            // Each page is compared using the total of the whole notice. Symbols
                             // other than "<>", ">=", ">" and "=" store nothing.
                             switch (strCompSymbol)
                             {
                                 case "<>":
-                                    if (deyje != deAmount)
+                                    if (deTotalAmount != deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate,
                                             FeesEndDate, UserCode, strCustID, strRoomID, strXmlSB.ToString(),
@@ -688,7 +697,7 @@ namespace ReportWebService
                                     break;
 
                                 case ">=":
-                                    if (deyje >= deAmount)
+                                    if (deTotalAmount >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate,
                                             FeesEndDate, UserCode, strCustID, strRoomID, strXmlSB.ToString(),
@@ -698,7 +707,7 @@ namespace ReportWebService
                                     break;
 
                                 case ">":
-                                    if (deyje > deAmount)
+                                    if (deTotalAmount > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate,
                                             FeesEndDate, UserCode, strCustID, strRoomID, strXmlSB.ToString(),
@@ -708,7 +717,7 @@ namespace ReportWebService
                                     break;
 
                                 case "=":
-                                    if (deyje == deAmount)
+                                    if (deTotalAmount == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate,
                                             FeesEndDate, UserCode, strCustID, strRoomID, strXmlSB.ToString(),
