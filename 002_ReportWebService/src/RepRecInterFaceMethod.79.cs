@@ -699,7 +699,7 @@ namespace ReportWebService
             {
                 for (int i = 0; i < dtFees.Rows.Count; i++)
                 {
-                    tempTotalAmountOld = tempTotalAmountOld + AppGlobal.StrToDec(dtFees.Rows[i]["DueAmount"].ToString());
+                    tempTotalAmountOld = tempTotalAmountOld + AppGlobal.StrToDec(dtFees.Rows[i]["DebtsAmount"].ToString());
                 }
             }
             if (tempFeeTable.Rows.Count > 0)
@@ -717,8 +717,16 @@ namespace ReportWebService
 
                 // This total is declared outside the page loop, so it keeps growing from page to
                 // page. On page 2 it holds the amounts of pages 1 and 2, and that value is what
-                // gets compared and printed.
+                // gets printed.
                 decimal deTotalAmount = 0;
+
+                // The condition is tested against the line total of the whole notice, so every
+                // page of a notice is stored or none is.
+                decimal deNoticeTotal = 0;
+                for (int iRow = 0; iRow < tempFeeTable.Rows.Count; iRow++)
+                {
+                    deNoticeTotal = deNoticeTotal + AppGlobal.StrToDec(tempFeeTable.Rows[iRow]["je"].ToString());
+                }
 
 
                 for (int iPage = 0; iPage < totalPage; iPage++)
@@ -744,7 +752,7 @@ namespace ReportWebService
                     szPage.Append("<ROW>");
                     // The addressee always comes from the first charge row. The customer and room
                     // are fixed by the filter.
-                    szPage.Append("<yqr>致：" + CommName + "  " + tempTable.Rows[0]["CustName"].ToString() + "(" + tempTable.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                    szPage.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(tempTable.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(tempTable.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
 
                     szPage.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
 
@@ -755,7 +763,7 @@ namespace ReportWebService
                         rowNum = rowNum + 1;
 
                         tempszName = "fymc" + rowNum.ToString();
-                        szPage.Append("<" + tempszName + ">" + tempFeeTable.Rows[i]["fymc"].ToString() + "</" + tempszName + ">");
+                        szPage.Append("<" + tempszName + ">" + System.Security.SecurityElement.Escape(tempFeeTable.Rows[i]["fymc"].ToString()) + "</" + tempszName + ">");
 
                         tempszName = "qj" + rowNum.ToString();
                         szPage.Append("<" + tempszName + ">" + tempFeeTable.Rows[i]["qj"].ToString() + "</" + tempszName + ">");
@@ -837,7 +845,7 @@ namespace ReportWebService
                         szPage.Append("<qqqf>" + tempTotalAmountOld + "</qqqf>");
                         szPage.Append("<ljyj>" + deLastAmount.ToString() + "</ljyj>");
                         szPage.Append("<yjye>" + deTotalOldAmount + "</yjye>");
-                        szPage.Append("<wznr>" + PrintContent + "</wznr>");
+                        szPage.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         szPage.Append("<xqmc>" + CorpName + " " + tempOldInscribeName + "</xqmc>");
                         szPage.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                     }
@@ -851,7 +859,7 @@ namespace ReportWebService
                         szPage.Append("<qqqf>" + tempTotalAmountOld + "</qqqf>");
                         szPage.Append("<ljyj>" + deLastAmount.ToString() + "</ljyj>");
                         szPage.Append("<yjye>" + deTotalOldAmount + "</yjye>");
-                        szPage.Append("<wznr>" + PrintContent + "</wznr>");
+                        szPage.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         szPage.Append("<xqmc>" + CorpName + " " + tempOldInscribeName + "</xqmc>");
                         szPage.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                     }
@@ -862,7 +870,7 @@ namespace ReportWebService
                         szPage.Append("<qqqf></qqqf>");
                         szPage.Append("<ljyj></ljyj>");
                         szPage.Append("<yjye></yjye>");
-                        szPage.Append("<wznr>" + PrintContent + "</wznr>");
+                        szPage.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         // Pages that are not last show the inscription without the corporation
                         // name.
                         szPage.Append("<xqmc>" + tempOldInscribeName + "</xqmc>");
@@ -878,8 +886,8 @@ namespace ReportWebService
 
                     tempTable.Dispose();
 
-                    // Each page is stored on its own, and only if the condition is met. A symbol
-                    // not listed below stores nothing.
+                    // Each page is stored on its own, and only if the whole notice meets the
+                    // condition. A symbol not listed below stores nothing.
                     if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                     {
                         string strJudge = strCompSymbol;
@@ -891,7 +899,7 @@ namespace ReportWebService
                                 {
 
                                     // 不等于
-                                    if (deTotalAmount != deAmount)
+                                    if (deNoticeTotal != deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate,
                                             UserCode, strCustID, strRoomID, szPage.ToString(), szData.ToString(),
@@ -902,7 +910,7 @@ namespace ReportWebService
                             case ">=":
                                 {   //大于等于
 
-                                    if (deTotalAmount >= deAmount)
+                                    if (deNoticeTotal >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate,
                                             UserCode, strCustID, strRoomID, szPage.ToString(), szData.ToString(),
@@ -912,7 +920,7 @@ namespace ReportWebService
                                 }
                             case ">":
                                 {   // 大于
-                                    if (deTotalAmount > deAmount)
+                                    if (deNoticeTotal > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate,
                                             UserCode, strCustID, strRoomID, szPage.ToString(), szData.ToString(),
@@ -922,7 +930,7 @@ namespace ReportWebService
                                 }
                             case "=":
                                 {    //等于
-                                    if (deTotalAmount == deAmount)
+                                    if (deNoticeTotal == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate,
                                               UserCode, strCustID, strRoomID, szPage.ToString(), szData.ToString(),
