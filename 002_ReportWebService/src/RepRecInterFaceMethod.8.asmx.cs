@@ -39,8 +39,8 @@ namespace ReportWebService
             StringBuilder strCommand = new StringBuilder("");
 
             strRec.Append("<ROW>");
-            strRec.Append("<lxdh>" + PrintContent + "</lxdh>");
-            strRec.Append("<bt>" + CommName + "催缴通知单</bt>");
+            strRec.Append("<lxdh>" + System.Security.SecurityElement.Escape(PrintContent) + "</lxdh>");
+            strRec.Append("<bt>" + System.Security.SecurityElement.Escape(CommName) + "催缴通知单</bt>");
 
 
             dDebtsAmount = 0;
@@ -57,7 +57,7 @@ namespace ReportWebService
                 // an integer reaches the SQL.
                 sqlWhere += " And   isnull(a.IsProperty,0)= " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
-            if (strCostIDs != "")
+            if (SqlIdList(strCostIDs) != "")
             {
                 sqlWhere += " and a.CostID in (" + SqlIdList(strCostIDs) + ")";
             }
@@ -69,7 +69,7 @@ namespace ReportWebService
             {
                 // The customer name and room sign are taken from the first row only. This assumes
                 // every row returned for one room names the same customer.
-                strRec.Append("<yqr>尊敬的: " + dtbArrearage.Rows[0]["CustName"].ToString() + "(" + dtbArrearage.Rows[0]["RoomSign"].ToString() + ")  业主/客户</yqr>");
+                strRec.Append("<yqr>尊敬的: " + System.Security.SecurityElement.Escape(dtbArrearage.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dtbArrearage.Rows[0]["RoomSign"].ToString()) + ")  业主/客户</yqr>");
 
 
                 foreach (DataRow drArrearage in dtbArrearage.Rows)
@@ -153,7 +153,7 @@ namespace ReportWebService
             {
                 sqlWhere += " And   isnull(a.IsProperty,0)= " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
-            if (strCostIDs != "")
+            if (SqlIdList(strCostIDs) != "")
             {
                 sqlWhere += " and a.CostID in (" + SqlIdList(strCostIDs) + ")";
             }
@@ -161,7 +161,7 @@ namespace ReportWebService
 
             if (dtbArrearage.Rows.Count > 0)
             {
-                strRec.Append("<yqr>" + dtbArrearage.Rows[0]["CustName"].ToString() + "(" + dtbArrearage.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                strRec.Append("<yqr>" + System.Security.SecurityElement.Escape(dtbArrearage.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dtbArrearage.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                 // The period is read from the first and last rows' FeesDueDate, so it depends on
                 // the order the rows are returned in. Only year and month are shown.
                 strRec.Append("<fyqj>" + AppGlobal.StrToDate(dtbArrearage.Rows[0]["FeesDueDate"].ToString()).ToString("yyyy年MM月") + "至" + AppGlobal.StrToDate(dtbArrearage.Rows[dtbArrearage.Rows.Count - 1]["FeesDueDate"].ToString()).ToString("yyyy年MM月") + "</fyqj>");
@@ -230,8 +230,8 @@ namespace ReportWebService
             StringBuilder strCommand = new StringBuilder("");
 
             strRec.Append("<ROW>");
-            strRec.Append("<lxdh>" + PrintContent +"</lxdh>");
-            strRec.Append("<bt>" + CommName + "催缴通知单</bt>");
+            strRec.Append("<lxdh>" + System.Security.SecurityElement.Escape(PrintContent) +"</lxdh>");
+            strRec.Append("<bt>" + System.Security.SecurityElement.Escape(CommName) + "催缴通知单</bt>");
             
             
             dDebtsAmount = 0;
@@ -243,7 +243,7 @@ namespace ReportWebService
                 {
                     sqlWhere += " And   isnull(a.IsProperty,0)= " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
                 }
-                if (strCostIDs != "")
+                if (SqlIdList(strCostIDs) != "")
                 {
                     sqlWhere += " and a.CostID in (" + SqlIdList(strCostIDs) + ")";
                 }
@@ -253,7 +253,7 @@ namespace ReportWebService
 								
                 if (dtbArrearage.Rows.Count > 0)
                 {
-                    strRec.Append("<yqr>尊敬的: " + dtbArrearage.Rows[0]["CustName"].ToString() + "(" + dtbArrearage.Rows[0]["RoomSign"].ToString() + ")  业主/客户</yqr>");
+                    strRec.Append("<yqr>尊敬的: " + System.Security.SecurityElement.Escape(dtbArrearage.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dtbArrearage.Rows[0]["RoomSign"].ToString()) + ")  业主/客户</yqr>");
                 
                 
                     foreach (DataRow drArrearage in dtbArrearage.Rows)
@@ -307,7 +307,7 @@ namespace ReportWebService
         private static string SqlIdList(string value)
         {
             // An empty or null list yields "", which would leave "in ()" in SQL; the callers only
-            // append the clause when strCostIDs is not "".
+            // append the clause when this result is not "".
             if (string.IsNullOrEmpty(value))
                 return "";
             List<string> ids = new List<string>();
