@@ -235,7 +235,7 @@ namespace ReportWebService
                 if (strIsComb == "1")
                 {
                     // In merge mode each line is compared with the line after it. On the last line
-                    // the index wraps to 0, so the last line is compared with the first line.
+                    // the index wraps to 0, and the last line always ends its run and is written.
                     int interRowscount = inti + 1;
                     if (interRowscount >= rowscount)
                     {
@@ -251,7 +251,7 @@ namespace ReportWebService
                     // A line is held back only while the next line has the same fee, customer and
                     // room; otherwise it is written at once with whatever was accumulated before
                     // it.
-                    if (lngTCostID == lngCostID && lngTCustID == lngCustID && lngTRoomID == lngRoomID)
+                    if (interRowscount != 0 && lngTCostID == lngCostID && lngTCustID == lngCustID && lngTRoomID == lngRoomID)
                     {
                         // Periods count as consecutive only when the next line starts exactly one
                         // day after this one ends. For example, a line ending 2020-01-31 joins a
@@ -425,8 +425,8 @@ namespace ReportWebService
                 lobjRowdata.Append("<ROW>");
 
                 lobjRowdata.Append("<head>" + strRC2 + "</head>");
-                lobjRowdata.Append("<xqmc>项目名称：" + strSysCommName + "</xqmc>");
-                lobjRowdata.Append("<khmc>" + strCustName + "</khmc>");
+                lobjRowdata.Append("<xqmc>项目名称：" + System.Security.SecurityElement.Escape(strSysCommName) + "</xqmc>");
+                lobjRowdata.Append("<khmc>" + System.Security.SecurityElement.Escape(strCustName) + "</khmc>");
 
                 // A single page shows just the bill number. Multi-page receipts add
                 // "(page/total)", for example "(2/3)".
@@ -446,11 +446,11 @@ namespace ReportWebService
                     // Tag names are numbered 1–10 within the page, not by global row index, so
                     // every page fills the same template cells.
                     strII = "dybh" + inti1.ToString();
-                    lobjRowdata.Append("<" + strII + ">" + lobjDataTable.Rows[i1]["dybh"].ToString() + "</" + strII + ">");//房号
+                    lobjRowdata.Append("<" + strII + ">" + System.Security.SecurityElement.Escape(lobjDataTable.Rows[i1]["dybh"].ToString()) + "</" + strII + ">");//房号
                     strII = "fymc" + inti1.ToString();
-                    lobjRowdata.Append("<" + strII + ">" + lobjDataTable.Rows[i1]["fy"].ToString() + "</" + strII + ">");//费用名称
+                    lobjRowdata.Append("<" + strII + ">" + System.Security.SecurityElement.Escape(lobjDataTable.Rows[i1]["fy"].ToString()) + "</" + strII + ">");//费用名称
                     strII = "fyzy" + inti1.ToString();
-                    lobjRowdata.Append("<" + strII + ">" + lobjDataTable.Rows[i1]["fyzy"].ToString() + "</" + strII + ">");//费用摘要
+                    lobjRowdata.Append("<" + strII + ">" + System.Security.SecurityElement.Escape(lobjDataTable.Rows[i1]["fyzy"].ToString()) + "</" + strII + ">");//费用摘要
                     strII = "je" + inti1.ToString();
                     lobjRowdata.Append("<" + strII + ">" + lobjDataTable.Rows[i1]["je"].ToString() + "</" + strII + ">");//金额
                 }
@@ -576,9 +576,9 @@ namespace ReportWebService
                     lobjRowdata.Append("<cqbz></cqbz>");//超期备注
                 }
 
-                lobjRowdata.Append("<zbz>" + strReceMemo.ToString() + "</zbz>");
+                lobjRowdata.Append("<zbz>" + System.Security.SecurityElement.Escape(strReceMemo.ToString()) + "</zbz>");
                 lobjRowdata.Append("<skr>" + strOperatorName.ToString() + "  收款时间:" + strPrintDate.ToString() + "</skr>");
-                lobjRowdata.Append("<jkr2>" + strRenderCustName.ToString() + "</jkr2>");
+                lobjRowdata.Append("<jkr2>" + System.Security.SecurityElement.Escape(strRenderCustName.ToString()) + "</jkr2>");
 
                 // The reprint notice is added only when PrintTimes is not "1". A voided receipt
                 // also shows its reason and the auditor.
