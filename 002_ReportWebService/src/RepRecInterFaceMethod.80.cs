@@ -214,7 +214,8 @@ namespace ReportWebService
 
                         // Rows merge only when charge, customer, room, hand, meter sign, incident,
                         // lease contract, contract and unit price all match. If any of these
-                        // differs, the run ends here and a line is written.
+                        // differs, the run ends here and a line is written. The last row never
+                        // continues into the first, so it always ends its run.
                         if (i_CostID_1 == i_CostID && i_CustID_1 == i_CustID && i_RoomID_1 == i_RoomID && i_HandID_1 == i_HandID && strMeterSign_1 == strMeterSign && i_IncidentID_1 == i_IncidentID && i_LeaseContID_1 == i_LeaseContID && i_ContID_1 == i_ContID && deFeesStanAmount == deFeesStanAmount_1)
                         {
                             // The metered branch and the unmetered branch apply the same joining
@@ -226,7 +227,7 @@ namespace ReportWebService
                                 // start date, or the next start is exactly one day later. An end
                                 // on the 31st followed by a start on the 1st of the next month
                                 // joins the run. Any other gap closes the run at this row.
-                                if (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strFeesStateDate_1) || AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(strFeesStateDate_1))
+                                if (i + 1 < intCount && (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strFeesStateDate_1) || AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(strFeesStateDate_1)))
                                 {
                                     // The run keeps the start date and start reading of its first
                                     // row. The end date and end reading move forward with every
@@ -326,7 +327,7 @@ namespace ReportWebService
                             }
                             else
                             {
-                                if (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strFeesStateDate_1) || AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(strFeesStateDate_1))
+                                if (i + 1 < intCount && (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strFeesStateDate_1) || AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(strFeesStateDate_1)))
                                 {
                                     if (strFeesStateDate_Min == "")
                                     {
@@ -593,9 +594,9 @@ namespace ReportWebService
             {
                 for (int j = 0; j < dtOldTable.Rows.Count; j++)
                 {
-                    // bqqqf is the sum of DueAmount over every earlier unpaid fee. It is 0 when
+                    // bqqqf is the sum of DebtsAmount over every earlier unpaid fee. It is 0 when
                     // none are found.
-                    bqqqf += AppGlobal.StrToDec(dtOldTable.Rows[j]["DueAmount"].ToString());
+                    bqqqf += AppGlobal.StrToDec(dtOldTable.Rows[j]["DebtsAmount"].ToString());
                 }
             }
             if (dtTem.Rows.Count > 0)
@@ -615,6 +616,7 @@ namespace ReportWebService
                 int j1;
                 decimal ljyj;
                 ljyj = 0;
+                decimal deTotalAmount = dtTem.Rows.Cast<DataRow>().Sum(r => AppGlobal.StrToDec(r["je"].ToString()));
                 for (int i = 0; i < intAddCount; i++)
                 {
                     // Page i covers rows i*7 up to the smaller of (i+1)*7 and the row count. The
@@ -633,7 +635,7 @@ namespace ReportWebService
                     sb.Append("<ROW>");
                     // The addressee comes from the first fee row, even though the lines may be
                     // merged.
-                    sb.Append("<yqr>致：" + CommName + "  " + EmployTable.Rows[0]["CustName"].ToString() + "(" + EmployTable.Rows[0]["RoomSign"].ToString() + ")" + "</yqr>");
+                    sb.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(EmployTable.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(EmployTable.Rows[0]["RoomSign"].ToString()) + ")" + "</yqr>");
                     sb.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
 
 
@@ -642,7 +644,7 @@ namespace ReportWebService
                         j = j + 1;
 
                         str = "fymc" + j.ToString();
-                        sb.Append("<" + str + ">" + dtTem.Rows[k]["fymc"].ToString() + "</" + str + ">");
+                        sb.Append("<" + str + ">" + System.Security.SecurityElement.Escape(dtTem.Rows[k]["fymc"].ToString()) + "</" + str + ">");
                         str = "qj" + j.ToString();
                         sb.Append("<" + str + ">" + dtTem.Rows[k]["qj"].ToString() + "</" + str + ">");
                         str = "qd" + j.ToString();
@@ -717,7 +719,7 @@ namespace ReportWebService
                         sb.Append("<ljyj>" + ljqk.ToString() + "</ljyj>");
                         sb.Append("<yjye>" + PrecAmount1 + "</yjye>");
 
-                        sb.Append("<wznr>" + PrintContent + "</wznr>");
+                        sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
 
                         sb.Append("<xqmc>" + CorpName + " " + strInscribeName_1 + "</xqmc>");
 
@@ -735,7 +737,7 @@ namespace ReportWebService
                             sb.Append("<ljyj>" + ljqk.ToString() + "</ljyj>");
                             sb.Append("<yjye>" + PrecAmount1 + "</yjye>");
 
-                            sb.Append("<wznr>" + PrintContent + "</wznr>");
+                            sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
 
                             sb.Append("<xqmc>" + CorpName + " " + strInscribeName_1 + "</xqmc>");
 
@@ -751,7 +753,7 @@ namespace ReportWebService
                             sb.Append("<ljyj></ljyj>");
                             sb.Append("<yjye></yjye>");
 
-                            sb.Append("<wznr>" + PrintContent + "</wznr>");
+                            sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
 
                             sb.Append("<xqmc>" + strInscribeName_1 + "</xqmc>");
 
@@ -763,34 +765,33 @@ namespace ReportWebService
 
                     EmployTable.Dispose();
 
-                    // A page is saved only when the running total ljyj compares true against
-                    // deAmount. Earlier pages are tested against partial totals, so some pages of
-                    // one receipt may be saved and others not. A symbol outside the four cases
-                    // saves nothing.
+                    // A page is saved only when the receipt's full total compares true against
+                    // deAmount, so all pages of one receipt are saved or none. A symbol outside
+                    // the four cases saves nothing.
                     if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                     {
                         switch (strCompSymbol)
                         {
                             case "<>":
-                                if (ljyj != deAmount)
+                                if (deTotalAmount != deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), sb1.ToString(), j1, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
-                                if (ljyj >= deAmount)
+                                if (deTotalAmount >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), sb1.ToString(), j1, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
-                                if (ljyj > deAmount)
+                                if (deTotalAmount > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), sb1.ToString(), j1, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
-                                if (ljyj == deAmount)
+                                if (deTotalAmount == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), sb1.ToString(), j1, 1, UseRepID, LoginSQLConnStr);
                                 }
