@@ -68,9 +68,9 @@ namespace ReportWebService
                 StringBuilder strXMLCommand = new StringBuilder("");
                 decimal deTotalAmount = 0;
                 strXMLData.Append("<ROW>");
-                strXMLData.Append("<xqmc>" + CommName + "客户</xqmc>");
-                strXMLData.Append("<yqr>" + strName + "</yqr>");
-                strXMLData.Append("<dybh>" + strSign + "</dybh>");
+                strXMLData.Append("<xqmc>" + System.Security.SecurityElement.Escape(CommName) + "客户</xqmc>");
+                strXMLData.Append("<yqr>" + System.Security.SecurityElement.Escape(strName) + "</yqr>");
+                strXMLData.Append("<dybh>" + System.Security.SecurityElement.Escape(strSign) + "</dybh>");
                 strXMLData.Append("<jfdh>单号 Demand No." + iStartNum.ToString() + "</jfdh>");
                 strXMLData.Append("<fdrq>" + DateTime.Now.ToShortDateString() + "</fdrq>");
                 // One row per fee item, already summarised with its earliest and latest due dates
@@ -92,7 +92,7 @@ namespace ReportWebService
                     // names; after the loop i equals the number of rows written.
                     i = i + 1;
                     strValue = "fymc" + i.ToString();
-                    strXMLData.Append("<" + strValue + ">" + drv["CostName"].ToString() + "</" + strValue + ">");
+                    strXMLData.Append("<" + strValue + ">" + System.Security.SecurityElement.Escape(drv["CostName"].ToString()) + "</" + strValue + ">");
                     strValue = "fyqj" + i.ToString();
                     DateTime dtMin = AppGlobal.StrToDate(drv["MinFeesDueDate"].ToString());
                     DateTime dtMax = AppGlobal.StrToDate(drv["MaxFeesDueDate"].ToString());
@@ -397,7 +397,7 @@ namespace ReportWebService
                             // Periods count as continuous when the next one starts on the same day
                             // this one ends or on the day after, e.g. a period ending 3-31 joins
                             // one starting 4-1.
-                            bool blnContinuous = blnSameFee
+                            bool blnContinuous = iNext != 0 && blnSameFee
                                 && (AppGlobal.StrToDate(strRowEndDate) == AppGlobal.StrToDate(strNextStateDate)
                                 || AppGlobal.StrToDate(strRowEndDate).AddDays(1) == AppGlobal.StrToDate(strNextStateDate));
                             // The merged group keeps the start date and start degree of its first
@@ -523,9 +523,9 @@ namespace ReportWebService
                 {
                     for (int i = 0; i < dtCost.Rows.Count; i++)
                     {
-                        // Arrears use DueAmount, while the period's fee filter above requires
-                        // DebtsAmount > 0.
-                        deAdd = deAdd + AppGlobal.StrToDec(dtCost.Rows[i]["DueAmount"].ToString());
+                        // Arrears use DebtsAmount, the same column the period's fee filter above
+                        // requires to be > 0.
+                        deAdd = deAdd + AppGlobal.StrToDec(dtCost.Rows[i]["DebtsAmount"].ToString());
                     }
                 }
                 if (dtvalue.Rows.Count > 0)
@@ -543,9 +543,14 @@ namespace ReportWebService
                     }
                     decimal deTotalAmount;
                     // deTotalAmount is declared outside the page loop, so it is a running total.
-                    // On the last page it equals all lines, and each page's amount comparison uses
-                    // the total so far.
+                    // On the last page it equals all lines; each page's amount comparison uses
+                    // the whole notice's total.
                     deTotalAmount = 0;
+                    decimal deNoticeTotal = 0;
+                    for (int n = 0; n < dtvalue.Rows.Count; n++)
+                    {
+                        deNoticeTotal = deNoticeTotal + AppGlobal.StrToDec(dtvalue.Rows[n]["je"].ToString());
+                    }
                     for (int k = 0; k < j; k++)
                     {
                         // g is the exclusive end index of this page's lines, capped at the line
@@ -563,14 +568,14 @@ namespace ReportWebService
                         strXMLData.Append("<ROW>");
                         // Customer name and room sign come from the first fee row. This runs only
                         // when dtvalue has rows, so dt also has at least one row.
-                        strXMLData.Append("<yqr>致：" + CommName + "  " + dt.Rows[0]["CustName"].ToString() + "(" + dt.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        strXMLData.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                         strXMLData.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
                         // i restarts at 0 on each page, so every page numbers its slots 1 to 7.
                         for (int l = k * 7; l < g; l++)
                         {
                             i = i + 1;
                             strValue = "fymc" + i.ToString();
-                            strXMLData.Append("<" + strValue + ">" + dtvalue.Rows[l]["fymc"].ToString() + "</" + strValue + ">");
+                            strXMLData.Append("<" + strValue + ">" + System.Security.SecurityElement.Escape(dtvalue.Rows[l]["fymc"].ToString()) + "</" + strValue + ">");
                             strValue = "qj" + i.ToString();
                             strXMLData.Append("<" + strValue + ">" + dtvalue.Rows[l]["qj"].ToString() + "</" + strValue + ">");
                             strValue = "qd" + i.ToString();
@@ -636,7 +641,7 @@ namespace ReportWebService
                             strXMLData.Append("<ljyj>" + deTot.ToString() + "</ljyj>");
                             //查询预缴，抵扣
                             strXMLData.Append("<yjye>" + deDebtsAmount + "</yjye>");
-                            strXMLData.Append("<wznr>" + PrintContent + "</wznr>");
+                            strXMLData.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             strXMLData.Append("<xqmc>" + CorpName + " " + strSign + "</xqmc>");
                             strXMLData.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -652,7 +657,7 @@ namespace ReportWebService
                                 strXMLData.Append("<qqqf>" + deAdd + "</qqqf>");
                                 strXMLData.Append("<ljyj>" + deTot.ToString() + "</ljyj>");
                                 strXMLData.Append("<yjye>" + deDebtsAmount + "</yjye>");
-                                strXMLData.Append("<wznr>" + PrintContent + "</wznr>");
+                                strXMLData.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                                 strXMLData.Append("<xqmc>" + CorpName + " " + strSign + "</xqmc>");
                                 strXMLData.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                             }
@@ -663,7 +668,7 @@ namespace ReportWebService
                                 strXMLData.Append("<qqqf></qqqf>");
                                 strXMLData.Append("<ljyj></ljyj>");
                                 strXMLData.Append("<yjye></yjye>");
-                                strXMLData.Append("<wznr>" + PrintContent + "</wznr>");
+                                strXMLData.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                                 // Non-final pages show only the inscription name in xqmc, without
                                 // CorpName.
                                 strXMLData.Append("<xqmc>" + strSign + "</xqmc>");
@@ -672,14 +677,14 @@ namespace ReportWebService
                         }
                         strXMLData.Append("</ROW>");
                         dt.Dispose();
-                        // Each page is stored as its own report row when the comparison holds, so
-                        // pages can be stored independently of one another.
+                        // Each page is stored as its own report row when the whole notice's total
+                        // satisfies the comparison, so all pages of a notice are stored together.
                         if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                         {
                             switch (strCompSymbol)
                             {
                                 case "<>":
-                                    if (deTotalAmount != deAmount)
+                                    if (deNoticeTotal != deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate,
                                 UserCode, strCustID, strRoomID, strXMLData.ToString(), strXMLCommand.ToString(), iAdditional, 1
@@ -687,7 +692,7 @@ namespace ReportWebService
                                     }
                                     break;
                                 case ">":
-                                    if (deTotalAmount > deAmount)
+                                    if (deNoticeTotal > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate,
                                 UserCode, strCustID, strRoomID, strXMLData.ToString(), strXMLCommand.ToString(), iAdditional, 1
@@ -695,7 +700,7 @@ namespace ReportWebService
                                     }
                                     break;
                                 case ">=":
-                                    if (deTotalAmount >= deAmount)
+                                    if (deNoticeTotal >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate,
                                 UserCode, strCustID, strRoomID, strXMLData.ToString(), strXMLCommand.ToString(), iAdditional, 1
@@ -703,7 +708,7 @@ namespace ReportWebService
                                     }
                                     break;
                                 case "=":
-                                    if (deTotalAmount == deAmount)
+                                    if (deNoticeTotal == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate,
                                 UserCode, strCustID, strRoomID, strXMLData.ToString(), strXMLCommand.ToString(), iAdditional, 1
