@@ -55,9 +55,9 @@ namespace ReportWebService
 
                 sbData.Append("<ROW>");
 
-                sbData.Append("<xqmc>" + CommName + "客户</xqmc>");//小区名称
-                sbData.Append("<yqr>" + strCustName + "</yqr>");//邀请人 
-                sbData.Append("<dybh>" + strRoomSign + "</dybh>");//打印编号
+                sbData.Append("<xqmc>" + System.Security.SecurityElement.Escape(CommName) + "客户</xqmc>");//小区名称
+                sbData.Append("<yqr>" + System.Security.SecurityElement.Escape(strCustName) + "</yqr>");//邀请人 
+                sbData.Append("<dybh>" + System.Security.SecurityElement.Escape(strRoomSign) + "</dybh>");//打印编号
                 sbData.Append("<jfdh>单号 Demand No." + iStartNum.ToString() + "</jfdh>");//缴费单号
                 sbData.Append("<fdrq>" + DateTime.Now.ToShortDateString() + "</fdrq>");//发单日期
 
@@ -84,7 +84,7 @@ namespace ReportWebService
                         // Field names carry a 1-based slot number, such as fymc1 or je1, which
                         // must match the fields in the print template.
                         strTmp = "fymc" + iLine.ToString();
-                        sbData.Append("<" + strTmp + ">" + MyRow["CostName"].ToString() + "</" + strTmp + ">");//费用名称
+                        sbData.Append("<" + strTmp + ">" + System.Security.SecurityElement.Escape(MyRow["CostName"].ToString()) + "</" + strTmp + ">");//费用名称
 
                         strTmp = "fyqj" + iLine.ToString();
 
@@ -472,7 +472,7 @@ namespace ReportWebService
                                     // Periods count as adjacent when the next row starts on this
                                     // row's end date or on the day after it. Example: an end of
                                     // 2024-01-31 with a next start of 2024-02-01 merges.
-                                    if (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strLeastFeesStateDate) || AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(strLeastFeesStateDate))//区间相邻
+                                    if (aRow != 0 && (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strLeastFeesStateDate) || AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(strLeastFeesStateDate)))//区间相邻
                                     {
                                         // The group start is taken from the first row only. Later
                                         // rows extend just the end date and the end reading.
@@ -589,7 +589,7 @@ namespace ReportWebService
                                     // This branch handles metered rows. It follows the same
                                     // adjacency rule and emits the same kind of line as the
                                     // unmetered branch above.
-                                    if (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strLeastFeesStateDate) || AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(strLeastFeesStateDate))//区间相邻
+                                    if (aRow != 0 && (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strLeastFeesStateDate) || AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(strLeastFeesStateDate)))//区间相邻
                                     {
                                         if (strLastFeesStateDate == "")
                                         {
@@ -891,9 +891,9 @@ namespace ReportWebService
                 {
                     for (int j = 0; j < MyLastDueTable.Rows.Count; j++)
                     {
-                        // Arrears are added up from DueAmount, while the filter condition tests
-                        // DebtsAmount.
-                        deLastDue = deLastDue + AppGlobal.StrToDec(MyLastDueTable.Rows[j]["DueAmount"].ToString());
+                        // Arrears are added up from DebtsAmount, the same column the filter
+                        // condition tests.
+                        deLastDue = deLastDue + AppGlobal.StrToDec(MyLastDueTable.Rows[j]["DebtsAmount"].ToString());
                     }
                 }
 
@@ -941,7 +941,7 @@ namespace ReportWebService
 
                         // The customer name is read from the first fee row. MyRepTable is filled
                         // only from MyFeesTable, so that row exists whenever this loop runs.
-                        sbData.Append("<yqr>致：" + CommName + "  " + MyFeesTable.Rows[0]["CustName"].ToString() + "</yqr>");
+                        sbData.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(MyFeesTable.Rows[0]["CustName"].ToString()) + "</yqr>");
                         sbData.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
 
                         for (int k = j * 7; k < iRows; k++)
@@ -950,7 +950,7 @@ namespace ReportWebService
                             // numbered 1 to 7 on every page.
                             IRCount = IRCount + 1;
                             strTmp = "fymc" + IRCount.ToString();
-                            sbData.Append("<" + strTmp + ">" + MyRepTable.Rows[k]["fymc"].ToString() + "</" + strTmp + ">");
+                            sbData.Append("<" + strTmp + ">" + System.Security.SecurityElement.Escape(MyRepTable.Rows[k]["fymc"].ToString()) + "</" + strTmp + ">");
 
                             strTmp = "qj" + IRCount.ToString();
                             sbData.Append("<" + strTmp + ">" + MyRepTable.Rows[k]["qj"].ToString() + "</" + strTmp + ">");
@@ -1039,7 +1039,7 @@ namespace ReportWebService
                             sbData.Append("<qqqf>" + deLastDue + "</qqqf>");//前欠费
                             sbData.Append("<ljyj>" + deTotalReceiptTotal2.ToString() + "</ljyj>");//累计应交            
                             sbData.Append("<yjye>" + deAdvAmount + "</yjye>");//预交余额
-                            sbData.Append("<wznr>" + PrintContent + "</wznr>");//文字内容
+                            sbData.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");//文字内容
                             sbData.Append("<xqmc>" + CorpName + " " + strInscribeSign + "</xqmc>");//小区名称
                             sbData.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");//拟印日
 
@@ -1058,7 +1058,7 @@ namespace ReportWebService
                                 sbData.Append("<qqqf>" + deLastDue + "</qqqf>");//前欠费
                                 sbData.Append("<ljyj>" + deTotalReceiptTotal2.ToString() + "</ljyj>");//累计应交            
                                 sbData.Append("<yjye>" + deAdvAmount + "</yjye>");//预交余额
-                                sbData.Append("<wznr>" + PrintContent + "</wznr>");//文字内容
+                                sbData.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");//文字内容
                                 sbData.Append("<xqmc>" + CorpName + " " + strInscribeSign + "</xqmc>");//小区名称
                                 sbData.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");//拟印日
 
@@ -1074,7 +1074,7 @@ namespace ReportWebService
                                 sbData.Append("<qqqf></qqqf>");//前欠费
                                 sbData.Append("<ljyj></ljyj>");//累计应交            
                                 sbData.Append("<yjye></yjye>");//预交余额
-                                sbData.Append("<wznr>" + PrintContent + "</wznr>");//文字内容
+                                sbData.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");//文字内容
                                 sbData.Append("<xqmc>" + strInscribeSign + "</xqmc>");//小区名称
                                 sbData.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");//拟印日
 
@@ -1087,15 +1087,15 @@ namespace ReportWebService
                         MyFeesTable.Dispose();
 
 
-                        // The condition is tested per page against the running total, so a page is
-                        // stored only when the sum so far meets it. With "<" or any other unlisted
+                        // The condition is tested against the total of all fee rows, so every page
+                        // of a notice is stored or none is. With "<" or any other unlisted
                         // symbol, nothing is stored.
                         if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                         {
                             switch (strCompSymbol)
                             {
                                 case "<>":	// 不等于					
-                                    if (deAddAmount != deAmount)
+                                    if (deTotalPayAmount != deAmount)
                                     {
                                         // The literal 1 and iOut are passed unchanged for every
                                         // page, and each page that meets the condition is stored
@@ -1104,19 +1104,19 @@ namespace ReportWebService
                                     }
                                     break;
                                 case ">=":	// 大大于等于								
-                                    if (deAddAmount >= deAmount)
+                                    if (deTotalPayAmount >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbDataCmd.ToString(), iOut, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">":	// 大于							
-                                    if (deAddAmount > deAmount)
+                                    if (deTotalPayAmount > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbDataCmd.ToString(), iOut, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case "=":	// 等于							
-                                    if (deAddAmount == deAmount)
+                                    if (deTotalPayAmount == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbDataCmd.ToString(), iOut, 1, UseRepID, LoginSQLConnStr);
                                     }
