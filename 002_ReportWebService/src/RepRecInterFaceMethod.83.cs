@@ -217,8 +217,8 @@ namespace ReportWebService
 
                     if (strIsComb == "1")
                     {
-                        // Index of the row to compare with. On the last row it wraps to 0, so the
-                        // last row is compared with the first.
+                        // Index of the row to compare with. On the last row it wraps to 0, and the
+                        // last row always ends its run.
                         int iNextID = j + 1;
                         if (iNextID >= tmpCount)
                         {
@@ -250,7 +250,7 @@ namespace ReportWebService
                                 // row's end date or on the day after it. Example: the row ends
                                 // 2021-03-31 and the next starts 2021-04-01, so they join. In that
                                 // case the row is added to the run and nothing is emitted yet.
-                                if (AppGlobal.StrToDate(strstrFeesEndDateold) == AppGlobal.StrToDate(strstrStanStarDateold) || (AppGlobal.StrToDate(strstrFeesEndDateold).AddDays(1) == AppGlobal.StrToDate(strstrStanStarDateold)))
+                                if (j + 1 < tmpCount && (AppGlobal.StrToDate(strstrFeesEndDateold) == AppGlobal.StrToDate(strstrStanStarDateold) || (AppGlobal.StrToDate(strstrFeesEndDateold).AddDays(1) == AppGlobal.StrToDate(strstrStanStarDateold))))
                                 {
                                     if (strEndFeesStateDate == "")
                                     {
@@ -350,7 +350,7 @@ namespace ReportWebService
                             }
                             else
                             {
-                                if (AppGlobal.StrToDate(strstrFeesEndDateold) == AppGlobal.StrToDate(strstrStanStarDateold) || (AppGlobal.StrToDate(strstrFeesEndDateold).AddDays(1) == AppGlobal.StrToDate(strstrStanStarDateold)))
+                                if (j + 1 < tmpCount && (AppGlobal.StrToDate(strstrFeesEndDateold) == AppGlobal.StrToDate(strstrStanStarDateold) || (AppGlobal.StrToDate(strstrFeesEndDateold).AddDays(1) == AppGlobal.StrToDate(strstrStanStarDateold))))
                                 {
                                     if (strEndFeesStateDate == "")
                                     {
@@ -593,9 +593,9 @@ namespace ReportWebService
             {
                 for (int i = 0; i < dtFees1.Rows.Count; i++)
                 {
-                    // deQqqf is the sum of DueAmount over those earlier rows. It stays 0 when
+                    // deQqqf is the sum of DebtsAmount over those earlier rows. It stays 0 when
                     // there are none.
-                    deQqqf = deQqqf + AppGlobal.StrToDec(dtFees1.Rows[i]["DueAmount"].ToString());
+                    deQqqf = deQqqf + AppGlobal.StrToDec(dtFees1.Rows[i]["DebtsAmount"].ToString());
                 }
             }
 
@@ -617,6 +617,11 @@ namespace ReportWebService
                 // line from page 0 through page p.
                 decimal sumMoney;
                 sumMoney = 0;
+                decimal deNoticeTotal = 0;
+                foreach (DataRow drLine in dtDataSource.Rows)
+                {
+                    deNoticeTotal += AppGlobal.StrToDec(drLine["je"].ToString());
+                }
                 for (int p = 0; p < iQuantity; p++)
                 {
                     // Page p covers lines p*7 up to, but not including, min((p+1)*7, line count).
@@ -637,7 +642,7 @@ namespace ReportWebService
                     strBuild.Append("<ROW>");
                     // The recipient heading uses the customer name and room sign from the first
                     // fee row.
-                    strBuild.Append("<yqr>" + "致：" + CommName + "  " + dtFees.Rows[0]["CustName"].ToString() + "(" + dtFees.Rows[0]["RoomSign"].ToString() + ")" + "</yqr>");
+                    strBuild.Append("<yqr>" + "致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dtFees.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dtFees.Rows[0]["RoomSign"].ToString()) + ")" + "</yqr>");
                     strBuild.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
                     for (int i = p * 7; i < iTotal; i++)
                     {
@@ -645,7 +650,7 @@ namespace ReportWebService
                         // Columns are numbered 1 to 7 within the page (fymc1..je7), and k1 counts
                         // the filled slots.
                         strCol = "fymc" + k1.ToString();
-                        strBuild.Append("<" + strCol + ">" + dtDataSource.Rows[i]["fymc"].ToString() + "</" + strCol + ">");
+                        strBuild.Append("<" + strCol + ">" + System.Security.SecurityElement.Escape(dtDataSource.Rows[i]["fymc"].ToString()) + "</" + strCol + ">");
 
                         strCol = "qj" + k1.ToString();
                         strBuild.Append("<" + strCol + ">" + dtDataSource.Rows[i]["qj"].ToString() + "</" + strCol + ">");
@@ -731,7 +736,7 @@ namespace ReportWebService
                         strBuild.Append("<qqqf>" + deQqqf + "</qqqf>");
                         strBuild.Append("<ljyj>" + ljmk.ToString() + "</ljyj>");
                         strBuild.Append("<yjye>" + LeaMoney + "</yjye>");
-                        strBuild.Append("<wznr>" + PrintContent + "</wznr>");
+                        strBuild.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         strBuild.Append("<xqmc>" + CorpName + " " + strwithered + "</xqmc>");
                         strBuild.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                     }
@@ -749,7 +754,7 @@ namespace ReportWebService
                             strBuild.Append("<qqqf>" + deQqqf + "</qqqf>");
                             strBuild.Append("<ljyj>" + ljmk.ToString() + "</ljyj>");
                             strBuild.Append("<yjye>" + LeaMoney + "</yjye>");
-                            strBuild.Append("<wznr>" + PrintContent + "</wznr>");
+                            strBuild.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             strBuild.Append("<xqmc>" + CorpName + " " + strwithered + "</xqmc>");
                             strBuild.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -762,7 +767,7 @@ namespace ReportWebService
                             strBuild.Append("<qqqf>" + "</qqqf>");
                             strBuild.Append("<ljyj>" + "</ljyj>");
                             strBuild.Append("<yjye>" + "</yjye>");
-                            strBuild.Append("<wznr>" + PrintContent + "</wznr>");
+                            strBuild.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             strBuild.Append("<xqmc>" + strwithered + "</xqmc>");
                             strBuild.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -772,14 +777,14 @@ namespace ReportWebService
 
                     dtFees.Dispose();
 
-                    // The amount filter is applied per page against the running sumMoney. An
+                    // The amount filter is applied per page against the total of all lines. An
                     // unknown symbol, or an empty strCompSymbol, saves nothing.
                     if ((strCompSymbol.ToString() != "") && (deAmount.ToString() != ""))
                     {
                         switch (strCompSymbol)
                         {
                             case "<>":
-                                if (sumMoney != deAmount)
+                                if (deNoticeTotal != deAmount)
                                 {
                                     // Each qualifying page is saved as its own report record with
                                     // the page's ROW fragment. strBuild1 is always empty here.
@@ -788,21 +793,21 @@ namespace ReportWebService
                                 }
                                 break;
                             case ">=":
-                                if (sumMoney >= deAmount)
+                                if (deNoticeTotal >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode,
                                                           strCustID, strRoomID, strBuild.ToString(), strBuild1.ToString(), iAppendOrder, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
-                                if (sumMoney > deAmount)
+                                if (deNoticeTotal > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode,
                                                           strCustID, strRoomID, strBuild.ToString(), strBuild1.ToString(), iAppendOrder, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
-                                if (sumMoney == deAmount)
+                                if (deNoticeTotal == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode,
                                                           strCustID, strRoomID, strBuild.ToString(), strBuild1.ToString(), iAppendOrder, 1, UseRepID, LoginSQLConnStr);
