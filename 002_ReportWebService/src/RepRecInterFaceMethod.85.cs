@@ -70,7 +70,7 @@ namespace ReportWebService
             if (dt.Rows.Count > 0)
             {
                 sbParament.Append("<ROW>");
-                sbParament.Append("<yqr>" + dt.Rows[0]["CustName"].ToString() + "(" + dt.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                sbParament.Append("<yqr>" + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                 // The period shown runs from the first row's start to the last row's end, so it
                 // relies on the order of rows the filter returns.
                 sbParament.Append("<fyqj>" + AppGlobal.StrToDate(dt.Rows[0]["FeesStateDate"].ToString()).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(dt.Rows[dt.Rows.Count - 1]["FeesEndDate"].ToString()).ToString("yyyy年MM月dd日") + "</fyqj>");
@@ -276,8 +276,8 @@ namespace ReportWebService
                     {
                         //检查一下是否合并下一个缴费期间
                         int NextIndex = Index + 1;
-                        // The last row looks at row 0. If row 0 happens to match, the last row
-                        // stays pending and is never written out.
+                        // The last row looks at row 0, but never continues into it, so the last
+                        // row is always written out.
                         if (NextIndex >= iDrpCount)
                         {
                             NextIndex = 0;
@@ -305,7 +305,7 @@ namespace ReportWebService
                                 // Example: a row ending on 31 Jan and a next row starting on 1 Feb
                                 // (or on 31 Jan) are contiguous, so this row is held and nothing
                                 // is written yet.
-                                if (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(tmpFeesStartDate1) || AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(tmpFeesStartDate1))
+                                if (NextIndex != 0 && (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(tmpFeesStartDate1) || AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(tmpFeesStartDate1)))
                                 {
                                     // Start date and start reading are taken only from the first
                                     // row of a span. End date and end reading move forward with
@@ -398,7 +398,7 @@ namespace ReportWebService
                             {
                                 // The metered branch applies the same contiguity rule as the
                                 // unmetered one above.
-                                if (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(tmpFeesStartDate1) || AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(tmpFeesStartDate1))
+                                if (NextIndex != 0 && (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(tmpFeesStartDate1) || AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(tmpFeesStartDate1)))
                                 {
                                     if (strFeesStartDate1 == "")
                                     {
@@ -629,8 +629,13 @@ namespace ReportWebService
                 decimal deBCYJSum;
                 // This total is declared outside the page loop, so it keeps growing page by page.
                 // The last page shows the total of all lines, and every page's amount check uses
-                // the total so far.
+                // the total of all lines.
                 deBCYJSum = 0;
+                decimal deAllSum = 0;
+                foreach (DataRow drSum in TmpCostDt.Rows)
+                {
+                    deAllSum = deAllSum + AppGlobal.StrToDec(drSum["je"].ToString());
+                }
 
                 for (int jj = 0; jj < iPageCount; jj++)
                 {
@@ -649,7 +654,7 @@ namespace ReportWebService
 
                     sbData.Append("<ROW>");
                     // dt.Rows[0] supplies the room sign.
-                    sbData.Append("<yqr>致：" + CommName + "  " + dt.Rows[0]["RoomSign"].ToString() + "</yqr>");
+                    sbData.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + "</yqr>");
                     sbData.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
 
                     for (int i = jj * 7; i < iNm; i++)
@@ -659,7 +664,7 @@ namespace ReportWebService
                         index = index + 1;
 
                         strDataFiled = "fymc" + index.ToString();
-                        sbData.Append("<" + strDataFiled + ">" + TmpCostDt.Rows[i]["fymc"].ToString() + "</" + strDataFiled + ">");
+                        sbData.Append("<" + strDataFiled + ">" + System.Security.SecurityElement.Escape(TmpCostDt.Rows[i]["fymc"].ToString()) + "</" + strDataFiled + ">");
 
                         strDataFiled = "qj" + index.ToString();
                         sbData.Append("<" + strDataFiled + ">" + TmpCostDt.Rows[i]["qj"].ToString() + "</" + strDataFiled + ">");
@@ -750,7 +755,7 @@ namespace ReportWebService
                         sbData.Append("<ljyj>" + SumAmount.ToString() + "</ljyj>");
                         sbData.Append("<yjye>" + PrecAmount.ToString() + "</yjye>");
 
-                        sbData.Append("<wznr>" + PrintContent + "</wznr>");
+                        sbData.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         sbData.Append("<xqmc>" + CorpName + " " + strRoomOther + "</xqmc>");
 
                         sbData.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
@@ -769,7 +774,7 @@ namespace ReportWebService
                             sbData.Append("<ljyj>" + SumAmount.ToString() + "</ljyj>");
                             sbData.Append("<yjye>" + PrecAmount.ToString() + "</yjye>");
 
-                            sbData.Append("<wznr>" + PrintContent + "</wznr>");
+                            sbData.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             sbData.Append("<xqmc>" + CorpName + " " + strRoomOther + "</xqmc>");
 
                             sbData.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
@@ -782,7 +787,7 @@ namespace ReportWebService
                             sbData.Append("<ljyj></ljyj>");
                             sbData.Append("<yjye></yjye>");
 
-                            sbData.Append("<wznr>" + PrintContent + "</wznr>");
+                            sbData.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             sbData.Append("<xqmc>" + strRoomOther + "</xqmc>");
 
                             sbData.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
@@ -798,17 +803,16 @@ namespace ReportWebService
 
 
                     #region 判断报表金额
-                    // The check runs once per page. A record is saved for each page whose running
-                    // total meets the rule, so a multi-page notice can save some pages and not
-                    // others.
+                    // The check runs once per page against the total of all lines, so the pages of
+                    // a notice are either all saved or none.
                     if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                     {
                         switch (strCompSymbol)
                         {
-                            case "<>": if (deBCYJSum != deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbData1.ToString(), iPrintFormat, 1, UseRepID, LoginSQLConnStr); } break;
-                            case ">=": if (deBCYJSum >= deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbData1.ToString(), iPrintFormat, 1, UseRepID, LoginSQLConnStr); } break;
-                            case ">": if (deBCYJSum > deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbData1.ToString(), iPrintFormat, 1, UseRepID, LoginSQLConnStr); } break;
-                            case "=": if (deBCYJSum == deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbData1.ToString(), iPrintFormat, 1, UseRepID, LoginSQLConnStr); } break;
+                            case "<>": if (deAllSum != deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbData1.ToString(), iPrintFormat, 1, UseRepID, LoginSQLConnStr); } break;
+                            case ">=": if (deAllSum >= deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbData1.ToString(), iPrintFormat, 1, UseRepID, LoginSQLConnStr); } break;
+                            case ">": if (deAllSum > deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbData1.ToString(), iPrintFormat, 1, UseRepID, LoginSQLConnStr); } break;
+                            case "=": if (deAllSum == deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbData1.ToString(), iPrintFormat, 1, UseRepID, LoginSQLConnStr); } break;
                         }
 
                     }
