@@ -476,9 +476,9 @@ namespace ReportWebService
 
                     for (int i = 0; i < dtbTemp2.Rows.Count; i++)
                     {
-                        // Their due amounts are summed into the earlier-arrears figure printed on
-                        // the last page.
-                        deMainDueAmount += AppGlobal.StrToDec(dtbTemp2.Rows[i]["DueAmount"].ToString()); 
+                        // Their outstanding debts are summed into the earlier-arrears figure printed
+                        // on the last page.
+                        deMainDueAmount += AppGlobal.StrToDec(dtbTemp2.Rows[i]["DebtsAmount"].ToString()); 
                     }
 
 
@@ -497,7 +497,10 @@ namespace ReportWebService
                     {
                         iNum = otbDeliveryB.Rows.Count / 11 + 1;
                     }
+                    decimal deAllPagesAmount = 0;
 
+                    decimal deBalanceAmountAll = 0;
+                    for (int iAll = 0; iAll < otbDeliveryB.Rows.Count; iAll++) deBalanceAmountAll += AppGlobal.StrToDec(otbDeliveryB.Rows[iAll]["je"].ToString());
                     for (int iNumOne = 0; iNumOne < iNum; iNumOne++)
                     {
 
@@ -514,8 +517,8 @@ namespace ReportWebService
 
 
 
-                        // Sum of the amounts on this page only. It starts again at 0 on each page
-                        // and is the value tested against deAmount.
+                        // Sum of the amounts on this page only. It starts again at 0 on each page;
+                        // deAmount is tested against deBalanceAmountAll, the total of all lines.
                         decimal deBalanceAmount = 0; 
 
                         if (iMancount > otbDeliveryB.Rows.Count)
@@ -533,7 +536,7 @@ namespace ReportWebService
                         // Customer name and room sign are taken from the first fee row. This
                         // relies on dtbTemp still holding its rows, which holds on every page
                         // because Dispose does not clear them.
-                        stbTemp.Append("<yqr>" + dtbTemp.Rows[0]["CustName"].ToString() + "(" + dtbTemp.Rows[0]["RoomSign"].ToString() + ")</yqr>"); 
+                        stbTemp.Append("<yqr>" + System.Security.SecurityElement.Escape(dtbTemp.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dtbTemp.Rows[0]["RoomSign"].ToString()) + ")</yqr>"); 
                         stbTemp.Append("<fdrq>" + System.DateTime.Now.ToString("yyyy-MM-dd") + "</fdrq>"); 
 
 
@@ -545,10 +548,10 @@ namespace ReportWebService
 
 
                             strCost = "dybh" + iDjSign.ToString();
-                            stbTemp.Append("<" + strCost + ">" + otbDeliveryB.Rows[i]["dybh"].ToString() + "</" + strCost + ">"); 
+                            stbTemp.Append("<" + strCost + ">" + System.Security.SecurityElement.Escape(otbDeliveryB.Rows[i]["dybh"].ToString()) + "</" + strCost + ">"); 
 
                             strCost = "fymc" + iDjSign.ToString();
-                            stbTemp.Append("<" + strCost + ">" + otbDeliveryB.Rows[i]["fymc"].ToString() + "</" + strCost + ">"); 
+                            stbTemp.Append("<" + strCost + ">" + System.Security.SecurityElement.Escape(otbDeliveryB.Rows[i]["fymc"].ToString()) + "</" + strCost + ">"); 
 
                             strCost = "zy" + iDjSign.ToString();
                             // The note column is always written empty in this layout, even when a
@@ -566,6 +569,8 @@ namespace ReportWebService
                             deBalanceAmount = deBalanceAmount + AppGlobal.StrToDec(otbDeliveryB.Rows[i]["je"].ToString()); 
                         }
 
+
+                        deAllPagesAmount += deBalanceAmount;
 
                         // The table was already checked to be non-empty, so iEmpty is always 0
                         // here.
@@ -653,7 +658,7 @@ namespace ReportWebService
 
                                 decimal de3 = new decimal();
 
-                                de3 = deBalanceAmount + deMainDueAmount;
+                                de3 = deAllPagesAmount + deMainDueAmount;
 
                                 stbTemp.Append("<yjye>" + deSumNum + "</yjye>"); 
 
@@ -703,7 +708,7 @@ namespace ReportWebService
 
                         dtbTemp.Dispose();
 
-                        // A page is stored only when its amount satisfies the requested comparison
+                        // A page is stored only when the notice's total satisfies the requested comparison
                         // against deAmount. An unknown symbol stores nothing, and a null symbol
                         // would throw on ToString.
                         if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
@@ -714,7 +719,7 @@ namespace ReportWebService
                                     // This stores the page when its own line total differs from
                                     // deAmount. Arrears and the prepaid balance are not part of
                                     // the comparison.
-                                    if (deBalanceAmount != deAmount)
+                                    if (deBalanceAmountAll != deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID)
                                         , FeesStateDate
@@ -731,7 +736,7 @@ namespace ReportWebService
                                     }
                                     break;
                                 case ">=":
-                                    if (deBalanceAmount >= deAmount)
+                                    if (deBalanceAmountAll >= deAmount)
                                     {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID)
                                        , FeesStateDate
@@ -748,7 +753,7 @@ namespace ReportWebService
                                     }
                                 break;
                                 case ">":
-                                    if (deBalanceAmount > deAmount)
+                                    if (deBalanceAmountAll > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID)
                                    , FeesStateDate
@@ -765,7 +770,7 @@ namespace ReportWebService
                                     }
                                 break;
                                 case "=":
-                                    if(deBalanceAmount == deAmount)
+                                    if(deBalanceAmountAll == deAmount)
                                     {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID)
                                       , FeesStateDate
@@ -1408,7 +1413,7 @@ namespace ReportWebService
 
                     for (int i = 0; i < dtbTemp2.Rows.Count; i++)
                     {
-                        deMainDueAmount += AppGlobal.StrToDec(dtbTemp2.Rows[i]["DueAmount"].ToString());
+                        deMainDueAmount += AppGlobal.StrToDec(dtbTemp2.Rows[i]["DebtsAmount"].ToString());
                     }
 
 
@@ -1432,10 +1437,12 @@ namespace ReportWebService
 
 
                     // Declared outside the page loop, so it keeps a running total across pages.
-                    // For example, pages of 100 and 50 give 150 on the second page, and each
-                    // comparison uses that running total.
+                    // For example, pages of 100 and 50 give 150 on the second page. Each
+                    // comparison uses deBalanceAmountAll, the total of all lines.
                     decimal deBalanceAmount = 0;
 
+                    decimal deBalanceAmountAll = 0;
+                    for (int iAll = 0; iAll < otbDeliveryB.Rows.Count; iAll++) deBalanceAmountAll += AppGlobal.StrToDec(otbDeliveryB.Rows[iAll]["je"].ToString());
                     for (int iNumOne = 0; iNumOne < iNum; iNumOne++)
                     {
 
@@ -1462,7 +1469,7 @@ namespace ReportWebService
 
                         // The heading combines the community name with the customer and room from
                         // the first fee row.
-                        stbTemp.Append("<yqr>致：" + CommName + "  " + dtbTemp.Rows[0]["CustName"].ToString() + "(" + dtbTemp.Rows[0]["RoomSign"].ToString() + ")</yqr>"); 
+                        stbTemp.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dtbTemp.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dtbTemp.Rows[0]["RoomSign"].ToString()) + ")</yqr>"); 
 
                         // The requested start and end dates print as full Chinese dates. An empty
                         // value goes through StrToDate unchanged.
@@ -1474,7 +1481,7 @@ namespace ReportWebService
 
 
                             strCost = "fymc" + iDjSign.ToString();
-                            stbTemp.Append("<" + strCost + ">" + otbDeliveryB.Rows[i]["fymc"].ToString() + "</" + strCost + ">"); 
+                            stbTemp.Append("<" + strCost + ">" + System.Security.SecurityElement.Escape(otbDeliveryB.Rows[i]["fymc"].ToString()) + "</" + strCost + ">"); 
 
                             strCost = "qj" + iDjSign.ToString();
                             stbTemp.Append("<" + strCost + ">" + otbDeliveryB.Rows[i]["qj"].ToString() + "</" + strCost + ">"); 
@@ -1573,7 +1580,7 @@ namespace ReportWebService
 
                             stbTemp.Append("<yjye>" + deSumNum + "</yjye>");
 
-                            stbTemp.Append("<wznr>" + PrintContent + "</wznr>");
+                            stbTemp.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             stbTemp.Append("<xqmc>" + CorpName + " " + strInscribeN + "</xqmc>");
                             // The print date uses the server's short date format, so its
                             // appearance depends on the culture.
@@ -1602,7 +1609,7 @@ namespace ReportWebService
 
                                 stbTemp.Append("<yjye>" + deSumNum + "</yjye>");
 
-                                stbTemp.Append("<wznr>" + PrintContent + "</wznr>");
+                                stbTemp.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                                 stbTemp.Append("<xqmc>" + CorpName + " " + strInscribeN + "</xqmc>");
                                 stbTemp.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>"); 
 
@@ -1620,7 +1627,7 @@ namespace ReportWebService
 
                                 stbTemp.Append("<yjye></yjye>"); 
 
-                                stbTemp.Append("<wznr>" + PrintContent + "</wznr>");
+                                stbTemp.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
 
                                 // Pages before the last show the inscription without the
                                 // corporation name, while the last page prefixes CorpName.
@@ -1646,7 +1653,7 @@ namespace ReportWebService
                             switch (strCompSymbol)
                             {
                                 case "<>":
-                                    if (deBalanceAmount != deAmount)
+                                    if (deBalanceAmountAll != deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID)
                                          , FeesStateDate
@@ -1663,7 +1670,7 @@ namespace ReportWebService
                                     }
                                     break;
                                 case ">=":
-                                    if (deBalanceAmount >= deAmount)
+                                    if (deBalanceAmountAll >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID)
                                       , FeesStateDate
@@ -1680,7 +1687,7 @@ namespace ReportWebService
                                     }
                                     break;
                                 case ">":
-                                    if (deBalanceAmount > deAmount)
+                                    if (deBalanceAmountAll > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID)
                                       , FeesStateDate
@@ -1697,7 +1704,7 @@ namespace ReportWebService
                                     }
                                     break;
                                 case "=":
-                                    if (deBalanceAmount == deAmount)
+                                    if (deBalanceAmountAll == deAmount)
                                     {
                                           InsertReportPayment(AppGlobal.StrToInt(strCommID)
                                      , FeesStateDate
