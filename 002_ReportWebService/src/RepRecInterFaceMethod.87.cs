@@ -186,7 +186,7 @@ namespace ReportWebService
                             // then only added to the running total and no output row is written
                             // yet. The run is flushed when a row fails this test or fails the
                             // match.
-                            if (AppGlobal.StrToDate(sFeesEndDate).AddDays(1) == AppGlobal.StrToDate(sFeesStateDate2))
+                            if (next != 0 && AppGlobal.StrToDate(sFeesEndDate).AddDays(1) == AppGlobal.StrToDate(sFeesStateDate2))
                             {
                                 // The start date and start degree keep the first value of a merged
                                 // run. The end date and end degree move forward with each row.
@@ -320,6 +320,33 @@ namespace ReportWebService
                         sFeesStateDate2 = "";
                         FeesEndDate2 = "";
                     }
+                    else
+                    {
+                        DataRow dr = dtContent.NewRow();
+                        dr["dybh"] = sRoomSign;
+                        dr["fymc"] = sCostName;
+
+                        srow = "";
+                        if (sMeterSign != "")
+                        {
+                            srow += "(" + AppGlobal.GetStanMemoValue(StanMemo, "EndDegree") + "度";
+                            srow += "-" + AppGlobal.GetStanMemoValue(StanMemo, "StartDegree") + "度)*1";
+                            srow += "*" + AppGlobal.GetStanMemoValue(StanMemo, "Ratio");
+
+                            srow += ";用量:" + AppGlobal.GetStanMemoValue(StanMemo, "Dosage");
+                            srow += "*" + AppGlobal.GetStanMemoValue(StanMemo, "Price") + "元";
+                        }
+                        else
+                        {
+                            srow = FeesMemo2;
+                        }
+
+                        dr["qj"] = sFeesDate;
+                        dr["zy"] = srow;
+                        dr["je"] = deAmount1.ToString();
+                        dtContent.Rows.Add(dr);
+                        dtContent.AcceptChanges();
+                    }
                     temp = temp + 1;
 
                 }
@@ -342,7 +369,7 @@ namespace ReportWebService
                 for (int i = 0; i < dt2.Rows.Count; i++)
                 {
                     // HistoryAmount stays 0 when there are no earlier arrears.
-                    HistoryAmount += AppGlobal.StrToDec(dt2.Rows[i]["DueAmount"].ToString());
+                    HistoryAmount += AppGlobal.StrToDec(dt2.Rows[i]["DebtsAmount"].ToString());
                 }
 
             }
@@ -361,6 +388,9 @@ namespace ReportWebService
                 {
                     irow = dtContent.Rows.Count / 11 + 1;
                 }
+                decimal deAccountAll = 0;
+                decimal deAccountSum = 0;
+                for (int iAll = 0; iAll < dtContent.Rows.Count; iAll++) deAccountSum += AppGlobal.StrToDec(dtContent.Rows[iAll]["je"].ToString());
                 for (int i = 0; i < irow; i++)
                 {
                     int idata = (i + 1) * 11;
@@ -378,7 +408,7 @@ namespace ReportWebService
                     XBRB.Append("<number>" + iStartNum.ToString() + "</number>");
                     // The customer name is taken from the first fee row. This block only runs when
                     // dtContent has rows, which also means dt had rows.
-                    XBRB.Append("<yqr>" + dt.Rows[0]["CustName"].ToString() + "</yqr>");
+                    XBRB.Append("<yqr>" + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + "</yqr>");
                     XBRB.Append("<fdrq>" + System.DateTime.Now.ToString("yyyy-MM-dd") + "</fdrq>");
                     // j numbers the items on this page from 1, so tags run dybh1 to dybh11 on
                     // every page.
@@ -386,9 +416,9 @@ namespace ReportWebService
                     {
                         j = j + 1;
                         strTagName = "dybh" + j.ToString();
-                        XBRB.Append("<" + strTagName + ">" + dtContent.Rows[k]["dybh"].ToString() + "</" + strTagName + ">");
+                        XBRB.Append("<" + strTagName + ">" + System.Security.SecurityElement.Escape(dtContent.Rows[k]["dybh"].ToString()) + "</" + strTagName + ">");
                         strTagName = "fymc" + j.ToString();
-                        XBRB.Append("<" + strTagName + ">" + dtContent.Rows[k]["fymc"].ToString() + "</" + strTagName + ">");
+                        XBRB.Append("<" + strTagName + ">" + System.Security.SecurityElement.Escape(dtContent.Rows[k]["fymc"].ToString()) + "</" + strTagName + ">");
                         strTagName = "zy" + j.ToString();
                         XBRB.Append("<" + strTagName + "></" + strTagName + ">");
                         strTagName = "fyqj" + j.ToString();
@@ -397,9 +427,10 @@ namespace ReportWebService
                         XBRB.Append("<" + strTagName + ">" + dtContent.Rows[k]["je"].ToString() + "</" + strTagName + ">");
 
                         // deAccount sums only the items on this page. The amount comparison below
-                        // therefore tests each page's items on their own, without arrears.
+                        // tests deAccountSum, the items of all pages, without arrears.
                         deAccount += AppGlobal.StrToDec(dtContent.Rows[k]["je"].ToString());
                     }
+                    deAccountAll += deAccount;
                     if (dtContent.Rows.Count > 0)
                     {
                         iRecCount = 0;
@@ -451,7 +482,7 @@ namespace ReportWebService
                         if ((i + 1) == irow)//当前是最后一页
                         {
                             decimal LastCountTotal = 0;
-                            LastCountTotal = deAccount + HistoryAmount;
+                            LastCountTotal = deAccountAll + HistoryAmount;
                             XBRB.Append("<yjye>" + dePrecAmount + "</yjye>");
                             XBRB.Append("<qqqf>" + HistoryAmount + "</qqqf>");
                             XBRB.Append("<yjje>" + LastCountTotal + "</yjje>");
@@ -473,25 +504,25 @@ namespace ReportWebService
                     //费用大于小于等于一个金额时，过滤费用
                     if (!string.IsNullOrEmpty(strCompSymbol.ToString()) && !string.IsNullOrEmpty(deAmount.ToString()))
                     {
-                        // A page is stored only when its item sum satisfies one of these four
+                        // A page is stored only when the notice's item sum satisfies one of these four
                         // comparisons against deAmount. Any other symbol, including "<" or "<=",
                         // stores nothing, and an empty symbol also stores nothing.
                         switch (strCompSymbol)
                         {
                             case "<>":
-                                if (deAccount != deAmount)
+                                if (deAccountSum != deAmount)
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, PreferentialGiveAmount, XBRB.ToString(), ssql.ToString(), iRecCount, 1, UseRepID, LoginSQLConnStr);
                                 break;
                             case ">=":
-                                if (deAccount >= deAmount)
+                                if (deAccountSum >= deAmount)
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, PreferentialGiveAmount, XBRB.ToString(), ssql.ToString(), iRecCount, 1, UseRepID, LoginSQLConnStr);
                                 break;
                             case ">":
-                                if (deAccount > deAmount)
+                                if (deAccountSum > deAmount)
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, PreferentialGiveAmount, XBRB.ToString(), ssql.ToString(), iRecCount, 1, UseRepID, LoginSQLConnStr);
                                 break;
                             case "=":
-                                if (deAccount == deAmount)
+                                if (deAccountSum == deAmount)
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, PreferentialGiveAmount, XBRB.ToString(), ssql.ToString(), iRecCount, 1, UseRepID, LoginSQLConnStr);
                                 break;
                         }
