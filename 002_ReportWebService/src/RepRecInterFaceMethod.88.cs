@@ -216,7 +216,7 @@ namespace ReportWebService
                             // Two periods count as consecutive when the next period starts on this
                             // one's end date or the day after. For example, a period ending on the
                             // 31st joins one starting on the 1st of the next month.
-                            if ((AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strFeesStateDate_1)) || (AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(strFeesStateDate_1)))
+                            if (iNext != 0 && ((AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strFeesStateDate_1)) || (AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(strFeesStateDate_1))))
                             {
 
                                 // The start date and start reading are taken from the first row of
@@ -320,7 +320,7 @@ namespace ReportWebService
                         }
                         else
                         {
-                            if ((AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strFeesStateDate_1)) || (AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(strFeesStateDate_1)))
+                            if (iNext != 0 && ((AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strFeesStateDate_1)) || (AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(strFeesStateDate_1))))
                             {
 
                                 if (strFeesStateDate_Next == "")
@@ -569,7 +569,7 @@ namespace ReportWebService
                     for (int i = 0; i < dtA.Rows.Count; i++)
                     {
 
-                        deOldDebts = deOldDebts + AppGlobal.StrToDec(dtA.Rows[i]["DueAmount"].ToString());
+                        deOldDebts = deOldDebts + AppGlobal.StrToDec(dtA.Rows[i]["DebtsAmount"].ToString());
                     }
                 }
 
@@ -588,6 +588,9 @@ namespace ReportWebService
                     // On page f it holds the total of all lines up to that page, and on the last
                     // page it is the grand total.
                     decimal deSumAmt = 0;
+                    decimal deAllAmt = 0;
+                    for (int k = 0; k < dataSource.Rows.Count; k++)
+                        deAllAmt = deAllAmt + AppGlobal.StrToDec(dataSource.Rows[k]["je"].ToString());
                     for (int f = 0; f < inum; f++)
                     {
                         int iCount;
@@ -605,7 +608,7 @@ namespace ReportWebService
 
                         // The addressee name and room sign come from the first fee row, so they
                         // are the same on every page.
-                        strBodyContent.Append("<yqr>致：" + CommName + "  " + dt.Rows[0]["CustName"].ToString() + "(" + dt.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        strBodyContent.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                         strBodyContent.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
                         for (int h = (f * 5); h < iCount; h++)
                         {
@@ -614,7 +617,7 @@ namespace ReportWebService
                             // Item tags are numbered 1 to 5 within each page, not across the whole
                             // notice.
                             strName = "fymc" + iC.ToString();
-                            strBodyContent.Append("<" + strName + ">" + dataSource.Rows[h]["fymc"].ToString() + "</" + strName + ">");
+                            strBodyContent.Append("<" + strName + ">" + System.Security.SecurityElement.Escape(dataSource.Rows[h]["fymc"].ToString()) + "</" + strName + ">");
                             strName = "qj" + iC.ToString();
                             strBodyContent.Append("<" + strName + ">" + dataSource.Rows[h]["qj"].ToString() + "</" + strName + ">");
                             strName = "qd" + iC.ToString();
@@ -690,7 +693,7 @@ namespace ReportWebService
                             strBodyContent.Append("<ljyj>" + deTotalQDDe.ToString() + "</ljyj>");
                             strBodyContent.Append("<ljyjdx>" + deTotalQDDe.ToString() + "</ljyjdx>");
                             strBodyContent.Append("<yjye>" + deLeftAmount + "</yjye>");
-                            strBodyContent.Append("<wznr>" + PrintContent + "</wznr>");
+                            strBodyContent.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             strBodyContent.Append("<xqmc>" + CorpName + " " + strInscribeDate + "</xqmc>");
                             strBodyContent.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -711,7 +714,7 @@ namespace ReportWebService
                                 strBodyContent.Append("<ljyj>" + deTotalQDDe.ToString() + "</ljyj>");
                                 strBodyContent.Append("<ljyjdx>" + deTotalQDDe.ToString() + "</ljyjdx>");
                                 strBodyContent.Append("<yjye>" + deLeftAmount + "</yjye>");
-                                strBodyContent.Append("<wznr>" + PrintContent + "</wznr>");
+                                strBodyContent.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                                 strBodyContent.Append("<xqmc>" + CorpName + " " + strInscribeDate + "</xqmc>");
                                 strBodyContent.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                                 
@@ -727,7 +730,7 @@ namespace ReportWebService
                                 strBodyContent.Append("<ljyj>" + "" + "</ljyj>");
                                 strBodyContent.Append("<ljyjdx>" + "" + "</ljyjdx>");
                                 strBodyContent.Append("<yjye>" + "" + "</yjye>");
-                                strBodyContent.Append("<wznr>" + PrintContent + "</wznr>");
+                                strBodyContent.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                                 // Pages before the last show only the inscription, without the
                                 // company name.
                                 strBodyContent.Append("<xqmc>" + strInscribeDate + "</xqmc>");
@@ -743,8 +746,8 @@ namespace ReportWebService
                         strBodyContent.Append("</ROW>");
                         dt.Dispose();
 
-                        // A page is stored only when a comparison symbol is given and the running
-                        // sum on that page satisfies it against deAmount. A symbol outside the
+                        // A page is stored only when a comparison symbol is given and the notice's
+                        // total of all lines satisfies it against deAmount. A symbol outside the
                         // four cases stores nothing.
                         if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                         {
@@ -752,11 +755,10 @@ namespace ReportWebService
                             {
                                 case "<>":
                                     {
-                                        // The comparison uses the running sum through this page,
-                                        // not just this page's lines. So on a multi-page notice,
-                                        // earlier pages are tested against a smaller amount than
-                                        // the last one.
-                                        if (deSumAmt != deAmount)
+                                        // The comparison uses the total of all lines of the
+                                        // notice, so every page of a multi-page notice is tested
+                                        // against the same amount.
+                                        if (deAllAmt != deAmount)
                                         {
                                             InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strBodyContent.ToString(),
                                                                     strBodyContent1.ToString(), iPageCount, 1, UseRepID, LoginSQLConnStr);
@@ -765,7 +767,7 @@ namespace ReportWebService
                                     break;
                                 case ">=":
                                     {
-                                        if (deSumAmt >= deAmount)
+                                        if (deAllAmt >= deAmount)
                                         {
                                             InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strBodyContent.ToString(),
                                                                     strBodyContent1.ToString(), iPageCount, 1, UseRepID, LoginSQLConnStr);
@@ -774,7 +776,7 @@ namespace ReportWebService
                                     break;
                                 case ">":
                                     {
-                                        if (deSumAmt > deAmount)
+                                        if (deAllAmt > deAmount)
                                         {
                                             InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strBodyContent.ToString(),
                                                                     strBodyContent1.ToString(), iPageCount, 1, UseRepID, LoginSQLConnStr);
@@ -783,7 +785,7 @@ namespace ReportWebService
                                     break;
                                 case "=":
                                     {
-                                        if (deSumAmt == deAmount)
+                                        if (deAllAmt == deAmount)
                                         {
                                             InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strBodyContent.ToString(),
                                                                     strBodyContent1.ToString(), iPageCount, 1, UseRepID, LoginSQLConnStr);
