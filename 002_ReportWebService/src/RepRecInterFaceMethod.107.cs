@@ -150,9 +150,9 @@ namespace ReportWebService
                     if (strIsComb == "1")
                     {
                         // When merging, each row is compared with the row after it. The last row
-                        // wraps round and is compared with row 0. With a single row it would be
-                        // compared with itself, which is why merging is switched off above when
-                        // only one row is returned.
+                        // wraps round to row 0 but never merges with it. With a single row it
+                        // would be compared with itself, which is why merging is switched off
+                        // above when only one row is returned.
                         int iIndex = i + 1; ;
                         if (iIndex >= iTotalRow)
                         {
@@ -173,7 +173,7 @@ namespace ReportWebService
                         // Two rows can be merged only if all of these match: charge, customer,
                         // room, hand, incident, lease contract, contract, meter sign and
                         // per-standard amount. Any difference closes the current line at this row.
-                        if (lTlngCostID == lngCostID && lTlngCustID == lngCustID && lTlngRoomID == lngRoomID
+                        if (iIndex != 0 && lTlngCostID == lngCostID && lTlngCustID == lngCustID && lTlngRoomID == lngRoomID
                             && lTlngHandID == lngHandID && strTMeterSign == strMeterSign
                             && lTlngIncidentID == lngIncidentID && lTlngLeaseContID == lngLeaseContID
                             && lTlngContId == lngContId && deStanAmount == lTdeAmount)
@@ -528,7 +528,7 @@ namespace ReportWebService
             {
                 for (int i = 0; i <= dtbRows.Rows.Count - 1; i++)
                 {
-                    totalAmount += AppGlobal.StrToDec(dtbRows.Rows[i]["DueAmount"].ToString());
+                    totalAmount += AppGlobal.StrToDec(dtbRows.Rows[i]["DebtsAmount"].ToString());
                 }
             }
 
@@ -546,6 +546,12 @@ namespace ReportWebService
                     iMod = dtFeesS.Rows.Count / 7 + 1;
                 }
                 decimal deAccountAmontS = 0;
+                // The total of every line of the notice, which each page's comparison uses.
+                decimal deNoticeAmount = 0;
+                for (int k = 0; k < dtFeesS.Rows.Count; k++)
+                {
+                    deNoticeAmount += AppGlobal.StrToDec(dtFeesS.Rows[k]["je"].ToString());
+                }
                 for (iI = 0; iI < iMod; iI++)
                 {
                     // The end index is capped at the row count, so the last page stops at the
@@ -562,7 +568,7 @@ namespace ReportWebService
                     Content1.Append("<ROW>");
                     // The customer name is taken from the first fee row. This is reachable only
                     // when lines exist, which means dtbQuery had at least one row.
-                    Content1.Append("<yqr>致：" + CommName + "  " + dtbQuery.Rows[0]["CustName"].ToString() + "</yqr>");
+                    Content1.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dtbQuery.Rows[0]["CustName"].ToString()) + "</yqr>");
                     Content1.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
                     DataTable dtbQuery1;
                     // Line slots are numbered 1 to 7 within each page. The slot suffixes on the
@@ -571,7 +577,7 @@ namespace ReportWebService
                     {
                         count++;
                         strPrintItem = "fymc" + count.ToString();
-                        Content1.Append("<" + strPrintItem + ">" + dtFeesS.Rows[j]["fymc"].ToString() + "</" + strPrintItem + ">");
+                        Content1.Append("<" + strPrintItem + ">" + System.Security.SecurityElement.Escape(dtFeesS.Rows[j]["fymc"].ToString()) + "</" + strPrintItem + ">");
                         strPrintItem = "qj" + count.ToString();
                         Content1.Append("<" + strPrintItem + ">" + dtFeesS.Rows[j]["qj"].ToString() + "</" + strPrintItem + ">");
                         strPrintItem = "qd" + count.ToString();
@@ -584,8 +590,8 @@ namespace ReportWebService
                         Content1.Append("<" + strPrintItem + ">" + dtFeesS.Rows[j]["ddj"].ToString() + "</" + strPrintItem + ">");
                         strPrintItem = "je" + count.ToString();
                         Content1.Append("<" + strPrintItem + ">" + dtFeesS.Rows[j]["je"].ToString() + "</" + strPrintItem + ">");
-                        // Every line's amount is added to the running total that the comparison
-                        // and the totals tags use.
+                        // Every line's amount is added to the running total that the totals
+                        // tags use.
                         deAccountAmontS += AppGlobal.StrToDec(dtFeesS.Rows[j]["je"].ToString());
                     }
 
@@ -646,7 +652,7 @@ namespace ReportWebService
                         Content1.Append("<qqqf>" + totalAmount + "</qqqf>");    //欠缴费用
                         Content1.Append("<ljyj>" + dQQQF.ToString() + "</ljyj>");    //累计应交
                         Content1.Append("<yjye>" + PrecAmount + "</yjye>");    //余交余额
-                        Content1.Append("<wznr>" + PrintContent + "</wznr>");   //文字内容
+                        Content1.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");   //文字内容
                         Content1.Append("<xqmc>" + CorpName + " " + strInscribeName + "</xqmc>"); //小区名称
                         Content1.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>"); //年月日
 
@@ -662,7 +668,7 @@ namespace ReportWebService
                             Content1.Append("<qqqf>" + totalAmount + "</qqqf>");
                             Content1.Append("<ljyj>" + dQQQF.ToString() + "</ljyj>");    //累计应交
                             Content1.Append("<yjye>" + PrecAmount + "</yjye>");
-                            Content1.Append("<wznr>" + PrintContent + "</wznr>");
+                            Content1.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             Content1.Append("<xqmc>" + CorpName + " " + strInscribeName + "</xqmc>"); //小区名称
                             Content1.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>"); //年月日
                         }
@@ -673,7 +679,7 @@ namespace ReportWebService
                             Content1.Append("<qqqf></qqqf>");
                             Content1.Append("<ljyj></ljyj>");
                             Content1.Append("<yjye></yjye>");
-                            Content1.Append("<wznr>" + PrintContent + "</wznr>");
+                            Content1.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             // Non-final pages print only the inscribe name, without the
                             // corporation name.
                             Content1.Append("<xqmc>" + strInscribeName + "</xqmc>"); //小区名称
@@ -693,7 +699,7 @@ namespace ReportWebService
                         {
                             case "<>":
                                 {
-                                    if (deAccountAmontS != deAmount)
+                                    if (deNoticeAmount != deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode,
                                             strCustID, strRoomID, Content1.ToString(), Content2.ToString(), index, 1, UseRepID,LoginSQLConnStr);
@@ -702,7 +708,7 @@ namespace ReportWebService
                                 break;
                             case ">=":
                                 {
-                                    if (deAccountAmontS >= deAmount)
+                                    if (deNoticeAmount >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode,
                                             strCustID, strRoomID, Content1.ToString(), Content2.ToString(), index, 1, UseRepID, LoginSQLConnStr);
@@ -711,7 +717,7 @@ namespace ReportWebService
                                 break;
                             case ">":
                                 {
-                                    if (deAccountAmontS > deAmount)
+                                    if (deNoticeAmount > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode,
                                             strCustID, strRoomID, Content1.ToString(), Content2.ToString(), index, 1, UseRepID, LoginSQLConnStr);
@@ -720,7 +726,7 @@ namespace ReportWebService
                                 break;
                             case "=":
                                 {
-                                    if (deAccountAmontS == deAmount)
+                                    if (deNoticeAmount == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode,
                                             strCustID, strRoomID, Content1.ToString(), Content2.ToString(), index, 1, UseRepID, LoginSQLConnStr);
