@@ -201,9 +201,8 @@ namespace ReportWebService
 
 
                         int nextIndex = newIndex + 1;
-                        // The index wraps to 0 on the last row, so the final row is compared
-                        // against the first row rather than against nothing. Whether the last run
-                        // is written out therefore depends on how the last row matches the first.
+                        // The index wraps to 0 on the last row, but the final row never merges
+                        // with the first row, so the last run is always written out.
                         nextIndex = nextIndex >= cou ? 0 : nextIndex;
 
                         DataRow drNext = dt.Rows[nextIndex];
@@ -227,7 +226,7 @@ namespace ReportWebService
                         // below.
                         if (CorpName.Contains("cyvonex") && strCostName.IndexOf("公摊") > -1)
                         {
-                            if (lngCostID == lngCostID1 && lngCustID == lngCustID1 && lngRoomID == lngRoomID1)
+                            if (nextIndex != 0 && lngCostID == lngCostID1 && lngCustID == lngCustID1 && lngRoomID == lngRoomID1)
                             {
                                 // Two periods are adjacent when this end date equals the next
                                 // start date, or the next start is exactly one day later. For
@@ -463,7 +462,7 @@ namespace ReportWebService
                             // Every field listed here must match for two rows to merge. A
                             // difference in meter, contract, incident or per-standard amount keeps
                             // them on separate lines.
-                            if (lngCostID == lngCostID1 && lngCustID == lngCustID1 && lngRoomID == lngRoomID1 && lnghandID == lnghandID1 && strMeterSign == strMeterSign1 && lngIncidentID == lngIncidentID1 && lngLeaseContID == lngLeaseContID1 && lngContID == lngContID1 && decPerStanAmount == decPerStanAmount1)
+                            if (nextIndex != 0 && lngCostID == lngCostID1 && lngCustID == lngCustID1 && lngRoomID == lngRoomID1 && lnghandID == lnghandID1 && strMeterSign == strMeterSign1 && lngIncidentID == lngIncidentID1 && lngLeaseContID == lngLeaseContID1 && lngContID == lngContID1 && decPerStanAmount == decPerStanAmount1)
                             {
                                 // Meter and non-meter rows use the same adjacency test. The meter
                                 // branch differs only in how the flushed line shows degrees.
@@ -907,8 +906,8 @@ namespace ReportWebService
             {
                 for (int l = 0; l < dtLate.Rows.Count; l++)
                 {
-                    // Earlier arrears are summed from DueAmount only and shown as qqqf.
-                    decBalance += AppGlobal.StrToDec(dtLate.Rows[l]["DueAmount"].ToString());
+                    // Earlier arrears are summed from DebtsAmount only and shown as qqqf.
+                    decBalance += AppGlobal.StrToDec(dtLate.Rows[l]["DebtsAmount"].ToString());
                 }
             }
 
@@ -937,6 +936,12 @@ namespace ReportWebService
 
 
                 decimal LiJiFeetotal = 0;
+                // The total of every line of the notice, which each page's comparison uses.
+                decimal decNoticeTotal = 0;
+                foreach (DataRow drTotal in FeeFrame.Rows)
+                {
+                    decNoticeTotal += AppGlobal.StrToDec(drTotal["je"].ToString());
+                }
 
                 // LiJiFeetotal is never reset between pages, so each page's bcyj is the running
                 // total up to and including that page. For example, pages summing 300 and 200 show
@@ -961,25 +966,25 @@ namespace ReportWebService
                     // throws.
                     if (strCommID.ToString().Substring(0, 4) == "1295")
                     {
-                        sb.Append("<yqr>致：" + CommName + "  (" + dt.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        sb.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     }
                     else
                     {
                         if (strCommID == "128001" || strCommID == "119601")
                         {
-                            sb.Append("<yqr>致：" + CommName + "  (" + dt.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                            sb.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                         }
                         else if (strCommID == "126201")
                         {
                             // This layout appends the first character of the room sign after the
                             // bracket.
-                            sb.Append("<yqr>致：" + CommName + "  (" + dt.Rows[0]["RoomSign"].ToString() + ")" +
-                                dt.Rows[0]["RoomSign"].ToString().Substring(0, 1) +
+                            sb.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + ")" +
+                                System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString().Substring(0, 1)) +
                                 "</yqr>");
                         }
                         else
                         {
-                            sb.Append("<yqr>致：" + CommName + "  " + dt.Rows[0]["CustName"].ToString() + "(" + dt.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                            sb.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                         }
                     }
 
@@ -1004,9 +1009,9 @@ namespace ReportWebService
                     {
                         rowIndex++;
                         strName = "dybh" + rowIndex.ToString();
-                        sb.Append("<" + strName + ">" + FeeFrame.Rows[cj]["dybh"].ToString() + "</" + strName + ">");
+                        sb.Append("<" + strName + ">" + System.Security.SecurityElement.Escape(FeeFrame.Rows[cj]["dybh"].ToString()) + "</" + strName + ">");
                         strName = "fymc" + rowIndex.ToString();
-                        sb.Append("<" + strName + ">" + FeeFrame.Rows[cj]["fymc"].ToString() + "</" + strName + ">");
+                        sb.Append("<" + strName + ">" + System.Security.SecurityElement.Escape(FeeFrame.Rows[cj]["fymc"].ToString()) + "</" + strName + ">");
                         strName = "qj" + rowIndex.ToString();
                         sb.Append("<" + strName + ">" + FeeFrame.Rows[cj]["qj"].ToString() + "</" + strName + ">");
                         strName = "qd" + rowIndex.ToString();
@@ -1096,7 +1101,7 @@ namespace ReportWebService
                         sb.Append("<ljyj>" + decAmountC.ToString() + "</ljyj>");
                         sb.Append("<yjye>" + decFrontdepositAmount + "</yjye>");
                         //文字内容
-                        sb.Append("<wznr>" + PrintContent + "</wznr>");
+                        sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
 
 
                         sb.Append("<xqmc>" + CorpName + " " + strInscribeName + "</xqmc>");
@@ -1116,7 +1121,7 @@ namespace ReportWebService
 
                             sb.Append("<yjye>" + decFrontdepositAmount + "</yjye>");
                             //文字内容
-                            sb.Append("<wznr>" + PrintContent + "</wznr>");
+                            sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             sb.Append("<xqmc>" + CorpName + " " + strInscribeName + "</xqmc>");
                             sb.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -1134,7 +1139,7 @@ namespace ReportWebService
 
                             sb.Append("<yjye>" + decFrontdepositAmount + "</yjye>");
                             //文字内容
-                            sb.Append("<wznr>" + PrintContent + "</wznr>");
+                            sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
 
 
 
@@ -1169,7 +1174,7 @@ namespace ReportWebService
                     sb.Append("</ROW>");
                     dt.Dispose();
 
-                    // A page is stored only when a comparison symbol is given and the running
+                    // A page is stored only when a comparison symbol is given and the notice's
                     // total satisfies it. An unknown symbol stores nothing.
                     if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                     {
@@ -1177,10 +1182,9 @@ namespace ReportWebService
                         {
                             case "<>":
                                 {
-                                    // The comparison uses the running total LiJiFeetotal, not the
-                                    // amount of this page alone. An earlier page can be skipped
-                                    // while a later one is stored.
-                                    if (LiJiFeetotal != deAmount)
+                                    // The comparison uses the total of the whole notice, so every
+                                    // page of it is stored or skipped alike.
+                                    if (decNoticeTotal != deAmount)
                                     {
                                         // sb2 is passed while still empty.
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode,
@@ -1190,7 +1194,7 @@ namespace ReportWebService
                                 }
                             case ">=":
                                 {
-                                    if (LiJiFeetotal >= deAmount)
+                                    if (decNoticeTotal >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode,
                                                               strCustID, strRoomID, sb.ToString(), sb2.ToString(), iStyle, 1, UseRepID, LoginSQLConnStr);//生成客户缴费通知打印信息
@@ -1199,7 +1203,7 @@ namespace ReportWebService
                                 }
                             case ">":
                                 {
-                                    if (LiJiFeetotal > deAmount)
+                                    if (decNoticeTotal > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode,
                                                               strCustID, strRoomID, sb.ToString(), sb2.ToString(), iStyle, 1, UseRepID, LoginSQLConnStr);//生成客户缴费通知打印信息
@@ -1208,7 +1212,7 @@ namespace ReportWebService
                                 }
                             case "=":
                                 {
-                                    if (LiJiFeetotal == deAmount)
+                                    if (decNoticeTotal == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode,
                                                               strCustID, strRoomID, sb.ToString(), sb2.ToString(), iStyle, 1, UseRepID, LoginSQLConnStr);//生成客户缴费通知打印信息
