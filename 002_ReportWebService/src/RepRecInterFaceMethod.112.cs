@@ -89,6 +89,7 @@ namespace ReportWebService
                 strTemp = strTemp + " or NewAccountsDuedate between '" + strSafeStateDate + "' and '" + strSafeEndDate + "' ";
             }
 
+            string tsListedWhere = tsWhere;
             tsWhere = tsWhere + " and (" + strTemp + ")";
             //根据不同的客户向连合时数据库读取相应收费数据
             BusinessRule.TWBusinRule twRule = new BusinessRule.TWBusinRule(LoginSQLConnStr);
@@ -192,8 +193,9 @@ namespace ReportWebService
                     deAmount1 = AppGlobal.StrToDec(dr["DueAmount"].ToString());
                     deLQAmount = AppGlobal.StrToDec(dr["LateFeeAmount"].ToString());
                     deAmount2 = deAmount1;
-                    // Merge mode. Each row is compared with the next row, and the last row is
-                    // compared with row 0. Equal keys and contiguous periods keep accumulating.
+                    // Merge mode. Each row is compared with the next row; the last row wraps to
+                    // row 0 but never merges with it. Equal keys and contiguous periods keep
+                    // accumulating.
                     // Anything else writes out the line built so far, including the current row.
                     if (strIsComb == "1")
                     {
@@ -221,7 +223,7 @@ namespace ReportWebService
                         // Rows merge only when cost, customer, room, HandID, meter sign, incident,
                         // lease contract, contract and per-unit standard amount all match. A
                         // change in any one of them ends the line.
-                        if (NewCostID == CostID && NewCustID == CustID && NewRoomID == RoomID &&
+                        if (iRowNum != 0 && NewCostID == CostID && NewCustID == CustID && NewRoomID == RoomID &&
                             NewHandID == HandID && strOldQDAmount == strQDAmount &&
                             IncidentID == NewIncidentID && LeaseContID == NewLeaseContID && ContID == NewContID &&
                             deStanAmount == deNewStanAmount)
@@ -632,6 +634,12 @@ namespace ReportWebService
             tsWhere = tsWhere + " and CustID = " + AppGlobal.StrToLong(strCustID).ToString() + " and RoomID= " + AppGlobal.StrToLong(strRoomID).ToString() + " ";
             tsWhere += " and DebtsAmount > 0 ";
             tsWhere = tsWhere + " and AccountsDueDate < '" + strSafeStateDate + "' ";
+            // With type 2, the charges listed above for their new due date in the period are
+            // left out here, so they are not counted twice.
+            if (iFeesDueDateType == 2)
+            {
+                tsWhere = tsWhere + " and (NewAccountsDuedate is null or not (NewAccountsDuedate between '" + strSafeStateDate + "' and '" + strSafeEndDate + "' " + tsListedWhere + ")) ";
+            }
             tsWhere += "  and isnull(IsPrec,0) = 0  ";
             dbTable = new DBComTables.Charges.TbHSPRFees();
             dbTable.SQLEx = tsWhere;
@@ -641,9 +649,9 @@ namespace ReportWebService
             {
                 for (int i = 0; i < dtAdvanceFees.Rows.Count; i++)
                 {
-                    // Prior arrears are the sum of DueAmount only. Late fees are not included
+                    // Prior arrears are the sum of DebtsAmount only. Late fees are not included
                     // here.
-                    deAllFeesAmount = deAllFeesAmount + AppGlobal.StrToDec(dtAdvanceFees.Rows[i]["DueAmount"].ToString());
+                    deAllFeesAmount = deAllFeesAmount + AppGlobal.StrToDec(dtAdvanceFees.Rows[i]["DebtsAmount"].ToString());
                 }
             }
             if (dtPFFees.Rows.Count > 0)
@@ -665,6 +673,12 @@ namespace ReportWebService
                 // last page carries the grand total.
                 decimal deAllAmountSum;
                 deAllAmountSum = 0;
+                // The total of every line of the notice, which each page's comparison uses.
+                decimal deNoticeAmountSum = 0;
+                foreach (DataRow drTotal in dtPFFees.Rows)
+                {
+                    deNoticeAmountSum += AppGlobal.StrToDec(drTotal["je"].ToString());
+                }
                 for (int k = 0; k < iPageNum; k++)
                 {
                     // endIndex is capped at the row count, so on the last page only the remaining
@@ -685,21 +699,21 @@ namespace ReportWebService
                     // characters.
                     if (strCommID.ToString().Substring(0, 4) == "1295")
                     {
-                        strXmlDom.Append("<yqr>致：" + CommName + "  (" + dt.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        strXmlDom.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     }
                     else
                     {
                         if (strCommID == "128001" || strCommID == "119601")
                         {
-                            strXmlDom.Append("<yqr>致：" + CommName + "  (" + dt.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                            strXmlDom.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                         }
                         else if (strCommID == "126201")
                         {
-                            strXmlDom.Append("<yqr>致：" + CommName + "  (" + dt.Rows[0]["RoomSign"].ToString() + ")" + dt.Rows[0]["RoomSign"].ToString().Substring(0, 1) + "</yqr>");
+                            strXmlDom.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + ")" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString().Substring(0, 1)) + "</yqr>");
                         }
                         else
                         {
-                            strXmlDom.Append("<yqr>致：" + CommName + "  " + dt.Rows[0]["CustName"].ToString() + "(" + dt.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                            strXmlDom.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                         }                                                                
                     }
                     // Community 120502 leaves the fee period blank. Everyone else prints the
@@ -719,9 +733,9 @@ namespace ReportWebService
                     {
                         iRowCount = iRowCount + 1;
                         strField = "dybh" + iRowCount.ToString();
-                        strXmlDom.Append("<" + strField + ">" + dtPFFees.Rows[i]["dybh"].ToString() + "</" + strField + ">");
+                        strXmlDom.Append("<" + strField + ">" + System.Security.SecurityElement.Escape(dtPFFees.Rows[i]["dybh"].ToString()) + "</" + strField + ">");
                         strField = "fymc" + iRowCount.ToString();
-                        strXmlDom.Append("<" + strField + ">" + dtPFFees.Rows[i]["fymc"].ToString() + "</" + strField + ">");
+                        strXmlDom.Append("<" + strField + ">" + System.Security.SecurityElement.Escape(dtPFFees.Rows[i]["fymc"].ToString()) + "</" + strField + ">");
                         strField = "qj" + iRowCount.ToString();
                         strXmlDom.Append("<" + strField + ">" + dtPFFees.Rows[i]["qj"].ToString() + "</" + strField + ">");
                         strField = "qd" + iRowCount.ToString();
@@ -804,7 +818,7 @@ namespace ReportWebService
                         strXmlDom.Append("<qqqf>" + deAllFeesAmount + "</qqqf>");
                         strXmlDom.Append("<ljyj>" + deHeJi.ToString() + "</ljyj>");
                         strXmlDom.Append("<yjye>" + deRPAmount + "</yjye>");
-                        strXmlDom.Append("<wznr>" + PrintContent + "</wznr>");
+                        strXmlDom.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         strXmlDom.Append("<xqmc>" + CorpName + " " + strInscribeName + "</xqmc>");
                         strXmlDom.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");               
                         strXmlDom.Append("<zbrq>" + OrderDate + "</zbrq>");
@@ -822,7 +836,7 @@ namespace ReportWebService
                             strXmlDom.Append("<qqqf>" + deAllFeesAmount + "</qqqf>");
                             strXmlDom.Append("<ljyj>" + deHeJi.ToString() + "</ljyj>");
                             strXmlDom.Append("<yjye>" + deRPAmount + "</yjye>");
-                            strXmlDom.Append("<wznr>" + PrintContent + "</wznr>");
+                            strXmlDom.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             strXmlDom.Append("<xqmc>" + CorpName + " " + strInscribeName + "</xqmc>");
                             strXmlDom.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                             strXmlDom.Append("<zbrq>" + OrderDate + "</zbrq>");
@@ -835,7 +849,7 @@ namespace ReportWebService
                             strXmlDom.Append("<qqqf>" + "" + "</qqqf>");
                             strXmlDom.Append("<ljyj>" + "" + "</ljyj>");
                             strXmlDom.Append("<yjye>" + "" + "</yjye>");
-                            strXmlDom.Append("<wznr>" + PrintContent + "</wznr>");
+                            strXmlDom.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             strXmlDom.Append("<xqmc>" + strInscribeName + "</xqmc>");
                             strXmlDom.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                             strXmlDom.Append("<zbrq>" + OrderDate + "</zbrq>");
@@ -851,7 +865,7 @@ namespace ReportWebService
                     // the addressee. This works because Dispose does not clear a DataTable's rows.
                     dt.Dispose();
 
-                    // A page is stored only when its running total passes the chosen comparison
+                    // A page is stored only when the notice's total passes the chosen comparison
                     // against deAmount. An unrecognised symbol stores nothing. Each page that
                     // passes becomes its own report record.
                     if(strCompSymbol.ToString() != "" && deAmount.ToString() != "")
@@ -859,27 +873,27 @@ namespace ReportWebService
                         switch(strCompSymbol)
                         {
                             case "<>":
-                                // With "<>", a page is stored whenever its running total differs
+                                // With "<>", a page is stored whenever the notice's total differs
                                 // from deAmount.
-                                if(deAllAmountSum != deAmount)
+                                if(deNoticeAmountSum != deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXmlDom.ToString(), strXmlDetailDom.ToString(), iRowSum, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
-                                if(deAllAmountSum >= deAmount)
+                                if(deNoticeAmountSum >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXmlDom.ToString(), strXmlDetailDom.ToString(), iRowSum, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
-                                if(deAllAmountSum > deAmount)
+                                if(deNoticeAmountSum > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXmlDom.ToString(), strXmlDetailDom.ToString(), iRowSum, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
-                                if(deAllAmountSum == deAmount)
+                                if(deNoticeAmountSum == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXmlDom.ToString(), strXmlDetailDom.ToString(), iRowSum, 1, UseRepID, LoginSQLConnStr);
                                 }
