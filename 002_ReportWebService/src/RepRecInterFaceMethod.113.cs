@@ -44,10 +44,10 @@ namespace ReportWebService
             StringBuilder sb = new StringBuilder("");
             StringBuilder strCommandData = new StringBuilder("");
             sb.Append("<ROW>");
-            // The caller's text is concatenated into the row unchanged, so any tag-like characters
-            // in it become part of the row text.
-            sb.Append("<lxdh>" + PrintContent + "</lxdh>");
-            sb.Append("<bt>" + CorpName + CommName + "催缴通知单</bt>");
+            // The caller's text is XML-escaped into the row, so any tag-like characters in it
+            // stay plain row text.
+            sb.Append("<lxdh>" + System.Security.SecurityElement.Escape(PrintContent) + "</lxdh>");
+            sb.Append("<bt>" + CorpName + System.Security.SecurityElement.Escape(CommName) + "催缴通知单</bt>");
             //计算截至日期内的欠费记录
             sumAmount = 0;
             string strWhere = "";
@@ -82,12 +82,12 @@ namespace ReportWebService
                 // community uses the customer name followed by the room sign in parentheses.
                 if (strCommID == "125102")
                 {
-                    sb.Append("<yqr>" + dt.Rows[0]["RoomSign"].ToString() + "</yqr>");
+                    sb.Append("<yqr>" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + "</yqr>");
                 }
                 else
                 {
-                    sb.Append("<yqr>" + dt.Rows[0]["CustName"].ToString() + "(" + dt.Rows[0]["RoomSign"].ToString() + ")</yqr>");
-                    sb.Append("<CustName>" + dt.Rows[0]["CustName"].ToString() + "</CustName>");
+                    sb.Append("<yqr>" + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
+                    sb.Append("<CustName>" + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + "</CustName>");
                 }
                 // The period runs from the first row's FeesDueDate to the last row's, so it is
                 // only right if the filter returns rows in due-date order. With a single row, both
@@ -252,8 +252,8 @@ namespace ReportWebService
             StringBuilder sb = new StringBuilder("");
             StringBuilder strCommandData = new StringBuilder("");
             sb.Append("<ROW>");
-            sb.Append("<lxdh>" + PrintContent + "</lxdh>");
-            sb.Append("<bt>" + CorpName + CommName + "催缴通知单</bt>");
+            sb.Append("<lxdh>" + System.Security.SecurityElement.Escape(PrintContent) + "</lxdh>");
+            sb.Append("<bt>" + CorpName + System.Security.SecurityElement.Escape(CommName) + "催缴通知单</bt>");
             //计算截至日期内的欠费记录
             sumAmount = 0;
             string strWhere = "";
@@ -276,7 +276,7 @@ namespace ReportWebService
             if (dt.Rows.Count > 0)
             {
                 // The notice is addressed to the customer name from the first row only.
-                sb.Append("<yqr>" + dt.Rows[0]["CustName"].ToString() + "</yqr>");
+                sb.Append("<yqr>" + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + "</yqr>");
                 sb.Append("<fyqj>" + AppGlobal.StrToDate(dt.Rows[0]["FeesDueDate"].ToString()).ToString("yyyy年MM月") + "至" + AppGlobal.StrToDate(dt.Rows[dt.Rows.Count - 1]["FeesDueDate"].ToString()).ToString("yyyy年MM月") + "</fyqj>");
                 foreach (DataRow dr in dt.Rows)
                 {
@@ -293,7 +293,7 @@ namespace ReportWebService
                 sb.Append("<hjje>" + decimal.Round(sumAmount, 2).ToString() + "元，</hjje>");
 
                 sb.Append("<gs>" + CorpName + "</gs>");
-                sb.Append("<glc>" + CommName + "</glc>");
+                sb.Append("<glc>" + System.Security.SecurityElement.Escape(CommName) + "</glc>");
 
                 sb.Append("<nyr>" + DateTime.Now.ToString("yyyy年MM月dd日") + "</nyr>");
                 sb.Append("</ROW>");
@@ -344,10 +344,10 @@ namespace ReportWebService
             StringBuilder sb = new StringBuilder("");
             StringBuilder strCommandData = new StringBuilder("");
             sb.Append("<ROW>");
-            sb.Append("<lxdh>" + PrintContent + "</lxdh>");
+            sb.Append("<lxdh>" + System.Security.SecurityElement.Escape(PrintContent) + "</lxdh>");
             // This layout differs from layout 1 in its title text and in carrying RoomSign as its
             // own field. It has no per-type breakdown.
-            sb.Append("<bt>" + CorpName + CommName + "催款通知书</bt>");
+            sb.Append("<bt>" + CorpName + System.Security.SecurityElement.Escape(CommName) + "催款通知书</bt>");
             //计算截至日期内的欠费记录
             sumAmount = 0;
             string strWhere = "";
@@ -373,14 +373,14 @@ namespace ReportWebService
                 // sign, because RoomSign follows as a separate field.
                 if (strCommID == "125102")
                 {
-                    sb.Append("<yqr>" + dt.Rows[0]["RoomSign"].ToString() + "</yqr>");
+                    sb.Append("<yqr>" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + "</yqr>");
                 }
                 else
                 {
-                    sb.Append("<yqr>" + dt.Rows[0]["CustName"].ToString() + "</yqr>");
+                    sb.Append("<yqr>" + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + "</yqr>");
                 }
 
-                sb.Append("<RoomSign>" + dt.Rows[0]["RoomSign"].ToString() + "</RoomSign>");
+                sb.Append("<RoomSign>" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + "</RoomSign>");
                 sb.Append("<fyqj>" + AppGlobal.StrToDate(dt.Rows[0]["FeesDueDate"].ToString()).ToString("yyyy年MM月") + "至" + AppGlobal.StrToDate(dt.Rows[dt.Rows.Count - 1]["FeesDueDate"].ToString()).ToString("yyyy年MM月") + "</fyqj>");
                 foreach (DataRow dr in dt.Rows)
                 {
@@ -451,9 +451,9 @@ namespace ReportWebService
             StringBuilder sb = new StringBuilder("");
             StringBuilder strCommandData = new StringBuilder("");
             sb.Append("<ROW>");
-            sb.Append("<lxdh>" + PrintContent + "</lxdh>");
+            sb.Append("<lxdh>" + System.Security.SecurityElement.Escape(PrintContent) + "</lxdh>");
             // Same title as layout 3, with the customer-level query and the RoomSign field added.
-            sb.Append("<bt>" + CorpName + CommName + "催款通知书</bt>");
+            sb.Append("<bt>" + CorpName + System.Security.SecurityElement.Escape(CommName) + "催款通知书</bt>");
             //计算截至日期内的欠费记录
             sumAmount = 0;
             string strWhere = "";
@@ -471,10 +471,10 @@ namespace ReportWebService
             DataTable dt = AppObj.HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), AppGlobal.StrToLong(lngCustID.ToString()), 0, strWhere);
             if (dt.Rows.Count > 0)
             {
-                sb.Append("<yqr>" + dt.Rows[0]["CustName"].ToString() + "</yqr>");
+                sb.Append("<yqr>" + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + "</yqr>");
                 // RoomSign comes from the first row only, even though rows may belong to several
                 // rooms of this customer.
-                sb.Append("<RoomSign>" + dt.Rows[0]["RoomSign"].ToString() + "</RoomSign>");
+                sb.Append("<RoomSign>" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + "</RoomSign>");
                 sb.Append("<fyqj>" + AppGlobal.StrToDate(dt.Rows[0]["FeesDueDate"].ToString()).ToString("yyyy年MM月") + "至" + AppGlobal.StrToDate(dt.Rows[dt.Rows.Count - 1]["FeesDueDate"].ToString()).ToString("yyyy年MM月") + "</fyqj>");
                 foreach (DataRow dr in dt.Rows)
                 {
@@ -491,7 +491,7 @@ namespace ReportWebService
                 sb.Append("<hjje>" + decimal.Round(sumAmount, 2).ToString() + "元，</hjje>");
 
                 sb.Append("<gs>" + CorpName + "</gs>");
-                sb.Append("<glc>" + CommName + "</glc>");
+                sb.Append("<glc>" + System.Security.SecurityElement.Escape(CommName) + "</glc>");
 
                 sb.Append("<nyr>" + DateTime.Now.ToString("yyyy年MM月dd日") + "</nyr>");
                 sb.Append("</ROW>");
@@ -541,10 +541,10 @@ namespace ReportWebService
             StringBuilder sb = new StringBuilder("");
             StringBuilder strCommandData = new StringBuilder("");
             sb.Append("<ROW>");
-            sb.Append("<lxdh>" + PrintContent + "</lxdh>");
+            sb.Append("<lxdh>" + System.Security.SecurityElement.Escape(PrintContent) + "</lxdh>");
             // This layout has the same logic as layout 1 without the per-type breakdown; only the
             // title text differs.
-            sb.Append("<bt>" + CorpName + CommName + "未缴费通知单</bt>");
+            sb.Append("<bt>" + CorpName + System.Security.SecurityElement.Escape(CommName) + "未缴费通知单</bt>");
             //计算截至日期内的欠费记录
             sumAmount = 0;
             string strWhere = "";
@@ -569,11 +569,11 @@ namespace ReportWebService
             {
                 if (strCommID == "125102")
                 {
-                    sb.Append("<yqr>" + dt.Rows[0]["RoomSign"].ToString() + "</yqr>");
+                    sb.Append("<yqr>" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + "</yqr>");
                 }
                 else
                 {
-                    sb.Append("<yqr>" + dt.Rows[0]["CustName"].ToString() + "(" + dt.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                    sb.Append("<yqr>" + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                 }
                 sb.Append("<fyqj>" + AppGlobal.StrToDate(dt.Rows[0]["FeesDueDate"].ToString()).ToString("yyyy年MM月") + "至" + AppGlobal.StrToDate(dt.Rows[dt.Rows.Count - 1]["FeesDueDate"].ToString()).ToString("yyyy年MM月") + "</fyqj>");
                 foreach (DataRow dr in dt.Rows)
@@ -647,9 +647,9 @@ namespace ReportWebService
             StringBuilder sb = new StringBuilder("");
             StringBuilder strCommandData = new StringBuilder("");
             sb.Append("<ROW>");
-            sb.Append("<lxdh>" + PrintContent + "</lxdh>");
+            sb.Append("<lxdh>" + System.Security.SecurityElement.Escape(PrintContent) + "</lxdh>");
             // This layout has the same logic as layout 2; only the title text differs.
-            sb.Append("<bt>" + CorpName + CommName + "未缴费通知单</bt>");
+            sb.Append("<bt>" + CorpName + System.Security.SecurityElement.Escape(CommName) + "未缴费通知单</bt>");
             //计算截至日期内的欠费记录
             sumAmount = 0;
             string strWhere = "";
@@ -667,7 +667,7 @@ namespace ReportWebService
             DataTable dt = AppObj.HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), AppGlobal.StrToLong(lngCustID.ToString()), 0, strWhere);
             if (dt.Rows.Count > 0)
             {
-                sb.Append("<yqr>" + dt.Rows[0]["CustName"].ToString() + "</yqr>");
+                sb.Append("<yqr>" + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + "</yqr>");
                 sb.Append("<fyqj>" + AppGlobal.StrToDate(dt.Rows[0]["FeesDueDate"].ToString()).ToString("yyyy年MM月") + "至" + AppGlobal.StrToDate(dt.Rows[dt.Rows.Count - 1]["FeesDueDate"].ToString()).ToString("yyyy年MM月") + "</fyqj>");
                 foreach (DataRow dr in dt.Rows)
                 {
@@ -684,7 +684,7 @@ namespace ReportWebService
                 sb.Append("<hjje>" + decimal.Round(sumAmount, 2).ToString() + "元，</hjje>");
 
                 sb.Append("<gs>" + CorpName + "</gs>");
-                sb.Append("<glc>" + CommName + "</glc>");
+                sb.Append("<glc>" + System.Security.SecurityElement.Escape(CommName) + "</glc>");
 
                 sb.Append("<nyr>" + DateTime.Now.ToString("yyyy年MM月dd日") + "</nyr>");
                 sb.Append("</ROW>");
