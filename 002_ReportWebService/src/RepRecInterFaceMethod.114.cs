@@ -26,8 +26,8 @@ namespace ReportWebService
             System.Text.StringBuilder CommandData = new System.Text.StringBuilder("");
             ReData.Append("<ROW>");
 
-			ReData.Append("<lxdh>" + PrintContent +"</lxdh>");
-			ReData.Append("<bt>"+ CorpName + CommName +"催缴通知单</bt>");
+			ReData.Append("<lxdh>" + System.Security.SecurityElement.Escape(PrintContent) +"</lxdh>");
+			ReData.Append("<bt>"+ CorpName + System.Security.SecurityElement.Escape(CommName) +"催缴通知单</bt>");
 
 			vhjje = 0;
             string sWhere = "";
@@ -54,8 +54,8 @@ namespace ReportWebService
             // With zero rows, ReData is never closed or saved.
             if (myTemp.Rows.Count > 0)
             {
-                ReData.Append("<yqr>" + myTemp.Rows[0]["CustName"].ToString() + "(" + myTemp.Rows[0]["RoomSign"].ToString() + ")</yqr>");
-                ReData.Append("<yqr2>" + myTemp.Rows[0]["CustName"].ToString() + "(" + myTemp.Rows[0]["RoomSign"].ToString() + ")</yqr2>");
+                ReData.Append("<yqr>" + System.Security.SecurityElement.Escape(myTemp.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(myTemp.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
+                ReData.Append("<yqr2>" + System.Security.SecurityElement.Escape(myTemp.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(myTemp.Rows[0]["RoomSign"].ToString()) + ")</yqr2>");
 
                 // The earliest date starts from the first row's due date. The loop lowers it to
                 // the earliest effective date across all rows.
@@ -85,7 +85,7 @@ namespace ReportWebService
                 ReData.Append("<jsrq>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "</jsrq>");
                 ReData.Append("<hjje>"+Math.Round((decimal)vhjje, 2).ToString()+"</hjje>");
                 ReData.Append("<znj>" + Math.Round((decimal)vznj, 2).ToString() + "</znj>");
-                ReData.Append("<xqmc>" + CommName + "</xqmc>");
+                ReData.Append("<xqmc>" + System.Security.SecurityElement.Escape(CommName) + "</xqmc>");
                 ReData.Append("<dwmc>" + CorpName + "</dwmc>");
                 ReData.Append("<nyr>" + DateTime.Now.ToString("yyyy年MM月dd日") + "</nyr>");
 
@@ -94,7 +94,7 @@ namespace ReportWebService
                 ReData.Append("<jsrq2>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "</jsrq2>");
                 ReData.Append("<hjje2>" + Math.Round((decimal)vhjje, 2).ToString() + "</hjje2>");
                 ReData.Append("<znj2>" + Math.Round((decimal)vznj, 2).ToString() + "</znj2>");
-                ReData.Append("<xqmc2>" + CommName + "</xqmc2>");
+                ReData.Append("<xqmc2>" + System.Security.SecurityElement.Escape(CommName) + "</xqmc2>");
                 ReData.Append("<dwmc2>" + CorpName + "</dwmc2>");
                 ReData.Append("<nyr2>" + DateTime.Now.ToString("yyyy年MM月dd日") + "</nyr2>");
 				ReData.Append("</ROW>");
