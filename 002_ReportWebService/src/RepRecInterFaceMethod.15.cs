@@ -207,8 +207,8 @@ namespace ReportWebService
                 {
                     //支持合并打印
                     int index = tempnum + 1;
-                    // The last line has no next line, so it is compared with the first line. A
-                    // single-line list compares the line with itself.
+                    // The last line has no next line; the index wraps to the first line so a row
+                    // can be read, but the last line always closes its run.
                     if (index >= icount)
                     {
                         index = 0;
@@ -229,7 +229,7 @@ namespace ReportWebService
                     // Lines count as the same charge only when cost, customer, room, hand, meter,
                     // incident, both contracts and the unit price all match. Otherwise the current
                     // run closes with this line.
-                    if (lt1CostID == CostID &&
+                    if (index != 0 && lt1CostID == CostID &&
                         lt1CustID == RowCustID &&
                         lt1RoomID == RowRoomID &&
                         lt1HandID == HandID &&
@@ -390,7 +390,7 @@ namespace ReportWebService
                 }
 
                 tbRowdataTem.Append("<ROW>");    // 写换行标志
-                tbRowdataTem.Append("<yqr>" + CustName + "(" + RoomSign + ")</yqr>");
+                tbRowdataTem.Append("<yqr>" + System.Security.SecurityElement.Escape(CustName) + "(" + System.Security.SecurityElement.Escape(RoomSign) + ")</yqr>");
                 tbRowdataTem.Append("<year>" + AppGlobal.StrToDate(BillsDate).Year + "</year>");
                 tbRowdataTem.Append("<month>" + AppGlobal.StrToDate(BillsDate).Month + "</month>");
                 tbRowdataTem.Append("<day>" + AppGlobal.StrToDate(BillsDate).Day + "</day>");
@@ -405,7 +405,7 @@ namespace ReportWebService
                     k++;
 
                     strM = "fymc" + k;
-                    tbRowdataTem.Append("<" + strM + ">" + dtMx.Rows[j]["fy"].ToString() + "</" + strM + ">");
+                    tbRowdataTem.Append("<" + strM + ">" + System.Security.SecurityElement.Escape(dtMx.Rows[j]["fy"].ToString()) + "</" + strM + ">");
 
                     strM = "dw" + k;
                     tbRowdataTem.Append("<" + strM + ">" + dtMx.Rows[j]["dw"].ToString() + "</" + strM + ">");
