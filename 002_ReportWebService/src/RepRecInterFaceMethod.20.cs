@@ -144,8 +144,8 @@ namespace ReportWebService
                 // not of the whole receipt.
                 decimal decAmount = 0;
                 strRows.Append("<ROW>");
-                strRows.Append("<yqr>" + strCustName + "</yqr>");
-                strRows.Append("<fh>房号:" + strRoomSign + "</fh>");
+                strRows.Append("<yqr>" + System.Security.SecurityElement.Escape(strCustName) + "</yqr>");
+                strRows.Append("<fh>房号:" + System.Security.SecurityElement.Escape(strRoomSign) + "</fh>");
                 strRows.Append("<year>" + AppGlobal.StrToDate(strBillsDate).Year + "</year>");
                 strRows.Append("<month>" + AppGlobal.StrToDate(strBillsDate).Month + "</month>");
                 strRows.Append("<day>" + AppGlobal.StrToDate(strBillsDate).Day + "</day>");
@@ -174,7 +174,7 @@ namespace ReportWebService
                     strTime = "f" + intIndex.ToString();
                     strRows.Append("<" + strTime + "></" + strTime + ">");
                     strTime = "zy" + intIndex.ToString();
-                    string StrTemp = DtHSPR_FeesReceiptsDetail.Rows[j]["CostName"].ToString() + "　";
+                    string StrTemp = System.Security.SecurityElement.Escape(DtHSPR_FeesReceiptsDetail.Rows[j]["CostName"].ToString()) + "　";
                     Int64 intCostID = AppGlobal.StrToLong(DtHSPR_FeesReceiptsDetail.Rows[j]["CostID"].ToString());        //  费用类型　
                     switch (intCostID)
                     {
@@ -417,9 +417,9 @@ namespace ReportWebService
                 decSurplusAmount = AppGlobal.StrToDec(DTemp.Rows[0]["SurplusAmount"].ToString());
                 intUseRepID = AppGlobal.StrToLong(DTemp.Rows[0]["UseRepID"].ToString());        // 审核人编码
                 decPrecAmount = AppGlobal.StrToDec(DTemp.Rows[0]["PrecAmount"].ToString());
-                // When the earlier prepayment-offset sum is zero, decPrecAmount is set to that
-                // zero, replacing the header's PrecAmount. Otherwise the header value stays.
-                if (LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr) == 0)           // 0即没有验证冲抵情况下4.3.2.7的业务　往来金额困当前小数送金额
+                // When the earlier prepayment-offset sum is non-zero, it replaces the header's
+                // PrecAmount. Otherwise the header value stays.
+                if (LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr) != 0)           // 0即没有验证冲抵情况下4.3.2.7的业务　往来金额困当前小数送金额
                     decPrecAmount = LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr);
                 intIsDelete = AppGlobal.StrToInt(DTemp.Rows[0]["IsDelete"].ToString());         // 作废 0:正常 1:作废
                 strBillBankName = DTemp.Rows[0]["BillBankName"].ToString();                     // 发票银行
@@ -513,7 +513,7 @@ namespace ReportWebService
             strDetailRow.Append("<xxss>$PaidAmount$</xxss>");                                       //小写
             // The memo line carries offset, carry-over, balance and charge-mode placeholders. A
             // voided receipt (IsDelete 1) gets "(作废)" appended.
-            string strLastRowdata = strMemo + "本次冲抵金额:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
+            string strLastRowdata = System.Security.SecurityElement.Escape(strMemo) + "本次冲抵金额:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
             if (intIsDelete == 1)
             {
                 strLastRowdata += "(作废)";
@@ -666,9 +666,9 @@ namespace ReportWebService
                 decSurplusAmount = AppGlobal.StrToDec(DTemp.Rows[0]["SurplusAmount"].ToString());
                 intUseRepID = AppGlobal.StrToLong(DTemp.Rows[0]["UseRepID"].ToString());        // 审核人编码
                 decPrecAmount = AppGlobal.StrToDec(DTemp.Rows[0]["PrecAmount"].ToString());
-                // Same rule as the full-size reprint: a zero offset sum replaces the header's
-                // PrecAmount with zero.
-                if (LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr) == 0)           // 0即没有验证冲抵情况下4.3.2.7的业务　往来金额困当前小数送金额
+                // Same rule as the full-size reprint: a non-zero offset sum replaces the header's
+                // PrecAmount.
+                if (LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr) != 0)           // 0即没有验证冲抵情况下4.3.2.7的业务　往来金额困当前小数送金额
                     decPrecAmount = LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr);
                 intIsDelete = AppGlobal.StrToInt(DTemp.Rows[0]["IsDelete"].ToString());         // 作废 0:正常 1:作废
                 strBillBankName = DTemp.Rows[0]["BillBankName"].ToString();                     // 发票银行
