@@ -224,7 +224,7 @@ namespace ReportWebService
             }
 
             string head = "<head>$RepHead$</head>";
-            head = head + "<yqr>项目名称:" + CommName + "  客户:$CustName$</yqr>";
+            head = head + "<yqr>项目名称:" + System.Security.SecurityElement.Escape(CommName) + "  客户:$CustName$</yqr>";
             head = head + "<skrq>$F_BillsDate$</skrq>";
             // A single-page receipt prints the plain receipt number. A multi-page receipt adds
             // $Page$/$Multiples$ after the number.
