@@ -223,7 +223,7 @@ namespace ReportWebService {
                         a1 = 0;
                     }
                     // With a single detail row there is nothing to merge, so the line uses the
-                    // row's own readings and DueAmount.
+                    // row's own readings, late fee and charge plus late fee.
                     if (tcount == 1) {
                         DataRow a2 = HySourceDataTable.NewRow();
                         Memo = costName;
@@ -236,11 +236,11 @@ namespace ReportWebService {
                         else {
                             Memo = Memo + ";" + AppGlobal.StrToDate(FeesStateDate).ToShortDateString() + "-" + AppGlobal.StrToDate(FeesEndDate).ToShortDateString();
                         }
-                        if (LateFeeSum.ToString() != "0") {
-                            Memo = Memo + ";滞纳金:" + Convert.ToString(LateFeeSum);
+                        if (YingAmount.ToString() != "0") {
+                            Memo = Memo + ";滞纳金:" + Convert.ToString(YingAmount);
                         }
                         a2["zy"] = (Memo);
-                        a2["je"] = DueAmount.ToString();
+                        a2["je"] = SurAmount.ToString();
 
                         HySourceDataTable.Rows.Add(a2);
                         HySourceDataTable.AcceptChanges();
@@ -442,7 +442,7 @@ namespace ReportWebService {
             strDataBuilder.Append("<year>" + AppGlobal.StrToDate(strBillsDate).Year + "</year>");
             strDataBuilder.Append("<month>" + AppGlobal.StrToDate(strBillsDate).Month + "</month>");
             strDataBuilder.Append("<day>" + AppGlobal.StrToDate(strBillsDate).Day + "</day>");
-            strDataBuilder.Append("<yqr>" + strCustName + "(" + strRoomSign + ")" + "</yqr>");
+            strDataBuilder.Append("<yqr>" + System.Security.SecurityElement.Escape(strCustName) + "(" + System.Security.SecurityElement.Escape(strRoomSign) + ")" + "</yqr>");
 
             int FmyCount = 0;
 
@@ -472,7 +472,7 @@ namespace ReportWebService {
                 strXmlData = "f" + FmyCount.ToString();
                 strDataBuilder.Append("<" + strXmlData + "></" + strXmlData + ">");
                 strXmlData = "zy" + FmyCount.ToString();
-                strDataBuilder.Append("<" + strXmlData + ">" + HySourceDataTable.Rows[iLoop]["zy"].ToString() + "</" + strXmlData + ">");
+                strDataBuilder.Append("<" + strXmlData + ">" + System.Security.SecurityElement.Escape(HySourceDataTable.Rows[iLoop]["zy"].ToString()) + "</" + strXmlData + ">");
 
                 // The amount string loses its decimal point and is written digit by digit from the
                 // right, so it must carry exactly two decimals. For example, "123.45" becomes
@@ -575,19 +575,18 @@ namespace ReportWebService {
                 }
             }
 
-            if (IsDelete == 1)
-            {
-
-                Memo = Memo + "(作废)";
-
-            }
-
             // The remark line is rebuilt here from the offset, carry-over, balance and charge
             // mode.
             Memo = "本次冲抵金额:" + fOffsetAmount.ToString();
             Memo = Memo + ";本次结转:" + fPerSurplus.ToString();
             Memo = Memo + ";本次结转余额:" + fSurplusAmount.ToString();
             Memo = Memo + ";收款方式:" + strChargeMode.ToString();
+            if (IsDelete == 1)
+            {
+
+                Memo = Memo + "(作废)";
+
+            }
 
             strDataBuilder.Append("<bz>" + Memo + "</bz>");
             strDataBuilder.Append("<skr>" + strUserName.ToString() + "</skr>");
