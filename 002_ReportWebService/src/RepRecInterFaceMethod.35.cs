@@ -252,10 +252,10 @@ namespace ReportWebService
 			}
 			else
 			{
-				paramCM.Append("<yqr>$CustName$(" + strRoomSign + ")</yqr>");
+				paramCM.Append("<yqr>$CustName$(" + System.Security.SecurityElement.Escape(strRoomSign) + ")</yqr>");
 			}
 			paramCM.Append("<dybh>$RoomSign$</dybh>");
-			paramCM.Append("<RoomSign>" + strRoomSign + "</RoomSign>");
+			paramCM.Append("<RoomSign>" + System.Security.SecurityElement.Escape(strRoomSign) + "</RoomSign>");
 
 			// The page suffix "(n/m)" is added only when there is more than one page, so a
 			// single-page receipt shows just the bill number.
@@ -280,7 +280,7 @@ namespace ReportWebService
 
 			// The receipt memo is prefixed to the fixed remark template. Its $...$ tokens are
 			// filled later per page by GetPageRow.
-			string strremark = strReceMemo
+			string strremark = System.Security.SecurityElement.Escape(strReceMemo)
 					+ "本次冲抵:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
 			// A voided receipt (IsDelete = 1) still prints, but its remark is marked (作废).
 			if (intIsDelete == 1) { strremark += "(作废)"; }
@@ -564,13 +564,13 @@ namespace ReportWebService
 			// Only community 148302 shows the self-assigned code in the customer line.
 			if (LoginCommID.ToString() == "148302")
 			{
-				paramCM.Append("<yqr>$CustName$($RoomSign$) 自编号：(" + strRoomName + ")</yqr>");
+				paramCM.Append("<yqr>$CustName$($RoomSign$) 自编号：(" + System.Security.SecurityElement.Escape(strRoomName) + ")</yqr>");
 			}
 			else
 			{
 				paramCM.Append("<yqr>$CustName$($RoomSign$)</yqr>");
 			}
-			paramCM.Append("<CommName>" + strCommName + "</CommName>");
+			paramCM.Append("<CommName>" + System.Security.SecurityElement.Escape(strCommName) + "</CommName>");
 			paramCM.Append("<CustName>$CustName$</CustName>");
 			paramCM.Append("<RoomSign>$RoomSign$</RoomSign>");
 			// The payment mode is fixed into the template here, before the loop. The value is the
@@ -593,7 +593,7 @@ namespace ReportWebService
 			paramSS.Append("<dxss>$PaidAmount$</dxss>");
 			paramSS.Append("<xxss>$PaidAmount$</xxss>");
 
-			string strremark = strReceMemo
+			string strremark = System.Security.SecurityElement.Escape(strReceMemo)
 					+ "本次冲抵:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
 			if (intIsDelete == 1) { strremark += "(作废)"; }
 
@@ -602,7 +602,7 @@ namespace ReportWebService
 			StringBuilder sbcell = new StringBuilder("");
 			sbcell.Append("<skr>$UserName$</skr>");
 			// The payer cell shows the customer name, not strRenderCustName.
-			sbcell.Append("<jkr>" + strCustName + "</jkr>");
+			sbcell.Append("<jkr>" + System.Security.SecurityElement.Escape(strCustName) + "</jkr>");
 			#endregion
 			#endregion 计算页数------------------------
 
@@ -856,7 +856,7 @@ namespace ReportWebService
 			if (intIsDelete == 1) { strremark += "(作废)"; }
 			string strremark2 = strReceMemo;
 			paramSS.Append("<bz>" + strremark + "</bz>");
-			paramSS.Append("<bz2>" + strremark2 + "</bz2>");
+			paramSS.Append("<bz2>" + System.Security.SecurityElement.Escape(strremark2) + "</bz2>");
 			// The receipt date is printed in 24-hour format here. strBillsDate must parse as a
 			// date through StrToDate.
 			paramSS.Append("<skrq>收款日期:" + AppGlobal.StrToDate(strBillsDate).ToString("yyyy-MM-dd HH:mm") + "</skrq>");
