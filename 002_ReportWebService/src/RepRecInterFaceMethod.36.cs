@@ -492,7 +492,7 @@ namespace ReportWebService
             sbReportFoot.Append("<xxss>$PaidAmount$</xxss>");
             // In this layout the receipt memo goes at the front of the footer remark, in place of
             // being added to each fee line.
-            string strFootRemark = strReceMemo + "本次冲抵:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
+            string strFootRemark = System.Security.SecurityElement.Escape(strReceMemo) + "本次冲抵:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
             if (intIsDelete == 1)
             {
                 strFootRemark += "(作废)";
@@ -756,7 +756,7 @@ namespace ReportWebService
             StringBuilder sbReportFoot = new StringBuilder("");
             sbReportFoot.Append("<dxss>$PaidAmount$</dxss>");
             sbReportFoot.Append("<xxss>$PaidAmount$</xxss>");
-            string strFootRemark = strReceMemo + "本次冲抵:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
+            string strFootRemark = System.Security.SecurityElement.Escape(strReceMemo) + "本次冲抵:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
             if (intIsDelete == 1)
             {
                 strFootRemark += "(作废)";
