@@ -163,8 +163,8 @@ namespace ReportWebService
                 // the surplus.
                 decTmp = 0;
                 sb.Append("<ROW>");
-                sb.Append("<head>" + strCompName + strCommName + "项目专用收据</head>");
-                sb.Append("<yqr>客户名称：" + strCustName + "(" + strRoomSign + ")</yqr>");
+                sb.Append("<head>" + strCompName + System.Security.SecurityElement.Escape(strCommName) + "项目专用收据</head>");
+                sb.Append("<yqr>客户名称：" + System.Security.SecurityElement.Escape(strCustName) + "(" + System.Security.SecurityElement.Escape(strRoomSign) + ")</yqr>");
                 sb.Append("<skrq>" + AppGlobal.StrToDate(strBillsDate).ToString("yyyy年MM月dd日") + "</skrq>");
                 sb.Append("<pjh>" + strBillsSign + "</pjh>");
                 int intRewNumber = 0;
@@ -184,9 +184,9 @@ namespace ReportWebService
                     strTmpSpan = "je" + intRewNumber.ToString();
                     sb.Append("<" + strTmpSpan + "></" + strTmpSpan + ">");
                     strTmpSpan = "dybh" + intRewNumber.ToString();
-                    sb.Append("<" + strTmpSpan + ">" + DtDetail.Rows[i]["RoomSign"].ToString() + "</" + strTmpSpan + ">");
+                    sb.Append("<" + strTmpSpan + ">" + System.Security.SecurityElement.Escape(DtDetail.Rows[i]["RoomSign"].ToString()) + "</" + strTmpSpan + ">");
                     strTmpSpan = "fymc" + intRewNumber.ToString();
-                    sb.Append("<" + strTmpSpan + ">" + DtDetail.Rows[i]["CostName"].ToString() + "</" + strTmpSpan + ">");
+                    sb.Append("<" + strTmpSpan + ">" + System.Security.SecurityElement.Escape(DtDetail.Rows[i]["CostName"].ToString()) + "</" + strTmpSpan + ">");
                     strTmpSpan = "fyqj" + intRewNumber.ToString();
                     string strForDate = "费用期间:" + AppGlobal.StrToDate(DtDetail.Rows[i]["FeesStateDate"].ToString()).ToString("yyyy-MM-dd") + "~" + AppGlobal.StrToDate(DtDetail.Rows[i]["FeesEndDate"].ToString()).ToString("yyyy-MM-dd");
                     sb.Append("<" + strTmpSpan + ">" + strForDate + "</" + strTmpSpan + ">");
@@ -234,7 +234,7 @@ namespace ReportWebService
                 sb.Append("<bcjz>" + decFactAmount + "</bcjz>");
                 sb.Append("<bcjzye>" + decThisPerSurplus + "</bcjzye>");
                 sb.Append("<skfs>" + strChargeMode + "</skfs>");
-                sb.Append("<zbz>" + strMemo + "</zbz>");
+                sb.Append("<zbz>" + System.Security.SecurityElement.Escape(strMemo) + "</zbz>");
                 sb.Append("<skr>" + strUserName.ToString() + "</skr>");
                 sb.Append("<sksj>" + strTmpBillsDate + "</sksj>");
                 sb.Append("</ROW>");
@@ -434,7 +434,7 @@ namespace ReportWebService
             StringBuilder sbTotalInfo = new StringBuilder("");//合计信息
             sbTotalInfo.Append("<dxss>$PaidAmount$</dxss>");
             sbTotalInfo.Append("<xxss>$PaidAmount$</xxss>");
-            string sbBZ = strMemo + "预交金额:$LastSumPrecAmount$;本次冲抵金额:$OffsetPrecAmount$;冲抵余额:$ThisSumPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;";
+            string sbBZ = System.Security.SecurityElement.Escape(strMemo) + "预交金额:$LastSumPrecAmount$;本次冲抵金额:$OffsetPrecAmount$;冲抵余额:$ThisSumPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;";
             // A voided receipt (IsDelete 1) gets "(作废)" appended to the memo line.
             if (IsDelete == 1)
             {
