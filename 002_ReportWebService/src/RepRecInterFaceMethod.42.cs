@@ -486,7 +486,7 @@ namespace ReportWebService
                 //收款日
                 strData.Append("<day>" + AppGlobal.StrToDate(dr_BillsDate).Day + "</day>");
                 //用户信息
-                strData.Append("<yqr>" + dr_CustName + "(" + dr_RoomSign + ")" + "</yqr>");
+                strData.Append("<yqr>" + System.Security.SecurityElement.Escape(dr_CustName) + "(" + System.Security.SecurityElement.Escape(dr_RoomSign) + ")" + "</yqr>");
 
 
                 int T_num = 0;
@@ -497,7 +497,7 @@ namespace ReportWebService
                 {
                     T_num = T_num + 1;
                     strchar = "zy" + T_num.ToString();
-                    strData.Append("<" + strchar + ">" + dtPrintData.Rows[RvIdx]["zy"].ToString() + "</" + strchar + ">");
+                    strData.Append("<" + strchar + ">" + System.Security.SecurityElement.Escape(dtPrintData.Rows[RvIdx]["zy"].ToString()) + "</" + strchar + ">");
                     // Amount cells are filled from the rightmost digit: the text of "je" loses its
                     // decimal point, so "123.45" becomes 12345, and its last digit goes to the
                     // first cell name. The names in strchnLowText are the cells named f, j, y and
