@@ -405,7 +405,7 @@ namespace ReportWebService
                 // The full-width spaces are fixed padding that places the date parts and names
                 // inside their print cells. Changing their count shifts the printed layout.
                 Row.Append("<nyr>" + AppGlobal.StrToDate(BillsDate).Year + "\u3000\u3000" + AppGlobal.StrToDate(BillsDate).Month + "\u3000\u3000" + AppGlobal.StrToDate(BillsDate).Day + "\u3000\u3000\u3000\u3000\u3000\u3000</nyr>");
-                Row.Append("<yqr>\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000" + CustName + "\u3000\u3000\u3000\u3000\u3000\u3000\u3000" + RoomSign + "\u3000\u3000\u3000\u3000</yqr>");
+                Row.Append("<yqr>\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000" + System.Security.SecurityElement.Escape(CustName) + "\u3000\u3000\u3000\u3000\u3000\u3000\u3000" + System.Security.SecurityElement.Escape(RoomSign) + "\u3000\u3000\u3000\u3000</yqr>");
                 int mm2 = 0;
                 // Slot numbers restart at 1 on every page, so each page's tags are fy1..je5
                 // whatever the page.
@@ -413,7 +413,7 @@ namespace ReportWebService
                 {
                     mm2++;
                     tempStr = "fy" + mm2.ToString();
-                    Row.Append("<" + tempStr + ">" + dtNew.Rows[ss]["fy"].ToString() + "</" + tempStr + ">");
+                    Row.Append("<" + tempStr + ">" + System.Security.SecurityElement.Escape(dtNew.Rows[ss]["fy"].ToString()) + "</" + tempStr + ">");
                     tempStr = "zy" + mm2.ToString();
                     Row.Append("<" + tempStr + ">" + dtNew.Rows[ss]["zy"].ToString() + "</" + tempStr + ">");
                     tempStr = "je" + mm2.ToString();
