@@ -341,7 +341,7 @@ namespace ReportWebService
                 sb.Append("<year>" + AppGlobal.StrToDate(BillsDateS).Year + "</year>");
                 sb.Append("<month>" + AppGlobal.StrToDate(BillsDateS).Month + "</month>");
                 sb.Append("<day>" + AppGlobal.StrToDate(BillsDateS).Day + "</day>");
-                sb.Append("<yqr>" + CustName + "(" + RoomSign + ")" + "</yqr>");
+                sb.Append("<yqr>" + System.Security.SecurityElement.Escape(CustName) + "(" + System.Security.SecurityElement.Escape(RoomSign) + ")" + "</yqr>");
                 int n1 = 0;
                 // Writes the names from line i to the end as zy1, zy2 and so on, so later receipt
                 // rows carry fewer names: with 3 lines, row 0 gets zy1 to zy3 and row 2 gets only
@@ -350,7 +350,7 @@ namespace ReportWebService
                 {
                     n1++;
                     ZyTag = "zy" + n1.ToString();
-                    sb.Append("<" + ZyTag + ">" + tabledetailed.Rows[j]["zy"].ToString() + "</" + ZyTag + ">");
+                    sb.Append("<" + ZyTag + ">" + System.Security.SecurityElement.Escape(tabledetailed.Rows[j]["zy"].ToString()) + "</" + ZyTag + ">");
                 }
                 for (int j = n1 + 1; j <= maxCols; j++)
                 {
@@ -404,11 +404,11 @@ namespace ReportWebService
                 // last row carries them and the earlier rows get empty amount tags.
                 if (e_Row == 1)
                 {
+                    sb.Append("<dxss>" + AlreayPayAmount.ToString() + "</dxss>");
+                    sb.Append("<xxss>" + AlreayPayAmount.ToString() + "</xxss>");
                     // Only lengths 0 to 9 are handled; a longer string adds no digit tags at all.
                     if (strPayable.Length == 9)
                     {
-                        sb.Append("<dxss>" + AlreayPayAmount.ToString() + "</dxss>");
-                        sb.Append("<xxss>" + AlreayPayAmount.ToString() + "</xxss>");
                         sb.Append("<f>" + strPayable[8].ToString() + "</f>");
                         sb.Append("<j>" + strPayable[7].ToString() + "</j>");
                         sb.Append("<y>" + strPayable[6].ToString() + "</y>");
@@ -686,7 +686,7 @@ namespace ReportWebService
                 }
                 #endregion
                 sb.Append("<sm>" + RepMemo.ToString() + "</sm>");
-                sb.Append("<bz>" + RecMemo + "</bz>");
+                sb.Append("<bz>" + System.Security.SecurityElement.Escape(RecMemo) + "</bz>");
                 sb.Append("<skr>" + RecUserName.ToString() + "</skr>");
                 sb.Append("</ROW>");
 
