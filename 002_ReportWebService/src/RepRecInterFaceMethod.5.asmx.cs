@@ -327,13 +327,13 @@ namespace ReportWebService
                 rowData.Append("<year>" + AppGlobal.StrToDate(billsDate).Year.ToString() + "</year>");
                 rowData.Append("<month>" + AppGlobal.StrToDate(billsDate).Month.ToString() + "</month>");
                 rowData.Append("<day>" + AppGlobal.StrToDate(billsDate).Day.ToString() + "</day>");
-                rowData.Append("<yqr>" + custName + "(" + roomSign + ")</yqr>");
+                rowData.Append("<yqr>" + System.Security.SecurityElement.Escape(custName) + "(" + System.Security.SecurityElement.Escape(roomSign) + ")</yqr>");
                 int slot = 0;
                 for (int lineIndex = page * 2; lineIndex < lineEnd; lineIndex++)
                 {
                     slot++;
                     tagName = "zy" + slot.ToString();
-                    rowData.Append("<" + tagName + ">" + lineTable.Rows[lineIndex]["zy"].ToString() + "</" + tagName + ">");
+                    rowData.Append("<" + tagName + ">" + System.Security.SecurityElement.Escape(lineTable.Rows[lineIndex]["zy"].ToString()) + "</" + tagName + ">");
                     char[] amountDigits = lineTable.Rows[lineIndex]["je"].ToString().Replace(".", "").ToCharArray();
                     for (int digitIndex = amountDigits.Length - 1; digitIndex >= 0; digitIndex--)
                     {
