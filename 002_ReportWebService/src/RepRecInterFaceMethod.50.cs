@@ -347,8 +347,8 @@ namespace ReportWebService
                 sbc.Append("<ROW>");//开始ROW
                 ////处理单号
                 sbc.Append("<fph>" + BillsSign + "</fph>");
-                sbc.Append("<yqr>" + CustName + "</yqr>");
-                sbc.Append("<dybh>" + RoomSign + "</dybh>");
+                sbc.Append("<yqr>" + System.Security.SecurityElement.Escape(CustName) + "</yqr>");
+                sbc.Append("<dybh>" + System.Security.SecurityElement.Escape(RoomSign) + "</dybh>");
                 sbc.Append("<year>" + AppGlobal.StrToDate(PrintDate).Year + "</year>");
                 sbc.Append("<month>" + AppGlobal.StrToDate(PrintDate).Month + "</month>");
                 sbc.Append("<day>" + AppGlobal.StrToDate(PrintDate).Day + "</day>");
@@ -359,7 +359,7 @@ namespace ReportWebService
                 {
                     Z++;
                     cellName = "fymc" + Z.ToString();
-                    sbc.Append("<" + cellName + ">" + dtCost.Rows[b]["fy"].ToString() + "</" + cellName + ">");
+                    sbc.Append("<" + cellName + ">" + System.Security.SecurityElement.Escape(dtCost.Rows[b]["fy"].ToString()) + "</" + cellName + ">");
                     cellName = "qn" + Z.ToString();
                     // Only the last two digits of the year are printed. For example, 2015 gives
                     // "15".
@@ -382,11 +382,11 @@ namespace ReportWebService
                     // The amount is split into digits with the decimal point removed. The digits
                     // are written from the right into the cells f, j, y, s, b, q, w, sw. Example:
                     // "123.45" gives "12345", so f=5, j=4, y=3, s=2, b=1, and the higher cells are
-                    // left out. This assumes two decimal places in the string, and no more than
-                    // eight digits, because StrArraySZ has only eight names.
+                    // left out. This assumes two decimal places in the string. Only as many digits
+                    // as StrArraySZ has names are laid out.
                     char[] tmp = dtCost.Rows[b]["je"].ToString().Replace(".", "").ToCharArray();
 
-                    for (int t = tmp.Length - 1; t >= 0; t--)
+                    for (int t = tmp.Length - 1; t >= 0 && tmp.Length - 1 - t < StrArraySZ.Length; t--)
                     {
                         cellName = StrArraySZ[tmp.Length - 1 - t].ToString() + Z.ToString();
                         sbc.Append("<" + cellName + ">" + tmp[t].ToString() + "</" + cellName + ">");
@@ -461,19 +461,19 @@ namespace ReportWebService
                 {
                     strAll = "￥" + strAll;
                 }
-                // Like the fee digits, these strings must fit the eight cell names in StrArrayZ
-                // and StrArrayX.
+                // Like the fee digits, only as many characters as StrArrayZ and StrArrayX have
+                // cell names are laid out.
                 char[] Vv = GetNumCHN.ToCharArray();
                 char[] V1 = strAll.ToCharArray();
                 // The total is printed only on the last receipt of the payment. Earlier receipts
                 // get empty total cells, so a multi-page payment shows its total only once.
                 if (WhileCount == 1)
                 {
-                    for (int t = Vv.Length - 1; t >= 0; t--)
+                    for (int t = Vv.Length - 1; t >= 0 && Vv.Length - 1 - t < StrArrayZ.Length; t--)
                     {
                         sbc.Append("<" + StrArrayZ[Vv.Length - 1 - t].ToString() + ">" + Vv[t].ToString() + "</" + StrArrayZ[Vv.Length - 1 - t].ToString() + ">");
                     }
-                    for (int t = V1.Length - 1; t >= 0; t--)
+                    for (int t = V1.Length - 1; t >= 0 && V1.Length - 1 - t < StrArrayX.Length; t--)
                     {
                         sbc.Append("<" + StrArrayX[V1.Length - 1 - t].ToString() + ">" + V1[t].ToString() + "</" + StrArrayX[V1.Length - 1 - t].ToString() + ">");
                     }
@@ -482,11 +482,11 @@ namespace ReportWebService
                 {
                     if (i + 1 == WhileCount)
                     {
-                        for (int t = Vv.Length - 1; t >= 0; t--)
+                        for (int t = Vv.Length - 1; t >= 0 && Vv.Length - 1 - t < StrArrayZ.Length; t--)
                         {
                             sbc.Append("<" + StrArrayZ[Vv.Length - 1 - t].ToString() + ">" + Vv[t].ToString() + "</" + StrArrayZ[Vv.Length - 1 - t].ToString() + ">");
                         }
-                        for (int t = V1.Length - 1; t >= 0; t--)
+                        for (int t = V1.Length - 1; t >= 0 && V1.Length - 1 - t < StrArrayX.Length; t--)
                         {
                             sbc.Append("<" + StrArrayX[V1.Length - 1 - t].ToString() + ">" + V1[t].ToString() + "</" + StrArrayX[V1.Length - 1 - t].ToString() + ">");
                         }
