@@ -448,7 +448,7 @@ namespace ReportWebService
             FootItm.Append("<xxss>$PaidAmount$</xxss>");
             // The remark prefix is the record's own memo text, followed by placeholders that
             // GetPageRow fills per page.
-            string footStr = F_ReceMemo + "本次冲抵金额:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
+            string footStr = System.Security.SecurityElement.Escape(F_ReceMemo) + "本次冲抵金额:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
             // A voided record is marked in the footer remark so the printed receipt shows it.
             if (F_IsDelete == 1)
             {
