@@ -183,7 +183,7 @@ namespace ReportWebService
             RepFoot.Append("<xxss>$PaidAmount$</xxss>");   //小写实收金额
             // The note keeps the $...$ placeholders, which are filled per page from the values
             // passed to GetPageRow.
-            string PreRule = ReceMemo + "本次冲抵金额:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
+            string PreRule = System.Security.SecurityElement.Escape(ReceMemo) + "本次冲抵金额:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
             // A voided bill is still printed, with "(作废)" after the note.
             if(IsDelete == 1)//如果作废
             {
@@ -288,11 +288,11 @@ namespace ReportWebService
                 // through to the region-code form in the last branch.
                 if (LoginCommID == "124105" || (LoginCommID == "124106" || LoginCommID == "124107"))
                 {
-                    CSreateManggerRuleRow.Append("<dw>示例一物业管理有限公司" + CommName + "专用收据</dw>");
+                    CSreateManggerRuleRow.Append("<dw>示例一物业管理有限公司" + System.Security.SecurityElement.Escape(CommName) + "专用收据</dw>");
                 }
                 else if (LoginCommID == "121902" || LoginCommID == "121903")
                 {
-                    CSreateManggerRuleRow.Append("<dw>示例二物业服务有限公司" + CommName + "专用收据</dw>");
+                    CSreateManggerRuleRow.Append("<dw>示例二物业服务有限公司" + System.Security.SecurityElement.Escape(CommName) + "专用收据</dw>");
                 }
                 else if (LoginCommID == "128602")
                 {
@@ -319,37 +319,37 @@ namespace ReportWebService
                         CSreateManggerRuleRow.Append("<dw>" + CorpRegionCode + "专用收据</dw>");
                     }
                     
-                    CSreateManggerRuleRow.Append("<xqmc>小区名称:" + CommName + "</xqmc>");
+                    CSreateManggerRuleRow.Append("<xqmc>小区名称:" + System.Security.SecurityElement.Escape(CommName) + "</xqmc>");
                 }
                 else if (LoginCommID.Substring(0, 4) == "1295")
                 {
-                    CSreateManggerRuleRow.Append("<dw>" + CommName + "项目专用收据</dw>");
+                    CSreateManggerRuleRow.Append("<dw>" + System.Security.SecurityElement.Escape(CommName) + "项目专用收据</dw>");
                 }
                 else
                 {
-                    CSreateManggerRuleRow.Append("<dw>" + CorpRegionCode + CommName + "项目专用收据</dw>");
+                    CSreateManggerRuleRow.Append("<dw>" + CorpRegionCode + System.Security.SecurityElement.Escape(CommName) + "项目专用收据</dw>");
                 }
-                CSreateManggerRuleRow.Append("<RoomName>" + Tab.Rows[0]["RoomName"].ToString() + "</RoomName>");
+                CSreateManggerRuleRow.Append("<RoomName>" + System.Security.SecurityElement.Escape(Tab.Rows[0]["RoomName"].ToString()) + "</RoomName>");
                 // For the 1227 prefix this <yqr> is added in addition to the one from the if/else
                 // below, so the row gets two <yqr> nodes.
                 if (LoginCommID.Substring(0, 4) == "1227") //添加车位信息
                 {
-                    CSreateManggerRuleRow.Append("<yqr>" + CommName + " " + Tab.Rows[0]["CustName"].ToString() + "(" + Tab.Rows[0]["RoomSign"].ToString() + "  车位号：" + Tab.Rows[0]["ParkID"] + ")</yqr>");
+                    CSreateManggerRuleRow.Append("<yqr>" + System.Security.SecurityElement.Escape(CommName) + " " + System.Security.SecurityElement.Escape(Tab.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(Tab.Rows[0]["RoomSign"].ToString()) + "  车位号：" + Tab.Rows[0]["ParkID"] + ")</yqr>");
                 }
                 if (LoginCommID.Substring(0, 4) == "1862")
                 {
-                    CSreateManggerRuleRow.Append("<RoomSign>" + Tab.Rows[0]["RoomSign"].ToString() + "</RoomSign>");
-                    CSreateManggerRuleRow.Append("<yqr>" + Tab.Rows[0]["CustName"].ToString() + "</yqr>");
+                    CSreateManggerRuleRow.Append("<RoomSign>" + System.Security.SecurityElement.Escape(Tab.Rows[0]["RoomSign"].ToString()) + "</RoomSign>");
+                    CSreateManggerRuleRow.Append("<yqr>" + System.Security.SecurityElement.Escape(Tab.Rows[0]["CustName"].ToString()) + "</yqr>");
                 }
                 // Every prefix except 1866 gets the plain <yqr> from the else, including 1862,
                 // which already added one above.
                 if (LoginCommID.Substring(0, 4) == "1866") //应收人添加小区名称
                 {
-                    CSreateManggerRuleRow.Append("<yqr>" + CommName + " 客户:" + Tab.Rows[0]["CustName"].ToString() + "(" + Tab.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                    CSreateManggerRuleRow.Append("<yqr>" + System.Security.SecurityElement.Escape(CommName) + " 客户:" + System.Security.SecurityElement.Escape(Tab.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(Tab.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                 }
                 else
                 {
-                    CSreateManggerRuleRow.Append("<yqr>" + Tab.Rows[0]["CustName"].ToString() + "(" + Tab.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                    CSreateManggerRuleRow.Append("<yqr>" + System.Security.SecurityElement.Escape(Tab.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(Tab.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                 }
                 
                 CSreateManggerRuleRow.Append("<nyr>" + AppGlobal.StrToDate(Tab.Rows[0]["PrecDate"].ToString()).ToString("yyyy年MM月dd日") + "</nyr>");
@@ -378,7 +378,7 @@ namespace ReportWebService
                     NodeName = "fymc" + Templatetype.ToString();
                     if (Tab.Rows[i]["RepCostNames"].ToString() != "")
                     {
-                        CSreateManggerRuleRow.Append("<" + NodeName + ">" + Tab.Rows[i]["RepCostNames"].ToString() + "</" + NodeName + ">");
+                        CSreateManggerRuleRow.Append("<" + NodeName + ">" + System.Security.SecurityElement.Escape(Tab.Rows[i]["RepCostNames"].ToString()) + "</" + NodeName + ">");
                     }
                     else
                     {
@@ -405,7 +405,7 @@ namespace ReportWebService
                     {
                         strZY += Tab.Rows[i]["PrecMemo"].ToString().Replace("\t", "");
                     }
-                    CSreateManggerRuleRow.Append("<" + NodeName + ">" + strZY + "</" + NodeName + ">");
+                    CSreateManggerRuleRow.Append("<" + NodeName + ">" + System.Security.SecurityElement.Escape(strZY) + "</" + NodeName + ">");
 
                     NodeName = "je" + Templatetype.ToString();
                     decimal PrecAmount = AppGlobal.StrToDec(Tab.Rows[i]["PrecAmount"].ToString());
@@ -444,7 +444,7 @@ namespace ReportWebService
                 string PaperRule = "付款方式：" + ChargeMode + "；付款银行：" + Tab.Rows[0]["BankName"].ToString() + "；帐号：" + Tab.Rows[0]["BankAccount"].ToString();
                 CSreateManggerRuleRow.Append("<bz>" + PaperRule + "</bz>");//付款方式
 
-                CSreateManggerRuleRow.Append("<bz1>" + Tab.Rows[0]["ReceMemo"].ToString() + "</bz1>");
+                CSreateManggerRuleRow.Append("<bz1>" + System.Security.SecurityElement.Escape(Tab.Rows[0]["ReceMemo"].ToString()) + "</bz1>");
                 CSreateManggerRuleRow.Append("<skr>" + Tab.Rows[0]["UserName"].ToString() + "</skr>");
 
                 string JZStr = "";
@@ -513,18 +513,18 @@ namespace ReportWebService
                 string commName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
                 string corpRegionCode = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);
                 sb_Rom.Append("<ROW>");
-                string headStr = corpRegionCode + commName + "项目专用收据";
+                string headStr = corpRegionCode + System.Security.SecurityElement.Escape(commName) + "项目专用收据";
                 sb_Rom.AppendFormat("<head>{0}</head>", headStr);
                 // The room in brackets is shown only when RoomName is not empty; otherwise only
                 // the customer name is printed.
                 if (!string.IsNullOrEmpty(preRow["RoomName"].ToString()))
                 {
                     var custRoom = AppGlobal.ObjToStr(preRow["CustName"]) + "(" + AppGlobal.ObjToStr(preRow["RoomName"]) + ")";
-                    sb_Rom.AppendFormat("<yqr>{0}</yqr>", custRoom);
+                    sb_Rom.AppendFormat("<yqr>{0}</yqr>", System.Security.SecurityElement.Escape(custRoom));
                 }
                 else
                 {
-                    sb_Rom.AppendFormat("<yqr>{0}</yqr>", AppGlobal.ObjToStr(preRow["CustName"]));
+                    sb_Rom.AppendFormat("<yqr>{0}</yqr>", System.Security.SecurityElement.Escape(AppGlobal.ObjToStr(preRow["CustName"])));
                 }
                 var preDate = AppGlobal.ObjToStr(preRow["PrecDate"]);
                 sb_Rom.AppendFormat("<skrq>{0}</skrq>", AppGlobal.StrToDate(preDate).ToString("yyyy年MM月dd日"));
@@ -599,7 +599,7 @@ namespace ReportWebService
                                     break;
                             }
                         }
-                        sb_Rom.Append("<" + NodeName + ">" + colValue + "</" + NodeName + ">");
+                        sb_Rom.Append("<" + NodeName + ">" + System.Security.SecurityElement.Escape(colValue) + "</" + NodeName + ">");
                     }                    
                 }
                 //空行处理
@@ -641,7 +641,7 @@ namespace ReportWebService
 
                 var commentStr = "付款方式：" + chargeMode + "；付款银行：" + preCosDetail.Rows[0]["BankName"].ToString() + "；帐号：" + preCosDetail.Rows[0]["BankAccount"].ToString();
                 sb_Rom.Append("<bz>" + commentStr + "</bz>");
-                sb_Rom.AppendFormat("<zbz>{0}</zbz>", AppGlobal.ObjToStr(preRow["ReceMemo"]));
+                sb_Rom.AppendFormat("<zbz>{0}</zbz>", System.Security.SecurityElement.Escape(AppGlobal.ObjToStr(preRow["ReceMemo"])));
                 sb_Rom.AppendFormat("<skr>{0}</skr>", AppGlobal.ObjToStr(preRow["UserName"]));
                 var remStr = string.Empty;
                 if (wayIndex == TypeRule.TWAccountWay.PreCosts)
@@ -715,7 +715,7 @@ namespace ReportWebService
                 CSreateManggerRuleRow.Append("<nyr>" + "" + AppGlobal.StrToDate(Tab.Rows[0]["PrecDate"].ToString()).Year + "　　" + AppGlobal.StrToDate(Tab.Rows[0]["PrecDate"].ToString()).Month + "　　" + AppGlobal.StrToDate(Tab.Rows[0]["PrecDate"].ToString()).Day + "　　　　　　" + "</nyr>");
                 // The padding places the customer name and room under their boxes on the
                 // preprinted paper.
-                CSreateManggerRuleRow.Append("<yqr>" + "　　　　　　　　　　" + Tab.Rows[0]["CustName"].ToString() + "　　　　　　　" + Tab.Rows[0]["RoomSign"].ToString() + "　　　　" + "</yqr>");
+                CSreateManggerRuleRow.Append("<yqr>" + "　　　　　　　　　　" + System.Security.SecurityElement.Escape(Tab.Rows[0]["CustName"].ToString()) + "　　　　　　　" + System.Security.SecurityElement.Escape(Tab.Rows[0]["RoomSign"].ToString()) + "　　　　" + "</yqr>");
                
                 for (int i = 0; i < Tab.Rows.Count; i++)
                 {
@@ -724,7 +724,7 @@ namespace ReportWebService
                     NodeName = "fy" + Templatetype.ToString();
                     if (Tab.Rows[i]["RepCostNames"].ToString() != "")
                     {
-                        CSreateManggerRuleRow.Append("<" + NodeName + ">" + Tab.Rows[i]["RepCostNames"].ToString() + "</" + NodeName + ">");
+                        CSreateManggerRuleRow.Append("<" + NodeName + ">" + System.Security.SecurityElement.Escape(Tab.Rows[i]["RepCostNames"].ToString()) + "</" + NodeName + ">");
                     }
                     else
                     {
@@ -751,7 +751,7 @@ namespace ReportWebService
                     {
                         strZY += Tab.Rows[i]["PrecMemo"].ToString();
                     }
-                    CSreateManggerRuleRow.Append("<" + NodeName + ">" + strZY + "</" + NodeName + ">");
+                    CSreateManggerRuleRow.Append("<" + NodeName + ">" + System.Security.SecurityElement.Escape(strZY) + "</" + NodeName + ">");
 
                     NodeName = "je" + Templatetype.ToString();
                     decimal PrecAmount = AppGlobal.StrToDec(Tab.Rows[i]["PrecAmount"].ToString());
