@@ -61,11 +61,11 @@ namespace ReportWebService
 
 	                //增加页首
 	                sbGridRowContent.Append("<ROW>");
-	                sbGridRowContent.Append("<xmmc>" + strCommName + "</xmmc>");
+	                sbGridRowContent.Append("<xmmc>" + System.Security.SecurityElement.Escape(strCommName) + "</xmmc>");
 	                // The date is split into year, month and day, with full-width spaces between
 	                // them, so each part lands under its own printed box on the paper.
 	                sbGridRowContent.Append("<nyr>" + AppGlobal.StrToDate(dtCust.Rows[0]["PrecDate"].ToString()).Year + "　　" + AppGlobal.StrToDate(dtCust.Rows[0]["PrecDate"].ToString()).Month + "　　" + AppGlobal.StrToDate(dtCust.Rows[0]["PrecDate"].ToString()).Day + "　　　　　　</nyr>");
-	                sbGridRowContent.Append("<yqr> " + dtCust.Rows[0]["CustName"].ToString() + " " + dtCust.Rows[0]["RoomSign"].ToString() + "</yqr>");
+	                sbGridRowContent.Append("<yqr> " + System.Security.SecurityElement.Escape(dtCust.Rows[0]["CustName"].ToString()) + " " + System.Security.SecurityElement.Escape(dtCust.Rows[0]["RoomSign"].ToString()) + "</yqr>");
 
 	                //增加表体
 	                for (int i = 0; i < dtCust.Rows.Count; i++)
@@ -78,7 +78,7 @@ namespace ReportWebService
 	                    //费用名称
 	                    if (dtCust.Rows[i]["RepCostNames"].ToString() != "")
 	                    {
-	                        sbGridRowContent.Append("<" + rowTagFy + ">" + dtCust.Rows[i]["RepCostNames"].ToString() + "</" + rowTagFy + ">");
+	                        sbGridRowContent.Append("<" + rowTagFy + ">" + System.Security.SecurityElement.Escape(dtCust.Rows[i]["RepCostNames"].ToString()) + "</" + rowTagFy + ">");
 	                    }
 	                    else
 	                    {
@@ -105,7 +105,7 @@ namespace ReportWebService
 	                    {
 	                        strRemark += dtCust.Rows[i]["PrecMemo"].ToString();
 	                    }
-	                    sbGridRowContent.Append("<" + rowTagFy + ">" + strRemark + "</" + rowTagFy + ">");
+	                    sbGridRowContent.Append("<" + rowTagFy + ">" + System.Security.SecurityElement.Escape(strRemark) + "</" + rowTagFy + ">");
 
 	                    rowTagFy = "je" + iRowCount.ToString();
 	                    decimal decValue = AppGlobal.StrToDec(dtCust.Rows[i]["PrecAmount"].ToString());
@@ -201,8 +201,8 @@ namespace ReportWebService
 	                sbGridRowContent.Append("<ROW>");
 	                // This layout also prints the region code and the bill number in its header.
 	                sbGridRowContent.Append("<head>" + strCorpRegionCode + "</head>");
-	                sbGridRowContent.Append("<xqmc> " + strCommName + "</xqmc>");
-	                sbGridRowContent.Append("<khmc>" + dtCust.Rows[0]["CustName"].ToString() + "</khmc>");
+	                sbGridRowContent.Append("<xqmc> " + System.Security.SecurityElement.Escape(strCommName) + "</xqmc>");
+	                sbGridRowContent.Append("<khmc>" + System.Security.SecurityElement.Escape(dtCust.Rows[0]["CustName"].ToString()) + "</khmc>");
 	                sbGridRowContent.Append("<nyr> " + AppGlobal.StrToDate(dtCust.Rows[0]["PrecDate"].ToString()).Year + "  " + AppGlobal.StrToDate(dtCust.Rows[0]["PrecDate"].ToString()).Month + "　" + AppGlobal.StrToDate(dtCust.Rows[0]["PrecDate"].ToString()).Day + "　　　　　　</nyr>");
 	                sbGridRowContent.Append("<pjh>No." + dtCust.Rows[0]["BillsSign"].ToString() + "</pjh>");
 
@@ -216,13 +216,13 @@ namespace ReportWebService
 	                    rowTagFy = "dybh" + iRowCount.ToString();
 	                    // Every line prints the room sign from row 0, so all lines show the same
 	                    // room.
-	                    sbGridRowContent.Append("<" + rowTagFy + ">" + dtCust.Rows[0]["RoomSign"].ToString() + "</" + rowTagFy + ">");
+	                    sbGridRowContent.Append("<" + rowTagFy + ">" + System.Security.SecurityElement.Escape(dtCust.Rows[0]["RoomSign"].ToString()) + "</" + rowTagFy + ">");
 
 	                    //费用名称
 	                    rowTagFy = "fymc" + iRowCount.ToString();
 	                    if (dtCust.Rows[i]["RepCostNames"].ToString() != "")
 	                    {
-	                        sbGridRowContent.Append("<" + rowTagFy + ">" + dtCust.Rows[i]["RepCostNames"].ToString() + "</" + rowTagFy + ">");
+	                        sbGridRowContent.Append("<" + rowTagFy + ">" + System.Security.SecurityElement.Escape(dtCust.Rows[i]["RepCostNames"].ToString()) + "</" + rowTagFy + ">");
 	                    }
 	                    else
 	                    {
@@ -247,7 +247,7 @@ namespace ReportWebService
 	                    // covers slots beyond the last data row, so it does not fill this gap.
 	                    if (strPrecMemo != "")
 	                    {
-	                        sbGridRowContent.Append("<" + rowTagFy + ">" + strPrecMemo + "</" + rowTagFy + ">");
+	                        sbGridRowContent.Append("<" + rowTagFy + ">" + System.Security.SecurityElement.Escape(strPrecMemo) + "</" + rowTagFy + ">");
 	                    }
 
 	                    // The previous prepaid balance is summed across all lines of the receipt.
@@ -424,7 +424,7 @@ namespace ReportWebService
 	                sbGridRowContent.Append("<nyr>            " + AppGlobal.StrToDate(dtCust.Rows[0]["PrecDate"].ToString()).Year + "      " + AppGlobal.StrToDate(dtCust.Rows[0]["PrecDate"].ToString()).Month + "      " + AppGlobal.StrToDate(dtCust.Rows[0]["PrecDate"].ToString()).Day + "　　　               </nyr>");
                     // The community name and the room sign are printed together, followed by the
                     // customer name.
-                    sbGridRowContent.Append("<yqr>　　　　  " + strCommName + dtCust.Rows[0]["RoomSign"].ToString() + "  " + dtCust.Rows[0]["CustName"].ToString() + "　　　　</yqr>");
+                    sbGridRowContent.Append("<yqr>　　　　  " + System.Security.SecurityElement.Escape(strCommName) + System.Security.SecurityElement.Escape(dtCust.Rows[0]["RoomSign"].ToString()) + "  " + System.Security.SecurityElement.Escape(dtCust.Rows[0]["CustName"].ToString()) + "　　　　</yqr>");
 
 	                //增加表体
 	                for (int i = 0; i < dtCust.Rows.Count; i++)
@@ -434,7 +434,7 @@ namespace ReportWebService
 	                    //费用名称
 	                    if (dtCust.Rows[i]["RepCostNames"].ToString() != "")
 	                    {
-	                        sbGridRowContent.Append("<" + rowTagFy + ">" + dtCust.Rows[i]["RepCostNames"].ToString() + "</" + rowTagFy + ">");
+	                        sbGridRowContent.Append("<" + rowTagFy + ">" + System.Security.SecurityElement.Escape(dtCust.Rows[i]["RepCostNames"].ToString()) + "</" + rowTagFy + ">");
 	                    }
 	                    else
 	                    {
@@ -457,7 +457,7 @@ namespace ReportWebService
 	                    {
 	                        strRemark += dtCust.Rows[i]["PrecMemo"].ToString();
 	                    }
-	                    sbGridRowContent.Append("<" + rowTagFy + ">" + strRemark + "</" + rowTagFy + ">");
+	                    sbGridRowContent.Append("<" + rowTagFy + ">" + System.Security.SecurityElement.Escape(strRemark) + "</" + rowTagFy + ">");
 
 	                    rowTagFy = "je" + iRowCount.ToString();
 	                    decimal decValue = AppGlobal.StrToDec(dtCust.Rows[i]["PrecAmount"].ToString());
@@ -551,7 +551,7 @@ namespace ReportWebService
 	                sbGridRowContent.Append("<nyr>" + AppGlobal.StrToDate(dtCust.Rows[0]["PrecDate"].ToString()).Year + "　　" + AppGlobal.StrToDate(dtCust.Rows[0]["PrecDate"].ToString()).Month + "　　" + AppGlobal.StrToDate(dtCust.Rows[0]["PrecDate"].ToString()).Day + "　　　　　　</nyr>");
                     // Full-width spaces place the customer name and the room sign in their own
                     // printed fields.
-                    sbGridRowContent.Append("<yqr>　　　　　　　　　　" + dtCust.Rows[0]["CustName"].ToString() + "　　　　　　　" + dtCust.Rows[0]["RoomSign"].ToString() + "　　　　</yqr>");
+                    sbGridRowContent.Append("<yqr>　　　　　　　　　　" + System.Security.SecurityElement.Escape(dtCust.Rows[0]["CustName"].ToString()) + "　　　　　　　" + System.Security.SecurityElement.Escape(dtCust.Rows[0]["RoomSign"].ToString()) + "　　　　</yqr>");
 
 	                //增加表体
 	                for (int i = 0; i < dtCust.Rows.Count; i++)
@@ -561,7 +561,7 @@ namespace ReportWebService
 	                    //费用名称
 	                    if (dtCust.Rows[i]["RepCostNames"].ToString() != "")
 	                    {
-	                        sbGridRowContent.Append("<" + rowTagFy + ">" + dtCust.Rows[i]["RepCostNames"].ToString() + "</" + rowTagFy + ">");
+	                        sbGridRowContent.Append("<" + rowTagFy + ">" + System.Security.SecurityElement.Escape(dtCust.Rows[i]["RepCostNames"].ToString()) + "</" + rowTagFy + ">");
 	                    }
 	                    else
 	                    {
@@ -584,7 +584,7 @@ namespace ReportWebService
 	                    {
 	                        strRemark += dtCust.Rows[i]["PrecMemo"].ToString();
 	                    }
-	                    sbGridRowContent.Append("<" + rowTagFy + ">" + strRemark + "</" + rowTagFy + ">");
+	                    sbGridRowContent.Append("<" + rowTagFy + ">" + System.Security.SecurityElement.Escape(strRemark) + "</" + rowTagFy + ">");
 
 	                    rowTagFy = "je" + iRowCount.ToString();
 	                    decimal decValue = AppGlobal.StrToDec(dtCust.Rows[i]["PrecAmount"].ToString());
