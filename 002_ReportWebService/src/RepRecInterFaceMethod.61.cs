@@ -48,7 +48,7 @@ namespace ReportWebService
                 string strRegionCode = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode,LoginSQLConnStr);
 
                 DataBuilder.Append("<ROW>");
-                DataBuilder.Append("<head>"+ strCommName + "物业服务中心</head>");
+                DataBuilder.Append("<head>"+ System.Security.SecurityElement.Escape(strCommName) + "物业服务中心</head>");
                 // Header fields such as the date, payer, room, bill number, payment mode and
                 // cashier come from the first line only, on the assumption that all lines of one
                 // receipt share them. The date is parsed three times, once each for year, month
@@ -60,8 +60,8 @@ namespace ReportWebService
                 // The full-width spaces (U+3000) and plain spaces pad the date cell to a fixed
                 // width for the preprinted form.
                 DataBuilder.Append("　　　"+ "               </nyr>");
-                DataBuilder.Append("<yqr>" + datatb.Rows[0]["CustName"].ToString() + "</yqr>");
-                DataBuilder.Append("<dybh>" + datatb.Rows[0]["RoomSign"].ToString() + "</dybh>");
+                DataBuilder.Append("<yqr>" + System.Security.SecurityElement.Escape(datatb.Rows[0]["CustName"].ToString()) + "</yqr>");
+                DataBuilder.Append("<dybh>" + System.Security.SecurityElement.Escape(datatb.Rows[0]["RoomSign"].ToString()) + "</dybh>");
                 DataBuilder.Append("<pjh>" + datatb.Rows[0]["BillsSign"].ToString() + "</pjh>");
                 for (int iIndex = 0; iIndex < datatb.Rows.Count; iIndex++)
                 {
@@ -71,7 +71,7 @@ namespace ReportWebService
                     // blank.
                     if(datatb.Rows[iIndex]["RepCostNames"].ToString() != "")
                     {
-                        DataBuilder.Append("<" + strFiled + ">" + datatb.Rows[iIndex]["RepCostNames"].ToString() + "</" + strFiled + ">");
+                        DataBuilder.Append("<" + strFiled + ">" + System.Security.SecurityElement.Escape(datatb.Rows[iIndex]["RepCostNames"].ToString()) + "</" + strFiled + ">");
                     }
                     else
                     {
@@ -83,8 +83,8 @@ namespace ReportWebService
                     iAccountWay = AppGlobal.StrToInt(datatb.Rows[iIndex]["AccountWay"].ToString());
                     // The memo starts with a label chosen by account way, followed by the line's
                     // own note. Account ways other than PreCosts and PreRefund get no label. Field
-                    // values are inserted without escaping, so a '<' in a name or memo ends up in
-                    // the row markup as is.
+                    // values are escaped when appended, so a '<' in a name or memo stays text in
+                    // the row markup.
                     if (iAccountWay == TypeRule.TWAccountWay.PreCosts)
                     {
                         strMemo += "预交收款";
@@ -97,7 +97,7 @@ namespace ReportWebService
                     {
                         strMemo += datatb.Rows[iIndex]["PrecMemo"].ToString();
                     }
-                    DataBuilder.Append("<" + strFiled + ">" + strMemo + "</" + strFiled + ">");
+                    DataBuilder.Append("<" + strFiled + ">" + System.Security.SecurityElement.Escape(strMemo) + "</" + strFiled + ">");
                     strFiled = "je" + iReceRadix.ToString();
                     // Refund lines are stored as negative amounts. The sign is dropped so that
                     // every line prints as a positive figure and adds to the total that way. For
@@ -227,7 +227,7 @@ namespace ReportWebService
                 string strRegionCode = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);
 
                 DataBuilder.Append("<ROW>");
-                DataBuilder.Append("<head>" + strCommName + "物业服务中心</head>");
+                DataBuilder.Append("<head>" + System.Security.SecurityElement.Escape(strCommName) + "物业服务中心</head>");
                 DataBuilder.Append("<nyr> " + AppGlobal.StrToDate(datatb.Rows[0]["PrecDate"].ToString()).Year + "    ");
                 DataBuilder.Append("" + AppGlobal.StrToDate(datatb.Rows[0]["PrecDate"].ToString()).Month + "    ");
                 DataBuilder.Append("" + AppGlobal.StrToDate(datatb.Rows[0]["PrecDate"].ToString()).Day + "");
@@ -235,7 +235,7 @@ namespace ReportWebService
                 // The 5-inch form has no separate room cell. Community name, payer and room are
                 // packed into one cell, with full-width spaces lining them up with the preprinted
                 // labels.
-                DataBuilder.Append("<yqr>" + "　　　　　　" + strCommName + datatb.Rows[0]["CustName"].ToString() + "　　　　　　　" + datatb.Rows[0]["RoomSign"].ToString() + "　　　　</yqr>");
+                DataBuilder.Append("<yqr>" + "　　　　　　" + System.Security.SecurityElement.Escape(strCommName) + System.Security.SecurityElement.Escape(datatb.Rows[0]["CustName"].ToString()) + "　　　　　　　" + System.Security.SecurityElement.Escape(datatb.Rows[0]["RoomSign"].ToString()) + "　　　　</yqr>");
                 for (int iIndex = 0; iIndex < datatb.Rows.Count; iIndex++)
                 {
                     iReceRadix += 1;
@@ -244,7 +244,7 @@ namespace ReportWebService
                     strFiled = "fy" + iReceRadix.ToString();
                     if (datatb.Rows[iIndex]["RepCostNames"].ToString() != "")
                     {
-                        DataBuilder.Append("<" + strFiled + ">" + datatb.Rows[iIndex]["RepCostNames"].ToString() + "</" + strFiled + ">");
+                        DataBuilder.Append("<" + strFiled + ">" + System.Security.SecurityElement.Escape(datatb.Rows[iIndex]["RepCostNames"].ToString()) + "</" + strFiled + ">");
                     }
                     else
                     {
@@ -266,7 +266,7 @@ namespace ReportWebService
                     {
                         strMemo += datatb.Rows[iIndex]["PrecMemo"].ToString();
                     }
-                    DataBuilder.Append("<" + strFiled + ">" + strMemo + "</" + strFiled + ">");
+                    DataBuilder.Append("<" + strFiled + ">" + System.Security.SecurityElement.Escape(strMemo) + "</" + strFiled + ">");
                     strFiled = "je" + iReceRadix.ToString();
                     // As in the 4-inch layout, negative refund amounts are printed and summed as
                     // positive values.
@@ -355,14 +355,14 @@ namespace ReportWebService
                 string strRegionCode = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);
 
                 DataBuilder.Append("<ROW>");
-                DataBuilder.Append("<xqmc>" + strCommName + "</xqmc>");
+                DataBuilder.Append("<xqmc>" + System.Security.SecurityElement.Escape(strCommName) + "</xqmc>");
                 // This layout writes the date with the 年, 月 and 日 unit characters instead of
                 // relying on preprinted boxes.
                 DataBuilder.Append("<nyr>" + AppGlobal.StrToDate(datatb.Rows[0]["PrecDate"].ToString()).Year + "年");
                 DataBuilder.Append("" + AppGlobal.StrToDate(datatb.Rows[0]["PrecDate"].ToString()).Month + "月");
                 DataBuilder.Append("" + AppGlobal.StrToDate(datatb.Rows[0]["PrecDate"].ToString()).Day + "日</nyr>");
                 // Room and payer share one cell, separated by two spaces.
-                DataBuilder.Append("<yqr>" + datatb.Rows[0]["RoomSign"].ToString() + "  " + datatb.Rows[0]["CustName"].ToString() + "</yqr>");
+                DataBuilder.Append("<yqr>" + System.Security.SecurityElement.Escape(datatb.Rows[0]["RoomSign"].ToString()) + "  " + System.Security.SecurityElement.Escape(datatb.Rows[0]["CustName"].ToString()) + "</yqr>");
                 DataBuilder.Append("<skfs>收款方式:" + datatb.Rows[0]["ChargeMode"].ToString() + "</skfs>");
                 DataBuilder.Append("<pjh>" + datatb.Rows[0]["BillsSign"].ToString() + "</pjh>");
                 for (int iIndex = 0; iIndex < datatb.Rows.Count; iIndex++)
@@ -371,7 +371,7 @@ namespace ReportWebService
                     strFiled = "fy" + iReceRadix.ToString();
                     if (datatb.Rows[iIndex]["RepCostNames"].ToString() != "")
                     {
-                        DataBuilder.Append("<" + strFiled + ">" + datatb.Rows[iIndex]["RepCostNames"].ToString() + "</" + strFiled + ">");
+                        DataBuilder.Append("<" + strFiled + ">" + System.Security.SecurityElement.Escape(datatb.Rows[iIndex]["RepCostNames"].ToString()) + "</" + strFiled + ">");
                     }
                     else
                     {
@@ -393,7 +393,7 @@ namespace ReportWebService
                     {
                         strMemo += datatb.Rows[iIndex]["PrecMemo"].ToString();
                     }
-                    DataBuilder.Append("<" + strFiled + ">" + strMemo + "</" + strFiled + ">");
+                    DataBuilder.Append("<" + strFiled + ">" + System.Security.SecurityElement.Escape(strMemo) + "</" + strFiled + ">");
                     strFiled = "je" + iReceRadix.ToString();
                     decimal dFacCost = AppGlobal.StrToDec(datatb.Rows[iIndex]["PrecAmount"].ToString());
                     if (dFacCost < 0)
@@ -416,7 +416,7 @@ namespace ReportWebService
                 DataBuilder.Append("<xxss>" + dAmount + "</xxss>");
                 // The note cell takes the receipt-level ReceMemo rather than the payment mode,
                 // which has its own skfs cell in this layout.
-                DataBuilder.Append("<bz>" + datatb.Rows[0]["ReceMemo"].ToString() + "</bz>");
+                DataBuilder.Append("<bz>" + System.Security.SecurityElement.Escape(datatb.Rows[0]["ReceMemo"].ToString()) + "</bz>");
                 DataBuilder.Append("<skr>" + datatb.Rows[0]["UserName"].ToString() + "</skr>");
                 DataBuilder.Append("</ROW>");
                 Charges.TbReportPreReceipt tabrecordrow = new Charges.TbReportPreReceipt();
@@ -465,11 +465,11 @@ namespace ReportWebService
                 string strRegionCode = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);
 
                 DataBuilder.Append("<ROW>");
-                DataBuilder.Append("<xqmc>" + strCommName + "</xqmc>");
+                DataBuilder.Append("<xqmc>" + System.Security.SecurityElement.Escape(strCommName) + "</xqmc>");
                 DataBuilder.Append("<nyr>" + AppGlobal.StrToDate(datatb.Rows[0]["PrecDate"].ToString()).Year + "年");
                 DataBuilder.Append("" + AppGlobal.StrToDate(datatb.Rows[0]["PrecDate"].ToString()).Month + "月");
                 DataBuilder.Append("" + AppGlobal.StrToDate(datatb.Rows[0]["PrecDate"].ToString()).Day + "日</nyr>");
-                DataBuilder.Append("<yqr>" + datatb.Rows[0]["RoomSign"].ToString() + "  " + datatb.Rows[0]["CustName"].ToString() + "</yqr>");
+                DataBuilder.Append("<yqr>" + System.Security.SecurityElement.Escape(datatb.Rows[0]["RoomSign"].ToString()) + "  " + System.Security.SecurityElement.Escape(datatb.Rows[0]["CustName"].ToString()) + "</yqr>");
                 DataBuilder.Append("<skfs>收款方式:" + datatb.Rows[0]["ChargeMode"].ToString() + "</skfs>");
                 DataBuilder.Append("<pjh>" + datatb.Rows[0]["BillsSign"].ToString() + "</pjh>");
                 for (int iIndex = 0; iIndex < datatb.Rows.Count; iIndex++)
@@ -478,7 +478,7 @@ namespace ReportWebService
                     strFiled = "fy" + iReceRadix.ToString();
                     if (datatb.Rows[iIndex]["RepCostNames"].ToString() != "")
                     {
-                        DataBuilder.Append("<" + strFiled + ">" + datatb.Rows[iIndex]["RepCostNames"].ToString() + "</" + strFiled + ">");
+                        DataBuilder.Append("<" + strFiled + ">" + System.Security.SecurityElement.Escape(datatb.Rows[iIndex]["RepCostNames"].ToString()) + "</" + strFiled + ">");
                     }
                     else
                     {
@@ -500,7 +500,7 @@ namespace ReportWebService
                     {
                         strMemo += datatb.Rows[iIndex]["PrecMemo"].ToString();
                     }
-                    DataBuilder.Append("<" + strFiled + ">" + strMemo + "</" + strFiled + ">");
+                    DataBuilder.Append("<" + strFiled + ">" + System.Security.SecurityElement.Escape(strMemo) + "</" + strFiled + ">");
                     strFiled = "je" + iReceRadix.ToString();
                     decimal dFacCost = AppGlobal.StrToDec(datatb.Rows[iIndex]["PrecAmount"].ToString());
                     if (dFacCost < 0)
@@ -521,7 +521,7 @@ namespace ReportWebService
                 }
                 DataBuilder.Append("<dxss>" + dAmount + "</dxss>");
                 DataBuilder.Append("<xxss>" + dAmount + "</xxss>");
-                DataBuilder.Append("<bz>" + datatb.Rows[0]["ReceMemo"].ToString() + "</bz>");
+                DataBuilder.Append("<bz>" + System.Security.SecurityElement.Escape(datatb.Rows[0]["ReceMemo"].ToString()) + "</bz>");
                 DataBuilder.Append("<skr>" + datatb.Rows[0]["UserName"].ToString() + "</skr>");
                 DataBuilder.Append("</ROW>");
                 // These hide cells from the first three rows of each 13-row block, for example row
