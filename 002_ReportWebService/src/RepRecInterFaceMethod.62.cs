@@ -64,9 +64,9 @@ namespace ReportWebService
                 
                 FieldData.Append("<ROW>");
                 //单位,小区名称
-                FieldData.Append("<head>" + coreName + commName + "项目专用收据</head>");
+                FieldData.Append("<head>" + coreName + System.Security.SecurityElement.Escape(commName) + "项目专用收据</head>");
                 //客户名称
-                FieldData.Append("<yqr>客户名称:" + QueData.Rows[0]["CustName"].ToString() + "</yqr>");                
+                FieldData.Append("<yqr>客户名称:" + System.Security.SecurityElement.Escape(QueData.Rows[0]["CustName"].ToString()) + "</yqr>");                
                 // The date is parsed twice from the same column, once for the date part and once
                 // for the short time in the current culture.
                 FieldData.Append("<skrq> " + AppGlobal.StrToDate(QueData.Rows[0]["PrecDate"].ToString()).ToString("yyyy年MM月dd日")
@@ -84,11 +84,11 @@ namespace ReportWebService
                     FieldRow = "dybh" + Number.ToString();
                     // The room is always read from the first row, so every detail line shows the
                     // same room whatever row i holds.
-                    FieldData.Append("<" + FieldRow + ">" + QueData.Rows[0]["RoomSign"].ToString() + "</" + FieldRow + ">");
+                    FieldData.Append("<" + FieldRow + ">" + System.Security.SecurityElement.Escape(QueData.Rows[0]["RoomSign"].ToString()) + "</" + FieldRow + ">");
                     FieldRow = "fymc" + Number.ToString();
                     if(QueData.Rows[i]["RepCostNames"].ToString() != "")
                     {
-                        FieldData.Append("<" + FieldRow + ">" + QueData.Rows[i]["RepCostNames"].ToString() + "</" + FieldRow + ">");
+                        FieldData.Append("<" + FieldRow + ">" + System.Security.SecurityElement.Escape(QueData.Rows[i]["RepCostNames"].ToString()) + "</" + FieldRow + ">");
                     }
                     else
                     {
@@ -119,7 +119,7 @@ namespace ReportWebService
                     // without one lack the fyqj tag.
                     if(stateDate != "")
                     {
-                        FieldData.Append("<" + FieldRow + ">" + stateDate + "</" + FieldRow + ">");
+                        FieldData.Append("<" + FieldRow + ">" + System.Security.SecurityElement.Escape(stateDate) + "</" + FieldRow + ">");
                     }
 
                     // This sums OldPrecAmount over every detail row. It feeds the previous-balance
@@ -257,16 +257,16 @@ namespace ReportWebService
                 string coreName = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);   //公司名称
 
                 FieldData.Append("<ROW>");                
-                FieldData.Append("<head>" + coreName + commName + "项目专用收据</head>");
-                FieldData.Append("<yqr>客户名称:" + QueData.Rows[0]["CustName"].ToString() + "(" + QueData.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                FieldData.Append("<head>" + coreName + System.Security.SecurityElement.Escape(commName) + "项目专用收据</head>");
+                FieldData.Append("<yqr>客户名称:" + System.Security.SecurityElement.Escape(QueData.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(QueData.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                 FieldData.Append("<skrq> " + AppGlobal.StrToDate(QueData.Rows[0]["PrecDate"].ToString()).ToString("yyyy年MM月dd日") + "  "
                     + AppGlobal.StrToDate(QueData.Rows[0]["PrecDate"].ToString()).ToShortTimeString()   + "</skrq>");
                 FieldData.Append("<skrq1> " + AppGlobal.StrToDate(QueData.Rows[0]["PrecDate"].ToString()).ToString("yyyy年MM月dd日") + "</skrq1>");
                 FieldData.Append("<pjh>No." + QueData.Rows[0]["BillsSign"].ToString() + "</pjh>");
                 FieldData.Append("<nyr> " + AppGlobal.StrToDate(QueData.Rows[0]["PrecDate"].ToString()).ToString("yyyy年MM月dd日") + "</nyr>");
-                FieldData.Append("<CommName>" + commName + "</CommName>");
-                FieldData.Append("<CustName>" + QueData.Rows[0]["CustName"].ToString() + "</CustName>");
-                FieldData.Append("<RoomSign>" + QueData.Rows[0]["RoomSign"].ToString() + "</RoomSign>");
+                FieldData.Append("<CommName>" + System.Security.SecurityElement.Escape(commName) + "</CommName>");
+                FieldData.Append("<CustName>" + System.Security.SecurityElement.Escape(QueData.Rows[0]["CustName"].ToString()) + "</CustName>");
+                FieldData.Append("<RoomSign>" + System.Security.SecurityElement.Escape(QueData.Rows[0]["RoomSign"].ToString()) + "</RoomSign>");
                 FieldData.Append("<ChargeMode>" + QueData.Rows[0]["ChargeMode"].ToString() + "</ChargeMode>");
 
                 decimal dec2Amount = 0;
@@ -279,14 +279,14 @@ namespace ReportWebService
 
                     
                     FieldRow = "fy" + Number.ToString();
-                    FieldData.Append("<" + FieldRow + ">" + QueData.Rows[i]["CostNames"].ToString() + "预收款</" + FieldRow + ">");
+                    FieldData.Append("<" + FieldRow + ">" + System.Security.SecurityElement.Escape(QueData.Rows[i]["CostNames"].ToString()) + "预收款</" + FieldRow + ">");
 
                     FieldRow = "zy" + Number.ToString();
                     // Any LoginCommID containing "2143" as a substring, not only an exact match,
                     // prints the signed PrecAmount as the summary instead of the memo.
                     if (!LoginCommID.Contains("2143"))
                     {
-                        FieldData.Append("<" + FieldRow + ">" + QueData.Rows[i]["PrecMemo"].ToString() + "</" + FieldRow + ">");
+                        FieldData.Append("<" + FieldRow + ">" + System.Security.SecurityElement.Escape(QueData.Rows[i]["PrecMemo"].ToString()) + "</" + FieldRow + ">");
                     }
                     else
                     {
@@ -339,10 +339,10 @@ namespace ReportWebService
                 FieldData.Append("<skfs>" + szReceDate + "</skfs>");
                 // The remark uses the raw chargemode column, not the LoadPrecChargeMode override
                 // written to skfs.
-                FieldData.Append("<bz>" + QueData.Rows[0]["chargemode"].ToString() + "，" + QueData.Rows[0]["ReceMemo"].ToString() + "</bz>");
+                FieldData.Append("<bz>" + QueData.Rows[0]["chargemode"].ToString() + "，" + System.Security.SecurityElement.Escape(QueData.Rows[0]["ReceMemo"].ToString()) + "</bz>");
                 string szCashier = QueData.Rows[0]["UserName"].ToString();
                 FieldData.Append("<skr>" + szCashier + "</skr>");
-                FieldData.Append("<jkr>" + QueData.Rows[0]["CustName"].ToString() + "</jkr>");
+                FieldData.Append("<jkr>" + System.Security.SecurityElement.Escape(QueData.Rows[0]["CustName"].ToString()) + "</jkr>");
                 // The reprint note and row-height command follow the same first-print and reprint
                 // rule as the first method.
                 if (prinTimes > 1)
@@ -445,16 +445,16 @@ namespace ReportWebService
                 {
                     FieldData.Append("<gsmc>" + coreName + "</gsmc>");
                 }
-                FieldData.Append("<xqmc>" + commName + "</xqmc>");
+                FieldData.Append("<xqmc>" + System.Security.SecurityElement.Escape(commName) + "</xqmc>");
 
                 //客户名称
                 if (LoginCommID == "130602")
                 {
-                    FieldData.Append("<yqr>(" + commName + ")" + QueData.Rows[0]["CustName"].ToString() + "</yqr>");
+                    FieldData.Append("<yqr>(" + System.Security.SecurityElement.Escape(commName) + ")" + System.Security.SecurityElement.Escape(QueData.Rows[0]["CustName"].ToString()) + "</yqr>");
                 }
                 else
                 {
-                    FieldData.Append("<yqr>" + QueData.Rows[0]["CustName"].ToString() + "</yqr>");
+                    FieldData.Append("<yqr>" + System.Security.SecurityElement.Escape(QueData.Rows[0]["CustName"].ToString()) + "</yqr>");
                 }
 
                 // Substring(0,4) throws when LoginCommID is shorter than four characters. For
@@ -462,7 +462,7 @@ namespace ReportWebService
                 if (LoginCommID.Substring(0,4) == "1329")
                 {
                     FieldData.Append("<dw>" + coreName + "专用票据</dw>");
-                    FieldData.Append("<xqmc>小区名称:" + commName + "</xqmc>");
+                    FieldData.Append("<xqmc>小区名称:" + System.Security.SecurityElement.Escape(commName) + "</xqmc>");
                 }
                 FieldData.Append("<nyr>" + AppGlobal.StrToDate(QueData.Rows[0]["PrecDate"].ToString()).ToString("yyyy-MM-dd") + "</nyr>");
 
@@ -486,11 +486,11 @@ namespace ReportWebService
                     string szEndDate = "";
 
                     FieldRow = "dybh" + Number.ToString();
-                    FieldData.Append("<" + FieldRow + ">" + QueData.Rows[0]["RoomSign"].ToString() + "</" + FieldRow + ">");
+                    FieldData.Append("<" + FieldRow + ">" + System.Security.SecurityElement.Escape(QueData.Rows[0]["RoomSign"].ToString()) + "</" + FieldRow + ">");
                     FieldRow = "fymc" + Number.ToString();
                     if (QueData.Rows[i]["RepCostNames"].ToString() != "")
                     {
-                        FieldData.Append("<" + FieldRow + ">" + QueData.Rows[i]["RepCostNames"].ToString() + "</" + FieldRow + ">");
+                        FieldData.Append("<" + FieldRow + ">" + System.Security.SecurityElement.Escape(QueData.Rows[i]["RepCostNames"].ToString()) + "</" + FieldRow + ">");
                     }
                     else
                     {
@@ -532,7 +532,7 @@ namespace ReportWebService
                     FieldRow = "tkbz" + Number.ToString();
                     // Every line carries the same audit memo, taken from the single matched audit
                     // record.
-                    FieldData.Append("<" + FieldRow + ">" + szSubMemo + "</" + FieldRow + ">");
+                    FieldData.Append("<" + FieldRow + ">" + System.Security.SecurityElement.Escape(szSubMemo) + "</" + FieldRow + ">");
                 }
                 //大写应退,小写应退,大写实退,小写实退
                 FieldData.Append("<ytdx>" + decAmount.ToString() + "</" + "ytdx>");
@@ -543,7 +543,7 @@ namespace ReportWebService
                 FieldData.Append("<zjmc>身份证</zjmc>");
                 FieldData.Append("<zjhm>" + QueData.Rows[0]["DrawIdentityCard"].ToString() + "</zjhm>");
                 //备注
-                FieldData.Append("<bz>" + QueData.Rows[0]["PrecMemo"].ToString().Trim().Replace("&nbsp;","") + "</bz>");
+                FieldData.Append("<bz>" + System.Security.SecurityElement.Escape(QueData.Rows[0]["PrecMemo"].ToString().Trim().Replace("&nbsp;","")) + "</bz>");
                 FieldData.Append("<jbr>" + QueData.Rows[0]["UserName"].ToString()  + "</jbr>");
                 FieldData.Append("<shr>" + szSubUserName + "</shr>");
 
@@ -626,8 +626,8 @@ namespace ReportWebService
                     +AppGlobal.StrToDate(QueData.Rows[0]["PrecDate"].ToString()).Day 
                     +"\u3000\u3000\u3000\u3000\u3000\u3000</nyr>");
                 // The padding aligns the customer and room with the printed labels on the form.
-                FieldData.Append("<yqr>\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000"+QueData.Rows[0]["CustName"].ToString()
-                    + "\u3000\u3000\u3000\u3000\u3000\u3000\u3000" + QueData.Rows[0]["RoomSign"].ToString() + "\u3000\u3000\u3000\u3000</yqr>");
+                FieldData.Append("<yqr>\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000"+System.Security.SecurityElement.Escape(QueData.Rows[0]["CustName"].ToString())
+                    + "\u3000\u3000\u3000\u3000\u3000\u3000\u3000" + System.Security.SecurityElement.Escape(QueData.Rows[0]["RoomSign"].ToString()) + "\u3000\u3000\u3000\u3000</yqr>");
 
                 for (int i = 0; i < QueData.Rows.Count; i++)
                 {
@@ -638,7 +638,7 @@ namespace ReportWebService
                     FieldRow = "fy" + Number.ToString();
                     if (QueData.Rows[i]["RepCostNames"].ToString() != "")
                     {
-                        FieldData.Append("<" + FieldRow + ">" + QueData.Rows[i]["RepCostNames"].ToString() + "</" + FieldRow + ">");
+                        FieldData.Append("<" + FieldRow + ">" + System.Security.SecurityElement.Escape(QueData.Rows[i]["RepCostNames"].ToString()) + "</" + FieldRow + ">");
                     }
                     else
                     {
@@ -651,7 +651,7 @@ namespace ReportWebService
                     {
                         szPrecMemo = QueData.Rows[i]["PrecMemo"].ToString();
                     }
-                    FieldData.Append("<" + FieldRow + ">" + szPrecMemo + "</" + FieldRow + ">");
+                    FieldData.Append("<" + FieldRow + ">" + System.Security.SecurityElement.Escape(szPrecMemo) + "</" + FieldRow + ">");
 
                     FieldRow = "je" + Number.ToString();
                     // Negative amounts are printed and summed as positive, as on the other
