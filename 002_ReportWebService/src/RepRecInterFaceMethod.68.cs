@@ -236,10 +236,8 @@ namespace ReportWebService
                     {
 
                         // Looks ahead to the next row to decide whether the current row can join a
-                        // run. On the last row the index wraps to 0, so the last row is compared
-                        // with the first row. That comparison can only keep a run open if the
-                        // first row has the same keys and its start date follows the last row's
-                        // end date.
+                        // run. On the last row the index wraps to 0; the last row never counts as a
+                        // match, so its open run is always written.
                         int k = iRow + 1;
                         if (k >= iRowCount)
                         {
@@ -270,7 +268,7 @@ namespace ReportWebService
 
                         //判断是否是相同项目，计费方式是否是相同的。合并到一条里面
                         if (strCostID1 == strCostID && strCustID2 == strCustID1 && strRoomID2 == strRoomID1 && strHandID1 == strHandID && strMeterSign1 == strMeterSign
-                            && strIncidentID1 == strIncidentID && strLeaseContID1 == strLeaseContID && strContID1 == strContID && strPerStanAmount1 == strPerStanAmount)
+                            && strIncidentID1 == strIncidentID && strLeaseContID1 == strLeaseContID && strContID1 == strContID && strPerStanAmount1 == strPerStanAmount && k != 0)
                         {
 
                             if (strMeterSign == "")
@@ -736,9 +734,8 @@ namespace ReportWebService
             {
                 for (int i = 0; i < obolTable.Rows.Count; i++)
                 {
-                    // The arrears total sums DueAmount, while the main query selected rows by
-                    // DebtsAmount > 0.
-                    decNoAmount = decNoAmount + AppGlobal.StrToDec(obolTable.Rows[i]["DueAmount"].ToString());
+                    // The arrears total sums DebtsAmount, the amount still owed on each row.
+                    decNoAmount = decNoAmount + AppGlobal.StrToDec(obolTable.Rows[i]["DebtsAmount"].ToString());
                 }
             }
 
@@ -762,10 +759,14 @@ namespace ReportWebService
                 }
                 decimal decFeesTotalAmount;
                 decFeesTotalAmount = 0;
+                decimal decAllFeesAmount = 0;
+                foreach (DataRow drFees in objTable.Rows)
+                {
+                    decAllFeesAmount += AppGlobal.StrToDec(drFees["je"].ToString());
+                }
                 // decFeesTotalAmount is declared outside the page loop, so it is cumulative. On
                 // page k it holds the sum of every row on pages 0 through k. The totals page
-                // therefore shows the grand total, and the amount test on earlier pages sees a
-                // running total.
+                // therefore shows the grand total; the amount test uses the total of all rows.
                 for (int k = 0; k < iC; k++)
                 {
                     // iCount is the exclusive end index for this page and is clamped to the row
@@ -782,43 +783,43 @@ namespace ReportWebService
                         iCount = objTable.Rows.Count;
                     }
                     stra.Append("<ROW>");
-                    stra.Append("<dz>" + strAddress + "</dz>");
+                    stra.Append("<dz>" + System.Security.SecurityElement.Escape(strAddress) + "</dz>");
                     // Substring(0, 4) requires strCommID to have at least 4 characters.
                     if (strCommID.ToString().Substring(0, 4) == "1295")
                     {
                         // The addressee line reads customer fields from the first filtered row.
                         // That row must exist, which holds inside this block because objTable is
                         // only filled from objTable1 rows.
-                        stra.Append("<yqr>致：" + CommName + "  (" + objTable1.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        stra.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(objTable1.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     }
                     else
                     {
                         if (strCommID == "128001" || strCommID == "119601")
                         {
-                            stra.Append("<yqr>致：" + CommName + "  (" + objTable1.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                            stra.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(objTable1.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                         }
                         else if (strCommID == "126201")
                         {
                             // The suffix after the parentheses repeats the first character of
                             // RoomSign.
-                            stra.Append("<yqr>致：" + CommName + "  (" + objTable1.Rows[0]["RoomSign"].ToString() + ")" + objTable1.Rows[0]["RoomSign"].ToString().Substring(0, 1) + "</yqr>");
+                            stra.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(objTable1.Rows[0]["RoomSign"].ToString()) + ")" + System.Security.SecurityElement.Escape(objTable1.Rows[0]["RoomSign"].ToString().Substring(0, 1)) + "</yqr>");
                         }
                         else if (strCommID == "147304")
                         {
-                            stra.Append("<yqr>致：" + CommName + "  " + objTable1.Rows[0]["RoomSign"].ToString() + "</yqr>");
+                            stra.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(objTable1.Rows[0]["RoomSign"].ToString()) + "</yqr>");
                         }
                         else if (strCommID == "127501")
                         {
-                            stra.Append("<yqr>致：" + CommName + "  " + objTable1.Rows[0]["CustName"].ToString() + " 女士/先生 钧鉴 (" + objTable1.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                            stra.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(objTable1.Rows[0]["CustName"].ToString()) + " 女士/先生 钧鉴 (" + System.Security.SecurityElement.Escape(objTable1.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                         }
                         else if (strCommID == "100001" || strCommID == "100002" || strCommID == "100003" || strCommID == "100004")
                         {
-                            stra.Append("<yqr>" + objTable1.Rows[0]["CustName"].ToString() + "</yqr>");
-                            stra.Append("<RoomSign>" + objTable1.Rows[0]["RoomSign"].ToString() + "</RoomSign>");
+                            stra.Append("<yqr>" + System.Security.SecurityElement.Escape(objTable1.Rows[0]["CustName"].ToString()) + "</yqr>");
+                            stra.Append("<RoomSign>" + System.Security.SecurityElement.Escape(objTable1.Rows[0]["RoomSign"].ToString()) + "</RoomSign>");
                         }
                         else
                         {
-                            stra.Append("<yqr>致：" + CommName + "  " + objTable1.Rows[0]["CustName"].ToString() + "(" + objTable1.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                            stra.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(objTable1.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(objTable1.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                         }
 
 
@@ -840,7 +841,7 @@ namespace ReportWebService
                     {
                         iCount1++;
                         strRowID = "fymc" + iCount1.ToString();
-                        stra.Append("<" + strRowID + ">" + objTable.Rows[j]["fymc"].ToString() + "</" + strRowID + ">");
+                        stra.Append("<" + strRowID + ">" + System.Security.SecurityElement.Escape(objTable.Rows[j]["fymc"].ToString()) + "</" + strRowID + ">");
                         strRowID = "qj" + iCount1.ToString();
                         stra.Append("<" + strRowID + ">" + objTable.Rows[j]["qj"].ToString() + "</" + strRowID + ">");
                         strRowID = "qd" + iCount1.ToString();
@@ -934,8 +935,8 @@ namespace ReportWebService
                         stra.Append("<qqqf>" + decNoAmount + "</qqqf>");
                         stra.Append("<ljyj>" + dd + "</ljyj>");
                         stra.Append("<yjye>" + deTotalAmount1 + "</yjye>");
-                        stra.Append("<wznr>" + PrintContent + "</wznr>");
-                        stra.Append("<xqmc>" + CorpName + " " + strInscribe + "</xqmc>");
+                        stra.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                        stra.Append("<xqmc>" + CorpName + " " + System.Security.SecurityElement.Escape(strInscribe) + "</xqmc>");
 
                         stra.Append("<nyr>" + System.DateTime.Now.ToString("yyyy年MM月dd日") + "</nyr>");
                         // When there is a single page, the nyr tag is written twice.
@@ -956,8 +957,8 @@ namespace ReportWebService
                             stra.Append("<qqqf>" + decNoAmount + "</qqqf>");
                             stra.Append("<ljyj>" + dd + "</ljyj>");
                             stra.Append("<yjye>" + deTotalAmount1 + "</yjye>");
-                            stra.Append("<wznr>" + PrintContent + "</wznr>");
-                            stra.Append("<xqmc>" + CorpName + " " + strInscribe + "</xqmc>");
+                            stra.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                            stra.Append("<xqmc>" + CorpName + " " + System.Security.SecurityElement.Escape(strInscribe) + "</xqmc>");
                             stra.Append("<nyr>" + System.DateTime.Now.ToString("yyyy年MM月dd日") + "</nyr>");
                         }
                         else
@@ -970,8 +971,8 @@ namespace ReportWebService
                             stra.Append("<qqqf></qqqf>");
                             stra.Append("<ljyj></ljyj>");
                             stra.Append("<yjye></yjye>");
-                            stra.Append("<wznr>" + PrintContent + "</wznr>");
-                            stra.Append("<xqmc>" + strInscribe + "</xqmc>");
+                            stra.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                            stra.Append("<xqmc>" + System.Security.SecurityElement.Escape(strInscribe) + "</xqmc>");
                             stra.Append("<nyr>" + System.DateTime.Now.ToString("yyyy年MM月dd日") + "</nyr>");
                         }
                     }
@@ -987,9 +988,9 @@ namespace ReportWebService
                         switch (strCompSymbol)
                         {
                             case "<>":
-                                // The comparison uses the cumulative total up to this page, not
-                                // only this page's rows.
-                                if (decFeesTotalAmount != deAmount)
+                                // The comparison uses the total of all rows, not only this
+                                // page's rows.
+                                if (decAllFeesAmount != deAmount)
                                 {
                                     // strb is never appended to, so an empty string is always
                                     // passed for that argument.
@@ -997,19 +998,19 @@ namespace ReportWebService
                                 }
                                 break;
                             case ">=":
-                                if (decFeesTotalAmount >= deAmount)
+                                if (decAllFeesAmount >= deAmount)
                                 {
                                     this.InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, stra.ToString(), strb.ToString(), i_count, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
-                                if (decFeesTotalAmount > deAmount)
+                                if (decAllFeesAmount > deAmount)
                                 {
                                     this.InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, stra.ToString(), strb.ToString(), i_count, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
-                                if (decFeesTotalAmount == deAmount)
+                                if (decAllFeesAmount == deAmount)
                                 {
                                     this.InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, stra.ToString(), strb.ToString(), i_count, 1, UseRepID, LoginSQLConnStr);
                                 }
