@@ -188,7 +188,7 @@ namespace ReportWebService
                         // unit price. Any difference sends the current row to the branch that
                         // closes the run.
                         if (Temp_CostID == ICostID && Temp_CustID == nCustID && Temp_RoomID == nRoomID && Temp_HandID == nHandID && Temp_MeterSign == sMeterSign
-                            && Temp_IncidentID == nIncidentID && Temp_LeaseContID == nLeaseContID && Temp_ContID == nContID && Temp_deUnitPrice == deUnitPrice)
+                            && Temp_IncidentID == nIncidentID && Temp_LeaseContID == nLeaseContID && Temp_ContID == nContID && Temp_deUnitPrice == deUnitPrice && iIndex != 0)
                         {
                             if (sMeterSign == "")
                             {
@@ -556,9 +556,9 @@ namespace ReportWebService
             {
                 for (int a = 0; a < dtTPFees.Rows.Count; a++)
                 {
-                    // PreceAmount is the sum of the due amounts of those earlier rows. It is
+                    // PreceAmount is the sum of the debts still owed on those earlier rows. It is
                     // printed only on the last page.
-                    PreceAmount += AppGlobal.StrToDec(dtTPFees.Rows[a]["DueAmount"].ToString());
+                    PreceAmount += AppGlobal.StrToDec(dtTPFees.Rows[a]["DebtsAmount"].ToString());
                 }
             }
             #endregion
@@ -580,6 +580,11 @@ namespace ReportWebService
                 }
 
                 decimal deSumTotalAmount = 0;   //本期总金额
+                decimal deAllTotalAmount = 0;
+                foreach (DataRow drTotal in dtReport.Rows)
+                {
+                    deAllTotalAmount += AppGlobal.StrToDec(drTotal["je"].ToString());
+                }
                 for (int i = 0; i < Pages; i++)
                 {
                     // Page i covers rows i*7 up to (i+1)*7, capped at the row count. With 15 rows,
@@ -594,15 +599,15 @@ namespace ReportWebService
                         maxRow = dtReport.Rows.Count;
                     }
                     stringBuilder.Append("<ROW>");
-                    stringBuilder.Append("<yqr>至：" + CommName + "  " + dtFees.Rows[0]["CustName"].ToString() + "</yqr>");
+                    stringBuilder.Append("<yqr>至：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dtFees.Rows[0]["CustName"].ToString()) + "</yqr>");
                     stringBuilder.Append("<fysj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fysj>");
                     for (int j = i * 7; j < maxRow; j++)
                     {
                         iRowsNo++;
                         sColValue = "dybh" + iRowsNo.ToString();
-                        stringBuilder.Append("<" + sColValue + ">" + dtReport.Rows[j]["dybh"].ToString() + "</" + sColValue + ">");  //动态拼接列
+                        stringBuilder.Append("<" + sColValue + ">" + System.Security.SecurityElement.Escape(dtReport.Rows[j]["dybh"].ToString()) + "</" + sColValue + ">");  //动态拼接列
                         sColValue = "fymc" + iRowsNo.ToString();
-                        stringBuilder.Append("<" + sColValue + ">" + dtReport.Rows[j]["fymc"].ToString() + "</" + sColValue + ">");  //动态拼接列
+                        stringBuilder.Append("<" + sColValue + ">" + System.Security.SecurityElement.Escape(dtReport.Rows[j]["fymc"].ToString()) + "</" + sColValue + ">");  //动态拼接列
                         sColValue = "qj" + iRowsNo.ToString();
                         stringBuilder.Append("<" + sColValue + ">" + dtReport.Rows[j]["qj"].ToString() + "</" + sColValue + ">");  //动态拼接列
                         sColValue = "qd" + iRowsNo.ToString();
@@ -616,8 +621,8 @@ namespace ReportWebService
                         sColValue = "je" + iRowsNo.ToString();
                         stringBuilder.Append("<" + sColValue + ">" + dtReport.Rows[j]["je"].ToString() + "</" + sColValue + ">");  //动态拼接列
                         // deSumTotalAmount is declared outside the page loop, so it keeps adding
-                        // across pages. With page totals of 100 and 50, the test below sees 100 on
-                        // page 1 and 150 on page 2.
+                        // across pages. With page totals of 100 and 50, it holds 100 on page 1 and
+                        // 150 on page 2.
                         deSumTotalAmount += AppGlobal.StrToDec(dtReport.Rows[j]["je"].ToString());
                     }
 
@@ -672,8 +677,8 @@ namespace ReportWebService
                         stringBuilder.Append("<qqqf>" + PreceAmount + "</qqqf>");
                         stringBuilder.Append("<ljyj>" + sumPreceAmount.ToString() + "</ljyj>");
                         stringBuilder.Append("<yjye>" + sPreceAmount + "</yjye>");
-                        stringBuilder.Append("<wznr>" + PrintContent + "</wznr>");
-                        stringBuilder.Append("<xqmc>" + sInscribeName + "</xqmc>");
+                        stringBuilder.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                        stringBuilder.Append("<xqmc>" + System.Security.SecurityElement.Escape(sInscribeName) + "</xqmc>");
                         stringBuilder.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                     }
                     else
@@ -689,8 +694,8 @@ namespace ReportWebService
                             stringBuilder.Append("<qqqf>" + PreceAmount + "</qqqf>");
                             stringBuilder.Append("<ljyj>" + sumPreceAmount.ToString() + "</ljyj>");
                             stringBuilder.Append("<yjye>" + sPreceAmount + "</yjye>");
-                            stringBuilder.Append("<wznr>" + PrintContent + "</wznr>");
-                            stringBuilder.Append("<xqmc>" + sInscribeName + "</xqmc>");
+                            stringBuilder.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                            stringBuilder.Append("<xqmc>" + System.Security.SecurityElement.Escape(sInscribeName) + "</xqmc>");
                             stringBuilder.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                         }
                         else
@@ -699,8 +704,8 @@ namespace ReportWebService
                             stringBuilder.Append("<qqqf></qqqf>");//空值
                             stringBuilder.Append("<ljyj></ljyj>");//空值
                             stringBuilder.Append("<yjye></yjye>");//空值
-                            stringBuilder.Append("<wznr>" + PrintContent + "</wznr>");
-                            stringBuilder.Append("<xqmc>" + sInscribeName + "</xqmc>");
+                            stringBuilder.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                            stringBuilder.Append("<xqmc>" + System.Security.SecurityElement.Escape(sInscribeName) + "</xqmc>");
                             stringBuilder.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                         }
                     }
@@ -717,28 +722,27 @@ namespace ReportWebService
                         switch (strCompSymbol)
                         {
                             case "<>":
-                                // Each page is stored only when the running total passes the test
-                                // against deAmount. Pages can therefore be stored or skipped
-                                // separately.
-                                if (deSumTotalAmount != deAmount)
+                                // Each page is stored only when the total of all pages passes the
+                                // test against deAmount, so a bill is stored whole or not at all.
+                                if (deAllTotalAmount != deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strtype, stringBuilder.ToString(), strXlsAttach.ToString(), iempt, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
-                                if (deSumTotalAmount >= deAmount)
+                                if (deAllTotalAmount >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strtype, stringBuilder.ToString(), strXlsAttach.ToString(), iempt, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
-                                if (deSumTotalAmount > deAmount)
+                                if (deAllTotalAmount > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strtype, stringBuilder.ToString(), strXlsAttach.ToString(), iempt, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
-                                if (deSumTotalAmount == deAmount)
+                                if (deAllTotalAmount == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strtype, stringBuilder.ToString(), strXlsAttach.ToString(), iempt, 2, UseRepID, LoginSQLConnStr);
                                 }
