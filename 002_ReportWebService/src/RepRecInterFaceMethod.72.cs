@@ -181,7 +181,7 @@ namespace ReportWebService
                     // merged amount builds up in deBDA and is written as one line when the chain
                     // breaks. For example, Jan 1–31 at 100 followed by Feb 1–28 at 90 on the same
                     // charge gives one line of 190.
-                    if ((CostID_table2 == CostID) && (CustID_table2 == CustID) && (RoomID_table2 == RoomID) && (MeterSign_table2 == MeterSign) && (HandID_table2 == HandID))
+                    if ((CostID_table2 == CostID) && (CustID_table2 == CustID) && (RoomID_table2 == RoomID) && (MeterSign_table2 == MeterSign) && (HandID_table2 == HandID) && (fee_tmp != 0))
                     {
                         // Contiguity is checked on whole days: the next row's FeesStateDate must
                         // equal this row's FeesEndDate plus one day. A gap or an overlap of even
@@ -361,15 +361,15 @@ namespace ReportWebService
                     builder.Append("<number>" + iStartNum.ToString() + "</number>");
                     // The customer name comes from the first fetched fee row, which exists
                     // whenever tempTB has lines.
-                    builder.Append("<yqr>" + tbFees.Rows[0]["CustName"].ToString() + "</yqr>");
+                    builder.Append("<yqr>" + System.Security.SecurityElement.Escape(tbFees.Rows[0]["CustName"].ToString()) + "</yqr>");
                     builder.Append("<fdrq>" + System.DateTime.Now.ToString("yyyy-MM-dd") + "</fdrq>");
                     for (int i = (di * 11); i < end_i; i++)
                     {
                         cnt1++;
                         celdrName = "mc" + cnt1.ToString();
-                        builder.Append("<" + celdrName + ">" + tempTB.Rows[i]["fymc"].ToString() + "</" + celdrName + ">");
+                        builder.Append("<" + celdrName + ">" + System.Security.SecurityElement.Escape(tempTB.Rows[i]["fymc"].ToString()) + "</" + celdrName + ">");
                         celdrName = "zy" + cnt1.ToString();
-                        builder.Append("<" + celdrName + ">" + tempTB.Rows[i]["zy"].ToString() + "</" + celdrName + ">");
+                        builder.Append("<" + celdrName + ">" + System.Security.SecurityElement.Escape(tempTB.Rows[i]["zy"].ToString()) + "</" + celdrName + ">");
                         celdrName = "qj" + cnt1.ToString();
                         builder.Append("<" + celdrName + ">" + tempTB.Rows[i]["qj"].ToString() + "</" + celdrName + ">");
 
