@@ -15,7 +15,7 @@ namespace ReportWebService
           /// Builds the unpaid-fee notice for one customer and room over the period FeesStateDate
           /// to FeesEndDate. It lays the fee rows out five per page as XML. A page is saved through
           /// InsertReportPayment only when strCompSymbol is one of "&lt;&gt;", "&gt;=", "&gt;" or
-          /// "=" and the running fee total meets that comparison against deAmount. Any other
+          /// "=" and the notice's fee total meets that comparison against deAmount. Any other
           /// symbol, including an empty one, saves nothing.
           /// </summary>
           public void CrePaymentRepName_Room1276(
@@ -558,7 +558,7 @@ namespace ReportWebService
             {
                 for (int i1 = 0; i1 < dt2.Rows.Count; i1++)
                 {
-                    deTotPrec += AppGlobal.StrToDec(dt2.Rows[i1]["DueAmount"].ToString());
+                    deTotPrec += AppGlobal.StrToDec(dt2.Rows[i1]["DebtsAmount"].ToString());
                 }
             }
 
@@ -579,8 +579,10 @@ namespace ReportWebService
 
                 // deMonAmount is declared outside the page loop, so it keeps adding up across
                 // pages. The last page shows the total of all rows. The comparison below uses the
-                // running total reached on each page.
+                // total of all rows, deMonAmountAll.
                 decimal deMonAmount = 0;
+                decimal deMonAmountAll = 0;
+                for (int iAll = 0; iAll < dtFees.Rows.Count; iAll++) deMonAmountAll += AppGlobal.StrToDec(dtFees.Rows[iAll]["je"].ToString());
                 for (int i1 = 0; i1 < iTotalPage; i1++)
                 {
                     // iStart is the exclusive end index of this page, capped at the row count. For
@@ -599,13 +601,13 @@ namespace ReportWebService
 
                     // The room sign is read from the first fee row. This part runs only when
                     // dtFees has rows, and that is possible only when dt1 had rows.
-                    strRowDate.Append("<yqr>致：" + CommName + "  (" + dt1.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                    strRowDate.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dt1.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     strRowDate.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
                     for (int i2 = i1 * 5; i2 < iStart; i2++)
                     {
                         iRealCide++;
                         strUnitName = @"fymc" + iRealCide.ToString();
-                        strRowDate.Append("<" + strUnitName + ">" + dtFees.Rows[i2]["fymc"].ToString() + "</" + strUnitName + ">");
+                        strRowDate.Append("<" + strUnitName + ">" + System.Security.SecurityElement.Escape(dtFees.Rows[i2]["fymc"].ToString()) + "</" + strUnitName + ">");
                         strUnitName = @"qj" + iRealCide.ToString();
                         strRowDate.Append("<" + strUnitName + ">" + dtFees.Rows[i2]["qj"].ToString() + "</" + strUnitName + ">");
                         strUnitName = @"qd" + iRealCide.ToString();
@@ -670,7 +672,7 @@ namespace ReportWebService
                         strRowDate.Append("<qqqf>" + deTotPrec + "</qqqf>");
                         strRowDate.Append("<ljyj>" + deTotAmount.ToString() + "</ljyj>");
                         strRowDate.Append("<yjye>" + dePre + "</yjye>");
-                        strRowDate.Append("<wznr>" + PrintContent + "</wznr>");
+                        strRowDate.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         strRowDate.Append("<xqmc>" + CorpName + " " + strFirstCommCorp + "</xqmc>");
                         strRowDate.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                     }
@@ -686,7 +688,7 @@ namespace ReportWebService
                             strRowDate.Append("<qqqf>" + deTotPrec + "</qqqf>");
                             strRowDate.Append("<ljyj>" + deTotAmount.ToString() + "</ljyj>");
                             strRowDate.Append("<yjye>" + dePre + "</yjye>");
-                            strRowDate.Append("<wznr>" + PrintContent + "</wznr>");
+                            strRowDate.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             strRowDate.Append("<xqmc>" + CorpName + " " + strFirstCommCorp + "</xqmc>");
                             strRowDate.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -697,7 +699,7 @@ namespace ReportWebService
                             strRowDate.Append("<qqqf></qqqf>");
                             strRowDate.Append("<ljyj></ljyj>");
                             strRowDate.Append("<yjye></yjye>");
-                            strRowDate.Append("<wznr>" + PrintContent + "</wznr>");
+                            strRowDate.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             strRowDate.Append("<xqmc>" + strFirstCommCorp + "</xqmc>");
                             strRowDate.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -711,25 +713,25 @@ namespace ReportWebService
                         switch (strCompSymbol)
                         {
                             case "<>":
-                                if (deMonAmount != deAmount)
+                                if (deMonAmountAll != deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID.ToString(), strRoomID.ToString(), strRowDate.ToString(), strArrDate.ToString(), iPage, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
-                                if (deMonAmount >= deAmount)
+                                if (deMonAmountAll >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID.ToString(), strRoomID.ToString(), strRowDate.ToString(), strArrDate.ToString(), iPage, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
-                                if (deMonAmount > deAmount)
+                                if (deMonAmountAll > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID.ToString(), strRoomID.ToString(), strRowDate.ToString(), strArrDate.ToString(), iPage, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
-                                if (deMonAmount == deAmount)
+                                if (deMonAmountAll == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID.ToString(), strRoomID.ToString(), strRowDate.ToString(), strArrDate.ToString(), iPage, 1, UseRepID, LoginSQLConnStr);
                                 }
