@@ -189,7 +189,7 @@ namespace ReportWebService
 								if (oMeterSign == "")
 								{
 									//按年计算
-									if (AppGlobal.StrToDate(oFeesEndDate) == AppGlobal.StrToDate(oFeesStateDate1) || (AppGlobal.StrToDate(oFeesEndDate).AddDays(1) == AppGlobal.StrToDate(oFeesStateDate1)))
+									if (iNextNow != 0 && (AppGlobal.StrToDate(oFeesEndDate) == AppGlobal.StrToDate(oFeesStateDate1) || (AppGlobal.StrToDate(oFeesEndDate).AddDays(1) == AppGlobal.StrToDate(oFeesStateDate1))))
 									{
 										//上期止日是本期起日
 										if (sStartDate == "")
@@ -316,7 +316,7 @@ namespace ReportWebService
 								}
 								else
 								{
-									if (AppGlobal.StrToDate(oFeesEndDate) == AppGlobal.StrToDate(oFeesStateDate1) || (AppGlobal.StrToDate(oFeesEndDate).AddDays(1) == AppGlobal.StrToDate(oFeesStateDate1)))
+									if (iNextNow != 0 && (AppGlobal.StrToDate(oFeesEndDate) == AppGlobal.StrToDate(oFeesStateDate1) || (AppGlobal.StrToDate(oFeesEndDate).AddDays(1) == AppGlobal.StrToDate(oFeesStateDate1))))
 									{
 										//上期止日是本期起日
 										if (sStartDate == "")
@@ -593,7 +593,7 @@ namespace ReportWebService
 					for (int i = 0; i <= dtFees.Rows.Count - 1; i++)
 					{
 						//往期欠费
-						AdvAmount = AdvAmount + AppGlobal.StrToDec(dtFees.Rows[i]["DueAmount"].ToString());
+						AdvAmount = AdvAmount + AppGlobal.StrToDec(dtFees.Rows[i]["DebtsAmount"].ToString());
 					}
 				}
 				if (dt.Rows.Count > 0)
@@ -611,6 +611,8 @@ namespace ReportWebService
 					}
 					decimal dAmount;
 					dAmount = 0;
+					decimal dAmountAll = 0;
+					for (int iAll = 0; iAll < dt.Rows.Count; iAll++) dAmountAll += AppGlobal.StrToDec(dt.Rows[iAll]["je"].ToString());
 					for (int iN = 0; iN <= iPage - 1; iN++)
 					{
 						// iMax is the exclusive end index of this page, clamped to the row count.
@@ -632,23 +634,23 @@ namespace ReportWebService
 						{
 							// For these communities the greeting omits the customer name and shows
 							// only the community name and the room sign from the first fee row.
-							oXML.Append("<yqr>" + "致：" + CommName + "  " + "(" + oDataTable.Rows[0]["RoomSign"].ToString() + ")" + "</yqr>");
+							oXML.Append("<yqr>" + "致：" + System.Security.SecurityElement.Escape(CommName) + "  " + "(" + System.Security.SecurityElement.Escape(oDataTable.Rows[0]["RoomSign"].ToString()) + ")" + "</yqr>");
 						}
 						else
 						{
 							if ((strCommID == "128001" || strCommID == "119601"))
 							{
-								oXML.Append("<yqr>" + "致：" + CommName + "  " + "(" + oDataTable.Rows[0]["RoomSign"].ToString() + ")" + "</yqr>");
+								oXML.Append("<yqr>" + "致：" + System.Security.SecurityElement.Escape(CommName) + "  " + "(" + System.Security.SecurityElement.Escape(oDataTable.Rows[0]["RoomSign"].ToString()) + ")" + "</yqr>");
 							}
 							else if ((strCommID == "126201"))
 							{
 								// Community 126201 also appends the first character of the room
 								// sign after the parentheses. The room sign must not be empty.
-								oXML.Append("<yqr>" + "致：" + CommName + "  " + "(" + oDataTable.Rows[0]["RoomSign"].ToString() + ")" + oDataTable.Rows[0]["RoomSign"].ToString().Substring(0, 1) + "</yqr>");
+								oXML.Append("<yqr>" + "致：" + System.Security.SecurityElement.Escape(CommName) + "  " + "(" + System.Security.SecurityElement.Escape(oDataTable.Rows[0]["RoomSign"].ToString()) + ")" + System.Security.SecurityElement.Escape(oDataTable.Rows[0]["RoomSign"].ToString().Substring(0, 1)) + "</yqr>");
 							}
 							else
 							{
-								oXML.Append("<yqr>" + "致：" + CommName + "  " + oDataTable.Rows[0]["CustName"].ToString() + "(" + oDataTable.Rows[0]["RoomSign"].ToString() + ")" + "</yqr>");
+								oXML.Append("<yqr>" + "致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(oDataTable.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(oDataTable.Rows[0]["RoomSign"].ToString()) + ")" + "</yqr>");
 							}
 						}
 						// Community 120502 prints an empty billing-period header.
@@ -668,7 +670,7 @@ namespace ReportWebService
 							// XML field names carry the slot number 1–10 within the page, not the
 							// overall line index, so each page's XML uses the same tag names.
 							Field = "fymc" + iNow.ToString();
-							oXML.Append("<" + Field + ">" + dt.Rows[i]["fymc"].ToString() + "</" + Field + ">");
+							oXML.Append("<" + Field + ">" + System.Security.SecurityElement.Escape(dt.Rows[i]["fymc"].ToString()) + "</" + Field + ">");
 							Field = "qj" + iNow.ToString();
 							oXML.Append("<" + Field + ">" + dt.Rows[i]["qj"].ToString() + "</" + Field + ">");
 							Field = "qd" + iNow.ToString();
@@ -752,7 +754,7 @@ namespace ReportWebService
 							// conversion is applied here.
 							oXML.Append("<ljyj>" + AdvAmount_tz.ToString() + "</ljyj>");
 							oXML.Append("<yjye>" + AdvAmount_Last + "</yjye>");
-							oXML.Append("<wznr>" + PrintContent + "</wznr>");
+							oXML.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
 							oXML.Append("<xqmc>" + CorpName + " " + strInscribeName + "</xqmc>");
 							oXML.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
 						}
@@ -768,7 +770,7 @@ namespace ReportWebService
 								oXML.Append("<qqqf>" + AdvAmount + "</qqqf>");
 								oXML.Append("<ljyj>" + AdvAmount_tz.ToString() + "</ljyj>");
 								oXML.Append("<yjye>" + AdvAmount_Last + "</yjye>");
-								oXML.Append("<wznr>" + PrintContent + "</wznr>");
+								oXML.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
 								oXML.Append("<xqmc>" + CorpName + " " + strInscribeName + "</xqmc>");
 								oXML.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
 							}
@@ -779,7 +781,7 @@ namespace ReportWebService
 								oXML.Append("<qqqf>" + "" + "</qqqf>");
 								oXML.Append("<ljyj>" + "" + "</ljyj>");
 								oXML.Append("<yjye>" + "" + "</yjye>");
-								oXML.Append("<wznr>" + PrintContent + "</wznr>");
+								oXML.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
 								oXML.Append("<xqmc>" + strInscribeName + "</xqmc>");
 								oXML.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
 							}
@@ -787,8 +789,8 @@ namespace ReportWebService
 						oXML.Append("</ROW>");
 						oDataTable.Dispose();
 						// Each page is stored separately, and only when the chosen comparison
-						// between dAmount and deAmount holds. On earlier pages dAmount is a
-						// partial total, so a page can pass or fail on its own. A symbol outside
+						// between dAmountAll, the total of all lines, and deAmount holds, so all
+						// pages of a notice pass or fail together. A symbol outside
 						// the four listed stores nothing.
 						if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
 						{
@@ -796,28 +798,28 @@ namespace ReportWebService
 							switch (strCompSymbol)
 							{
 								case "<>":
-									if (dAmount != deAmount)
+									if (dAmountAll != deAmount)
 									{
 										//插入记录列表
 										InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, oXML.ToString(), oXMLFeesDetail.ToString(), FeesStatus, 1, UseRepID, LoginSQLConnStr);
 									}
 									break;
 								case ">=":
-									if (dAmount >= deAmount)
+									if (dAmountAll >= deAmount)
 									{
 										//插入记录列表
 										InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, oXML.ToString(), oXMLFeesDetail.ToString(), FeesStatus, 1, UseRepID, LoginSQLConnStr);
 									}
 									break;
 								case ">":
-									if (dAmount > deAmount)
+									if (dAmountAll > deAmount)
 									{
 										//插入记录列表
 										InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, oXML.ToString(), oXMLFeesDetail.ToString(), FeesStatus, 1, UseRepID, LoginSQLConnStr);
 									}
 									break;
 								case "=":
-									if (dAmount == deAmount)
+									if (dAmountAll == deAmount)
 									{
 										//插入记录列表
 										InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, oXML.ToString(), oXMLFeesDetail.ToString(), FeesStatus, 1, UseRepID, LoginSQLConnStr);
@@ -965,7 +967,7 @@ namespace ReportWebService
 								if (oMeterSign == "")
 								{
 									//按年计算
-									if (AppGlobal.StrToDate(oFeesEndDate) == AppGlobal.StrToDate(oFeesStateDate1) || (AppGlobal.StrToDate(oFeesEndDate).AddDays(1) == AppGlobal.StrToDate(oFeesStateDate1)))
+									if (iNextNow != 0 && (AppGlobal.StrToDate(oFeesEndDate) == AppGlobal.StrToDate(oFeesStateDate1) || (AppGlobal.StrToDate(oFeesEndDate).AddDays(1) == AppGlobal.StrToDate(oFeesStateDate1))))
 									{
 										//上期止日是本期起日
 										if (sStartDate == "")
@@ -1059,7 +1061,7 @@ namespace ReportWebService
 								}
 								else
 								{
-									if (AppGlobal.StrToDate(oFeesEndDate) == AppGlobal.StrToDate(oFeesStateDate1) || (AppGlobal.StrToDate(oFeesEndDate).AddDays(1) == AppGlobal.StrToDate(oFeesStateDate1)))
+									if (iNextNow != 0 && (AppGlobal.StrToDate(oFeesEndDate) == AppGlobal.StrToDate(oFeesStateDate1) || (AppGlobal.StrToDate(oFeesEndDate).AddDays(1) == AppGlobal.StrToDate(oFeesStateDate1))))
 									{
 										//上期止日是本期起日
 										if (sStartDate == "")
@@ -1305,7 +1307,7 @@ namespace ReportWebService
 					for (int i = 0; i <= dtFees.Rows.Count - 1; i++)
 					{
 						//往期欠费
-						AdvAmount = AdvAmount + AppGlobal.StrToDec(dtFees.Rows[i]["DueAmount"].ToString());
+						AdvAmount = AdvAmount + AppGlobal.StrToDec(dtFees.Rows[i]["DebtsAmount"].ToString());
 					}
 				}
 				if (dt.Rows.Count > 0)
@@ -1322,6 +1324,8 @@ namespace ReportWebService
 					}
 					decimal dAmount;
 					dAmount = 0;
+					decimal dAmountAll = 0;
+					for (int iAll = 0; iAll < dt.Rows.Count; iAll++) dAmountAll += AppGlobal.StrToDec(dt.Rows[iAll]["je"].ToString());
 					for (int iN = 0; iN <= iPage - 1; iN++)
 					{
 						int iMax = (iN + 1)*10;
@@ -1337,21 +1341,21 @@ namespace ReportWebService
 						oXML.Append("<ROW>");
 						if ((strCommID.ToString().Substring(0, 4) == "1295"))
 						{
-							oXML.Append("<yqr>" + "致：" + CommName + "  " + "(" + oDataTable.Rows[0]["RoomSign"].ToString() + ")" + "</yqr>");
+							oXML.Append("<yqr>" + "致：" + System.Security.SecurityElement.Escape(CommName) + "  " + "(" + System.Security.SecurityElement.Escape(oDataTable.Rows[0]["RoomSign"].ToString()) + ")" + "</yqr>");
 						}
 						else
 						{
 							if ((strCommID == "128001" || strCommID == "119601"))
 							{
-								oXML.Append("<yqr>" + "致：" + CommName + "  " + "(" + oDataTable.Rows[0]["RoomSign"].ToString() + ")" + "</yqr>");
+								oXML.Append("<yqr>" + "致：" + System.Security.SecurityElement.Escape(CommName) + "  " + "(" + System.Security.SecurityElement.Escape(oDataTable.Rows[0]["RoomSign"].ToString()) + ")" + "</yqr>");
 							}
 							else if ((strCommID == "126201"))
 							{
-								oXML.Append("<yqr>" + "致：" + CommName + "  " + "(" + oDataTable.Rows[0]["RoomSign"].ToString() + ")" + oDataTable.Rows[0]["RoomSign"].ToString().Substring(0, 1) + "</yqr>");
+								oXML.Append("<yqr>" + "致：" + System.Security.SecurityElement.Escape(CommName) + "  " + "(" + System.Security.SecurityElement.Escape(oDataTable.Rows[0]["RoomSign"].ToString()) + ")" + System.Security.SecurityElement.Escape(oDataTable.Rows[0]["RoomSign"].ToString().Substring(0, 1)) + "</yqr>");
 							}
 							else
 							{
-								oXML.Append("<yqr>" + "致：" + CommName + "  " + oDataTable.Rows[0]["CustName"].ToString() + "(" + oDataTable.Rows[0]["RoomSign"].ToString() + ")" + "</yqr>");
+								oXML.Append("<yqr>" + "致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(oDataTable.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(oDataTable.Rows[0]["RoomSign"].ToString()) + ")" + "</yqr>");
 							}
 						}
 						if ((strCommID == "120502"))
@@ -1366,7 +1370,7 @@ namespace ReportWebService
 						{
 							iNow = iNow + 1;
 							Field = "fymc" + iNow.ToString();
-							oXML.Append("<" + Field + ">" + dt.Rows[i]["fymc"].ToString() + "</" + Field + ">");
+							oXML.Append("<" + Field + ">" + System.Security.SecurityElement.Escape(dt.Rows[i]["fymc"].ToString()) + "</" + Field + ">");
 							Field = "qj" + iNow.ToString();
 							oXML.Append("<" + Field + ">" + dt.Rows[i]["qj"].ToString() + "</" + Field + ">");
 							Field = "qd" + iNow.ToString();
@@ -1435,7 +1439,7 @@ namespace ReportWebService
 							oXML.Append("<qqqf>" + AdvAmount + "</qqqf>");
 							oXML.Append("<ljyj>" + AdvAmount_tz.ToString() + "</ljyj>");
 							oXML.Append("<yjye>" + AdvAmount_Last + "</yjye>");
-							oXML.Append("<wznr>" + PrintContent + "</wznr>");
+							oXML.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
 							oXML.Append("<xqmc>" + CorpName + " " + strInscribeName + "</xqmc>");
 							oXML.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
 						}
@@ -1451,7 +1455,7 @@ namespace ReportWebService
 								oXML.Append("<qqqf>" + AdvAmount + "</qqqf>");
 								oXML.Append("<ljyj>" + AdvAmount_tz.ToString() + "</ljyj>");
 								oXML.Append("<yjye>" + AdvAmount_Last + "</yjye>");
-								oXML.Append("<wznr>" + PrintContent + "</wznr>");
+								oXML.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
 								oXML.Append("<xqmc>" + CorpName + " " + strInscribeName + "</xqmc>");
 								oXML.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
 							}
@@ -1462,43 +1466,43 @@ namespace ReportWebService
 								oXML.Append("<qqqf>" + "" + "</qqqf>");
 								oXML.Append("<ljyj>" + "" + "</ljyj>");
 								oXML.Append("<yjye>" + "" + "</yjye>");
-								oXML.Append("<wznr>" + PrintContent + "</wznr>");
+								oXML.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
 								oXML.Append("<xqmc>" + strInscribeName + "</xqmc>");
 								oXML.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
 							}
 						}
 						oXML.Append("</ROW>");
 						oDataTable.Dispose();
-						// Same per-page comparison as on the late-fee path. Here "je" and so
-						// dAmount hold due amounts only.
+						// Same comparison as on the late-fee path. Here "je" and so
+						// dAmountAll hold due amounts only.
 						if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
 						{
 							//任意比较
 							switch (strCompSymbol)
 							{
 								case "<>":
-									if (dAmount != deAmount)
+									if (dAmountAll != deAmount)
 									{
 										//插入记录列表
 										InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, oXML.ToString(), oXMLFeesDetail.ToString(), FeesStatus, 1, UseRepID, LoginSQLConnStr);
 									}
 									break;
 								case ">=":
-									if (dAmount >= deAmount)
+									if (dAmountAll >= deAmount)
 									{
 										//插入记录列表
 										InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, oXML.ToString(), oXMLFeesDetail.ToString(), FeesStatus, 1, UseRepID, LoginSQLConnStr);
 									}
 									break;
 								case ">":
-									if (dAmount > deAmount)
+									if (dAmountAll > deAmount)
 									{
 										//插入记录列表
 										InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, oXML.ToString(), oXMLFeesDetail.ToString(), FeesStatus, 1, UseRepID, LoginSQLConnStr);
 									}
 									break;
 								case "=":
-									if (dAmount == deAmount)
+									if (dAmountAll == deAmount)
 									{
 										//插入记录列表
 										InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, oXML.ToString(), oXMLFeesDetail.ToString(), FeesStatus, 1, UseRepID, LoginSQLConnStr);
