@@ -14,7 +14,7 @@ namespace ReportWebService
         /// Builds the printable payment-notice records for one customer. Unpaid, non-prepaid fees
         /// in the chosen period become table lines, and consecutive periods of the same fee may be
         /// merged. The lines are cut into pages, and each page is saved through InsertReportPayment
-        /// when its running amount passes the comparison given by strCompSymbol and deAmount.
+        /// when the notice's total amount passes the comparison given by strCompSymbol and deAmount.
         /// </summary>
         public void CrePaymentRepName_Room1241(string LoginSQLConnStr, string strCustID, string strRoomID, string strCommID, string strCorpID, string FeesStateDate, string FeesEndDate, string PrintContent, string IsProperty, string strCostIDs, string CorpName, string CommName, string UserCode, string strInscribeName, int iFeesDueDateType, int iStartNum, long UseRepID, string strIsComb, string strCompSymbol, decimal deAmount)
         {
@@ -218,7 +218,7 @@ namespace ReportWebService
                                     // on 31 March is continued by one starting on 31 March or on 1
                                     // April. Such a row is only accumulated here, and no line is
                                     // emitted yet.
-                                    if (AppGlobal.StrToDate(FeesEndDate1) == AppGlobal.StrToDate(TempFeesMemo) || AppGlobal.StrToDate(FeesEndDate1).AddDays(1) == AppGlobal.StrToDate(TempFeesMemo))
+                                    if (k != 0 && (AppGlobal.StrToDate(FeesEndDate1) == AppGlobal.StrToDate(TempFeesMemo) || AppGlobal.StrToDate(FeesEndDate1).AddDays(1) == AppGlobal.StrToDate(TempFeesMemo)))
                                     {
                                         // The first row of a run fixes the start date and the
                                         // start reading, and later rows only move the end forward.
@@ -308,7 +308,7 @@ namespace ReportWebService
                                 }
                                 else
                                 {
-                                    if (AppGlobal.StrToDate(FeesEndDate1) == AppGlobal.StrToDate(TempFeesMemo) || AppGlobal.StrToDate(FeesEndDate1).AddDays(1) == AppGlobal.StrToDate(TempFeesMemo))
+                                    if (k != 0 && (AppGlobal.StrToDate(FeesEndDate1) == AppGlobal.StrToDate(TempFeesMemo) || AppGlobal.StrToDate(FeesEndDate1).AddDays(1) == AppGlobal.StrToDate(TempFeesMemo)))
                                     {
                                         if (CrePFromDate == "")
                                         {
@@ -550,7 +550,7 @@ namespace ReportWebService
                 {
                     for (int t = 0; t < temp1FilterTable.Rows.Count; t++)
                     {
-                        PreAmount += AppGlobal.StrToDec(temp1FilterTable.Rows[t]["DueAmount"].ToString());
+                        PreAmount += AppGlobal.StrToDec(temp1FilterTable.Rows[t]["DebtsAmount"].ToString());
                     }
                 }
                 if (TempTable.Rows.Count > 0)
@@ -570,6 +570,8 @@ namespace ReportWebService
                     // running total of all lines up to and including that page.
                     decimal DuAmount;
                     DuAmount = 0;
+                    decimal DuAmountAll = 0;
+                    for (int iAll = 0; iAll < TempTable.Rows.Count; iAll++) DuAmountAll += AppGlobal.StrToDec(TempTable.Rows[iAll]["je"].ToString());
                     for (int i = 0; i < PageCount; i++)
                     {
                         int intEnd = (i + 1) * 5;
@@ -583,13 +585,13 @@ namespace ReportWebService
                         TempString.Append("<ROW>");
                         // Every page is addressed using the first fee row's customer name and room
                         // sign.
-                        TempString.Append("<yqr>致：" + CommName + "  " + tempFilterTable.Rows[0]["CustName"].ToString() + "(" + tempFilterTable.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        TempString.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(tempFilterTable.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(tempFilterTable.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                         TempString.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
                         for (int j = i * 5; j < intEnd; j++)
                         {
                             k++;
                             Field = "fymc" + k.ToString();
-                            TempString.Append("<" + Field + ">" + TempTable.Rows[j]["fymc"].ToString() + "</" + Field + ">");
+                            TempString.Append("<" + Field + ">" + System.Security.SecurityElement.Escape(TempTable.Rows[j]["fymc"].ToString()) + "</" + Field + ">");
                             Field = "qj" + k.ToString();
                             TempString.Append("<" + Field + ">" + TempTable.Rows[j]["qj"].ToString() + "</" + Field + ">");
                             Field = "qd" + k.ToString();
@@ -653,7 +655,7 @@ namespace ReportWebService
                             TempString.Append("<qqqf>" + PreAmount + "</qqqf>");
                             TempString.Append("<ljyj>" + NMaumont.ToString() + "</ljyj>");
                             TempString.Append("<yjye>" + dPreAmount + "</yjye>");
-                            TempString.Append("<wznr>" + PrintContent + "</wznr>");
+                            TempString.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             //********Inscribe***************************
                             TempString.Append("<xqmc>" + CorpName + " " + Inscribe + "</xqmc>");
                             TempString.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
@@ -669,7 +671,7 @@ namespace ReportWebService
                                 TempString.Append("<qqqf>" + PreAmount + "</qqqf>");
                                 TempString.Append("<ljyj>" + LAmaumont.ToString() + "</ljyj>");
                                 TempString.Append("<yjye>" + dPreAmount + "</yjye>");
-                                TempString.Append("<wznr>" + PrintContent + "</wznr>");
+                                TempString.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                                 //********Inscribe***************************
                                 TempString.Append("<xqmc>" + CorpName + " " + Inscribe + "</xqmc>");
                                 TempString.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
@@ -681,7 +683,7 @@ namespace ReportWebService
                                 TempString.Append("<qqqf></qqqf>");
                                 TempString.Append("<ljyj></ljyj>");
                                 TempString.Append("<yjye></yjye>");
-                                TempString.Append("<wznr>" + PrintContent + "</wznr>");
+                                TempString.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                                 //********Inscribe***************************
                                 TempString.Append("<xqmc>" + Inscribe + "</xqmc>");
                                 TempString.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
@@ -699,25 +701,25 @@ namespace ReportWebService
                             switch (strCompSymbol)
                             {
                                 case "<>":
-                                    if (DuAmount != deAmount)
+                                    if (DuAmountAll != deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, TempString.ToString(), StrNowNumPrint.ToString(), hasBeiZhu, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">=":
-                                    if (DuAmount >= deAmount)
+                                    if (DuAmountAll >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, TempString.ToString(), StrNowNumPrint.ToString(), hasBeiZhu, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">":
-                                    if (DuAmount > deAmount)
+                                    if (DuAmountAll > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, TempString.ToString(), StrNowNumPrint.ToString(), hasBeiZhu, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case "=":
-                                    if (DuAmount == deAmount)
+                                    if (DuAmountAll == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, TempString.ToString(), StrNowNumPrint.ToString(), hasBeiZhu, 1, UseRepID, LoginSQLConnStr);
                                     }
@@ -875,7 +877,7 @@ namespace ReportWebService
                             {
                                 if (EMeterSign1 == "")
                                 {
-                                    if (AppGlobal.StrToDate(FeesEndDate1) == AppGlobal.StrToDate(TempFeesMemo) || AppGlobal.StrToDate(FeesEndDate1).AddDays(1) == AppGlobal.StrToDate(TempFeesMemo))
+                                    if (k != 0 && (AppGlobal.StrToDate(FeesEndDate1) == AppGlobal.StrToDate(TempFeesMemo) || AppGlobal.StrToDate(FeesEndDate1).AddDays(1) == AppGlobal.StrToDate(TempFeesMemo)))
                                     {
                                         if (CrePFromDate == "")
                                         {
@@ -946,7 +948,7 @@ namespace ReportWebService
                                 }
                                 else
                                 {
-                                    if (AppGlobal.StrToDate(FeesEndDate1) == AppGlobal.StrToDate(TempFeesMemo) || AppGlobal.StrToDate(FeesEndDate1).AddDays(1) == AppGlobal.StrToDate(TempFeesMemo))
+                                    if (k != 0 && (AppGlobal.StrToDate(FeesEndDate1) == AppGlobal.StrToDate(TempFeesMemo) || AppGlobal.StrToDate(FeesEndDate1).AddDays(1) == AppGlobal.StrToDate(TempFeesMemo)))
                                     {
                                         if (CrePFromDate == "")
                                         {
@@ -1134,7 +1136,7 @@ namespace ReportWebService
                 {
                     for (int t = 0; t < temp1FilterTable.Rows.Count; t++)
                     {
-                        PreAmount += AppGlobal.StrToDec(temp1FilterTable.Rows[t]["DueAmount"].ToString());
+                        PreAmount += AppGlobal.StrToDec(temp1FilterTable.Rows[t]["DebtsAmount"].ToString());
                     }
                 }
                 if (TempTable.Rows.Count > 0)
@@ -1152,6 +1154,8 @@ namespace ReportWebService
                     }
                     decimal DuAmount;
                     DuAmount = 0;
+                    decimal DuAmountAll = 0;
+                    for (int iAll = 0; iAll < TempTable.Rows.Count; iAll++) DuAmountAll += AppGlobal.StrToDec(TempTable.Rows[iAll]["je"].ToString());
                     for (int i = 0; i < PageCount; i++)
                     {
                         int intEnd = (i + 1) * 6;
@@ -1163,7 +1167,7 @@ namespace ReportWebService
                             intEnd = TempTable.Rows.Count;
                         }
                         TempString.Append("<ROW>");
-                        TempString.Append("<yqr>致：" + CommName + "  " + tempFilterTable.Rows[0]["CustName"].ToString() + "(" + tempFilterTable.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        TempString.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(tempFilterTable.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(tempFilterTable.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                         // Community 124104 prints a fixed document number in the header, and other
                         // communities get an empty tag.
                         if (strCommID == "124104")
@@ -1179,7 +1183,7 @@ namespace ReportWebService
                         {
                             k++;
                             Field = "fymc" + k.ToString();
-                            TempString.Append("<" + Field + ">" + TempTable.Rows[j]["fymc"].ToString() + "</" + Field + ">");
+                            TempString.Append("<" + Field + ">" + System.Security.SecurityElement.Escape(TempTable.Rows[j]["fymc"].ToString()) + "</" + Field + ">");
                             Field = "qj" + k.ToString();
                             TempString.Append("<" + Field + ">" + TempTable.Rows[j]["qj"].ToString() + "</" + Field + ">");
                             Field = "qd" + k.ToString();
@@ -1235,7 +1239,7 @@ namespace ReportWebService
                             TempString.Append("<qqqf>" + PreAmount + "</qqqf>");
                             TempString.Append("<ljyj>" + NMaumont.ToString() + "</ljyj>");
                             TempString.Append("<yjye>" + dPreAmount + "</yjye>");
-                            TempString.Append("<wznr>" + PrintContent + "</wznr>");
+                            TempString.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             //********Inscribe***************************
                             TempString.Append("<xqmc>" + CorpName + " " + Inscribe + "</xqmc>");
                             TempString.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
@@ -1251,7 +1255,7 @@ namespace ReportWebService
                                 TempString.Append("<qqqf>" + PreAmount + "</qqqf>");
                                 TempString.Append("<ljyj>" + LAmaumont.ToString() + "</ljyj>");
                                 TempString.Append("<yjye>" + dPreAmount + "</yjye>");
-                                TempString.Append("<wznr>" + PrintContent + "</wznr>");
+                                TempString.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                                 //********Inscribe***************************
                                 TempString.Append("<xqmc>" + CorpName + " " + Inscribe + "</xqmc>");
                                 TempString.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
@@ -1263,7 +1267,7 @@ namespace ReportWebService
                                 TempString.Append("<qqqf></qqqf>");
                                 TempString.Append("<ljyj></ljyj>");
                                 TempString.Append("<yjye></yjye>");
-                                TempString.Append("<wznr>" + PrintContent + "</wznr>");
+                                TempString.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                                 //********Inscribe***************************
                                 TempString.Append("<xqmc>" + Inscribe + "</xqmc>");
                                 TempString.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
@@ -1277,25 +1281,25 @@ namespace ReportWebService
                             switch (strCompSymbol)
                             {
                                 case "<>":
-                                    if (DuAmount != deAmount)
+                                    if (DuAmountAll != deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, TempString.ToString(), StrNowNumPrint.ToString(), hasBeiZhu, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">=":
-                                    if (DuAmount >= deAmount)
+                                    if (DuAmountAll >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, TempString.ToString(), StrNowNumPrint.ToString(), hasBeiZhu, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">":
-                                    if (DuAmount > deAmount)
+                                    if (DuAmountAll > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, TempString.ToString(), StrNowNumPrint.ToString(), hasBeiZhu, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case "=":
-                                    if (DuAmount == deAmount)
+                                    if (DuAmountAll == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, TempString.ToString(), StrNowNumPrint.ToString(), hasBeiZhu, 1, UseRepID, LoginSQLConnStr);
                                     }
