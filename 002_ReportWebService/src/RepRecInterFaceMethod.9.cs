@@ -196,7 +196,7 @@ namespace ReportWebService
             StringBuilder TotalTemplate = new StringBuilder("");//合计模版
             TotalTemplate.Append("<dxss>$PaidAmount$</dxss>");
             TotalTemplate.Append("<xxss>$PaidAmount$</xxss>");
-            string strMemo = strReceMemo + "本次冲抵金额:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
+            string strMemo = System.Security.SecurityElement.Escape(strReceMemo) + "本次冲抵金额:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
             // A deleted receipt still prints, with "(作废)" appended to the memo.
             if (intIsDelete == 1)
             {
@@ -425,8 +425,8 @@ namespace ReportWebService
             // straight into the head template instead of through placeholders. An unparsable date
             // prints whatever StrToDate returns.
             HeadTemplate.Append("<nyr>" + AppGlobal.StrToDate(strBillsDate).Year + "　　" + AppGlobal.StrToDate(strBillsDate).Month + "　　" + AppGlobal.StrToDate(strBillsDate).Day + "　　　　　　</nyr>");
-            HeadTemplate.Append("<xmmc>" + AppGlobal.GetCommName(iCommID) + "</xmmc>");
-            HeadTemplate.Append("<yqr> " + strCustName + " " + strRoomSign + "</yqr>");
+            HeadTemplate.Append("<xmmc>" + System.Security.SecurityElement.Escape(AppGlobal.GetCommName(iCommID)) + "</xmmc>");
+            HeadTemplate.Append("<yqr> " + System.Security.SecurityElement.Escape(strCustName) + " " + System.Security.SecurityElement.Escape(strRoomSign) + "</yqr>");
 
             string[] columnsTemplate = new string[] { "fy", "zy", "je" };//数据模版，
             string[] TableColumns = new string[] { "CostName", "Summary", "TotalAmount" };//数据对应表列名，不能为空，且数量要与模版一致
@@ -434,7 +434,7 @@ namespace ReportWebService
             StringBuilder TotalTemplate = new StringBuilder("");//合计模版
             TotalTemplate.Append("<dxss>$PaidAmount$</dxss>");
             TotalTemplate.Append("<xxss>$PaidAmount$</xxss>");
-            string strMemo = strReceMemo + "本次冲抵金额:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
+            string strMemo = System.Security.SecurityElement.Escape(strReceMemo) + "本次冲抵金额:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
             if (intIsDelete == 1)
             {
                 strMemo += "(作废)";
@@ -675,7 +675,7 @@ namespace ReportWebService
             StringBuilder TotalTemplate = new StringBuilder("");//合计模版
             TotalTemplate.Append("<dxss>$PaidAmount$</dxss>");
             TotalTemplate.Append("<xxss>$PaidAmount$</xxss>");
-            string strMemo = strReceMemo + "本次冲抵金额:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
+            string strMemo = System.Security.SecurityElement.Escape(strReceMemo) + "本次冲抵金额:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
             if (intIsDelete == 1)
             {
                 strMemo += "(作废)";
