@@ -217,7 +217,7 @@ namespace ReportWebService
                                     // after. For example, a period ending on the 31st joins one
                                     // starting on the 1st of the following month. Any longer gap
                                     // closes the current group and writes it as a line.
-                                    if (AppGlobal.StrToDate(str_FeesEndDate) == AppGlobal.StrToDate(str_next_FeesStateDate) || AppGlobal.StrToDate(str_FeesEndDate).AddDays(1) == AppGlobal.StrToDate(str_next_FeesStateDate))
+                                    if (connNext != 0 && (AppGlobal.StrToDate(str_FeesEndDate) == AppGlobal.StrToDate(str_next_FeesStateDate) || AppGlobal.StrToDate(str_FeesEndDate).AddDays(1) == AppGlobal.StrToDate(str_next_FeesStateDate)))
                                     {
                                         // The start date and start reading of a merged group are
                                         // taken from its first row only. The end values are
@@ -319,7 +319,7 @@ namespace ReportWebService
                                 }
                                 else
                                 {
-                                    if (AppGlobal.StrToDate(str_FeesEndDate) == AppGlobal.StrToDate(str_next_FeesStateDate) || AppGlobal.StrToDate(str_FeesEndDate).AddDays(1) == AppGlobal.StrToDate(str_next_FeesStateDate))
+                                    if (connNext != 0 && (AppGlobal.StrToDate(str_FeesEndDate) == AppGlobal.StrToDate(str_next_FeesStateDate) || AppGlobal.StrToDate(str_FeesEndDate).AddDays(1) == AppGlobal.StrToDate(str_next_FeesStateDate)))
                                     {
                                         if (str_Comp_FeesStateDate == "")
                                         {
@@ -553,9 +553,9 @@ namespace ReportWebService
                 {
                     for (int iZnj = 0; iZnj < dtZnj.Rows.Count; iZnj++)
                     {
-                        // Only DueAmount is summed for the arrears. Late fees on those older fees
+                        // Only DebtsAmount is summed for the arrears. Late fees on those older fees
                         // are not included in qqqf.
-                        deBcyj = deBcyj + AppGlobal.StrToDec(dtZnj.Rows[iZnj]["DueAmount"].ToString());
+                        deBcyj = deBcyj + AppGlobal.StrToDec(dtZnj.Rows[iZnj]["DebtsAmount"].ToString());
                     }
                 }
                 #endregion
@@ -576,8 +576,10 @@ namespace ReportWebService
 
                     // deBcyj1 is declared outside the page loop, so it is a running total across
                     // pages. On the last page it equals the sum of amounts and late fees of all
-                    // lines. The comparison below tests this running value on every page.
+                    // lines. The comparison below tests deBcyj1All, the total of all lines.
                     decimal deBcyj1 = 0;
+                    decimal deBcyj1All = 0;
+                    for (int iAll = 0; iAll < Dt.Rows.Count; iAll++) deBcyj1All += AppGlobal.StrToDec(Dt.Rows[iAll]["je"].ToString()) + AppGlobal.StrToDec(Dt.Rows[iAll]["znj"].ToString());
                     for (int iDtC = 0; iDtC < iMaxPage; iDtC++)
                     {
                         // nt is the exclusive end index of this page, capped at the row count.
@@ -596,13 +598,13 @@ namespace ReportWebService
                         sbTitle.Append("<ROW>");
                         // The addressee line always uses the customer name and room sign of the
                         // first fee row.
-                        sbTitle.Append("<yqr>致：" + CommName + "  " + dt.Rows[0]["CustName"].ToString() + "(" + dt.Rows[0]["RoomSign"].ToString() + ")" + "</yqr>");
+                        sbTitle.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + ")" + "</yqr>");
                         sbTitle.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
                         for (int iData = iDtC * 5; iData < nt; iData++)
                         {
                             mt = mt + 1;
                             strData = "fymc" + mt.ToString();
-                            sbTitle.Append("<" + strData + ">" + Dt.Rows[iData]["fymc"].ToString() + "</" + strData + ">");
+                            sbTitle.Append("<" + strData + ">" + System.Security.SecurityElement.Escape(Dt.Rows[iData]["fymc"].ToString()) + "</" + strData + ">");
                             strData = "qj" + mt.ToString();
                             sbTitle.Append("<" + strData + ">" + Dt.Rows[iData]["qj"].ToString() + "</" + strData + ">");
                             strData = "qd" + mt.ToString();
@@ -697,7 +699,7 @@ namespace ReportWebService
                             sbTitle.Append("<yjye>" + deFysj + "</yjye>");
 
                             sbTitle.Append("<bz>" + strMemo + "</bz>");
-                            sbTitle.Append("<wznr>" + PrintContent + "</wznr>");
+                            sbTitle.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             sbTitle.Append("<xqmc>" + CorpName + " " + InscribeName + "</xqmc>");
                             sbTitle.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -714,7 +716,7 @@ namespace ReportWebService
                                 sbTitle.Append("<yjye>" + deFysj + "</yjye>");
 
                                 sbTitle.Append("<bz>" + strMemo + "</bz>");
-                                sbTitle.Append("<wznr>" + PrintContent + "</wznr>");
+                                sbTitle.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                                 sbTitle.Append("<xqmc>" + CorpName + " " + InscribeName + "</xqmc>");
                                 sbTitle.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                             }
@@ -726,7 +728,7 @@ namespace ReportWebService
                                 sbTitle.Append("<ljyj>" + "" + "</ljyj>");
                                 sbTitle.Append("<yjye>" + "" + "</yjye>");
                                 sbTitle.Append("<bz>" + "" + "</bz>");
-                                sbTitle.Append("<wznr>" + PrintContent + "</wznr>");
+                                sbTitle.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                                 sbTitle.Append("<xqmc>" + InscribeName + "</xqmc>");
                                 sbTitle.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                             }
@@ -737,7 +739,7 @@ namespace ReportWebService
                         // still reads its first row.
                         dt.Dispose();
 
-                        // Each page is saved only when the running total meets the chosen
+                        // Each page is saved only when the total of all lines meets the chosen
                         // comparison against deAmount. An empty or unrecognised symbol means
                         // nothing is saved.
                         if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
@@ -745,17 +747,17 @@ namespace ReportWebService
                             switch (strCompSymbol)
                             {
                                 case "<>":
-                                    if (deBcyj1 != deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), Errmt, 1, UseRepID, LoginSQLConnStr); }
+                                    if (deBcyj1All != deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), Errmt, 1, UseRepID, LoginSQLConnStr); }
                                     break;
                                 case ">=":
-                                    if (deBcyj1 >= deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), Errmt, 1, UseRepID, LoginSQLConnStr); }
+                                    if (deBcyj1All >= deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), Errmt, 1, UseRepID, LoginSQLConnStr); }
                                     break;
                                 case ">":
 
-                                    if (deBcyj1 > deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), Errmt, 1, UseRepID, LoginSQLConnStr); }
+                                    if (deBcyj1All > deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), Errmt, 1, UseRepID, LoginSQLConnStr); }
                                     break;
                                 case "=":
-                                    if (deBcyj1 == deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), Errmt, 1, UseRepID, LoginSQLConnStr); }
+                                    if (deBcyj1All == deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), Errmt, 1, UseRepID, LoginSQLConnStr); }
                                     break;
                             }
                         }
@@ -908,7 +910,7 @@ namespace ReportWebService
                                 #region
                                 if (str_MeterSign == "")
                                 {
-                                    if (AppGlobal.StrToDate(str_FeesEndDate) == AppGlobal.StrToDate(str_next_FeesStateDate) || AppGlobal.StrToDate(str_FeesEndDate).AddDays(1) == AppGlobal.StrToDate(str_next_FeesStateDate))
+                                    if (connNext != 0 && (AppGlobal.StrToDate(str_FeesEndDate) == AppGlobal.StrToDate(str_next_FeesStateDate) || AppGlobal.StrToDate(str_FeesEndDate).AddDays(1) == AppGlobal.StrToDate(str_next_FeesStateDate)))
                                     {
                                         if (str_Comp_FeesStateDate == "")
                                         {
@@ -1007,7 +1009,7 @@ namespace ReportWebService
                                 }
                                 else
                                 {
-                                    if (AppGlobal.StrToDate(str_FeesEndDate) == AppGlobal.StrToDate(str_next_FeesStateDate) || AppGlobal.StrToDate(str_FeesEndDate).AddDays(1) == AppGlobal.StrToDate(str_next_FeesStateDate))
+                                    if (connNext != 0 && (AppGlobal.StrToDate(str_FeesEndDate) == AppGlobal.StrToDate(str_next_FeesStateDate) || AppGlobal.StrToDate(str_FeesEndDate).AddDays(1) == AppGlobal.StrToDate(str_next_FeesStateDate)))
                                     {
                                         if (str_Comp_FeesStateDate == "")
                                         {
@@ -1264,7 +1266,7 @@ namespace ReportWebService
                 {
                     for (int iZnj = 0; iZnj < dtZnj.Rows.Count; iZnj++)
                     {
-                        deBcyj = deBcyj + AppGlobal.StrToDec(dtZnj.Rows[iZnj]["DueAmount"].ToString());
+                        deBcyj = deBcyj + AppGlobal.StrToDec(dtZnj.Rows[iZnj]["DebtsAmount"].ToString());
                     }
                 }
                 #endregion
@@ -1286,6 +1288,8 @@ namespace ReportWebService
 
                     decimal deBcyj1 = 0;
 
+                    decimal deBcyj1All = 0;
+                    for (int iAll = 0; iAll < Dt.Rows.Count; iAll++) deBcyj1All += AppGlobal.StrToDec(Dt.Rows[iAll]["je"].ToString());
                     for (int iDtC = 0; iDtC < iMaxPage; iDtC++)
                     {
                         int nt = (iDtC + 1) * 10;
@@ -1304,7 +1308,7 @@ namespace ReportWebService
                         // Substring throws.
                         if (strCommID.ToString().Substring(0, 4) == "1295")
                         {
-                            sbTitle.Append("<yqr>" + "致：" + CommName + "  (" + dt.Rows[0]["RoomSign"].ToString() + ")" + "</yqr>");
+                            sbTitle.Append("<yqr>" + "致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + ")" + "</yqr>");
                         }
                         else
                         {
@@ -1312,11 +1316,11 @@ namespace ReportWebService
                             // room sign.
                             if (strCommID == "128001" || strCommID == "119601")
                             {
-                                sbTitle.Append("<yqr>致：" + CommName + "  (" + dt.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                                sbTitle.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                             }
                             else
                             {
-                                sbTitle.Append("<yqr>致：" + CommName + "  " + dt.Rows[0]["CustName"].ToString() + "(" + dt.Rows[0]["RoomSign"].ToString() + ")" + "</yqr>");
+                                sbTitle.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dt.Rows[0]["RoomSign"].ToString()) + ")" + "</yqr>");
                             }
                         }
 
@@ -1334,7 +1338,7 @@ namespace ReportWebService
                         {
                             mt = mt + 1;
                             strData = "fymc" + mt.ToString();
-                            sbTitle.Append("<" + strData + ">" + Dt.Rows[iData]["fymc"].ToString() + "</" + strData + ">");
+                            sbTitle.Append("<" + strData + ">" + System.Security.SecurityElement.Escape(Dt.Rows[iData]["fymc"].ToString()) + "</" + strData + ">");
                             strData = "qj" + mt.ToString();
                             sbTitle.Append("<" + strData + ">" + Dt.Rows[iData]["qj"].ToString() + "</" + strData + ">");
                             strData = "qd" + mt.ToString();
@@ -1407,7 +1411,7 @@ namespace ReportWebService
                             sbTitle.Append("<qqqf>" + deBcyj + "</qqqf>");
                             sbTitle.Append("<ljyj>" + dec_Fygs.ToString() + "</ljyj>");
                             sbTitle.Append("<yjye>" + deFysj + "</yjye>");
-                            sbTitle.Append("<wznr>" + PrintContent + "</wznr>");
+                            sbTitle.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             sbTitle.Append("<xqmc>" + CorpName + " " + InscribeName + "</xqmc>");
                             sbTitle.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -1423,7 +1427,7 @@ namespace ReportWebService
                                 sbTitle.Append("<qqqf>" + deBcyj + "</qqqf>");
                                 sbTitle.Append("<ljyj>" + dec_Fygs.ToString() + "</ljyj>");
                                 sbTitle.Append("<yjye>" + deFysj + "</yjye>");
-                                sbTitle.Append("<wznr>" + PrintContent + "</wznr>");
+                                sbTitle.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                                 sbTitle.Append("<xqmc>" + CorpName + " " + InscribeName + "</xqmc>");
                                 sbTitle.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                             }
@@ -1434,7 +1438,7 @@ namespace ReportWebService
                                 sbTitle.Append("<qqqf>" + "" + "</qqqf>");
                                 sbTitle.Append("<ljyj>" + "" + "</ljyj>");
                                 sbTitle.Append("<yjye>" + "" + "</yjye>");
-                                sbTitle.Append("<wznr>" + PrintContent + "</wznr>");
+                                sbTitle.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                                 sbTitle.Append("<xqmc>" + InscribeName + "</xqmc>");
                                 sbTitle.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                             }
@@ -1443,23 +1447,23 @@ namespace ReportWebService
                         sbTitle.Append("</ROW>");
                         dt.Dispose();
                         // The save rule is the same as in the five-line layout. Each page is
-                        // tested against the running total so far.
+                        // tested against the total of all lines.
                         if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                         {
                             switch (strCompSymbol)
                             {
                                 case "<>":
-                                    if (deBcyj1 != deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), Errmt, 1, UseRepID, LoginSQLConnStr); }
+                                    if (deBcyj1All != deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), Errmt, 1, UseRepID, LoginSQLConnStr); }
                                     break;
                                 case ">=":
-                                    if (deBcyj1 >= deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), Errmt, 1, UseRepID, LoginSQLConnStr); }
+                                    if (deBcyj1All >= deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), Errmt, 1, UseRepID, LoginSQLConnStr); }
                                     break;
                                 case ">":
 
-                                    if (deBcyj1 > deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), Errmt, 1, UseRepID, LoginSQLConnStr); }
+                                    if (deBcyj1All > deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), Errmt, 1, UseRepID, LoginSQLConnStr); }
                                     break;
                                 case "=":
-                                    if (deBcyj1 == deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), Errmt, 1, UseRepID, LoginSQLConnStr); }
+                                    if (deBcyj1All == deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), Errmt, 1, UseRepID, LoginSQLConnStr); }
                                     break;
                             }
                         }
