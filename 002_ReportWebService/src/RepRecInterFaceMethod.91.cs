@@ -167,9 +167,8 @@ namespace ReportWebService
 					if(strIsComb == "1")	//合并
 					{
 						int iNext = i+1;	//不是最后一行则找下一行
-						// On the last row the look-ahead wraps to row 0, so the final row is
-						// compared against the first row; a match there still decides only whether
-						// this row is added to the running group or closes it.
+						// On the last row the look-ahead wraps to row 0, but the final row
+						// never continues into the first row, so it always closes its group.
 						if(iNext >= rowCount)
 						{
 							iNext = 0;
@@ -199,7 +198,7 @@ namespace ReportWebService
 								// same day this one ends or on the day after. For example, an end
 								// of 2023-01-31 followed by a start of 2023-02-01 stays in one
 								// group, while a start of 2023-02-03 closes it.
-								if (AppGlobal.StrToDate(feesEndDate) == AppGlobal.StrToDate(nextFeesStateDate) || AppGlobal.StrToDate(feesEndDate).AddDays(1) == AppGlobal.StrToDate(nextFeesStateDate))
+								if (iNext != 0 && (AppGlobal.StrToDate(feesEndDate) == AppGlobal.StrToDate(nextFeesStateDate) || AppGlobal.StrToDate(feesEndDate).AddDays(1) == AppGlobal.StrToDate(nextFeesStateDate)))
 								{
 									// Only the first row of a group sets the start date and start
 									// reading; later rows only move the end values forward.
@@ -304,7 +303,7 @@ namespace ReportWebService
 							}
 							else
 							{
-								if (AppGlobal.StrToDate(feesEndDate) == AppGlobal.StrToDate(nextFeesStateDate) || AppGlobal.StrToDate(feesEndDate).AddDays(1) == AppGlobal.StrToDate(nextFeesStateDate))
+								if (iNext != 0 && (AppGlobal.StrToDate(feesEndDate) == AppGlobal.StrToDate(nextFeesStateDate) || AppGlobal.StrToDate(feesEndDate).AddDays(1) == AppGlobal.StrToDate(nextFeesStateDate)))
 								{
 									if (firFeesStateDate == "")
 									{
@@ -573,10 +572,12 @@ namespace ReportWebService
 
                 // mergeFees is declared outside the page loop and is never reset, so it is a
                 // running total: on page k it holds the sum of every line on pages 1 to k. The
-                // amount condition below is tested against that running value.
+                // amount condition below is tested against mergeFeesAll, the total of all lines.
                 Decimal mergeFees;
                 mergeFees = 0;
 
+                decimal mergeFeesAll = 0;
+                for (int iAll = 0; iAll < dtReport.Rows.Count; iAll++) mergeFeesAll += AppGlobal.StrToDec(dtReport.Rows[iAll]["je"].ToString());
                 for (int i = 0; i < rowCount; i++)
                 {
                     // iIndex is the end of this page's slice, capped at the line count. For
@@ -597,7 +598,7 @@ namespace ReportWebService
                     sbX.Append("<ROW>");
                     // The addressee is taken from the first fee row, since all rows share the same
                     // customer and room filter.
-                    sbX.Append("<yqr>致：" + CommName + "  " + dtFees.Rows[0]["CustName"].ToString() + "(" + dtFees.Rows[0]["RoomSign"].ToString() + ")" + "</yqr>"); //预缴人
+                    sbX.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dtFees.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dtFees.Rows[0]["RoomSign"].ToString()) + ")" + "</yqr>"); //预缴人
                     sbX.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>"); //费用期间
 
                     // Line fields are numbered 1 to 6 within the page, because the print template
@@ -606,7 +607,7 @@ namespace ReportWebService
                     {
                         colIndex++;
                         FieldName = "fymc" + colIndex.ToString();
-                        sbX.Append("<" + FieldName + ">" + dtReport.Rows[n]["fymc"].ToString() + "</" + FieldName + ">");
+                        sbX.Append("<" + FieldName + ">" + System.Security.SecurityElement.Escape(dtReport.Rows[n]["fymc"].ToString()) + "</" + FieldName + ">");
                         FieldName = "qj" + colIndex.ToString();
                         sbX.Append("<" + FieldName + ">" + dtReport.Rows[n]["qj"].ToString() + "</" + FieldName + ">");
                         FieldName = "qd" + colIndex.ToString();
@@ -680,7 +681,7 @@ namespace ReportWebService
                         sbX.Append("<qqqf>" + Debts + "</qqqf>"); //迄缴欠费
                         sbX.Append("<ljyj>" + TotalFees.ToString() + "</ljyj>"); //累计应交
                         sbX.Append("<yjye>" + PrecAmount + "</yjye>"); //预缴余额
-                        sbX.Append("<wznr>" + PrintContent + "</wznr>"); //温馨内容
+                        sbX.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>"); //温馨内容
                         sbX.Append("<xqmc>" + CorpName + " " + InscribeName + "</xqmc>"); //单位落款
                         sbX.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>"); //落款时间
                     }
@@ -698,7 +699,7 @@ namespace ReportWebService
                             sbX.Append("<qqqf>" + Debts + "</qqqf>"); //迄缴欠费
                             sbX.Append("<ljyj>" + TotalFees.ToString() + "</ljyj>"); //累计应交
                             sbX.Append("<yjye>" + PrecAmount + "</yjye>"); //预缴余额
-                            sbX.Append("<wznr>" + PrintContent + "</wznr>"); //温馨内容
+                            sbX.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>"); //温馨内容
                             sbX.Append("<xqmc>" + CorpName + " " + InscribeName + "</xqmc>"); //单位落款
                             sbX.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>"); //落款时间
                         }
@@ -711,7 +712,7 @@ namespace ReportWebService
                             sbX.Append("<qqqf></qqqf>"); //迄缴欠费
                             sbX.Append("<ljyj></ljyj>"); //累计应交
                             sbX.Append("<yjye></yjye>"); //预缴余额
-                            sbX.Append("<wznr>" + PrintContent + "</wznr>"); //温馨内容
+                            sbX.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>"); //温馨内容
                             sbX.Append("<xqmc>" + InscribeName + "</xqmc>"); //单位落款
                             sbX.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>"); //落款时间
                         }
@@ -721,32 +722,32 @@ namespace ReportWebService
 
                     dtFees.Dispose();
                     
-                    // A page is stored only when the running total satisfies the chosen comparison
+                    // A page is stored only when the total of all lines satisfies the chosen comparison
                     // with deAmount. An unknown symbol stores nothing.
                     if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                     {
                         switch (strCompSymbol)
                         {
                             case "<>":
-                                if (mergeFees != deAmount)
+                                if (mergeFeesAll != deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbX.ToString(), sbLabels.ToString(), strEndSign, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
-                                if (mergeFees >= deAmount)
+                                if (mergeFeesAll >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbX.ToString(), sbLabels.ToString(), strEndSign, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
-                                if (mergeFees > deAmount)
+                                if (mergeFeesAll > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbX.ToString(), sbLabels.ToString(), strEndSign, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
-                                if (mergeFees == deAmount)
+                                if (mergeFeesAll == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbX.ToString(), sbLabels.ToString(), strEndSign, 1, UseRepID, LoginSQLConnStr);
                                 }
