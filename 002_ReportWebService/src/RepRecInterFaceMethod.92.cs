@@ -219,8 +219,8 @@ namespace ReportWebService
                                 // The next row continues the run if it starts on this row's end
                                 // date or on the day after. For example, a period ending
                                 // 2024-01-31 joins a next row starting 2024-02-01.
-                                if (AppGlobal.StrToDate(sFeesEndDate) == AppGlobal.StrToDate(StFeesStateDate)
-                                    || AppGlobal.StrToDate(sFeesEndDate).AddDays(1) == AppGlobal.StrToDate(StFeesStateDate)
+                                if (row_i != 0 && (AppGlobal.StrToDate(sFeesEndDate) == AppGlobal.StrToDate(StFeesStateDate)
+                                    || AppGlobal.StrToDate(sFeesEndDate).AddDays(1) == AppGlobal.StrToDate(StFeesStateDate))
                                     )
                                 {
                                     //本条费用结束日期 == 后一条费用开始日期
@@ -316,8 +316,8 @@ namespace ReportWebService
                                 // The meter-read branch works like the quantity branch. It also
                                 // keeps the run's first start reading in ssdj and its latest end
                                 // reading in szdj.
-                                if (AppGlobal.StrToDate(sFeesEndDate) == AppGlobal.StrToDate(StFeesStateDate)
-                                    || AppGlobal.StrToDate(sFeesEndDate).AddDays(1) == AppGlobal.StrToDate(StFeesStateDate)
+                                if (row_i != 0 && (AppGlobal.StrToDate(sFeesEndDate) == AppGlobal.StrToDate(StFeesStateDate)
+                                    || AppGlobal.StrToDate(sFeesEndDate).AddDays(1) == AppGlobal.StrToDate(StFeesStateDate))
                                     )
                                 {
                                     //本条费用结束日期 == 后一条费用开始日期
@@ -577,6 +577,8 @@ namespace ReportWebService
                 // pages. On page j it covers pages 0 through j, and the last page holds the full
                 // period total.
                 decimal _deFYZE = 0; //费用总额
+                decimal _deFYZEAll = 0;
+                for (int iAll = 0; iAll < tbrl.Rows.Count; iAll++) _deFYZEAll += AppGlobal.StrToDec(tbrl.Rows[iAll]["je"].ToString());
                 for (int j = 0; j < sum; j++) //6条数据为一行
                 {
                     // end is capped at the row count, so the last page may hold fewer than six
@@ -595,16 +597,16 @@ namespace ReportWebService
                     buffer.Append("<ROW>");
                     // The customer name is read from the first row of the main query. This only
                     // works when some fee rows were found, which tbrl having rows implies.
-                    buffer.Append("<yqr>至：" + CommName + "  " + dt.Rows[0]["CustName"].ToString() + "</yqr>");
+                    buffer.Append("<yqr>至：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + "</yqr>");
                     buffer.Append("<fysj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fysj>");
                     //                                 '行
                     for (int k = j * 6; k < end; k++)
                     {
                         k_sum++;
                         strFieldName = "dybh" + k_sum.ToString();
-                        buffer.Append("<" + strFieldName + ">" + tbrl.Rows[k]["dybh"].ToString() + "</" + strFieldName + ">");
+                        buffer.Append("<" + strFieldName + ">" + System.Security.SecurityElement.Escape(tbrl.Rows[k]["dybh"].ToString()) + "</" + strFieldName + ">");
                         strFieldName = "fymc" + k_sum.ToString();
-                        buffer.Append("<" + strFieldName + ">" + tbrl.Rows[k]["fymc"].ToString() + "</" + strFieldName + ">");
+                        buffer.Append("<" + strFieldName + ">" + System.Security.SecurityElement.Escape(tbrl.Rows[k]["fymc"].ToString()) + "</" + strFieldName + ">");
                         strFieldName = "qj" + k_sum.ToString();
                         buffer.Append("<" + strFieldName + ">" + tbrl.Rows[k]["qj"].ToString() + "</" + strFieldName + ">");
                         strFieldName = "qd" + k_sum.ToString();
@@ -679,7 +681,7 @@ namespace ReportWebService
                         buffer.Append("<qqqf>" + deWYFQQHJ + "</qqqf>");
                         buffer.Append("<ljyj>" + _deFYHJ.ToString() + "</ljyj>");
                         buffer.Append("<yjye>" + _deQYPrec + "</yjye>");
-                        buffer.Append("<wznr>" + PrintContent + "</wznr>");
+                        buffer.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         buffer.Append("<xqmc>" + per_fsyz + "</xqmc>");
                         buffer.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                     }
@@ -693,7 +695,7 @@ namespace ReportWebService
                             buffer.Append("<qqqf>" + deWYFQQHJ + "</qqqf>");
                             buffer.Append("<ljyj>" + _deFYHJ.ToString() + "</ljyj>");
                             buffer.Append("<yjye>" + _deQYPrec + "</yjye>");
-                            buffer.Append("<wznr>" + PrintContent + "</wznr>");
+                            buffer.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             buffer.Append("<xqmc>" + per_fsyz + "</xqmc>");
                             buffer.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -703,7 +705,7 @@ namespace ReportWebService
                             buffer.Append("<qqqf></qqqf>");
                             buffer.Append("<ljyj></ljyj>");
                             buffer.Append("<yjye></yjye>");
-                            buffer.Append("<wznr>" + PrintContent + "</wznr>");
+                            buffer.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             buffer.Append("<xqmc>" + per_fsyz + "</xqmc>");
                             buffer.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -720,8 +722,8 @@ namespace ReportWebService
 
 
                     // deAmount is a decimal, so its string is never empty, and the test depends
-                    // only on strCompSymbol. Each page is compared using the running total up to
-                    // that page, not the page's own sum. A symbol other than the four cases stores
+                    // only on strCompSymbol. Each page is compared using the total of all lines,
+                    // _deFYZEAll. A symbol other than the four cases stores
                     // nothing.
                     if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                     {
@@ -730,7 +732,7 @@ namespace ReportWebService
                             case "<>":
                                 // "<>" stores the page when the running total is not equal to
                                 // deAmount.
-                                if (_deFYZE != deAmount)
+                                if (_deFYZEAll != deAmount)
                                 {
                                     // Each stored page gets strPrec "0", type 2 and an empty
                                     // second buffer.
@@ -752,7 +754,7 @@ namespace ReportWebService
                             case ">=":
                                 // ">=" stores the page when the running total is at least
                                 // deAmount.
-                                if (_deFYZE >= deAmount)
+                                if (_deFYZEAll >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID),
                                  FeesStateDate,
@@ -772,7 +774,7 @@ namespace ReportWebService
                             case ">":
                                 // ">" stores the page only when the running total is strictly
                                 // above deAmount.
-                                if (_deFYZE > deAmount)
+                                if (_deFYZEAll > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID),
                                  FeesStateDate,
@@ -792,7 +794,7 @@ namespace ReportWebService
                             case "=":
                                 // "=" stores the page only when the running total exactly equals
                                 // deAmount.
-                                if (_deFYZE == deAmount)
+                                if (_deFYZEAll == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID),
                                      FeesStateDate,
