@@ -563,9 +563,9 @@ namespace ReportWebService
             {
                 for (int i = 0; i < dtBase.Rows.Count; i++)
                 {
-                    // Earlier arrears sum the DueAmount of those bills and appear only on the
+                    // Earlier arrears sum the DebtsAmount of those bills and appear only on the
                     // closing totals.
-                    deQqqf = deQqqf + AppGlobal.StrToDec(dtBase.Rows[i]["DueAmount"].ToString());     //其它费用
+                    deQqqf = deQqqf + AppGlobal.StrToDec(dtBase.Rows[i]["DebtsAmount"].ToString());     //其它费用
                 }
             }
             #endregion
@@ -585,12 +585,14 @@ namespace ReportWebService
                     iPage = dt.Rows.Count / 6 + 1;
                 }
                 // This total is declared outside the page loop and never reset, so it grows across
-                // pages. On page k it holds the sum of every line on pages 1 to k, and that
-                // cumulative value is what the amount comparison below uses.
+                // pages. On page k it holds the sum of every line on pages 1 to k; the amount
+                // comparison below uses deBcbyjAll, the total of all lines.
                 decimal deBcbyj;
                 deBcbyj = 0;
 
                 //分页从各打印催款单
+                decimal deBcbyjAll = 0;
+                for (int iAll = 0; iAll < dt.Rows.Count; iAll++) deBcbyjAll += AppGlobal.StrToDec(dt.Rows[iAll]["je"].ToString());
                 for (int k = 0; k < iPage; k++)
                 {
                     // Page k covers lines k*6 to j-1, with j capped at the line count. For
@@ -609,7 +611,7 @@ namespace ReportWebService
                     // The addressee always comes from the first fetched bill. This block runs only
                     // when lines exist, and lines exist only when bills were fetched, so row 0 is
                     // present.
-                    sb.Append("<yqr>致：" + CommName + "  " + dtFees.Rows[0]["CustName"].ToString() + "(" + dtFees.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                    sb.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dtFees.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dtFees.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
 
                     // The header period runs from the first day of the end date's month to the end
                     // date itself. The start date is not used. For example, an end date on the
@@ -619,7 +621,7 @@ namespace ReportWebService
                     {
                         iCount++;
                         sElementName = "fymc" + iCount.ToString();
-                        sb.Append("<" + sElementName + ">" + dt.Rows[i]["fymc"].ToString() + "</" + sElementName + ">");
+                        sb.Append("<" + sElementName + ">" + System.Security.SecurityElement.Escape(dt.Rows[i]["fymc"].ToString()) + "</" + sElementName + ">");
                         sElementName = "qj" + iCount.ToString();
                         sb.Append("<" + sElementName + ">" + dt.Rows[i]["qj"].ToString() + "</" + sElementName + ">");
                         sElementName = "qd" + iCount.ToString();
@@ -692,7 +694,7 @@ namespace ReportWebService
                         sb.Append("<qqqf>" + deQqqf + "</qqqf>");
                         sb.Append("<ljyj>" + deljyj.ToString() + "</ljyj>");
                         sb.Append("<yjye>" + deye + "</yjye>");
-                        sb.Append("<wznr>" + PrintContent + "</wznr>");
+                        sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         sb.Append("<xqmc>" + CorpName + " " + strInscribeNamezj + "</xqmc>");
                         // The print date is the server's current date, in its short date format.
                         sb.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
@@ -710,7 +712,7 @@ namespace ReportWebService
                             sb.Append("<qqqf>" + deQqqf + "</qqqf>");
                             sb.Append("<ljyj>" + deljyj.ToString() + "</ljyj>");
                             sb.Append("<yjye>" + deye + "</yjye>");
-                            sb.Append("<wznr>" + PrintContent + "</wznr>");
+                            sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             sb.Append("<xqmc>" + CorpName + " " + strInscribeNamezj + "</xqmc>");
                             sb.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -723,7 +725,7 @@ namespace ReportWebService
                             sb.Append("<qqqf></qqqf>");
                             sb.Append("<ljyj></ljyj>");
                             sb.Append("<yjye></yjye>");
-                            sb.Append("<wznr>" + PrintContent + "</wznr>");
+                            sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             sb.Append("<xqmc>" + strInscribeNamezj + "</xqmc>");
                             sb.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -740,7 +742,7 @@ namespace ReportWebService
                         switch (strCompSymbol)
                         {
                             case "<>":
-                                if (deBcbyj != deAmount)
+                                if (deBcbyjAll != deAmount)
                                 {
                                     // Each qualifying page is stored as a separate row with the
                                     // same customer, room, period and report ID. The signing text
@@ -750,21 +752,21 @@ namespace ReportWebService
                                 }
                                 break;
                             case ">=":
-                                if (deBcbyj >= deAmount)
+                                if (deBcbyjAll >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(),
                                         sbSigning.ToString(), rt, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
-                                if (deBcbyj > deAmount)
+                                if (deBcbyjAll > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(),
                                         sbSigning.ToString(), rt, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
-                                if (deBcbyj == deAmount)
+                                if (deBcbyjAll == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(),
                                         sbSigning.ToString(), rt, 1, UseRepID, LoginSQLConnStr);
