@@ -503,7 +503,7 @@ namespace ReportWebService
                 {
                     // PrecAmount here is the sum of the earlier arrears, shown as qqqf. It is
                     // separate from the prepaid balance read later into jehjnew.
-                    PrecAmount = PrecAmount + AppGlobal.StrToDec(dtbResultold.Rows[i]["DueAmount"].ToString());
+                    PrecAmount = PrecAmount + AppGlobal.StrToDec(dtbResultold.Rows[i]["DebtsAmount"].ToString());
                 }
             }
             if (dtbFees.Rows.Count > 0)
@@ -523,6 +523,8 @@ namespace ReportWebService
                 // total across pages. On page l it holds the sum of lines 0 through the end of
                 // that page. The last page therefore shows the total of all lines.
                 decimal jehj; jehj = 0.0M;
+                decimal jehjAll = 0;
+                for (int iAll = 0; iAll < dtbFees.Rows.Count; iAll++) jehjAll += AppGlobal.StrToDec(dtbFees.Rows[iAll]["je"].ToString());
                 for (int l = 0; l < itot; l++)
                 {
                     // istart is the exclusive end index of this page, capped at the line count.
@@ -540,7 +542,7 @@ namespace ReportWebService
                     sb.Append("<ROW>");
                     // The addressee is taken from the first result row. Every line is assumed to
                     // belong to the same customer and room, which the query filter ensures.
-                    sb.Append("<yqr>致：" + CommName + "  " + dtbResult.Rows[0]["RoomSign"].ToString() + "[" + dtbResult.Rows[0]["CustName"].ToString() + "]</yqr>");
+                    sb.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dtbResult.Rows[0]["RoomSign"].ToString()) + "[" + System.Security.SecurityElement.Escape(dtbResult.Rows[0]["CustName"].ToString()) + "]</yqr>");
 
                     // The heading shows the requested period, not the merged line periods. The
                     // StrToDate conversion of the inputs must succeed for this to print.
@@ -554,7 +556,7 @@ namespace ReportWebService
                         // Field names are numbered 1 to 7 within each page, for example fymc1 to
                         // fymc7. The template expects exactly these seven slots per notice.
                         fieldname = "fymc" + ik.ToString();
-                        sb.Append("<" + fieldname + ">" + dtbFees.Rows[j]["fymc"].ToString() + "</" + fieldname + ">");
+                        sb.Append("<" + fieldname + ">" + System.Security.SecurityElement.Escape(dtbFees.Rows[j]["fymc"].ToString()) + "</" + fieldname + ">");
                         fieldname = "qj" + ik.ToString();
 
 
@@ -634,7 +636,7 @@ namespace ReportWebService
                         sb.Append("<qqqf>" + PrecAmount + "</qqqf>");
                         sb.Append("<ljyj>" + totalsingle.ToString() + "</ljyj>");
                         sb.Append("<yjye>" + jehjnew + "</yjye>"); //预交余额
-                        sb.Append("<wznr>" + PrintContent + "</wznr>"); //文字内容
+                        sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>"); //文字内容
                         sb.Append("<xqmc>" + CorpName + " " + FBlank + "</xqmc>");
                         sb.Append("<nyr>" + DateTime.Now.ToShortDateString().ToString() + "</nyr>");
                     }
@@ -656,7 +658,7 @@ namespace ReportWebService
                             sb.Append("<qqqf>" + PrecAmount + "</qqqf>");
                             sb.Append("<ljyj>" + total.ToString() + "</ljyj>");
                             sb.Append("<yjye>" + jehjnew + "</yjye>"); //预交余额
-                            sb.Append("<wznr>" + PrintContent + "</wznr>"); //文字内容
+                            sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>"); //文字内容
                             sb.Append("<xqmc>" + CorpName + " " + FBlank + "</xqmc>");
                             sb.Append("<nyr>" + DateTime.Now.ToShortDateString().ToString() + "</nyr>");
                         }
@@ -671,7 +673,7 @@ namespace ReportWebService
                             sb.Append("<qqqf>" + "" + "</qqqf>");
                             sb.Append("<ljyj>" + "" + "</ljyj>");
                             sb.Append("<yjye>" + "" + "</yjye>"); //预交余额
-                            sb.Append("<wznr>" + PrintContent + "</wznr>"); //文字内容
+                            sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>"); //文字内容
                             sb.Append("<xqmc>" + FBlank + "</xqmc>");
                             sb.Append("<nyr>" + DateTime.Now.ToShortDateString().ToString() + "</nyr>");
                         }
@@ -694,10 +696,9 @@ namespace ReportWebService
                         switch (strCompSymbol)
                         {
                             case "<>":
-                                // The comparison uses jehj, the running total up to this page, not
-                                // the amount on this page alone. On earlier pages of a multi-page
-                                // notice it is a partial sum.
-                                if (jehj != deAmount)
+                                // The comparison uses jehjAll, the total of all lines, so every
+                                // page of a multi-page notice is tested alike.
+                                if (jehjAll != deAmount)
                                 {
                                     // Each page that passes the condition is stored as its own
                                     // record. sb1 is always empty, and the value 1 is passed as a
@@ -709,7 +710,7 @@ namespace ReportWebService
                                 }
                                 break;
                             case ">=":
-                                if (jehj >= deAmount)
+                                if (jehjAll >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID),
                                        FeesStateDate, FeesEndDate, UserCode, strCustID,
@@ -718,7 +719,7 @@ namespace ReportWebService
                                 }
                                 break;
                             case ">":
-                                if (jehj > deAmount)
+                                if (jehjAll > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID),
                                       FeesStateDate, FeesEndDate, UserCode, strCustID,
@@ -727,7 +728,7 @@ namespace ReportWebService
                                 }
                                 break;
                             case "=":
-                                if (jehj == deAmount)
+                                if (jehjAll == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID),
                                         FeesStateDate, FeesEndDate, UserCode, strCustID,
