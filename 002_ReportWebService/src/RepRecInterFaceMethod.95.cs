@@ -611,7 +611,7 @@ namespace ReportWebService
                 {
                     // Earlier unpaid principal and earlier late fees are kept apart. The first
                     // prints as qqqf, and both go into the grand total.
-                    Rrectotleamount1 = Rrectotleamount1 + AppGlobal.StrToDec(dl2.Rows[ii]["DueAmount"].ToString());
+                    Rrectotleamount1 = Rrectotleamount1 + AppGlobal.StrToDec(dl2.Rows[ii]["DebtsAmount"].ToString());
                     Rcntamount = Rcntamount + AppGlobal.StrToDec(dl2.Rows[ii]["LateFeeAmount"].ToString());
                 }
             }
@@ -629,6 +629,8 @@ namespace ReportWebService
                     count = (dt.Rows.Count / 6) + 1;
                 }
                 decimal sbcyj = 0;
+                decimal sbcyjAll = 0;
+                for (int iAll = 0; iAll < dt.Rows.Count; iAll++) sbcyjAll += AppGlobal.StrToDec(dt.Rows[iAll]["je"].ToString());
                 for (int i = 0; i < count; i++)
                 {
                     // m is the exclusive end index of this page's lines, clamped to the table size
@@ -643,7 +645,7 @@ namespace ReportWebService
                     sb.Append("<ROW>");
                     // The addressee comes from the first fee row. That row exists, because lines
                     // exist only when the first query returned rows.
-                    sb.Append("<yqr>致：" + CommName + "  " + dL.Rows[0]["CustName"].ToString() + "[" + dL.Rows[0]["Linkman"].ToString() + "](" + dL.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                    sb.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dL.Rows[0]["CustName"].ToString()) + "[" + System.Security.SecurityElement.Escape(dL.Rows[0]["Linkman"].ToString()) + "](" + System.Security.SecurityElement.Escape(dL.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     // The notice period shows the requested range, not the dates of the printed
                     // lines.
                     sb.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
@@ -654,7 +656,7 @@ namespace ReportWebService
                         // repeat on every page.
                         k = k + 1;
                         strUCgrid3 = "fymc" + k.ToString();
-                        sb.Append("<" + strUCgrid3 + ">" + dt.Rows[dj]["fymc"].ToString() + "</" + strUCgrid3 + ">");
+                        sb.Append("<" + strUCgrid3 + ">" + System.Security.SecurityElement.Escape(dt.Rows[dj]["fymc"].ToString()) + "</" + strUCgrid3 + ">");
                         strUCgrid3 = "qj" + k.ToString();
                         sb.Append("<" + strUCgrid3 + ">" + dt.Rows[dj]["qj"].ToString() + "</" + strUCgrid3 + ">");
                         strUCgrid3 = "qd" + k.ToString();
@@ -718,7 +720,7 @@ namespace ReportWebService
                         sb.Append("<qqqf>" + Rrectotleamount1 + "</qqqf>");
                         sb.Append("<ljyj>" + yingkouamount.ToString() + "</ljyj>");
                         sb.Append("<wyj>" + wy + "</wyj>");
-                        sb.Append("<wznr>" + PrintContent + "</wznr>");
+                        sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         sb.Append("<xqmc>" + CorpName + " " + RcntName + "</xqmc>");
                         sb.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                     }
@@ -736,7 +738,7 @@ namespace ReportWebService
                             sb.Append("<qqqf>" + Rrectotleamount1 + "</qqqf>");
                             sb.Append("<ljyj>" + yingkouamount.ToString() + "</ljyj>");
                             sb.Append("<wyj>" + wy + "</wyj>");
-                            sb.Append("<wznr>" + PrintContent + "</wznr>");
+                            sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             sb.Append("<xqmc>" + CorpName + " " + RcntName + "</xqmc>");
                             sb.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
 
@@ -750,7 +752,7 @@ namespace ReportWebService
                             sb.Append("<qqqf></qqqf>");
                             sb.Append("<ljyj></ljyj>");
                             sb.Append("<yjye></yjye>");
-                            sb.Append("<wznr>" + PrintContent + "</wznr>");
+                            sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             sb.Append("<xqmc>" + RcntName + "</xqmc>");
                             sb.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
 
@@ -758,15 +760,15 @@ namespace ReportWebService
                     }
                     sb.Append("</ROW>");
                     dL.Dispose();
-                    // A page is stored only when the requested comparison holds against sbcyj,
-                    // which is the running total up to and including this page. A symbol matching
+                    // A page is stored only when the requested comparison holds against sbcyjAll,
+                    // the total of all lines. A symbol matching
                     // none of the cases stores nothing.
                     if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                     {
                         switch (strCompSymbol.ToString())
                         {
                             case "<>":
-                                if (sbcyj != deAmount)
+                                if (sbcyjAll != deAmount)
                                 {
 
                                     // sb2 is never appended to, so the second XML argument is
@@ -775,19 +777,19 @@ namespace ReportWebService
                                 }
                                 break;
                             case ">=":
-                                if (sbcyj >= deAmount)
+                                if (sbcyjAll >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), sb2.ToString(), isNULL, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
-                                if (sbcyj > deAmount)
+                                if (sbcyjAll > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), sb2.ToString(), isNULL, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
-                                if (sbcyj == deAmount)
+                                if (sbcyjAll == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), sb2.ToString(), isNULL, 1, UseRepID, LoginSQLConnStr);
                                 }
