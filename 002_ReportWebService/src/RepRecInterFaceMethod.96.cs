@@ -587,9 +587,9 @@ namespace ReportWebService
             {
                 for (int i = 0; i < dtFeesTable.Rows.Count; i++)
                 {
-                    // deLaterCost is the sum of DueAmount on those arrears rows, not their
+                    // deLaterCost is the sum of DebtsAmount on those arrears rows, their
                     // remaining debt.
-                    deLaterCost = deLaterCost + AppGlobal.StrToDec(dtFeesTable.Rows[i]["DueAmount"].ToString());
+                    deLaterCost = deLaterCost + AppGlobal.StrToDec(dtFeesTable.Rows[i]["DebtsAmount"].ToString());
                 }
             }
             
@@ -608,6 +608,8 @@ namespace ReportWebService
                     iPageCount = dtCost.Rows.Count / 6 + 1;
                 }
                 var by_amount = 0m;
+                decimal by_amountAll = 0;
+                for (int iAll = 0; iAll < dtCost.Rows.Count; iAll++) by_amountAll += AppGlobal.StrToDec(dtCost.Rows[iAll]["je"].ToString());
                 for (Int32 iP = 0; iP < iPageCount; iP++)
                 {
                     Int32 iEndCount = (iP + 1) * 6;
@@ -624,7 +626,7 @@ namespace ReportWebService
 
                         // The addressee's name and room come from the first fetched charge, so
                         // every page for this call shows the same header.
-                        xmlString.Append("<yqr>致：" + bufTable.Rows[0]["CustName"].ToString() + "(" + bufTable.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                        xmlString.Append("<yqr>致：" + System.Security.SecurityElement.Escape(bufTable.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(bufTable.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
 
                         //费用起始-结束时间
                         xmlString.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
@@ -633,7 +635,7 @@ namespace ReportWebService
                         {
                             iIndexPayMent = iIndexPayMent + 1;
                             strField = "fymc" + iIndexPayMent.ToString();
-                            xmlString.Append("<" + strField + ">" + dtCost.Rows[ir]["fymc"].ToString() + "</" + strField + ">");
+                            xmlString.Append("<" + strField + ">" + System.Security.SecurityElement.Escape(dtCost.Rows[ir]["fymc"].ToString()) + "</" + strField + ">");
                             strField = "qj" + iIndexPayMent.ToString();
                             xmlString.Append("<" + strField + ">" + dtCost.Rows[ir]["qj"].ToString() + "</" + strField + ">");
                             strField = "qd" + iIndexPayMent.ToString();
@@ -715,7 +717,7 @@ namespace ReportWebService
                             xmlString.Append("<ljyj>" + dBefore.ToString() + "</ljyj>");
                             xmlString.Append("<yjye>" + deAdvanceTotal + "</yjye>");
 
-                            xmlString.Append("<wznr>" + PrintContent + "</wznr>");
+                            xmlString.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
 
                             xmlString.Append("<xqmc>" + (CorpName + " " + signName).ToString() + "</xqmc>");
                             xmlString.Append("<nyr>" +DateTime.Now.ToShortDateString()+"</nyr>");//落款日期处的显示应该为报表的打印日期
@@ -732,7 +734,7 @@ namespace ReportWebService
                                 xmlString.Append("<ljyj>" + dBefore.ToString() + "</ljyj>");
                                 xmlString.Append("<yjye>" + deAdvanceTotal + "</yjye>");
 
-                                xmlString.Append("<wznr>" + PrintContent + "</wznr>");
+                                xmlString.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
 
                                 xmlString.Append("<xqmc>" + (CorpName + " " + signName).ToString() + "</xqmc>");
                                 xmlString.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
@@ -744,7 +746,7 @@ namespace ReportWebService
                                 xmlString.Append("<qqqf></qqqf>");
                                 xmlString.Append("<ljyj></ljyj>");
                                 xmlString.Append("<yjye></yjye>");
-                                xmlString.Append("<wznr>" + PrintContent + "</wznr>");
+                                xmlString.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                                 // Non-final pages show the signature name without the company
                                 // name.
                                 xmlString.Append("<xqmc>" + signName + "</xqmc>");
@@ -761,30 +763,30 @@ namespace ReportWebService
                         // listed below stores nothing.
                         if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                         {
-                            // The comparison uses the running total up to this page, so an earlier
-                            // page can pass or fail differently from the last one.
+                            // The comparison uses the total of all lines, so every page passes or
+                            // fails alike.
                             switch (strCompSymbol)
                             {
                                 case "<>":
-                                    if (by_amount != deAmount)
+                                    if (by_amountAll != deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, xmlString.ToString(), xmlString_HistoryData.ToString(), intCount, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">=":
-                                    if (by_amount >= deAmount)
+                                    if (by_amountAll >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, xmlString.ToString(), xmlString_HistoryData.ToString(), intCount, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">":
-                                    if (by_amount > deAmount)
+                                    if (by_amountAll > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, xmlString.ToString(), xmlString_HistoryData.ToString(), intCount, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case "=":
-                                    if (by_amount == deAmount)
+                                    if (by_amountAll == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, xmlString.ToString(), xmlString_HistoryData.ToString(), intCount, 1, UseRepID, LoginSQLConnStr);
                                     }
