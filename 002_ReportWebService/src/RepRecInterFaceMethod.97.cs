@@ -166,9 +166,9 @@ namespace ReportWebService
                     //此处加上换表判断处理
                     if (strIsComb == "1")
                     {
-                        // The last row wraps around to compare with the first row, so the final
-                        // row is merged only if it matches row 0 and its start date follows its
-                        // own end date. With any other row 0 it is written out as a closing line.
+                        // The last row wraps around to compare with the first row, but the final
+                        // row never continues into row 0, so it is always written out as a closing
+                        // line.
                         int ii = i + 1;
                         if (ii >= dtBuDongCangFee.Rows.Count)
                         {
@@ -198,7 +198,7 @@ namespace ReportWebService
                                 // the day after it. For example, an end of 2020-03-31 followed by
                                 // a start of 2020-04-01 merges, while a start of 2020-04-02 closes
                                 // the line.
-                                if (AppGlobal.StrToDate(strArtDate) == AppGlobal.StrToDate(begDate) || AppGlobal.StrToDate(strArtDate).AddDays(1) == AppGlobal.StrToDate(begDate))
+                                if (ii != 0 && (AppGlobal.StrToDate(strArtDate) == AppGlobal.StrToDate(begDate) || AppGlobal.StrToDate(strArtDate).AddDays(1) == AppGlobal.StrToDate(begDate)))
                                 {
                                     // The run's start date and start reading are taken only from
                                     // its first row. Each later row moves the end date and end
@@ -319,7 +319,7 @@ namespace ReportWebService
                             }
                             else
                             {
-                                if (AppGlobal.StrToDate(strArtDate) == AppGlobal.StrToDate(begDate) || AppGlobal.StrToDate(strArtDate).AddDays(1) == AppGlobal.StrToDate(begDate))
+                                if (ii != 0 && (AppGlobal.StrToDate(strArtDate) == AppGlobal.StrToDate(begDate) || AppGlobal.StrToDate(strArtDate).AddDays(1) == AppGlobal.StrToDate(begDate)))
                                 {
                                     if (strBeginDate == "")
                                     {
@@ -597,9 +597,8 @@ namespace ReportWebService
             {
                 for (int i = 0; i < dtothBuDongCangFee.Rows.Count; i++)
                 {
-                    // Earlier arrears add up DueAmount, while the lines of this period use
-                    // DebtsAmount.
-                    deOthAmount = deOthAmount + AppGlobal.StrToDec(dtothBuDongCangFee.Rows[i]["DueAmount"].ToString());
+                    // Earlier arrears add up DebtsAmount, as the lines of this period do.
+                    deOthAmount = deOthAmount + AppGlobal.StrToDec(dtothBuDongCangFee.Rows[i]["DebtsAmount"].ToString());
                 }
             }
             ////添加完以前的费用账单信息
@@ -618,10 +617,12 @@ namespace ReportWebService
                 }
 
                 // The running sum of all printed line amounts carries across pages. The last
-                // page's total and the amount comparison therefore cover every page so far, not
-                // just that page.
+                // page's total therefore covers every page so far, not just that page. The amount
+                // comparison uses deJeSumNotice, the total of all lines.
                 Decimal deJeSumAll = 0;   //缓存金额
 
+                decimal deJeSumNotice = 0;
+                for (int iAll = 0; iAll < dtNew.Rows.Count; iAll++) deJeSumNotice += AppGlobal.StrToDec(dtNew.Rows[iAll]["je"].ToString());
                 for (int pageIdx = 0; pageIdx < pageCount; pageIdx++)
                 {
                     // The end index of the page is clipped to the row count, so the last page
@@ -642,24 +643,24 @@ namespace ReportWebService
                     // needs at least four characters.
                     if (strCommID.ToString().Substring(0, 4) == "1295")
                     {
-                        shuChu.Append("<yqr>" + "致：" + CommName + "  (" + dtBuDongCangFee.Rows[0]["RoomSign"].ToString() + ")" + "</yqr>");
+                        shuChu.Append("<yqr>" + "致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dtBuDongCangFee.Rows[0]["RoomSign"].ToString()) + ")" + "</yqr>");
                     }
                     else
                     {
                         if (strCommID == "128001" || strCommID == "119601")//这些小区也显示此种格式
                         {
 
-                            shuChu.Append("<yqr>" + "致：" + CommName + "  (" + dtBuDongCangFee.Rows[0]["RoomSign"].ToString() + ")" + "</yqr>");
+                            shuChu.Append("<yqr>" + "致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dtBuDongCangFee.Rows[0]["RoomSign"].ToString()) + ")" + "</yqr>");
                         }
                         else if (strCommID == "126201") //该小区另外附加房号首位
                         {
                             // Community 126201 also appends the first character of the room sign
                             // after the brackets.
-                            shuChu.Append("<yqr>" + "致：" + CommName + "  (" + dtBuDongCangFee.Rows[0]["RoomSign"].ToString() + ")" + dtBuDongCangFee.Rows[0]["RoomSign"].ToString().Substring(0, 1) + "</yqr>");
+                            shuChu.Append("<yqr>" + "致：" + System.Security.SecurityElement.Escape(CommName) + "  (" + System.Security.SecurityElement.Escape(dtBuDongCangFee.Rows[0]["RoomSign"].ToString()) + ")" + System.Security.SecurityElement.Escape(dtBuDongCangFee.Rows[0]["RoomSign"].ToString().Substring(0, 1)) + "</yqr>");
                         }
                         else
                         {
-                            shuChu.Append("<yqr>" + "致：" + CommName + "  " + dtBuDongCangFee.Rows[0]["CustName"].ToString() + "(" + dtBuDongCangFee.Rows[0]["RoomSign"].ToString() + ")" + "</yqr>");
+                            shuChu.Append("<yqr>" + "致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dtBuDongCangFee.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dtBuDongCangFee.Rows[0]["RoomSign"].ToString()) + ")" + "</yqr>");
                         }
                     }
                     // Community 120502 prints an empty period field.
@@ -677,7 +678,7 @@ namespace ReportWebService
                         // fymc1 to je6 whatever its position in the table.
                         j++;
                         strColumnName = "fymc" + j.ToString();
-                        shuChu.Append("<" + strColumnName + ">" + dtNew.Rows[i]["fymc"].ToString() + "</" + strColumnName + ">");
+                        shuChu.Append("<" + strColumnName + ">" + System.Security.SecurityElement.Escape(dtNew.Rows[i]["fymc"].ToString()) + "</" + strColumnName + ">");
                         strColumnName = "qj" + j.ToString();
                         shuChu.Append("<" + strColumnName + ">" +  dtNew.Rows[i]["qj"].ToString() + "</" + strColumnName + ">");
                         strColumnName = "qd" + j.ToString();
@@ -760,7 +761,7 @@ namespace ReportWebService
 
                         shuChu.Append("<yjye>" + PreAmount + "</yjye>");
                         //温馨提示内容
-                        shuChu.Append("<wznr>" + PrintContent + "</wznr>");
+                        shuChu.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         //写单位抬头
                         shuChu.Append("<xqmc>" + CorpName + " " + strCorpName + "</xqmc>");
                         // The print date uses the server's short date format, so its text depends
@@ -779,7 +780,7 @@ namespace ReportWebService
                             shuChu.Append("<ljyj>" + ljyj.ToString() + "</ljyj>");
                             shuChu.Append("<yjye>" + PreAmount + "</yjye>");
                             //温馨提示内容
-                            shuChu.Append("<wznr>" + PrintContent + "</wznr>");
+                            shuChu.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             //写单位抬头
                             shuChu.Append("<xqmc>" + CorpName + " " + strCorpName + "</xqmc>");
                             shuChu.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
@@ -792,7 +793,7 @@ namespace ReportWebService
                             shuChu.Append("<ljyj>" + "</ljyj>");
                             shuChu.Append("<yjye>" + "</yjye>");
                             //温馨提示内容
-                            shuChu.Append("<wznr>" + PrintContent + "</wznr>");
+                            shuChu.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             //写单位抬头
                             shuChu.Append("<xqmc>" + strCorpName + "</xqmc>");
                             shuChu.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
@@ -805,8 +806,8 @@ namespace ReportWebService
                     ///费用类型 0 正常 1 预缴 2 搬出或欠费 3 水表 4 电表 5 日历户
                     int FeeType = 1;//费用类型1,预缴
 
-                    // A page is stored only when a comparison symbol is given and the running
-                    // total passes it against deAmount. For example, with ">=" and 0 every page is
+                    // A page is stored only when a comparison symbol is given and the total of
+                    // all lines passes it against deAmount. For example, with ">=" and 0 every page is
                     // stored, while an unknown symbol or an empty symbol stores nothing. The
                     // decimal's ToString is never empty, so the second test always passes.
                     if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
@@ -815,16 +816,16 @@ namespace ReportWebService
                         switch (strCompSymbol)
                         {
                             case "<>":
-                                isMatch = deJeSumAll != deAmount;
+                                isMatch = deJeSumNotice != deAmount;
                                 break;
                             case ">=":
-                                isMatch = deJeSumAll >= deAmount;
+                                isMatch = deJeSumNotice >= deAmount;
                                 break;
                             case ">":
-                                isMatch = deJeSumAll > deAmount;
+                                isMatch = deJeSumNotice > deAmount;
                                 break;
                             case "=":
-                                isMatch = deJeSumAll == deAmount;
+                                isMatch = deJeSumNotice == deAmount;
                                 break;
                         }
                         if (isMatch)
