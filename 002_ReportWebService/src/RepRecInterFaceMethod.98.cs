@@ -553,8 +553,8 @@ namespace ReportWebService
             {
                 for (int i = 0; i < monBalanceDataTable.Rows.Count; i++)
                 {
-                    // c sums DueAmount, not DebtsAmount, over those earlier rows.
-                    c += AppGlobal.StrToDec(monBalanceDataTable.Rows[i]["DueAmount"].ToString());
+                    // c sums DebtsAmount, the amount still owed, over those earlier rows.
+                    c += AppGlobal.StrToDec(monBalanceDataTable.Rows[i]["DebtsAmount"].ToString());
                 }
             }
             #endregion
@@ -573,9 +573,11 @@ namespace ReportWebService
                     pageCount = CompanyList.Rows.Count / 6 + 1;
                 }
                 // totalAmount is declared outside the page loop, so it is a running total. On page
-                // n it holds the sum of all lines up to that page, and both the comparison at line
-                // 611 and the last-page figures use that cumulative value.
+                // n it holds the sum of all lines up to that page, and the last-page figures use
+                // that cumulative value; the comparison uses totalAmountAll, the total of all lines.
                 decimal totalAmount = 0;
+                decimal totalAmountAll = 0;
+                for (int iAll = 0; iAll < CompanyList.Rows.Count; iAll++) totalAmountAll += AppGlobal.StrToDec(CompanyList.Rows[iAll]["je"].ToString());
                 for (int page = 0; page < pageCount; page++)
                 {
                     // endIndex is one past the last line on this page and is clamped to the row
@@ -593,7 +595,7 @@ namespace ReportWebService
                     // The recipient name and room are always taken from the first fetched charge
                     // row. PaymenyList is disposed later in the loop, but its Rows are still read
                     // on the following pages.
-                    sbContent.Append("<yqr>致：" + CommName + "  " + PaymenyList.Rows[0]["CustName"].ToString() + "(" + PaymenyList.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                    sbContent.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(PaymenyList.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(PaymenyList.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                     sbContent.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
                     DataTable precCostsTable;
                     // The fields are numbered 1–6 within each page, matching the template slots.
@@ -602,7 +604,7 @@ namespace ReportWebService
                     {
                         fieldNum++;
                         sFields = "fymc" + fieldNum.ToString();
-                        sbContent.Append("<" + sFields + ">" + CompanyList.Rows[k]["fymc"].ToString() + "</" + sFields + ">");
+                        sbContent.Append("<" + sFields + ">" + System.Security.SecurityElement.Escape(CompanyList.Rows[k]["fymc"].ToString()) + "</" + sFields + ">");
                         sFields = "qj" + fieldNum.ToString();
                         sbContent.Append("<" + sFields + ">" + CompanyList.Rows[k]["qj"].ToString() + "</" + sFields + ">");
                         sFields = "qd" + fieldNum.ToString();
@@ -664,7 +666,7 @@ namespace ReportWebService
                         sbContent.Append("<qqqf>" + c + "</qqqf>");
                         sbContent.Append("<ljyj>" + accumAmount.ToString() + "</ljyj>");
                         sbContent.Append("<yjye>" + precBalance + "</yjye>");
-                        sbContent.Append("<wznr>" + PrintContent + "</wznr>");
+                        sbContent.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         sbContent.Append("<xqmc>" + CorpName + " " + inscribeName + "</xqmc>");
                         sbContent.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                     }
@@ -678,7 +680,7 @@ namespace ReportWebService
                         sbContent.Append("<qqqf>" + c + "</qqqf>");
                         sbContent.Append("<ljyj>" + accumAmount.ToString() + "</ljyj>");
                         sbContent.Append("<yjye>" + precBalance + "</yjye>");
-                        sbContent.Append("<wznr>" + PrintContent + "</wznr>");
+                        sbContent.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         sbContent.Append("<xqmc>" + CorpName + " " + inscribeName + "</xqmc>");
                         sbContent.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                     }
@@ -692,7 +694,7 @@ namespace ReportWebService
                         sbContent.Append("<qqqf></qqqf>");
                         sbContent.Append("<ljyj></ljyj>");
                         sbContent.Append("<yjye></yjye>");
-                        sbContent.Append("<wznr>" + PrintContent + "</wznr>");
+                        sbContent.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         sbContent.Append("<xqmc>" + inscribeName + "</xqmc>");
                         sbContent.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                     }
@@ -706,7 +708,7 @@ namespace ReportWebService
                         switch (strCompSymbol)
                         {
                             case "<>":
-                                if (totalAmount != deAmount)
+                                if (totalAmountAll != deAmount)
                                 {
                                     // Every record is stored with the fixed argument 1 and with
                                     // the e value set above. Pages that fail the comparison are
@@ -715,19 +717,19 @@ namespace ReportWebService
                                 }
                                 break;
                             case ">=":
-                                if (totalAmount >= deAmount)
+                                if (totalAmountAll >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbContent.ToString(), sbCommand.ToString(), e, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
-                                if (totalAmount > deAmount)
+                                if (totalAmountAll > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbContent.ToString(), sbCommand.ToString(), e, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
-                                if (totalAmount == deAmount)
+                                if (totalAmountAll == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbContent.ToString(), sbCommand.ToString(), e, 1, UseRepID, LoginSQLConnStr);
                                 }
