@@ -221,7 +221,7 @@ namespace ReportWebService
                             if (strMeterSign == "")
                             {
                                 //不是表项目
-                                if (AppGlobal.StrToDate(strEndDate) == AppGlobal.StrToDate(strDate2) || AppGlobal.StrToDate(strEndDate).AddDays(1) == AppGlobal.StrToDate(strDate2))
+                                if (next != 0 && (AppGlobal.StrToDate(strEndDate) == AppGlobal.StrToDate(strDate2) || AppGlobal.StrToDate(strEndDate).AddDays(1) == AppGlobal.StrToDate(strDate2)))
                                 {
                                     // An empty strOldStateDate marks the start of a run. Only the
                                     // first row sets the start date and start degree, and later
@@ -321,7 +321,7 @@ namespace ReportWebService
                             else
                             {
                                 //表项目 
-                                if (AppGlobal.StrToDate(strEndDate) == AppGlobal.StrToDate(strDate2) || AppGlobal.StrToDate(strEndDate).AddDays(1) == AppGlobal.StrToDate(strDate2))
+                                if (next != 0 && (AppGlobal.StrToDate(strEndDate) == AppGlobal.StrToDate(strDate2) || AppGlobal.StrToDate(strEndDate).AddDays(1) == AppGlobal.StrToDate(strDate2)))
                                 {
                                     if (strOldStateDate == "")
                                     {
@@ -561,9 +561,9 @@ namespace ReportWebService
             {
                 for (int df = 0; df < dtDueFees.Rows.Count; df++)
                 {
-                    // Only DueAmount is summed. Rows that fail to parse add whatever StrToDec
+                    // Only DebtsAmount is summed. Rows that fail to parse add whatever StrToDec
                     // returns for them.
-                    deTotalDueAmount += AppGlobal.StrToDec(dtDueFees.Rows[df]["DueAmount"].ToString());
+                    deTotalDueAmount += AppGlobal.StrToDec(dtDueFees.Rows[df]["DebtsAmount"].ToString());
                 }
             }
             #endregion
@@ -587,6 +587,8 @@ namespace ReportWebService
                 // decTotalAmount is declared outside the page loop, so it accumulates over all
                 // pages. The last page therefore shows the total of every line.
                 decimal decTotalAmount=0;
+                decimal decTotalAmountAll = 0;
+                for (int iAll = 0; iAll < dt_ReportContent.Rows.Count; iAll++) decTotalAmountAll += AppGlobal.StrToDec(dt_ReportContent.Rows[iAll]["je"].ToString());
                 for (int t = 0; t < pagenum; t++)
                 {
                     int p = (t + 1) * perpagerow;
@@ -596,7 +598,7 @@ namespace ReportWebService
                     sbrw.Append("<ROW>");
                     // The customer name comes from the first fetched fee row, so all lines are
                     // assumed to belong to one customer.
-                    sbrw.Append("<yqr>致：" + CommName + "  " + dtTemp.Rows[0]["CustName"].ToString() + "</yqr>");
+                    sbrw.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName) + "  " + System.Security.SecurityElement.Escape(dtTemp.Rows[0]["CustName"].ToString()) + "</yqr>");
                     sbrw.Append("<fyqj>" + AppGlobal.StrToDate( FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
                     if (p > dt_ReportContent.Rows.Count)
                     {
@@ -605,8 +607,8 @@ namespace ReportWebService
                     for (int j = t * 6; j < p; j++)
                     {
                         k++;
-                        sbrw.Append("<dybh" + k.ToString() + ">" + dt_ReportContent.Rows[j]["dybh"].ToString() + "</dybh" + k.ToString() + ">");
-                        sbrw.Append("<fymc" + k.ToString() + ">" + dt_ReportContent.Rows[j]["fymc"].ToString() + "</fymc" + k.ToString() + ">");
+                        sbrw.Append("<dybh" + k.ToString() + ">" + System.Security.SecurityElement.Escape(dt_ReportContent.Rows[j]["dybh"].ToString()) + "</dybh" + k.ToString() + ">");
+                        sbrw.Append("<fymc" + k.ToString() + ">" + System.Security.SecurityElement.Escape(dt_ReportContent.Rows[j]["fymc"].ToString()) + "</fymc" + k.ToString() + ">");
                         sbrw.Append("<qj" + k.ToString() + ">" + dt_ReportContent.Rows[j]["qj"].ToString() + "</qj" + k.ToString() + ">");
                         sbrw.Append("<qd" + k.ToString() + ">" + dt_ReportContent.Rows[j]["qd"].ToString() + "</qd" + k.ToString() + ">");
                         sbrw.Append("<zd" + k.ToString() + ">" + dt_ReportContent.Rows[j]["zd"].ToString() + "</zd" + k.ToString() + ">");
@@ -657,7 +659,7 @@ namespace ReportWebService
                         sbrw.Append("<qqqf>" + deTotalDueAmount + "</qqqf>");
                         sbrw.Append("<ljyj>" + decc+ "</ljyj>");                        
                         sbrw.Append("<yjye>" + decPreRealAmount + "</yjye>");
-                        sbrw.Append("<wznr>" + PrintContent + "</wznr>");
+                        sbrw.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         sbrw.Append("<xqmc>" + CorpName + " " + strInscribeName + "</xqmc>");
                         sbrw.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                     }
@@ -673,7 +675,7 @@ namespace ReportWebService
                                 sbrw.Append("<qqqf>" +deTotalDueAmount + "</qqqf>");
                                 sbrw.Append("<ljyj>" + deca + "</ljyj>");                      
                                 sbrw.Append("<yjye>" + decPreRealAmount + "</yjye>");
-                                sbrw.Append("<wznr>" + PrintContent + "</wznr>");
+                                sbrw.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                                 sbrw.Append("<xqmc>" + CorpName + " " + strInscribeName + "</xqmc>");
                                 sbrw.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                         }
@@ -687,7 +689,7 @@ namespace ReportWebService
                             sbrw.Append("<qqqf></qqqf>");
                             sbrw.Append("<ljyj></ljyj>");
                             sbrw.Append("<yjye></yjye>");
-                            sbrw.Append("<wznr>" + PrintContent + "</wznr>");
+                            sbrw.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             // Pages before the last show only the signature, without the company
                             // name.
                             sbrw.Append("<xqmc>" + strInscribeName + "</xqmc>");
@@ -706,11 +708,11 @@ namespace ReportWebService
                     {
                         switch (strCompSymbol)
                         {
-                            // Each comparison uses the running total up to and including this
-                            // page, not this page's amount alone.
+                            // Each comparison uses the total of all lines, not this page's running
+                            // amount.
                             case "<>":
                                 {
-                                    if (decTotalAmount != deAmount)
+                                    if (decTotalAmountAll != deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strFlowdm, sbrw.ToString(), skrw.ToString(), intNodataImg, 1,  UseRepID, LoginSQLConnStr);
                                     }
@@ -719,7 +721,7 @@ namespace ReportWebService
 
                             case ">=":
                                 {
-                                    if (decTotalAmount >= deAmount)
+                                    if (decTotalAmountAll >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strFlowdm, sbrw.ToString(), skrw.ToString(), intNodataImg, 1, UseRepID, LoginSQLConnStr);
                                     }
@@ -727,7 +729,7 @@ namespace ReportWebService
                                 }
                             case ">":
                                 {
-                                    if (decTotalAmount > deAmount)
+                                    if (decTotalAmountAll > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strFlowdm, sbrw.ToString(), skrw.ToString(), intNodataImg, 1, UseRepID, LoginSQLConnStr);
                                     }
@@ -735,7 +737,7 @@ namespace ReportWebService
                                 }
                             case "=":
                                 {
-                                    if (decTotalAmount == deAmount)
+                                    if (decTotalAmountAll == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strFlowdm, sbrw.ToString(), skrw.ToString(), intNodataImg, 1,  UseRepID, LoginSQLConnStr);
                                     }
