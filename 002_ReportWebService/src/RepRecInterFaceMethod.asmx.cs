@@ -165,20 +165,20 @@ namespace ReportWebService
 				}
 				else if (LoginCommID.Substring(0, 4) == "1295")
 				{
-					strRepHead = strCommName + "项目专用收据";
+					strRepHead = System.Security.SecurityElement.Escape(strCommName) + "项目专用收据";
 				}
 				else if (LoginCommID.Substring(0, 4) == "6008")
 				{
-					strRepHead = strCommName;
+					strRepHead = System.Security.SecurityElement.Escape(strCommName);
 				}
 				else
 				{
-					strRepHead = strCorpRegionName + strCommName + "项目专用收据";
+					strRepHead = strCorpRegionName + System.Security.SecurityElement.Escape(strCommName) + "项目专用收据";
 				}
 			}
 			else if (strReceiptType == "3")
 			{
-				strRepHead = strCorpRegionName + strCommName + "项目专用收据(垫付)";
+				strRepHead = strCorpRegionName + System.Security.SecurityElement.Escape(strCommName) + "项目专用收据(垫付)";
 			}
 			LastSumPrecAmount = LoadPreAmount(iCommID, iReceID, LoginSQLConnStr);
 			string strPrecChargeMode = this.LoadChargeMode(iReceID, LoginSQLConnStr);
@@ -242,7 +242,7 @@ namespace ReportWebService
 			else if (LoginCommID.Substring(0, 4) == "1862")
 			{
 				strTemplateHead.Append("<yqr>$CustName$</yqr>");
-				strTemplateHead.Append("<RoomSign>" + RoomSign + "</RoomSign>");
+				strTemplateHead.Append("<RoomSign>" + System.Security.SecurityElement.Escape(RoomSign) + "</RoomSign>");
 			}
 			else if (LoginCommID.Substring(0, 4) == "6008")
 			{
@@ -253,7 +253,7 @@ namespace ReportWebService
 				strTemplateHead.Append("<yqr>客户名称:$CustName$</yqr>");
 			}
 
-			strTemplateHead.Append("<RoomName>" + RoomName + "</RoomName>");
+			strTemplateHead.Append("<RoomName>" + System.Security.SecurityElement.Escape(RoomName) + "</RoomName>");
 			strTemplateHead.Append("<skrq>$F_BillsDate$</skrq>");
 			if (multiples == 1)
 			{
@@ -285,7 +285,7 @@ namespace ReportWebService
 			strTemplateFoot.Append("<zh>$BankAccount$</zh>");
 			if (LoginCommID.Substring(0, 4) == "1300")
 			{
-				strTemplateFoot.Append("<lk>收款单位:" + strCommName + "（盖章）</lk>");
+				strTemplateFoot.Append("<lk>收款单位:" + System.Security.SecurityElement.Escape(strCommName) + "（盖章）</lk>");
 			}
 
 			StringBuilder strTemplateBottom = new StringBuilder("");
@@ -382,9 +382,9 @@ namespace ReportWebService
 			int F_BillsDateMonth = AppGlobal.StrToDate(strBillsDate).Month;
 			int F_BillsDateDay = AppGlobal.StrToDate(strBillsDate).Day;
 			TemplateHead = TemplateHead.Replace("$RepHead$", strRepHead);
-			TemplateHead = TemplateHead.Replace("$CommName$", strCommName);
-			TemplateHead = TemplateHead.Replace("$CustName$", strCustName);
-			TemplateHead = TemplateHead.Replace("$RoomSign$", strRoomSign);
+			TemplateHead = TemplateHead.Replace("$CommName$", System.Security.SecurityElement.Escape(strCommName));
+			TemplateHead = TemplateHead.Replace("$CustName$", System.Security.SecurityElement.Escape(strCustName));
+			TemplateHead = TemplateHead.Replace("$RoomSign$", System.Security.SecurityElement.Escape(strRoomSign));
 			TemplateHead = TemplateHead.Replace("$F_BillsDate$", F_BillsDate);
 			TemplateHead = TemplateHead.Replace("$BillsSign$", strBillsSign);
 			TemplateHead = TemplateHead.Replace("$Page$", i.ToString());
@@ -413,7 +413,7 @@ namespace ReportWebService
 				{
 					ColName = ColName1 + RowIndex.ToString();
 					ColVal = ColVals[ColIndex];
-					tRowData.Append("<" + ColName + ">" + dr[ColVal].ToString() + "</" + ColName + ">");
+					tRowData.Append("<" + ColName + ">" + System.Security.SecurityElement.Escape(dr[ColVal].ToString()) + "</" + ColName + ">");
 					ColIndex++;
 				}
 				tRowData.Append("<skfs" + RowIndex + ">" + strChargeMode + "</skfs" + RowIndex + ">");
@@ -474,17 +474,17 @@ namespace ReportWebService
 				}
 			}
 			string TemplateBottom = strTemplateBottom;
-			TemplateBottom = TemplateBottom.Replace("$ReceMemo$", strReceMemo);
+			TemplateBottom = TemplateBottom.Replace("$ReceMemo$", System.Security.SecurityElement.Escape(strReceMemo));
 			TemplateBottom = TemplateBottom.Replace("$UserName$", strUserName);
 			TemplateBottom = TemplateBottom.Replace("$BillsDate$", strBillsDate);
-			TemplateBottom = TemplateBottom.Replace("$RenderCustName$", strRenderCustName);
+			TemplateBottom = TemplateBottom.Replace("$RenderCustName$", System.Security.SecurityElement.Escape(strRenderCustName));
 			tRowData.Append(TemplateBottom);
 			if ((PrintTimes > 1) & IsPrintTimes)
 			{
 				string strPrintHis1 = "第" + PrintTimes.ToString() + "次打印，请避免重复做帐。";
 				if (IsDelete == 1)
 				{
-					strPrintHis1 = strPrintHis1 + " （作废）（作废原因：" + strReferReason + "）";
+					strPrintHis1 = strPrintHis1 + " （作废）（作废原因：" + System.Security.SecurityElement.Escape(strReferReason) + "）";
 					tRowData.Append("<jkr1>审核人：</jkr1><jkr2>" + strAuditUserName + "</jkr2>");
 				}
 				strPrintHis1 = strPrintHis1 + strPrintHis;
