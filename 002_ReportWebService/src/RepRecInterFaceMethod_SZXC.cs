@@ -55,10 +55,10 @@ namespace ReportWebService
             // empty and a filled element of one name.
             SBuilder_0.Append("<ROW>");
 
-            SBuilder_0.Append("<dybh>" + strRoomSign + "</dybh>");
-            SBuilder_0.Append("<yqr>" + strCustName + "</yqr>");
+            SBuilder_0.Append("<dybh>" + System.Security.SecurityElement.Escape(strRoomSign) + "</dybh>");
+            SBuilder_0.Append("<yqr>" + System.Security.SecurityElement.Escape(strCustName) + "</yqr>");
             SBuilder_0.Append("<qj>" + AppGlobal.StrToDate(FeesStateDate).ToShortDateString() + "至" + AppGlobal.StrToDate(FeesEndDate).ToShortDateString() + "</qj>");
-            SBuilder_0.Append("<xmmc>" + CommName + "项目部</xmmc>");
+            SBuilder_0.Append("<xmmc>" + System.Security.SecurityElement.Escape(CommName) + "项目部</xmmc>");
             // Uses the server clock at build time, with no zero padding on month or day.
             SBuilder_0.Append("<date1>" + DateTime.Now.Year.ToString() + "年" + DateTime.Now.Month.ToString() + "月" + DateTime.Now.Day.ToString() + "日</date1>");
             SBuilder_0.Append("<rsqs></rsqs>");
@@ -235,9 +235,9 @@ namespace ReportWebService
             // kept, for example 150.50 rather than 150.5.
             SBuilder_0.Append("<hj>" + dbSum + "</hj>");
             SBuilder_0.Append("<hjje>" + dbSum + "</hjje>");
-            // PrintContent is concatenated as it is, so any markup characters in it become part of
+            // PrintContent is XML-escaped, so any markup characters in it stay plain text in
             // the fragment.
-            SBuilder_0.Append("<wznr>" + PrintContent + "</wznr>");
+            SBuilder_0.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
 
             SBuilder_0.Append("</ROW>");
 
