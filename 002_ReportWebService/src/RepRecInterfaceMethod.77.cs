@@ -76,8 +76,8 @@ namespace ReportWebService
             string colname = "";
             DateTime YEAR = AppGlobal.StrToDate((DateTime.Now.ToString("yyyy-M") + "-1"));
             RowContent.Append("<ROW>");
-            RowContent.Append("<dybh>单元号  Unit No.:" + RoomSign + "</dybh>");
-            RowContent.Append("<yqr>业主 / 住客姓名 Name of Unit Owner / Resident:" + custname + "</yqr>");
+            RowContent.Append("<dybh>单元号  Unit No.:" + System.Security.SecurityElement.Escape(RoomSign) + "</dybh>");
+            RowContent.Append("<yqr>业主 / 住客姓名 Name of Unit Owner / Resident:" + System.Security.SecurityElement.Escape(custname) + "</yqr>");
             RowContent.Append("<noi>" + "No.：" + "1" + "</noi>");
             RowContent.Append("<aa>" + DateTime.Now.Year + "年" + DateTime.Now.Month + "月份月结单  Monthly Statement for " + DateTime.Now.Month + "," + DateTime.Now.Year + "</aa>");
             RowContent.Append("<bb>" + "物管费，维修基金为" + DateTime.Now.Month + "月份。水，电，气为" + DateTime.Now.AddMonths(-1).Month.ToString() + "月份。" + "</bb>");
