@@ -56,7 +56,7 @@ namespace ReportWebService
                 string CorpRegionName = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);
 
                 RowData.Append("<ROW>");
-                RowData.Append("<xmmc>" + CommName + "</xmmc>");
+                RowData.Append("<xmmc>" + System.Security.SecurityElement.Escape(CommName) + "</xmmc>");
                 // The full-width spaces between year, month and day line the numbers up with the
                 // preprinted date boxes on the form.
                 RowData.Append("<nyr>" + AppGlobal.StrToDate(tables.Rows[0]["PrecDate"].ToString()).Year + "　　"
@@ -64,7 +64,7 @@ namespace ReportWebService
                     + AppGlobal.StrToDate(tables.Rows[0]["PrecDate"].ToString()).Day
                     + "　　　　　　</nyr>");
 
-                RowData.Append("<yqr> " + tables.Rows[0]["CustName"].ToString() + " " + tables.Rows[0]["RoomSign"].ToString() + "</yqr>");
+                RowData.Append("<yqr> " + System.Security.SecurityElement.Escape(tables.Rows[0]["CustName"].ToString()) + " " + System.Security.SecurityElement.Escape(tables.Rows[0]["RoomSign"].ToString()) + "</yqr>");
 
                 for (int k = 0; k < tables.Rows.Count; k++)
                 {
@@ -74,7 +74,7 @@ namespace ReportWebService
                     //费用
                     if (tables.Rows[k]["RepCostNames"].ToString() != "")
                     {
-                        RowData.Append("<" + rowKey + ">" + tables.Rows[k]["RepCostNames"].ToString() + "</" + rowKey + ">");
+                        RowData.Append("<" + rowKey + ">" + System.Security.SecurityElement.Escape(tables.Rows[k]["RepCostNames"].ToString()) + "</" + rowKey + ">");
                     }
                     else
                     {
@@ -92,7 +92,7 @@ namespace ReportWebService
                     }
 
 
-                    RowData.Append("<" + rowKey + ">" + strMemo + "</" + rowKey + ">");
+                    RowData.Append("<" + rowKey + ">" + System.Security.SecurityElement.Escape(strMemo) + "</" + rowKey + ">");
 
                     rowKey = "je" + iIndex.ToString();
                     Decimal amount;
@@ -210,8 +210,8 @@ namespace ReportWebService
                 }
 
                 RowData.Append("<ROW>");
-                RowData.Append("<xqmc>" + CommName + "</xqmc>");
-                RowData.Append("<yqr>" + tables.Rows[0]["CustName"].ToString() + "</yqr>");
+                RowData.Append("<xqmc>" + System.Security.SecurityElement.Escape(CommName) + "</xqmc>");
+                RowData.Append("<yqr>" + System.Security.SecurityElement.Escape(tables.Rows[0]["CustName"].ToString()) + "</yqr>");
        
                 RowData.Append("<nyr>" + AppGlobal.StrToDate(tables.Rows[0]["PrecDate"].ToString()).Year + "   "
                     + AppGlobal.StrToDate(tables.Rows[0]["PrecDate"].ToString()).Month + "   "
@@ -229,13 +229,13 @@ namespace ReportWebService
 
                     //对应编号
                     rowKey = "dybh" + iIndex.ToString();
-                    RowData.Append("<" + rowKey + ">" + tables.Rows[k]["RoomSign"].ToString() + "</" + rowKey + ">");
+                    RowData.Append("<" + rowKey + ">" + System.Security.SecurityElement.Escape(tables.Rows[k]["RoomSign"].ToString()) + "</" + rowKey + ">");
 
                     //费用
                     rowKey = "fymc" + iIndex.ToString();
                     if (tables.Rows[k]["RepCostNames"].ToString() != "")
                     {
-                        RowData.Append("<" + rowKey + ">" + tables.Rows[k]["RepCostNames"].ToString() + "</" + rowKey + ">");
+                        RowData.Append("<" + rowKey + ">" + System.Security.SecurityElement.Escape(tables.Rows[k]["RepCostNames"].ToString()) + "</" + rowKey + ">");
                     }
                     else
                     {
@@ -294,7 +294,7 @@ namespace ReportWebService
                     rowKey = "tkbz" + iIndex.ToString();
                     // The same refund remark from the audit lookup is repeated on every line,
                     // because it is fetched once, for row 0.
-                    RowData.Append("<" + rowKey + ">" + strRefId + "</" + rowKey + ">");
+                    RowData.Append("<" + rowKey + ">" + System.Security.SecurityElement.Escape(strRefId) + "</" + rowKey + ">");
                 }
 
                 // 已退金额
@@ -310,7 +310,7 @@ namespace ReportWebService
                 // 证件号码
                 RowData.Append("<zjhm>" + tables.Rows[0]["DrawIdentityCard"].ToString() + "</zjhm>");
                 // 备注
-                RowData.Append("<bz>" + tables.Rows[0]["PrecMemo"].ToString().Trim().Replace("&nbsp;", "") + "</bz>");
+                RowData.Append("<bz>" + System.Security.SecurityElement.Escape(tables.Rows[0]["PrecMemo"].ToString().Trim().Replace("&nbsp;", "")) + "</bz>");
                 // 经办人
                 RowData.Append("<jbr>" + tables.Rows[0]["UserName"].ToString() + "</jbr>");
 
@@ -437,8 +437,8 @@ namespace ReportWebService
                     + "</nyr>");
 
                 // The C template prints the payer and the room in separate cells.
-                RowData.Append("<yqr>" + tables.Rows[0]["CustName"].ToString() + "</yqr>");
-                RowData.Append("<dybh>" + tables.Rows[0]["RoomSign"].ToString() + "</dybh>");
+                RowData.Append("<yqr>" + System.Security.SecurityElement.Escape(tables.Rows[0]["CustName"].ToString()) + "</yqr>");
+                RowData.Append("<dybh>" + System.Security.SecurityElement.Escape(tables.Rows[0]["RoomSign"].ToString()) + "</dybh>");
 
                 for (int k = 0; k < tables.Rows.Count; k++)
                 {
@@ -448,7 +448,7 @@ namespace ReportWebService
                     //费用
                     if (tables.Rows[k]["RepCostNames"].ToString() != "")
                     {
-                        RowData.Append("<" + rowKey + ">" + tables.Rows[k]["RepCostNames"].ToString() + "</" + rowKey + ">");
+                        RowData.Append("<" + rowKey + ">" + System.Security.SecurityElement.Escape(tables.Rows[k]["RepCostNames"].ToString()) + "</" + rowKey + ">");
                     }
                     else
                     {
@@ -464,7 +464,7 @@ namespace ReportWebService
                     }
 
                     rowKey = "rate" + iIndex.ToString();
-                    RowData.Append("<" + rowKey + ">" + strMemo + "</" + rowKey + ">");
+                    RowData.Append("<" + rowKey + ">" + System.Security.SecurityElement.Escape(strMemo) + "</" + rowKey + ">");
 
                     rowKey = "sy" + iIndex.ToString();
                     RowData.Append("<" + rowKey + "></" + rowKey + ">");
@@ -636,7 +636,7 @@ namespace ReportWebService
                 RowData.Append("<day>" + AppGlobal.StrToDate(tables.Rows[0]["PrecDate"].ToString()).Day + "</day>");
 
                 // The payer and room are combined into one cell in the form "name(room)".
-                RowData.Append("<yqr>" + tables.Rows[0]["CustName"].ToString() + "(" + tables.Rows[0]["RoomSign"].ToString() + ")</yqr>");
+                RowData.Append("<yqr>" + System.Security.SecurityElement.Escape(tables.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(tables.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
                 RowData.Append("<pjh>" + tables.Rows[0]["BillsSign"].ToString() + "</pjh>");
 
                 for (int k = 0; k < tables.Rows.Count; k++)
@@ -664,7 +664,7 @@ namespace ReportWebService
                         strMemo = tables.Rows[k]["PrecMemo"].ToString();
                     }
 
-                    RowData.Append("<" + rowKey + ">" + strMemo + "</" + rowKey + ">");
+                    RowData.Append("<" + rowKey + ">" + System.Security.SecurityElement.Escape(strMemo) + "</" + rowKey + ">");
 
                     Decimal amount;
                     amount = AppGlobal.StrToDec(tables.Rows[k]["PrecAmount"].ToString());
