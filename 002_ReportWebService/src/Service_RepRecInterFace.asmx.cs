@@ -618,8 +618,8 @@ namespace ReportWebService
                         strBodyBld.Append("<ROW>");
                         // The payer header always comes from the first fee row, whichever room the
                         // later lines belong to.
-                        strBodyBld.Append("<yqr>" + dtFees.Rows[0]["CustName"].ToString() + "(" + dtFees.Rows[0]["RoomSign"].ToString() + ")</yqr>");
-                        strBodyBld.Append("<wznr>" + PrintContent + "</wznr>");
+                        strBodyBld.Append("<yqr>" + System.Security.SecurityElement.Escape(dtFees.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dtFees.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
+                        strBodyBld.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
 
                         // The slot numbers 1–10 restart on each page, and the tag names carry the
                         // slot number, for example "je3".
@@ -627,9 +627,9 @@ namespace ReportWebService
                         {
                             iDataRecord = iDataRecord + 1;
                             strType = "dybh" + iDataRecord.ToString();
-                            strBodyBld.Append("<" + strType + ">" +  dt.Rows[kk]["dybh"].ToString() + "</" + strType + ">");
+                            strBodyBld.Append("<" + strType + ">" +  System.Security.SecurityElement.Escape(dt.Rows[kk]["dybh"].ToString()) + "</" + strType + ">");
                             strType = "fymc" + iDataRecord.ToString();
-                            strBodyBld.Append("<" + strType + ">" +  dt.Rows[kk]["fymc"].ToString() + "</" + strType + ">");
+                            strBodyBld.Append("<" + strType + ">" +  System.Security.SecurityElement.Escape(dt.Rows[kk]["fymc"].ToString()) + "</" + strType + ">");
                             strType = "fyqj" + iDataRecord.ToString();
                             strBodyBld.Append("<" + strType + ">" +  dt.Rows[kk]["qj"].ToString() + "</" + strType + ">");
                             strType = "qs" + iDataRecord.ToString();
@@ -1251,16 +1251,16 @@ namespace ReportWebService
                         }
 
                         strBodyBld.Append("<ROW>");
-                        strBodyBld.Append("<yqr>" + dtFees.Rows[0]["CustName"].ToString() + "(" + dtFees.Rows[0]["RoomSign"].ToString() + ")</yqr>");
-                        strBodyBld.Append("<wznr>" + PrintContent + "</wznr>");
+                        strBodyBld.Append("<yqr>" + System.Security.SecurityElement.Escape(dtFees.Rows[0]["CustName"].ToString()) + "(" + System.Security.SecurityElement.Escape(dtFees.Rows[0]["RoomSign"].ToString()) + ")</yqr>");
+                        strBodyBld.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
 
                         for (int kk = (k) * 10; kk < iA; kk++)
                         {
                             iDataRecord = iDataRecord + 1;
                             strType = "dybh" + iDataRecord.ToString();
-                            strBodyBld.Append("<" + strType + ">" +  dt.Rows[kk]["dybh"].ToString() + "</" + strType + ">");
+                            strBodyBld.Append("<" + strType + ">" +  System.Security.SecurityElement.Escape(dt.Rows[kk]["dybh"].ToString()) + "</" + strType + ">");
                             strType = "fymc" + iDataRecord.ToString();
-                            strBodyBld.Append("<" + strType + ">" +  dt.Rows[kk]["fymc"].ToString() + "</" + strType + ">");
+                            strBodyBld.Append("<" + strType + ">" +  System.Security.SecurityElement.Escape(dt.Rows[kk]["fymc"].ToString()) + "</" + strType + ">");
                             strType = "fyqj" + iDataRecord.ToString();
                             strBodyBld.Append("<" + strType + ">" +  dt.Rows[kk]["qj"].ToString() + "</" + strType + ">");
                             strType = "qs" + iDataRecord.ToString();
