@@ -479,7 +479,7 @@ namespace ReportWebService
             {
                 for (int k = 0; k < dtHistFees.Rows.Count; k++)
                 {
-                    deHistAmount = deHistAmount + AppGlobal.StrToDec(dtHistFees.Rows[k]["DueAmount"].ToString());
+                    deHistAmount = deHistAmount + AppGlobal.StrToDec(dtHistFees.Rows[k]["DebtsAmount"].ToString());
                 }
             }
 
@@ -517,11 +517,11 @@ namespace ReportWebService
 
 
                     printContent.Append("<ROW>");
-                    printContent.Append("<xqmc>" + CommName + "</xqmc>");
+                    printContent.Append("<xqmc>" + System.Security.SecurityElement.Escape(CommName) + "</xqmc>");
                     // The header uses the customer name and room sign of the first fee row. dtFees
                     // is non-empty only when that query returned rows.
-                    printContent.Append("<yqr>客户名称：" + dtHSPRFees.Rows[0]["CustName"].ToString() + "[" + dtHSPRFees.Rows[0]["RoomSign"] + "]</yqr>");
-                    printContent.Append("<dybh>房号：" + dtHSPRFees.Rows[0]["RoomSign"].ToString() + "</dybh>");
+                    printContent.Append("<yqr>客户名称：" + System.Security.SecurityElement.Escape(dtHSPRFees.Rows[0]["CustName"].ToString()) + "[" + System.Security.SecurityElement.Escape(dtHSPRFees.Rows[0]["RoomSign"].ToString()) + "]</yqr>");
+                    printContent.Append("<dybh>房号：" + System.Security.SecurityElement.Escape(dtHSPRFees.Rows[0]["RoomSign"].ToString()) + "</dybh>");
 
                     // Slots are numbered 1 to 6 within each page, matching tags fymc1..je6 in the
                     // print template.
@@ -529,7 +529,7 @@ namespace ReportWebService
                     {
                         iStart = iStart + 1;
                         fileName = "fymc" + iStart.ToString();
-                        printContent.Append("<" + fileName + ">" + dtFees.Rows[j]["fymc"].ToString() + "</" + fileName + ">");
+                        printContent.Append("<" + fileName + ">" + System.Security.SecurityElement.Escape(dtFees.Rows[j]["fymc"].ToString()) + "</" + fileName + ">");
 
                         fileName = "fyqj" + iStart.ToString();
                         printContent.Append("<" + fileName + ">" + dtFees.Rows[j]["qj"].ToString() + "</" + fileName + ">");
