@@ -85,6 +85,19 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void LSWYConsignmentReceiptOfOneLinePrintsThatLine()
+        {
+            long receID = SeedConsignment(9327, "T0003");
+            TestDb.Exec("delete from tbhsprfeesconsigndetail where commid = 9327 and receid = @p0 and costid = 2", receID);
+
+            Soap.Call("ReceiveService.asmx", "ALLSetFeesConSignRepName", "strRepName", "丽盛物业票据", "ReceID", receID, "LoginSQLConnStr", TestDb.ConnStr,
+                "LoginCommID", "9327", "LoginUserCode", UserCode, "CommName", "测试小区", "CorpName", "测试公司", "UserName", "王五");
+
+            string row = (string)TestDb.Scalar("select rowdata from tbreportreceipt where commid = 9327 and usercode = @p0", UserCode);
+            Assert.Contains("<zy1>物业费时间:2024/1-2024/1", row);
+        }
+
+        [Fact]
         public void PrepaidReceiptStoresOnePageWithEachPrepaidLine()
         {
             long receID = NewID();

@@ -27,14 +27,14 @@ namespace BackEnd.Tests
             TestDb.Exec("insert into tbhsprprecostsaccount (commid, custid, roomid, precamount) values (@p0, @p1, @p2, 50)", commID, custID, roomID);
         }
 
-        private static void Payment(int iCreat, int commID, string corpID, long custID, long roomID, string compSymbol, decimal amount)
+        private static void Payment(int iCreat, int commID, string corpID, long custID, long roomID, string compSymbol, decimal amount, string isComb = "1")
         {
             TestDb.Exec("delete from tbreportpayment where commid = @p0", commID);
             Soap.Call("ReceiveService.asmx", "ALLSetPaymentRepName", "strRepName", "交费通知单", "iCreat", iCreat, "LoginSQLConnStr", TestDb.ConnStr,
                 "strCustID", custID, "strRoomID", roomID, "strCommID", commID, "strCorpID", corpID, "FeesStateDate", "2024-01-01", "FeesEndDate", "2024-12-31",
                 "PrintContent", "请按时缴费", "IsProperty", "0", "strCostIDs", "1,2", "CorpName", "测试物业", "CommName", "测试小区", "UserCode", UserCode,
                 "UserName", "张收", "strImage", "", "strInscribeName", "物业中心", "iFeesDueDateType", 1, "iStartNum", 1, "MeterStartDate", "2024-01-01",
-                "MeterEndDate", "2024-12-31", "UseRepID", 7, "strIsComb", "1", "strCompSymbol", compSymbol, "deAmount", amount, "RoomState", "", "OrderDate", "2024-03-10");
+                "MeterEndDate", "2024-12-31", "UseRepID", 7, "strIsComb", isComb, "strCompSymbol", compSymbol, "deAmount", amount, "RoomState", "", "OrderDate", "2024-03-10");
         }
 
         private static long NewID()
@@ -77,6 +77,22 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void PaymentNoticeKeepsTheLastChargeWhosePeriodEndsWhereTheFirstBegins()
+        {
+            long custID = NewID();
+            TestDb.Exec("insert into tbhsprfees (commid, custid, roomid, costid, costname, custname, roomsign, address, feesduedate, accountsduedate,"
+                + " feesstatedate, feesenddate, dueamount, debtsamount, metersign, stanmemo) values"
+                + " (9317, @p0, @p0, 1, '物业费', '李四', 'B-202', '东区2栋', '2024-02-01', '2024-02-01', '2024-03-01', '2024-03-31', 120, 120, null, null),"
+                + " (9317, @p0, @p0, 1, '物业费', '李四', 'B-202', '东区2栋', '2024-03-01', '2024-03-01', '2024-02-01', '2024-02-29', 100, 100, null, null)", custID);
+
+            Payment(1, 9317, "9999", custID, custID, ">", 0);
+
+            string row = (string)TestDb.Scalar("select rowdata from tbreportpayment where commid = 9317");
+            Assert.Contains("<je2>100.00</je2>", row);
+            Assert.Contains("<bcyj>220.00</bcyj>", row);
+        }
+
+        [Fact]
         public void PaymentNoticeIsNotStoredWhenItsTotalFailsTheAmountComparison()
         {
             long custID = NewID();
@@ -85,6 +101,20 @@ namespace BackEnd.Tests
             Payment(1, 9313, "1000", custID, custID, ">", 273);
 
             Assert.Equal(0L, TestDb.Scalar("select count(*) from tbreportpayment where commid = 9313"));
+        }
+
+        [Fact]
+        public void PaymentNoticeOfTwoPagesIsStoredWholeWhenItsTotalPassesTheAmountComparison()
+        {
+            long custID = NewID();
+            // Eleven monthly 物业费 lines of 10 that do not join, so 10 lines on page one and 1 on page two.
+            TestDb.Exec("insert into tbhsprfees (commid, custid, roomid, costid, costname, custname, roomsign, address, feesduedate, accountsduedate,"
+                + " feesstatedate, feesenddate, dueamount, debtsamount) select 9316, @p0, @p0, 1, '物业费', '李四', 'B-202', '东区2栋', d, d, d, d + interval '9 days', 10, 10"
+                + " from generate_series(timestamp '2024-01-01', timestamp '2024-11-01', interval '1 month') d", custID);
+
+            Payment(1, 9316, "1000", custID, custID, ">", 105);
+
+            Assert.Equal(2L, TestDb.Scalar("select count(*) from tbreportpayment where commid = 9316"));
         }
 
         [Fact]
@@ -98,6 +128,19 @@ namespace BackEnd.Tests
             string row = (string)TestDb.Scalar("select rowdata from tbreportpayment where commid = 9314");
             Assert.Contains("<n2155>stand-in service: no pay code issued</n2155>", row);
             Assert.Contains("<bcyj>273.00</bcyj>", row);
+        }
+
+        [Fact]
+        public void PaymentNoticeOfCommunity122706WithoutMergingStoresEveryFeeLine()
+        {
+            long custID = NewID();
+            SeedRoom(122706, custID, custID, "C-303");
+
+            Payment(1, 122706, "1227", custID, custID, ">", 0, "0");
+
+            string row = (string)TestDb.Scalar("select rowdata from tbreportpayment where commid = 122706 and custid = @p0", custID);
+            Assert.Contains("<dybh>C-303</dybh>", row);
+            Assert.Contains("<hjje>273.00</hjje>", row);
         }
 
         [Fact]

@@ -13,14 +13,14 @@ namespace BackEnd.Tests
         /// A fee (table tbhsprfeesreceipts) or advance (tbhspradvancefeesreceipts) receipt of 张三, room A-101,
         /// with a property fee and a water fee line; returns its ReceID.
         /// </summary>
-        private static long SeedReceipt(int commID, string table)
+        private static long SeedReceipt(int commID, string table, decimal propertyFee = 200, decimal waterFee = 36)
         {
             long receID = DateTime.Now.Ticks;
             TestDb.Exec("insert into " + table + " (receid, commid, custid, roomid, custname, roomsign, billssign, billsdate, chargemode, username, printtimes)"
                 + " values (@p0, @p1, 31, 41, '张三', 'A-101', 'B0001', '2024-03-05 10:00', '现金', '李四', 1)", receID, commID);
             TestDb.Exec("insert into tbhsprfeesreceiptsdetail (commid, receid, custid, roomid, roomsign, costid, costname, feesstatedate, feesenddate, dueamount, chargeamount)"
-                + " values (@p0, @p1, 31, 41, 'A-101', 1, '物业费', '2024-02-01', '2024-02-29', 200, 200), (@p0, @p1, 31, 41, 'A-101', 2, '水费', '2024-02-01', '2024-02-29', 36, 36)",
-                commID, receID);
+                + " values (@p0, @p1, 31, 41, 'A-101', 1, '物业费', '2024-02-01', '2024-02-29', @p2, @p2), (@p0, @p1, 31, 41, 'A-101', 2, '水费', '2024-02-01', '2024-02-29', @p3, @p3)",
+                commID, receID, propertyFee, waterFee);
             return receID;
         }
 
@@ -67,6 +67,36 @@ namespace BackEnd.Tests
             Assert.Contains("<zy2>水费时间:", pages);
             Assert.Contains("<y2>6</y2><s2>3</s2>", pages);
             Assert.Contains("<dxss>236.00</dxss>", pages);
+        }
+
+        [Fact]
+        public void SetRepName_PrintsAThreeLineReceiptTotallingAHundredThousand()
+        {
+            const int CommID = 991106;
+            long receID = SeedReceipt(CommID, "tbhsprfeesreceipts", 60000, 40000);
+
+            Soap.Call("ReceiveService.asmx", "SetRepName", "LoginSQLConnStr", TestDb.ConnStr, "LoginCorpRegionCode", "01", "LoginCommID", CommID,
+                "LoginUserCode", "j1", "strRepName", "收款收据3行", "strReceID", receID, "strRepType", "1", "strIsComb", "0", "strReceiptType", "1");
+
+            string pages = Pages(CommID, "j1");
+            Assert.StartsWith("1:", pages);
+            Assert.Contains("<dxss>100000.00</dxss>", pages);
+            Assert.Contains("<xxsw>1</xxsw>", pages);
+        }
+
+        [Fact]
+        public void SetRepName_PrintsTheLZJDReceiptForReceiptTypeAll()
+        {
+            const int CommID = 991107;
+            long receID = SeedReceipt(CommID, "tbhsprfeesreceipts");
+
+            Soap.Call("ReceiveService.asmx", "SetRepName", "LoginSQLConnStr", TestDb.ConnStr, "LoginCorpRegionCode", "01", "LoginCommID", CommID,
+                "LoginUserCode", "j1", "strRepName", "泸州九鼎收款收据", "strReceID", receID, "strRepType", "1", "strIsComb", "0", "strReceiptType", "0");
+
+            string pages = Pages(CommID, "j1");
+            Assert.StartsWith("1:", pages);
+            Assert.Contains("物业费", pages);
+            Assert.Contains("水费", pages);
         }
 
         [Fact]
