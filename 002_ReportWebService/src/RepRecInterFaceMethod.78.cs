@@ -9,10 +9,6 @@ namespace ReportWebService
 {
     public partial class RepRecInterFaceMethod : RepRecInterFace
     {
-        private static string EscapeRepXml_1249(string s)
-        {
-            return System.Security.SecurityElement.Escape(s);
-        }
         /// <summary>
         /// 生成费用通知单
         /// </summary>
@@ -564,7 +560,7 @@ namespace ReportWebService
                     strXmlSB.Append("<ROW>");
                     // Customer name and room sign come from the first fee row. Detail lines exist
                     // only when that table returned rows.
-                    strXmlSB.Append("<yqr>致：" + EscapeRepXml_1249(CommName + "  " + dt.Rows[0]["CustName"].ToString() + "(" + dt.Rows[0]["RoomSign"].ToString() + ")") + "</yqr>");
+                    strXmlSB.Append("<yqr>致：" + System.Security.SecurityElement.Escape(CommName + "  " + dt.Rows[0]["CustName"].ToString() + "(" + dt.Rows[0]["RoomSign"].ToString() + ")") + "</yqr>");
                     strXmlSB.Append("<fyqj>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日") + "</fyqj>");
 
                     //对字段重新赋值并编号
@@ -574,7 +570,7 @@ namespace ReportWebService
                         // Each line's fields are numbered 1 to 6 within the page, for example
                         // fymc1 through je1, to match the six fixed slots on the notice.
                         ColName = "fymc" + cnt.ToString();//fymc,qj,qd,zd,yl,DJ,je
-                        strXmlSB.Append("<" + ColName + ">" + EscapeRepXml_1249(dtDetial.Rows[j1]["fymc"].ToString()) + "</" + ColName + ">");
+                        strXmlSB.Append("<" + ColName + ">" + System.Security.SecurityElement.Escape(dtDetial.Rows[j1]["fymc"].ToString()) + "</" + ColName + ">");
                         ColName = "qj" + cnt.ToString();//fymc,qj,qd,zd,yl,DJ,je
                         strXmlSB.Append("<" + ColName + ">" + dtDetial.Rows[j1]["qj"].ToString() + "</" + ColName + ">");
                         ColName = "qd" + cnt.ToString();//fymc,qj,qd,zd,yl,DJ,je
@@ -637,8 +633,8 @@ namespace ReportWebService
                         strXmlSB.Append("<qqqf>" + deQQmoney + "</qqqf>");
                         strXmlSB.Append("<ljyj>" + deljyj.ToString() + "</ljyj>");
                         strXmlSB.Append("<yjye>" + deQianQianmoney + "</yjye>");
-                        strXmlSB.Append("<wznr>" + EscapeRepXml_1249(PrintContent) + "</wznr>");
-                        strXmlSB.Append("<xqmc>" + EscapeRepXml_1249(strCommName) + "</xqmc>");
+                        strXmlSB.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                        strXmlSB.Append("<xqmc>" + System.Security.SecurityElement.Escape(strCommName) + "</xqmc>");
                         strXmlSB.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
 
                     }
@@ -656,8 +652,8 @@ namespace ReportWebService
                             strXmlSB.Append("<qqqf>" + deQQmoney + "</qqqf>");
                             strXmlSB.Append("<ljyj>" + deljyj.ToString() + "</ljyj>");
                             strXmlSB.Append("<yjye>" + deQianQianmoney + "</yjye>");
-                            strXmlSB.Append("<wznr>" + EscapeRepXml_1249(PrintContent) + "</wznr>");
-                            strXmlSB.Append("<xqmc>" + EscapeRepXml_1249(strCommName) + "</xqmc>");
+                            strXmlSB.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                            strXmlSB.Append("<xqmc>" + System.Security.SecurityElement.Escape(strCommName) + "</xqmc>");
                             strXmlSB.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
 
                         }
@@ -668,8 +664,8 @@ namespace ReportWebService
                             strXmlSB.Append("<qqqf></qqqf>");
                             strXmlSB.Append("<ljyj></ljyj>");
                             strXmlSB.Append("<yjye></yjye>");
-                            strXmlSB.Append("<wznr>" + EscapeRepXml_1249(PrintContent) + "</wznr>");
-                            strXmlSB.Append("<xqmc>" + EscapeRepXml_1249(strCommName) + "</xqmc>");
+                            strXmlSB.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
+                            strXmlSB.Append("<xqmc>" + System.Security.SecurityElement.Escape(strCommName) + "</xqmc>");
                             strXmlSB.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                         }
                     }

@@ -497,7 +497,6 @@ namespace ReportWebService
                     {
                         iNum = otbDeliveryB.Rows.Count / 11 + 1;
                     }
-                    decimal deAllPagesAmount = 0;
 
                     decimal deBalanceAmountAll = 0;
                     for (int iAll = 0; iAll < otbDeliveryB.Rows.Count; iAll++) deBalanceAmountAll += AppGlobal.StrToDec(otbDeliveryB.Rows[iAll]["je"].ToString());
@@ -569,8 +568,6 @@ namespace ReportWebService
                             deBalanceAmount = deBalanceAmount + AppGlobal.StrToDec(otbDeliveryB.Rows[i]["je"].ToString()); 
                         }
 
-
-                        deAllPagesAmount += deBalanceAmount;
 
                         // The table was already checked to be non-empty, so iEmpty is always 0
                         // here.
@@ -658,7 +655,7 @@ namespace ReportWebService
 
                                 decimal de3 = new decimal();
 
-                                de3 = deAllPagesAmount + deMainDueAmount;
+                                de3 = deBalanceAmountAll + deMainDueAmount;
 
                                 stbTemp.Append("<yjye>" + deSumNum + "</yjye>"); 
 

@@ -388,7 +388,6 @@ namespace ReportWebService
                 {
                     irow = dtContent.Rows.Count / 11 + 1;
                 }
-                decimal deAccountAll = 0;
                 decimal deAccountSum = 0;
                 for (int iAll = 0; iAll < dtContent.Rows.Count; iAll++) deAccountSum += AppGlobal.StrToDec(dtContent.Rows[iAll]["je"].ToString());
                 for (int i = 0; i < irow; i++)
@@ -430,7 +429,6 @@ namespace ReportWebService
                         // tests deAccountSum, the items of all pages, without arrears.
                         deAccount += AppGlobal.StrToDec(dtContent.Rows[k]["je"].ToString());
                     }
-                    deAccountAll += deAccount;
                     if (dtContent.Rows.Count > 0)
                     {
                         iRecCount = 0;
@@ -482,7 +480,7 @@ namespace ReportWebService
                         if ((i + 1) == irow)//当前是最后一页
                         {
                             decimal LastCountTotal = 0;
-                            LastCountTotal = deAccountAll + HistoryAmount;
+                            LastCountTotal = deAccountSum + HistoryAmount;
                             XBRB.Append("<yjye>" + dePrecAmount + "</yjye>");
                             XBRB.Append("<qqqf>" + HistoryAmount + "</qqqf>");
                             XBRB.Append("<yjje>" + LastCountTotal + "</yjje>");
