@@ -1,6 +1,9 @@
 using System;
 using Npgsql;
 
+// One test at a time: Mono here once crashed loading assemblies from parallel test threads.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace BackEnd.Tests
 {
     /// <summary>
