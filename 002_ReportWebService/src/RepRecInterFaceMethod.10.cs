@@ -782,7 +782,7 @@ namespace ReportWebService
 
                     //大小写
                     StrTabFoot.Length = strDXSS.Length + strXXSS.Length;
-                    for (int x1 = y; x1 <= y; x1++)
+                    int x1 = y;
                     {
                         // pStr1 is the end line index for page x1, capped at the row count. For
                         // example, 9 lines give 4, 8 and 9.

@@ -137,10 +137,8 @@ namespace ReportWebService
                         iCurIndex = dtHSPR_FeesOnline_Receipts_Detail.Rows.Count;
 
                     #region 3、填充数据【单笔交费信息】
-                    // The total is reset only before the first page. The total printed on the last
-                    // page therefore covers every line of the receipt.
-                    if (k == 0)
-                        PrecAmount = 0;
+                    // The total is not reset between pages. The total printed on the last page
+                    // therefore covers every line of the receipt.
                     RowData.Append("<ROW>");
                     RowData.Append("<yqr>" + System.Security.SecurityElement.Escape(CustName) + "</yqr>");
                     RowData.Append("<fh>" + "房号:" + System.Security.SecurityElement.Escape(RoomSign) + "</fh>");

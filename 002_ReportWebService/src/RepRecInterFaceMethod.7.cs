@@ -214,26 +214,26 @@ namespace ReportWebService
                 }
                 else if (LoginCommID.Substring(0, 4) == "1295")
                 {
-                    strReportTitle = System.Security.SecurityElement.Escape(strCommName) + "项目专用收据";
+                    strReportTitle = strCommName + "项目专用收据";
                 }
                 else if (LoginCommID.Substring(0, 4) == "2098")
                 {
-                    strReportTitle = System.Security.SecurityElement.Escape(strCommName) + "项目专用收据";
+                    strReportTitle = strCommName + "项目专用收据";
                 }
                 else if (LoginCommID.Substring(0, 4) == "1552")
                 {
-                    strReportTitle = System.Security.SecurityElement.Escape(strCommName) + "物业服务中心";
+                    strReportTitle = strCommName + "物业服务中心";
                 }
                 else
                 {
-                    strReportTitle = strCorpRegionCode + System.Security.SecurityElement.Escape(strCommName) + "项目专用收据";
+                    strReportTitle = strCorpRegionCode + strCommName + "项目专用收据";
                 }
             }
             else if (strReceiptType == "3")
             {
                 // Type "3" receipts use one title pattern with an advance-payment suffix, whatever
                 // the property.
-                strReportTitle = strCorpRegionCode + System.Security.SecurityElement.Escape(strCommName) + "项目专用收据(垫付)";
+                strReportTitle = strCorpRegionCode + strCommName + "项目专用收据(垫付)";
             }
 
             // The previous advance balance is loaded separately rather than read from the header
@@ -668,12 +668,12 @@ namespace ReportWebService
 
             if (strReceiptType == "1")
             {
-                strReportTitle = strCorpRegionCode + System.Security.SecurityElement.Escape(strCommName) + "专用收据";
+                strReportTitle = strCorpRegionCode + strCommName + "专用收据";
 
             }
             else if (strReceiptType == "3")
             {
-                strReportTitle = strCorpRegionCode + System.Security.SecurityElement.Escape(strCommName) + "专用收据(垫付)";
+                strReportTitle = strCorpRegionCode + strCommName + "专用收据(垫付)";
             }
 
             // The previous advance balance comes from LoadPreAmount, and a non-empty charge mode
@@ -1029,11 +1029,11 @@ namespace ReportWebService
             if (strReceiptType == "1")
             {
                 // The region name and property name are joined with "·" in the title.
-                strReportTitle = strCorpRegionCode + "·" + System.Security.SecurityElement.Escape(strCommName) + "专用收据";
+                strReportTitle = strCorpRegionCode + "·" + strCommName + "专用收据";
             }
             else if (strReceiptType == "3")
             {
-                strReportTitle = strCorpRegionCode + "·" + System.Security.SecurityElement.Escape(strCommName) + "专用收据(垫付)";
+                strReportTitle = strCorpRegionCode + "·" + strCommName + "专用收据(垫付)";
             }
 
             // The previous advance balance and the charge-mode override are read here, and a

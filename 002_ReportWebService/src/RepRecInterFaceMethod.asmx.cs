@@ -165,20 +165,20 @@ namespace ReportWebService
 				}
 				else if (LoginCommID.Substring(0, 4) == "1295")
 				{
-					strRepHead = System.Security.SecurityElement.Escape(strCommName) + "项目专用收据";
+					strRepHead = strCommName + "项目专用收据";
 				}
 				else if (LoginCommID.Substring(0, 4) == "6008")
 				{
-					strRepHead = System.Security.SecurityElement.Escape(strCommName);
+					strRepHead = strCommName;
 				}
 				else
 				{
-					strRepHead = strCorpRegionName + System.Security.SecurityElement.Escape(strCommName) + "项目专用收据";
+					strRepHead = strCorpRegionName + strCommName + "项目专用收据";
 				}
 			}
 			else if (strReceiptType == "3")
 			{
-				strRepHead = strCorpRegionName + System.Security.SecurityElement.Escape(strCommName) + "项目专用收据(垫付)";
+				strRepHead = strCorpRegionName + strCommName + "项目专用收据(垫付)";
 			}
 			LastSumPrecAmount = LoadPreAmount(iCommID, iReceID, LoginSQLConnStr);
 			string strPrecChargeMode = this.LoadChargeMode(iReceID, LoginSQLConnStr);
@@ -381,7 +381,7 @@ namespace ReportWebService
 			int F_BillsDateYear = AppGlobal.StrToDate(strBillsDate).Year;
 			int F_BillsDateMonth = AppGlobal.StrToDate(strBillsDate).Month;
 			int F_BillsDateDay = AppGlobal.StrToDate(strBillsDate).Day;
-			TemplateHead = TemplateHead.Replace("$RepHead$", strRepHead);
+			TemplateHead = TemplateHead.Replace("$RepHead$", System.Security.SecurityElement.Escape(strRepHead));
 			TemplateHead = TemplateHead.Replace("$CommName$", System.Security.SecurityElement.Escape(strCommName));
 			TemplateHead = TemplateHead.Replace("$CustName$", System.Security.SecurityElement.Escape(strCustName));
 			TemplateHead = TemplateHead.Replace("$RoomSign$", System.Security.SecurityElement.Escape(strRoomSign));
