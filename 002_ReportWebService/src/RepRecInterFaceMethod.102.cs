@@ -204,8 +204,8 @@ namespace ReportWebService
                     if (strIsComb == "1")
                     //如果合并基本费用
                     {
-                        // The last row has no successor, so it is compared with the first row
-                        // instead.
+                        // The last row has no successor; the index wraps to the first row so a
+                        // row can be read, but the last row always closes its run.
                         int nextIndex = rowIndex + 1;
                         if (nextIndex >= feeCount)
                         {

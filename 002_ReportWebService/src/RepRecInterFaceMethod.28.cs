@@ -261,8 +261,8 @@ namespace ReportWebService
 
                 if (strIsComb == "1")//合并
                 {
-                    // ii is the row after the current one. On the last row it wraps to 0, so the
-                    // last row is compared with the first row.
+                    // ii is the row after the current one. On the last row it wraps to 0 so a row
+                    // can be read, but the last row always closes its run.
                     int ii = iRow + 1;
                     if (ii >= RowCount)
                     {
@@ -319,7 +319,7 @@ namespace ReportWebService
 
                         // Two rows are mergeable only if charge, customer, room, hand, meter,
                         // incident, lease contract, contract and per-standard amount all match.
-                        if (curCostID == lastCostID && curCustID == lastCustID && curRoomID == lastRoomID && curHandID == lastHandID && curMeterSign == lastMeterSign
+                        if (ii != 0 && curCostID == lastCostID && curCustID == lastCustID && curRoomID == lastRoomID && curHandID == lastHandID && curMeterSign == lastMeterSign
                             && curIncidentID == lastIncidentID && curLeaseContID == lastLeaseContID
                             && curContID == lastContID && curPerStanAmount == lastPerStanAmount
                             )

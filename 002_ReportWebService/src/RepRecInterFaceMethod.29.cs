@@ -252,8 +252,8 @@ namespace ReportWebService
                 stanMemo_Price = AppGlobal.GetStanMemoValue(drDetail["StanMemo"].ToString(), "Price");
                 if (strIsComb == "1")
                 {
-                    // rid is the row after the current one. On the last row it wraps to 0, so the
-                    // last row is compared against the first.
+                    // rid is the row after the current one. On the last row it wraps to 0 so a row
+                    // can be read, but the last row always closes its run.
                     int rid = iadd + 1;
                     if (rid >= idd)
                         rid = 0;//循环体内加1有可能数据越界，用此方法防止，rid不可能为负值
@@ -307,7 +307,7 @@ namespace ReportWebService
 
                         // Two adjacent rows can merge only when all these keys match. Any
                         // difference ends the running group at the current row.
-                        if (cCostID == v_CostID
+                        if (rid != 0 && cCostID == v_CostID
                             && cCustID == v_CustID
                             && cRoomID == v_RoomID
                             && cHandID == v_HandID

@@ -235,9 +235,9 @@ namespace ReportWebService
                     // printed line. A line is emitted only when the run ends.
                     if (strIsComb == "1")//设置了捆绑标志       
                     {
-                        // j is the index of the next row. On the last row it wraps to 0, so the
-                        // last row is compared with the first row. With three rows, row 2 looks at
-                        // row 0.
+                        // j is the index of the next row. On the last row it wraps to 0 so a row
+                        // can be read, but the last row always closes its run. With three rows,
+                        // row 2 reads row 0.
                         int j = intRowIndex + 1;
                         if (j >= iRowCount) { j = 0; }
                         // A single detail row is printed as is. Its amount is its charge plus
@@ -302,7 +302,7 @@ namespace ReportWebService
                             // Two rows belong to the same run only if charge, customer, room,
                             // hand, meter, incident, lease contract, contract and per-unit
                             // standard all match. Any difference ends the run.
-                            if (OldCostID == mCostID && OldCustID == mCustID && OldRoomID == mRoomID && OldHandID == mHandID && OldMeterSign == mMeterSign
+                            if (j != 0 && OldCostID == mCostID && OldCustID == mCustID && OldRoomID == mRoomID && OldHandID == mHandID && OldMeterSign == mMeterSign
                                 && mIncidentID == OldIncidentID && mLeaseContID == OldLeaseContID && mContID == OldContID && mPerStanAmount == OldPerStanAmount)
                             {
                                 // Periods count as contiguous when the next row starts the day

@@ -286,8 +286,8 @@ namespace ReportWebService
                     else
                     {
                         // HidRowsCSID was advanced before this lookup, so this reads the next line
-                        // in newDT2, not the current one. On the last line it has wrapped to 0, so
-                        // the last line is compared against the first.
+                        // in newDT2, not the current one. On the last line it has wrapped to 0 so a
+                        // row can be read, but the last line always closes its run.
                         DataRow dr_ = newDT2.Rows[HidRowsCSID];
                         CostID_ = AppGlobal.StrToLong(dr_["CostID"].ToString());
                         CustID_2_ = AppGlobal.StrToLong(dr_["CustID"].ToString());
@@ -318,8 +318,8 @@ namespace ReportWebService
                             // The current line and the next one form a continuous run when the
                             // next period starts on the day after this one ends, or on the same
                             // day. Such lines are folded into one printed line.
-                            if ((AppGlobal.StrToDate(FeesEndDate).AddDays(1) == AppGlobal.StrToDate(FeesStateDate_))
-                                || (AppGlobal.StrToDate(FeesEndDate) == AppGlobal.StrToDate(FeesStateDate_)))
+                            if (HidRowsCSID != 0 && ((AppGlobal.StrToDate(FeesEndDate).AddDays(1) == AppGlobal.StrToDate(FeesStateDate_))
+                                || (AppGlobal.StrToDate(FeesEndDate) == AppGlobal.StrToDate(FeesStateDate_))))
                             {
                                 // Keep the earliest start date of the run and keep moving the end
                                 // date forward. The Z A fields hold the merged run until a line is

@@ -379,7 +379,7 @@ namespace ReportWebService
                             // Rows can merge only when cost, customer, room, hand record, meter,
                             // incident, lease contract, contract and per-unit standard all match.
                             // Any difference goes to the branch that closes the run.
-                            if (lgCostID == h_CostID && lgCustID == h_CustID && lgRoomID == h_RoomID && lgChargeHandID == h_HandID && strMeterSign == h_MeterSign && lgIncidentID == h_IncidentID && lgLeaseContID == h_LeaseContID && lgContID == h_ContID && StanAmount == h_StanAmount)
+                            if (strintXMLIDcheck != 0 && lgCostID == h_CostID && lgCustID == h_CustID && lgRoomID == h_RoomID && lgChargeHandID == h_HandID && strMeterSign == h_MeterSign && lgIncidentID == h_IncidentID && lgLeaseContID == h_LeaseContID && lgContID == h_ContID && StanAmount == h_StanAmount)
                             {
                                 //日期能连续的时候
                                 if (AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(h_FeesStateDate))

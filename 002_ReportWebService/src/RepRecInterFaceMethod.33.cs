@@ -217,7 +217,7 @@ namespace ReportWebService {
             switch (strIsComb) {
                 case "1":
                     // This is the index of the following detail row, wrapping to 0 at the last
-                    // row. The last row is therefore compared against the first row.
+                    // row so a row can be read, but the last row always closes its run.
                     int a1 = counterCount + 1;
                     if (!(a1 < tcount)) {
                         a1 = 0;
@@ -265,7 +265,7 @@ namespace ReportWebService {
                             // The periods count as continuous when this row's end date is the day
                             // before, or the same day as, the following row's start date. Values
                             // keep accumulating and no line is written yet.
-                            if (AppGlobal.StrToDate(FeesEndDate).AddDays(1) == AppGlobal.StrToDate(StateDate) || AppGlobal.StrToDate(FeesEndDate) == AppGlobal.StrToDate(StateDate)) {
+                            if (a1 != 0 && (AppGlobal.StrToDate(FeesEndDate).AddDays(1) == AppGlobal.StrToDate(StateDate) || AppGlobal.StrToDate(FeesEndDate) == AppGlobal.StrToDate(StateDate))) {
                                 if (StartTime == "") {
                                     StartTime = FeesStateDate;
                                 }

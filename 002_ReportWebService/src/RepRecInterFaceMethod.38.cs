@@ -277,9 +277,8 @@ namespace ReportWebService
 
                 if (strIsComb == "1")
                 {
-                    // The look-ahead index wraps to 0 on the last row. The last row is then
-                    // compared with the first row, so it can only match the "same item" test if
-                    // the first row has identical IDs.
+                    // The look-ahead index wraps to 0 on the last row so a row can be read, but
+                    // the last row always closes its run.
                     int lintNext = intIndexT + 1;
                     if (lintNext >= liSourceRowCount)
                     {
@@ -342,7 +341,7 @@ namespace ReportWebService
                         // the fee item, customer, room, meter reading hand, meter sign, incident,
                         // lease contract and contract. The comparison relies on dtlSource being
                         // ordered so that such lines are adjacent.
-                        if (lintChargeAmountCostID == lintChargeAmountCostIDNext && lintChargeAmountCustID == lintChargeAmountCustIDNext
+                        if (lintNext != 0 && lintChargeAmountCostID == lintChargeAmountCostIDNext && lintChargeAmountCustID == lintChargeAmountCustIDNext
                                && lintChargeAmountRoomID == lintChargeAmountRoomIDNext && lintChargeAmountHandID == lintChargeAmountHandIDNext
                                && lSzMeterSign == lSzMeterSignNext
                                && lintChargeAmountIncidentID == lintChargeAmountIncidentIDNext

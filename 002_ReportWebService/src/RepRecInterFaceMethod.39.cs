@@ -213,8 +213,8 @@ namespace ReportWebService
                 if (cStart == "1")
                 {
                     // Looks ahead to the next detail row to decide whether the current row joins a
-                    // merged period. On the last row the index wraps to row 0, so the last row is
-                    // compared with the first. With a single row it is compared with itself.
+                    // merged period. On the last row the index wraps to row 0 so a row can be read,
+                    // but the last row always closes its group.
                     int iNext = i + 1;
                     if (!(iNext < xTotalCount))
                     {
@@ -228,7 +228,7 @@ namespace ReportWebService
                     zFeesEndDate1 = AppGlobal.StrDateToDate(vcRow1["FeesEndDate"].ToString());
                     // Rows merge only when fee, customer and room all match the next row. A row
                     // with any different key closes the current group.
-                    if (zCostID1 == zCostID && zCustID1 == zCurCustID && zRoomID1 == zCurRoomID)
+                    if (iNext != 0 && zCostID1 == zCostID && zCustID1 == zCurCustID && zRoomID1 == zCurRoomID)
                     {
                         // Consecutive means the next period starts exactly one day after this one
                         // ends. For example, an end of 2014-03-31 followed by a start of

@@ -128,9 +128,9 @@ namespace ReportWebService
 
                 if (strIsComb == "1")
                 {
-                    // The last row wraps around and is compared with the first row. A single-row
-                    // list is handled separately, because there the row would be compared with
-                    // itself.
+                    // The last row wraps to row 0 so a row can be read, but the last row always
+                    // closes its group. A single-row list is handled separately, because there the
+                    // row would read itself.
                     int nextIndex = index + 1;
                     if (nextIndex >= detailCount)
                     {
@@ -175,7 +175,7 @@ namespace ReportWebService
 
                         // Rows are merged only when every identifying field and the per-standard
                         // amount match the next row. If any one differs, the row closes its group.
-                        bool sameFee = nextCostId == costId && nextCustId == detailCustId && nextRoomId == detailRoomId
+                        bool sameFee = nextIndex != 0 && nextCostId == costId && nextCustId == detailCustId && nextRoomId == detailRoomId
                             && nextHandId == handId && nextMeterSign == meterSign && incidentId == nextIncidentId
                             && leaseContId == nextLeaseContId && contId == nextContId && perStanAmount == nextPerStanAmount;
 

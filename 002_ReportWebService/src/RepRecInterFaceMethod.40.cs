@@ -184,8 +184,8 @@ namespace ReportWebService
 
                 if (mergeMode == "1")
                 {
-                    // Looks one row ahead. On the last row the index wraps to 0, so the last row
-                    // is compared with the first and the row index always stays in range.
+                    // Looks one row ahead. On the last row the index wraps to 0 so a row can be
+                    // read, but the last row always closes its run.
                     int jj1 = ijj + 1;
                     if (jj1 >= billCount)
                     {
@@ -207,7 +207,7 @@ namespace ReportWebService
                     // Two rows can merge only when fee, customer, room, meter sign and hand ID all
                     // match. The rows must also arrive in that order from the detail query,
                     // because only neighbouring rows are compared.
-                    if (nextCostId == costId && nextCustId == detailCustId && nextRoomId == detailRoomId && nextMeterSign == meterSign && nextHandId == handId)
+                    if (jj1 != 0 && nextCostId == costId && nextCustId == detailCustId && nextRoomId == detailRoomId && nextMeterSign == meterSign && nextHandId == handId)
                     {
                         // The periods are continuous when this row's end date plus one day equals
                         // the next row's start date. For example, a period ending on the 31st

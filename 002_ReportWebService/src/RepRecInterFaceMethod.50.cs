@@ -197,10 +197,8 @@ namespace ReportWebService
 
                 if (Handelmode == "1")
                 {
-                    // Looks one row ahead. On the last row the index wraps to 0, so the last line
-                    // is compared with the first line of the table. With a single line, that line
-                    // is compared with itself. Its end date plus one day never equals its own
-                    // start date, so the line is written on its own.
+                    // Looks one row ahead. On the last row the index wraps to 0 so a row can be
+                    // read, but the last line always closes its group, as does a single line.
                     Int32 xx = countNow + 1;
                     if (xx >= DisCount)
                     {
@@ -213,7 +211,7 @@ namespace ReportWebService
                     printFeesStateDate = AppGlobal.StrDateToDate(dr1["FeesStateDate"].ToString());
                     printFeesEndDate = AppGlobal.StrDateToDate(dr1["FeesEndDate"].ToString());
 
-                    if (NextCostID == CircleCostID && NextCustID == CircleCustID && NextRoomID == CircleRoomID)
+                    if (xx != 0 && NextCostID == CircleCostID && NextCustID == CircleCustID && NextRoomID == CircleRoomID)
                     {
                         // Two periods count as continuous only when the next start date is exactly
                         // the day after this end date. Same-day or overlapping periods break the

@@ -132,9 +132,8 @@ namespace ReportWebService
                 price = AppGlobal.GetStanMemoValue(detailRow["StanMemo"].ToString(), "Price");
                 if (mergeMode == "1")
                 {
-                    // The look-ahead index wraps to 0 on the last row. The final detail row is
-                    // therefore compared with the first row, and whether it joins a run depends on
-                    // that first row.
+                    // The look-ahead index wraps to 0 on the last row so a row can be read, but
+                    // the final detail row always closes its run.
                     int index = rowIndex + 1;
                     if (index >= rowCount)
                     {
@@ -189,7 +188,7 @@ namespace ReportWebService
                         // Rows join a merge run only when the charge, customer, room, hand, meter,
                         // incident, lease contract, contract and per-standard amount all match the
                         // next row. Any difference closes the current run.
-                        if ((((nextCostID == costID) && (nextCustID == custID)) && ((nextRoomID == roomID) && (nextHandID == handID))) && ((((nextMeterSign == meterSign) && (incidentID == nextIncidentID)) && ((leaseContID == nextLeaseContID) && (contID == nextContID))) && (perStanAmount == nextPerStanAmount)))
+                        if (index != 0 && (((nextCostID == costID) && (nextCustID == custID)) && ((nextRoomID == roomID) && (nextHandID == handID))) && ((((nextMeterSign == meterSign) && (incidentID == nextIncidentID)) && ((leaseContID == nextLeaseContID) && (contID == nextContID))) && (perStanAmount == nextPerStanAmount)))
                         {
                             // The next period is contiguous when it starts the day after this one
                             // ends or on the same day. In that case this row is only accumulated
@@ -280,6 +279,13 @@ namespace ReportWebService
                                 mergedRow["je"] = mergeAmount.ToString();
                                 lineTable.Rows.Add(mergedRow);
                                 lineTable.AcceptChanges();
+                                mergeStateDate = "";
+                                mergeEndDate = "";
+                                mergeStartDegree = "";
+                                mergeEndDegree = "";
+                                mergeDosage = "";
+                                mergeLateFee = 0M;
+                                mergeAmount = 0M;
                             }
                         }
                         else

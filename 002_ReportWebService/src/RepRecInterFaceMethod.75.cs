@@ -169,8 +169,8 @@ namespace ReportWebService
                     if (strIsComb == "1")
                     {
                         // In merge mode each row is compared with the row after it. For the last
-                        // row the index wraps to 0, so the final row is compared with the first. A
-                        // one-row table compares the row with itself.
+                        // row the index wraps to 0 so a row can be read, but the final row always
+                        // closes its run, as does the row of a one-row table.
                         int nextCompInx = cycTemp + 1;
                         if (nextCompInx >= tempCount)
                         {

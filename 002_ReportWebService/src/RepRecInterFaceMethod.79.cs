@@ -229,8 +229,8 @@ namespace ReportWebService
                     // A display line is written only when a run ends.
                     if (strIsComb == "1")
                     {
-                        // This looks one row ahead. On the last row, k wraps to 0 and the last row
-                        // is compared with the first.
+                        // This looks one row ahead. On the last row, k wraps to 0 so a row can be
+                        // read, but the last row always closes its run.
                         int k = m + 1;
                         if (k >= i)
                         {
@@ -275,8 +275,8 @@ namespace ReportWebService
                                 // start date, or falls one day before it. For example, an end of
                                 // 03-31 and a next start of 04-01 touch. In that case the row is
                                 // added to the run and nothing is written yet.
-                                if ((AppGlobal.StrToDate(tempszFeeEndDate) == AppGlobal.StrToDate(strFeesStateDateA))
-                                    || (AppGlobal.StrToDate(tempszFeeEndDate).AddDays(1) == AppGlobal.StrToDate(strFeesStateDateA)))
+                                if (k != 0 && ((AppGlobal.StrToDate(tempszFeeEndDate) == AppGlobal.StrToDate(strFeesStateDateA))
+                                    || (AppGlobal.StrToDate(tempszFeeEndDate).AddDays(1) == AppGlobal.StrToDate(strFeesStateDateA))))
                                 {
                                     // The run start is set only by its first row, so later rows
                                     // move only the end date forward.
@@ -390,8 +390,8 @@ namespace ReportWebService
                             }
                             else
                             {
-                                if ((AppGlobal.StrToDate(tempszFeeEndDate) == AppGlobal.StrToDate(strFeesStateDateA))
-                                   || (AppGlobal.StrToDate(tempszFeeEndDate).AddDays(1) == AppGlobal.StrToDate(strFeesStateDateA)))
+                                if (k != 0 && ((AppGlobal.StrToDate(tempszFeeEndDate) == AppGlobal.StrToDate(strFeesStateDateA))
+                                   || (AppGlobal.StrToDate(tempszFeeEndDate).AddDays(1) == AppGlobal.StrToDate(strFeesStateDateA))))
                                 {
                                     if (strFeesStateDateTemp == "")
                                     {

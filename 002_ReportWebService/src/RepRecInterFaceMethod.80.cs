@@ -190,7 +190,7 @@ namespace ReportWebService
                     if (strIsComb == "1")
                     {
                         // Compare each row with the row after it. For the last row the index wraps
-                        // to 0, so the last row is compared with the first.
+                        // to 0 so a row can be read, but the last row always closes its run.
                         int j = i + 1;
                         if (j >= intCount)
                         {

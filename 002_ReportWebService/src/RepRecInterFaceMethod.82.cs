@@ -438,7 +438,7 @@ namespace ReportWebService
                         {
 
                             // This looks ahead to the next row. For the last row the index wraps
-                            // to row 0, so the last row is compared with the first.
+                            // to row 0 so a row can be read, but the last row always closes its run.
                             int aRow = IRCount + 1;
                             if (!(aRow < IRows))//最后一行
                             {

@@ -181,8 +181,8 @@ namespace ReportWebService
                     if (strIsComb == "1")
                     {
                         int i2 = i1 + 1;
-                        // For the last row, the comparison wraps around to the first row. So the
-                        // last row can count as continuing only if it matches row 0.
+                        // For the last row the index wraps to the first row so a row can be read,
+                        // but the last row always closes its run.
                         if (i2 >= iRowNum1)
                         {
                             i2 = 0;
@@ -211,7 +211,7 @@ namespace ReportWebService
                                 // The next row continues this one when it starts on the same day
                                 // this one ends, or on the day after. For example, an end of 31
                                 // Jan and a start of 1 Feb are continuous.
-                                if (AppGlobal.StrToDate(strEndD) == AppGlobal.StrToDate(strIssFeesStartD) || (AppGlobal.StrToDate(strEndD).AddDays(1) == AppGlobal.StrToDate(strIssFeesStartD)))
+                                if (i2 != 0 && (AppGlobal.StrToDate(strEndD) == AppGlobal.StrToDate(strIssFeesStartD) || (AppGlobal.StrToDate(strEndD).AddDays(1) == AppGlobal.StrToDate(strIssFeesStartD))))
                                 {
                                     //是连着的
                                     if (strIssQD == "")
@@ -310,7 +310,7 @@ namespace ReportWebService
                             }
                             else
                             {
-                                if (AppGlobal.StrToDate(strEndD) == AppGlobal.StrToDate(strIssFeesStartD) || (AppGlobal.StrToDate(strEndD).AddDays(1) == AppGlobal.StrToDate(strIssFeesStartD)))
+                                if (i2 != 0 && (AppGlobal.StrToDate(strEndD) == AppGlobal.StrToDate(strIssFeesStartD) || (AppGlobal.StrToDate(strEndD).AddDays(1) == AppGlobal.StrToDate(strIssFeesStartD))))
                                 {
                                     if (strIssQD == "")
                                     {

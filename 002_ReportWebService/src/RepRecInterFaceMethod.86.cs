@@ -205,8 +205,8 @@ namespace ReportWebService
                         // strFeesEndDate2 and deDueAmountTwo until a break writes the line.
                         if (strIsComb == "1")
                         {
-                            // On the last row the look-ahead index wraps to 0, so the last row is
-                            // compared with the first row and the index never runs past the table.
+                            // On the last row the look-ahead index wraps to 0 so a row can be read,
+                            // but the last row always closes its run.
                             int HHAddUpdate = iFirRows + 1;
                             if (HHAddUpdate >= iFirAddUpdate)
                             {
@@ -222,7 +222,7 @@ namespace ReportWebService
 
                             // Rows can merge only when cost, customer, room, meter sign and hand
                             // id all match the next row.
-                            if (lNextCostID == lCostID && lNextCustID == lCustID
+                            if (HHAddUpdate != 0 && lNextCostID == lCostID && lNextCustID == lCustID
                                 && lNextRoomID == lRoomID && strNextMeterSign == strMeterSign && lNextHandID == lHandID)
                             {
                                 // A next period that starts exactly one day after this one ends
@@ -969,7 +969,7 @@ namespace ReportWebService
                                 {
                                     // A next period that starts on the same day this one ends, or
                                     // the day after, counts as continuous.
-                                    if ((AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strNextFeesStateDate)
+                                    if (HHAddUpdate != 0 && (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strNextFeesStateDate)
                                    || AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(strNextFeesStateDate))
                                    )
                                     {
@@ -1081,7 +1081,7 @@ namespace ReportWebService
                                 }
                                 else
                                 {
-                                    if ((AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strNextFeesStateDate)
+                                    if (HHAddUpdate != 0 && (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strNextFeesStateDate)
                                         || AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(strNextFeesStateDate)))
                                     {
                                         if (strFeesStateDate2 == "")

@@ -181,8 +181,8 @@ namespace ReportWebService
 
                     if (strIsComb == "1")
                     {
-                    // The last row is compared with the first row, because the index wraps to 0
-                    // instead of running past the table.
+                    // The index wraps to 0 instead of running past the table, so a row can be
+                    // read, but the last row always closes its run.
                     int iNext = j + 1;
                     if (iNext >= iRows1)
                         iNext = 0;

@@ -220,9 +220,8 @@ namespace ReportWebService
                     if (strIsComb == "1")
                     {
                         // When merging, each bill is compared with the row after it. The last row
-                        // wraps around to row 0, so the final bill is compared with the first one,
-                        // and the two match only when every key field and the dates line up that
-                        // way.
+                        // wraps around to row 0 so a row can be read, but the final bill always
+                        // closes its run.
                         int index2 = iRow + 1;
                         if (index2 >= iRowIndex)
                         {
@@ -255,8 +254,8 @@ namespace ReportWebService
                             if (strMeterSign1 == "")
                             {
                                 //合并的下一条账单起始日期等于上一条账单截止日期
-                                if (AppGlobal.StrToDate(dtEndDate) == AppGlobal.StrToDate(dtStartDate1)
-                                    || AppGlobal.StrToDate(dtEndDate).AddDays(1) == AppGlobal.StrToDate(dtStartDate1))
+                                if (index2 != 0 && (AppGlobal.StrToDate(dtEndDate) == AppGlobal.StrToDate(dtStartDate1)
+                                    || AppGlobal.StrToDate(dtEndDate).AddDays(1) == AppGlobal.StrToDate(dtStartDate1)))
                                 {
                                     // The first bill of a run fixes the start date and start
                                     // reading. Later bills only move the end date and end reading
@@ -356,8 +355,8 @@ namespace ReportWebService
                             {
 
                                 //合并的下一条账单起始止日期等于上一条账单截止日期
-                                if (AppGlobal.StrToDate(dtEndDate) == AppGlobal.StrToDate(dtStartDate1)
-                                    || AppGlobal.StrToDate(dtEndDate).AddDays(1) == AppGlobal.StrToDate(dtStartDate1))
+                                if (index2 != 0 && (AppGlobal.StrToDate(dtEndDate) == AppGlobal.StrToDate(dtStartDate1)
+                                    || AppGlobal.StrToDate(dtEndDate).AddDays(1) == AppGlobal.StrToDate(dtStartDate1)))
                                 {
                                     if (startDate == "")
                                     {

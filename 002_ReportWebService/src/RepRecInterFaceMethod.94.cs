@@ -132,9 +132,9 @@ namespace ReportWebService
                 if (strIsComb == "1")
                 {
                     int f = intrecount1 + 1;
-                    // The row after the last one is row 0, so the final row is compared with the
-                    // first row. With one result row, strIsComb is already "0" and this branch is
-                    // never entered.
+                    // The row after the last one wraps to row 0 so a row can be read, but the final
+                    // row always closes its run. With one result row, strIsComb is already "0" and
+                    // this branch is never entered.
                     if (f >= intrecount) { f = 0; }
                     DataRow itemdr = dtbResult.Rows[f];
 
@@ -153,7 +153,7 @@ namespace ReportWebService
                     // Rows merge only when every key matches: cost, customer, room, hand, meter
                     // sign, incident, lease contract, contract and unit price. Any difference
                     // flushes the pending run as its own line.
-                    if (tmpCostIDbf == tmpCostID && tmpCustIDbf == tmpCustID && tmpRoomIDbf == tmpRoomID
+                    if (f != 0 && tmpCostIDbf == tmpCostID && tmpCustIDbf == tmpCustID && tmpRoomIDbf == tmpRoomID
                         && tmpHandIDbf == tmpHandID && tmpMeterSignbf == tmpMeterSign && tmpIncidentIDbf == tmpIncidentID
                         && tmpLeaseContIDbf == tmpLeaseContID && tmpContIDbf == tmpContID && tmplngPerStanAmountbf == tmplngPerStanAmount
                         )

@@ -211,7 +211,8 @@ namespace ReportWebService
                     if (strIsComb == "1")
                     {
                         // Merging compares each fee row with the row after it. On the last row the
-                        // index wraps to row 0, so the final row is compared with the first.
+                        // index wraps to row 0 so a row can be read, but the last row always
+                        // closes its run.
                         int cj = i + 1;
                         if (cj >= j)
                             cj = 0;
@@ -250,7 +251,7 @@ namespace ReportWebService
                                 // end date or on the day after. For example, a row ending on the
                                 // 31st followed by one starting on the 1st of the next month keeps
                                 // the run open.
-                                if (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(csFeesStateDate) || AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(csFeesStateDate))
+                                if (cj != 0 && (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(csFeesStateDate) || AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(csFeesStateDate)))
                                 {
                                     // The run's start date is kept only from the first row of the
                                     // run, while the end date moves forward with every row. The
@@ -349,7 +350,7 @@ namespace ReportWebService
                             {
                                 // Metered rows use the same contiguity test as unmetered ones. The
                                 // branches differ only in which columns they fill.
-                                if (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(csFeesStateDate) || AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(csFeesStateDate))
+                                if (cj != 0 && (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(csFeesStateDate) || AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(csFeesStateDate)))
                                 {
                                     if (sminStateDate == "")
                                         sminStateDate = strFeesStateDate;

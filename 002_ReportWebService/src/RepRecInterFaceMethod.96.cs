@@ -200,9 +200,8 @@ namespace ReportWebService
                     if (strIsComb == "1")
                     {
                         int j = i + 1;
-                        // The last row is compared against row 0 rather than past the end. The
-                        // last row is flushed only if row 0 fails the key test or does not follow
-                        // on from it.
+                        // The last row wraps to row 0 rather than past the end, so a row can be
+                        // read, but the last row always closes its run.
                         if (j >= intFeesCount) j = 0;
                         DataRow NdtRow_HB = bufTable.Rows[j];
 
@@ -231,7 +230,7 @@ namespace ReportWebService
                                 // Two periods are contiguous when the next one starts on this
                                 // one's end date or the day after. For example, a period ending on
                                 // the 31st joins one starting on the 1st of the next month.
-                                if (AppGlobal.StrToDate(strEndDate) == AppGlobal.StrToDate(strHisFeesStateDate) || AppGlobal.StrToDate(strEndDate).AddDays(1) == AppGlobal.StrToDate(strHisFeesStateDate))
+                                if (j != 0 && (AppGlobal.StrToDate(strEndDate) == AppGlobal.StrToDate(strHisFeesStateDate) || AppGlobal.StrToDate(strEndDate).AddDays(1) == AppGlobal.StrToDate(strHisFeesStateDate)))
                                 {
                                     // The start date and the start reading are taken from the
                                     // first row of a run only. The end values are overwritten by
@@ -334,7 +333,7 @@ namespace ReportWebService
                             {
                                 // Metered runs follow the same contiguity rule. The only
                                 // difference is that their label is always a date range.
-                                if (AppGlobal.StrToDate(strEndDate) == AppGlobal.StrToDate(strHisFeesStateDate) || AppGlobal.StrToDate(strEndDate).AddDays(1) == AppGlobal.StrToDate(strHisFeesStateDate))
+                                if (j != 0 && (AppGlobal.StrToDate(strEndDate) == AppGlobal.StrToDate(strHisFeesStateDate) || AppGlobal.StrToDate(strEndDate).AddDays(1) == AppGlobal.StrToDate(strHisFeesStateDate)))
                                 {
                                     if (strStartDate == "")
                                     {

@@ -180,8 +180,8 @@ namespace ReportWebService
                     if (strIsComb == "1")
                     {
 
-                        // Peeks at the following row. On the last row it wraps to row 0, so a
-                        // single-row list compares the row with itself.
+                        // Peeks at the following row. On the last row it wraps to row 0 so a row
+                        // can be read, but the last row always closes its run.
                         int temp = yy + 1;
                         if (temp >= iRecNum) { temp = 0; }
                         DataRow itemNext = PaymenyList.Rows[temp];
@@ -212,7 +212,7 @@ namespace ReportWebService
                                 // ends, or the following day. Example: ending 03-31 joins a next
                                 // row starting 04-01. In that case the amount is only accumulated
                                 // and no line is written yet.
-                                if (AppGlobal.StrToDate(EDate) == AppGlobal.StrToDate(SDATE) || AppGlobal.StrToDate(EDate).AddDays(1) == AppGlobal.StrToDate(SDATE))//日期相邻）
+                                if (temp != 0 && (AppGlobal.StrToDate(EDate) == AppGlobal.StrToDate(SDATE) || AppGlobal.StrToDate(EDate).AddDays(1) == AppGlobal.StrToDate(SDATE)))//日期相邻）
                                 {
                                     // startDate and startDegree are set only by the first row of a
                                     // run. Each later row overwrites the end values, so a run of
@@ -224,10 +224,8 @@ namespace ReportWebService
                                     endDate = EDate;
                                     if (startDegree == "") { startDegree = sStartDegree; }
                                     endDegree = sEndDegree;
-                                    // The amount accumulates into d but no line is written. If the
-                                    // list ends while a run is still open, for example when the
-                                    // wrap-around comparison happens to match row 0, that amount
-                                    // never reaches CompanyList.
+                                    // The amount accumulates into d but no line is written; the
+                                    // last row never takes this branch, so every run is written.
                                     d += dDueamount;//单行总计
                                 }
                                 else
@@ -306,7 +304,7 @@ namespace ReportWebService
                             }
                             else
                             {
-                                if (AppGlobal.StrToDate(EDate) == AppGlobal.StrToDate(SDATE) || AppGlobal.StrToDate(EDate).AddDays(1) == AppGlobal.StrToDate(SDATE))//日期相邻）
+                                if (temp != 0 && (AppGlobal.StrToDate(EDate) == AppGlobal.StrToDate(SDATE) || AppGlobal.StrToDate(EDate).AddDays(1) == AppGlobal.StrToDate(SDATE)))//日期相邻）
                                 {
                                     if (startDate == "")
                                     {

@@ -182,7 +182,7 @@ namespace ReportWebService
                         if (strIsComb == "1")
                         {
                             // The row after the current one is compared with it. On the last row,
-                            // j wraps to 0, so the last row is compared with the first row.
+                            // j wraps to 0 to read a row, but the last row always closes its run.
                             int j = ii + 1;
                             if (j >= icount)
                             {
@@ -218,7 +218,7 @@ namespace ReportWebService
                                     // same day this row ends, or on the day after. For example, an
                                     // end of 2024-03-31 joins a start of 2024-04-01. Contiguous
                                     // rows keep accumulating, and nothing is written yet.
-                                    if (AppGlobal.StrToDate(strEndDate) == AppGlobal.StrToDate(newstrFromTime) || AppGlobal.StrToDate(strEndDate).AddDays(1) == AppGlobal.StrToDate(newstrFromTime))
+                                    if (j != 0 && (AppGlobal.StrToDate(strEndDate) == AppGlobal.StrToDate(newstrFromTime) || AppGlobal.StrToDate(strEndDate).AddDays(1) == AppGlobal.StrToDate(newstrFromTime)))
                                     {
                                         // The run keeps the start date and first reading of its
                                         // first row, and takes the end date and last reading of
@@ -325,7 +325,7 @@ namespace ReportWebService
                                 }
                                 else
                                 {
-                                    if (AppGlobal.StrToDate(strEndDate) == AppGlobal.StrToDate(newstrFromTime) || AppGlobal.StrToDate(strEndDate).AddDays(1) == AppGlobal.StrToDate(newstrFromTime))
+                                    if (j != 0 && (AppGlobal.StrToDate(strEndDate) == AppGlobal.StrToDate(newstrFromTime) || AppGlobal.StrToDate(strEndDate).AddDays(1) == AppGlobal.StrToDate(newstrFromTime)))
                                     {
                                         if (strNewFromTime == "")
                                         {
@@ -914,7 +914,7 @@ namespace ReportWebService
                             {
                                 if (strMeterSign == "")
                                 {
-                                    if (AppGlobal.StrToDate(strEndDate) == AppGlobal.StrToDate(newstrFromTime) || AppGlobal.StrToDate(strEndDate).AddDays(1) == AppGlobal.StrToDate(newstrFromTime))
+                                    if (j != 0 && (AppGlobal.StrToDate(strEndDate) == AppGlobal.StrToDate(newstrFromTime) || AppGlobal.StrToDate(strEndDate).AddDays(1) == AppGlobal.StrToDate(newstrFromTime)))
                                     {
                                         if (strNewFromTime == "")
                                         {
@@ -999,7 +999,7 @@ namespace ReportWebService
                                 }
                                 else
                                 {
-                                    if (AppGlobal.StrToDate(strEndDate) == AppGlobal.StrToDate(newstrFromTime) || AppGlobal.StrToDate(strEndDate).AddDays(1) == AppGlobal.StrToDate(newstrFromTime))
+                                    if (j != 0 && (AppGlobal.StrToDate(strEndDate) == AppGlobal.StrToDate(newstrFromTime) || AppGlobal.StrToDate(strEndDate).AddDays(1) == AppGlobal.StrToDate(newstrFromTime)))
                                     {
                                         if (strNewFromTime == "")
                                         {

@@ -183,8 +183,8 @@ namespace ReportWebService
                     if (strIsComb == "1")
                     {
                         // Looks one row ahead to decide whether the current row continues a run.
-                        // On the last row the index wraps to row 0, so the last row is compared
-                        // against the first row.
+                        // On the last row the index wraps to row 0 so a row can be read, but the
+                        // last row always closes its run.
                         iIndex = iIndex + 1;
                         if (iIndex >= iDataRowS)
                         {
@@ -207,7 +207,7 @@ namespace ReportWebService
                         // Rows merge only when cost, customer, room, hand, meter sign, incident,
                         // lease contract, contract and per-standard amount all match. Any
                         // difference closes the current group.
-                        if (lNextCostId == lCostID && lNextCustId == lCustID && lNextRoomId == lRoomID && lNextHandId == lHandID && strNextMeterSign == strMeterSign &&
+                        if (iIndex != 0 && lNextCostId == lCostID && lNextCustId == lCustID && lNextRoomId == lRoomID && lNextHandId == lHandID && strNextMeterSign == strMeterSign &&
                             lIncidentID == lNextIncidentId && lLeaseContID == lNextLeaseContId && lContID == lNextContId && deStanAmount == deNextAmount)
                         {
                             // The periods must also touch. The next start equals this end or the
