@@ -65,7 +65,7 @@ namespace ReportWebService
                     strSql = strSql + " And   isnull(IsProperty,0) = " + AppGlobal.StrToLong(IsProperty).ToString() + " ";
                 }
                 // An empty strCostIDs means all cost items. A null strCostIDs is not empty, so it
-                // still reaches ToSqlIdList, which treats it as "".
+                // still reaches ToSqlIdList, which gives "0".
                 if (strCostIDs != "")
                 {
                     strSql = strSql + " and CostID in ( " + ToSqlIdList(strCostIDs) + ")";
