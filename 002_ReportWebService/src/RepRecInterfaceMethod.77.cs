@@ -273,6 +273,7 @@ namespace ReportWebService
                                 colname = "T14y" + feesMonth;
                                 RowContent.Append("<" + colname + ">" + dt.Rows[i]["DueAmount"].ToString() + "</" + colname + ">");
                             }
+                            QianDanXF = QianDanXF + AppGlobal.StrToDec(dt.Rows[i]["DueAmount"].ToString());
                             break;
                         case "物管费(商业)":
                             if (feesYear == DateTime.Now.Year)//今年月份对应的字段才可以赋值
