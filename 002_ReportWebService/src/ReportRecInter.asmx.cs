@@ -678,13 +678,13 @@ namespace ReportWebService
                     // removed. The digits are then placed right to left into the zong cells f, j,
                     // y, s, b, q, w, sw. For example, 1234.50 becomes "123450", and its last digit
                     // "0" goes to f, "5" to j and "4" to y. This assumes the amount text always
-                    // carries exactly two decimals and has at most eight digits, because a ninth
-                    // digit would index past the end of zong.
+                    // carries exactly two decimals. Only eight cells exist, so digits past the
+                    // eighth get no cell.
                     char[] ChineseDX = (amount.ToString().Replace(".", "")).ToCharArray();
 
                     // The loop counts i down from the last character, so the first cell written
                     // (zong[0]) receives the least significant digit.
-                    for (int i = ChineseDX.Length - 1; i >= 0; i--)
+                    for (int i = ChineseDX.Length - 1; i >= 0 && (ChineseDX.Length) - 1 - i < zong.Length; i--)
                     {
                         rowKey = zong[(ChineseDX.Length) - 1 - i].ToString() + iIndex.ToString();
 
@@ -721,14 +721,14 @@ namespace ReportWebService
                 }
 
                 // The grand total is split into digits the same way as each line amount and placed
-                // into the xx-prefixed cells of xinzong. The same eight-digit limit applies, so a
-                // total of 1,000,000.00 or more would run past the end of xinzong.
+                // into the xx-prefixed cells of xinzong. Only eight digit cells exist, so digits
+                // past the eighth get no cell; dxss still carries the full total.
                 string bigmoney = total.ToString().Replace(".", "").ToString();
                 char[] ChineseDX_2 = bigmoney.ToCharArray();
 
                 RowData.Append("<dxss>" + total + "</dxss>");
 
-                for (int i = (ChineseDX_2.Length - 1); i >= 0; i--)
+                for (int i = (ChineseDX_2.Length - 1); i >= 0 && (ChineseDX_2.Length) - 1 - i < xinzong.Length; i--)
                 {
 
                     // Unlike the per-line cells, these total cells carry no row index, because

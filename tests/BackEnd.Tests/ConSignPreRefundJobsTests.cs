@@ -134,6 +134,22 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void LSWYPrepaidRefundOfAMillionStoresThePage()
+        {
+            long receID = NewID();
+            SeedNames(9328);
+            TestDb.Exec("insert into tbhsprprecostsdetail (commid, receid, custname, roomsign, billssign, precdate, precamount, precmemo, accountway, repcostnames, printtimes, username)"
+                + " values (9328, @p0, '赵六', 'D栋301', 'Y0003', '2024-03-06', -1000000, '', 8, '物业费', 1, '王五')", receID);
+            TestDb.Exec("delete from tbreportprereceipt where commid = 9328 and usercode = @p0", UserCode);
+
+            Soap.Call("ReceiveService.asmx", "SetPreRepName", "LoginSQLConnStr", TestDb.ConnStr, "LoginCorpRegionCode", "01", "LoginCommID", "9328",
+                "LoginUserName", "王五", "LoginUserCode", UserCode, "strRepName", "丽盛物业预交退款凭据", "strReceID", receID, "strRepType", "3");
+
+            string row = (string)TestDb.Scalar("select rowdata from tbreportprereceipt where commid = 9328 and usercode = @p0", UserCode);
+            Assert.Contains("<dxss>1000000.00</dxss>", row);
+        }
+
+        [Fact]
         public void RefundReceiptStoresThePageWithEachRefundedLine()
         {
             long receID = SeedRefund(9323);
