@@ -603,12 +603,12 @@ namespace ReportWebService
                         deTotalAmount = dec + deHistAmount;
 
                         
-                        // qqqf holds prior arrears, bqyj and ljyj both hold dec, and yjje holds
-                        // the prepaid balance. deTotalAmount is computed but not written.
+                        // qqqf holds prior arrears, bqyj holds dec, yjje holds the prepaid
+                        // balance, and ljyj holds deTotalAmount.
                         printContent.Append("<qqqf>" + deHistAmount + "</qqqf>");
                         printContent.Append("<bqyj>" + dec + "</bqyj>");
                         printContent.Append("<yjje>" + decPreAmount + "</yjje>");
-                        printContent.Append("<ljyj>" + dec + "</ljyj>");
+                        printContent.Append("<ljyj>" + deTotalAmount + "</ljyj>");
 
                       
                     }
@@ -623,7 +623,7 @@ namespace ReportWebService
                             printContent.Append("<qqqf>" + deHistAmount + "</qqqf>");
                             printContent.Append("<bqyj>" + dec + "</bqyj>");
                             printContent.Append("<yjje>" + decPreAmount + "</yjje>");
-                            printContent.Append("<ljyj>" + dec + "</ljyj>");
+                            printContent.Append("<ljyj>" + deTotalAmount + "</ljyj>");
                             
                         }
                         else

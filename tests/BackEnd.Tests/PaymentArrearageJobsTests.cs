@@ -93,6 +93,18 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void PaymentNoticeOfCorporation1206AddsPriorArrearsToTheCumulativeTotal()
+        {
+            long custID = NewID();
+            SeedRoom(9319, custID, custID, "B-202");
+
+            Payment(1, 9319, "1206", custID, custID, ">", 0);
+
+            string row = (string)TestDb.Scalar("select rowdata from tbreportpayment where commid = 9319");
+            Assert.Contains("<qqqf>120.00</qqqf><bqyj>273.00</bqyj><yjje>50.00</yjje><ljyj>393.00</ljyj>", row);
+        }
+
+        [Fact]
         public void PaymentNoticeIsNotStoredWhenItsTotalFailsTheAmountComparison()
         {
             long custID = NewID();
