@@ -240,8 +240,8 @@ namespace ReportWebService
                                 {
                                     // At this point the key fields matched but the dates are not
                                     // contiguous. This row is folded in and a merged row is
-                                    // written. The accumulators are not reset here, so the next
-                                    // run continues from the current totals and start date.
+                                    // written. The accumulators are then reset, so the next
+                                    // run starts from empty totals and start date.
                                     if (sezd == "")
                                     {
                                         sezd = sFeesStateDate;
@@ -309,6 +309,10 @@ namespace ReportWebService
                                     rowlist["je"] = decAmount.ToString();
                                     tbrl.Rows.Add(rowlist);
                                     tbrl.AcceptChanges();
+                                    sezd = "";
+                                    syll = "";
+                                    decAmount = 0M;
+                                    decWaivAmount2 = 0;
                                 }
                             }
                             else //表读数
@@ -349,7 +353,7 @@ namespace ReportWebService
                                     }
                                     szdj = sEndDegree;
                                     // This is the same add-or-assign step as in the quantity
-                                    // branch. Again the accumulators are not reset after the row
+                                    // branch. Again the accumulators are reset after the row
                                     // is written.
                                     if (decAmount != 0)
                                     {
@@ -403,6 +407,12 @@ namespace ReportWebService
                                     rowlist["je"] = decAmount.ToString();
                                     tbrl.Rows.Add(rowlist);
                                     tbrl.AcceptChanges();
+                                    sezd = "";
+                                    syll = "";
+                                    ssdj = "";
+                                    szdj = "";
+                                    decAmount = 0M;
+                                    decWaivAmount2 = 0;
                                 }
                             }
                         }
@@ -464,10 +474,12 @@ namespace ReportWebService
                             tbrl.Rows.Add(rowlist);
                             tbrl.AcceptChanges();
 
-                            // The run is reset after the row is written. ssdj and szdj are not
-                            // cleared, so a later metered run keeps the earlier start reading.
+                            // The run is reset after the row is written, including ssdj and
+                            // szdj, so a later metered run starts from its own reading.
                             sezd = "";
                             syll = "";
+                            ssdj = "";
+                            szdj = "";
                             decAmount = 0M;
                             decWaivAmount2 = 0;
                         }

@@ -93,6 +93,23 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void PaymentNoticeOfCorporation1382StartsTheRunAfterADateGapAfresh()
+        {
+            long custID = NewID();
+            // 物业费 of January and of March: the same charge with a gap between, so two lines of 100.
+            TestDb.Exec("insert into tbhsprfees (commid, custid, roomid, costid, costname, custname, roomsign, address, feesduedate, accountsduedate,"
+                + " feesstatedate, feesenddate, dueamount, debtsamount) values"
+                + " (9318, @p0, @p0, 1, '物业费', '李四', 'B-202', '东区2栋', '2024-01-01', '2024-01-01', '2024-01-01', '2024-01-31', 100, 100),"
+                + " (9318, @p0, @p0, 1, '物业费', '李四', 'B-202', '东区2栋', '2024-03-01', '2024-03-01', '2024-03-01', '2024-03-31', 100, 100)", custID);
+
+            Payment(2, 9318, "1382", custID, 0, ">", 0);
+
+            string row = (string)TestDb.Scalar("select rowdata from tbreportpayment where commid = 9318");
+            Assert.Contains("<qj2>24年3月</qj2>", row);
+            Assert.Contains("<je2>100.00</je2>", row);
+        }
+
+        [Fact]
         public void PaymentNoticeOfCorporation1206AddsPriorArrearsToTheCumulativeTotal()
         {
             long custID = NewID();
