@@ -574,7 +574,7 @@ namespace ReportWebService
             if (dt_ReportContent.Rows.Count > 0)
             {
                 //创建报表
-                int perpagerow = 12;
+                int perpagerow = 6;
                 int pagenum;
                 if (dt_ReportContent.Rows.Count % 6 == 0)
                 {
