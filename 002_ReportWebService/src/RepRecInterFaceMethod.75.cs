@@ -549,7 +549,7 @@ namespace ReportWebService
                     }
                     // Only the last page, or the only page, carries the summary fields. These are
                     // prior arrears, the running charge total, the prepaid balance, and ljyj,
-                    // which repeats the running total. Earlier pages get empty elements.
+                    // the running total plus prior arrears. Earlier pages get empty elements.
                     if (recordpageCou == 1)
                     {
                         decimal d_total;
@@ -559,7 +559,7 @@ namespace ReportWebService
                         strRowValue.Append("<qqqf>" + d_preWaterAmount + "</qqqf>");
                         strRowValue.Append("<bqyj>" + d_ysqAmount + "</bqyj>");
                         strRowValue.Append("<yjje>" + total + "</yjje>");
-                        strRowValue.Append("<ljyj>" + d_ysqAmount + "</ljyj>");
+                        strRowValue.Append("<ljyj>" + d_total + "</ljyj>");
                     }
                     else
                     {
@@ -572,7 +572,7 @@ namespace ReportWebService
                             strRowValue.Append("<qqqf>" + d_preWaterAmount + "</qqqf>");
                             strRowValue.Append("<bqyj>" + d_ysqAmount + "</bqyj>");
                             strRowValue.Append("<yjje>" + total + "</yjje>");
-                            strRowValue.Append("<ljyj>" + d_ysqAmount + "</ljyj>");
+                            strRowValue.Append("<ljyj>" + d_total + "</ljyj>");
                         }
                         else
                         {
