@@ -725,8 +725,8 @@ namespace ReportWebService
 
                 // deXJMJ is declared outside the page loop and is never reset. Each page therefore
                 // carries the running total of all pages so far. For example, pages of 100 and 50
-                // give 100, then 150. The dxje/xxje totals use this running figure; the
-                // amount test uses deXJMJAll, the total of all lines.
+                // give 100, then 150. The dxje/xxje totals add the earlier arrears to this
+                // running figure; the amount test uses deXJMJAll, the total of all lines.
                 decimal deXJMJ = 0;
 
                 decimal deXJMJAll = 0;
@@ -822,16 +822,16 @@ namespace ReportWebService
                         decimal deDXJE = 0;
                         deDXJE = deXJMJ + deNDebtTotalAmount;
                         strSuccXMLData.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
-                        strSuccXMLData.Append("<dxje>" + deXJMJ + "</dxje>");
-                        strSuccXMLData.Append("<xxje>" + deXJMJ + "</xxje>");
+                        strSuccXMLData.Append("<dxje>" + deDXJE + "</dxje>");
+                        strSuccXMLData.Append("<xxje>" + deDXJE + "</xxje>");
                     }
                     else if ((j + 1) == iForCount)
                     {
                         decimal deXJJE = 0;
                         deXJJE = deXJMJ + deNDebtTotalAmount;
                         strSuccXMLData.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
-                        strSuccXMLData.Append("<dxje>" + deXJMJ + "</dxje>");
-                        strSuccXMLData.Append("<xxje>" + deXJMJ + "</xxje>");
+                        strSuccXMLData.Append("<dxje>" + deXJJE + "</dxje>");
+                        strSuccXMLData.Append("<xxje>" + deXJJE + "</xxje>");
                     }
                     else
                     {
