@@ -398,6 +398,14 @@ namespace ReportWebService
 
                                 newDT.Rows.Add(dr);
                                 newDT.AcceptChanges();
+
+                                ZAFeesStateDate = "";
+                                ZAFeesEndDate = "";
+                                ZAStartDegree = "";
+                                ZAEndDegree = "";
+                                ZADosage = "";
+                                SumLateFeeAmount = 0;
+                                SumChargeAmount = 0;
                             }
                         }
                         else  //不同数据
