@@ -330,6 +330,14 @@ namespace ReportWebService {
                                 a4["je"] = YLateFeeSum.ToString();
                                 HySourceDataTable.Rows.Add(a4);
                                 HySourceDataTable.AcceptChanges();
+
+                                StartTime = "";
+                                EndTime = "";
+                                StartDegrees = "";
+                                EndDegrees = "";
+                                SyDosage = "";
+                                LateFeeSum = 0;
+                                YLateFeeSum = 0;
                             }
                         }
                         else {
