@@ -430,6 +430,14 @@ namespace ReportWebService
                                 jsJaRow["je"] = decJanROWAmount1.ToString();
                                 YstatementTable.Rows.Add(jsJaRow);
                                 YstatementTable.AcceptChanges();
+
+                                strFuncStartDate = "";
+                                strFuncEndDate = "";
+                                strStartDegree1 = "";
+                                strEndDegree1 = "";
+                                strUsefulAmount1 = "";
+                                decJanLateFeeAmount1 = 0;
+                                decJanROWAmount1 = 0;
                             }
                         }
                         else
@@ -550,6 +558,7 @@ namespace ReportWebService
                     jsJaRow["je"] = decJanROWAmount1.ToString();
                     YstatementTable.Rows.Add(jsJaRow);
                     YstatementTable.AcceptChanges();
+                    strFuncStartDate = "";
                 }
                 iCounter++;
             }
