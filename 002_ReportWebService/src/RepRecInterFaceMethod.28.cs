@@ -495,8 +495,8 @@ namespace ReportWebService
                 else
                 {
                     // Without merging, every fee row becomes its own line with its own amount and
-                    // late fee. OldStateDate is set only once, so the period start stays at the
-                    // first row's start.
+                    // late fee. OldStateDate is cleared after each line, so each line shows its
+                    // own period start.
                     if (OldStateDate == "")
                     {
                         OldStateDate = FeesStateDate;
@@ -525,6 +525,7 @@ namespace ReportWebService
                     dr["je"] = (curCostAmount2).ToString();
                     dt.Rows.Add(dr);
                     dt.AcceptChanges();
+                    OldStateDate = "";
                 }
                 #endregion
                 iRow++;
