@@ -504,6 +504,7 @@ namespace ReportWebService
                         dr_detail["je"] = mChargeAmount.ToString();
                         drDetail.Rows.Add(dr_detail);
                         drDetail.AcceptChanges();
+                        mCombFeesStateDate = "";
                     }
                     intRowIndex = intRowIndex + 1;
                 }
