@@ -495,11 +495,11 @@ namespace ReportWebService
                 // once.
                 if (linecount == 1)
                 {
-                    for (int i = StrChArr.Length - 1; i >= 0; i--)
+                    for (int i = StrChArr.Length - 1; i >= 0 && StrChArr.Length - 1 - i < BigNumDxArr.Length; i--)
                     {
                         Str.Append("<" + BigNumDxArr[StrChArr.Length - 1 - i].ToString() + ">" + StrChArr[i].ToString() + "</" + BigNumDxArr[StrChArr.Length - 1 - i].ToString() + ">");
                     }
-                    for (int i = StrEnArr.Length - 1; i >= 0; i--)
+                    for (int i = StrEnArr.Length - 1; i >= 0 && StrEnArr.Length - 1 - i < BigNumXxArr.Length; i--)
                     {
                         Str.Append("<" + BigNumXxArr[StrEnArr.Length - 1 - i].ToString() + ">" + StrEnArr[i].ToString() + "</" + BigNumXxArr[StrEnArr.Length - 1 - i].ToString() + ">");
                     }
@@ -507,11 +507,11 @@ namespace ReportWebService
                 }
                 else if (j + 1 == linecount)
                 {
-                    for (int i = StrChArr.Length - 1; i >= 0; i--)
+                    for (int i = StrChArr.Length - 1; i >= 0 && StrChArr.Length - 1 - i < BigNumDxArr.Length; i--)
                     {
                         Str.Append("<" + BigNumDxArr[StrChArr.Length - 1 - i].ToString() + ">" + StrChArr[i].ToString() + "</" + BigNumDxArr[StrChArr.Length - 1 - i].ToString() + ">");
                     }
-                    for (int i = StrEnArr.Length - 1; i >= 0; i--)
+                    for (int i = StrEnArr.Length - 1; i >= 0 && StrEnArr.Length - 1 - i < BigNumXxArr.Length; i--)
                     {
                         Str.Append("<" + BigNumXxArr[StrEnArr.Length - 1 - i].ToString() + ">" + StrEnArr[i].ToString() + "</" + BigNumXxArr[StrEnArr.Length - 1 - i].ToString() + ">");
                     }
