@@ -421,7 +421,7 @@ namespace ReportWebService
                     // j=4, y=3, s=2 and b=1 with suffix k. qjM has six slots, so an amount can
                     // have at most six digits once the point is removed.
                     char[] num = dtMx.Rows[j]["je"].ToString().Replace(".", "").ToCharArray();
-                    for (int ii = num.Length - 1; ii >= 0; ii--)
+                    for (int ii = num.Length - 1; ii >= 0 && num.Length - 1 - ii < qjM.Length; ii--)
                     {
                         strM = qjM[num.Length - 1 - ii].ToString() + k;
                         tbRowdataTem.Append("<" + strM + ">" + num[ii].ToString() + "</" + strM + ">");
@@ -521,12 +521,12 @@ namespace ReportWebService
                 // the same tags written empty so every row has the same layout.
                 if (mxIcount == 1)
                 {
-                    for (int h = hejialogArr.Length - 1; h >= 0; h--)
+                    for (int h = hejialogArr.Length - 1; h >= 0 && hejialogArr.Length - 1 - h < dxqjM.Length; h--)
                     {
                         tbRowdataTem.Append("<" + dxqjM[hejialogArr.Length - 1 - h].ToString() + ">" + hejialogArr[h] + "</" + dxqjM[hejialogArr.Length - 1 - h].ToString() + ">");
                     }
 
-                    for (int h = xiaoLogArr.Length - 1; h >= 0; h--)
+                    for (int h = xiaoLogArr.Length - 1; h >= 0 && xiaoLogArr.Length - 1 - h < xxqjM.Length; h--)
                     {
                         tbRowdataTem.Append("<" + xxqjM[xiaoLogArr.Length - 1 - h].ToString() + ">" + xiaoLogArr[h] + "</" + xxqjM[xiaoLogArr.Length - 1 - h].ToString() + ">");
                     }
@@ -535,12 +535,12 @@ namespace ReportWebService
                 {
                     if ((i + 1) == mxIcount)
                     {
-                        for (int h = hejialogArr.Length - 1; h >= 0; h--)
+                        for (int h = hejialogArr.Length - 1; h >= 0 && hejialogArr.Length - 1 - h < dxqjM.Length; h--)
                         {
                             tbRowdataTem.Append("<" + dxqjM[hejialogArr.Length - 1 - h].ToString() + ">" + hejialogArr[h] + "</" + dxqjM[hejialogArr.Length - 1 - h].ToString() + ">");
                         }
 
-                        for (int h = xiaoLogArr.Length - 1; h >= 0; h--)
+                        for (int h = xiaoLogArr.Length - 1; h >= 0 && xiaoLogArr.Length - 1 - h < xxqjM.Length; h--)
                         {
                             tbRowdataTem.Append("<" + xxqjM[xiaoLogArr.Length - 1 - h].ToString() + ">" + xiaoLogArr[h] + "</" + xxqjM[xiaoLogArr.Length - 1 - h].ToString() + ">");
                         }
