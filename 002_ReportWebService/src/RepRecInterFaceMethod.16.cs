@@ -643,10 +643,9 @@ namespace ReportWebService
                     // Digits are read from the end, so the last character goes to the "f" tag, the
                     // one before it to "j", and so on up the array. For example "12345" gives f=5,
                     // j=4, y=3, s=2, b=1 for this slot.
-                    for (int arrfafung2 = arrfafung.Length - 1; arrfafung2 >= 0; arrfafung2--)
+                    for (int arrfafung2 = arrfafung.Length - 1; arrfafung2 >= 0 && arrfafung.Length - 1 - arrfafung2 < strCashMoney.Length; arrfafung2--)
                     {
-                        // Only eight tag names exist. An amount with more than eight characters
-                        // after the point is removed throws IndexOutOfRangeException here.
+                        // Only eight tag names exist; characters past the eighth get no cell.
                         al = strCashMoney[arrfafung.Length - 1 - arrfafung2].ToString() + counter.ToString();
                         Rowfafung.Append("<" + al + ">" + arrfafung[arrfafung2].ToString() + "</" + al + ">");
                     }
@@ -718,10 +717,10 @@ namespace ReportWebService
                 {
                     Rowfafung.Append("<dxss>" + decSumCashAmount.ToString() + "</dxss>");
                     //金额
-                    for (int paramString = strArrCon.Length - 1; paramString >= 0; paramString--)
+                    for (int paramString = strArrCon.Length - 1; paramString >= 0 && strArrCon.Length - 1 - paramString < strCashMoney1.Length; paramString--)
                     {
-                        // Same digit rule as the detail lines, using the "xx" names. More than
-                        // eight characters in the total throws IndexOutOfRangeException.
+                        // Same digit rule as the detail lines, using the "xx" names. Characters
+                        // past the eighth get no cell.
                         Rowfafung.Append("<" + strCashMoney1[strArrCon.Length - 1 - paramString].ToString() + ">" + strArrCon[paramString].ToString() + "</" + strCashMoney1[strArrCon.Length - 1 - paramString].ToString() + ">");
                     }
                 }
@@ -730,7 +729,7 @@ namespace ReportWebService
                     if ((i + 1) == iRowCount)
                     {
                         Rowfafung.Append("<dxss>" + decSumCashAmount.ToString() + "</dxss>");
-                        for (int paramString = strArrCon.Length - 1; paramString >= 0; paramString--)
+                        for (int paramString = strArrCon.Length - 1; paramString >= 0 && strArrCon.Length - 1 - paramString < strCashMoney1.Length; paramString--)
                         {
                             Rowfafung.Append("<" + strCashMoney1[strArrCon.Length - 1 - paramString].ToString() + ">" + strArrCon[paramString].ToString() + "</" + strCashMoney1[strArrCon.Length - 1 - paramString].ToString() + ">");
                         }
