@@ -295,7 +295,7 @@ namespace ReportWebService
                     // Each character is written from the right end of the string. The last
                     // character goes into dxf, the one before it into dxj, and so on up the nine
                     // slots toward dxbw. Nine tags hold a string of at most nine characters.
-                    for (int cnt = CharSrtAmountArray.Length - 1; cnt >= 0; cnt--)
+                    for (int cnt = CharSrtAmountArray.Length - 1; cnt >= 0 && CharSrtAmountArray.Length - 1 - cnt < strCNNumArray.Length; cnt--)
                     {
                         statStr5.Append("<" + strCNNumArray[CharSrtAmountArray.Length - 1 - cnt].ToString() + ">"
                                              + CharSrtAmountArray[cnt].ToString()
@@ -310,7 +310,7 @@ namespace ReportWebService
                     // same layout.
                     if ((a + 1) == PageCnt)
                     {
-                        for (int cnt = CharSrtAmountArray.Length - 1; cnt >= 0; cnt--)
+                        for (int cnt = CharSrtAmountArray.Length - 1; cnt >= 0 && CharSrtAmountArray.Length - 1 - cnt < strCNNumArray.Length; cnt--)
                         {
                             statStr5.Append("<" + strCNNumArray[CharSrtAmountArray.Length - 1 - cnt].ToString() + ">"
                                                  + CharSrtAmountArray[cnt].ToString()
@@ -604,7 +604,7 @@ namespace ReportWebService
                 {
                     // The last character maps to dxf, the one before it to dxj, and so on toward
                     // dxbw, for at most nine characters.
-                    for (int cnt = CharSrtAmountArray.Length - 1; cnt >= 0; cnt--)
+                    for (int cnt = CharSrtAmountArray.Length - 1; cnt >= 0 && CharSrtAmountArray.Length - 1 - cnt < strCNNumArray.Length; cnt--)
                     {
                         statStr5.Append("<" + strCNNumArray[CharSrtAmountArray.Length - 1 - cnt].ToString() + ">"
                                              + CharSrtAmountArray[cnt].ToString()
@@ -618,7 +618,7 @@ namespace ReportWebService
                     // Earlier pages get empty tags so the layout stays the same.
                     if ((a + 1) == PageCnt)
                     {
-                        for (int cnt = CharSrtAmountArray.Length - 1; cnt >= 0; cnt--)
+                        for (int cnt = CharSrtAmountArray.Length - 1; cnt >= 0 && CharSrtAmountArray.Length - 1 - cnt < strCNNumArray.Length; cnt--)
                         {
                             statStr5.Append("<" + strCNNumArray[CharSrtAmountArray.Length - 1 - cnt].ToString() + ">"
                                                  + CharSrtAmountArray[cnt].ToString()
