@@ -257,13 +257,13 @@ namespace ReportWebService
                 // last page gets them, so the total appears once per receipt.
                 if (iPage == 1)
                 {
-                    for (int k = cTempNodeName.Length - 1; k >= 0; k--)
+                    for (int k = cTempNodeName.Length - 1; k >= 0 && cTempNodeName.Length - 1 - k < NodeNameCheck.Length; k--)
                     {
 
                         // Digits are written right to left. The last character of the
                         // capital-digit string goes to "dxf", the next to "dxj", and so on, and
-                        // the leading 零 lands in the highest slot used. The string must stay
-                        // within the nine NodeNameCheck names, or the index runs past the array.
+                        // the leading 零 lands in the highest slot used. Characters past the ninth
+                        // NodeNameCheck name get no cell.
                         sSumm.Append("<" + NodeNameCheck[cTempNodeName.Length - 1 - k].ToString() + ">" + cTempNodeName[k].ToString() + "</" + NodeNameCheck[cTempNodeName.Length - 1 - k].ToString() + ">");
                     }
                 }
@@ -287,7 +287,7 @@ namespace ReportWebService
                 }
                 else
                 {
-                    for (int k = cTempNodeName.Length - 1; k >= 0; k--)
+                    for (int k = cTempNodeName.Length - 1; k >= 0 && cTempNodeName.Length - 1 - k < NodeNameCheck.Length; k--)
                     {
 
                         sSumm.Append("<" + NodeNameCheck[cTempNodeName.Length - 1 - k].ToString() + ">" + cTempNodeName[k].ToString() + "</" + NodeNameCheck[cTempNodeName.Length - 1 - k].ToString() + ">");
