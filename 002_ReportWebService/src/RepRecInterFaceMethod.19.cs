@@ -405,7 +405,7 @@ namespace ReportWebService
                     // string carrying two decimal places. The a array holds 8 tags, so at most 8
                     // digits fit.
                     char[] skLines = Print_Data.Rows[i]["je"].ToString().Replace(".", "").ToCharArray();
-                    for (int s = skLines.Length - 1; s >= 0; s--)
+                    for (int s = skLines.Length - 1; s >= 0 && skLines.Length - 1 - s < a.Length; s--)
                     {
                         strSplitBox = a[skLines.Length - 1 - s].ToString() + aa.ToString();
                         strRowDataSum.Append("<" + strSplitBox + ">" + skLines[s] + "</" + strSplitBox + ">");
@@ -493,14 +493,14 @@ namespace ReportWebService
                 char[] xex = tempAmt01.ToCharArray(); //小写形
 
                 // Totals in words and figures are written right to left into the dx* and xx* tags.
-                // Both arrays hold 8 tags, so each total string must stay within 8 characters.
+                // Both arrays hold 8 tags, so characters past the eighth get no cell.
                 if (recordSum == 1)
                 {
-                    for (int s = djx.Length - 1; s >= 0; s--)
+                    for (int s = djx.Length - 1; s >= 0 && djx.Length - 1 - s < b.Length; s--)
                     {
                         strRowDataSum.Append("<" + b[djx.Length - 1 - s].ToString() + ">" + djx[s] + "</" + b[djx.Length - 1 - s].ToString() + ">");
                     }
-                    for (int s = xex.Length - 1; s >= 0; s--)
+                    for (int s = xex.Length - 1; s >= 0 && xex.Length - 1 - s < c.Length; s--)
                     {
                         strRowDataSum.Append("<" + c[xex.Length - 1 - s].ToString() + ">" + xex[s] + "</" + c[xex.Length - 1 - s].ToString() + ">");
                     }
@@ -511,11 +511,11 @@ namespace ReportWebService
                     // empty total tags so the same fields are still present.
                     if ((k + 1) == recordSum)
                     {
-                        for (int s = djx.Length - 1; s >= 0; s--)
+                        for (int s = djx.Length - 1; s >= 0 && djx.Length - 1 - s < b.Length; s--)
                         {
                             strRowDataSum.Append("<" + b[djx.Length - 1 - s].ToString() + ">" + djx[s] + "</" + b[djx.Length - 1 - s].ToString() + ">");
                         }
-                        for (int s = xex.Length - 1; s >= 0; s--)
+                        for (int s = xex.Length - 1; s >= 0 && xex.Length - 1 - s < c.Length; s--)
                         {
                             strRowDataSum.Append("<" + c[xex.Length - 1 - s].ToString() + ">" + xex[s] + "</" + c[xex.Length - 1 - s].ToString() + ">");
                         }
