@@ -210,10 +210,10 @@ namespace ReportWebService
                     // Each digit of the amount goes to its own cell, units first: aryCndex1 maps
                     // position 0 to "f", then "j", "y", "s", "b", "q", "w". Example: "123.45"
                     // becomes "12345", so f1=5, j1=4, y1=3, s1=2, b1=1. Only the dot is removed,
-                    // so the digit count follows the stored text's scale, and more than seven
-                    // digits would index past aryCndex1.
+                    // so the digit count follows the stored text's scale, and digits past the
+                    // seventh get no cell.
                     char[] c2 = DtHSPR_FeesReceiptsDetail.Rows[j]["ChargeAmount"].ToString().Replace(".", "").ToCharArray();
-                    for (int k = c2.Length - 1; k >= 0; k += -1)
+                    for (int k = c2.Length - 1; k >= 0 && c2.Length - 1 - k < aryCndex1.Length; k += -1)
                     {
                         strTime = aryCndex1[(c2.Length - 1 - k)].ToString() + intIndex.ToString();
                         strRows.Append("<" + strTime + ">" + c2[k].ToString() + "</" + strTime + ">");
@@ -257,7 +257,7 @@ namespace ReportWebService
                 {
                     //合计单价前增加 "小写"
                     strRows.Append("<dxss>" + decAmount.ToString() + "</dxss>");
-                    for (int j = char1.Length - 1; j >= 0; j += -1)
+                    for (int j = char1.Length - 1; j >= 0 && char1.Length - 1 - j < aryCndex2.Length; j += -1)
                     {
                         strRows.Append("<" + aryCndex2[(char1.Length - 1 - j)].ToString() + ">" + char1[j].ToString() + "</" + aryCndex2[(char1.Length - 1 - j)].ToString() + ">");
                     }
@@ -268,7 +268,7 @@ namespace ReportWebService
                     {
                         //合计单价前增加 "小写"
                         strRows.Append("<dxss>" + decAmount.ToString() + "</dxss>");
-                        for (int j = char1.Length - 1; j >= 0; j += -1)
+                        for (int j = char1.Length - 1; j >= 0 && char1.Length - 1 - j < aryCndex2.Length; j += -1)
                         {
                             strRows.Append("<" + aryCndex2[(char1.Length - 1 - j)].ToString() + ">" + char1[j].ToString() + "</" + aryCndex2[(char1.Length - 1 - j)].ToString() + ">");
                         }
