@@ -256,14 +256,14 @@ namespace ReportWebService
 
                 // PaidAmount's decimal point is dropped and the digits are read from the right, so
                 // the last digit goes to "ff", the next to "jj", and so on. For 123.45 that gives
-                // ff=5, jj=4, yy=3, ss=2, bb=1. The digit tags assume two decimal places, and more
-                // than seven digits would run past strCnum.
+                // ff=5, jj=4, yy=3, ss=2, bb=1. The digit tags assume two decimal places, and digits
+                // past the seventh get no cell.
                 char[] charArr = PaidAmount.ToString().Replace(".", "").ToCharArray();
 
                 // sbFee is built once outside the page loop; each page appends its digit tags to
                 // its own copy of it.
                 StringBuilder sbPageFee = new StringBuilder(sbFee.ToString());
-                for (int i = charArr.Length - 1; i >= 0; i--)
+                for (int i = charArr.Length - 1; i >= 0 && (charArr.Length - 1) - i < strCnum.Length; i--)
                 {
                     sbPageFee.Append("<" + strCnum[(charArr.Length - 1) - i] + ">" + charArr[i] + "</" + strCnum[(charArr.Length - 1) - i] + ">");
                 }
