@@ -484,11 +484,10 @@ namespace ReportWebService {
 
                 // The amount string loses its decimal point and is written digit by digit from the
                 // right, so it must carry exactly two decimals. For example, "123.45" becomes
-                // "12345", giving f=5, j=4, y=3, s=2 and b=1. More than eight digits would run
-                // past WordXX and throw.
+                // "12345", giving f=5, j=4, y=3, s=2 and b=1. Digits past the eighth get no cell.
                 char[] chrArr = HySourceDataTable.Rows[iLoop]["je"].ToString().Replace(".", "").ToCharArray();
                
-                for (int i = chrArr.Length-1;i>=0; i--)
+                for (int i = chrArr.Length-1;i>=0 && chrArr.Length-1-i < WordXX.Length; i--)
                 {
                     // Index 0 of WordXX goes to the rightmost character, so WordXX must stay
                     // ordered from the lowest cell to the highest.
@@ -537,8 +536,7 @@ namespace ReportWebService {
             string NumCHN = AppGlobal.GetNumCHN(xxsPerSurplus.ToString());
             // A leading "零" is added before the capital-numeral text is split into cells.
             // Characters are mapped right to left, so the last character lands in dxf and the
-            // first in the highest cell used. Text longer than eight characters would run past
-            // WordDX and throw.
+            // first in the highest cell used. Characters past the eighth get no cell.
             NumCHN = "零" + NumCHN;
             char[] dxsPerSurplus ;
             dxsPerSurplus = NumCHN.ToCharArray();
@@ -553,7 +551,7 @@ namespace ReportWebService {
 
                 // tcount is reused as the loop index here. It no longer holds the detail row count
                 // from this point on.
-                for (tcount = dxsPerSurplus.Length - 1; tcount >= 0; tcount--)
+                for (tcount = dxsPerSurplus.Length - 1; tcount >= 0 && dxsPerSurplus.Length - 1 - tcount < WordDX.Length; tcount--)
                 {
                     strDataBuilder.Append("<" + WordDX[ dxsPerSurplus.Length-1-tcount ].ToString() + ">" + dxsPerSurplus[tcount].ToString() + "</" + WordDX[ dxsPerSurplus.Length-1-tcount ].ToString() + ">");
                 }
@@ -563,7 +561,7 @@ namespace ReportWebService {
                 if ((iCounter+1)== RecordCount) {
                     //add xml command
                     strDataBuilder.Append("<xxss>" + xxsPerSurplus.ToString() + "</xxss>");
-                    for (tcount = dxsPerSurplus.Length - 1; tcount >= 0; tcount--)
+                    for (tcount = dxsPerSurplus.Length - 1; tcount >= 0 && dxsPerSurplus.Length - 1 - tcount < WordDX.Length; tcount--)
                     {
                         strDataBuilder.Append("<" + WordDX[dxsPerSurplus.Length-1-tcount ].ToString() + ">" + dxsPerSurplus[tcount].ToString() + "</" + WordDX[ dxsPerSurplus.Length-1-tcount ].ToString() + ">");
                     }
