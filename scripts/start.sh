@@ -6,7 +6,7 @@ set -euo pipefail
 cd "$(dirname "$0")/.."
 ROOT=$(pwd)
 RUN=$ROOT/run
-SITE=$ROOT/002_ReportWebService
+SITE=$ROOT/ReportWebService
 HTTP_PORT=${HTTP_PORT:-8088}
 FCGI_PORT=${FCGI_PORT:-9088}
 PAYCODE_PORT=${PAYCODE_PORT:-8099}
