@@ -36,7 +36,7 @@ namespace BackEnd.Tests
                 new object[] { 1L, "物业费", new DateTime(2024, 2, 1), 100m, null, 0 },
                 new object[] { 1L, "物业费", new DateTime(2024, 4, 1), 100m, null, 0 },
                 new object[] { 1L, "物业费", new DateTime(2024, 1, 1), 100m, null, 1 });
-            // As RepRecInterFaceMethod.102 writes it.
+            // As CrePaymentRepName_Room1304 writes it.
             string sqlWhere = " and IsCharge = 0 and CustID = " + custID + " and RoomID= 41 and DebtsAmount > 0 "
                 + "  and isnull(IsPrec,0) = 0   And   isnull(IsProperty,0) = 0  and CostID in ( 1,2)"
                 + " and ( datediff(day,AccountsDueDate,'2024-03-31')>=0  or datediff(day,NewAccountsDuedate,'2024-03-31')>=0 )";
@@ -61,7 +61,7 @@ namespace BackEnd.Tests
                 new object[] { 5L, "物业费", new DateTime(2024, 3, 1), 100m, null, 0 },
                 new object[] { 6L, "水费", new DateTime(2024, 1, 31), 30m, "1001", 0 },
                 new object[] { 6L, "水费", new DateTime(2024, 2, 1), 30m, "1001", 0 });
-            // As RepRecInterFaceMethod.106 writes it: fixed charges due before the month, meter charges before the month before.
+            // As CrePaymentRepName_Room1240 writes it: fixed charges due before the month, meter charges before the month before.
             DateTime start = new DateTime(2024, 3, 1);
             string sql = "  and CommID = " + CommID + "   and CustID = " + custID + "   and RoomID = 41   and DebtsAmount > 0 and IsCharge = 0 and isnull(IsPrec,0) = 0 "
                 + "  and ((DATEDIFF(month,FeesDueDate,'" + start + "') >0 and isnull(metersign,'')='')  "
