@@ -3,10 +3,6 @@ using System.Linq;
 using System.Web;
 using System.Web.Services;
 using System.Data.SqlClient;
-using System;
-using System.Linq;
-using System.Web;
-using System.Web.Services;
 using Newtonsoft.Json;
 namespace ReportWebService
 {
