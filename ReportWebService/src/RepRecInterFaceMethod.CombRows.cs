@@ -96,20 +96,6 @@ namespace ReportWebService
             string strMeterName = "";
             string strMeterLocation = "";
 
-            string strFeesMemo = "";
-            string strCostName = "";
-            string strFeesDueDate = "";
-            string strRoomSign = "";
-            decimal dDueAmount = 0;
-            decimal dChargeAmount = 0;
-            decimal dLateFeeAmount = 0;
-            decimal dwaivAmount = 0;
-            decimal dBuildArea = 0;
-            decimal dPromAmount = 0;
-            decimal lCurWaivAmount = 0;
-
-            decimal SumBeforeWaiv = 0;
-
             string strCurStanMemo = "";
             // -9999 marks "no start reading yet for the current run". The first row of a run
             // replaces it with its own start degree, and it is set back after each line is
@@ -130,19 +116,9 @@ namespace ReportWebService
             string strCurMeterName = "";
             string strCurMeterLocation = "";
 
-            string strCurFeesStateDate = "";
             string strCurFeesEndDate = "";
             decimal dCurChargeAmount = 0;
             decimal dCurLateFeeAmount = 0;
-
-            string strCurFeesMemo = "";
-            string strCurCostName = "";
-            string strCurFeesDueDate = "";
-            string strCurRoomSign = "";
-            decimal dCurDueAmount = 0;
-            decimal dCurFeesPromAmount = 0;
-            decimal dCurPromAmount = 0;
-            decimal dCurBuildArea = 0;
 
             // --------------------------------------------------
             int iRow = dTableDetail.Rows.Count;
@@ -546,20 +522,6 @@ namespace ReportWebService
             string strMeterName = "";
             string strMeterLocation = "";
 
-            string strFeesMemo = "";
-            string strCostName = "";
-            string strFeesDueDate = "";
-            string strRoomSign = "";
-            decimal dDueAmount = 0;
-            decimal dChargeAmount = 0;
-            decimal dLateFeeAmount = 0;
-            decimal dwaivAmount = 0;
-            decimal dBuildArea = 0;
-            decimal dPromAmount = 0;
-            decimal lCurWaivAmount = 0;
-
-            decimal SumBeforeWaiv = 0;
-
             string strCurStanMemo = "";
             decimal lCurStartDegree = -9999;
             decimal lCurEndDegree = 0;
@@ -577,19 +539,9 @@ namespace ReportWebService
             string strCurMeterName = "";
             string strCurMeterLocation = "";
 
-            string strCurFeesStateDate = "";
             string strCurFeesEndDate = "";
             decimal dCurChargeAmount = 0;
             decimal dCurLateFeeAmount = 0;
-
-            string strCurFeesMemo = "";
-            string strCurCostName = "";
-            string strCurFeesDueDate = "";
-            string strCurRoomSign = "";
-            decimal dCurDueAmount = 0;
-            decimal dCurFeesPromAmount = 0;
-            decimal dCurPromAmount = 0;
-            decimal dCurBuildArea = 0;
 
             // --------------------------------------------------
             int iRow = dTableDetail.Rows.Count;
