@@ -398,7 +398,7 @@ namespace ReportWebService
                         // keys, while the input was read from StartDegree and EndDegree.
                         strCurStanMemo = "ShareStartDegree:" + lCurShareStartDegree.ToString() + "|ShareEndDegree:" + lCurShareEndDegree.ToString()
                             + "|ShareDosage:" + lCurShareDosage.ToString() + "|Price:" + lCurSharePrice.ToString()
-                            + "|PoolTypeName:" + strCurShareName.ToString() + "|MeterName:" + strCurMeterName.ToString() + "|Location:" + strCurMeterLocation.ToString() ?? "";
+                            + "|PoolTypeName:" + strCurShareName + "|MeterName:" + strCurMeterName + "|Location:" + strCurMeterLocation ?? "";
                     }
                     else
                     {
@@ -845,7 +845,7 @@ namespace ReportWebService
                     {
                         strCurStanMemo = "ShareStartDegree:" + lCurShareStartDegree.ToString() + "|ShareEndDegree:" + lCurShareEndDegree.ToString()
                             + "|ShareDosage:" + lCurShareDosage.ToString() + "|Price:" + lCurSharePrice.ToString()
-                            + "|PoolTypeName:" + strCurShareName.ToString() + "|MeterName:" + strCurMeterName.ToString() + "|Location:" + strCurMeterLocation.ToString() ?? "";
+                            + "|PoolTypeName:" + strCurShareName + "|MeterName:" + strCurMeterName + "|Location:" + strCurMeterLocation ?? "";
                     }
                     else
                     {

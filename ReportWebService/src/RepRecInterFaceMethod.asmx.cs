@@ -205,7 +205,7 @@ namespace ReportWebService
 			}
 
 			StringBuilder strTemplateHead = new StringBuilder("");
-			strTemplateHead.Append("<PrintTimes>收据打印次数为：" + PrintTimes.ToString() + "次，请业主妥善管理票据。</PrintTimes>");
+			strTemplateHead.Append("<PrintTimes>收据打印次数为：" + PrintTimes + "次，请业主妥善管理票据。</PrintTimes>");
 			if (iCommID == 121003)
 			{
 				strTemplateHead.Append("<head>" + "红枫物业服务有限公司分公司.红枫苑专用收据" + "</head>");
@@ -505,8 +505,8 @@ namespace ReportWebService
 			tRepPayment.UserCode = LoginUserCode;
 			tRepPayment.CustID = AppGlobal.StrToLong(strCustID);
 			tRepPayment.RoomID = AppGlobal.StrToLong(strRoomID);
-			tRepPayment.Rowdata = tRowData.ToString();
-			tRepPayment.CommandData = tCommandData.ToString();
+			tRepPayment.Rowdata = tRowData;
+			tRepPayment.CommandData = tCommandData;
 			tRepPayment.IsEmpty = iIsEmpty;
 			tRepPayment.CreateMode = iCreateMode;
 			tRepPayment.UseRepID = UseRepID;
