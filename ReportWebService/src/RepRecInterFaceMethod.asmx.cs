@@ -323,12 +323,8 @@ namespace ReportWebService
 				TotalDueAmount = SumDueAmount + PaidAmount;
 				OffsetPrecAmount = PrecAmount - LastSumPrecAmount;
 				LastPerSurplus = SurplusAmount - PerSurplus;
-				decimal mPrecAmount = PrecAmount;
-				decimal mLastSumPrecAmount = LastSumPrecAmount;
-				decimal mOffsetPrecAmount = OffsetPrecAmount;
-				decimal mPerSurplus = PerSurplus;
 				GetPageRow(dTableTemp, multiples, i, limitPage, ref tRowData, ref tCommandData, strRepHead, strCommName, CustName, RoomSign, BillsDate, BillsSign,
-					TotalDueAmount, ThisSumPrecAmount, ThisPerSurplus, mPrecAmount, mLastSumPrecAmount, mOffsetPrecAmount, LastPerSurplus, mPerSurplus, SurplusAmount, ChargeMode, BillBankName, BankAccount,
+					TotalDueAmount, ThisSumPrecAmount, ThisPerSurplus, PrecAmount, LastSumPrecAmount, OffsetPrecAmount, LastPerSurplus, PerSurplus, SurplusAmount, ChargeMode, BillBankName, BankAccount,
 					ReceMemo, UserName, RenderCustName, ReferReason, AuditUserName,
 					strPrintHis, multiple, IsDelete, iCommID,
 					strTemplateHead.ToString(), strTemplateFoot.ToString(), strTemplateBottom.ToString(), ColNames, ColVals, true);

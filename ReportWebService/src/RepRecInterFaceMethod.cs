@@ -25,11 +25,8 @@ namespace ReportWebService
         private string GetWebSettings(String Key)
         {
             AppSettingsReader MyReader = new AppSettingsReader();
-            //在这里将Key转换为String类型
-            String A = "";
             // AppSettingsReader.GetValue throws if the key is missing from appSettings.
-            // A.GetType() simply supplies typeof(string).
-            return Convert.ToString(MyReader.GetValue(Key, A.GetType()));
+            return Convert.ToString(MyReader.GetValue(Key, typeof(string)));
         }
 
         /// <summary>
