@@ -58,9 +58,9 @@ namespace ReportWebService
             decimal dSelwaivAmount = 0;
             decimal dSelBuildArea = 0;
 
-            // Takes the first four characters of LoginCommID as the community id passed to
+            // Takes the first four characters of LoginCommID as the corp id passed to
             // AddNewRow. Substring throws if LoginCommID is shorter than four characters.
-            int curCommID = AppGlobal.StrToInt(LoginCommID.Substring(0, 4));
+            int iCorpID = AppGlobal.StrToInt(LoginCommID.Substring(0, 4));
 
             string MinFeesStateDate = string.Empty;
             string CorpName = string.Empty;
@@ -410,7 +410,7 @@ namespace ReportWebService
                     // total up to and including this row, not the waived amount of this run alone.
                     AddNewRow(ref dTableTemp, strSelRoomSign, strSelCostName, strSelMeterSign, strCurStanMemo,
                         strSelFeesMemo, MinFeesStateDate, strCurFeesEndDate, dCurChargeAmount, dCurLateFeeAmount,
-                        LoginCommID, lSelHandID, strMeterSummary, strOtherSummary, curCommID, LoginSQLConnStr,
+                        LoginCommID, lSelHandID, strMeterSummary, strOtherSummary, iCorpID, LoginSQLConnStr,
                         SumWaivAmount, dSelBuildArea, CorpName);
 
                     // Clearing the run here is required so the next row starts a new line. Without
@@ -487,7 +487,7 @@ namespace ReportWebService
             decimal dSelwaivAmount = 0;
             decimal dSelBuildArea = 0;
 
-            int curCommID = AppGlobal.StrToInt(LoginCommID.Substring(0, 4));
+            int iCorpID = AppGlobal.StrToInt(LoginCommID.Substring(0, 4));
 
             string MinFeesStateDate = string.Empty;
 
@@ -854,7 +854,7 @@ namespace ReportWebService
 
                     AddNewRow(ref dTableTemp, strSelRoomSign, strSelCostName, strSelMeterSign, strCurStanMemo,
                         strSelFeesMemo, MinFeesStateDate, strCurFeesEndDate, dCurChargeAmount, dCurLateFeeAmount,
-                        LoginCommID, lSelHandID, strMeterSummary, strOtherSummary, curCommID, LoginSQLConnStr,
+                        LoginCommID, lSelHandID, strMeterSummary, strOtherSummary, iCorpID, LoginSQLConnStr,
                         SumWaivAmount, dSelBuildArea, CorpName);
 
                     MinFeesStateDate = "";

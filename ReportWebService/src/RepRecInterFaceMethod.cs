@@ -219,11 +219,11 @@ namespace ReportWebService
         /// <param name="iHandID"></param>
         /// <param name="strMeterSummary"></param>
         /// <param name="strOtherSummary"></param>
-        /// <param name="CropID"></param>
+        /// <param name="CorpID"></param>
         private void AddNewRow(ref DataTable dTableTemp, string strRoomSign, string strCostName, string strMeterSign,
                                 string strStanMemo, string strMemo, string strFeesStateDate, string strFeesEndDate,
                                 decimal iTotalAmount, decimal iLateFeeAmount, string strCommID, long iHandID,
-                                string strMeterSummary, string strOtherSummary, int CropID, string LoginSQLConnStr, decimal SumWaivAmount, decimal BuildArea, string CorpName)
+                                string strMeterSummary, string strOtherSummary, int CorpID, string LoginSQLConnStr, decimal SumWaivAmount, decimal BuildArea, string CorpName)
         {
           
             // dTableTemp must contain every column written below, including YearMonth and the
@@ -454,7 +454,7 @@ namespace ReportWebService
                         // several match, the last one wins.
                         strDateRange = dtStart.Year.ToString().Substring(2, 2) + "." + dtStart.Month.ToString() + "." + dtStart.Day.ToString() + "-" + dtEnd.Year.ToString().Substring(2, 2) + "." + dtEnd.Month.ToString() + "." + dtEnd.Day.ToString() ?? "";
                     }
-                    if (CropID == 1427)
+                    if (CorpID == 1427)
                     {
                         strDateRange = dtStart.Year.ToString() + "年" + (dtStart.Month).ToString() + "月" + "-" + dtEnd.Year.ToString() + "年" + (dtEnd.Month).ToString() + "月";
                     }
@@ -557,10 +557,10 @@ namespace ReportWebService
 
 
 
-            // For these CropIDs, or when CorpName contains the given text, the passed room sign is
+            // For these CorpIDs, or when CorpName contains the given text, the passed room sign is
             // used directly, even for parking rows.
-            if (CropID == 1287 || CropID == 1292 || CropID == 1219 || CropID == 1299 ||
-                CropID == 1416 || CropID == 1411 || CropID == 1487)
+            if (CorpID == 1287 || CorpID == 1292 || CorpID == 1219 || CorpID == 1299 ||
+                CorpID == 1416 || CorpID == 1411 || CorpID == 1487)
             {
                 dRow["RoomSign"] = strRoomSign;
             }
@@ -599,12 +599,12 @@ namespace ReportWebService
                     dRow["RoomSign"] = strRoomSign;
                 }
             }
-            string strLateFeeAmout = "";
+            string strLateFeeAmount = "";
             // A zero late fee prints as blank rather than 0.
             if (iLateFeeAmount == 0)
-                strLateFeeAmout = "";
+                strLateFeeAmount = "";
             else
-                strLateFeeAmout = iLateFeeAmount.ToString();
+                strLateFeeAmount = iLateFeeAmount.ToString();
 
             dRow["CostName"] = strCostName;
             dRow["YearMonth"] = strDateRange;
@@ -621,7 +621,7 @@ namespace ReportWebService
 
             }
             dRow["TotalAmount"] = iTotalAmount.ToString();
-            dRow["LateFeeAmount"] = strLateFeeAmout;
+            dRow["LateFeeAmount"] = strLateFeeAmount;
             dRow["Modulus"] = strModulus;
             dRow["BeginNum"] = strYearMonth;
             dRow["EndNum"] = strFeesNum;
@@ -638,18 +638,18 @@ namespace ReportWebService
                 dRow["Summary"] = strMeterInforSummary;
             }
             dRow["Period"] = CostTime;
-            string[] strTotarns = { "f", "j", "y", "s", "b", "q", "w", "sw", "bw" };
+            string[] strDigitCols = { "f", "j", "y", "s", "b", "q", "w", "sw", "bw" };
            
             // The amount's digits are written right to left into the unit columns, with the
             // decimal point removed. For example, 1234.50 becomes "123450", giving f=0, j=5, y=4,
             // s=3, b=2 and q=1, while w, sw and bw stay empty. This mapping holds only when the
             // amount has exactly two decimal places, and it fits at most nine digits, because
-            // strTotarns has nine entries.
-            char[] strRandamouns = iTotalAmount.ToString().Replace(".", "").ToCharArray();
+            // strDigitCols has nine entries.
+            char[] chDigits = iTotalAmount.ToString().Replace(".", "").ToCharArray();
          
-                for (int j = strRandamouns.Length - 1; j >= 0; j--)
+                for (int j = chDigits.Length - 1; j >= 0; j--)
                 {
-                    dRow[strTotarns[strRandamouns.Length - 1 - j]] = strRandamouns[j].ToString(); //f-分,j-角,y-元,s-拾,b-佰,q-仟,w-万,sw-拾万,bw-佰万
+                    dRow[strDigitCols[chDigits.Length - 1 - j]] = chDigits[j].ToString(); //f-分,j-角,y-元,s-拾,b-佰,q-仟,w-万,sw-拾万,bw-佰万
                 }
             
             dTableTemp.Rows.Add(dRow);
