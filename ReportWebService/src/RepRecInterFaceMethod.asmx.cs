@@ -186,12 +186,12 @@ namespace ReportWebService
 			{
 				ChargeMode = strPrecChargeMode;
 			}
-			int multiple = AppGlobal.StrToInt(PrintTimes);
+			int iPrintTimes = AppGlobal.StrToInt(PrintTimes);
 			string strPrintHis = "";
-			int Page = 1;
-			if (multiple > 1)
+			int iBillType = 1;
+			if (iPrintTimes > 1)
 			{
-				strPrintHis = this.GetPrintHis(iReceID, iCommID, BillsSign, multiple, Page, LoginSQLConnStr);
+				strPrintHis = this.GetPrintHis(iReceID, iCommID, BillsSign, iPrintTimes, iBillType, LoginSQLConnStr);
 			}
 			int multiples = 0;
 			int limitPage = 10;
@@ -326,9 +326,9 @@ namespace ReportWebService
 				GetPageRow(dTableTemp, multiples, i, limitPage, ref tRowData, ref tCommandData, strRepHead, strCommName, CustName, RoomSign, BillsDate, BillsSign,
 					TotalDueAmount, ThisSumPrecAmount, ThisPerSurplus, PrecAmount, LastSumPrecAmount, OffsetPrecAmount, LastPerSurplus, PerSurplus, SurplusAmount, ChargeMode, BillBankName, BankAccount,
 					ReceMemo, UserName, RenderCustName, ReferReason, AuditUserName,
-					strPrintHis, multiple, IsDelete, iCommID,
+					strPrintHis, iPrintTimes, IsDelete, iCommID,
 					strTemplateHead.ToString(), strTemplateFoot.ToString(), strTemplateBottom.ToString(), ColNames, ColVals, true);
-				if (multiple == 1)
+				if (iPrintTimes == 1)
 				{
 					int lastRowNum = ((23 + (i * 24)));
 					tCommandData.Append("<COMMAND> SetRowHeight " + lastRowNum + ",0</COMMAND>");
