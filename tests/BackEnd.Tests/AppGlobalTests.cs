@@ -53,14 +53,14 @@ namespace BackEnd.Tests
         {
             TestDb.Exec("delete from tb_hspr_community where commid = 990501");
             TestDb.Exec("insert into tb_hspr_community (commid, commname) values (990501, @p0)", "绿苑小区");
-            TestDb.Exec("delete from tb_sys_corpregion where corpregioncode = 'h5-corp'");
-            TestDb.Exec("insert into tb_sys_corpregion (corpregioncode, corpregionname) values ('h5-corp', @p0)", "物业公司");
+            TestDb.Exec("delete from tb_sys_corpregion where corpregioncode = 'test-corp'");
+            TestDb.Exec("insert into tb_sys_corpregion (corpregioncode, corpregionname) values ('test-corp', @p0)", "物业公司");
 
             Assert.Equal("绿苑小区", AppGlobal.GetCommName(990501, TestDb.ConnStr));
             Assert.Equal("绿苑小区", AppGlobal.GetCommName(990501));
             Assert.Equal("", AppGlobal.GetCommName(990502, TestDb.ConnStr));
-            Assert.Equal("物业公司", AppGlobal.GetCorpRegionCode("h5-corp", TestDb.ConnStr));
-            Assert.Equal("", AppGlobal.GetCorpRegionCode("h5-none", TestDb.ConnStr));
+            Assert.Equal("物业公司", AppGlobal.GetCorpRegionCode("test-corp", TestDb.ConnStr));
+            Assert.Equal("", AppGlobal.GetCorpRegionCode("test-none", TestDb.ConnStr));
         }
     }
 }
