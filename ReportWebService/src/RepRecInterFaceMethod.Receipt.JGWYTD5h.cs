@@ -65,7 +65,6 @@ namespace ReportWebService
             int CommID = AppGlobal.StrToInt(LoginCommID);
             long vUseRepID = 0;
             int vIsDelete = 0;
-            int vPageSize = AppGlobal.LimitCount;                      //定义一行多少个项目
 
             long v_CostID = 0;                                      //摘要类型唯一ID
             long v_CustID = 0;                                      //客户唯一ID

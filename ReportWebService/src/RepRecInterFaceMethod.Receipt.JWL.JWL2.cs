@@ -29,7 +29,6 @@ namespace ReportWebService
             string CorpRegionCode = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);
             long longReceID = AppGlobal.StrToLong(strReceID);
             int intCommID = AppGlobal.StrToInt(LoginCommID);
-            int intLimitNum = AppGlobal.LimitCount;
             //数据集
             DataTable loadMainDataTable1 = null;
             // Type 1 reads a fee receipt and type 3 reads an advance-payment receipt. Both fill
@@ -288,7 +287,6 @@ namespace ReportWebService
                 char[] CharSrtAmountArray = srtAmountLowerString.ToCharArray();
 
                 string[] strCNNumArray = { "dxf", "dxj", "dxy", "dxs", "dxb", "dxq", "dxw", "dxsw", "dxbw" };
-                string[] strEngNumArray = { "xxf", "xxj", "xxy", "xxs", "xxb", "xxq", "xxw", "xxsw", "xxbw" };
 
                 if (PageCnt == 1)
                 {
@@ -364,7 +362,6 @@ namespace ReportWebService
             string CorpRegionCode = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);
             long longReceID = AppGlobal.StrToLong(strReceID);
             int intCommID = AppGlobal.StrToInt(LoginCommID);
-            int intLimitNum = AppGlobal.LimitCount;
             //数据集
             DataTable loadMainDataTable1 = null;
             // Type 1 reads a fee receipt and type 3 reads an advance-payment receipt.
@@ -598,7 +595,6 @@ namespace ReportWebService
                 char[] CharSrtAmountArray = srtAmountLowerString.ToCharArray();
 
                 string[] strCNNumArray = { "dxf", "dxj", "dxy", "dxs", "dxb", "dxq", "dxw", "dxsw", "dxbw" };
-                string[] strEngNumArray = { "xxf", "xxj", "xxy", "xxs", "xxb", "xxq", "xxw", "xxsw", "xxbw" };
 
                 if (PageCnt == 1)
                 {

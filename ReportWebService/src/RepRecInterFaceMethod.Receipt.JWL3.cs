@@ -65,13 +65,11 @@ namespace ReportWebService
             #endregion
             #region 包含上值的XML节点 （为了确定服务端更名对客户端影响）
             //包含上值的XML节点 （为了确定更名对客户端影响）
-            string[] NodeName = { "f", "j", "y", "s", "b", "q", "w", "sw", "bw" };
             string[] NodeNameCheck = { "dxf", "dxj", "dxy", "dxs", "dxb", "dxq", "dxw", "dxsw", "dxbw" };
             #endregion
             #region   业务需要判断字段
             string strXiaoQuMC = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);//校区名称 
             string strRegionName = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);
-            int iLimit = AppGlobal.LimitCount;
             #endregion
 
             DataTable dtblReceipt = null;
@@ -220,7 +218,6 @@ namespace ReportWebService
             System.Text.StringBuilder sCheck = new System.Text.StringBuilder("");
             sCheck.Append("<skr>$UserName$</skr>");
             #endregion
-            System.Text.StringBuilder _MiaoFang = new System.Text.StringBuilder("");
 
             for (int i = 0; i < iPage; i++)
             {

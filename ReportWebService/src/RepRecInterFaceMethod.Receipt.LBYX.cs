@@ -68,7 +68,6 @@ namespace ReportWebService
 
             long strReceIDs = AppGlobal.StrToLong(strReceID);//收据号
             int strCommID = AppGlobal.StrToInt(LoginCommID);//版本ID
-            int intLimitCount = AppGlobal.LimitCount;
 
             //明细信息
             string strCostName = "";//费用项目

@@ -82,7 +82,6 @@ namespace ReportWebService
 
             long lngPreUseRepID = 0;
             int intIsDelete = 0;
-            int intLimitCount = AppGlobal.LimitCount;
             string strCostName = "";                    //项目名称
             string strProName = "";
 

@@ -81,7 +81,6 @@ namespace ReportWebService
             string BillsDate1 = "";
             long ReceID = AppGlobal.StrToLong(strReceID);
             int CommID = AppGlobal.StrToInt(LoginCommID);
-            int LimitCount = AppGlobal.LimitCount;
 
             DataTable oReceipt = null;
 
@@ -330,10 +329,6 @@ namespace ReportWebService
 
                 if (DValue > 1)
                 {
-                    int rowHeight1 = 15 + (i * 23);
-                    int rowHeight2 = 16 + (i * 23);
-                    int rowHeight3 = 17 + (i * 23);
-
                     // Every page except the last hides rows 15–17 of its own block, as set by the
                     // template's $RowNum$. The last page keeps them visible.
                     if (i + 1 < DValue)
@@ -420,7 +415,6 @@ namespace ReportWebService
             string BillsDate1 = "";
             long ReceID = AppGlobal.StrToLong(strReceID);
             int CommID = AppGlobal.StrToInt(LoginCommID);
-            int LimitCount = AppGlobal.LimitCount;
 
             DataTable oReceipt = null;
 
@@ -660,10 +654,6 @@ namespace ReportWebService
 
                 if (DValue > 1)
                 {
-                    int rowHeight1 = 15 + (i * 24);
-                    int rowHeight2 = 16 + (i * 24);
-                    int rowHeight3 = 17 + (i * 24);
-
                     // All pages except the last hide rows 15–17 of their 24-row block.
                     if (i + 1 < DValue)
                     {
@@ -751,7 +741,6 @@ namespace ReportWebService
             string BillsDate1 = "";
             long ReceID = AppGlobal.StrToLong(strReceID);
             int CommID = AppGlobal.StrToInt(LoginCommID);
-            int LimitCount = AppGlobal.LimitCount;
 
             DataTable oReceipt = null;
 
@@ -985,10 +974,6 @@ namespace ReportWebService
 
                 if (DValue > 1)
                 {
-                    int rowHeight1 = 15 + (i * 25);
-                    int rowHeight2 = 16 + (i * 25);
-                    int rowHeight3 = 17 + (i * 25);
-
                     // All pages except the last hide rows 15–17 of their 25-row block.
                     if (i + 1 < DValue)
                     {

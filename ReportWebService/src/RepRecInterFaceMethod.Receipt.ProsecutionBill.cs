@@ -52,12 +52,10 @@ namespace ReportWebService
 
             string LoginCommName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
             string LoginCorpRegionName = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);
-            string LoginBankAccounts = "";
             long ReceID = AppGlobal.StrToLong(strReceID);
             int CommID = AppGlobal.StrToInt(LoginCommID);
             long PreRepID = 0;
             int DelFlag = 0;
-            int LimitCount = AppGlobal.LimitCount;
 
             string CostName = "";
             string FeesDueDate = "";

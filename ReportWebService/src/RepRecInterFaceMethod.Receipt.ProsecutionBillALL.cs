@@ -32,10 +32,6 @@ namespace ReportWebService
             string[] strchnLowText = { "f", "j", "y", "s", "b", "q", "w", "sw", "bw" };
             string[] strchnLowText1 = { "dxf", "dxj", "dxy", "dxs", "dxb", "dxq", "dxw", "dxsw", "dxbw" };
             string[] strchnLowText2 = { "xxf", "xxj", "xxy", "xxs", "xxb", "xxq", "xxw", "xxsw", "xxbw" };               
-            //关系小区
-            string CommBaseName = CommName;
-            //关系单位
-            string CorpBaseName = CorpName;
             #endregion
 
             string strchar = "";

@@ -73,7 +73,6 @@ namespace ReportWebService
             long lngCostRoomID = 0;
             string strCostName = "";
             string strCostStateDate = "";
-            int limitcount = AppGlobal.LimitCount;
 
             //临时变量
             long lngTempCostID = 0;
@@ -84,7 +83,6 @@ namespace ReportWebService
             string tempEndDate = "";
             string strNextStateDate = "";
             string strNextEndDate = "";
-            long lngTempSearchHandID = 0;
             string strTempMonthPay = "";
             string strStanMemo = "";
             string strMeterSign = ""; //水表串
@@ -276,7 +274,6 @@ namespace ReportWebService
                         tempSumAmt = 0;
                     }
 
-                    lngTempSearchHandID = lngCostID;
                     lngTempCostCustID = lngCostCustID;
                     lngTempCostRoomID = lngCostRoomID;
                     lngTempCostID = 0;

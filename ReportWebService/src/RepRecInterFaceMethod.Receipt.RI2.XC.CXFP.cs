@@ -57,7 +57,6 @@ namespace ReportWebService
             Int64 lngReceID = AppGlobal.StrToLong(strReceID);
             Int32 intCommID = AppGlobal.StrToInt(LoginCommID);
             Int64 intUseRepID = 0;
-            Int32 intLimitCount = AppGlobal.LimitCount;
             DataTable DTemp = null;
             // Only receipt types "1" (fees) and "3" (advance fees) load a header. Any other value
             // leaves DTemp null, and the Rows access below then throws.
@@ -381,7 +380,6 @@ namespace ReportWebService
             Int64 lngReceID = AppGlobal.StrToLong(strReceID);
             Int32 intCommID = AppGlobal.StrToInt(LoginCommID);
             Int64 intUseRepID = 0;
-            Int32 intLimitCount = AppGlobal.LimitCount;
             //
             DataTable DTemp = null;
             if (strReceiptType == "1")
@@ -630,7 +628,6 @@ namespace ReportWebService
             Int64 lngReceID = AppGlobal.StrToLong(strReceID);
             Int32 intCommID = AppGlobal.StrToInt(LoginCommID);
             Int64 intUseRepID = 0;
-            Int32 intLimitCount = AppGlobal.LimitCount;
             //
             DataTable DTemp = null;
             if (strReceiptType == "1")

@@ -59,7 +59,6 @@ namespace ReportWebService
             //类型变量赋值
             long LngReceID = AppGlobal.StrToLong(strReceID);
             int LngCommID = AppGlobal.StrToInt(LoginCommID);
-            int IntPrintSeqNo = AppGlobal.LimitCount;
             DataTable dt = null;
             if (strReceiptType == "1") //物管收据FEES
             {
@@ -307,7 +306,6 @@ namespace ReportWebService
             //类型变量赋值
             long LngReceID = AppGlobal.StrToLong(strReceID);
             int LngCommID = AppGlobal.StrToInt(LoginCommID);
-            int IntPrintSeqNo = AppGlobal.LimitCount;
             DataTable dt = null;
             if (strReceiptType == "1") //物管收据FEES
             {
@@ -531,7 +529,6 @@ namespace ReportWebService
             //类型变量赋值
             long LngReceID = AppGlobal.StrToLong(strReceID);
             int LngCommID = AppGlobal.StrToInt(LoginCommID);
-            int IntPrintSeqNo = AppGlobal.LimitCount;
 
             #region 
 

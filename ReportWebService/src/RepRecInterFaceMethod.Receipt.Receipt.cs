@@ -62,10 +62,8 @@ namespace ReportWebService
 
             long lngUseRepID1 = 0;
             int intIsDelete1 = 0;
-            int intLimitCount = AppGlobal.LimitCount;
 
             string strCostNames = "";
-            string strBexar = "";
             string strDueDate = "";
             string strFeesStateDate = "";
             string strFeesEndDate = "";

@@ -49,8 +49,6 @@ namespace ReportWebService
             decimal PrecAmount = 0;
             decimal CarryAmount = 0;
 
-            string CommName1 = CommName;
-            string CorpName1 = CorpName;
             string Header6 = "";//抬头
             long ReceiptID = ReceID;
             int CommID = AppGlobal.StrToInt(LoginCommID);

@@ -74,7 +74,6 @@ namespace ReportWebService
             Int32 lintIsDelete = 0;
 
 
-            Int32 lLimitCount = AppGlobal.LimitCount;//每页限制打印的行数
 
             string lSzStanMemo = "";
             string lSzFeesMemo = "";
@@ -783,7 +782,6 @@ namespace ReportWebService
             Int32 lintIsDelete = 0;
 
 
-            Int32 lLimitCount = AppGlobal.LimitCount;//每页限制打印的行数
 
             decimal dcOffsetPrecAmount = 0;
 
@@ -891,7 +889,6 @@ namespace ReportWebService
             StringBuilder lSbRepHead = new StringBuilder("");//收据头部
             StringBuilder lSbCommand = new StringBuilder("");//报表命令
             StringBuilder lSbRowData = new StringBuilder("");//发票体数据
-            StringBuilder lSbRowDatam = new StringBuilder("");//发票头
 
 
 

@@ -85,7 +85,6 @@ namespace ReportWebService
                 long lngReceID = AppGlobal.StrToLong(strReceID);
                 int lngCommID = AppGlobal.StrToInt(LoginCommID);
 
-                int intLimitCount = AppGlobal.LimitCount;
                 string mCostName = "";
                 string mFeesDueDate = "";
                 string mFeesStateDate = "";

@@ -77,7 +77,6 @@ namespace ReportWebService
             long UseRepID = 0;//此单已打印的报表ID
             int IsDelete = 0;//是否作废 1：作废；0：未作废
 
-            int LineCount = AppGlobal.LimitCount;
             string CostName = "";
             string FeesDueDate = "";
             string FeesStateDate = "";

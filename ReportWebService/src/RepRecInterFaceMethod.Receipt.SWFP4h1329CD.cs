@@ -65,7 +65,6 @@ namespace ReportWebService
 
             long UseRepID = 0; //如果使用结转金额 记录是那张发票使用的余额	
 
-            int pageSize = AppGlobal.LimitCount;
             int _RowIndex = 0;
             string CostName = "";	//费用项目
             string FeesDueDate = "";	//应收年月

@@ -75,7 +75,6 @@ namespace ReportWebService
 
             long rReceID = AppGlobal.StrToLong(strReceID);
             int iCommID = AppGlobal.StrToInt(LoginCommID);
-            int iLimitCount = AppGlobal.LimitCount;
             DataTable dttemp = null;
 
             if (strReceiptType == "1")

@@ -95,7 +95,6 @@ namespace ReportWebService
             long lngReceID = AppGlobal.StrToLong(strReceID);
             int intCommID = AppGlobal.StrToInt(LoginCommID);
             //表格参数
-            int intLimitCount = AppGlobal.LimitCount;
             System.Data.DataTable ReceTable = null;
             #endregion
             #endregion
@@ -572,7 +571,6 @@ namespace ReportWebService
             long lngReceID = AppGlobal.StrToLong(strReceID);
             int intCommID = AppGlobal.StrToInt(LoginCommID);
             //表格参数
-            int intLimitCount = AppGlobal.LimitCount;
             System.Data.DataTable ReceTable = null;
 
             string strDetailCondition = "";
@@ -937,7 +935,6 @@ namespace ReportWebService
             long lngReceID = AppGlobal.StrToLong(strReceID);
             int intCommID = AppGlobal.StrToInt(LoginCommID);
             //表格参数
-            int intLimitCount = AppGlobal.LimitCount;
             System.Data.DataTable ReceTable = null;
             #endregion
             #endregion
