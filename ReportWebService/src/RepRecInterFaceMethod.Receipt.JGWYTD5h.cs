@@ -539,7 +539,7 @@ namespace ReportWebService
                 // Substring(0, 4) throws if the community ID is shorter than four characters. For
                 // IDs starting with "1660", a two-digit year tag is written, and the four-digit
                 // tag below is still added after it.
-                if (LoginCommID.ToString().Substring(0, 4) == "1660")
+                if (LoginCommID.Substring(0, 4) == "1660")
                 {
                     sbRowDate.Append("<year>" + AppGlobal.StrToDate(strBillsDate).Year.ToString().Substring(2, 2) + "</year>");
                 }
@@ -581,7 +581,7 @@ namespace ReportWebService
                     {
                         // arr.Length-1-i counts from the rightmost digit, so the last character
                         // always lands on "f".
-                        strT = lsj_macrod[arr.Length - 1 - i].ToString() + cj.ToString();
+                        strT = lsj_macrod[arr.Length - 1 - i] + cj.ToString();
                         sbRowDate.Append("<" + strT + ">" + arr[i].ToString() + "</" + strT + ">");
                     }
                 }
@@ -638,7 +638,7 @@ namespace ReportWebService
                 }
                 // The total is split into digits the same way as the line amounts. For example,
                 // 1050.00 becomes "105000".
-                string SSDX = dsj.ToString().Replace(".", "").ToString();
+                string SSDX = dsj.ToString().Replace(".", "");
                 char[] arrs = SSDX.ToCharArray();//零大写数组
 
                 // The total is printed only on the last page, which for a single page is that
@@ -648,8 +648,8 @@ namespace ReportWebService
                     sbRowDate.Append("<dxss>" + dsj.ToString() + "</dxss>"); // 总大写金额
                     for (int i = arrs.Length - 1; i >= 0 && arrs.Length - 1 - i < x1_macrod.Length; i--)
                     {
-                        sbRowDate.Append("<" + x1_macrod[arrs.Length - 1 - i].ToString() + ">" + arrs[i].ToString() + "</" + x1_macrod[arrs.Length - 1 - i].ToString() + ">");
-                        sbRowDate.Append("<" + x2_macrod[arrs.Length - 1 - i].ToString() + ">" + arrs[i].ToString() + "</" + x2_macrod[arrs.Length - 1 - i].ToString() + ">");
+                        sbRowDate.Append("<" + x1_macrod[arrs.Length - 1 - i] + ">" + arrs[i].ToString() + "</" + x1_macrod[arrs.Length - 1 - i] + ">");
+                        sbRowDate.Append("<" + x2_macrod[arrs.Length - 1 - i] + ">" + arrs[i].ToString() + "</" + x2_macrod[arrs.Length - 1 - i] + ">");
                     }
                 }
                 else
@@ -659,8 +659,8 @@ namespace ReportWebService
                         sbRowDate.Append("<dxss>" + dsj.ToString() + "</dxss>"); // 总大写金额
                         for (int i = arrs.Length - 1; i >= 0 && arrs.Length - 1 - i < x1_macrod.Length; i--)
                         {
-                            sbRowDate.Append("<" + x1_macrod[arrs.Length - 1 - i].ToString() + ">" + arrs[i].ToString() + "</" + x1_macrod[arrs.Length - 1 - i].ToString() + ">");
-                            sbRowDate.Append("<" + x2_macrod[arrs.Length - 1 - i].ToString() + ">" + arrs[i].ToString() + "</" + x2_macrod[arrs.Length - 1 - i].ToString() + ">");
+                            sbRowDate.Append("<" + x1_macrod[arrs.Length - 1 - i] + ">" + arrs[i].ToString() + "</" + x1_macrod[arrs.Length - 1 - i] + ">");
+                            sbRowDate.Append("<" + x2_macrod[arrs.Length - 1 - i] + ">" + arrs[i].ToString() + "</" + x2_macrod[arrs.Length - 1 - i] + ">");
                         }
                     }
                     else
@@ -689,7 +689,7 @@ namespace ReportWebService
                 strReceMemo = "本次冲抵金额:" + taxAmount.ToString();
                 strReceMemo = strReceMemo + ";本次结转:" + PerSurplus.ToString();
                 strReceMemo = strReceMemo + ";本次结转余额:" + SurplusAmount.ToString();
-                strReceMemo = strReceMemo + ";收款方式:" + strChargeMode.ToString();
+                strReceMemo = strReceMemo + ";收款方式:" + strChargeMode;
                 if (vIsDelete == 1)
                 {
                     // The void marker is appended after the remark is built, so it reaches the
@@ -706,7 +706,7 @@ namespace ReportWebService
                 }
 
 
-                sbRowDate.Append("<skr>" + strUserName.ToString() + "</skr>");  // 收款人名称
+                sbRowDate.Append("<skr>" + strUserName + "</skr>");  // 收款人名称
 
 
                 sbRowDate.Append("</ROW>");

@@ -295,9 +295,9 @@ namespace ReportWebService
                     // slots toward dxbw. Nine tags hold a string of at most nine characters.
                     for (int cnt = CharSrtAmountArray.Length - 1; cnt >= 0 && CharSrtAmountArray.Length - 1 - cnt < strCNNumArray.Length; cnt--)
                     {
-                        statStr5.Append("<" + strCNNumArray[CharSrtAmountArray.Length - 1 - cnt].ToString() + ">"
+                        statStr5.Append("<" + strCNNumArray[CharSrtAmountArray.Length - 1 - cnt] + ">"
                                              + CharSrtAmountArray[cnt].ToString()
-                                             + "</" + strCNNumArray[CharSrtAmountArray.Length - 1 - cnt].ToString()
+                                             + "</" + strCNNumArray[CharSrtAmountArray.Length - 1 - cnt]
                                              + ">");
                     }
                 }
@@ -310,9 +310,9 @@ namespace ReportWebService
                     {
                         for (int cnt = CharSrtAmountArray.Length - 1; cnt >= 0 && CharSrtAmountArray.Length - 1 - cnt < strCNNumArray.Length; cnt--)
                         {
-                            statStr5.Append("<" + strCNNumArray[CharSrtAmountArray.Length - 1 - cnt].ToString() + ">"
+                            statStr5.Append("<" + strCNNumArray[CharSrtAmountArray.Length - 1 - cnt] + ">"
                                                  + CharSrtAmountArray[cnt].ToString()
-                                                 + "</" + strCNNumArray[CharSrtAmountArray.Length - 1 - cnt].ToString()
+                                                 + "</" + strCNNumArray[CharSrtAmountArray.Length - 1 - cnt]
                                                  + ">");
                         }
                     }
@@ -602,9 +602,9 @@ namespace ReportWebService
                     // dxbw, for at most nine characters.
                     for (int cnt = CharSrtAmountArray.Length - 1; cnt >= 0 && CharSrtAmountArray.Length - 1 - cnt < strCNNumArray.Length; cnt--)
                     {
-                        statStr5.Append("<" + strCNNumArray[CharSrtAmountArray.Length - 1 - cnt].ToString() + ">"
+                        statStr5.Append("<" + strCNNumArray[CharSrtAmountArray.Length - 1 - cnt] + ">"
                                              + CharSrtAmountArray[cnt].ToString()
-                                             + "</" + strCNNumArray[CharSrtAmountArray.Length - 1 - cnt].ToString()
+                                             + "</" + strCNNumArray[CharSrtAmountArray.Length - 1 - cnt]
                                              + ">");
                     }
                 }
@@ -616,9 +616,9 @@ namespace ReportWebService
                     {
                         for (int cnt = CharSrtAmountArray.Length - 1; cnt >= 0 && CharSrtAmountArray.Length - 1 - cnt < strCNNumArray.Length; cnt--)
                         {
-                            statStr5.Append("<" + strCNNumArray[CharSrtAmountArray.Length - 1 - cnt].ToString() + ">"
+                            statStr5.Append("<" + strCNNumArray[CharSrtAmountArray.Length - 1 - cnt] + ">"
                                                  + CharSrtAmountArray[cnt].ToString()
-                                                 + "</" + strCNNumArray[CharSrtAmountArray.Length - 1 - cnt].ToString()
+                                                 + "</" + strCNNumArray[CharSrtAmountArray.Length - 1 - cnt]
                                                  + ">");
                         }
                     }

@@ -261,7 +261,7 @@ namespace ReportWebService
                         // capital-digit string goes to "dxf", the next to "dxj", and so on, and
                         // the leading 零 lands in the highest slot used. Characters past the ninth
                         // NodeNameCheck name get no cell.
-                        sSumm.Append("<" + NodeNameCheck[cTempNodeName.Length - 1 - k].ToString() + ">" + cTempNodeName[k].ToString() + "</" + NodeNameCheck[cTempNodeName.Length - 1 - k].ToString() + ">");
+                        sSumm.Append("<" + NodeNameCheck[cTempNodeName.Length - 1 - k] + ">" + cTempNodeName[k].ToString() + "</" + NodeNameCheck[cTempNodeName.Length - 1 - k] + ">");
                     }
                 }
                 else if (i + 1 != iPage)
@@ -287,7 +287,7 @@ namespace ReportWebService
                     for (int k = cTempNodeName.Length - 1; k >= 0 && cTempNodeName.Length - 1 - k < NodeNameCheck.Length; k--)
                     {
 
-                        sSumm.Append("<" + NodeNameCheck[cTempNodeName.Length - 1 - k].ToString() + ">" + cTempNodeName[k].ToString() + "</" + NodeNameCheck[cTempNodeName.Length - 1 - k].ToString() + ">");
+                        sSumm.Append("<" + NodeNameCheck[cTempNodeName.Length - 1 - k] + ">" + cTempNodeName[k].ToString() + "</" + NodeNameCheck[cTempNodeName.Length - 1 - k] + ">");
                     }
                 }
 

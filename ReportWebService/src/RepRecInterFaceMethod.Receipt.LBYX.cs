@@ -860,12 +860,12 @@ namespace ReportWebService
                     // The same total goes into both the "dxss" field and the "xxss" field.
                     dataset.Append("<dxss>" + sumInt.ToString() + "</dxss>");
                     dataset.Append("<xxss>" + sumInt.ToString() + "</xxss>");
-                    dataset.Append("<sksj>" + strBillsDateTime.ToString() + "</sksj>");
-                    dataset.Append("<zbz>" + System.Security.SecurityElement.Escape(strPrintMemo.ToString()) + "</zbz>");
-                    dataset.Append("<skr>" + strUserName.ToString() + "</skr>");
+                    dataset.Append("<sksj>" + strBillsDateTime + "</sksj>");
+                    dataset.Append("<zbz>" + System.Security.SecurityElement.Escape(strPrintMemo) + "</zbz>");
+                    dataset.Append("<skr>" + strUserName + "</skr>");
 
                     //5、小写金额按位打印，只在最后一页显示
-                    string strInt = sumInt.ToString().Replace(".", "").ToString();
+                    string strInt = sumInt.ToString().Replace(".", "");
                     char[] charsInt = strInt.ToCharArray();
                     // The per-digit amount appears only on the last page. Earlier pages get the
                     // same nine fields left empty.
@@ -873,7 +873,7 @@ namespace ReportWebService
                     {
                         for (int xj = charsInt.Length - 1; xj >= 0; xj--)
                         {
-                            dataset.Append("<" + bigint[charsInt.Length - 1 - xj].ToString() + ">" + charsInt[xj].ToString() + "</" + bigint[charsInt.Length - 1 - xj].ToString() + ">");
+                            dataset.Append("<" + bigint[charsInt.Length - 1 - xj] + ">" + charsInt[xj].ToString() + "</" + bigint[charsInt.Length - 1 - xj] + ">");
                         }
                     }
                     else
@@ -882,7 +882,7 @@ namespace ReportWebService
                         {
                             for (int xj = charsInt.Length - 1; xj >= 0; xj--)
                             {
-                                dataset.Append("<" + bigint[charsInt.Length - 1 - xj].ToString() + ">" + charsInt[xj].ToString() + "</" + bigint[charsInt.Length - 1 - xj].ToString() + ">");
+                                dataset.Append("<" + bigint[charsInt.Length - 1 - xj] + ">" + charsInt[xj].ToString() + "</" + bigint[charsInt.Length - 1 - xj] + ">");
                             }
                         }
                         else

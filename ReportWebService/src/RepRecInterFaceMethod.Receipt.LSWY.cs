@@ -535,7 +535,7 @@ namespace ReportWebService
                         if (strCostName.IndexOf("车位") > -1)
                         {
                             counterName = counterName + "时间:" + AppGlobal.StrToDate(strFuncStartDate).ToShortDateString() + "-" + AppGlobal.StrToDate(strFuncEndDate).ToShortDateString();
-                            if (ParkName.ToString() != "" & CarSign.ToString() != "")
+                            if (ParkName != "" & CarSign != "")
                             {
                                 counterName = counterName + "车位号:" + ParkName + ";车牌号:" + CarSign;
                             }
@@ -645,7 +645,7 @@ namespace ReportWebService
                     for (int arrfafung2 = arrfafung.Length - 1; arrfafung2 >= 0 && arrfafung.Length - 1 - arrfafung2 < strCashMoney.Length; arrfafung2--)
                     {
                         // Only eight tag names exist; characters past the eighth get no cell.
-                        al = strCashMoney[arrfafung.Length - 1 - arrfafung2].ToString() + counter.ToString();
+                        al = strCashMoney[arrfafung.Length - 1 - arrfafung2] + counter.ToString();
                         Rowfafung.Append("<" + al + ">" + arrfafung[arrfafung2].ToString() + "</" + al + ">");
                     }
                 }
@@ -708,7 +708,7 @@ namespace ReportWebService
                 if (strLoadChargeMode != "") { strChargeMode = strLoadChargeMode; }
 
                 //转换字符串
-                string strOutCon = decSumCashAmount.ToString().Replace(".", "").ToString();
+                string strOutCon = decSumCashAmount.ToString().Replace(".", "");
                 char[] strArrCon = strOutCon.ToCharArray();
                 // The total and its digits go only on the single page or the last page. Earlier
                 // pages get empty total tags.
@@ -720,7 +720,7 @@ namespace ReportWebService
                     {
                         // Same digit rule as the detail lines, using the "xx" names. Characters
                         // past the eighth get no cell.
-                        Rowfafung.Append("<" + strCashMoney1[strArrCon.Length - 1 - paramString].ToString() + ">" + strArrCon[paramString].ToString() + "</" + strCashMoney1[strArrCon.Length - 1 - paramString].ToString() + ">");
+                        Rowfafung.Append("<" + strCashMoney1[strArrCon.Length - 1 - paramString] + ">" + strArrCon[paramString].ToString() + "</" + strCashMoney1[strArrCon.Length - 1 - paramString] + ">");
                     }
                 }
                 else
@@ -730,7 +730,7 @@ namespace ReportWebService
                         Rowfafung.Append("<dxss>" + decSumCashAmount.ToString() + "</dxss>");
                         for (int paramString = strArrCon.Length - 1; paramString >= 0 && strArrCon.Length - 1 - paramString < strCashMoney1.Length; paramString--)
                         {
-                            Rowfafung.Append("<" + strCashMoney1[strArrCon.Length - 1 - paramString].ToString() + ">" + strArrCon[paramString].ToString() + "</" + strCashMoney1[strArrCon.Length - 1 - paramString].ToString() + ">");
+                            Rowfafung.Append("<" + strCashMoney1[strArrCon.Length - 1 - paramString] + ">" + strArrCon[paramString].ToString() + "</" + strCashMoney1[strArrCon.Length - 1 - paramString] + ">");
                         }
                     }
                     else
@@ -752,7 +752,7 @@ namespace ReportWebService
                 strFeesMemo = "本次冲抵金额:" + outPayAmount.ToString();
                 strFeesMemo += ";本次结转:" + decPerSurplus.ToString();//本次结转
                 strFeesMemo += ";本次结转余额:" + outSurPlus.ToString();//结转余额
-                strFeesMemo += ";收款方式:" + strChargeMode.ToString();
+                strFeesMemo += ";收款方式:" + strChargeMode;
 
                 // Voided receipts are marked in the note, ahead of the receipt memo.
                 if (intIsDelete == 1)
@@ -760,9 +760,9 @@ namespace ReportWebService
                     strFeesMemo += "(作废)";
                 }
                 strFeesMemo += strReceMemo;
-                Rowfafung.Append("<bz>" + System.Security.SecurityElement.Escape(strFeesMemo.ToString()) + "</bz>");
+                Rowfafung.Append("<bz>" + System.Security.SecurityElement.Escape(strFeesMemo) + "</bz>");
 
-                Rowfafung.Append("<skr>" + strUserName.ToString() + "</skr>");
+                Rowfafung.Append("<skr>" + strUserName + "</skr>");
                 Rowfafung.Append("</ROW>");
 
                 // A logo command is added only for these community IDs. Any other community gets

@@ -59,8 +59,8 @@ namespace ReportWebService
 
             decimal BillAmount = 0;
             decimal BillUnPaidAmount = 0;
-            decimal PerSurplus = AppGlobal.StrToDec("0"); //本次结余
-            decimal LastPerSurplus = AppGlobal.StrToDec("0"); //上次结余
+            decimal PerSurplus = 0; //本次结余
+            decimal LastPerSurplus = 0; //上次结余
             decimal SurplusAmount = 0;
             long UseRepID = 0;
             decimal PrecAmount = 0;
@@ -393,8 +393,8 @@ namespace ReportWebService
 
             decimal BillAmount = 0;
             decimal BillUnPaidAmount = 0;
-            decimal PerSurplus = AppGlobal.StrToDec("0"); //本次结余
-            decimal LastPerSurplus = AppGlobal.StrToDec("0"); //上次结余
+            decimal PerSurplus = 0; //本次结余
+            decimal LastPerSurplus = 0; //上次结余
             decimal SurplusAmount = 0;
             long UseRepID = 0;
             decimal PrecAmount = 0;
@@ -719,8 +719,8 @@ namespace ReportWebService
 
             decimal BillAmount = 0;
             decimal BillUnPaidAmount = 0;
-            decimal PerSurplus = AppGlobal.StrToDec("0"); //本次结余
-            decimal LastPerSurplus = AppGlobal.StrToDec("0"); //上次结余
+            decimal PerSurplus = 0; //本次结余
+            decimal LastPerSurplus = 0; //上次结余
             decimal SurplusAmount = 0;
             long UseRepID = 0;
             decimal PrecAmount = 0;

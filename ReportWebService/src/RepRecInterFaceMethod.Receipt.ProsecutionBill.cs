@@ -417,7 +417,7 @@ namespace ReportWebService
                     {
                         // The tag suffix 1 or 2 is the row's slot on the page, not its index in
                         // tempTable.
-                        LableName = BigNumArr[Arr.Length - 1 - i].ToString() + RecordCount.ToString();
+                        LableName = BigNumArr[Arr.Length - 1 - i] + RecordCount.ToString();
                         Str.Append("<" + LableName + ">" + Arr[i].ToString() + "</" + LableName + ">");
                     }
                 }
@@ -482,7 +482,7 @@ namespace ReportWebService
                 // example, 123.45 gives "￥12345", which maps to xxf=5, xxj=4, xxy=3, xxs=2, xxb=1
                 // and xxq=￥.
                 string StrChType = AppGlobal.GetNumCHN(TotAmount.ToString());
-                string StrEnType = TotAmount.ToString().Replace(".", "").ToString();
+                string StrEnType = TotAmount.ToString().Replace(".", "");
                 StrChType = "零" + StrChType;
                 StrEnType = "￥" + StrEnType;
 
@@ -495,11 +495,11 @@ namespace ReportWebService
                 {
                     for (int i = StrChArr.Length - 1; i >= 0 && StrChArr.Length - 1 - i < BigNumDxArr.Length; i--)
                     {
-                        Str.Append("<" + BigNumDxArr[StrChArr.Length - 1 - i].ToString() + ">" + StrChArr[i].ToString() + "</" + BigNumDxArr[StrChArr.Length - 1 - i].ToString() + ">");
+                        Str.Append("<" + BigNumDxArr[StrChArr.Length - 1 - i] + ">" + StrChArr[i].ToString() + "</" + BigNumDxArr[StrChArr.Length - 1 - i] + ">");
                     }
                     for (int i = StrEnArr.Length - 1; i >= 0 && StrEnArr.Length - 1 - i < BigNumXxArr.Length; i--)
                     {
-                        Str.Append("<" + BigNumXxArr[StrEnArr.Length - 1 - i].ToString() + ">" + StrEnArr[i].ToString() + "</" + BigNumXxArr[StrEnArr.Length - 1 - i].ToString() + ">");
+                        Str.Append("<" + BigNumXxArr[StrEnArr.Length - 1 - i] + ">" + StrEnArr[i].ToString() + "</" + BigNumXxArr[StrEnArr.Length - 1 - i] + ">");
                     }
 
                 }
@@ -507,11 +507,11 @@ namespace ReportWebService
                 {
                     for (int i = StrChArr.Length - 1; i >= 0 && StrChArr.Length - 1 - i < BigNumDxArr.Length; i--)
                     {
-                        Str.Append("<" + BigNumDxArr[StrChArr.Length - 1 - i].ToString() + ">" + StrChArr[i].ToString() + "</" + BigNumDxArr[StrChArr.Length - 1 - i].ToString() + ">");
+                        Str.Append("<" + BigNumDxArr[StrChArr.Length - 1 - i] + ">" + StrChArr[i].ToString() + "</" + BigNumDxArr[StrChArr.Length - 1 - i] + ">");
                     }
                     for (int i = StrEnArr.Length - 1; i >= 0 && StrEnArr.Length - 1 - i < BigNumXxArr.Length; i--)
                     {
-                        Str.Append("<" + BigNumXxArr[StrEnArr.Length - 1 - i].ToString() + ">" + StrEnArr[i].ToString() + "</" + BigNumXxArr[StrEnArr.Length - 1 - i].ToString() + ">");
+                        Str.Append("<" + BigNumXxArr[StrEnArr.Length - 1 - i] + ">" + StrEnArr[i].ToString() + "</" + BigNumXxArr[StrEnArr.Length - 1 - i] + ">");
                     }
                 }
                 else
@@ -544,14 +544,14 @@ namespace ReportWebService
                 ReceiptMemo = "本次冲抵金额:" + UsePreAmount.ToString();
                 ReceiptMemo = ReceiptMemo + ";本次结转:" + PerSurplusAmount.ToString();
                 ReceiptMemo = ReceiptMemo + ";本次结转余额:" + SurplusAmount.ToString();
-                ReceiptMemo = ReceiptMemo + ";收款方式:" + ChargeMode.ToString();
+                ReceiptMemo = ReceiptMemo + ";收款方式:" + ChargeMode;
                 // A deleted receipt still prints, but its memo is marked as void.
                 if (DelFlag == 1)
                 {
                     ReceiptMemo += "(作废)";
                 }
-                Str.Append("<sm>" + System.Security.SecurityElement.Escape(ReceiptMemo.ToString()) + "</sm>");
-                Str.Append("<skr>" + UserName.ToString() + "</skr>");
+                Str.Append("<sm>" + System.Security.SecurityElement.Escape(ReceiptMemo) + "</sm>");
+                Str.Append("<skr>" + UserName + "</skr>");
                 Str.Append("</ROW>");
 
                 // The print template repeats every 13 rows, and $RowNum$ selects the record block.

@@ -506,7 +506,7 @@ namespace ReportWebService
                         // cell 0 ("f"), messioney[Length-2] takes cell 1 ("j"), and so on. With
                         // "123.45" the tags written are f1=5, j1=4, y1=3, s1=2, b1=1. The higher
                         // cells stay unwritten.
-                        strchar = strchnLowText[messioney.Length - 1 - i].ToString() + T_num.ToString();
+                        strchar = strchnLowText[messioney.Length - 1 - i] + T_num.ToString();
                         strData.Append("<" + strchar + ">" + messioney[i].ToString() + "</" + strchar + ">");
                     }
                 }
@@ -604,7 +604,7 @@ namespace ReportWebService
                 strDX = AppGlobal.GetNumCHN(ZZAmounts.ToString());
 
                 //电脑小写
-                strchnLow = ZZAmounts.ToString().Replace(".", "").ToString();
+                strchnLow = ZZAmounts.ToString().Replace(".", "");
                 char[] strchnDXArray = strDX.ToCharArray();
                 char[] strchnLowArray = strchnLow.ToCharArray();
 
@@ -616,24 +616,24 @@ namespace ReportWebService
                         // The capital figures fill cells from the last character backwards, like
                         // the row amounts do, using the dx-prefixed names. More than nine
                         // characters would index past the nine names.
-                        strData.Append("<" + strchnLowText1[strchnDXArray.Length - 1 - i].ToString() + ">" + strchnDXArray[i].ToString() + "</" + strchnLowText1[strchnDXArray.Length - 1 - i].ToString() + ">");
+                        strData.Append("<" + strchnLowText1[strchnDXArray.Length - 1 - i] + ">" + strchnDXArray[i].ToString() + "</" + strchnLowText1[strchnDXArray.Length - 1 - i] + ">");
                     }
                     for (int i = strchnLowArray.Length - 1; i >= 0; i--)
                     {
                         // The small-digit total drops its decimal point and fills the xx-prefixed
                         // cells from the rightmost digit. It has the same limit of nine digits.
-                        strData.Append("<" + strchnLowText2[strchnLowArray.Length - 1 - i].ToString() + ">" + strchnLowArray[i].ToString() + "</" + strchnLowText2[strchnLowArray.Length - 1 - i].ToString() + ">");
+                        strData.Append("<" + strchnLowText2[strchnLowArray.Length - 1 - i] + ">" + strchnLowArray[i].ToString() + "</" + strchnLowText2[strchnLowArray.Length - 1 - i] + ">");
                     }
                 }
                 else if ((cyclenumber + 1) == MaxCycleNumber)
                 {
                     for (int i = strchnDXArray.Length - 1; i >= 0; i--)
                     {
-                        strData.Append("<" + strchnLowText1[strchnDXArray.Length - 1 - i].ToString() + ">" + strchnDXArray[i].ToString() + "</" + strchnLowText1[strchnDXArray.Length - 1 - i].ToString() + ">");
+                        strData.Append("<" + strchnLowText1[strchnDXArray.Length - 1 - i] + ">" + strchnDXArray[i].ToString() + "</" + strchnLowText1[strchnDXArray.Length - 1 - i] + ">");
                     }
                     for (int i = strchnLowArray.Length - 1; i >= 0; i--)
                     {
-                        strData.Append("<" + strchnLowText2[strchnLowArray.Length - 1 - i].ToString() + ">" + strchnLowArray[i].ToString() + "</" + strchnLowText2[strchnLowArray.Length - 1 - i].ToString() + ">");
+                        strData.Append("<" + strchnLowText2[strchnLowArray.Length - 1 - i] + ">" + strchnLowArray[i].ToString() + "</" + strchnLowText2[strchnLowArray.Length - 1 - i] + ">");
                     }
                 }
                 else
@@ -656,7 +656,7 @@ namespace ReportWebService
                Memo = "本次冲抵金额:" + OffsetAmount.ToString();
                Memo = Memo + ";本次结转:" + dr_PerSurplus.ToString();
                Memo = Memo + ";本次结转余额:" + dr_SurplusAmount.ToString();
-               Memo = Memo + ";收款方式:" + dr_ChargeMode.ToString();
+               Memo = Memo + ";收款方式:" + dr_ChargeMode;
 
                 // A voided receipt still prints, with "(作废)" added after the note.
                 if (IsDelete == 1)
@@ -664,10 +664,10 @@ namespace ReportWebService
                     Memo = Memo + "(作废)";
                 }
 
-                strData.Append("<sm>" + Memo.ToString() + "</sm>");
+                strData.Append("<sm>" + Memo + "</sm>");
 
                 //收款人员
-                strData.Append("<skr>" + dr_UserName.ToString() + "</skr>");
+                strData.Append("<skr>" + dr_UserName + "</skr>");
                 //Form End
                 strData.Append("</ROW>");
 

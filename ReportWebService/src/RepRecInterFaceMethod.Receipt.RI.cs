@@ -371,7 +371,7 @@ namespace ReportWebService
 
                     strSplitBox = "qn" + aa.ToString();
                     // Substring(2) keeps the last two digits of a four-digit year.
-                    strRowDataSum.Append("<" + strSplitBox + ">" + AppGlobal.StrToDate(Print_Data.Rows[i]["qd"].ToString()).Year.ToString().Substring(2).ToString() + "</" + strSplitBox + ">"); //起始年
+                    strRowDataSum.Append("<" + strSplitBox + ">" + AppGlobal.StrToDate(Print_Data.Rows[i]["qd"].ToString()).Year.ToString().Substring(2) + "</" + strSplitBox + ">"); //起始年
 
                     strSplitBox = "qy" + aa.ToString();
                     strRowDataSum.Append("<" + strSplitBox + ">" + AppGlobal.StrToDate(Print_Data.Rows[i]["qd"].ToString()).Month.ToString() + "</" + strSplitBox + ">"); //起始月
@@ -381,7 +381,7 @@ namespace ReportWebService
 
 
                     strSplitBox = "zn" + aa.ToString();
-                    strRowDataSum.Append("<" + strSplitBox + ">" + AppGlobal.StrToDate(Print_Data.Rows[i]["zd"].ToString()).Year.ToString().Substring(2).ToString() + "</" + strSplitBox + ">"); //终止年
+                    strRowDataSum.Append("<" + strSplitBox + ">" + AppGlobal.StrToDate(Print_Data.Rows[i]["zd"].ToString()).Year.ToString().Substring(2) + "</" + strSplitBox + ">"); //终止年
 
                     strSplitBox = "zy" + aa.ToString();
                     strRowDataSum.Append("<" + strSplitBox + ">" + AppGlobal.StrToDate(Print_Data.Rows[i]["zd"].ToString()).Month.ToString() + "</" + strSplitBox + ">"); //终止月
@@ -404,7 +404,7 @@ namespace ReportWebService
                     char[] skLines = Print_Data.Rows[i]["je"].ToString().Replace(".", "").ToCharArray();
                     for (int s = skLines.Length - 1; s >= 0 && skLines.Length - 1 - s < a.Length; s--)
                     {
-                        strSplitBox = a[skLines.Length - 1 - s].ToString() + aa.ToString();
+                        strSplitBox = a[skLines.Length - 1 - s] + aa.ToString();
                         strRowDataSum.Append("<" + strSplitBox + ">" + skLines[s] + "</" + strSplitBox + ">");
                     }
 
@@ -470,7 +470,7 @@ namespace ReportWebService
                 //添加报表表尾说明
                 strStanMemo = "";
                 string numCHN = AppGlobal.GetNumCHN(sumFeeAmount.ToString());
-                string tempAmt01 = sumFeeAmount.ToString().Replace(".", "").ToString();
+                string tempAmt01 = sumFeeAmount.ToString().Replace(".", "");
                 // Prefixes 零 when the amount in words is shorter than the 8 cells, so the leading
                 // cell is not left blank.
                 if (numCHN.Length < 8)
@@ -495,11 +495,11 @@ namespace ReportWebService
                 {
                     for (int s = djx.Length - 1; s >= 0 && djx.Length - 1 - s < b.Length; s--)
                     {
-                        strRowDataSum.Append("<" + b[djx.Length - 1 - s].ToString() + ">" + djx[s] + "</" + b[djx.Length - 1 - s].ToString() + ">");
+                        strRowDataSum.Append("<" + b[djx.Length - 1 - s] + ">" + djx[s] + "</" + b[djx.Length - 1 - s] + ">");
                     }
                     for (int s = xex.Length - 1; s >= 0 && xex.Length - 1 - s < c.Length; s--)
                     {
-                        strRowDataSum.Append("<" + c[xex.Length - 1 - s].ToString() + ">" + xex[s] + "</" + c[xex.Length - 1 - s].ToString() + ">");
+                        strRowDataSum.Append("<" + c[xex.Length - 1 - s] + ">" + xex[s] + "</" + c[xex.Length - 1 - s] + ">");
                     }
                 }
                 else
@@ -510,11 +510,11 @@ namespace ReportWebService
                     {
                         for (int s = djx.Length - 1; s >= 0 && djx.Length - 1 - s < b.Length; s--)
                         {
-                            strRowDataSum.Append("<" + b[djx.Length - 1 - s].ToString() + ">" + djx[s] + "</" + b[djx.Length - 1 - s].ToString() + ">");
+                            strRowDataSum.Append("<" + b[djx.Length - 1 - s] + ">" + djx[s] + "</" + b[djx.Length - 1 - s] + ">");
                         }
                         for (int s = xex.Length - 1; s >= 0 && xex.Length - 1 - s < c.Length; s--)
                         {
-                            strRowDataSum.Append("<" + c[xex.Length - 1 - s].ToString() + ">" + xex[s] + "</" + c[xex.Length - 1 - s].ToString() + ">");
+                            strRowDataSum.Append("<" + c[xex.Length - 1 - s] + ">" + xex[s] + "</" + c[xex.Length - 1 - s] + ">");
                         }
                     }
                     else
@@ -548,8 +548,8 @@ namespace ReportWebService
                 {
                     strStanMemo = strStanMemo + "(作废)";
                 }
-                strRowDataSum.Append("<sm>" + System.Security.SecurityElement.Escape(strStanMemo.ToString()) + "</sm>");
-                strRowDataSum.Append("<skr>" + strUserName.ToString() + "</skr>");
+                strRowDataSum.Append("<sm>" + System.Security.SecurityElement.Escape(strStanMemo) + "</sm>");
+                strRowDataSum.Append("<skr>" + strUserName + "</skr>");
 
                 strRowDataSum.Append("</ROW>");
 

@@ -214,7 +214,7 @@ namespace ReportWebService
                     char[] c2 = DtHSPR_FeesReceiptsDetail.Rows[j]["ChargeAmount"].ToString().Replace(".", "").ToCharArray();
                     for (int k = c2.Length - 1; k >= 0 && c2.Length - 1 - k < aryCndex1.Length; k += -1)
                     {
-                        strTime = aryCndex1[(c2.Length - 1 - k)].ToString() + intIndex.ToString();
+                        strTime = aryCndex1[(c2.Length - 1 - k)] + intIndex.ToString();
                         strRows.Append("<" + strTime + ">" + c2[k].ToString() + "</" + strTime + ">");
                     }
                 }
@@ -247,7 +247,7 @@ namespace ReportWebService
                 if (strTChargeMode != "")
                     strChargeMode = strTChargeMode;
                 //计算总和
-                string StrD = decAmount.ToString().Replace(".", "").ToString();
+                string StrD = decAmount.ToString().Replace(".", "");
                 char[] char1 = StrD.ToCharArray();
                 // The total is printed only on the last page; earlier pages get empty total tags,
                 // so a multi-page receipt shows the sum of the last page's lines, not the whole
@@ -258,7 +258,7 @@ namespace ReportWebService
                     strRows.Append("<dxss>" + decAmount.ToString() + "</dxss>");
                     for (int j = char1.Length - 1; j >= 0 && char1.Length - 1 - j < aryCndex2.Length; j += -1)
                     {
-                        strRows.Append("<" + aryCndex2[(char1.Length - 1 - j)].ToString() + ">" + char1[j].ToString() + "</" + aryCndex2[(char1.Length - 1 - j)].ToString() + ">");
+                        strRows.Append("<" + aryCndex2[(char1.Length - 1 - j)] + ">" + char1[j].ToString() + "</" + aryCndex2[(char1.Length - 1 - j)] + ">");
                     }
                 }
                 else
@@ -269,7 +269,7 @@ namespace ReportWebService
                         strRows.Append("<dxss>" + decAmount.ToString() + "</dxss>");
                         for (int j = char1.Length - 1; j >= 0 && char1.Length - 1 - j < aryCndex2.Length; j += -1)
                         {
-                            strRows.Append("<" + aryCndex2[(char1.Length - 1 - j)].ToString() + ">" + char1[j].ToString() + "</" + aryCndex2[(char1.Length - 1 - j)].ToString() + ">");
+                            strRows.Append("<" + aryCndex2[(char1.Length - 1 - j)] + ">" + char1[j].ToString() + "</" + aryCndex2[(char1.Length - 1 - j)] + ">");
                         }
                     }
                     else
@@ -286,7 +286,7 @@ namespace ReportWebService
                         strRows.Append("<xxsw></xxsw>");
                     }
                 }
-                strRows.Append("<skr>" + strUserName.ToString() + "</skr>");
+                strRows.Append("<skr>" + strUserName + "</skr>");
                 strRows.Append("</ROW>");
                 //
                 strCmd.Append("<COMMAND>AddNotPrintCell ( 2+(14* $RowNum$)),2</COMMAND>");               //  业主
@@ -528,13 +528,13 @@ namespace ReportWebService
                 StringBuilder strCmd = new StringBuilder("");
                 // These totals do not change between pages; they are recomputed on each pass with
                 // the same values. Example: fees 300, property 200, carry-over 50 give TOTAL 550.
-                TOTAL_Amount_All = (decimal)((((FEIYONG_Amount_All + PROPERTY_Amount_All) + decPerSurplus)));
-                SUM_Amount_All = (decimal)(((D_Amount_All + PROPERTY_Amount_All)));
+                TOTAL_Amount_All = FEIYONG_Amount_All + PROPERTY_Amount_All + decPerSurplus;
+                SUM_Amount_All = D_Amount_All + PROPERTY_Amount_All;
                 // Offset used this time = current prepayment minus opening balance. Example: 800 -
                 // 500 = 300.
-                ANFEI_Amount_All = (decimal)((decPrecAmount - decPrecAmount_ALL));
+                ANFEI_Amount_All = decPrecAmount - decPrecAmount_ALL;
                 // Balance before this carry-over. Example: surplus 120 - carry-over 50 = 70.
-                PARK_Amount_All = (decimal)((decSurplusAmount - decPerSurplus));
+                PARK_Amount_All = decSurplusAmount - decPerSurplus;
 
                 decimal kk = decPrecAmount;
                 decimal jj = decPrecAmount_ALL;
@@ -747,10 +747,10 @@ namespace ReportWebService
             {
                 StringBuilder strRows = new StringBuilder("");
                 StringBuilder strCmd = new StringBuilder("");
-                TOTAL_Amount_All = (decimal)((((FEIYONG_Amount_All + PROPERTY_Amount_All) + decPerSurplus)));
-                SUM_Amount_All = (decimal)(((D_Amount_All + PROPERTY_Amount_All)));
-                ANFEI_Amount_All = (decimal)((decPrecAmount - decPrecAmount_ALL));
-                PARK_Amount_All = (decimal)((decSurplusAmount - decPerSurplus));
+                TOTAL_Amount_All = FEIYONG_Amount_All + PROPERTY_Amount_All + decPerSurplus;
+                SUM_Amount_All = D_Amount_All + PROPERTY_Amount_All;
+                ANFEI_Amount_All = decPrecAmount - decPrecAmount_ALL;
+                PARK_Amount_All = decSurplusAmount - decPerSurplus;
 
                 decimal kk = decPrecAmount;
                 decimal jj = decPrecAmount_ALL;

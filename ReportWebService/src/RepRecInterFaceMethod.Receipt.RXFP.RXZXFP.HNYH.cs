@@ -658,7 +658,7 @@ namespace ReportWebService
 
                 // When a line has no due date, YearMonth keeps the previous line's value because
                 // it is not reset inside the loop.
-                if (FeesDueDate != "") YearMonth = AppGlobal.StrToDate(FeesDueDate).ToShortDateString() + ""; //记费日
+                if (FeesDueDate != "") YearMonth = AppGlobal.StrToDate(FeesDueDate).ToShortDateString(); //记费日
 
                 DueAmount = AppGlobal.StrToDec(RowsTHis["DueAmount"].ToString());//应收
                 RowChargeAmount = AppGlobal.StrToDec(RowsTHis["ChargeAmount"].ToString());//实收

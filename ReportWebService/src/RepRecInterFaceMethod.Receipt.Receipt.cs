@@ -451,7 +451,7 @@ namespace ReportWebService
                 string strReceTotalAmount = AppGlobal.GetNumCHN(decChangeAmout.ToString());
                 if (strReceTotalAmount.Length < 9)
                 {
-                    strReceTotalAmount = "零" + strReceTotalAmount.ToString();
+                    strReceTotalAmount = "零" + strReceTotalAmount;
                 }
                 // Characters are assigned from the end. The last character goes to <f>, the one
                 // before it to <j>, then <y>, <s>, <b>, <q>, <w>, <sw>, and index 0 of a
@@ -741,14 +741,14 @@ namespace ReportWebService
                 strReceFeesDue = "本次冲抵金额:" + decPreAmount.ToString() + ";";
                 strReceFeesDue = strReceFeesDue + "本次结转:" + decPerSurplus.ToString() + ";";
                 strReceFeesDue = strReceFeesDue + "本次结转余额:" + decSurplusAmount.ToString() + ";";
-                strReceFeesDue = strReceFeesDue + "收款方式:" + strChargeMode.ToString() + "";
+                strReceFeesDue = strReceFeesDue + "收款方式:" + strChargeMode;
                 if (intIsDelete1 == 1) {
                     strReceFeesDue += "(作废)";
                 }
-                sbRows.Append("<sm>" + strReceFeesDue.ToString() + "</sm>");
+                sbRows.Append("<sm>" + strReceFeesDue + "</sm>");
 
                 sbRows.Append("<bz>" + System.Security.SecurityElement.Escape(strReceMemo) + "</bz>");
-                sbRows.Append("<skr>" + strUserName.ToString() + "</skr>");
+                sbRows.Append("<skr>" + strUserName + "</skr>");
                 sbRows.Append("</ROW>");
 
                 //指令,把指定单元格上的数据写到页面 *不*打印出来

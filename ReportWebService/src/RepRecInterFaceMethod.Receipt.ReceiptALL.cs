@@ -680,15 +680,15 @@ namespace ReportWebService
                 feesMemo = "本次冲抵金额:" + tolFundAmount.ToString();
                 feesMemo = feesMemo + ";本次结转:" + CarryAmount.ToString();
                 feesMemo = feesMemo + ";本次结转余额:" + tolSurplusAmount.ToString();
-                feesMemo = feesMemo + ";收款方式:" + chargeMode.ToString();
+                feesMemo = feesMemo + ";收款方式:" + chargeMode;
                 // A deleted receipt is marked as void in the printed note.
                 if (isdel == 1)
                 { feesMemo = feesMemo + "(作废)"; }
 
 
-                MyStr.Append("<sm>" + feesMemo.ToString() + "</sm>");
+                MyStr.Append("<sm>" + feesMemo + "</sm>");
                 MyStr.Append("<bz>" + System.Security.SecurityElement.Escape(bzText) + "</bz>");
-                MyStr.Append("<skr>" + userName.ToString() + "</skr>");
+                MyStr.Append("<skr>" + userName + "</skr>");
                 MyStr.Append("</ROW>");
 
                 // Each command hides one cell from printing. The row is a fixed offset plus 10

@@ -688,7 +688,7 @@ namespace ReportWebService
                 ldtReportRow.Append("<skfs>" + strChargeMode + "</skfs>");
 
                 ldtReportRow.Append("<bz>" + strReceMemo + "</bz>");
-                ldtReportRow.Append("<skr>" + strUserName.ToString() + "</skr>");
+                ldtReportRow.Append("<skr>" + strUserName + "</skr>");
                 ldtReportRow.Append("</ROW>");
                 #endregion
                 #region  生成命令数据

@@ -575,7 +575,7 @@ namespace ReportWebService
                         char[] cm = drDetail.Rows[i]["je"].ToString().Replace(".", "").ToCharArray();//转换成数组
                         for (int ij = cm.Length - 1; ij >= 0 && cm.Length - 1 - ij < strRepContent.Length; ij--)
                         {
-                            strXmlContent = strRepContent[cm.Length - 1 - ij].ToString() + j.ToString();
+                            strXmlContent = strRepContent[cm.Length - 1 - ij] + j.ToString();
                             strCommand.Append("<" + strXmlContent + ">" + cm[ij].ToString() + "</" + strXmlContent + ">");
                         }
 
@@ -635,7 +635,7 @@ namespace ReportWebService
                     // The total's digits go into the "xx" cells in the same right-to-left order
                     // used for the line amounts. Example: 125.00 gives xxf=0, xxj=0, xxy=5, xxs=2,
                     // xxb=1.
-                    string strDaXie = decAmount.ToString().Replace(".", "").ToString();  //大写        
+                    string strDaXie = decAmount.ToString().Replace(".", "");  //大写        
                     char[] chrDaXie = strDaXie.ToCharArray();
                     //小写数据         
                     if (intPageRows == 1)
@@ -644,7 +644,7 @@ namespace ReportWebService
                         //大写数据        
                         for (int ih = chrDaXie.Length - 1; ih >= 0 && chrDaXie.Length - 1 - ih < strDaXiaRepContent.Length; ih--)
                         {
-                            strCommand.Append("<" + strDaXiaRepContent[chrDaXie.Length - 1 - ih].ToString() + ">" + chrDaXie[ih].ToString() + "</" + strDaXiaRepContent[chrDaXie.Length - 1 - ih].ToString() + ">");
+                            strCommand.Append("<" + strDaXiaRepContent[chrDaXie.Length - 1 - ih] + ">" + chrDaXie[ih].ToString() + "</" + strDaXiaRepContent[chrDaXie.Length - 1 - ih] + ">");
                         }
                     }
                     else
@@ -655,7 +655,7 @@ namespace ReportWebService
                             //大写        
                             for (int ih = chrDaXie.Length - 1; ih >= 0 && chrDaXie.Length - 1 - ih < strDaXiaRepContent.Length; ih--)
                             {
-                                strCommand.Append("<" + strDaXiaRepContent[chrDaXie.Length - 1 - ih].ToString() + ">" + chrDaXie[ih].ToString() + "</" + strDaXiaRepContent[chrDaXie.Length - 1 - ih].ToString() + ">");
+                                strCommand.Append("<" + strDaXiaRepContent[chrDaXie.Length - 1 - ih] + ">" + chrDaXie[ih].ToString() + "</" + strDaXiaRepContent[chrDaXie.Length - 1 - ih] + ">");
                             }
                         }
                         else
@@ -677,14 +677,14 @@ namespace ReportWebService
                     // remaining surplus and the payment method.
                     mMemo = mMemo + ";本次结转:" + decPerSurplus.ToString();//显示本次结转        
                     mMemo = mMemo + ";本次结转余额:" + decSurplusAmount.ToString();
-                    mMemo = mMemo + ";收款方式:" + strChargeMode.ToString();
+                    mMemo = mMemo + ";收款方式:" + strChargeMode;
                     if (blnIsDelete == 1)
                     {
                         mMemo = mMemo + "(作废)";
                     }
                     //    
-                    strCommand.Append("<bz>" + mMemo.ToString() + "</bz>");
-                    strCommand.Append("<skr>" + strUserName.ToString() + "</skr>");
+                    strCommand.Append("<bz>" + mMemo + "</bz>");
+                    strCommand.Append("<skr>" + strUserName + "</skr>");
                     strCommand.Append("</ROW>");
 
                     //打印时间取票据日期

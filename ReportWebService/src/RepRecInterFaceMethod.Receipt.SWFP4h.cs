@@ -559,7 +559,7 @@ namespace ReportWebService
                 rowdatamx.Append("<ROW>"); //明细数据开始
                 // Only community IDs starting with "1660" print a two-digit year, so 2023 prints
                 // as "23". Substring(0, 4) needs LoginCommID to be at least four characters long.
-                if (LoginCommID.ToString().Substring(0, 4) == "1660")
+                if (LoginCommID.Substring(0, 4) == "1660")
                 {
                     rowdatamx.Append("<year>" + AppGlobal.StrToDate(BillsDate).Year.ToString().Substring(2, 2) + "</year>");
                 }
@@ -605,7 +605,7 @@ namespace ReportWebService
                     char[] digit = (dt.Rows[jjj]["je"].ToString()).Replace(".", "").ToCharArray();
                     for (int m = digit.Length - 1; m >= 0; m--)
                     {
-                        canshu = arrCArea[digit.Length - 1 - m].ToString() + j.ToString();
+                        canshu = arrCArea[digit.Length - 1 - m] + j.ToString();
 
                         rowdatamx.Append("<" + canshu + ">" + digit[m].ToString() + "</" + canshu + ">");
                     }
@@ -666,7 +666,7 @@ namespace ReportWebService
                 {
                     ChargeMode = ChargeModeSql;
                 }
-                string TotalAmountstr = TotalAmount.ToString().Replace(".", "").ToString();//合计
+                string TotalAmountstr = TotalAmount.ToString().Replace(".", "");//合计
                 char[] digit1 = TotalAmountstr.ToCharArray();
                 // Totals appear only on the last page, or on the only page. Earlier pages get
                 // blank total cells instead.
@@ -679,8 +679,8 @@ namespace ReportWebService
                         // The total is split into digits the same way as line amounts, right to
                         // left, into two sets of cells ("xx…" and "x…"). For example, 1234.50
                         // gives xxf/xf=0, xxj/xj=5, xxy/xy=4, and so on.
-                        rowdatamx.Append("<" + arrCAreaash[digit1.Length - 1 - m].ToString() + ">" + digit1[m].ToString() + "</" + arrCAreaash[digit1.Length - 1 - m].ToString() + ">");
-                        rowdatamx.Append("<" + arrCArea2[digit1.Length - 1 - m].ToString() + ">" + digit1[m].ToString() + "</" + arrCArea2[digit1.Length - 1 - m].ToString() + ">");
+                        rowdatamx.Append("<" + arrCAreaash[digit1.Length - 1 - m] + ">" + digit1[m].ToString() + "</" + arrCAreaash[digit1.Length - 1 - m] + ">");
+                        rowdatamx.Append("<" + arrCArea2[digit1.Length - 1 - m] + ">" + digit1[m].ToString() + "</" + arrCArea2[digit1.Length - 1 - m] + ">");
 
                     }
                 }
@@ -691,8 +691,8 @@ namespace ReportWebService
                         rowdatamx.Append("<dxss>" + TotalAmount.ToString() + "</dxss>");
                         for (int m = digit1.Length - 1; m >= 0; m--)
                         {
-                            rowdatamx.Append("<" + arrCAreaash[digit1.Length - 1 - m].ToString() + ">" + digit1[m].ToString() + "</" + arrCAreaash[digit1.Length - 1 - m].ToString() + ">");
-                            rowdatamx.Append("<" + arrCArea2[digit1.Length - 1 - m].ToString() + ">" + digit1[m].ToString() + "</" + arrCArea2[digit1.Length - 1 - m].ToString() + ">");
+                            rowdatamx.Append("<" + arrCAreaash[digit1.Length - 1 - m] + ">" + digit1[m].ToString() + "</" + arrCAreaash[digit1.Length - 1 - m] + ">");
+                            rowdatamx.Append("<" + arrCArea2[digit1.Length - 1 - m] + ">" + digit1[m].ToString() + "</" + arrCArea2[digit1.Length - 1 - m] + ">");
 
                         }
                     }
@@ -724,7 +724,7 @@ namespace ReportWebService
                 Remark = Remark + ";本次结转余额:" + SurplusAmount.ToString();
 
 
-                Remark = Remark + ";收款方式:" + ChargeMode.ToString();
+                Remark = Remark + ";收款方式:" + ChargeMode;
                 if (IsDelete == 1)
                 {
                     Remark += "(作废)";
@@ -739,7 +739,7 @@ namespace ReportWebService
                     rowdatamx.Append("<bz>" + Remark + "</bz>");
                 }
 
-                rowdatamx.Append("<skr>" + UserName.ToString() + "</skr>");
+                rowdatamx.Append("<skr>" + UserName + "</skr>");
 
                 rowdatamx.Append("</" + "ROW" + ">"); //明细数据结束
 

@@ -267,7 +267,7 @@ namespace ReportWebService
                         }
                         else
                         {
-                            if (FeesStateDate.ToString() != "" && FeesEndDate.ToString() != "")
+                            if (FeesStateDate != "" && FeesEndDate != "")
                             {
                                 strzy = strzy + AppGlobal.StrToDate(FeesStateDate).ToShortDateString() + "至" + AppGlobal.StrToDate(FeesEndDate).ToShortDateString();
                             }
@@ -385,7 +385,7 @@ namespace ReportWebService
                                 }
                                 else
                                 {
-                                    if (ZAFeesStateDate.ToString() != "" && ZAFeesEndDate.ToString() != "")
+                                    if (ZAFeesStateDate != "" && ZAFeesEndDate != "")
                                     {
                                         strzy = strzy + "(" + AppGlobal.StrToDate(ZAFeesStateDate).ToShortDateString() + "至" + AppGlobal.StrToDate(ZAFeesEndDate).ToShortDateString() + ")";
                                     }
@@ -433,7 +433,7 @@ namespace ReportWebService
                             }
                             else
                             {
-                                if (FeesStateDate.ToString() != "" && FeesEndDate.ToString() != "")
+                                if (FeesStateDate != "" && FeesEndDate != "")
                                 {
                                     strzy = strzy + "(" + AppGlobal.StrToDate(FeesStateDate).ToShortDateString() + "至" + AppGlobal.StrToDate(FeesEndDate).ToShortDateString() + ")";
                                 }
@@ -490,7 +490,7 @@ namespace ReportWebService
                     }
                     else
                     {
-                        if (FeesStateDate.ToString() != "" && FeesEndDate.ToString() != "")
+                        if (FeesStateDate != "" && FeesEndDate != "")
                         {
                             strzy = strzy + "(" + AppGlobal.StrToDate(FeesStateDate).ToShortDateString() + "至" + AppGlobal.StrToDate(FeesEndDate).ToShortDateString() + ")";
                         }
@@ -570,7 +570,7 @@ namespace ReportWebService
                         // WeiMoneySZ has nine entries, so a digit string longer than nine
                         // characters indexes past the array and throws. A minus sign in a negative
                         // amount would also be written as a digit field.
-                        strMsg = WeiMoneySZ[caa1.Length - 1 - k].ToString() + ii.ToString();
+                        strMsg = WeiMoneySZ[caa1.Length - 1 - k] + ii.ToString();
                         commandString.Append("<" + strMsg + ">" + caa1[k].ToString() + "</" + strMsg + ">");
                     }
                 }
@@ -629,7 +629,7 @@ namespace ReportWebService
                 // row. An empty result keeps the original.
                 if (LoadChargeMode_ != "") ChargeMode = LoadChargeMode_;
 
-                string ssstr = AllSumAmount.ToString().Replace(".", "").ToString(); ;
+                string ssstr = AllSumAmount.ToString().Replace(".", "");
                 char[] ss_int;
                 ss_int = ssstr.ToCharArray();
 
@@ -641,7 +641,7 @@ namespace ReportWebService
                         // Same right-to-left digit mapping as the per-line amounts, using the
                         // xx-prefixed total fields. For AllSumAmount 1050.00 the string is
                         // "105000", giving xxf=0, xxj=0, xxy=0, xxs=5, xxb=0, xxq=1.
-                        commandString.Append("<" + WMoney[ss_int.Length - 1 - i].ToString() + ">" + ss_int[i].ToString() + "</" + WMoney[ss_int.Length - 1 - i].ToString() + ">");
+                        commandString.Append("<" + WMoney[ss_int.Length - 1 - i] + ">" + ss_int[i].ToString() + "</" + WMoney[ss_int.Length - 1 - i] + ">");
                     }
                 }
                 else
@@ -653,7 +653,7 @@ namespace ReportWebService
                         commandString.Append("<dxss>" + AllSumAmount.ToString() + "</dxss>");
                         for (int i = ss_int.Length - 1; i >= 0; i--)
                         {
-                            commandString.Append("<" + WMoney[ss_int.Length - 1 - i].ToString() + ">" + ss_int[i].ToString() + "</" + WMoney[ss_int.Length - 1 - i].ToString() + ">");
+                            commandString.Append("<" + WMoney[ss_int.Length - 1 - i] + ">" + ss_int[i].ToString() + "</" + WMoney[ss_int.Length - 1 - i] + ">");
                         }
                     }
                     else
@@ -673,7 +673,7 @@ namespace ReportWebService
                 FeesMemo = "本次冲抵金额:" + SumToucheAmount.ToString();
                 FeesMemo = FeesMemo + ";本次结转:" + PerSurplus.ToString();
                 FeesMemo = FeesMemo + ";本次结转余额:" + SurplusAmount.ToString();
-                FeesMemo = FeesMemo + ";收款方式:" + ChargeMode.ToString();
+                FeesMemo = FeesMemo + ";收款方式:" + ChargeMode;
 
                 if (IsDelete == 1)
                 {
@@ -691,9 +691,9 @@ namespace ReportWebService
                     commandString.Append("<bz></bz>");
                 }
 
-                commandString.Append("<skr>" + UserName.ToString() + "</skr>");
-                commandString.Append("<sjh>NO." + BillsSign.ToString() + "</sjh>");
-                commandString.Append("<fph>NO." + InvoiceBill.ToString() + "</fph>");
+                commandString.Append("<skr>" + UserName + "</skr>");
+                commandString.Append("<sjh>NO." + BillsSign + "</sjh>");
+                commandString.Append("<fph>NO." + InvoiceBill + "</fph>");
                 commandString.Append("</ROW>");
 
                 // One report row is saved per page. Each row is stamped with PrintTimes 1 and the

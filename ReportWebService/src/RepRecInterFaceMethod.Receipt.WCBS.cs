@@ -491,7 +491,7 @@ namespace ReportWebService {
                 {
                     // Index 0 of WordXX goes to the rightmost character, so WordXX must stay
                     // ordered from the lowest cell to the highest.
-                    strXmlData = WordXX[ chrArr.Length-1-i ].ToString() + FmyCount.ToString();
+                    strXmlData = WordXX[ chrArr.Length-1-i ] + FmyCount.ToString();
                     strDataBuilder.Append("<" + strXmlData + ">" + chrArr[i].ToString() + "</" + strXmlData + ">");
                 }
 
@@ -533,7 +533,7 @@ namespace ReportWebService {
             string xxsPerSurplus = TotalFinal.ToString();
 
 
-            string NumCHN = AppGlobal.GetNumCHN(xxsPerSurplus.ToString());
+            string NumCHN = AppGlobal.GetNumCHN(xxsPerSurplus);
             // A leading "零" is added before the capital-numeral text is split into cells.
             // Characters are mapped right to left, so the last character lands in dxf and the
             // first in the highest cell used. Characters past the eighth get no cell.
@@ -547,23 +547,23 @@ namespace ReportWebService {
             {
                 //add xml command
 
-                strDataBuilder.Append("<xxss>" + xxsPerSurplus.ToString() + "</xxss>");
+                strDataBuilder.Append("<xxss>" + xxsPerSurplus + "</xxss>");
 
                 // tcount is reused as the loop index here. It no longer holds the detail row count
                 // from this point on.
                 for (tcount = dxsPerSurplus.Length - 1; tcount >= 0 && dxsPerSurplus.Length - 1 - tcount < WordDX.Length; tcount--)
                 {
-                    strDataBuilder.Append("<" + WordDX[ dxsPerSurplus.Length-1-tcount ].ToString() + ">" + dxsPerSurplus[tcount].ToString() + "</" + WordDX[ dxsPerSurplus.Length-1-tcount ].ToString() + ">");
+                    strDataBuilder.Append("<" + WordDX[ dxsPerSurplus.Length-1-tcount ] + ">" + dxsPerSurplus[tcount].ToString() + "</" + WordDX[ dxsPerSurplus.Length-1-tcount ] + ">");
                 }
             }
             else
             {
                 if ((iCounter+1)== RecordCount) {
                     //add xml command
-                    strDataBuilder.Append("<xxss>" + xxsPerSurplus.ToString() + "</xxss>");
+                    strDataBuilder.Append("<xxss>" + xxsPerSurplus + "</xxss>");
                     for (tcount = dxsPerSurplus.Length - 1; tcount >= 0 && dxsPerSurplus.Length - 1 - tcount < WordDX.Length; tcount--)
                     {
-                        strDataBuilder.Append("<" + WordDX[dxsPerSurplus.Length-1-tcount ].ToString() + ">" + dxsPerSurplus[tcount].ToString() + "</" + WordDX[ dxsPerSurplus.Length-1-tcount ].ToString() + ">");
+                        strDataBuilder.Append("<" + WordDX[dxsPerSurplus.Length-1-tcount ] + ">" + dxsPerSurplus[tcount].ToString() + "</" + WordDX[ dxsPerSurplus.Length-1-tcount ] + ">");
                     }
                 } else {
                     // Earlier pages of a multi-page receipt get empty total cells, so the total is
@@ -586,7 +586,7 @@ namespace ReportWebService {
             Memo = "本次冲抵金额:" + fOffsetAmount.ToString();
             Memo = Memo + ";本次结转:" + fPerSurplus.ToString();
             Memo = Memo + ";本次结转余额:" + fSurplusAmount.ToString();
-            Memo = Memo + ";收款方式:" + strChargeMode.ToString();
+            Memo = Memo + ";收款方式:" + strChargeMode;
             if (IsDelete == 1)
             {
 
@@ -595,7 +595,7 @@ namespace ReportWebService {
             }
 
             strDataBuilder.Append("<bz>" + Memo + "</bz>");
-            strDataBuilder.Append("<skr>" + strUserName.ToString() + "</skr>");
+            strDataBuilder.Append("<skr>" + strUserName + "</skr>");
             strDataBuilder.Append("</ROW>");
             //add NotPrintCell.     2,2     4, 2   4,20    4,23   4,26   5, 2   5,19    6,19    6,20    6,21    6,22    6,23    6,24    6,25    6,26    12, 2     12, 6     12, 8     12,10     12,12     12,14     12,16     12,18     12,20    12,21    14, 2     14, 7    14 ,14    14 ,19
             strCmdBuilder.Append("<COMMAND>AddNotPrintCell ( 2+(16* $RowNum$)),2</COMMAND>");

@@ -106,13 +106,13 @@ namespace ReportWebService
             if (strReceiptType == "1")  //物管收费
             {
                 DBComTables.Charges.TbHSPRFeesReceipts obj = new DBComTables.Charges.TbHSPRFeesReceipts();
-                obj.ReceID = lngReceID; ;
+                obj.ReceID = lngReceID;
                 ReceTable = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_FeesReceipts_Base_Filter(ref obj);
             }
             else if (strReceiptType == "3")  //预收费用收款单
             {
                 DBComTables.Charges.TbHSPRAdvanceFeesReceipts obj = new DBComTables.Charges.TbHSPRAdvanceFeesReceipts();
-                obj.ReceID = lngReceID; ;
+                obj.ReceID = lngReceID;
                 ReceTable = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref obj);
             }
             // If no header row is found, every field keeps its empty or zero default. Pages are
@@ -581,13 +581,13 @@ namespace ReportWebService
             if (strReceiptType == "1")  //物管收费
             {
                 DBComTables.Charges.TbHSPRFeesReceipts obj = new DBComTables.Charges.TbHSPRFeesReceipts();
-                obj.ReceID = lngReceID; ;
+                obj.ReceID = lngReceID;
                 ReceTable = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_FeesReceipts_Base_Filter(ref obj);
             }
             else if (strReceiptType == "3")  //预收费用收款单
             {
                 DBComTables.Charges.TbHSPRAdvanceFeesReceipts obj = new DBComTables.Charges.TbHSPRAdvanceFeesReceipts();
-                obj.ReceID = lngReceID; ;
+                obj.ReceID = lngReceID;
                 ReceTable = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref obj);
             }
             // If no header row is found, the fields keep their empty or zero defaults.
@@ -943,13 +943,13 @@ namespace ReportWebService
             if (strReceiptType == "1")  //物管收费
             {
                 DBComTables.Charges.TbHSPRFeesReceipts obj = new DBComTables.Charges.TbHSPRFeesReceipts();
-                obj.ReceID = lngReceID; ;
+                obj.ReceID = lngReceID;
                 ReceTable = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_FeesReceipts_Base_Filter(ref obj);
             }
             else if (strReceiptType == "3")  //预收费用收款单
             {
                 DBComTables.Charges.TbHSPRAdvanceFeesReceipts obj = new DBComTables.Charges.TbHSPRAdvanceFeesReceipts();
-                obj.ReceID = lngReceID; ;
+                obj.ReceID = lngReceID;
                 ReceTable = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref obj);
             }
             if (ReceTable.Rows.Count > 0)
