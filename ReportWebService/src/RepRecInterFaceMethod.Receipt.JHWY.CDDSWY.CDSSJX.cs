@@ -133,7 +133,7 @@ namespace ReportWebService
 				printHis = GetPrintHis(receID, commID, billsSign, printTimes, printFlag, LoginSQLConnStr);
 			}
 			int pageCount = 0;
-			int pageSize = 8;
+			int pageSize = AppGlobal.LimitCount;
 			// Ceiling division of line count by page size. For example, 17 lines at 8 per page
 			// gives 2 remainder 1, so 3 pages. Zero lines give zero pages, so the loop below
 			// stores nothing for this receipt.
