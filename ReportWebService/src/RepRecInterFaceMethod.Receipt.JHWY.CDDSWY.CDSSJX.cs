@@ -232,13 +232,9 @@ namespace ReportWebService
 				// Carry-over added by this receipt: the closing carry-over balance minus the
 				// opening one. For example, a closing 35.50 and an opening 20.00 gives 15.50.
 				thisPerSurplus = surplusAmount - perSurplus;
-				decimal lastSumPrecAmount = precAmount;
-				decimal offsetPrecAmount = preAmount;
-				decimal thisSumPrecAmount = remainPrecAmount;
-				decimal lastPerSurplus = perSurplus;
 				// Page index i selects which slice of receiptTable, pageSize lines at a time,
 				// fills this page. The trailing true is passed the same way by all three layouts.
-				GetPageRow(receiptTable, pageCount, i, pageSize, ref pageRow, ref pageRowSum, repHead, commName, custName, roomSign, billsDate, billsSign, sumDueWaivAmount, sumAmount, sumPaidAmount, lastSumPrecAmount, offsetPrecAmount, thisSumPrecAmount, thisPerSurplus, lastPerSurplus, surplusAmount, chargeMode, bankName, bankAccount, memo, userName, renderCustName, referReason, auditUserName, printHis, printTimes, isDelete, commID, headBuilder.ToString(), totalBuilder.ToString(), footBuilder.ToString(), arrayTag, arrayData, true);
+				GetPageRow(receiptTable, pageCount, i, pageSize, ref pageRow, ref pageRowSum, repHead, commName, custName, roomSign, billsDate, billsSign, sumDueWaivAmount, sumAmount, sumPaidAmount, precAmount, preAmount, remainPrecAmount, thisPerSurplus, perSurplus, surplusAmount, chargeMode, bankName, bankAccount, memo, userName, renderCustName, referReason, auditUserName, printHis, printTimes, isDelete, commID, headBuilder.ToString(), totalBuilder.ToString(), footBuilder.ToString(), arrayTag, arrayData, true);
 				if (printTimes == 1)
 				{
 					// Only a first print hides this row. The row index steps by 22 per page, which
@@ -435,11 +431,7 @@ namespace ReportWebService
 				sumDueWaivAmount = sumDueAmount + sumWaivAmount;
 				remainPrecAmount = precAmount - preAmount;
 				thisPerSurplus = surplusAmount - perSurplus;
-				decimal lastSumPrecAmount = precAmount;
-				decimal offsetPrecAmount = preAmount;
-				decimal thisSumPrecAmount = remainPrecAmount;
-				decimal lastPerSurplus = perSurplus;
-				GetPageRow(receiptTable, pageCount, i, pageSize, ref pageRow, ref pageRowSum, repHead, commName, custName, roomSign, billsDate, billsSign, sumDueWaivAmount, sumAmount, sumPaidAmount, lastSumPrecAmount, offsetPrecAmount, thisSumPrecAmount, thisPerSurplus, lastPerSurplus, surplusAmount, chargeMode, bankName, bankAccount, memo, userName, renderCustName, referReason, auditUserName, printHis, printTimes, isDelete, commID, headBuilder.ToString(), totalBuilder.ToString(), footBuilder.ToString(), arrayTag, arrayData, true);
+				GetPageRow(receiptTable, pageCount, i, pageSize, ref pageRow, ref pageRowSum, repHead, commName, custName, roomSign, billsDate, billsSign, sumDueWaivAmount, sumAmount, sumPaidAmount, precAmount, preAmount, remainPrecAmount, thisPerSurplus, perSurplus, surplusAmount, chargeMode, bankName, bankAccount, memo, userName, renderCustName, referReason, auditUserName, printHis, printTimes, isDelete, commID, headBuilder.ToString(), totalBuilder.ToString(), footBuilder.ToString(), arrayTag, arrayData, true);
 				InsertReportReceipt(commID, billsDate, customerID, roomID, LoginUserCode, billsSign, pageRow.ToString(), pageRowSum.ToString(), LoginSQLConnStr);
 			}
 		}
@@ -613,11 +605,7 @@ namespace ReportWebService
 				sumDueWaivAmount = sumDueAmount + sumWaivAmount;
 				remainPrecAmount = precAmount - preAmount;
 				thisPerSurplus = surplusAmount - perSurplus;
-				decimal lastSumPrecAmount = precAmount;
-				decimal offsetPrecAmount = preAmount;
-				decimal thisSumPrecAmount = remainPrecAmount;
-				decimal lastPerSurplus = perSurplus;
-				GetPageRow(receiptTable, pageCount, i, pageSize, ref pageRow, ref pageRowSum, repHead, commName, custName, roomSign, billsDate, billsSign, sumDueWaivAmount, sumAmount, sumPaidAmount, lastSumPrecAmount, offsetPrecAmount, thisSumPrecAmount, thisPerSurplus, lastPerSurplus, surplusAmount, chargeMode, bankName, bankAccount, memo, userName, renderCustName, referReason, auditUserName, printHis, printTimes, isDelete, commID, headBuilder.ToString(), totalBuilder.ToString(), footBuilder.ToString(), arrayTag, arrayData, true);
+				GetPageRow(receiptTable, pageCount, i, pageSize, ref pageRow, ref pageRowSum, repHead, commName, custName, roomSign, billsDate, billsSign, sumDueWaivAmount, sumAmount, sumPaidAmount, precAmount, preAmount, remainPrecAmount, thisPerSurplus, perSurplus, surplusAmount, chargeMode, bankName, bankAccount, memo, userName, renderCustName, referReason, auditUserName, printHis, printTimes, isDelete, commID, headBuilder.ToString(), totalBuilder.ToString(), footBuilder.ToString(), arrayTag, arrayData, true);
 				InsertReportReceipt(commID, billsDate, customerID, roomID, LoginUserCode, billsSign, pageRow.ToString(), pageRowSum.ToString(), LoginSQLConnStr);
 			}
 		}

@@ -237,11 +237,6 @@ namespace ReportWebService
                 // example, 500 − 5 gives 495.
                 dcThisSurplusAmount = dcSurplusAmount - dcPerSurplus;
 
-                decimal dctemp002 = dcPrecAmount;//预收付款
-                decimal dctemp003 = dcOffsetPrecAmount;//使用余额
-                decimal dctemp004 = dcRealPaidAmount;//实收金额
-                decimal dctemp005 = dcPerSurplus;//本次结转
-
                 string sAllAmount = AppGlobal.GetNumCHN(dcThisPerSurplus.ToString());
 
                 // The prefixed 零 takes one more slot than the converted amount. It leaves the top
@@ -294,7 +289,7 @@ namespace ReportWebService
 
                 #region GetPageRow
                 GetPageRow(dtbReport, iPage, i, iLimitRows, ref sRow, ref sField, strIsRefund, strXiaoQuMC, strCustName, strRoomSign, strBillsDate,
-                    strBillsSign, dcAllTotalAmount, dcThisPerSurplus, dcAllPaidAmount, dctemp002, dctemp003, dctemp004, dcThisSurplusAmount, dctemp005, dcSurplusAmount, strChargeMode,
+                    strBillsSign, dcAllTotalAmount, dcThisPerSurplus, dcAllPaidAmount, dcPrecAmount, dcOffsetPrecAmount, dcRealPaidAmount, dcThisSurplusAmount, dcPerSurplus, dcSurplusAmount, strChargeMode,
                     strBillBankName, strBankAccount, strReMark, strUserName, strRenderCustName, strReferReason, strAuditUserName, strXXHistory,
                     iPrintTimes, lngIsDelete, AppGlobal.StrToInt(LoginCommID), sHead.ToString(), sSumm.ToString(), sCheck.ToString(), ColNameList, SqlColNameList, true);
                 #endregion

@@ -237,8 +237,7 @@ namespace ReportWebService
                     lgIncidentID = AppGlobal.StrToLong(dt_row["IncidentID"].ToString());
                     lgLeaseContID = AppGlobal.StrToLong(dt_row["LeaseContID"].ToString());
                     lgContID = AppGlobal.StrToLong(dt_row["ContID"].ToString());
-                    decimal decPerStanAmount = AppGlobal.StrToDec(dt_row["PerStanAmount"].ToString());
-                    StanAmount = decPerStanAmount;
+                    StanAmount = AppGlobal.StrToDec(dt_row["PerStanAmount"].ToString());
                     strStanMemo = dt_row["StanMemo"].ToString();
                     strMeterSign = dt_row["MeterSign"].ToString();
                     lgChargeHandID = AppGlobal.StrToLong(dt_row["HandID"].ToString());
@@ -356,8 +355,7 @@ namespace ReportWebService
                             h_IncidentID = AppGlobal.StrToLong(h_dt_row["IncidentID"].ToString());
                             h_LeaseContID = AppGlobal.StrToLong(h_dt_row["LeaseContID"].ToString());
                             h_ContID = AppGlobal.StrToLong(h_dt_row["ContID"].ToString());
-                            decimal h_decPerStanAmount = AppGlobal.StrToDec(h_dt_row["PerStanAmount"].ToString());
-                            h_StanAmount = h_decPerStanAmount;
+                            h_StanAmount = AppGlobal.StrToDec(h_dt_row["PerStanAmount"].ToString());
                             h_MeterSign = h_dt_row["MeterSign"].ToString();
                             h_FeesStateDate = AppGlobal.StrDateToDate(h_dt_row["FeesStateDate"].ToString());
                             h_FeesEndDate = AppGlobal.StrDateToDate(h_dt_row["FeesEndDate"].ToString());

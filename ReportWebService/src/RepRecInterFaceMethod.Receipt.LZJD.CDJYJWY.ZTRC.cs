@@ -307,14 +307,9 @@ namespace ReportWebService
                 ThisSumPrecAmount = SumPrecAmount - PrecAmount;
                 LastPerSurplus = SurplusAmount - PerSurplus;
 
-                decimal LastSumPrecAmount_k = SumPrecAmount;
-                decimal OffsetPrecAmount_k = PrecAmount;
-                decimal ThisSumPrecAmount_k = ThisSumPrecAmount;
-                decimal PerSurplus_k = PerSurplus;
-
                 GetPageRow(oTable, DValue, i, iCount, ref BillsStr, ref BillsStrAcount, RepHead, RealCommName, CustName, RoomSign, BillsDate, BillsSign,
                             PaidAmount, SumDueAmount, WaivAmount,
-                            LastSumPrecAmount_k, OffsetPrecAmount_k, ThisSumPrecAmount_k, LastPerSurplus, PerSurplus_k, SurplusAmount,
+                            SumPrecAmount, PrecAmount, ThisSumPrecAmount, LastPerSurplus, PerSurplus, SurplusAmount,
                              ChargeMode, BillBankName, BankAccount,
                               ReceMemo, UserName, RenderCustName, ReferReason, AuditUserName,
                               OldTimeStr, iPrintTimes, IsDelete, CommID, s5.ToString(), s9a.ToString(), s10a.ToString(), s6a, s8a, true);
@@ -632,14 +627,9 @@ namespace ReportWebService
                 ThisSumPrecAmount = SumPrecAmount - PrecAmount;
                 LastPerSurplus = SurplusAmount - PerSurplus;
 
-                decimal LastSumPrecAmount_k = SumPrecAmount;
-                decimal OffsetPrecAmount_k = PrecAmount;
-                decimal ThisSumPrecAmount_k = ThisSumPrecAmount;
-                decimal PerSurplus_k = PerSurplus;
-
                 GetPageRow(oTable, DValue, i, iCount, ref BillsStr, ref BillsStrAcount, RepHead, RealCommName, CustName, RoomSign, BillsDate, BillsSign,
                             PaidAmount, SumDueAmount, WaivAmount,
-                            LastSumPrecAmount_k, OffsetPrecAmount_k, ThisSumPrecAmount_k, LastPerSurplus, PerSurplus_k, SurplusAmount,
+                            SumPrecAmount, PrecAmount, ThisSumPrecAmount, LastPerSurplus, PerSurplus, SurplusAmount,
                              ChargeMode, BillBankName, BankAccount,
                               ReceMemo, UserName, RenderCustName, ReferReason, AuditUserName,
                               OldTimeStr, iPrintTimes, IsDelete, CommID, s5.ToString(), s9.ToString(), s10.ToString(), s6, s8, true);
@@ -950,14 +940,9 @@ namespace ReportWebService
                 ThisSumPrecAmount = SumPrecAmount - PrecAmount;
                 LastPerSurplus = SurplusAmount - PerSurplus;
 
-                decimal LastSumPrecAmount_k = SumPrecAmount;
-                decimal OffsetPrecAmount_k = PrecAmount;
-                decimal ThisSumPrecAmount_k = ThisSumPrecAmount;
-                decimal PerSurplus_k = PerSurplus;
-
                 GetPageRow(oTable, DValue, i, iCount, ref BillsStr, ref BillsStrAcount, RepHead, RealCommName, CustName, RoomSign, BillsDate, BillsSign,
                             PaidAmount, SumDueAmount, WaivAmount,
-                            LastSumPrecAmount_k, OffsetPrecAmount_k, ThisSumPrecAmount_k, LastPerSurplus, PerSurplus_k, SurplusAmount,
+                            SumPrecAmount, PrecAmount, ThisSumPrecAmount, LastPerSurplus, PerSurplus, SurplusAmount,
                              ChargeMode, BillBankName, BankAccount,
                               ReceMemo, UserName, RenderCustName, ReferReason, AuditUserName,
                               OldTimeStr, iPrintTimes, IsDelete, CommID, s5.ToString(), s9.ToString(), s10.ToString(), s6, s8, true);

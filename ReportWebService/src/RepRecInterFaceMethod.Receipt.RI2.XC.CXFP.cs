@@ -536,18 +536,14 @@ namespace ReportWebService
                 // Balance before this carry-over. Example: surplus 120 - carry-over 50 = 70.
                 PARK_Amount_All = decSurplusAmount - decPerSurplus;
 
-                decimal kk = decPrecAmount;
-                decimal jj = decPrecAmount_ALL;
-                decimal gg = ANFEI_Amount_All;
-                decimal gr = decPerSurplus;
                 #region 构建每页节点
 
                 // Fills strRows and strCmd for page i, taking lines i*intPageRows onward from
                 // DTemp_Base. The final true is passed the same way in both callers.
                 GetPageRow(DTemp_Base, intTotalSheetCount, i, intPageRows,
                     ref strRows, ref strCmd, strBillPage, strCorpRegionName, strCustName, strRoomSign, strBillsDate, strBillsSign, SUM_Amount_All,
-                    TOTAL_Amount_All, PARKDEJIN_Amount_All, kk, jj, gg, PARK_Amount_All,
-                    gr, decSurplusAmount, strChargeMode, strBillBankName,
+                    TOTAL_Amount_All, PARKDEJIN_Amount_All, decPrecAmount, decPrecAmount_ALL, ANFEI_Amount_All, PARK_Amount_All,
+                    decPerSurplus, decSurplusAmount, strChargeMode, strBillBankName,
                     strBankAccount, strMemo, strUserName, strRenderCustName, strReferReason,
                     strAuditUserName, strHis, PrintTimes, intIsDelete, intCommID,
                     strCommandRows.ToString(), strDetailRow.ToString(), strLastRow.ToString(), strXmlString, strIndicingString, true);
@@ -752,16 +748,12 @@ namespace ReportWebService
                 ANFEI_Amount_All = decPrecAmount - decPrecAmount_ALL;
                 PARK_Amount_All = decSurplusAmount - decPerSurplus;
 
-                decimal kk = decPrecAmount;
-                decimal jj = decPrecAmount_ALL;
-                decimal gg = ANFEI_Amount_All;
-                decimal gr = decPerSurplus;
                 #region 构建每页节点
 
                 GetPageRow(DTemp_Base, intTotalSheetCount, i, intPageRows,
                     ref strRows, ref strCmd,strBillPage,strCorpRegionName,strCustName,strRoomSign,strBillsDate,strBillsSign,SUM_Amount_All,
-                    TOTAL_Amount_All,PARKDEJIN_Amount_All,kk, jj, gg,PARK_Amount_All,
-                    gr,decSurplusAmount,strChargeMode,strBillBankName,
+                    TOTAL_Amount_All,PARKDEJIN_Amount_All,decPrecAmount, decPrecAmount_ALL, ANFEI_Amount_All,PARK_Amount_All,
+                    decPerSurplus,decSurplusAmount,strChargeMode,strBillBankName,
                     strBankAccount,strMemo,strUserName,strRenderCustName,strReferReason,
                     strAuditUserName,strHis,PrintTimes,intIsDelete,intCommID,
                     strCommandRows.ToString(), strDetailRow.ToString(), strLastRow.ToString(), strXmlString, strIndicingString, true);

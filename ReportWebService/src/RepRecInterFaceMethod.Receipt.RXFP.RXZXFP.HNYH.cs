@@ -629,13 +629,12 @@ namespace ReportWebService
             {
                 SPara = CorpRegionCode + "专用收据(垫付)";
             }
-            DataTable pDt = DtDetail;
             // Unlike the other layouts, this one builds the rows inline instead of through
             // CombRows. The totals are accumulated here, and each row's total is that line's paid
             // amount plus its late fee, not its due amount.
             for (int ii = 0; ii < DtDetail.Rows.Count; ii++)
             {
-                DataRow RowsTHis = pDt.Rows[ii];
+                DataRow RowsTHis = DtDetail.Rows[ii];
                 CostID = AppGlobal.StrToLong(RowsTHis["CostID"].ToString());
                 CustID1 = AppGlobal.StrToLong(RowsTHis["CustID"].ToString());
                 RoomID1 = AppGlobal.StrToLong(RowsTHis["RoomID"].ToString());

@@ -960,12 +960,6 @@ namespace ReportWebService
                 dcSumAmount = dcOverduFine + ldcLateFeeAmount + dcPerSurplus;
                 dcThisSumPreAmount = dcPerAmount - dcOffsetPrecAmount;
 
-                // Per-page copies are passed to GetPageRow, so each page starts from the same
-                // receipt-level figures.
-                decimal dcPagePerAmount = dcPerAmount;
-                decimal dcPageOffsetPrecAmount = dcOffsetPrecAmount;
-                decimal dcPageThisSumPreAmount = dcThisSumPreAmount;//冲抵预交余额
-                decimal dcPagePerSurplus = dcPerSurplus;//本次结转金额
                 GetPageRow(dtlTemp1, liTotalPages, j, intMaxRowNum, 
                     ref lSbRowdata, ref lSbCommandM,
                     //收据名称
@@ -986,15 +980,15 @@ namespace ReportWebService
                     dcSumAmount,
                     dcOweAmount,
                     //预交余额
-                    dcPagePerAmount,
+                    dcPerAmount,
                     //冲抵金额
-                    dcPageOffsetPrecAmount,
+                    dcOffsetPrecAmount,
                     //冲抵预交余额
-                    dcPageThisSumPreAmount,
+                    dcThisSumPreAmount,
                     //本次结转余额
                     dcThisPerSurplus,
                     //本次结转金额
-                    dcPagePerSurplus,
+                    dcPerSurplus,
                     //预交余额
                     dcSurplusAmount,
                     //收款方式

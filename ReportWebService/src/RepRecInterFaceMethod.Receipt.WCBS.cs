@@ -55,14 +55,12 @@ namespace ReportWebService {
         if (strReceiptType == "1") {
             TbHSPRFeesReceipts tbReceipts = new TbHSPRFeesReceipts();
             tbReceipts.ReceID = AppGlobal.StrToLong(strReceID);
-            var tTemp = new TWBusinRule(LoginSQLConnStr).HSPR_FeesReceipts_Base_Filter(ref tbReceipts);
-            tempReceipts = tTemp; 
+            tempReceipts = new TWBusinRule(LoginSQLConnStr).HSPR_FeesReceipts_Base_Filter(ref tbReceipts);
         }
         else if (strReceiptType == "3") {
             TbHSPRAdvanceFeesReceipts tbReceipts = new TbHSPRAdvanceFeesReceipts();
             tbReceipts.ReceID = AppGlobal.StrToLong(strReceID);
-            var tTemp = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref tbReceipts);
-            tempReceipts = tTemp; 
+            tempReceipts = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref tbReceipts);
         }
 
         // strReceiptType must be "1" or "3". Any other value leaves tempReceipts null.

@@ -267,13 +267,8 @@ namespace ReportWebService
                     sbPageFee.Append("<" + strCnum[(charArr.Length - 1) - i] + ">" + charArr[i] + "</" + strCnum[(charArr.Length - 1) - i] + ">");
                 }
 
-                //decStrik  冲抵金额 传收预交金时有值             
-                decimal decStrik = decPrecAmount;
-                decimal decYWPrecAmount = PerTimeSurplus;
-                decimal dYjjAmount = ThisPerSurplus;
-
                 GetPageRow(OutTable, Multiples, init, count, ref sbRow, ref sbSup, isHisPrint, CommName, CustName, RoomSign, strBillsDate, strBillsSign, TotalMonAmount, PaidAmount, decPerSurplus,
-                    decStrik, decYWPrecAmount, dYjjAmount, ThisSurplusAmount, dPerSurplus, SurplusAmount, strChargeMode, BillBankName,
+                    decPrecAmount, PerTimeSurplus, ThisPerSurplus, ThisSurplusAmount, dPerSurplus, SurplusAmount, strChargeMode, BillBankName,
                     BankAccount, strReceMemo, strUserName, RenderCustName, ReferReason, AuditUserName, printDesc, TimesNum, IsDelete, iCommID,
                     sbHeader.ToString(), sbPageFee.ToString(), sbFooter.ToString(), strLabelName, strReplaceValue, true);
 

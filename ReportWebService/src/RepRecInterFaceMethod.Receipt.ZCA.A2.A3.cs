@@ -412,14 +412,6 @@ namespace ReportWebService
                 // one. For example, 12 − 2 = 10.
                 decThisPerSurplus = decSurplusAmount - decLastPerSurplus;                            //本次结转金额
 
-                decimal lastSkjz = decPrepaidAmount;
-                //本次预交款余额
-                decimal lastSkye = decLastSumPrecAmount;
-                //预交款
-                decimal skjz = decBCJZ;
-                //上次结转余额
-                decimal skjzye = decLastPerSurplus;
-
                 GetPageRow(DetailTable,
                     intMultiples,
                     i,
@@ -435,11 +427,11 @@ namespace ReportWebService
                     decPaidAmount,
                     decSumUndueAmount,
                     decSumRoomRebate,
-                    lastSkjz,//预交款
-                    lastSkye,//预交款余额
-                    skjz,//本次预交款
+                    decPrepaidAmount,//预交款
+                    decLastSumPrecAmount,//预交款余额
+                    decBCJZ,//本次预交款
                     decThisPerSurplus,
-                    skjzye,//结转余额
+                    decLastPerSurplus,//结转余额
                     decSurplusAmount,
                     strChargeMode,
                     strBillBankName,
@@ -618,7 +610,7 @@ namespace ReportWebService
 
                 decPrepaidAmount = AppGlobal.StrToDec(ReceTable.Rows[0]["PrecAmount"].ToString());
                 // A non-zero total from LoadOldSumPrecAmount replaces the PrecAmount column. A
-                // zero result keeps the column value. This changes lastSkjz and the current
+                // zero result keeps the column value. This changes decPrepaidAmount and the current
                 // advance payment on every page.
                 decimal precF = LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr);
                 if (precF != 0)
@@ -787,23 +779,15 @@ namespace ReportWebService
                 decBCJZ = decPrepaidAmount - decLastSumPrecAmount;     //本次预交款
                 decThisPerSurplus = decSurplusAmount - decLastPerSurplus;                            //本次结转金额
 
-                decimal lastSkjz = decPrepaidAmount;
-                //本次预交款余额
-                decimal lastSkye = decLastSumPrecAmount;
-                //预交款
-                decimal skjz = decBCJZ;
-                //上次结转余额
-                decimal skjzye = decLastPerSurplus;
-
                 GetPageRow(DetailTable, intMultiples, i, intLimit, ref strNewRow, ref strReportcode, strReportTitle, strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign,
                     decPaidAmount,//实收金额
                     decSumUndueAmount,//优惠
                     decSumRoomRebate,//转账
-                    lastSkjz,//预交款
-                    lastSkye,//预交款余额
-                    skjz,//本次预交款
+                    decPrepaidAmount,//预交款
+                    decLastSumPrecAmount,//预交款余额
+                    decBCJZ,//本次预交款
                     decThisPerSurplus,
-                    skjzye,//结转余额
+                    decLastPerSurplus,//结转余额
                     decSurplusAmount,
                     strChargeMode,
                     strBillBankName,
@@ -1150,23 +1134,15 @@ namespace ReportWebService
                 decBCJZ = decPrepaidAmount - decLastSumPrecAmount;     //本次预交款
                 decThisPerSurplus = decSurplusAmount - decLastPerSurplus;                            //本次结转金额
 
-                decimal lastSkjz = decPrepaidAmount;
-                //本次预交款余额
-                decimal lastSkye = decLastSumPrecAmount;
-                //预交款
-                decimal skjz = decBCJZ;
-                //上次结转余额
-                decimal skjzye = decLastPerSurplus;
-
                 GetPageRow(DetailTable, intMultiples, i, intLimit, ref strNewRow, ref strReportcode, strReportTitle, strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign,
                     decPaidAmount,//实收金额
                     decSumUndueAmount,//优惠
                     decSumRoomRebate,//转账
-                    lastSkjz,//预交款
-                    lastSkye,//预交款余额
-                    skjz,//本次预交款
+                    decPrepaidAmount,//预交款
+                    decLastSumPrecAmount,//预交款余额
+                    decBCJZ,//本次预交款
                     decThisPerSurplus,
-                    skjzye,//结转余额
+                    decLastPerSurplus,//结转余额
                     decSurplusAmount,
                     strChargeMode,
                     strBillBankName,

@@ -275,19 +275,9 @@ namespace ReportWebService {
                     // earlier prepaid balance: 500 against 350 gives 150.
                     decThisSumPrecAmount = (decPrecAmount - decLastSumPrecAmount);
                     decThisPerSurplus = (decSurplusAmount - decPerSurplus);
-                    decimal tempdecPrecAmount;
-                    decimal tempdecLastSumPrecAmount;
-                    decimal tempdecThisSumPrecAmount;
-                    decimal tempdecOffsetPrecAmount;
-                    // Copies of the prepaid figures are what go to GetPageRow, and the offset
-                    // amount shown is the per-receipt carry-over value.
-                    tempdecPrecAmount = decPrecAmount;
-                    tempdecLastSumPrecAmount = decLastSumPrecAmount;
-                    tempdecThisSumPrecAmount = decThisSumPrecAmount;
-                    tempdecOffsetPrecAmount = decPerSurplus;
                     // The final true argument and the head and foot templates are the same for
                     // every page; only the page index i changes between calls.
-                    GetPageRow(TempReportReceiptTable, intPageNum, i, intPerRow, ref TopStr, ref BottomStr, strRepHead, strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign, decDueTotalAmount, decPaidAmount, decSumWaivAmount, tempdecPrecAmount, tempdecLastSumPrecAmount, tempdecThisSumPrecAmount, decThisPerSurplus, tempdecOffsetPrecAmount, decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName, strRenderCustName, strReferReason, strAuditUserName, PrintHis, intPrintTimes, intIsDelete, intCommID, TempHeadStr.ToString(), FootTopStr.ToString(), FootBottomStr.ToString(), ReportTitleFieldArr, ViewArr, true);
+                    GetPageRow(TempReportReceiptTable, intPageNum, i, intPerRow, ref TopStr, ref BottomStr, strRepHead, strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign, decDueTotalAmount, decPaidAmount, decSumWaivAmount, decPrecAmount, decLastSumPrecAmount, decThisSumPrecAmount, decThisPerSurplus, decPerSurplus, decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName, strRenderCustName, strReferReason, strAuditUserName, PrintHis, intPrintTimes, intIsDelete, intCommID, TempHeadStr.ToString(), FootTopStr.ToString(), FootBottomStr.ToString(), ReportTitleFieldArr, ViewArr, true);
                     if ((intPrintTimes == 1)) {
                         int RowNum;
                         // On a first print each page gets one row-height command on a row that
@@ -521,15 +511,7 @@ namespace ReportWebService {
                     decDueTotalAmount = (decSumDueAmount + decDoubtfulAmount);
                     decThisSumPrecAmount = (decPrecAmount - decLastSumPrecAmount);
                     decThisPerSurplus = (decSurplusAmount - decPerSurplus);
-                    decimal tempdecPrecAmount;
-                    decimal tempdecLastSumPrecAmount;
-                    decimal tempdecThisSumPrecAmount;
-                    decimal tempdecOffsetPrecAmount;
-                    tempdecPrecAmount = decPrecAmount;
-                    tempdecLastSumPrecAmount = decLastSumPrecAmount;
-                    tempdecThisSumPrecAmount = decThisSumPrecAmount;
-                    tempdecOffsetPrecAmount = decPerSurplus;
-                    GetPageRow(TempReportReceiptTable, intPageNum, i, intPerRow, ref TopStr, ref BottomStr, strRepHead, strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign, decDueTotalAmount, decPaidAmount, decSumWaivAmount, tempdecPrecAmount, tempdecLastSumPrecAmount, tempdecThisSumPrecAmount, decThisPerSurplus, tempdecOffsetPrecAmount, decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName, strRenderCustName, strReferReason, strAuditUserName, PrintHis, intPrintTimes, intIsDelete, intCommID, TempHeadStr.ToString(), FootTopStr.ToString(), FootBottomStr.ToString(), ReportTitleFieldArr, ViewArr, true);
+                    GetPageRow(TempReportReceiptTable, intPageNum, i, intPerRow, ref TopStr, ref BottomStr, strRepHead, strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign, decDueTotalAmount, decPaidAmount, decSumWaivAmount, decPrecAmount, decLastSumPrecAmount, decThisSumPrecAmount, decThisPerSurplus, decPerSurplus, decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName, strRenderCustName, strReferReason, strAuditUserName, PrintHis, intPrintTimes, intIsDelete, intCommID, TempHeadStr.ToString(), FootTopStr.ToString(), FootBottomStr.ToString(), ReportTitleFieldArr, ViewArr, true);
                     if ((intPrintTimes == 1)) {
                         int RowNum;
                         // This layout uses a 24-row page stride instead of 25: page index 0 gives
@@ -759,15 +741,7 @@ namespace ReportWebService {
                     decDueTotalAmount = (decSumDueAmount + decDoubtfulAmount);
                     decThisSumPrecAmount = (decPrecAmount - decLastSumPrecAmount);
                     decThisPerSurplus = (decSurplusAmount - decPerSurplus);
-                    decimal tempdecPrecAmount;
-                    decimal tempdecLastSumPrecAmount;
-                    decimal tempdecThisSumPrecAmount;
-                    decimal tempdecOffsetPrecAmount;
-                    tempdecPrecAmount = decPrecAmount;
-                    tempdecLastSumPrecAmount = decLastSumPrecAmount;
-                    tempdecThisSumPrecAmount = decThisSumPrecAmount;
-                    tempdecOffsetPrecAmount = decPerSurplus;
-                    GetPageRow(TempReportReceiptTable, intPageNum, i, intPerRow, ref TopStr, ref BottomStr, strRepHead, strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign, decDueTotalAmount, decPaidAmount, decSumWaivAmount, tempdecPrecAmount, tempdecLastSumPrecAmount, tempdecThisSumPrecAmount, decThisPerSurplus, tempdecOffsetPrecAmount, decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName, strRenderCustName, strReferReason, strAuditUserName, PrintHis, intPrintTimes, intIsDelete, intCommID, TempHeadStr.ToString(), FootTopStr.ToString(), FootBottomStr.ToString(), ReportTitleFieldArr, ViewArr, true);
+                    GetPageRow(TempReportReceiptTable, intPageNum, i, intPerRow, ref TopStr, ref BottomStr, strRepHead, strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign, decDueTotalAmount, decPaidAmount, decSumWaivAmount, decPrecAmount, decLastSumPrecAmount, decThisSumPrecAmount, decThisPerSurplus, decPerSurplus, decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName, strRenderCustName, strReferReason, strAuditUserName, PrintHis, intPrintTimes, intIsDelete, intCommID, TempHeadStr.ToString(), FootTopStr.ToString(), FootBottomStr.ToString(), ReportTitleFieldArr, ViewArr, true);
                     // Every page, including a single one, gets the same fixed set of cell commands
                     // at row and column offsets inside a 14-row block; $RowNum$ stays as a
                     // placeholder and is not filled in here.
