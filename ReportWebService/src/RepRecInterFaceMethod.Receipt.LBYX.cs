@@ -66,8 +66,8 @@ namespace ReportWebService
             string echoCorpRegionCode = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);//区域名称
             string strBillsDateTime = "";   //票据日期2017-06-30 15:14:56
 
-            long strReceIDs = AppGlobal.StrToLong(strReceID);//收据号
-            int strCommID = AppGlobal.StrToInt(LoginCommID);//版本ID
+            long lngReceID = AppGlobal.StrToLong(strReceID);//收据号
+            int intCommID = AppGlobal.StrToInt(LoginCommID);//版本ID
 
             //明细信息
             string strCostName = "";//费用项目
@@ -129,14 +129,14 @@ namespace ReportWebService
             {
                 //表Charges.TbHSPRFeesReceipts  物业费用收据
                 TbHSPRFeesReceipts tb = new TbHSPRFeesReceipts();
-                tb.ReceID = strReceIDs;
+                tb.ReceID = lngReceID;
                 dt = new TWBusinRule(LoginSQLConnStr).HSPR_FeesReceipts_Base_Filter(ref tb);
             }
             else if (strReceiptType == "3")
             {
                 //表Charges.TbHSPRAdvanceFeesReceipts  物业费用预收收据
                 TbHSPRAdvanceFeesReceipts tb = new TbHSPRAdvanceFeesReceipts();
-                tb.ReceID = strReceIDs;
+                tb.ReceID = lngReceID;
                 dt = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref tb);
             }
 
@@ -165,9 +165,9 @@ namespace ReportWebService
                 SurplusAmount = AppGlobal.StrToDec(dr["SurplusAmount"].ToString());
                 UseRepID = AppGlobal.StrToLong(dr["UseRepID"].ToString());
                 decimal decPrecAmount = AppGlobal.StrToDec(dr["PrecAmount"].ToString());
-                if (LoadOldSumPrecAmount(strCommID, strReceIDs, LoginSQLConnStr) == 0)
+                if (LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr) == 0)
                 {
-                    decPrecAmount = LoadOldSumPrecAmount(strCommID, strReceIDs, LoginSQLConnStr);
+                    decPrecAmount = LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr);
                 }
                 PrecAmount = decPrecAmount;
                 bIsDelete = AppGlobal.StrToInt(dr["IsDelete"].ToString());
@@ -182,7 +182,7 @@ namespace ReportWebService
 
                 // A charge mode from LoadChargeMode takes precedence over the one stored on the
                 // header. An empty result leaves the header value in place.
-                string strNewChargeMode = LoadChargeMode(strReceIDs, LoginSQLConnStr);
+                string strNewChargeMode = LoadChargeMode(lngReceID, LoginSQLConnStr);
                 if (strNewChargeMode != "")
                 {
                     strChargeMode = strNewChargeMode;
@@ -201,7 +201,7 @@ namespace ReportWebService
             // This clears the report rows for this CommID and login user before any pages are
             // inserted. Each call therefore replaces that user's earlier printout instead of
             // adding to it.
-            new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(strCommID, LoginUserCode);
+            new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(intCommID, LoginUserCode);
             #endregion
             #region 循环逐行查询表Charges.TbHSPRFeesReceipts数据集，并组装xml数据
             int intXMLID = 0; //明细行序号
@@ -220,8 +220,8 @@ namespace ReportWebService
                 #region 查询明细DTPR_FeeReceipts_Detail
 
                 //表Charges.TbHSPRFeesReceipts_Detail  物业费用收据明细表    HSPR_New_FeesReceipts_DetailFilter
-                string strSQLEx = " and CommID = " + strCommID + " and ReceID = " + strReceIDs + "  ";
-                DataTable dt_txt = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(strCommID, strReceIDs, AppGlobal.StrToInt(strReceiptType));
+                string strSQLEx = " and CommID = " + intCommID + " and ReceID = " + lngReceID + "  ";
+                DataTable dt_txt = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(intCommID, lngReceID, AppGlobal.StrToInt(strReceiptType));
 
                 string temp_strFeesStateDate = "";
                 string temp_strFeesEndDate = "";
@@ -280,12 +280,12 @@ namespace ReportWebService
                     if (strIsComb == "1")//是否进行近似费用的合并
                     {
 
-                        int strintXMLIDcheck = 0;
+                        int intXMLIDcheck = 0;
                         //下一条明细的行号，最后一条时取第一条
-                        strintXMLIDcheck = intXMLID + 1;
-                        if (strintXMLIDcheck >= dt_txt.Rows.Count)
+                        intXMLIDcheck = intXMLID + 1;
+                        if (intXMLIDcheck >= dt_txt.Rows.Count)
                         {
-                            strintXMLIDcheck = 0;
+                            intXMLIDcheck = 0;
                         }
                         // A single detail row has nothing to merge with and is written directly,
                         // with PreAmount as its amount.
@@ -347,7 +347,7 @@ namespace ReportWebService
                         {
                             // The look-ahead row's fields are loaded into the h_ variables so they
                             // can be compared with the current row.
-                            DataRow h_dt_row = dt_txt.Rows[strintXMLIDcheck];
+                            DataRow h_dt_row = dt_txt.Rows[intXMLIDcheck];
                             h_CostID = AppGlobal.StrToLong(h_dt_row["CostID"].ToString());
                             h_CustID = AppGlobal.StrToLong(h_dt_row["CustID"].ToString());
                             h_RoomID = AppGlobal.StrToLong(h_dt_row["RoomID"].ToString());
@@ -376,7 +376,7 @@ namespace ReportWebService
                             // Rows can merge only when cost, customer, room, hand record, meter,
                             // incident, lease contract, contract and per-unit standard all match.
                             // Any difference goes to the branch that closes the run.
-                            if (strintXMLIDcheck != 0 && lgCostID == h_CostID && lgCustID == h_CustID && lgRoomID == h_RoomID && lgChargeHandID == h_HandID && strMeterSign == h_MeterSign && lgIncidentID == h_IncidentID && lgLeaseContID == h_LeaseContID && lgContID == h_ContID && StanAmount == h_StanAmount)
+                            if (intXMLIDcheck != 0 && lgCostID == h_CostID && lgCustID == h_CustID && lgRoomID == h_RoomID && lgChargeHandID == h_HandID && strMeterSign == h_MeterSign && lgIncidentID == h_IncidentID && lgLeaseContID == h_LeaseContID && lgContID == h_ContID && StanAmount == h_StanAmount)
                             {
                                 //日期能连续的时候
                                 if (AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(h_FeesStateDate))
@@ -765,38 +765,38 @@ namespace ReportWebService
                     dataset.Append("<dybh>" + System.Security.SecurityElement.Escape(strRoomSign) + "</dybh>");
                     dataset.Append("<pjh>" + strBillsSign + "</pjh>");
 
-                    int decTemp = 0;
+                    int intRowNum = 0;
 
                     //2、打印明细块
                     for (int j = i * 7; j < intbigNum; j++)
                     {
 
-                        decTemp++;
+                        intRowNum++;
 
-                        strKey = "fymc" + decTemp;
+                        strKey = "fymc" + intRowNum;
                         dataset.Append("<" + strKey + ">" + System.Security.SecurityElement.Escape(tempdt.Rows[j]["fymc"].ToString()) + "</" + strKey + ">");
-                        strKey = "fyqj" + decTemp;
+                        strKey = "fyqj" + intRowNum;
                         dataset.Append("<" + strKey + ">" + tempdt.Rows[j]["fyqj"] + "</" + strKey + ">");
-                        strKey = "ksrq" + decTemp;
+                        strKey = "ksrq" + intRowNum;
                         dataset.Append("<" + strKey + ">" + tempdt.Rows[j]["ksrq"] + "</" + strKey + ">");
-                        strKey = "jsrq" + decTemp;
+                        strKey = "jsrq" + intRowNum;
                         dataset.Append("<" + strKey + ">" + tempdt.Rows[j]["jsrq"] + "</" + strKey + ">");
-                        strKey = "qd" + decTemp;
+                        strKey = "qd" + intRowNum;
                         dataset.Append("<" + strKey + ">" + tempdt.Rows[j]["qd"] + "</" + strKey + ">");
-                        strKey = "zd" + decTemp;
+                        strKey = "zd" + intRowNum;
                         dataset.Append("<" + strKey + ">" + tempdt.Rows[j]["zd"] + "</" + strKey + ">");
-                        strKey = "yl" + decTemp;
+                        strKey = "yl" + intRowNum;
                         dataset.Append("<" + strKey + ">" + tempdt.Rows[j]["yl"] + "</" + strKey + ">");
-                        strKey = "dj" + decTemp;
+                        strKey = "dj" + intRowNum;
                         dataset.Append("<" + strKey + ">" + tempdt.Rows[j]["dj"] + "</" + strKey + ">");
-                        strKey = "je" + decTemp;
+                        strKey = "je" + intRowNum;
                         dataset.Append("<" + strKey + ">" + tempdt.Rows[j]["je"] + "</" + strKey + ">");
-                        strKey = "skfs" + decTemp;
+                        strKey = "skfs" + intRowNum;
                         dataset.Append("<" + strKey + ">" + tempdt.Rows[j]["skfs"] + "</" + strKey + ">");
                     }
                     // Unused slots up to 7 are written as empty elements, so every page carries
                     // the full set of fields for the template.
-                    for (int j = decTemp + 1; j <= 7; j++)
+                    for (int j = intRowNum + 1; j <= 7; j++)
                     {
                         strKey = "fymc" + j;
                         dataset.Append("<" + strKey + "></" + strKey + ">");
@@ -821,7 +821,7 @@ namespace ReportWebService
                     }
 
                     //3、冲抵金额
-                    string strSQLExOffset = " and ReceID = " + strReceIDs + " and IsDelete = 0 ";
+                    string strSQLExOffset = " and ReceID = " + lngReceID + " and IsDelete = 0 ";
                     TbHSPROffsetPreDetail HSPROffsetPreDetail = new TbHSPROffsetPreDetail();
                     HSPROffsetPreDetail.SQLEx = strSQLExOffset;
                     DataTable dtOffsetPreDetail = new TWBusinRule(LoginSQLConnStr).HSPR_OffsetPreDetail_Base_Filter(ref HSPROffsetPreDetail);
@@ -901,7 +901,7 @@ namespace ReportWebService
                     //写入数据库保存表报表收据
                     #region 保存到数据表 Report.TbReportReceipt
                     TbReportReceipt tb = new TbReportReceipt();
-                    tb.CommID = strCommID;
+                    tb.CommID = intCommID;
                     // RepID 0 and PrintTimes 1 are fixed for every page inserted here.
                     tb.RepID = 0;
                     // Every page of the receipt is stored under the same bill number, customer and

@@ -716,11 +716,11 @@ namespace ReportWebService
                 {
                     Rowfafung.Append("<dxss>" + decSumCashAmount.ToString() + "</dxss>");
                     //金额
-                    for (int paramString = strArrCon.Length - 1; paramString >= 0 && strArrCon.Length - 1 - paramString < strCashMoney1.Length; paramString--)
+                    for (int idx = strArrCon.Length - 1; idx >= 0 && strArrCon.Length - 1 - idx < strCashMoney1.Length; idx--)
                     {
                         // Same digit rule as the detail lines, using the "xx" names. Characters
                         // past the eighth get no cell.
-                        Rowfafung.Append("<" + strCashMoney1[strArrCon.Length - 1 - paramString] + ">" + strArrCon[paramString].ToString() + "</" + strCashMoney1[strArrCon.Length - 1 - paramString] + ">");
+                        Rowfafung.Append("<" + strCashMoney1[strArrCon.Length - 1 - idx] + ">" + strArrCon[idx].ToString() + "</" + strCashMoney1[strArrCon.Length - 1 - idx] + ">");
                     }
                 }
                 else
@@ -728,9 +728,9 @@ namespace ReportWebService
                     if ((i + 1) == iRowCount)
                     {
                         Rowfafung.Append("<dxss>" + decSumCashAmount.ToString() + "</dxss>");
-                        for (int paramString = strArrCon.Length - 1; paramString >= 0 && strArrCon.Length - 1 - paramString < strCashMoney1.Length; paramString--)
+                        for (int idx = strArrCon.Length - 1; idx >= 0 && strArrCon.Length - 1 - idx < strCashMoney1.Length; idx--)
                         {
-                            Rowfafung.Append("<" + strCashMoney1[strArrCon.Length - 1 - paramString] + ">" + strArrCon[paramString].ToString() + "</" + strCashMoney1[strArrCon.Length - 1 - paramString] + ">");
+                            Rowfafung.Append("<" + strCashMoney1[strArrCon.Length - 1 - idx] + ">" + strArrCon[idx].ToString() + "</" + strCashMoney1[strArrCon.Length - 1 - idx] + ">");
                         }
                     }
                     else

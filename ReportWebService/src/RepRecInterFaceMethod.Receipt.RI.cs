@@ -67,7 +67,7 @@ namespace ReportWebService
             #endregion
 
             long lngReceID = AppGlobal.StrToLong(strReceID);
-            int lngCommID = AppGlobal.StrToInt(LoginCommID);
+            int intCommID = AppGlobal.StrToInt(LoginCommID);
             long lngCostID = 0;
             long lngCostCustID = 0;
             long lngCostRoomID = 0;
@@ -145,7 +145,7 @@ namespace ReportWebService
             SourceDataTable.Dispose();
 
             ////删除临时表中登陆员以前的数据
-            new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(lngCommID, LoginUserCode);
+            new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(intCommID, LoginUserCode);
 
             DataTable Print_Data = new DataTable();
             Print_Data.Columns.Add("fy", typeof(string));
@@ -153,8 +153,8 @@ namespace ReportWebService
             Print_Data.Columns.Add("zd", typeof(string));
             Print_Data.Columns.Add("bz", typeof(string));
             Print_Data.Columns.Add("je", typeof(string));
-            string strWhere = " and CommID = " + lngCommID.ToString() + " and ReceID = " + lngReceID.ToString() + "  ";
-            DataTable dtsb = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(lngCommID, lngReceID, AppGlobal.StrToInt(strReceiptType));
+            string strWhere = " and CommID = " + intCommID.ToString() + " and ReceID = " + lngReceID.ToString() + "  ";
+            DataTable dtsb = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(intCommID, lngReceID, AppGlobal.StrToInt(strReceiptType));
             string tempSDate = "";
             string tempEDate = "";
             decimal tempAmt = 0;
@@ -610,7 +610,7 @@ namespace ReportWebService
                 // One record is stored per page. RepID is 0 and PrintTimes is 1 on every record,
                 // while the page order follows the insert order.
                 TbReportReceipt objTr = new TbReportReceipt();
-                objTr.CommID = lngCommID;
+                objTr.CommID = intCommID;
                 // The print date is the raw BillsDate text, not the formatted strBillsDate.
                 objTr.RepID = 0;
                 objTr.PrintDate = strBillsDates;

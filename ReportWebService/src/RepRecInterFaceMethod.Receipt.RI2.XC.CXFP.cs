@@ -56,7 +56,7 @@ namespace ReportWebService
             string strTime = "";
             Int64 lngReceID = AppGlobal.StrToLong(strReceID);
             Int32 intCommID = AppGlobal.StrToInt(LoginCommID);
-            Int64 intUseRepID = 0;
+            Int64 lngUseRepID = 0;
             DataTable DTemp = null;
             // Only receipt types "1" (fees) and "3" (advance fees) load a header. Any other value
             // leaves DTemp null, and the Rows access below then throws.
@@ -93,7 +93,7 @@ namespace ReportWebService
                 if (strRenderCustName == "")
                     strRenderCustName = strCustName;
                 decSurplusAmount = AppGlobal.StrToDec(DTemp.Rows[0]["SurplusAmount"].ToString());
-                intUseRepID = AppGlobal.StrToLong(DTemp.Rows[0]["UseRepID"].ToString());        // 审核人编码
+                lngUseRepID = AppGlobal.StrToLong(DTemp.Rows[0]["UseRepID"].ToString());        // 审核人编码
                 decPrecAmount = AppGlobal.StrToDec(DTemp.Rows[0]["PrecAmount"].ToString());
                 intIsDelete = AppGlobal.StrToInt(DTemp.Rows[0]["IsDelete"].ToString());         // 作废 0:正常 1:作废
                 strBillBankName = DTemp.Rows[0]["BillBankName"].ToString();                     // 发票银行
@@ -379,7 +379,7 @@ namespace ReportWebService
             string strTime = "";
             Int64 lngReceID = AppGlobal.StrToLong(strReceID);
             Int32 intCommID = AppGlobal.StrToInt(LoginCommID);
-            Int64 intUseRepID = 0;
+            Int64 lngUseRepID = 0;
             //
             DataTable DTemp = null;
             if (strReceiptType == "1")
@@ -413,7 +413,7 @@ namespace ReportWebService
                 if (strRenderCustName == "")
                     strRenderCustName = strCustName;
                 decSurplusAmount = AppGlobal.StrToDec(DTemp.Rows[0]["SurplusAmount"].ToString());
-                intUseRepID = AppGlobal.StrToLong(DTemp.Rows[0]["UseRepID"].ToString());        // 审核人编码
+                lngUseRepID = AppGlobal.StrToLong(DTemp.Rows[0]["UseRepID"].ToString());        // 审核人编码
                 decPrecAmount = AppGlobal.StrToDec(DTemp.Rows[0]["PrecAmount"].ToString());
                 // When the earlier prepayment-offset sum is non-zero, it replaces the header's
                 // PrecAmount. Otherwise the header value stays.
@@ -623,7 +623,7 @@ namespace ReportWebService
             string strTime = "";
             Int64 lngReceID = AppGlobal.StrToLong(strReceID);
             Int32 intCommID = AppGlobal.StrToInt(LoginCommID);
-            Int64 intUseRepID = 0;
+            Int64 lngUseRepID = 0;
             //
             DataTable DTemp = null;
             if (strReceiptType == "1")
@@ -657,7 +657,7 @@ namespace ReportWebService
                 if (strRenderCustName == "")
                     strRenderCustName = strCustName;
                 decSurplusAmount = AppGlobal.StrToDec(DTemp.Rows[0]["SurplusAmount"].ToString());
-                intUseRepID = AppGlobal.StrToLong(DTemp.Rows[0]["UseRepID"].ToString());        // 审核人编码
+                lngUseRepID = AppGlobal.StrToLong(DTemp.Rows[0]["UseRepID"].ToString());        // 审核人编码
                 decPrecAmount = AppGlobal.StrToDec(DTemp.Rows[0]["PrecAmount"].ToString());
                 // Same rule as the full-size reprint: a non-zero offset sum replaces the header's
                 // PrecAmount.

@@ -58,7 +58,7 @@ namespace ReportWebService
             string QueryDate = "";
             //类型变量赋值
             long LngReceID = AppGlobal.StrToLong(strReceID);
-            int LngCommID = AppGlobal.StrToInt(LoginCommID);
+            int IntCommID = AppGlobal.StrToInt(LoginCommID);
             DataTable dt = null;
             if (strReceiptType == "1") //物管收据FEES
             {
@@ -97,7 +97,7 @@ namespace ReportWebService
                 SurplusAmount = AppGlobal.StrToDec(dtrow["SurplusAmount"].ToString());
                 UseRepID = AppGlobal.StrToLong(dtrow["UseRepID"].ToString());
                 PrecAmount = AppGlobal.StrToDec(dtrow["PrecAmount"].ToString());
-                decimal OldSumPrecAmount = LoadOldSumPrecAmount(LngCommID, LngReceID, LoginSQLConnStr);
+                decimal OldSumPrecAmount = LoadOldSumPrecAmount(IntCommID, LngReceID, LoginSQLConnStr);
                 if (OldSumPrecAmount != 0)
                 {
                     PrecAmount = OldSumPrecAmount;
@@ -117,9 +117,9 @@ namespace ReportWebService
             // Clears this user's earlier rows in the temporary report table for the community
             // before new pages are inserted. Skipping it would mix pages from a previous receipt
             // into this print job.
-            new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(LngCommID, LoginUserCode);
+            new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(IntCommID, LoginUserCode);
             DataTable Dt = CreDataTableTemp();
-            DataTable DtDetail = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(LngCommID, LngReceID, AppGlobal.StrToInt(strReceiptType));
+            DataTable DtDetail = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(IntCommID, LngReceID, AppGlobal.StrToInt(strReceiptType));
             StringBuilder oldNoSb = new StringBuilder("");
             StringBuilder oldNoSaoMiaoId = new StringBuilder("");
             // Fills Dt with the printable detail rows and accumulates the due, paid, late-fee and
@@ -129,7 +129,7 @@ namespace ReportWebService
             DtDetail.Dispose();
 
             string SPara = "";
-            PrecPcAmount = LoadPreAmount(LngCommID, LngReceID, LoginSQLConnStr);//上期预收金额
+            PrecPcAmount = LoadPreAmount(IntCommID, LngReceID, LoginSQLConnStr);//上期预收金额
             string SLoadChargeMode = LoadChargeMode(LngReceID,LoginSQLConnStr); //收费方式
             // The charge mode loaded for this receipt overrides the one on the receipt row only
             // when it is non-empty.
@@ -143,7 +143,7 @@ namespace ReportWebService
             // print passes an empty history string into the page builder.
             if (IntPrintTimes > 1)
             {
-                SPrintHis = GetPrintHis(LngReceID, LngCommID, BillsSign, IntPrintTimes,   //因为需要这里面的时间。
+                SPrintHis = GetPrintHis(LngReceID, IntCommID, BillsSign, IntPrintTimes,   //因为需要这里面的时间。
                     Page, LoginSQLConnStr);//这里重打时
             }
             //共需要多少行
@@ -230,7 +230,7 @@ namespace ReportWebService
                     BillsSign, RsChargeAmount, RsSumRecAmount,
                     SumTcRebateAmount, PrecAmount, PrecPcAmount, RsPrecAmount, RsSurplusAmount, PerSurplus,
                     SurplusAmount, ChargeMode, BillBankName, BankAccount, ReceMemo, UserName, RenderCustName, ReferReason, AuditUserName,
-                    SPrintHis, IntPrintTimes, IsDelete, LngCommID,
+                    SPrintHis, IntPrintTimes, IsDelete, IntCommID,
                       oSectionBf.ToString(), oSectionDt.ToString(), oSectionDt2.ToString(),
                     temcol, temcol2, true
                     );
@@ -250,7 +250,7 @@ namespace ReportWebService
                     }
                 }
                 //输出到临时表
-                InsertReportReceipt(LngCommID, BillsDate, CustID, RoomID, LoginUserCode, BillsSign, oSectionHead.ToString(), oSectionNot.ToString(), LoginSQLConnStr);
+                InsertReportReceipt(IntCommID, BillsDate, CustID, RoomID, LoginUserCode, BillsSign, oSectionHead.ToString(), oSectionNot.ToString(), LoginSQLConnStr);
             }
 
             #endregion
@@ -305,7 +305,7 @@ namespace ReportWebService
             string QueryDate = "";
             //类型变量赋值
             long LngReceID = AppGlobal.StrToLong(strReceID);
-            int LngCommID = AppGlobal.StrToInt(LoginCommID);
+            int IntCommID = AppGlobal.StrToInt(LoginCommID);
             DataTable dt = null;
             if (strReceiptType == "1") //物管收据FEES
             {
@@ -342,7 +342,7 @@ namespace ReportWebService
                 SurplusAmount = AppGlobal.StrToDec(dtrow["SurplusAmount"].ToString());
                 UseRepID = AppGlobal.StrToLong(dtrow["UseRepID"].ToString());
                 PrecAmount = AppGlobal.StrToDec(dtrow["PrecAmount"].ToString());
-                decimal OldSumPrecAmount = LoadOldSumPrecAmount(LngCommID, LngReceID, LoginSQLConnStr);
+                decimal OldSumPrecAmount = LoadOldSumPrecAmount(IntCommID, LngReceID, LoginSQLConnStr);
                 if (OldSumPrecAmount != 0)
                 {
                     PrecAmount = OldSumPrecAmount;
@@ -360,9 +360,9 @@ namespace ReportWebService
 
             // Clears this user's earlier temporary report rows for the community, so that only
             // this receipt's pages are printed.
-            new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(LngCommID, LoginUserCode);
+            new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(IntCommID, LoginUserCode);
             DataTable Dt = CreDataTableTemp();
-            DataTable DtDetail = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(LngCommID, LngReceID, AppGlobal.StrToInt(strReceiptType));
+            DataTable DtDetail = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(IntCommID, LngReceID, AppGlobal.StrToInt(strReceiptType));
             StringBuilder oldNoSb = new StringBuilder("");
             StringBuilder oldNoSaoMiaoId = new StringBuilder("");
             // Builds the printable rows and the running totals. The totals must start at zero, so
@@ -371,7 +371,7 @@ namespace ReportWebService
             DtDetail.Dispose();
 
             string SPara = "";
-            PrecPcAmount = LoadPreAmount(LngCommID, LngReceID, LoginSQLConnStr);//上期预收金额
+            PrecPcAmount = LoadPreAmount(IntCommID, LngReceID, LoginSQLConnStr);//上期预收金额
             string SLoadChargeMode = LoadChargeMode(LngReceID, LoginSQLConnStr); //收费方式
             // A non-empty loaded charge mode replaces the value taken from the receipt row.
             if (SLoadChargeMode != "") { ChargeMode = SLoadChargeMode; }
@@ -383,7 +383,7 @@ namespace ReportWebService
             // Print history is needed only when the receipt has been printed more than once.
             if (IntPrintTimes > 1)
             {
-                SPrintHis = GetPrintHis(LngReceID, LngCommID, BillsSign, IntPrintTimes,   //因为需要这里面的时间。
+                SPrintHis = GetPrintHis(LngReceID, IntCommID, BillsSign, IntPrintTimes,   //因为需要这里面的时间。
                     Page, LoginSQLConnStr);//这里重打时
             }
             //共需要多少行
@@ -460,7 +460,7 @@ namespace ReportWebService
                     BillsSign, RsChargeAmount, RsSumRecAmount,
                     SumTcRebateAmount, PrecAmount, PrecPcAmount, RsPrecAmount, RsSurplusAmount, PerSurplus,
                     SurplusAmount, ChargeMode, BillBankName, BankAccount, ReceMemo, UserName, RenderCustName, ReferReason, AuditUserName,
-                    SPrintHis, IntPrintTimes, IsDelete, LngCommID,
+                    SPrintHis, IntPrintTimes, IsDelete, IntCommID,
                       oSectionBf.ToString(), oSectionDt.ToString(), oSectionDt2.ToString(),
                     temcol, temcol2, true
                     );
@@ -479,7 +479,7 @@ namespace ReportWebService
                     }
                 }
                 //输出到临时表
-                InsertReportReceipt(LngCommID, BillsDate, CustID, RoomID, LoginUserCode, BillsSign, oSectionHead.ToString(), oSectionNot.ToString(), LoginSQLConnStr);
+                InsertReportReceipt(IntCommID, BillsDate, CustID, RoomID, LoginUserCode, BillsSign, oSectionHead.ToString(), oSectionNot.ToString(), LoginSQLConnStr);
             }
 
             #endregion
@@ -528,7 +528,7 @@ namespace ReportWebService
             string QueryDate = "";
             //类型变量赋值
             long LngReceID = AppGlobal.StrToLong(strReceID);
-            int LngCommID = AppGlobal.StrToInt(LoginCommID);
+            int IntCommID = AppGlobal.StrToInt(LoginCommID);
 
             #region 
 
@@ -614,9 +614,9 @@ namespace ReportWebService
 
             // Clears this user's earlier temporary report rows for the community before this
             // receipt's pages are inserted.
-            new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(LngCommID, LoginUserCode);
+            new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(IntCommID, LoginUserCode);
             DataTable Dt = CreDataTableTemp();
-            DataTable DtDetail = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(LngCommID, LngReceID, AppGlobal.StrToInt(strReceiptType));
+            DataTable DtDetail = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(IntCommID, LngReceID, AppGlobal.StrToInt(strReceiptType));
 
             string SPara = "";
             // The header title depends on the receipt type. Any type other than 1 or 3 leaves the
@@ -715,7 +715,7 @@ namespace ReportWebService
             // Print history is loaded for reprints only; a first print leaves it empty.
             if (IntPrintTimes > 1)
             {
-                SPrintHis = GetPrintHis(LngReceID, LngCommID, BillsSign, IntPrintTimes,   //因为需要这里面的时间。
+                SPrintHis = GetPrintHis(LngReceID, IntCommID, BillsSign, IntPrintTimes,   //因为需要这里面的时间。
                     Page, LoginSQLConnStr);//这里重打时
             }
             //共需要多少行
@@ -794,12 +794,12 @@ namespace ReportWebService
                     BillsSign, RsChargeAmount, RsSumRecAmount,
                     SumTcRebateAmount, PrecAmount, PrecPcAmount, RsPrecAmount, RsSurplusAmount, PerSurplus,
                     SurplusAmount, ChargeMode, BillBankName, BankAccount, ReceMemo, UserName, RenderCustName, ReferReason, AuditUserName,
-                    SPrintHis, IntPrintTimes, IsDelete, LngCommID,
+                    SPrintHis, IntPrintTimes, IsDelete, IntCommID,
                       oSectionBf.ToString(), oSectionDt.ToString(), oSectionDt2.ToString(),
                     temcol, temcol2, true
                     );
                 //输出到临时表
-                InsertReportReceipt(LngCommID, BillsDate, CustID, RoomID, LoginUserCode, BillsSign, oSectionHead.ToString(), oSectionNot.ToString(), LoginSQLConnStr);
+                InsertReportReceipt(IntCommID, BillsDate, CustID, RoomID, LoginUserCode, BillsSign, oSectionHead.ToString(), oSectionNot.ToString(), LoginSQLConnStr);
             }
 
             #endregion

@@ -58,7 +58,7 @@ namespace ReportWebService
             string strDate = "";
 
             long lngReceID = AppGlobal.StrToLong(strReceID);
-            int lngCommID = AppGlobal.StrToInt(LoginCommID);
+            int intCommID = AppGlobal.StrToInt(LoginCommID);
 
             long lngUseRepID1 = 0;
             int intIsDelete1 = 0;
@@ -173,7 +173,7 @@ namespace ReportWebService
             dtFees.Dispose();
 
             //先删除原有的记录
-            (new TWBusinRule(LoginSQLConnStr)).Report_Receipt_Base_DeleteMain(lngCommID, LoginUserCode);
+            (new TWBusinRule(LoginSQLConnStr)).Report_Receipt_Base_DeleteMain(intCommID, LoginUserCode);
 
             // Working table of printed lines: "zy" holds the cost name and "je" holds the amount
             // as text.
@@ -181,8 +181,8 @@ namespace ReportWebService
             dtRows.Columns.Add("zy", typeof(string));
             dtRows.Columns.Add("je", typeof(string));
 
-            string strSQLEx = " and CommID = " + lngCommID.ToString() + " and ReceID = " + lngReceID.ToString() + "  ";
-            System.Data.DataTable dtList = (new TWBusinRule(LoginSQLConnStr)).HSPR_New_FeesReceipts_DetailFilter(lngCommID, lngReceID, AppGlobal.StrToInt(strReceiptType));
+            string strSQLEx = " and CommID = " + intCommID.ToString() + " and ReceID = " + lngReceID.ToString() + "  ";
+            System.Data.DataTable dtList = (new TWBusinRule(LoginSQLConnStr)).HSPR_New_FeesReceipts_DetailFilter(intCommID, lngReceID, AppGlobal.StrToInt(strReceiptType));
             strReceFeesDueFr = "";
             strReceFeesDueTo = "";
             decOverPayAmount = 0;
@@ -781,7 +781,7 @@ namespace ReportWebService
                 // One record is inserted for each page. RepID 0 and PrintTimes 1 are fixed here,
                 // and the stored print date is the receipt's bill date, not the current time.
                 TbReportReceipt oTbReportReceipt = new TbReportReceipt();
-                oTbReportReceipt.CommID = lngCommID;
+                oTbReportReceipt.CommID = intCommID;
                 oTbReportReceipt.RepID = 0;
                 oTbReportReceipt.PrintDate = strBillsDate;
                 oTbReportReceipt.CustID =AppGlobal.StrToLong(strCustID);

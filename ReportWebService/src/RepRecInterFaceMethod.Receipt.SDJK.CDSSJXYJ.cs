@@ -68,7 +68,7 @@ namespace ReportWebService
             String lSzCorpRegionCode = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);
             string strBillsDate1 = "";
 
-            Int64 lstrReceiptID = AppGlobal.StrToLong(strReceID);
+            Int64 lintReceiptID = AppGlobal.StrToLong(strReceID);
             Int32 lintCommID = AppGlobal.StrToInt(LoginCommID);
             Int64 lintUseRepID = 0;
             Int32 lintIsDelete = 0;
@@ -147,7 +147,7 @@ namespace ReportWebService
             {
                 #region 物业费收取
                 TbHSPRFeesReceipts lHSPRFeesReceipts = new TbHSPRFeesReceipts();
-                lHSPRFeesReceipts.ReceID = lstrReceiptID;
+                lHSPRFeesReceipts.ReceID = lintReceiptID;
                 data = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_FeesReceipts_Base_Filter(ref lHSPRFeesReceipts);
                 #endregion
             }
@@ -155,7 +155,7 @@ namespace ReportWebService
             {
                 #region 预交物业费
                 TbHSPRAdvanceFeesReceipts lHSPRFeesReceiptsPrec = new TbHSPRAdvanceFeesReceipts();
-                lHSPRFeesReceiptsPrec.ReceID = lstrReceiptID;
+                lHSPRFeesReceiptsPrec.ReceID = lintReceiptID;
                 data = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref lHSPRFeesReceiptsPrec);
                 #endregion
             }
@@ -186,9 +186,9 @@ namespace ReportWebService
                 dcSurplusAmount = AppGlobal.StrToDec(dtr["SurplusAmount"].ToString());
                 lintUseRepID = AppGlobal.StrToLong(dtr["UseRepID"].ToString());
                 dcPerAmount = AppGlobal.StrToDec(dtr["PrecAmount"].ToString());
-                if (LoadOldSumPrecAmount(lintCommID, lstrReceiptID, LoginSQLConnStr) == 0)
+                if (LoadOldSumPrecAmount(lintCommID, lintReceiptID, LoginSQLConnStr) == 0)
                 {
-                    dcPerAmount = LoadOldSumPrecAmount(lintCommID, lstrReceiptID, LoginSQLConnStr);
+                    dcPerAmount = LoadOldSumPrecAmount(lintCommID, lintReceiptID, LoginSQLConnStr);
                 }
                 lintIsDelete = AppGlobal.StrToInt(dtr["IsDelete"].ToString());
                 strBillBankName = dtr["BillBankName"].ToString();
@@ -213,11 +213,11 @@ namespace ReportWebService
             DataTable dtlTemp = new DataTable();
             dtlTemp.Columns.Add("fymx", typeof(string));
             string lSqlEx = " and CommID = " + lintCommID
-                + " and ReceID = " + lstrReceiptID + "  ";
+                + " and ReceID = " + lintReceiptID + "  ";
 
 
             DataTable dtlSource = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter
-                (lintCommID, lstrReceiptID, AppGlobal.StrToInt(strReceiptType));
+                (lintCommID, lintReceiptID, AppGlobal.StrToInt(strReceiptType));
 
             lSZSubtotal = "";
             lSZFymxCompStr = "";
@@ -629,7 +629,7 @@ namespace ReportWebService
 
                 // The offset amounts are summed over the non-deleted offset rows of this receipt.
                 // The query runs once per page and gives the same result each time.
-                string lSqlEx2 = " and ReceID = " + lstrReceiptID + " and IsDelete = 0 ";
+                string lSqlEx2 = " and ReceID = " + lintReceiptID + " and IsDelete = 0 ";
                 DBComTables.Charges.TbHSPROffsetPreDetail lhspdOffsetPreDetail = new DBComTables.Charges.TbHSPROffsetPreDetail();
                 lhspdOffsetPreDetail.SQLEx = lSqlEx2;
                 DataTable dtlTemp2 = new BusinessRule.TWBusinRule(LoginSQLConnStr)
@@ -648,7 +648,7 @@ namespace ReportWebService
                 dcThisPerAmount = dcTaxReckonAmount + dcOverduFine;
                 dcThisSumPreAmount = dcPerAmount - dcOffsetPrecAmount;
                 dcThisPerSurplus = dcSurplusAmount - dcPerSurplus;
-                string strChargeModeNew = LoadChargeMode(lstrReceiptID, LoginSQLConnStr);
+                string strChargeModeNew = LoadChargeMode(lintReceiptID, LoginSQLConnStr);
                 if (strChargeModeNew != "")
                 {
                     strChargeMode = strChargeModeNew;
@@ -776,7 +776,7 @@ namespace ReportWebService
             String lSzCorpRegionCode = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);
             string strBillsDate1 = "";
 
-            Int64 lstrReceiptID = AppGlobal.StrToLong(strReceID);
+            Int64 lintReceiptID = AppGlobal.StrToLong(strReceID);
             Int32 lintCommID = AppGlobal.StrToInt(LoginCommID);
             Int64 lintUseRepID = 0;
             Int32 lintIsDelete = 0;
@@ -790,7 +790,7 @@ namespace ReportWebService
             {
                 #region 物业费收取
                 TbHSPRFeesReceipts lHSPRFeesReceipts = new TbHSPRFeesReceipts();
-                lHSPRFeesReceipts.ReceID = lstrReceiptID;
+                lHSPRFeesReceipts.ReceID = lintReceiptID;
                 dtlTemp = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_FeesReceipts_Base_Filter(ref lHSPRFeesReceipts);
                 #endregion
             }
@@ -798,7 +798,7 @@ namespace ReportWebService
             {
                 #region 预交物业费
                 TbHSPRAdvanceFeesReceipts lHSPRFeesReceiptsPrec = new TbHSPRAdvanceFeesReceipts();
-                lHSPRFeesReceiptsPrec.ReceID = lstrReceiptID;
+                lHSPRFeesReceiptsPrec.ReceID = lintReceiptID;
                 dtlTemp = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref lHSPRFeesReceiptsPrec);
                 #endregion
             }
@@ -846,11 +846,11 @@ namespace ReportWebService
             //中文汉字由系统自动带出
             DataTable dtlTemp1 = CreDataTableTemp();
             string lSqlEx = " and CommID = " + lintCommID
-                + " and ReceID = " + lstrReceiptID + "  ";
+                + " and ReceID = " + lintReceiptID + "  ";
 
 
             DataTable dtlSource = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter
-                (lintCommID, lstrReceiptID, AppGlobal.StrToInt(strReceiptType));
+                (lintCommID, lintReceiptID, AppGlobal.StrToInt(strReceiptType));
 
             //取出 水费和电费的抄表起始止数和用量
 
@@ -894,8 +894,8 @@ namespace ReportWebService
 
             string szCommName = "示例公司专用收款收据";
 
-            dcOffsetPrecAmount = LoadPreAmount(lintCommID, lstrReceiptID, LoginSQLConnStr);
-            string strChargeModeNew = LoadChargeMode(lstrReceiptID, LoginSQLConnStr);
+            dcOffsetPrecAmount = LoadPreAmount(lintCommID, lintReceiptID, LoginSQLConnStr);
+            string strChargeModeNew = LoadChargeMode(lintReceiptID, LoginSQLConnStr);
             if (strChargeModeNew != "")
             {
                 strChargeMode = strChargeModeNew;
@@ -908,7 +908,7 @@ namespace ReportWebService
             // Reprint history is looked up only when the receipt has been printed more than once.
             if (lPrintTimes > 1)
             {
-                strBillSignTemp = GetPrintHis(lstrReceiptID, lintCommID, strBillsSign, lPrintTimes, iPage, LoginSQLConnStr);
+                strBillSignTemp = GetPrintHis(lintReceiptID, lintCommID, strBillsSign, lPrintTimes, iPage, LoginSQLConnStr);
             }
 
             //打印表头模板

@@ -66,7 +66,7 @@ namespace ReportWebService
                 decimal decSurplusAmount = 0;//        本次结余        
                 long lngUseRepID = 0;//        使用报表ID        
                 decimal decPrecAmount = 0;//        期初预收
-                int blnIsDelete = 0;//    是否作废
+                int intIsDelete = 0;//    是否作废
                 decimal decSumChargeAmount = 0;//        实收金额合计
                 decimal decSumLateFeeAmount = 0;//        滞纳金合计
                 decimal decAmount = 0;//        票据金额
@@ -83,7 +83,7 @@ namespace ReportWebService
                 string strBillsDate1 = "";
 
                 long lngReceID = AppGlobal.StrToLong(strReceID);
-                int lngCommID = AppGlobal.StrToInt(LoginCommID);
+                int intCommID = AppGlobal.StrToInt(LoginCommID);
 
                 string mCostName = "";
                 string mFeesDueDate = "";
@@ -154,11 +154,11 @@ namespace ReportWebService
                     decSurplusAmount = AppGlobal.StrToDec(drMain["SurplusAmount"].ToString());
                     lngUseRepID = AppGlobal.StrToLong(drMain["UseRepID"].ToString());
                     decPrecAmount = AppGlobal.StrToDec(drMain["PrecAmount"].ToString());
-                    if (LoadOldSumPrecAmount(lngCommID, lngReceID, LoginSQLConnStr) == 0)
+                    if (LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr) == 0)
                     {
-                        decPrecAmount = LoadOldSumPrecAmount(lngCommID, lngReceID, LoginSQLConnStr);
+                        decPrecAmount = LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr);
                     }
-                    blnIsDelete = AppGlobal.StrToInt(drMain["IsDelete"].ToString());
+                    intIsDelete = AppGlobal.StrToInt(drMain["IsDelete"].ToString());
                     strBillBankName = drMain["BillBankName"].ToString();
                     strBankAccount = drMain["BankAccount"].ToString();
                     strReferReason = drMain["ReferReason"].ToString();
@@ -173,14 +173,14 @@ namespace ReportWebService
                 // later has already been copied into locals.
                 dr_Main.Dispose();
                 //1.3清除之前的记录
-                new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(lngCommID, LoginUserCode);
+                new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(intCommID, LoginUserCode);
 
                 //4.2'读取明细表        
                 DataTable drDetail = new DataTable();
                 drDetail.Columns.Add("zy");
                 drDetail.Columns.Add("je");
-                string sqlEx = " and CommID = " + lngCommID + " and ReceID = " + lngReceID + "  ";
-                DataTable dr_Detail = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(lngCommID, lngReceID, AppGlobal.StrToInt(strReceiptType));
+                string sqlEx = " and CommID = " + intCommID + " and ReceID = " + lngReceID + "  ";
+                DataTable dr_Detail = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(intCommID, lngReceID, AppGlobal.StrToInt(strReceiptType));
                 mCombFeesStateDate = "";
                 mCombFeesEndDate = "";
                 decCloseStateDateCostAmount = 0;
@@ -678,7 +678,7 @@ namespace ReportWebService
                     mMemo = mMemo + ";本次结转:" + decPerSurplus.ToString();//显示本次结转        
                     mMemo = mMemo + ";本次结转余额:" + decSurplusAmount.ToString();
                     mMemo = mMemo + ";收款方式:" + strChargeMode;
-                    if (blnIsDelete == 1)
+                    if (intIsDelete == 1)
                     {
                         mMemo = mMemo + "(作废)";
                     }
@@ -713,7 +713,7 @@ namespace ReportWebService
                     // One record is stored per page, with RepID 0, PrintTimes 1 and the login
                     // user. The bill date is used as the print date.
                     TbReportReceipt mReceipt = new TbReportReceipt();
-                    mReceipt.CommID = lngCommID;
+                    mReceipt.CommID = intCommID;
                     mReceipt.RepID = 0;
                     mReceipt.PrintDate = strBillsDate;
                     mReceipt.CustID = AppGlobal.StrToLong(strCustID);

@@ -54,7 +54,7 @@ namespace ReportWebService
             decimal decSurplusAmount = 0;//结转余额
             long lngUseRepID = 0;//关联收费流水ID
             decimal decPrepaidAmount = 0;//金额合计
-            int blnIsDelete = 0;//是否删除
+            int intIsDelete = 0;//是否删除
 
             //打印凭证
             string strBillBankName = "";//开单银行
@@ -145,7 +145,7 @@ namespace ReportWebService
 
                 decPrepaidAmount = AppGlobal.StrToDec(ReceTable.Rows[0]["PrecAmount"].ToString());
 
-                blnIsDelete = AppGlobal.StrToInt(ReceTable.Rows[0]["IsDelete"].ToString());
+                intIsDelete = AppGlobal.StrToInt(ReceTable.Rows[0]["IsDelete"].ToString());
 
                 //打印凭证
                 strBillBankName = ReceTable.Rows[0]["BillBankName"].ToString();
@@ -443,7 +443,7 @@ namespace ReportWebService
                     strAuditUserName,
                     strLastPlace,
                     ptm,
-                    blnIsDelete,
+                    intIsDelete,
                     intCommID,
                     strRep.ToString(),
                     strFooter.ToString(),
@@ -522,7 +522,7 @@ namespace ReportWebService
             decimal decSurplusAmount = 0;//结转余额
             long lngUseRepID = 0;//关联收费流水ID
             decimal decPrepaidAmount = 0;//金额合计
-            int blnIsDelete = 0;//是否删除
+            int intIsDelete = 0;//是否删除
 
             //打印凭证
             string strBillBankName = "";//开单银行
@@ -618,7 +618,7 @@ namespace ReportWebService
                     decPrepaidAmount = precF;
                 }
 
-                blnIsDelete = AppGlobal.StrToInt(ReceTable.Rows[0]["IsDelete"].ToString());
+                intIsDelete = AppGlobal.StrToInt(ReceTable.Rows[0]["IsDelete"].ToString());
 
                 //打印凭证
                 strBillBankName = ReceTable.Rows[0]["BillBankName"].ToString();
@@ -799,7 +799,7 @@ namespace ReportWebService
                     strAuditUserName,
                     strLastPlace,
                     ptm,
-                    blnIsDelete,
+                    intIsDelete,
                     intCommID,
                     strRep.ToString(),
                     strFooter.ToString(),
@@ -878,7 +878,7 @@ namespace ReportWebService
             decimal decSurplusAmount = 0;//结转余额
             long lngUseRepID = 0;//关联收费流水ID
             decimal decPrepaidAmount = 0;//金额合计
-            int blnIsDelete = 0;//是否删除
+            int intIsDelete = 0;//是否删除
 
             //打印凭证
             string strBillBankName = "";//开单银行
@@ -963,7 +963,7 @@ namespace ReportWebService
 
                 decPrepaidAmount = AppGlobal.StrToDec(ReceTable.Rows[0]["PrecAmount"].ToString());
 
-                blnIsDelete = AppGlobal.StrToInt(ReceTable.Rows[0]["IsDelete"].ToString());
+                intIsDelete = AppGlobal.StrToInt(ReceTable.Rows[0]["IsDelete"].ToString());
 
                 //打印凭证
                 strBillBankName = ReceTable.Rows[0]["BillBankName"].ToString();
@@ -1154,7 +1154,7 @@ namespace ReportWebService
                     strAuditUserName,
                     strLastPlace,
                     ptm,
-                    blnIsDelete,
+                    intIsDelete,
                     intCommID,
                     strRep.ToString(),
                     strFooter.ToString(),
