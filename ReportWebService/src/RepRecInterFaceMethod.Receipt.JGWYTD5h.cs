@@ -47,7 +47,7 @@ namespace ReportWebService
             decimal zj = 0;
             decimal qf = 0;
             decimal je1 = 0;
-            decimal taxAmount = 0;
+            decimal offsetAmount = 0;
             // Digit column suffixes from the rightmost digit leftward, index 0 being the last
             // digit after the decimal point is removed. The amount strings are split into digits
             // by position in this array, so order matters.
@@ -611,14 +611,14 @@ namespace ReportWebService
                 sql = " and ReceID = " + vReceID + " and IsDelete = 0 ";
                 DBComTables.Charges.TbHSPROffsetPreDetail vHSPROffsetPreDetail = new DBComTables.Charges.TbHSPROffsetPreDetail();
                 vHSPROffsetPreDetail.SQLEx = sql;
-                // The offset details are read again on every page, so taxAmount is reset first.
-                taxAmount = 0;
+                // The offset details are read again on every page, so offsetAmount is reset first.
+                offsetAmount = 0;
                 DataTable dt3 = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_OffsetPreDetail_Base_Filter(ref vHSPROffsetPreDetail);
                 if (dt3.Rows.Count > 0)
                 {
                     for (int m = 0; m < dt3.Rows.Count; m++)
                     {
-                        taxAmount = taxAmount + AppGlobal.StrToDec(dt3.Rows[m]["OffsetAmount"].ToString());
+                        offsetAmount = offsetAmount + AppGlobal.StrToDec(dt3.Rows[m]["OffsetAmount"].ToString());
                     }
                 }
                 dt3.Dispose();
@@ -628,7 +628,7 @@ namespace ReportWebService
                 dsj = sum_ChargeAmount + sum_LateFeeAmount + PerSurplus;//大写总金额
                 zj = sum_ChargeAmount + sum_LateFeeAmount;//总金额：账单金额+滞纳金金额
 
-                qf = PrecAmount - taxAmount;
+                qf = PrecAmount - offsetAmount;
                 je1 = SurplusAmount - PerSurplus;
 
                 string zhifu = LoadChargeMode(vReceID, LoginSQLConnStr); //得到收款方式
@@ -686,7 +686,7 @@ namespace ReportWebService
                         sbRowDate.Append("<xw></xw>");
                     }
                 }
-                strReceMemo = "本次冲抵金额:" + taxAmount.ToString();
+                strReceMemo = "本次冲抵金额:" + offsetAmount.ToString();
                 strReceMemo = strReceMemo + ";本次结转:" + PerSurplus.ToString();
                 strReceMemo = strReceMemo + ";本次结转余额:" + SurplusAmount.ToString();
                 strReceMemo = strReceMemo + ";收款方式:" + strChargeMode;

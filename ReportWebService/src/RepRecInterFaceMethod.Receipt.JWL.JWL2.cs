@@ -178,16 +178,16 @@ namespace ReportWebService
             }
 
             //循环往临时表中插入数据
-            int tmpPrINTTimes = AppGlobal.StrToInt(strPrintTimes); //补打
+            int intPrintTimes = AppGlobal.StrToInt(strPrintTimes); //补打
 
             string PrintTimesString = "";
-            int pageNum = 1;
+            int intBillType = 1;
             // Print history is fetched only when the receipt has been printed more than once, so a
             // first print carries no reprint text.
-            if (tmpPrINTTimes > 1)
+            if (intPrintTimes > 1)
             {
                 PrintTimesString = GetPrintHis(longReceID, intCommID, BillsSign,
-                               tmpPrINTTimes, pageNum, LoginSQLConnStr);
+                               intPrintTimes, intBillType, LoginSQLConnStr);
             }
 
             //总页数
@@ -335,7 +335,7 @@ namespace ReportWebService
                 GetPageRow(LoadDataTable1, PageCnt, a, iMod, ref curRow1, ref curRows3, OppName, CommName, CustName, RoomSign, BillsDate, BillsSign,
                               SummMoney, CountMoney, decLateFeeAmount, decPrecAmount, PaidAmount,
                               OffsetPrecAmount, ThisPerSurplus, decPerSurplus, decSurplusAmount, ChargeMode, strBillBankName, strBankAccount, ReceMemo, UserName,
-                              RenderCustName, strReferReason, AuditUserName, PrintTimesString, tmpPrINTTimes, isDelete, intCommID,
+                              RenderCustName, strReferReason, AuditUserName, PrintTimesString, intPrintTimes, isDelete, intCommID,
                               statStr.ToString(), statStr5.ToString(), statStr6.ToString(), RowArray, RowColumn, true);
                 // One temporary report row is stored per page, keyed by the login user.
                 InsertReportReceipt(intCommID,
@@ -503,15 +503,15 @@ namespace ReportWebService
             }
 
             //循环往临时表中插入数据
-            int tmpPrINTTimes = AppGlobal.StrToInt(strPrintTimes); //补打
+            int intPrintTimes = AppGlobal.StrToInt(strPrintTimes); //补打
 
             string PrintTimesString = "";
-            int pageNum = 1;
+            int intBillType = 1;
             // Print history is fetched only for a reprint, meaning a print count above one.
-            if (tmpPrINTTimes > 1)
+            if (intPrintTimes > 1)
             {
                 PrintTimesString = GetPrintHis(longReceID, intCommID, BillsSign,
-                               tmpPrINTTimes, pageNum, LoginSQLConnStr);
+                               intPrintTimes, intBillType, LoginSQLConnStr);
             }
 
             //总页数
@@ -640,7 +640,7 @@ namespace ReportWebService
                 GetPageRow(LoadDataTable1, PageCnt, a, iMod, ref curRow1, ref curRows3, OppName, CommName, CustName, RoomSign, BillsDate, BillsSign,
                               SummMoney, CountMoney, decLateFeeAmount, decPrecAmount, PaidAmount,
                               OffsetPrecAmount, ThisPerSurplus, decPerSurplus, decSurplusAmount, ChargeMode, strBillBankName, strBankAccount, ReceMemo, UserName,
-                              RenderCustName, strReferReason, AuditUserName, PrintTimesString, tmpPrINTTimes, isDelete, intCommID,
+                              RenderCustName, strReferReason, AuditUserName, PrintTimesString, intPrintTimes, isDelete, intCommID,
                               statStr.ToString(), statStr5.ToString(), statStr6.ToString(), RowArray, RowColumn, true);
 
                 // These cells are marked as not to be printed. The row numbers repeat every 13

@@ -90,7 +90,7 @@ namespace ReportWebService
             string strFeesEndDate = "";
             string strFeesMemo = "";                    //费用说明
 
-            long lngCosrID = 0;
+            long lngCostID = 0;
             long lngHandID = 0;
             long lngCustID = 0;
             long lngRoomID = 0;
@@ -98,7 +98,7 @@ namespace ReportWebService
             long lngIncidentID = 0;
             long lngContID = 0;
 
-            long lngCosrID2 = 0;
+            long lngCostID2 = 0;
             long lngHandID2 = 0;
             long lngCustID2 = 0;
             long lngRoomID2 = 0;
@@ -116,7 +116,7 @@ namespace ReportWebService
             decimal PerStanAmount2 = 0;
             decimal PerStanAmount = 0;
 
-            string strStanMemo2 = "";
+            string strMeterSign2 = "";
             string strFeesStateDate2 = "";
             string strFeesEndDate2 = "";
 
@@ -228,7 +228,7 @@ namespace ReportWebService
 
             foreach (DataRow pobjJanR in detailsFilterTable.Rows)
             {
-                lngCosrID = AppGlobal.StrToLong(pobjJanR["CostID"].ToString());
+                lngCostID = AppGlobal.StrToLong(pobjJanR["CostID"].ToString());
                 lngCustID = AppGlobal.StrToLong(pobjJanR["CustID"].ToString());
                 lngRoomID = AppGlobal.StrToLong(pobjJanR["RoomID"].ToString());
 
@@ -314,7 +314,7 @@ namespace ReportWebService
                     else//明细账条数大于1
                     {
                         JanRow = detailsFilterTable.Rows[funcCounter];
-                        lngCosrID2 = AppGlobal.StrToLong(JanRow["CostID"].ToString());
+                        lngCostID2 = AppGlobal.StrToLong(JanRow["CostID"].ToString());
                         lngCustID2 = AppGlobal.StrToLong(JanRow["CustID"].ToString());
                         lngRoomID2 = AppGlobal.StrToLong(JanRow["RoomID"].ToString());
 
@@ -324,7 +324,7 @@ namespace ReportWebService
                         lngContID2 = AppGlobal.StrToLong(JanRow["ContID"].ToString());
 
                         PerStanAmount2 = AppGlobal.StrToDec(JanRow["PerStanAmount"].ToString());
-                        strStanMemo2 = JanRow["MeterSign"].ToString();
+                        strMeterSign2 = JanRow["MeterSign"].ToString();
                         strFeesStateDate2 = AppGlobal.StrDateToDate(JanRow["FeesStateDate"].ToString());//起始日期
                         strFeesEndDate2 = AppGlobal.StrDateToDate(JanRow["FeesEndDate"].ToString());//终止日期
 
@@ -334,7 +334,7 @@ namespace ReportWebService
                         Price4 = AppGlobal.GetStanMemoValue(JanRow["StanMemo"].ToString(), "Price");
 
                         //判断同一费用下连锁起始
-                        if (funcCounter != 0 && lngCosrID == lngCosrID2 && lngCustID == lngCustID2 && lngRoomID == lngRoomID2 && lngHandID == lngHandID2 && strStanMemo2 == strMeterSign && lngIncidentID == lngIncidentID2 && lngLeaseContID == lngLeaseContID2 && lngContID == lngContID2 && PerStanAmount == PerStanAmount2)
+                        if (funcCounter != 0 && lngCostID == lngCostID2 && lngCustID == lngCustID2 && lngRoomID == lngRoomID2 && lngHandID == lngHandID2 && strMeterSign2 == strMeterSign && lngIncidentID == lngIncidentID2 && lngLeaseContID == lngLeaseContID2 && lngContID == lngContID2 && PerStanAmount == PerStanAmount2)
                         {
                             // A run continues when the next row starts on the day after this row
                             // ends, or on the same day it ends. For example, a period ending on
@@ -492,14 +492,14 @@ namespace ReportWebService
                         }
 
                         //记录本次上一条记录相关信息
-                        lngLastCostID = lngCosrID;
+                        lngLastCostID = lngCostID;
                         lngLastCustID = lngCustID;
                         lngLastRoomID = lngRoomID;
 
                         beginFeesStateDate = strFeesStateDate;
                         endFeesEndDate = strFeesEndDate;
                         //重置于下一个JanRow 行对比判断
-                        lngCosrID2 = 0;
+                        lngCostID2 = 0;
                         lngCustID2 = 0;
                         lngRoomID2 = 0;
 

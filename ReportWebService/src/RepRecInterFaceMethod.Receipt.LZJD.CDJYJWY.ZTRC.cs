@@ -168,12 +168,12 @@ namespace ReportWebService
 
             #region 内容分组合并
 
-            StringBuilder strBillsSign = new StringBuilder("");
-            StringBuilder strRNumber = new StringBuilder("");
+            StringBuilder sbOtherSummary = new StringBuilder("");
+            StringBuilder sbMeterSummary = new StringBuilder("");
             // CombRows fills oTable with the display lines and sums the paid, unpaid, due and
             // waived amounts through the ref arguments. Every total used on the pages below
             // depends on this call running first.
-            CombRows(dtRFDetail, strIsComb, LoginCommID, strRNumber.ToString(), strBillsSign.ToString(), ref oTable, ref BillAmount, ref BillUnPaidAmount, ref DueAmount, ref WaivAmount, LoginSQLConnStr);
+            CombRows(dtRFDetail, strIsComb, LoginCommID, sbMeterSummary.ToString(), sbOtherSummary.ToString(), ref oTable, ref BillAmount, ref BillUnPaidAmount, ref DueAmount, ref WaivAmount, LoginSQLConnStr);
 
             #endregion
 
@@ -489,12 +489,12 @@ namespace ReportWebService
             DataTable dtRFDetail = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(CommID, ReceID, AppGlobal.StrToInt(strReceiptType));
 
             //分组合并
-            StringBuilder strRNumber = new StringBuilder("");
-            StringBuilder strBillsSign = new StringBuilder("");
+            StringBuilder sbMeterSummary = new StringBuilder("");
+            StringBuilder sbOtherSummary = new StringBuilder("");
 
             // CombRows fills oTable and accumulates the paid, unpaid, due and waived totals
             // through the ref arguments. This must run before any total is used.
-            CombRows(dtRFDetail, strIsComb, LoginCommID, strRNumber.ToString(), strBillsSign.ToString(), ref oTable, ref BillAmount, ref BillUnPaidAmount, ref DueAmount, ref WaivAmount, LoginSQLConnStr);
+            CombRows(dtRFDetail, strIsComb, LoginCommID, sbMeterSummary.ToString(), sbOtherSummary.ToString(), ref oTable, ref BillAmount, ref BillUnPaidAmount, ref DueAmount, ref WaivAmount, LoginSQLConnStr);
 
             dtRFDetail.Dispose();
 
@@ -824,11 +824,11 @@ namespace ReportWebService
             System.Data.DataTable dtRFDetail = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(CommID, ReceID, AppGlobal.StrToInt(strReceiptType));
 
             //分组合并
-            StringBuilder strRNumber = new StringBuilder("");
-            StringBuilder strBillsSign = new StringBuilder("");
+            StringBuilder sbMeterSummary = new StringBuilder("");
+            StringBuilder sbOtherSummary = new StringBuilder("");
 
             // CombRows supplies the fee lines and the ref totals used on every page.
-            CombRows(dtRFDetail, strIsComb, LoginCommID, strRNumber.ToString(), strBillsSign.ToString(), ref oTable, ref BillAmount, ref BillUnPaidAmount, ref DueAmount, ref WaivAmount, LoginSQLConnStr);
+            CombRows(dtRFDetail, strIsComb, LoginCommID, sbMeterSummary.ToString(), sbOtherSummary.ToString(), ref oTable, ref BillAmount, ref BillUnPaidAmount, ref DueAmount, ref WaivAmount, LoginSQLConnStr);
 
             dtRFDetail.Dispose();
 

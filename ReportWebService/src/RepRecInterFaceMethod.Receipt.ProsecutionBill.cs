@@ -370,18 +370,18 @@ namespace ReportWebService
 
             // Each printed page holds two fee rows, so the page count rounds up. For example, 5
             // rows give 3 pages and 4 rows give 2 pages.
-            int linecount = 0;
+            int pageCount = 0;
             if (tempTable.Rows.Count % 2 == 0)
             {
-                linecount = tempTable.Rows.Count / 2;
+                pageCount = tempTable.Rows.Count / 2;
             }
             else
             {
-                linecount = tempTable.Rows.Count / 2 + 1;
+                pageCount = tempTable.Rows.Count / 2 + 1;
             }
 
             //打印发票
-            for (int j = 0; j < linecount; j++)
+            for (int j = 0; j < pageCount; j++)
             {
                 StringBuilder Str = new StringBuilder("");
                 StringBuilder Str1 = new StringBuilder("");
@@ -491,7 +491,7 @@ namespace ReportWebService
                 // The written-out and figure totals print only once, on the only page or on the
                 // last page. Earlier pages get empty tags, so the total is not shown more than
                 // once.
-                if (linecount == 1)
+                if (pageCount == 1)
                 {
                     for (int i = StrChArr.Length - 1; i >= 0 && StrChArr.Length - 1 - i < BigNumDxArr.Length; i--)
                     {
@@ -503,7 +503,7 @@ namespace ReportWebService
                     }
 
                 }
-                else if (j + 1 == linecount)
+                else if (j + 1 == pageCount)
                 {
                     for (int i = StrChArr.Length - 1; i >= 0 && StrChArr.Length - 1 - i < BigNumDxArr.Length; i--)
                     {

@@ -50,9 +50,9 @@ namespace ReportWebService
             decimal sumLateFeeAmount = 0;
             decimal sumFeesAmount = 0;
             decimal sumAmount = 0;
-            decimal sumOffsetPreAmount = 0;
+            decimal decChargeAmount = 0;
             decimal sumFeesAmount1 = 0;
-            decimal sumLastAmount = 0;
+            decimal decLateFeeAmount = 0;
             decimal sumGetchgMoney = 0; //合计冲抵金额
             string[] a = new string[] { "f", "j", "y", "s", "b", "q", "w", "sw" };
             string[] b = new string[] { "dxf", "dxj", "dxy", "dxs", "dxb", "dxq", "dxw", "dxsw" };
@@ -180,15 +180,15 @@ namespace ReportWebService
                     strTempMonthPay = AppGlobal.StrToDate(strCostStateDate).ToString("yyyy年MM月");
                 }
                 sumFeesAmount1 = AppGlobal.StrToDec(dr["DueAmount"].ToString());
-                sumOffsetPreAmount = AppGlobal.StrToDec(dr["ChargeAmount"].ToString()); //实收金额
-                sumLastAmount = AppGlobal.StrToDec(dr["LateFeeAmount"].ToString()); //违约金金额
+                decChargeAmount = AppGlobal.StrToDec(dr["ChargeAmount"].ToString()); //实收金额
+                decLateFeeAmount = AppGlobal.StrToDec(dr["LateFeeAmount"].ToString()); //违约金金额
                 // Due amounts and late fees add up across every detail row whether or not lines
                 // are merged. The totals printed at the foot come from these sums.
                 sumDueAmount = sumDueAmount + sumFeesAmount1;
-                sumLateFeeAmount = sumLateFeeAmount + sumLastAmount;
+                sumLateFeeAmount = sumLateFeeAmount + decLateFeeAmount;
                 // This holds one line's amount only, the paid amount plus its late fee, and is
                 // reset on every row. For example, 100.00 paid plus 5.00 late fee gives 105.00.
-                sumFeesAmount = sumOffsetPreAmount + sumLastAmount;
+                sumFeesAmount = decChargeAmount + decLateFeeAmount;
                 if (strIsComb == "1")
                 {
                     // Looks ahead to the next detail row to decide whether the current run
@@ -221,7 +221,7 @@ namespace ReportWebService
                                 tempSDate = tempStateDate;
                             }
                             tempEDate = tempEndDate;
-                            tempAmt = tempAmt + sumLastAmount;
+                            tempAmt = tempAmt + decLateFeeAmount;
                             tempSumAmt = tempSumAmt + sumFeesAmount; //计算同一个款项的金额
                         }
                         else
@@ -231,7 +231,7 @@ namespace ReportWebService
                                 tempSDate = tempStateDate;
                             }
                             tempEDate = tempEndDate;
-                            tempAmt = tempAmt + sumLastAmount;
+                            tempAmt = tempAmt + decLateFeeAmount;
                             tempSumAmt = tempSumAmt + sumFeesAmount; //计算同一个款项的金额
                             //编辑需显示的款项名称，周期，金额
                             DataRow drTb = Print_Data.NewRow();
@@ -257,7 +257,7 @@ namespace ReportWebService
                             tempSDate = tempStateDate;
                         }
                         tempEDate = tempEndDate;
-                        tempAmt = tempAmt + sumLastAmount;
+                        tempAmt = tempAmt + decLateFeeAmount;
                         tempSumAmt = tempSumAmt + sumFeesAmount; //计算同一个款项的金额
                         //编辑需显示的款项名称，周期，金额
                         DataRow drTb = Print_Data.NewRow();
@@ -292,7 +292,7 @@ namespace ReportWebService
                     tempEDate = tempEndDate;
                     // The amounts are assigned rather than added, so each line shows only its own
                     // row's amount.
-                    tempAmt = sumLastAmount;
+                    tempAmt = decLateFeeAmount;
                     tempSumAmt = sumFeesAmount; //计算同一个款项的金额
                     //编辑需显示的款项名称，周期，金额
                     DataRow drTb = Print_Data.NewRow();

@@ -51,7 +51,7 @@ namespace ReportWebService
             string strBankAccount = "";
             string strReferReason = "";
             //
-            string strCorpRegionName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
+            string strCommName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
             string strCorpRegionCode = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);
             string strTime = "";
             Int64 lngReceID = AppGlobal.StrToLong(strReceID);
@@ -374,7 +374,7 @@ namespace ReportWebService
             string strBankAccount = "";
             string strReferReason = "";
             //
-            string strCorpRegionName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
+            string strCommName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
             string strCorpRegionCode = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);
             string strTime = "";
             Int64 lngReceID = AppGlobal.StrToLong(strReceID);
@@ -541,7 +541,7 @@ namespace ReportWebService
                 // Fills strRows and strCmd for page i, taking lines i*intPageRows onward from
                 // DTemp_Base. The final true is passed the same way in both callers.
                 GetPageRow(DTemp_Base, intTotalSheetCount, i, intPageRows,
-                    ref strRows, ref strCmd, strBillPage, strCorpRegionName, strCustName, strRoomSign, strBillsDate, strBillsSign, SUM_Amount_All,
+                    ref strRows, ref strCmd, strBillPage, strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign, SUM_Amount_All,
                     TOTAL_Amount_All, PARKDEJIN_Amount_All, decPrecAmount, decPrecAmount_ALL, ANFEI_Amount_All, PARK_Amount_All,
                     decPerSurplus, decSurplusAmount, strChargeMode, strBillBankName,
                     strBankAccount, strMemo, strUserName, strRenderCustName, strReferReason,
@@ -618,7 +618,7 @@ namespace ReportWebService
             string strBankAccount = "";
             string strReferReason = "";
             //
-            string strCorpRegionName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
+            string strCommName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
             string strCorpRegionCode = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);
             string strTime = "";
             Int64 lngReceID = AppGlobal.StrToLong(strReceID);
@@ -695,7 +695,7 @@ namespace ReportWebService
 
             #endregion
             //打印一页返回票据组
-            string strBillPage = strCorpRegionName + "物业服务中心";
+            string strBillPage = strCommName + "物业服务中心";
             decimal decPrecAmount_ALL = LoadPreAmount(intCommID, lngReceID, LoginSQLConnStr);		//  年初预结转余额　			
             string TChargeMode = LoadChargeMode(lngReceID, LoginSQLConnStr);
             if (TChargeMode != "")
@@ -751,7 +751,7 @@ namespace ReportWebService
                 #region 构建每页节点
 
                 GetPageRow(DTemp_Base, intTotalSheetCount, i, intPageRows,
-                    ref strRows, ref strCmd,strBillPage,strCorpRegionName,strCustName,strRoomSign,strBillsDate,strBillsSign,SUM_Amount_All,
+                    ref strRows, ref strCmd,strBillPage,strCommName,strCustName,strRoomSign,strBillsDate,strBillsSign,SUM_Amount_All,
                     TOTAL_Amount_All,PARKDEJIN_Amount_All,decPrecAmount, decPrecAmount_ALL, ANFEI_Amount_All,PARK_Amount_All,
                     decPerSurplus,decSurplusAmount,strChargeMode,strBillBankName,
                     strBankAccount,strMemo,strUserName,strRenderCustName,strReferReason,

@@ -50,7 +50,7 @@ namespace ReportWebService
             decimal SumDueAmount = 0;                   //应收
             decimal SumLateFeeAmount = 0;               //滞纳金
             decimal ChargeAmount = 0;                   //实收
-            decimal SumTcRebateAmount = 0;              //提成金额
+            decimal SumWaivAmount = 0;                  //减免金额
             decimal PrecPcAmount = 0;                   //预收违约金
 
             string CommName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
@@ -120,12 +120,12 @@ namespace ReportWebService
             new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(IntCommID, LoginUserCode);
             DataTable Dt = CreDataTableTemp();
             DataTable DtDetail = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(IntCommID, LngReceID, AppGlobal.StrToInt(strReceiptType));
-            StringBuilder oldNoSb = new StringBuilder("");
-            StringBuilder oldNoSaoMiaoId = new StringBuilder("");
+            StringBuilder sbMeterSummary = new StringBuilder("");
+            StringBuilder sbOtherSummary = new StringBuilder("");
             // Fills Dt with the printable detail rows and accumulates the due, paid, late-fee and
-            // rebate totals through the ref arguments. The totals start at zero above, so this
+            // waived totals through the ref arguments. The totals start at zero above, so this
             // call must run only once per receipt.
-            CombRows(DtDetail, strIsComb, LoginCommID, oldNoSb.ToString(), oldNoSaoMiaoId.ToString(), ref Dt, ref SumDueAmount, ref ChargeAmount, ref SumLateFeeAmount,ref SumTcRebateAmount, LoginSQLConnStr);
+            CombRows(DtDetail, strIsComb, LoginCommID, sbMeterSummary.ToString(), sbOtherSummary.ToString(), ref Dt, ref SumDueAmount, ref ChargeAmount, ref SumLateFeeAmount,ref SumWaivAmount, LoginSQLConnStr);
             DtDetail.Dispose();
 
             string SPara = "";
@@ -149,17 +149,17 @@ namespace ReportWebService
             //共需要多少行
             int RowCount;
             //每行可以写多少个字段
-            int Pages = 4;
+            int PageSize = 4;
             // Number of printed pages is the ceiling of detail rows over rows per page. For
             // example, 9 rows at 4 per page gives 9 / 4 = 2 with a remainder, so 3 pages; 8 rows
             // gives exactly 2. Zero detail rows gives 0 pages, so the loop below inserts nothing.
-            if (Dt.Rows.Count % Pages == 0)
+            if (Dt.Rows.Count % PageSize == 0)
             {
-                RowCount = Dt.Rows.Count / Pages;
+                RowCount = Dt.Rows.Count / PageSize;
             }
             else
             {
-                RowCount = Dt.Rows.Count / Pages + 1;
+                RowCount = Dt.Rows.Count / PageSize + 1;
             }
 
             //创建对应的变量！
@@ -226,9 +226,9 @@ namespace ReportWebService
                 // = 60.
                 RsSurplusAmount = SurplusAmount - PerSurplus;
                 //输出文件
-                GetPageRow(Dt, RowCount, iRow, Pages, ref oSectionHead, ref oSectionNot, SPara, CommName, CustName, RoomSign, BillsDate, 
+                GetPageRow(Dt, RowCount, iRow, PageSize, ref oSectionHead, ref oSectionNot, SPara, CommName, CustName, RoomSign, BillsDate, 
                     BillsSign, RsChargeAmount, RsSumRecAmount,
-                    SumTcRebateAmount, PrecAmount, PrecPcAmount, RsPrecAmount, RsSurplusAmount, PerSurplus,
+                    SumWaivAmount, PrecAmount, PrecPcAmount, RsPrecAmount, RsSurplusAmount, PerSurplus,
                     SurplusAmount, ChargeMode, BillBankName, BankAccount, ReceMemo, UserName, RenderCustName, ReferReason, AuditUserName,
                     SPrintHis, IntPrintTimes, IsDelete, IntCommID,
                       oSectionBf.ToString(), oSectionDt.ToString(), oSectionDt2.ToString(),
@@ -297,7 +297,7 @@ namespace ReportWebService
             decimal SumDueAmount = 0;                   //应收
             decimal SumLateFeeAmount = 0;               //滞纳金
             decimal ChargeAmount = 0;                   //实收
-            decimal SumTcRebateAmount = 0;              //提成金额
+            decimal SumWaivAmount = 0;                  //减免金额
             decimal PrecPcAmount = 0;                   //预收违约金
 
             string CommName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
@@ -363,11 +363,11 @@ namespace ReportWebService
             new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(IntCommID, LoginUserCode);
             DataTable Dt = CreDataTableTemp();
             DataTable DtDetail = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(IntCommID, LngReceID, AppGlobal.StrToInt(strReceiptType));
-            StringBuilder oldNoSb = new StringBuilder("");
-            StringBuilder oldNoSaoMiaoId = new StringBuilder("");
+            StringBuilder sbMeterSummary = new StringBuilder("");
+            StringBuilder sbOtherSummary = new StringBuilder("");
             // Builds the printable rows and the running totals. The totals must start at zero, so
             // call this only once.
-            CombRows(DtDetail, strIsComb, LoginCommID, oldNoSb.ToString(), oldNoSaoMiaoId.ToString(), ref Dt, ref SumDueAmount, ref ChargeAmount, ref SumLateFeeAmount,ref SumTcRebateAmount, LoginSQLConnStr);
+            CombRows(DtDetail, strIsComb, LoginCommID, sbMeterSummary.ToString(), sbOtherSummary.ToString(), ref Dt, ref SumDueAmount, ref ChargeAmount, ref SumLateFeeAmount,ref SumWaivAmount, LoginSQLConnStr);
             DtDetail.Dispose();
 
             string SPara = "";
@@ -389,16 +389,16 @@ namespace ReportWebService
             //共需要多少行
             int RowCount;
             //每行可以写多少个字段
-            int Pages = 5;
+            int PageSize = 5;
             // Five detail rows per page here. For example, 11 rows gives 11 / 5 = 2 with a
             // remainder, so 3 pages.
-            if (Dt.Rows.Count % Pages == 0)
+            if (Dt.Rows.Count % PageSize == 0)
             {
-                RowCount = Dt.Rows.Count / Pages;
+                RowCount = Dt.Rows.Count / PageSize;
             }
             else
             {
-                RowCount = Dt.Rows.Count / Pages + 1;
+                RowCount = Dt.Rows.Count / PageSize + 1;
             }
 
             //创建对应的变量！
@@ -456,9 +456,9 @@ namespace ReportWebService
                 RsPrecAmount = PrecAmount - PrecPcAmount;
                 RsSurplusAmount = SurplusAmount - PerSurplus;
                 //输出文件
-                GetPageRow(Dt, RowCount, iRow, Pages, ref oSectionHead, ref oSectionNot, SPara, CommName, CustName, RoomSign, BillsDate,
+                GetPageRow(Dt, RowCount, iRow, PageSize, ref oSectionHead, ref oSectionNot, SPara, CommName, CustName, RoomSign, BillsDate,
                     BillsSign, RsChargeAmount, RsSumRecAmount,
-                    SumTcRebateAmount, PrecAmount, PrecPcAmount, RsPrecAmount, RsSurplusAmount, PerSurplus,
+                    SumWaivAmount, PrecAmount, PrecPcAmount, RsPrecAmount, RsSurplusAmount, PerSurplus,
                     SurplusAmount, ChargeMode, BillBankName, BankAccount, ReceMemo, UserName, RenderCustName, ReferReason, AuditUserName,
                     SPrintHis, IntPrintTimes, IsDelete, IntCommID,
                       oSectionBf.ToString(), oSectionDt.ToString(), oSectionDt2.ToString(),
@@ -552,7 +552,7 @@ namespace ReportWebService
             decimal SumLateFeeAmount = 0;               //滞纳金
             decimal ChargeAmount = 0;                   //实收
             decimal SumRecAmount = 0;                   //本行实收+滞纳金
-            decimal SumTcRebateAmount = 0;              //提成金额
+            decimal SumWaivAmount = 0;                  //减免金额
             decimal PrecPcAmount = 0;                   //预收违约金
 
             decimal DueAmount = 0;                      //本行应收
@@ -721,15 +721,15 @@ namespace ReportWebService
             //共需要多少行
             int RowCount;
             //每行可以写多少个字段
-            int Pages = 6;
+            int PageSize = 6;
             // Six detail rows per page. For example, 13 rows gives 3 pages, and 12 rows gives 2.
-            if (Dt.Rows.Count % Pages == 0)
+            if (Dt.Rows.Count % PageSize == 0)
             {
-                RowCount = Dt.Rows.Count / Pages;
+                RowCount = Dt.Rows.Count / PageSize;
             }
             else
             {
-                RowCount = Dt.Rows.Count / Pages + 1;
+                RowCount = Dt.Rows.Count / PageSize + 1;
             }
 
             //创建对应的变量！
@@ -790,9 +790,9 @@ namespace ReportWebService
                 RsPrecAmount = PrecAmount - PrecPcAmount;
                 RsSurplusAmount = SurplusAmount - PerSurplus;
                 //输出文件
-                GetPageRow(Dt, RowCount, iRow, Pages, ref oSectionHead, ref oSectionNot, SPara, CommName, CustName, RoomSign, BillsDate,
+                GetPageRow(Dt, RowCount, iRow, PageSize, ref oSectionHead, ref oSectionNot, SPara, CommName, CustName, RoomSign, BillsDate,
                     BillsSign, RsChargeAmount, RsSumRecAmount,
-                    SumTcRebateAmount, PrecAmount, PrecPcAmount, RsPrecAmount, RsSurplusAmount, PerSurplus,
+                    SumWaivAmount, PrecAmount, PrecPcAmount, RsPrecAmount, RsSurplusAmount, PerSurplus,
                     SurplusAmount, ChargeMode, BillBankName, BankAccount, ReceMemo, UserName, RenderCustName, ReferReason, AuditUserName,
                     SPrintHis, IntPrintTimes, IsDelete, IntCommID,
                       oSectionBf.ToString(), oSectionDt.ToString(), oSectionDt2.ToString(),

@@ -146,9 +146,9 @@ namespace ReportWebService
                 userCode = LoginUserCode;
             }
             receiptTable.Dispose();
-            System.Data.DataTable taxTable = new System.Data.DataTable();
-            taxTable.Columns.Add("zy", typeof(string));
-            taxTable.Columns.Add("je", typeof(string));
+            System.Data.DataTable printTable = new System.Data.DataTable();
+            printTable.Columns.Add("zy", typeof(string));
+            printTable.Columns.Add("je", typeof(string));
             // The detail filter is built from the numeric community and receipt IDs. It therefore
             // holds only digits and fixed text.
             string SQLEx = " and CommID = " + CommID.ToString() + " and ReceID = " + ReceiptID.ToString() + "  ";
@@ -314,13 +314,13 @@ namespace ReportWebService
                 ///用于处理延续打印问题
                 if (canAdd)
                 {
-                    System.Data.DataRow myNewRow = taxTable.NewRow();
+                    System.Data.DataRow myNewRow = printTable.NewRow();
                     myNewRow["zy"] = costName;
                     myNewRow["je"] = tolSumEndAmount.ToString();
-                    taxTable.Rows.Add(myNewRow);
-                    // AcceptChanges marks the new row as unchanged. taxTable is used only in
+                    printTable.Rows.Add(myNewRow);
+                    // AcceptChanges marks the new row as unchanged. printTable is used only in
                     // memory and is never written back.
-                    taxTable.AcceptChanges();
+                    printTable.AcceptChanges();
                     intCounter++;
                     feesStateDate1 = "";
                     feesEndDate1 = "";
@@ -330,8 +330,8 @@ namespace ReportWebService
                 j++;
             }
             detailTable.Dispose();
-            // Dividing by one means each entry in taxTable becomes one printed row.
-            int RecCount = taxTable.Rows.Count / 1;
+            // Dividing by one means each entry in printTable becomes one printed row.
+            int RecCount = printTable.Rows.Count / 1;
             // One ROW element and one report record are stored for each entry.
             for (int i = 0; i < RecCount; i++)//打印循环次数
             {
@@ -352,7 +352,7 @@ namespace ReportWebService
                 {
                     intj1 = intj1 + 1;
                     hj1 = "zy" + intj1.ToString();
-                    MyStr.Append("<" + hj1 + ">" + System.Security.SecurityElement.Escape(taxTable.Rows[n]["zy"].ToString()) + "</" + hj1 + ">");
+                    MyStr.Append("<" + hj1 + ">" + System.Security.SecurityElement.Escape(printTable.Rows[n]["zy"].ToString()) + "</" + hj1 + ">");
                 }
                 /// 终止取数据
                 for (int n = intj1 + 1; n <= 1; n++)

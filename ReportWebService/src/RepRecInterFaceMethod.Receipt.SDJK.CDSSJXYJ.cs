@@ -892,7 +892,7 @@ namespace ReportWebService
 
 
 
-            string szCommName = "示例公司专用收款收据";
+            string szRepHead = "示例公司专用收款收据";
 
             dcOffsetPrecAmount = LoadPreAmount(lintCommID, lintReceiptID, LoginSQLConnStr);
             string strChargeModeNew = LoadChargeMode(lintReceiptID, LoginSQLConnStr);
@@ -903,12 +903,12 @@ namespace ReportWebService
 
 
             int lPrintTimes = AppGlobal.StrToInt(strPrintTimes);
-            string strBillSignTemp = "";
+            string strPrintHis = "";
             int iPage = 1;
             // Reprint history is looked up only when the receipt has been printed more than once.
             if (lPrintTimes > 1)
             {
-                strBillSignTemp = GetPrintHis(lintReceiptID, lintCommID, strBillsSign, lPrintTimes, iPage, LoginSQLConnStr);
+                strPrintHis = GetPrintHis(lintReceiptID, lintCommID, strBillsSign, lPrintTimes, iPage, LoginSQLConnStr);
             }
 
             //打印表头模板
@@ -930,7 +930,7 @@ namespace ReportWebService
 
 
             //3个字段名称
-            string[] gdFeild = new string[] { "fy", "zy", "je" };
+            string[] gdField = new string[] { "fy", "zy", "je" };
             string[] gdField1 = new string[] { "CostName", "Summary", "TotalAmount" };
 
             //打印表尾模板
@@ -963,7 +963,7 @@ namespace ReportWebService
                 GetPageRow(dtlTemp1, liTotalPages, j, intMaxRowNum, 
                     ref lSbRowdata, ref lSbCommandM,
                     //收据名称
-                    szCommName,
+                    szRepHead,
                     //小区名称
                     strCommName,
                     //客户名
@@ -1003,14 +1003,14 @@ namespace ReportWebService
                 lRenderCustName,
                 strReferReason,
                 strAuditUserName,
-                strBillSignTemp, lPrintTimes,
+                strPrintHis, lPrintTimes,
                 //是否有效
                 lintIsDelete,
                 //小区编码
                 lintCommID
                 , lSbRepHead.ToString(), lSbCommand.ToString(), lSbRowData.ToString()
                 //发票拆分字符
-                , gdFeild, gdField1
+                , gdField, gdField1
 
                 , true
                 );

@@ -33,11 +33,11 @@ namespace ReportWebService
             decimal SurplusAmount = 0; //本次结转余额
             decimal PrecAmount = 0; //滞纳金总额
             int IsDelete = 0;
-            string BillBankAccount = "";
+            string BillBankName = "";
             string BankAccount = "";
             string ReferReason = "";
 
-            decimal AllSumToucheAmount = 0; //本次冲抵总额
+            decimal AllSumChargeAmount = 0; //本次收费合计
             decimal AllSumAmount = 0; //本次合计金额
             decimal AllSumLateFeeAmount = 0; //本次滞纳金合计
             decimal SZ_SumAmount = 0;
@@ -178,7 +178,7 @@ namespace ReportWebService
                     PrecAmount = LoadOldSumPrecAmount(CommID, ReceID, LoginSQLConnStr);
                 }
                 IsDelete = AppGlobal.StrToInt(oldDR["IsDelete"].ToString());
-                BillBankAccount = oldDR["BillBankName"].ToString();
+                BillBankName = oldDR["BillBankName"].ToString();
                 BankAccount = oldDR["BankAccount"].ToString();
                 ReferReason = oldDR["ReferReason"].ToString();
 
@@ -235,7 +235,7 @@ namespace ReportWebService
                 ChargeAmount = AppGlobal.StrToDec(dr1["ChargeAmount"].ToString());
                 LateFeeAmount = AppGlobal.StrToDec(dr1["LateFeeAmount"].ToString());
 
-                AllSumToucheAmount += ChargeAmount;
+                AllSumChargeAmount += ChargeAmount;
                 AllSumLateFeeAmount += LateFeeAmount;
                 PaidAmount = ChargeAmount + LateFeeAmount;
 
@@ -619,8 +619,8 @@ namespace ReportWebService
 
                 // The grand total printed in figures includes the carried-over change PerSurplus,
                 // while SumAmount leaves it out.
-                AllSumAmount = AllSumToucheAmount + AllSumLateFeeAmount + PerSurplus;
-                SumAmount = AllSumToucheAmount + AllSumLateFeeAmount;
+                AllSumAmount = AllSumChargeAmount + AllSumLateFeeAmount + PerSurplus;
+                SumAmount = AllSumChargeAmount + AllSumLateFeeAmount;
                 SZ_SumPrecAmount = PrecAmount - SumToucheAmount;
                 SZ_SumAmount = SurplusAmount - PerSurplus;
 

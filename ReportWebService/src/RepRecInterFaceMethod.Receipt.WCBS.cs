@@ -523,10 +523,10 @@ namespace ReportWebService {
             TotalFinal = HySumSur + HySumYing + fPerSurplus;
 
             // A charge mode found by LoadChargeMode replaces the one read from the header record.
-            string strMySql = LoadChargeMode(AppGlobal.StrToLong(strReceID), LoginSQLConnStr);
+            string strLoadChargeMode = LoadChargeMode(AppGlobal.StrToLong(strReceID), LoginSQLConnStr);
 
-            if (strMySql != "")
-                strChargeMode = strMySql;
+            if (strLoadChargeMode != "")
+                strChargeMode = strLoadChargeMode;
 
             string xxsPerSurplus = TotalFinal.ToString();
 

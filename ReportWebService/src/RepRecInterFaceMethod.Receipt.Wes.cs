@@ -51,7 +51,7 @@ namespace ReportWebService
             string RoomSign = "";//房间号
             string AuditUserName = "";//操作员
 
-            decimal decPerSurplus = 0; //本次结转余额
+            decimal decWaivAmount = 0; //减免金额
             string RenderCustName = "";//开票人
 
             decimal SurplusAmount = 0;//本次余额
@@ -162,7 +162,7 @@ namespace ReportWebService
 
             // CombRows merges similar fee lines into OutTable when strIsComb is "1". Through its
             // ref arguments it also returns the totals used for PaidAmount and TotalMonAmount.
-            CombRows(ReceDetail, strIsComb, LoginCommID, sFixedLable.ToString(), sLabel.ToString(), ref OutTable, ref dPrePerSurplus, ref decdebt, ref dTempTotal, ref decPerSurplus, LoginSQLConnStr);
+            CombRows(ReceDetail, strIsComb, LoginCommID, sFixedLable.ToString(), sLabel.ToString(), ref OutTable, ref dPrePerSurplus, ref decdebt, ref dTempTotal, ref decWaivAmount, LoginSQLConnStr);
 
 
             //历史打印记录
@@ -267,7 +267,7 @@ namespace ReportWebService
                     sbPageFee.Append("<" + strCnum[(charArr.Length - 1) - i] + ">" + charArr[i] + "</" + strCnum[(charArr.Length - 1) - i] + ">");
                 }
 
-                GetPageRow(OutTable, Multiples, init, count, ref sbRow, ref sbSup, isHisPrint, CommName, CustName, RoomSign, strBillsDate, strBillsSign, TotalMonAmount, PaidAmount, decPerSurplus,
+                GetPageRow(OutTable, Multiples, init, count, ref sbRow, ref sbSup, isHisPrint, CommName, CustName, RoomSign, strBillsDate, strBillsSign, TotalMonAmount, PaidAmount, decWaivAmount,
                     decPrecAmount, PerTimeSurplus, ThisPerSurplus, ThisSurplusAmount, dPerSurplus, SurplusAmount, strChargeMode, BillBankName,
                     BankAccount, strReceMemo, strUserName, RenderCustName, ReferReason, AuditUserName, printDesc, TimesNum, IsDelete, iCommID,
                     sbHeader.ToString(), sbPageFee.ToString(), sbFooter.ToString(), strLabelName, strReplaceValue, true);

@@ -238,24 +238,24 @@ namespace ReportWebService
             // The previous advance balance is loaded separately rather than read from the header
             // row. It feeds the advance-payment amounts computed per page.
             decLastSumPrecAmount = LoadPreAmount(intCommID, lngReceID, LoginSQLConnStr);
-            string strChargeMode22 = LoadChargeMode(lngReceID, LoginSQLConnStr);
+            string strLoadChargeMode = LoadChargeMode(lngReceID, LoginSQLConnStr);
             // A non-empty charge mode from LoadChargeMode replaces the one on the header row. An
             // empty result keeps the header value.
-            if (strChargeMode22 != "")
+            if (strLoadChargeMode != "")
             {
-                strChargeMode = strChargeMode22;
+                strChargeMode = strLoadChargeMode;
             }
             #endregion
 
             #region 第二页
             int ptm = AppGlobal.StrToInt(strPrintTimes);
-            string strLastPlace = "";
-            int intsdfsdf = 1;
+            string strPrintHis = "";
+            int intBillType = 1;
             // Print history is only looked up when the receipt has been printed more than once. On
-            // a first print, strLastPlace stays empty.
+            // a first print, strPrintHis stays empty.
             if (ptm > 1)
             {
-                strLastPlace = GetPrintHis(lngReceID, intCommID, strBillsSign, ptm, intsdfsdf, LoginSQLConnStr);
+                strPrintHis = GetPrintHis(lngReceID, intCommID, strBillsSign, ptm, intBillType, LoginSQLConnStr);
             }
             #endregion
             #region 页码操作
@@ -441,7 +441,7 @@ namespace ReportWebService
                     strRenderCustName,
                     strReferReason,
                     strAuditUserName,
-                    strLastPlace,
+                    strPrintHis,
                     ptm,
                     intIsDelete,
                     intCommID,
@@ -669,21 +669,21 @@ namespace ReportWebService
             // The previous advance balance comes from LoadPreAmount, and a non-empty charge mode
             // from LoadChargeMode overrides the header value.
             decLastSumPrecAmount = LoadPreAmount(intCommID, lngReceID, LoginSQLConnStr);
-            string strChargeMode22 = LoadChargeMode(lngReceID, LoginSQLConnStr);
-            if (strChargeMode22 != "")
+            string strLoadChargeMode = LoadChargeMode(lngReceID, LoginSQLConnStr);
+            if (strLoadChargeMode != "")
             {
-                strChargeMode = strChargeMode22;
+                strChargeMode = strLoadChargeMode;
             }
             #endregion
 
             #region 第二页
             int ptm = AppGlobal.StrToInt(strPrintTimes);
-            string strLastPlace = "";
-            int intsdfsdf = 1;
+            string strPrintHis = "";
+            int intBillType = 1;
             // Print history is only read for receipts that have been printed more than once.
             if (ptm > 1)
             {
-                strLastPlace = GetPrintHis(lngReceID, intCommID, strBillsSign, ptm, intsdfsdf, LoginSQLConnStr);
+                strPrintHis = GetPrintHis(lngReceID, intCommID, strBillsSign, ptm, intBillType, LoginSQLConnStr);
             }
             #endregion
             #region 页码操作
@@ -797,7 +797,7 @@ namespace ReportWebService
                     strRenderCustName,
                     strReferReason,
                     strAuditUserName,
-                    strLastPlace,
+                    strPrintHis,
                     ptm,
                     intIsDelete,
                     intCommID,
@@ -1020,21 +1020,21 @@ namespace ReportWebService
             // The previous advance balance and the charge-mode override are read here, and a
             // non-empty charge mode replaces the header value.
             decLastSumPrecAmount = LoadPreAmount(intCommID, lngReceID, LoginSQLConnStr);
-            string strChargeMode22 = LoadChargeMode(lngReceID, LoginSQLConnStr);
-            if (strChargeMode22 != "")
+            string strLoadChargeMode = LoadChargeMode(lngReceID, LoginSQLConnStr);
+            if (strLoadChargeMode != "")
             {
-                strChargeMode = strChargeMode22;
+                strChargeMode = strLoadChargeMode;
             }
             #endregion
 
             #region 第二页
             int ptm = AppGlobal.StrToInt(strPrintTimes);
-            string strLastPlace = "";
-            int intsdfsdf = 1;
+            string strPrintHis = "";
+            int intBillType = 1;
             // Print history is only read when the receipt has been printed more than once.
             if (ptm > 1)
             {
-                strLastPlace = GetPrintHis(lngReceID, intCommID, strBillsSign, ptm, intsdfsdf, LoginSQLConnStr);
+                strPrintHis = GetPrintHis(lngReceID, intCommID, strBillsSign, ptm, intBillType, LoginSQLConnStr);
             }
             #endregion
             #region 页码操作
@@ -1152,7 +1152,7 @@ namespace ReportWebService
                     strRenderCustName,
                     strReferReason,
                     strAuditUserName,
-                    strLastPlace,
+                    strPrintHis,
                     ptm,
                     intIsDelete,
                     intCommID,
