@@ -509,7 +509,7 @@ namespace ReportWebService
             }
             dtNew_Detail.Dispose();
 
-            int vTotalRows;//打印行数(摘要多少行)
+            int vTotalRows;//打印页数
             #region 打印行
             // Five summary lines fit on each page. For example, 12 lines give 12/5+1 = 3 pages,
             // and 10 lines give 2 pages.

@@ -68,7 +68,7 @@ namespace ReportWebService
             string[] NodeNameCheck = { "dxf", "dxj", "dxy", "dxs", "dxb", "dxq", "dxw", "dxsw", "dxbw" };
             #endregion
             #region   业务需要判断字段
-            string strXiaoQuMC = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);//校区名称 
+            string strXiaoQuMC = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);//小区名称 
             string strRegionName = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);
             #endregion
 

@@ -16,7 +16,7 @@ namespace ReportWebService
         /// </summary>
         /// <param name="LoginSQLConnStr">账户数据库</param>
         /// <param name="LoginCorpRegionCode">区域code</param>
-        /// <param name="LoginCommID">版本ID</param>
+        /// <param name="LoginCommID">小区ID</param>
         /// <param name="LoginUserCode">用户code</param>
         /// <param name="strReceID">收据号</param>
         /// <param name="strRepType">收据类型</param>
@@ -62,12 +62,12 @@ namespace ReportWebService
             string[] bigint = { "xxf", "xxj", "xxy", "xxs", "xxb", "xxq", "xxw", "xxsw", "xxbw" }; //（小写）每位数所在的string[]
             string strKey = "";//标签     
 
-            string echocommname = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);//版本名称
+            string echocommname = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);//小区名称
             string echoCorpRegionCode = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);//区域名称
             string strBillsDateTime = "";   //票据日期2017-06-30 15:14:56
 
             long lngReceID = AppGlobal.StrToLong(strReceID);//收据号
-            int intCommID = AppGlobal.StrToInt(LoginCommID);//版本ID
+            int intCommID = AppGlobal.StrToInt(LoginCommID);//小区ID
 
             //明细信息
             string strCostName = "";//费用项目

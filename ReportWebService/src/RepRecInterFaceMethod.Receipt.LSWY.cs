@@ -68,7 +68,7 @@ namespace ReportWebService
             string[] strCashMoney1 = new string[] { "xxf","xxj", "xxy", "xxs", "xxb", "xxq","xxw", "xxsw" };
 
             string al = ""; //临时变量
-            string commName = ""; //商户名称区
+            string commName = ""; //小区名称
             string strCorpNo = ""; //公司区域编码
 
             commName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID),LoginSQLConnStr);

@@ -87,13 +87,13 @@ namespace ReportWebService
                 strPrintTimes = DTemp.Rows[0]["PrintTimes"].ToString();                         // 打印次数
                 strCustName = DTemp.Rows[0]["CustName"].ToString();                             // 客户姓名
                 strRoomSign = DTemp.Rows[0]["RoomSign"].ToString();                             // 房号名称
-                strAuditUserName = DTemp.Rows[0]["AuditUserName"].ToString();                   // 缴款人
+                strAuditUserName = DTemp.Rows[0]["AuditUserName"].ToString();                   // 审核人
                 decPerSurplus = AppGlobal.StrToDec(DTemp.Rows[0]["PerSurplus"].ToString());     // 本次结转金额
                 strRenderCustName = DTemp.Rows[0]["RenderCustName"].ToString();                 // 收据抬头客户名称
                 if (strRenderCustName == "")
                     strRenderCustName = strCustName;
                 decSurplusAmount = AppGlobal.StrToDec(DTemp.Rows[0]["SurplusAmount"].ToString());
-                lngUseRepID = AppGlobal.StrToLong(DTemp.Rows[0]["UseRepID"].ToString());        // 审核人编码
+                lngUseRepID = AppGlobal.StrToLong(DTemp.Rows[0]["UseRepID"].ToString());
                 decPrecAmount = AppGlobal.StrToDec(DTemp.Rows[0]["PrecAmount"].ToString());
                 intIsDelete = AppGlobal.StrToInt(DTemp.Rows[0]["IsDelete"].ToString());         // 作废 0:正常 1:作废
                 strBillBankName = DTemp.Rows[0]["BillBankName"].ToString();                     // 发票银行
@@ -407,17 +407,17 @@ namespace ReportWebService
                 strPrintTimes = DTemp.Rows[0]["PrintTimes"].ToString();                         // 打印次数
                 strCustName = DTemp.Rows[0]["CustName"].ToString();                             // 客户姓名
                 strRoomSign = DTemp.Rows[0]["RoomSign"].ToString();                             // 房号名称
-                strAuditUserName = DTemp.Rows[0]["AuditUserName"].ToString();                   // 缴款人
+                strAuditUserName = DTemp.Rows[0]["AuditUserName"].ToString();                   // 审核人
                 decPerSurplus = AppGlobal.StrToDec(DTemp.Rows[0]["PerSurplus"].ToString());     // 本次结转金额
                 strRenderCustName = DTemp.Rows[0]["RenderCustName"].ToString();                 // 收据抬头客户名称
                 if (strRenderCustName == "")
                     strRenderCustName = strCustName;
                 decSurplusAmount = AppGlobal.StrToDec(DTemp.Rows[0]["SurplusAmount"].ToString());
-                lngUseRepID = AppGlobal.StrToLong(DTemp.Rows[0]["UseRepID"].ToString());        // 审核人编码
+                lngUseRepID = AppGlobal.StrToLong(DTemp.Rows[0]["UseRepID"].ToString());
                 decPrecAmount = AppGlobal.StrToDec(DTemp.Rows[0]["PrecAmount"].ToString());
                 // When the earlier prepayment-offset sum is non-zero, it replaces the header's
                 // PrecAmount. Otherwise the header value stays.
-                if (LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr) != 0)           // 0即没有验证冲抵情况下4.3.2.7的业务　往来金额困当前小数送金额
+                if (LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr) != 0)
                     decPrecAmount = LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr);
                 intIsDelete = AppGlobal.StrToInt(DTemp.Rows[0]["IsDelete"].ToString());         // 作废 0:正常 1:作废
                 strBillBankName = DTemp.Rows[0]["BillBankName"].ToString();                     // 发票银行
@@ -651,17 +651,17 @@ namespace ReportWebService
                 strPrintTimes = DTemp.Rows[0]["PrintTimes"].ToString();                         // 打印次数
                 strCustName = DTemp.Rows[0]["CustName"].ToString();                             // 客户姓名
                 strRoomSign = DTemp.Rows[0]["RoomSign"].ToString();                             // 房号名称
-                strAuditUserName = DTemp.Rows[0]["AuditUserName"].ToString();                   // 缴款人
+                strAuditUserName = DTemp.Rows[0]["AuditUserName"].ToString();                   // 审核人
                 decPerSurplus = AppGlobal.StrToDec(DTemp.Rows[0]["PerSurplus"].ToString());     // 本次结转金额
                 strRenderCustName = DTemp.Rows[0]["RenderCustName"].ToString();                 // 收据抬头客户名称
                 if (strRenderCustName == "")
                     strRenderCustName = strCustName;
                 decSurplusAmount = AppGlobal.StrToDec(DTemp.Rows[0]["SurplusAmount"].ToString());
-                lngUseRepID = AppGlobal.StrToLong(DTemp.Rows[0]["UseRepID"].ToString());        // 审核人编码
+                lngUseRepID = AppGlobal.StrToLong(DTemp.Rows[0]["UseRepID"].ToString());
                 decPrecAmount = AppGlobal.StrToDec(DTemp.Rows[0]["PrecAmount"].ToString());
                 // Same rule as the full-size reprint: a non-zero offset sum replaces the header's
                 // PrecAmount.
-                if (LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr) != 0)           // 0即没有验证冲抵情况下4.3.2.7的业务　往来金额困当前小数送金额
+                if (LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr) != 0)
                     decPrecAmount = LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr);
                 intIsDelete = AppGlobal.StrToInt(DTemp.Rows[0]["IsDelete"].ToString());         // 作废 0:正常 1:作废
                 strBillBankName = DTemp.Rows[0]["BillBankName"].ToString();                     // 发票银行

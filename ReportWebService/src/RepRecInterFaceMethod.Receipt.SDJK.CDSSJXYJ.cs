@@ -53,7 +53,7 @@ namespace ReportWebService
 
             decimal dcTaxReckonAmount = 0; //不含税金额合计
             decimal dcOverduFine = 0; //滞纳金合计
-            decimal dcPerSurplus = 0;//预交金额
+            decimal dcPerSurplus = 0;//本次结转金额
             decimal dcSumAmount = 0;//总金额(不含税金额+滞纳金金额+预交余额)
             decimal dcSurplusAmount = 0;//预交余额
 
@@ -760,7 +760,7 @@ namespace ReportWebService
 
             decimal dcChargeAmount = 0;
             decimal ldcLateFeeAmount = 0;
-            decimal dcPerSurplus = 0;//预交金额
+            decimal dcPerSurplus = 0;//本次结转金额
             decimal dcSumAmount = 0;//总金额
             decimal dcSurplusAmount = 0;//预交余额
 

@@ -31,7 +31,7 @@ namespace ReportWebService
             decimal PerSurplus = 0; //本次找零
             string RenderCustName = "";
             decimal SurplusAmount = 0; //本次结转余额
-            decimal PrecAmount = 0; //滞纳金总额
+            decimal PrecAmount = 0; //预收金额
             int IsDelete = 0;
             string BillBankName = "";
             string BankAccount = "";
