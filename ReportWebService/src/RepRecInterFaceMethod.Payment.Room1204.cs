@@ -130,7 +130,6 @@ namespace ReportWebService
 
                 string strStanStarDateold = "";
                 string strStanMemo = "";
-                string strFeesMemo = "";
 
                 decimal deDueAmount;
                 deDueAmount = 0;
@@ -149,7 +148,6 @@ namespace ReportWebService
                 deOldPerStanAmountdecimal = 0;
                 string strMeterSignoldstring = "";
                 string strstrStanStarDateold = "";
-                string strstrStanEndDateold = "";
 
                 // 结束递增比较
                 string strEndFeesStateDate = "";
@@ -188,7 +186,6 @@ namespace ReportWebService
                     deOldPerStanAmount = AppGlobal.StrToDec(dr["PerStanAmount"].ToString());
                     strMeterSignold = dr["MeterSign"].ToString();
                     strStanMemo = dr["StanMemo"].ToString();
-                    strFeesMemo = dr["FeesMemo"].ToString();
 
                     strCostNameold = dr["CostName"].ToString();
                     strFeesDueDateold = dr["FeesDueDate"].ToString();
@@ -235,7 +232,6 @@ namespace ReportWebService
                         deOldPerStanAmountdecimal = AppGlobal.StrToDec(drNext["PerStanAmount"].ToString());
                         strMeterSignoldstring = drNext["MeterSign"].ToString();
                         strstrStanStarDateold = AppGlobal.StrDateToDate(drNext["FeesStateDate"].ToString());
-                        strstrStanEndDateold = AppGlobal.StrDateToDate(drNext["FeesEndDate"].ToString());
 
                         // Rows merge only when cost, customer, room, HandID, meter sign, incident,
                         // lease contract, contract and per-standard amount all match. Any

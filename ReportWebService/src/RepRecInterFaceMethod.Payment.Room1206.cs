@@ -34,7 +34,6 @@ namespace ReportWebService
             int IsNull = 0;
             string fileName = "";
 
-            string fymcs = strInscribeName;
             DataTable dtFees = new DataTable();
             dtFees.Columns.Add("fymc", typeof(System.String));
             dtFees.Columns.Add("qj", typeof(System.String));  //缴费起止日期
@@ -95,14 +94,10 @@ namespace ReportWebService
                 string strMeterSign = "";
                 decimal deStanAmount = 0;
                 decimal decAmount = 0;
-                decimal decPerFeeAmount = 0;
                 decimal decLastPerFeeAmount = 0;
-                string strFeesDateOver = "";
                 string strStanMemo = "";
-                string strFeesMemo = "";
 
                 string strNextFeesStateDate = "";//下一条收费日起
-                string strNextFeesEndDate = "";//下一条收费日止
 
                 long lNextCostId = 0;
                 long lNextCustId = 0;
@@ -114,24 +109,13 @@ namespace ReportWebService
                 decimal deNextAmount = 0;
                 string strNextMeterSign = "";
 
-                string strFeesDateState = "";//上一条收费日起
-                string strFeesDateEnd = "";//上一条收费日止
-
-                long BeforeCostID = 0;
-                long BeforeCustID = 0;
-                long BeforeRoomID = 0;
-                long BeforeHandID = 0;
-                string BeforeMeterSign = "";
-
                 string FeesStateDates = "";
                 string FeesEndDates = "";
 
                 string strFeesStanStart = "";
                 string strFeesStanOver = "";
 
-                decimal decSumPerFeeAmount = 0;
                 decimal decTotAmount = 0;
-                decimal totAmounts = 0;
 
                 int iDataRowS = dtHSPRFees.Rows.Count;
                 // A single row has nothing to merge with, so merge mode is switched off and the
@@ -156,7 +140,6 @@ namespace ReportWebService
 
 
                     strStanMemo = dr["StanMemo"].ToString();
-                    strFeesMemo = dr["FeesMemo"].ToString();
 
 
                     strCostName = dr["CostName"].ToString();
@@ -168,14 +151,7 @@ namespace ReportWebService
                     strEndDegree = AppGlobal.GetStanMemoValue(strStanMemo, "EndDegree");
                     strDosage = AppGlobal.GetStanMemoValue(strStanMemo, "Dosage");
 
-                    if (strFeesDueDate != "")
-                    {
-                        strFeesDateOver = AppGlobal.StrToDate(strFeesDueDate).ToString("yyyy年MM月dd日");
-                    }
-
                     decAmount = AppGlobal.StrToDec(dr["DueAmount"].ToString());
-                    // Adds the row's DueAmount to totAmounts.
-                    totAmounts = totAmounts + decAmount;
                     //解决最后打印不了收费数据问题
                     decLastPerFeeAmount = decAmount;
 
@@ -202,7 +178,6 @@ namespace ReportWebService
                         strNextMeterSign = drNext["MeterSign"].ToString();
 
                         strNextFeesStateDate = AppGlobal.StrDateToDate(drNext["FeesStateDate"].ToString());
-                        strNextFeesEndDate = AppGlobal.StrDateToDate(drNext["FeesEndDate"].ToString());
 
                         // Rows merge only when cost, customer, room, hand, meter sign, incident,
                         // lease contract, contract and per-standard amount all match. Any
@@ -249,7 +224,6 @@ namespace ReportWebService
                                     strFeesStanStart = strStartDegree;
                                 }
                                 strFeesStanOver = strEndDegree;
-                                decSumPerFeeAmount = decSumPerFeeAmount + decPerFeeAmount;
                                 decTotAmount = decTotAmount + decLastPerFeeAmount;
                                 DataRow drRow = dtFees.NewRow();
                                 drRow["fymc"] = strCostName;
@@ -371,22 +345,10 @@ namespace ReportWebService
                             FeesEndDates = "";
                             strFeesStanStart = "";
                             strFeesStanOver = "";
-                            decSumPerFeeAmount = 0;
                             decTotAmount = 0;
 
 
                         }
-
-                        //记录上一条数据
-                        BeforeCostID = lCostID;
-                        // These previous-row values are only recorded. Merging decisions use the
-                        // look-ahead row, not these.
-                        BeforeCustID = lCustID;
-                        BeforeRoomID = lRoomID;
-                        BeforeHandID = lHandID;
-                        BeforeMeterSign = strMeterSign;
-                        strFeesDateState = strFeesStateDate;
-                        strFeesDateEnd = strFeesEndDate;
 
                         // Clears the look-ahead values so the next iteration reads them afresh.
                         lNextCostId = 0;
@@ -395,7 +357,6 @@ namespace ReportWebService
                         lNextHandId = 0;
                         strNextMeterSign = "";
                         strNextFeesStateDate = "";
-                        strNextFeesEndDate = "";
 
 
 

@@ -126,9 +126,6 @@ namespace ReportWebService
             {
                 foreach (DataRow dr in dtHSPR_Fees_MeterFilter.Rows)
                 {
-                    decimal decCurFeesAmount;
-                    decCurFeesAmount = 0;
-                    decCurFeesAmount = AppGlobal.StrToDec(dr["DebtsAmount"].ToString());
                     // Every current row is added to the grand current total, even when its
                     // CostName matches none of the four keywords below. So fyqfhj can be larger
                     // than fy1qf + fy2qf + fy3qf + fy4qf.

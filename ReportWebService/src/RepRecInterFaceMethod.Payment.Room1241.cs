@@ -133,18 +133,7 @@ namespace ReportWebService
                     decimal dPerPrice2;
                     dPerPrice2 = 0;
                     string EMeterSign2 = "";
-                    string TempStamoDate1 = "";
-                    string TempEndmoDate1 = "";
-                    decimal dTempDueAmount2;
-                    dTempDueAmount2 = 0;
-                    long iTempCostID3 = 0;
-                    long iTempCustID3 = 0;
-                    long iTempRoomID3 = 0;
-                    long iTempHandID3 = 0;
-                    string EMeterSign3 = "";
-                    string TFeesMemo = "";
                     string TStanMemo = "";
-                    string TempStanMemo = "";
                     string TempFeesMemo = "";
                     string StrPeroid = "";
                     string Num = "";
@@ -171,7 +160,6 @@ namespace ReportWebService
                         dPerPrice1 = AppGlobal.StrToDec(rTemp["PerStanAmount"].ToString());
                         EMeterSign1 = rTemp["MeterSign"].ToString();
                         TStanMemo = rTemp["StanMemo"].ToString();
-                        TFeesMemo = rTemp["FeesMemo"].ToString();
                         FeesName = rTemp["CostName"].ToString();
                         FeesDueDate = rTemp["FeesDueDate"].ToString();
                         FeesStateDate1 = AppGlobal.StrDateToDate(rTemp["FeesStateDate"].ToString());
@@ -205,7 +193,6 @@ namespace ReportWebService
                             dPerPrice2 = AppGlobal.StrToDec(rTemp1["PerStanAmount"].ToString());
                             EMeterSign2 = rTemp1["MeterSign"].ToString();
                             TempFeesMemo = AppGlobal.StrDateToDate(rTemp1["FeesStateDate"].ToString());
-                            TempStanMemo = AppGlobal.StrDateToDate(rTemp1["FeesEndDate"].ToString());
                             // Two rows merge only if every identity field and the unit price
                             // match. A difference in any of these closes the current run and emits
                             // a line.
@@ -246,7 +233,6 @@ namespace ReportWebService
                                             StartDegree1 = StartDegree;
                                         }
                                         EndDegree1 = EndDegree;
-                                        dTempDueAmount2 = dTempDueAmount2 + dTempDueAmount;
                                         dTempSumAmount += dTempUsdAmount;// amount
                                         DataRow newRow = TempTable.NewRow();
                                         newRow["fymc"] = FeesName;
@@ -334,7 +320,6 @@ namespace ReportWebService
                                             StartDegree1 = StartDegree;
                                         }
                                         EndDegree1 = EndDegree;
-                                        dTempDueAmount2 = dTempDueAmount2 + dTempDueAmount;
                                         dTempSumAmount += dTempUsdAmount;// amount
                                         DataRow newRow = TempTable.NewRow();
                                         newRow["fymc"] = FeesName;
@@ -452,24 +437,14 @@ namespace ReportWebService
                                 CrePToDate = "";
                                 StartDegree1 = "";
                                 EndDegree1 = "";
-                                // Unlike the break path, this path also resets dTempDueAmount2.
-                                dTempDueAmount2 = 0;
                                 dTempSumAmount = 0;
                             }
-                            iTempCostID3 = iTempCostID1;
-                            iTempCustID3 = iTempCustID1;
-                            iTempRoomID3 = iTempRoomID1;
-                            iTempHandID3 = iTempHandID1;
-                            EMeterSign3 = EMeterSign1;
-                            TempStamoDate1 = FeesStateDate1;
-                            TempEndmoDate1 = FeesEndDate1;
                             iTempCostID2 = 0;
                             iTempCustID2 = 0;
                             iTempRoomID2 = 0;
                             iTempHandID2 = 0;
                             EMeterSign2 = "";
                             TempFeesMemo = "";
-                            TempStanMemo = "";
                         }
                         else
                         {
@@ -807,18 +782,7 @@ namespace ReportWebService
                     decimal dPerPrice2;
                     dPerPrice2 = 0;
                     string EMeterSign2 = "";
-                    string TempStamoDate1 = "";
-                    string TempEndmoDate1 = "";
-                    decimal dTempDueAmount2;
-                    dTempDueAmount2 = 0;
-                    long iTempCostID3 = 0;
-                    long iTempCustID3 = 0;
-                    long iTempRoomID3 = 0;
-                    long iTempHandID3 = 0;
-                    string EMeterSign3 = "";
-                    string TFeesMemo = "";
                     string TStanMemo = "";
-                    string TempStanMemo = "";
                     string TempFeesMemo = "";
                     string StrPeroid = "";
                     string Num = "";
@@ -840,7 +804,6 @@ namespace ReportWebService
                         dPerPrice1 = AppGlobal.StrToDec(rTemp["PerStanAmount"].ToString());
                         EMeterSign1 = rTemp["MeterSign"].ToString();
                         TStanMemo = rTemp["StanMemo"].ToString();
-                        TFeesMemo = rTemp["FeesMemo"].ToString();
                         FeesName = rTemp["CostName"].ToString();
                         FeesDueDate = rTemp["FeesDueDate"].ToString();
                         FeesStateDate1 = AppGlobal.StrDateToDate(rTemp["FeesStateDate"].ToString());
@@ -872,7 +835,6 @@ namespace ReportWebService
                             dPerPrice2 = AppGlobal.StrToDec(rTemp1["PerStanAmount"].ToString());
                             EMeterSign2 = rTemp1["MeterSign"].ToString();
                             TempFeesMemo = AppGlobal.StrDateToDate(rTemp1["FeesStateDate"].ToString());
-                            TempStanMemo = AppGlobal.StrDateToDate(rTemp1["FeesEndDate"].ToString());
                             if (iTempCostID1 == iTempCostID2 && iTempCustID1 == iTempCustID2 && iTempRoomID1 == iTempRoomID2 && iTempHandID1 == iTempHandID2 && EMeterSign1 == EMeterSign2 && iTempInciID1 == iTempInciID2 && iTempRentID1 == iTempRentID2 && iTempContID1 == iTempContID2 && dPerPrice1 == dPerPrice2)
                             {
                                 if (EMeterSign1 == "")
@@ -903,7 +865,6 @@ namespace ReportWebService
                                             StartDegree1 = StartDegree;
                                         }
                                         EndDegree1 = EndDegree;
-                                        dTempDueAmount2 = dTempDueAmount2 + dTempDueAmount;
                                         dTempSumAmount += dTempUsdAmount;// amount
                                         DataRow newRow = TempTable.NewRow();
                                         newRow["fymc"] = FeesName;
@@ -974,7 +935,6 @@ namespace ReportWebService
                                             StartDegree1 = StartDegree;
                                         }
                                         EndDegree1 = EndDegree;
-                                        dTempDueAmount2 = dTempDueAmount2 + dTempDueAmount;
                                         dTempSumAmount += dTempUsdAmount;// amount
                                         DataRow newRow = TempTable.NewRow();
                                         newRow["fymc"] = FeesName;
@@ -1058,23 +1018,14 @@ namespace ReportWebService
                                 CrePToDate = "";
                                 StartDegree1 = "";
                                 EndDegree1 = "";
-                                dTempDueAmount2 = 0;
                                 dTempSumAmount = 0;
                             }
-                            iTempCostID3 = iTempCostID1;
-                            iTempCustID3 = iTempCustID1;
-                            iTempRoomID3 = iTempRoomID1;
-                            iTempHandID3 = iTempHandID1;
-                            EMeterSign3 = EMeterSign1;
-                            TempStamoDate1 = FeesStateDate1;
-                            TempEndmoDate1 = FeesEndDate1;
                             iTempCostID2 = 0;
                             iTempCustID2 = 0;
                             iTempRoomID2 = 0;
                             iTempHandID2 = 0;
                             EMeterSign2 = "";
                             TempFeesMemo = "";
-                            TempStanMemo = "";
                         }
                         else
                         {

@@ -121,7 +121,6 @@ namespace ReportWebService
             decimal dePerStanAmount1;
             string strMeterSign1;
             string dtStartDate1;
-            string dtEndDate1;
 
             long lcostid2;
             long lcustid2;
@@ -134,7 +133,6 @@ namespace ReportWebService
             decimal dePerStanAmount2;
 
             string sStanMemo;
-            string sFeesMemo;
             string sAge;
             decimal deAmountZong = 0;
             string startDate;
@@ -193,7 +191,6 @@ namespace ReportWebService
                     strMeterSign1 = dr["MeterSign"].ToString();
 
                     sStanMemo = dr["StanMemo"].ToString();      //MEMO中的文本如: 上月电表数=0|本月电表数=12|用量=12|单 价=0.65|倍 数=1
-                    sFeesMemo = dr["FeesMemo"].ToString();      //MEMO中的文本如: 上月电表数=0|本月电表数=12|用量=12
                     strCostName = dr["CostName"].ToString();
                     // An empty due date keeps the previous bill's period label, because the label
                     // is not reset between rows.
@@ -243,7 +240,6 @@ namespace ReportWebService
                         dePerStanAmount2 = AppGlobal.StrToDec(dr2["PerStanAmount"].ToString());
 
                         dtStartDate1 = AppGlobal.StrDateToDate(dr2["FeesStateDate"].ToString());
-                        dtEndDate1 = AppGlobal.StrDateToDate(dr2["FeesEndDate"].ToString());
 
 
                         //费用ID,客户ID,房间ID,经手人,计量器，费用计価单ID相同时合计

@@ -81,7 +81,6 @@ namespace ReportWebService
 					string oFeesStateDate = "";
 					string oFeesEndDate = "";
 					string StanMemo = "";
-					string oFeesMemo = "";
 					string oMeterSign = "";
 					long oCostID = 0;
 					long oCustID = 0;
@@ -106,7 +105,6 @@ namespace ReportWebService
 					decimal sumCurrAmount = 0;
 					string oMeterSign1 = "";
 					string oFeesStateDate1 = "";
-					string oFeesEndDate1 = "";
 					long oCostID1 = 0;
 					long oCustID1 = 0;
 					long oRoomID1 = 0;
@@ -136,7 +134,6 @@ namespace ReportWebService
 						sumAmount = AppGlobal.StrToDec(dr["PerStanAmount"].ToString());
 						oMeterSign = dr["MeterSign"].ToString();
 						StanMemo = dr["StanMemo"].ToString();
-						oFeesMemo = dr["FeesMemo"].ToString();
 						oCostName = dr["CostName"].ToString();
 						oFeesDueDateDate = dr["FeesDueDate"].ToString();
 						oFeesStateDate = AppGlobal.StrDateToDate(dr["FeesStateDate"].ToString());
@@ -177,7 +174,6 @@ namespace ReportWebService
 							DueAmount1 = AppGlobal.StrToDec(drNext["PerStanAmount"].ToString());
 							oMeterSign1 = drNext["MeterSign"].ToString();
 							oFeesStateDate1 = AppGlobal.StrDateToDate(drNext["FeesStateDate"].ToString());
-							oFeesEndDate1 = AppGlobal.StrDateToDate(drNext["FeesEndDate"].ToString());
 							// Two neighbouring rows belong to one printed line only when all of
 							// these match: cost, customer, room, hand, meter sign, incident, lease
 							// contract, contract, and the per-standard amount. The per-standard
@@ -509,7 +505,6 @@ namespace ReportWebService
 							oHandID1 = 0;
 							oMeterSign1 = "";
 							oFeesStateDate1 = "";
-							oFeesEndDate1 = "";
 						}
 						else
 						{
@@ -874,7 +869,6 @@ namespace ReportWebService
 					string oFeesStateDate = "";
 					string oFeesEndDate = "";
 					string StanMemo = "";
-					string oFeesMemo = "";
 					string oMeterSign = "";
 					long oCostID = 0;
 					long oCustID = 0;
@@ -899,7 +893,6 @@ namespace ReportWebService
 					decimal sumCurrAmount = 0;
 					string oMeterSign1 = "";
 					string oFeesStateDate1 = "";
-					string oFeesEndDate1 = "";
 					long oCostID1 = 0;
 					long oCustID1 = 0;
 					long oRoomID1 = 0;
@@ -926,7 +919,6 @@ namespace ReportWebService
 						sumAmount = AppGlobal.StrToDec(dr["PerStanAmount"].ToString());
 						oMeterSign = dr["MeterSign"].ToString();
 						StanMemo = dr["StanMemo"].ToString();
-						oFeesMemo = dr["FeesMemo"].ToString();
 						oCostName = dr["CostName"].ToString();
 						oFeesDueDateDate = dr["FeesDueDate"].ToString();
 						oFeesStateDate = AppGlobal.StrDateToDate(dr["FeesStateDate"].ToString());
@@ -960,7 +952,6 @@ namespace ReportWebService
 							DueAmount1 = AppGlobal.StrToDec(drNext["PerStanAmount"].ToString());
 							oMeterSign1 = drNext["MeterSign"].ToString();
 							oFeesStateDate1 = AppGlobal.StrDateToDate(drNext["FeesStateDate"].ToString());
-							oFeesEndDate1 = AppGlobal.StrDateToDate(drNext["FeesEndDate"].ToString());
 							if ((oCostID1 == oCostID) && (oCustID1 == oCustID) && (oRoomID1 == oRoomID) && (oHandID1 == oHandID) && (oMeterSign1 == oMeterSign) && (oIncidentID == oIncidentID1) && (oLeaseContID == oLeaseContID1) && (oContID == oContID1) && (sumAmount == DueAmount1))
 							{
 								// 费用项目相同且收费单价相同
@@ -1246,7 +1237,6 @@ namespace ReportWebService
 							oHandID1 = 0;
 							oMeterSign1 = "";
 							oFeesStateDate1 = "";
-							oFeesEndDate1 = "";
 						}
 						else
 						{

@@ -108,13 +108,9 @@ namespace ReportWebService
                 decimal deStandAmount = 0;
                 string strMeterSign = "";
                 string strStanMemo = "";
-                string strFeesMemo = "";
                 decimal deFeeAmount = 0;//当前项目金额
-                decimal deIssAmount = 0;
                 decimal deCalAmount = 0;//当前项目金额
                 decimal deSumAmount = 0;//当前项目合计
-                decimal deIssTotAmount = 0;
-                decimal deAllAmount = 0;
                 string strIssQD = "";
                 string strIssZD = "";
                 string strIssFYQJ = "";//费用期间
@@ -130,14 +126,6 @@ namespace ReportWebService
                 decimal deIssStandAmount = 0;
                 string strIssMeterSign = "";
                 string strIssFeesStartD = "";
-                string strIssFeesEndD = "";
-                long lnPreCostID = 0;
-                long lnPreCustID = 0;
-                long lnPreRoomID = 0;
-                long lnPreHandID = 0;
-                string strPreMeterSign = "";
-                string strPreStartD = "";
-                string strPreEndD = "";
                 int iRowNum1 = dt1.Rows.Count;
                 // A single row has nothing to merge with, so merging is turned off and the row is
                 // printed on its own.
@@ -158,7 +146,6 @@ namespace ReportWebService
                     deStandAmount = AppGlobal.StrToDec(dr["PerStanAmount"].ToString());
                     strMeterSign = dr["MeterSign"].ToString();
                     strStanMemo = dr["StanMemo"].ToString();
-                    strFeesMemo = dr["FeesMemo"].ToString();
                     strCostName = dr["CostName"].ToString();
                     strDue = dr["FeesDueDate"].ToString();
                     strStartD = AppGlobal.StrDateToDate(dr["FeesStateDate"].ToString());
@@ -174,7 +161,6 @@ namespace ReportWebService
                         strIssFYQJ = AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日"); 
                     }
                     deFeeAmount = AppGlobal.StrToDec(dr["DueAmount"].ToString());
-                    deAllAmount += deFeeAmount;
                     deCalAmount = deFeeAmount;
                     // In merge mode, each row is compared with the next row in the result set. The
                     // order of the rows returned by the filter therefore decides which fees merge.
@@ -198,7 +184,6 @@ namespace ReportWebService
                         deIssStandAmount = AppGlobal.StrToDec(dr2["PerStanAmount"].ToString());
                         strIssMeterSign = dr2["MeterSign"].ToString();
                         strIssFeesStartD = AppGlobal.StrDateToDate(dr2["FeesStateDate"].ToString());
-                        strIssFeesEndD = AppGlobal.StrDateToDate(dr2["FeesEndDate"].ToString());
                         // Two rows can merge only when cost, customer, room, hand, meter sign,
                         // incident, lease contract, contract and per-unit standard amount are all
                         // equal. Any difference prints the current row at once.
@@ -244,7 +229,6 @@ namespace ReportWebService
                                         strIssQDe = strStartDe;
                                     }
                                     strIssZDe = strEndDe;
-                                    deIssTotAmount += deIssAmount;
                                     deSumAmount += deCalAmount;
                                     // When the chain breaks, the current row closes the run. One
                                     // line is printed with the merged start, the merged end and
@@ -336,7 +320,6 @@ namespace ReportWebService
                                         strIssQDe = strStartDe;
                                     }
                                     strIssZDe = strEndDe;
-                                    deIssTotAmount += deIssAmount;
                                     deSumAmount += deCalAmount;
                                     DataRow drFee = dtFees.NewRow();
                                     drFee["fymc"] = strCostName;
@@ -457,27 +440,16 @@ namespace ReportWebService
                             strIssZD = "";
                             strIssQDe = "";
                             strIssZDe = "";
-                            // The run is closed here, so all run state is reset, including
-                            // deIssTotAmount.
-                            deIssTotAmount = 0;
+                            // The run is closed here, so all run state is reset.
                             deSumAmount = 0;
                         }
-                        // The Pre fields record the last processed row. Only the Iss comparison
-                        // fields are cleared before the next row is read.
-                        lnPreCostID = lnCostID;
-                        lnPreCustID = lnCustID;
-                        lnPreRoomID = lnRoomID;
-                        lnPreHandID = lnHandID;
-                        strPreMeterSign = strMeterSign;
-                        strPreStartD = strStartD;
-                        strPreEndD = strEndD;
+                        // The Iss comparison fields are cleared before the next row is read.
                         lnIssCostID = 0;
                         lnIssCustID = 0;
                         lnIssRoomID = 0;
                         lnIssHandID = 0;
                         strIssMeterSign = "";
                         strIssFeesStartD = "";
-                        strIssFeesEndD = "";
                     }
                     else
                     {

@@ -90,7 +90,6 @@ namespace ReportWebService
                 string strCostName = "";
                 string strFeesDueDate = "";
                 string strStanMemo = "";
-                string strFeesMemo = "";
                 string strFeesStateDate = "";
                 string strFeesEndTime = "";
                 string strFeesEndDate = "";
@@ -104,7 +103,6 @@ namespace ReportWebService
                 long i_ContID = 0;
                 decimal deDueAmount;
                 decimal deCalcAmount;
-                decimal bczje = 0;
                 decimal deCalcAmount_Hid = 0;
 
 
@@ -124,20 +122,11 @@ namespace ReportWebService
                 decimal deFeesStanAmount_1;
                 string strMeterSign_1 = "";
                 string strFeesStateDate_1 = "";
-                string strFeesEndDate_1 = "";
-                long i_CostID_Hid = 0;
-                long i_CustID_Hid = 0;
-                long i_RoomID_Hid = 0;
-                long i_HandID_Hid = 0;
-                string strMeterSign_Hid = "";
-                string strFeesStateDate_Hid = "";
-                string strFeesEndDate_Hid = "";
 
                 string strFeesStateDate_Min = "";
                 string strFeesEndDate_Max = "";
                 string strStartDegress_Min = "";
                 string strEndDegress_Max = "";
-                decimal deOtherCalcAmount = 0;
 
                 int intCount = EmployTable.Rows.Count;
 
@@ -166,7 +155,6 @@ namespace ReportWebService
 
 
                     strStanMemo = EmployRow["StanMemo"].ToString();
-                    strFeesMemo = EmployRow["FeesMemo"].ToString();
 
                     strCostName = EmployRow["CostName"].ToString();
                     strFeesDueDate = EmployRow["FeesDueDate"].ToString();
@@ -210,7 +198,6 @@ namespace ReportWebService
                         deFeesStanAmount_1 = AppGlobal.StrToDec(OtherEmployRow["PerStanAmount"].ToString());
                         strMeterSign_1 = OtherEmployRow["MeterSign"].ToString();
                         strFeesStateDate_1 = AppGlobal.StrDateToDate(OtherEmployRow["FeesStateDate"].ToString());
-                        strFeesEndDate_1 = AppGlobal.StrDateToDate(OtherEmployRow["FeesEndDate"].ToString());
 
                         // Rows merge only when charge, customer, room, hand, meter sign, incident,
                         // lease contract, contract and unit price all match. If any of these
@@ -258,9 +245,6 @@ namespace ReportWebService
                                         strStartDegress_Min = strStartDegress;
                                     }
                                     strEndDegress_Max = strEndDegress;
-                                    // The amount added here is never changed from 0 inside this
-                                    // method, so bczje stays 0.
-                                    bczje = bczje + deOtherCalcAmount;
                                     deCalcAmount_Hid = deCalcAmount_Hid + deCalcAmount;
 
 
@@ -353,7 +337,6 @@ namespace ReportWebService
                                         strStartDegress_Min = strStartDegress;
                                     }
                                     strEndDegress_Max = strEndDegress;
-                                    bczje = bczje + deOtherCalcAmount;
                                     deCalcAmount_Hid = deCalcAmount_Hid + deCalcAmount;
 
 
@@ -485,21 +468,10 @@ namespace ReportWebService
                             strFeesEndDate_Max = "";
                             strStartDegress_Min = "";
                             strEndDegress_Max = "";
-                            // bczje is reset only on this key-change path, not where a date gap
-                            // closes a run.
-                            bczje = 0;
                             deCalcAmount_Hid = 0;
                         }
-                        // The _Hid copies hold the previous row's keys. The _1 fields are cleared
-                        // so no values carry over into the next comparison.
-                        i_CostID_Hid = i_CostID;
-                        i_CustID_Hid = i_CustID;
-                        i_RoomID_Hid = i_RoomID;
-                        i_HandID_Hid = i_HandID;
-                        strMeterSign_Hid = strMeterSign;
-
-                        strFeesStateDate_Hid = strFeesStateDate;
-                        strFeesEndDate_Hid = strFeesEndDate;
+                        // The _1 fields are cleared so no values carry over into the next
+                        // comparison.
 
                         i_CostID_1 = 0;
                         i_CustID_1 = 0;
@@ -507,7 +479,6 @@ namespace ReportWebService
                         i_HandID_1 = 0;
                         strMeterSign_1 = "";
                         strFeesStateDate_1 = "";
-                        strFeesEndDate_1 = "";
 
 
 

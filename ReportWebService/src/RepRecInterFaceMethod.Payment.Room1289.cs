@@ -102,7 +102,6 @@ namespace ReportWebService
                 string tempszFeeEndDate = "";
 
                 string tempszStanMemo = "";
-                string tempszFeesMemo = "";
 
 
                 long iCostID = 0;
@@ -123,26 +122,13 @@ namespace ReportWebService
                 string strEndDegree = "";
                 string strDosage = "";
 
-                decimal deLixiAmount = 0;
-
                 decimal deAmountTotal = 0;
-                decimal deAmountSum = 0;
 
                 //合并数据的，前面对比的记录
-                long iCostIDTemp = 0;
-                long iCustIDTemp = 0;
-                long iRoomIDTemp = 0;
-                long iHandIDTemp = 0;
-                string iMeterSignTemp = "";
-
                 string strFeesStateDateTemp = "";
                 string strFeesEndDateTemp = "";
 
                 string strFeesStateDateA = "";
-                string strFeesEndDateA = "";
-
-                string strFeesStateDateB = "";
-                string strFeesEndDateB = "";
 
                 string tempMeterSignB = "";
 
@@ -160,8 +146,6 @@ namespace ReportWebService
                 long tempContIDA = 0;
 
                 decimal tempPerStanAmountB = 0;
-
-                decimal deLixiCountA = 0;
 
                 decimal temAmountA = 0;
 
@@ -189,7 +173,6 @@ namespace ReportWebService
                     tempszMeterSign = rsProject["MeterSign"].ToString();
 
                     tempszStanMemo = rsProject["StanMemo"].ToString();
-                    tempszFeesMemo = rsProject["FeesMemo"].ToString();
 
 
                     tempszFeeName = rsProject["CostName"].ToString();
@@ -215,13 +198,8 @@ namespace ReportWebService
                         strFeesDueDate = AppGlobal.StrToDate(tempszFeeDueDate).ToString("yyyy年MM月");
                     }
 
-                    // The amount here is always zero, so deLixiCountA never grows.
-                    deLixiAmount = 0;
-
                     deAmountTotal = AppGlobal.StrToDec(rsProject["DueAmount"].ToString());
 
-                    // deAmountSum adds up every row's DueAmount whether or not rows are merged.
-                    deAmountSum = deAmountSum + deAmountTotal;
                     deAmountA = deAmountTotal;
 
                     // Merge mode compares each row with the next one. While they match and their
@@ -255,7 +233,6 @@ namespace ReportWebService
                         strFeesStateDateA = AppGlobal.StrDateToDate(rsProjectA["FeesStateDate"].ToString());
 
                         //截止日期
-                        strFeesEndDateA = AppGlobal.StrDateToDate(rsProjectA["FeesEndDate"].ToString());
 
                         // Rows merge only if every key matches: cost, customer, room, hand, meter
                         // sign, incident, lease contract, contract and unit price. Matching on
@@ -313,7 +290,6 @@ namespace ReportWebService
                                     }
                                     strEndDegreeA = strEndDegree;
 
-                                    deLixiCountA = deLixiCountA + deLixiAmount;
                                     temAmountA = temAmountA + deAmountA;
 
 
@@ -422,7 +398,6 @@ namespace ReportWebService
                                     }
                                     strEndDegreeA = strEndDegree;
 
-                                    deLixiCountA = deLixiCountA + deLixiAmount;
                                     temAmountA = temAmountA + deAmountA;
 
 
@@ -578,22 +553,8 @@ namespace ReportWebService
 
                             strStartDegreeA = "";
                             strEndDegreeA = "";
-                            // deLixiCountA is reset only when the keys change, not when a date gap
-                            // closes a run.
-                            deLixiCountA = 0;
                             temAmountA = 0;
                         }
-
-                        // These values record the row just handled and are not read again inside
-                        // this loop.
-                        iCostIDTemp = iCostID;
-                        iCustIDTemp = iCustID;
-                        iRoomIDTemp = iRoomID;
-                        iHandIDTemp = iHandID;
-                        iMeterSignTemp = tempszMeterSign;
-
-                        strFeesStateDateB = tempszFeeStateDate;
-                        strFeesEndDateB = tempszFeeEndDate;
 
                         // The look-ahead fields are cleared so that no value from this comparison
                         // carries into the next row's check.
@@ -605,7 +566,6 @@ namespace ReportWebService
                         tempMeterSignB = "";
 
                         strFeesStateDateA = "";
-                        strFeesEndDateA = "";
                     }
                     else
                     {

@@ -113,8 +113,6 @@ namespace ReportWebService
                         str_StanMemo = "",
                         str_FeesMemo = "";
 
-                    decimal dec_AmountSum = 0;
-
                     long str_next_CostID = 0;
                     long str_next_CustID = 0;
                     long str_next_RoomID = 0;
@@ -176,7 +174,6 @@ namespace ReportWebService
                         }
                         dec_DueAmount = AppGlobal.StrToDec(dr["DueAmount"].ToString());
                         dec_LateFeeAmount = AppGlobal.StrToDec(dr["LateFeeAmount"].ToString());
-                        dec_AmountSum = dec_AmountSum + dec_DueAmount + dec_LateFeeAmount;
                         dec_HjAmount = dec_DueAmount + dec_LateFeeAmount;
                         if (strIsComb == "1")
                         {
@@ -821,7 +818,6 @@ namespace ReportWebService
                     long str_ContID = 0;
                     string str_MeterSign = "";
                     decimal dec_PerStanAmount = 0;
-                    decimal dec_AmountSum = 0;
                     decimal dec_DueAmount = 0;
                     string strFysj = "",
                         str_StanMemo = "",
@@ -880,7 +876,6 @@ namespace ReportWebService
 
                         }
                         dec_DueAmount = AppGlobal.StrToDec(dr["DueAmount"].ToString());
-                        dec_AmountSum = dec_AmountSum + dec_DueAmount;
                         // In this branch dec_Comp_ddj is just the row's due amount, so each merged
                         // line totals the due amounts of its rows.
                         dec_Comp_ddj = dec_DueAmount;

@@ -112,16 +112,13 @@ namespace ReportWebService
                 string meterSign = "";//本条记录费用ID读表标示
 
                 decimal dueAmount = 0;//本条记录费用金额
-                decimal subtotal = 0;//本小结的合计金额
                 decimal itemAmount = 0;//单条合计金额
 
 
                 string dueMonth = "";
 
                 string stanMemo = "";//备注
-                string feesMemo = "";//备注
                 string nextStateDate = "";//下条费用记录的记费开始日期
-                string nextEndDate = "";//下条费用记录的记费结束日期
                 long nextCostID = 0;//下条记录费用ID记费科目
                 long nextCustID = 0;//下条记录费用ID客户
                 long nextRoomID = 0;//下条记录费用ID房间
@@ -134,27 +131,13 @@ namespace ReportWebService
                 string nextMeterSign = "";//下条记录费用ID读表标示
 
 
-                long prevCostID = 0;//上条费用ID记费科目
-                long prevCustID = 0;//上条费用ID客户
-                long prevRoomID = 0;//上条费用ID房间
-                long prevHandID = 0;//上条费用ID合约
-
-
-                string prevMeterSign = "";//上条费用ID读表标示
-
                 string groupStateDate = "";//合并记录开始日期
                 string groupEndDate = "";//合并记录结束日期
                 string groupStartDegree = "";//合并记录开始止度
                 string groupEndDegree = "";//合并记录结束止度
 
 
-                string lastStateDate = "";//上条费用记录的记费开始日期
-                string lastEndDate = "";//上条费用记录的记费结束日期
-
-                decimal groupDosage = 0;//水表电表累计用量
-
                 decimal groupAmount = 0;//合并记录的累计金额
-                decimal totalDueAmount = 0;
 
                 int feeCount = oDtFees.Rows.Count;
                 // The merge step compares each row with the following row and wraps around to row
@@ -180,7 +163,6 @@ namespace ReportWebService
 
                     meterSign = oRow["MeterSign"].ToString();
                     stanMemo = oRow["StanMemo"].ToString();
-                    feesMemo = oRow["FeesMemo"].ToString();
                     costName = oRow["CostName"].ToString();
                     // FeesDueDate is read as text. dueMonth is only reassigned when it is
                     // non-empty, so an empty value keeps the month from an earlier row.
@@ -199,7 +181,6 @@ namespace ReportWebService
 
 
                     dueAmount = AppGlobal.StrToDec(oRow["DueAmount"].ToString());//合计金额
-                    totalDueAmount = totalDueAmount + dueAmount  ;
                     itemAmount = dueAmount;//单个合计金额
                     if (strIsComb == "1")
                     //如果合并基本费用
@@ -224,7 +205,6 @@ namespace ReportWebService
 
                         nextMeterSign = oRowNext["MeterSign"].ToString();
                         nextStateDate = AppGlobal.StrDateToDate(oRowNext["FeesStateDate"].ToString());
-                        nextEndDate = AppGlobal.StrDateToDate(oRowNext["FeesEndDate"].ToString());
 
                         // Rows count as the same charge only when the cost, customer, room, hand,
                         // incident, lease, contract, meter sign and unit price all match. Any
@@ -271,7 +251,6 @@ namespace ReportWebService
                                         groupStartDegree = startDegree;
                                     }
                                     groupEndDegree = endDegree;
-                                    groupDosage = groupDosage + subtotal;
                                     groupAmount = groupAmount + itemAmount;
                                     DataRow oDataRowJL = oDt.NewRow();
                                     oDataRowJL["fymc"] = costName;
@@ -368,7 +347,6 @@ namespace ReportWebService
                                         groupStartDegree = startDegree;
                                     }
                                     groupEndDegree = endDegree;
-                                    groupDosage = groupDosage + subtotal;
                                     groupAmount = groupAmount + itemAmount;
                                     DataRow oDataRowJL = oDt.NewRow();
                                     oDataRowJL["fymc"] = costName;
@@ -497,17 +475,8 @@ namespace ReportWebService
                             groupEndDate = "";
                             groupStartDegree = "";
                             groupEndDegree = "";
-                            // This is the only path that resets groupDosage.
-                            groupDosage = 0M;
                             groupAmount = 0M;
                         }
-                        prevCostID = costID;
-                        prevCustID = custID;
-                        prevRoomID = roomID;
-                        prevHandID = handID;
-                        prevMeterSign = meterSign;
-                        lastStateDate = stateDate;
-                        lastEndDate = endDate;
 
                         // The next* values are cleared so that nothing from this comparison
                         // carries into the next row.
@@ -517,7 +486,6 @@ namespace ReportWebService
                         nextHandID = 0;
                         nextMeterSign = "";
                         nextStateDate = "";
-                        nextEndDate = "";
 
                     }
                     else

@@ -125,13 +125,11 @@ namespace ReportWebService
 				string meterSign = "";
 				string stanMemo = "";
 				string prvStanMemo = "";
-				string feesMemo = "";
 				string prvDosage = "";
 				string feesYearMonth = "";
 				string startDegree = "";	//读表数
 				string endDegree = "";
 				string dosage = "";			//用量
-				StringBuilder sbCostBody = new StringBuilder(""); //费用明细
 				int rowCount = dtFees.Rows.Count;	//通知单数据记录数								
 				int i = 0;
 				foreach (DataRow rowFees in dtFees.Rows)
@@ -146,7 +144,6 @@ namespace ReportWebService
 					PerStanAmount = AppGlobal.StrToDec(rowFees["PerStanAmount"].ToString());	
 					meterSign = rowFees["MeterSign"].ToString();								
 					stanMemo = rowFees["StanMemo"].ToString();								
-					feesMemo = rowFees["FeesMemo"].ToString();								
 					
 					costName = rowFees["CostName"].ToString();						//取费用项目名称
 					feesDueDate = rowFees["FeesDueDate"].ToString();				//缴费通知日期
@@ -185,7 +182,6 @@ namespace ReportWebService
 						Decimal nextPerStanAmount = AppGlobal.StrToDec(rowNextFees["PerStanAmount"].ToString());		
 						string nextMeterSign = rowNextFees["MeterSign"].ToString();									
 						string nextFeesStateDate = AppGlobal.StrDateToDate(rowNextFees["FeesStateDate"].ToString());			//取费用日期段
-						string nextFeesEndDate = AppGlobal.StrDateToDate(rowNextFees["FeesEndDate"].ToString());				//取费用日期段
 
 						//两条记录合并:费用项目相同，日期连续
 						if (costID == nextCostID && custID == nextCustID && roomID == nextRoomID && handID == nextHandID

@@ -97,23 +97,13 @@ namespace ReportWebService
                 string FeesStandardEndDate = "";//编号费用计费结束时间
                 string FeesStandardStartDegree = "";//编号费用示数开始时间
                 string FeesStandardEndDegree = "";//编号费用结束示数
-                string FeesStandardRatio = "";//编号费用倍率
                 string FeesStandardDosage = "";//编号费用用量
                 string FeesStandardShareDosage = "";//编号费用分摊用量
                 string FeesMonth = "";//费用月度（格式《xxxx年xx月》）
                 decimal DueAmount = 0;//应缴金额
                 string FeesStandardPrice = "";//编号费用单价
 
-                // The Old* values are only assigned, never read. The prior-run state that matters
-                // is strStartDate, strFeesEndDate, FeesStandardStartDate, FeesStandardEndDate and
-                // AmountCost.
-                long OldCostID = 0;
-                long OldCustID = 0;
-                long OldRoomID = 0;
-                long OldHandID = 0;
-                string OldMeterSign = "";
                 string OldStandardMemo = "";
-                string OldFeesMemo = "";
 
                 long CostID = 0;
                 long CustID = 0;
@@ -140,9 +130,7 @@ namespace ReportWebService
                 string strStartDate = "";
                 string strEndDate = "";
                 string strHisFeesStateDate = "";
-                string strHisFeesEndDate = "";
                 decimal AmountCost = 0;//合并后的费用金额
-                decimal by_AllAmount = 0;
 
                 int intFeesCount = bufTable.Rows.Count;
                 //只有一个编号费用的情况下不执行合并
@@ -164,7 +152,6 @@ namespace ReportWebService
                     MeterSign = NdtRow["MeterSign"].ToString();
                     strEndDate = AppGlobal.StrDateToDate(NdtRow["FeesEndDate"].ToString());
                     OldStandardMemo = NdtRow["StanMemo"].ToString();
-                    OldFeesMemo = NdtRow["FeesMemo"].ToString();
                     //CostName
                     CostName = NdtRow["CostName"].ToString();
                     //年月
@@ -178,7 +165,6 @@ namespace ReportWebService
                     }
                     FeesStandardStartDegree = AppGlobal.GetStanMemoValue(NdtRow["StanMemo"].ToString(), "StartDegree");
                     FeesStandardEndDegree = AppGlobal.GetStanMemoValue(NdtRow["StanMemo"].ToString(), "EndDegree");
-                    FeesStandardRatio = AppGlobal.GetStanMemoValue(NdtRow["StanMemo"].ToString(), "Ratio");
                     FeesStandardDosage = AppGlobal.GetStanMemoValue(NdtRow["StanMemo"].ToString(), "Dosage");
                     FeesStandardShareDosage = AppGlobal.GetStanMemoValue(NdtRow["StanMemo"].ToString(), "ShareDosage");
                     FeesStandardPrice = AppGlobal.GetStanMemoValue(NdtRow["StanMemo"].ToString(), "Price");
@@ -190,9 +176,6 @@ namespace ReportWebService
                         FeesMonth = AppGlobal.StrToDate(FeesDueDate).ToString("yyyy年MM月");
                     }
                     DueAmount = AppGlobal.StrToDec(NdtRow["DueAmount"].ToString());
-                    // by_AllAmount is summed here but not used by the pages below. Page totals
-                    // come from by_amount.
-                    by_AllAmount += DueAmount;
 
                     // Merge mode looks ahead one row. The current row is added to an open run, and
                     // the run becomes a notice row only when the next row cannot continue it. Rows
@@ -219,7 +202,6 @@ namespace ReportWebService
                         {
                             strHisFeesStateDate = AppGlobal.StrToDate(strHisFeesStateDate).AddDays(1).ToString("yyyy-MM-dd");
                         }
-                        strHisFeesEndDate = AppGlobal.StrDateToDate(NdtRow_HB["FeesEndDate"].ToString());
                         // A run continues only when the cost, customer, room, hand, meter,
                         // incident, lease contract, contract and per-standard amount are all
                         // equal. A change in any of them closes the run.
@@ -487,13 +469,7 @@ namespace ReportWebService
                             AmountCost = 0;
                         }
 
-                        // These assignments keep no state that the merge decisions read. The His*
-                        // values are reloaded from the next row on every pass.
-                        OldCostID = CostID;
-                        OldCustID = CustID;
-                        OldRoomID = RoomID;
-                        OldHandID = HandID;
-                        OldMeterSign = MeterSign;
+                        // The His* values are reloaded from the next row on every pass.
 
                         HisCostID = 0;
                         HisCustID = 0;
@@ -501,7 +477,6 @@ namespace ReportWebService
                         HisHandID = 0;
                         HisMeterSign = "";
                         strHisFeesStateDate = "";
-                        strHisFeesEndDate = "";
                     }
                     else
                     {

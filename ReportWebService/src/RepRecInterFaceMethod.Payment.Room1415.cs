@@ -100,8 +100,6 @@ namespace ReportWebService
                 string strFeesDueDate = "";
                 string strFeesStateDate = "";
                 string strFeesEndDate = "";
-                string strStartAmount = "";
-                string strEndAmount = "";
                 string strDosage = "";
 
 
@@ -129,26 +127,15 @@ namespace ReportWebService
                 decimal cldeAmount = 0;
                 string clMeterSign = "";
 
-                string strStanMemo = "";
-                string strFeesMemo = "";
-
                 string sStateDate = "";
-                string sEndDate = "";
-                string sdue = "";
                 string startAmount = "";
                 string endAmount = "";
                 string Dosage = "";
 
                 string csFeesStateDate = "";
-                string csFeesEndDate = "";
                 string sminStateDate = "";
                 string sminEndDate = "";
-                string smaxStateDate = "";
-                string smaxEndDate = "";
 
-                long lStartMeterID = 0;
-                long leIndex = 0;
-                long lStartCostID = 0;
                 string cminStateDate = "";
                 string cmaxEndDate = "";
                 decimal deSumAmount = 0;
@@ -177,7 +164,6 @@ namespace ReportWebService
 
                     strDosage = dlr["StanMemo"].ToString();
 
-                    strFeesMemo = dlr["FeesMemo"].ToString();
                     strCostName = dlr["CostName"].ToString();
 
                     strFeesDueDate = dlr["FeesDueDate"].ToString();
@@ -236,7 +222,6 @@ namespace ReportWebService
                         clMeterSign = cldlr["MeterSign"].ToString();
 
                         csFeesStateDate = AppGlobal.StrDateToDate(cldlr["FeesStateDate"].ToString());
-                        csFeesEndDate = AppGlobal.StrDateToDate(cldlr["FeesEndDate"].ToString());
 
                         #region 合并代码
                         // Two rows may join one printed line only if they share cost, customer,
@@ -509,13 +494,8 @@ namespace ReportWebService
                         // These assignments and the clearing of the neighbour fields below run
                         // after every row in merge mode. The next iteration then reloads the
                         // neighbour from scratch.
-                        lStartMeterID = lCostID;
-                        lStartCostID = lCostID;
-                        leIndex = lIncidentID;
-                        strStanMemo = strMeterSign;
 
                         csFeesStateDate = sStateDate;
-                        csFeesEndDate = sEndDate;
 
                         clCostID = 0;
                         clCustID = 0;
@@ -523,7 +503,6 @@ namespace ReportWebService
                         clHandID = 0;
                         clMeterSign = "";
                         csFeesStateDate = "";
-                        csFeesEndDate = "";
                     }
                     #endregion
                     else

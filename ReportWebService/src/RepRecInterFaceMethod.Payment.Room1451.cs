@@ -105,10 +105,8 @@ namespace ReportWebService
                 long ContID = 0;
                 string MeterSign = "";
                 string FeeMemo = "";
-                string sDate = "";
 
                 string SDATE = "";
-                string EDATE = "";
                 decimal PreStan = 0;
                 decimal PrecAmount = 0;
                 string dueMonth = "";
@@ -123,12 +121,6 @@ namespace ReportWebService
 
                 decimal tPerStanAmountNow = 0;
                 string tMeterSignNow = "";
-                long tHandIDNow = 0;
-                long tRoomIDNow = 0;
-                long tCostIDNow = 0;
-                long tCustIDNow = 0;
-                string tSDateNow = "";
-                string tEndDateNow = "";
                 string startDate = "";
                 string endDate = "";
                 string startDegree = "";
@@ -152,7 +144,6 @@ namespace ReportWebService
                     PreStan = AppGlobal.StrToDec(item["PerStanAmount"].ToString());
                     MeterSign = item["MeterSign"].ToString();
                     FeeMemo = item["StanMemo"].ToString();
-                    sDate = item["FeesMemo"].ToString();
                     costName = item["CostName"].ToString();
 
                     fDuedate = item["FeesDueDate"].ToString();
@@ -196,7 +187,6 @@ namespace ReportWebService
                         tPerStanAmountNow = AppGlobal.StrToDec(itemNext["PerStanAmount"].ToString());
                         tMeterSignNow = itemNext["MeterSign"].ToString();
                         SDATE = AppGlobal.StrDateToDate(itemNext["FeesStateDate"].ToString());
-                        EDATE = AppGlobal.StrDateToDate(itemNext["FeesEndDate"].ToString());
 
                         // Rows merge only when every identity field and the unit price match the
                         // next row. Any difference closes the current run through the else branch
@@ -455,20 +445,12 @@ namespace ReportWebService
                             endDegree = "";
                             d = 0;
                         }
-                        // These t* fields are assigned here but not read anywhere in this method.
-                        tCostIDNow = CostID;
-                        tCustIDNow = CustID;
-                        tRoomIDNow = RoomID;
-                        tHandIDNow = HandID;
-                        tSDateNow = AppGlobal.StrDateToDate(item["FeesStateDate"].ToString());
-                        tEndDateNow = AppGlobal.StrDateToDate(item["FeesEndDate"].ToString());
                         COSTID = 0;
                         CUSTID = 0;
                         ROOMID = 0;
                         HandIDNow = 0;
                         tMeterSignNow = "";
                         SDATE = "";
-                        EDATE = "";
                     }
                     else
                     {

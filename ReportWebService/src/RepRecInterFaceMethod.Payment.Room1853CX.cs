@@ -102,7 +102,6 @@ namespace ReportWebService
                 string strRoomSign = "";
 
                 string strStanMemo = "";
-                string strFeesMemo = "";
 
                 string strEndDate = "";
                 string StartDegree = "";
@@ -123,7 +122,6 @@ namespace ReportWebService
                 string Price1 = "";
 
                 string FeesStateDate2 = "";
-                string FeesEndDate2 = "";
 
                 string FeesDate1 = "";
                 string FeesDate2 = "";
@@ -161,7 +159,6 @@ namespace ReportWebService
                     strMeterSign = dr["MeterSign"].ToString();
                     strRoomSign = dr["RoomSign"].ToString();
                     strStanMemo = dr["StanMemo"].ToString();
-                    strFeesMemo = dr["FeesMemo"].ToString();
 
 
                     strCostName = dr["CostName"].ToString();
@@ -217,7 +214,6 @@ namespace ReportWebService
                         strMeterSign1 = drNext["MeterSign"].ToString();
 
                         FeesStateDate2 = AppGlobal.StrDateToDate(drNext["FeesStateDate"].ToString());
-                        FeesEndDate2 = AppGlobal.StrDateToDate(drNext["FeesEndDate"].ToString());
                         strStanMemo1 = drNext["StanMemo"].ToString();
                         Price1 = AppGlobal.GetStanMemoValue(strStanMemo1, "Price");
 

@@ -23,7 +23,6 @@ namespace ReportWebService
             // The fee rows below are built as strings because every column feeds straight into the
             // print XML; nothing here is summed as a typed value except je, which is parsed back
             // per page.
-            string strVoucherNo = "";
             string strCoResult = "";
             int iRowSum;
             string strField = "";
@@ -103,7 +102,6 @@ namespace ReportWebService
             {
                 string strReceivableDate = "";
                 string strOldStateDate = "";
-                string strOldEndDate = "";
                 string strQjStateTime = "";
                 string strQjEndTime = "";
                 string strNum = "";
@@ -129,7 +127,6 @@ namespace ReportWebService
                 decimal deAmount2;
                 deAmount2 = 0;
                 string strRoomSign = "";
-                string strNewFeesMemo = "";
                 long NewCostID = 0;
                 long NewCustID = 0;
                 long NewRoomID = 0;
@@ -159,9 +156,6 @@ namespace ReportWebService
                 }
                 foreach (DataRow dr in dt.Rows)
                 {
-                    // Every fetched fee id is appended as a JSON-like fragment with a trailing
-                    // comma, whether or not it ends up merged into another line.
-                    strVoucherNo = strVoucherNo + "{\"FeesId\":\"" + dr["FeesId"].ToString() + "\"},";
                     CostID = AppGlobal.StrToLong(dr["CostID"].ToString());
                     CustID = AppGlobal.StrToLong(dr["CustID"].ToString());
                     RoomID = AppGlobal.StrToLong(dr["RoomID"].ToString());
@@ -173,7 +167,6 @@ namespace ReportWebService
                     strQDAmount = dr["MeterSign"].ToString();
                     strRoomSign = dr["RoomSign"].ToString();
                     strConMemo = dr["StanMemo"].ToString();
-                    strNewFeesMemo = dr["FeesMemo"].ToString();
                     strCoResult = dr["CostName"].ToString();
                     strField = dr["FeesDueDate"].ToString();
                     strNewStateDate = AppGlobal.StrDateToDate(dr["FeesStateDate"].ToString());
@@ -218,7 +211,6 @@ namespace ReportWebService
                         strOldQDAmount = drNew["MeterSign"].ToString();
 
                         strOldStateDate = AppGlobal.StrDateToDate(drNew["FeesStateDate"].ToString());
-                        strOldEndDate = AppGlobal.StrDateToDate(drNew["FeesEndDate"].ToString());
 
                         // Rows merge only when cost, customer, room, HandID, meter sign, incident,
                         // lease contract, contract and per-unit standard amount all match. A
@@ -561,7 +553,6 @@ namespace ReportWebService
                         NewHandID = 0;
                         strOldQDAmount = "";
                         strOldStateDate = "";
-                        strOldEndDate = "";
                     }
                     else
                     {
