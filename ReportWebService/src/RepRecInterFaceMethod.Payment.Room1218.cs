@@ -285,7 +285,7 @@ namespace ReportWebService
                                             }
                                             else
                                             {
-                                                if (strNewFromTime.ToString() != "" && strNewEndTime.ToString() != "")
+                                                if (strNewFromTime != "" && strNewEndTime != "")
                                                 {
                                                     print["qj"] = AppGlobal.StrToDate(strNewFromTime).Year.ToString() + "年" + AppGlobal.StrToDate(strNewEndTime).Month.ToString() + "月";
                                                 }
@@ -381,7 +381,7 @@ namespace ReportWebService
                                             }
                                             else
                                             {
-                                                if (strNewFromTime.ToString() != "" && strNewEndTime.ToString() != "")
+                                                if (strNewFromTime != "" && strNewEndTime != "")
                                                 {
                                                     dr2["qj"] = AppGlobal.StrToDate(strNewFromTime).Year.ToString() + "年" + AppGlobal.StrToDate(strNewEndTime).Month.ToString() + "月";
                                                 }
@@ -440,7 +440,7 @@ namespace ReportWebService
                                 }
                                 else
                                 {
-                                    if (strNewFromTime.ToString() != "" && strNewEndTime.ToString() != "")
+                                    if (strNewFromTime != "" && strNewEndTime != "")
                                     {
                                         dr2["qj"] = AppGlobal.StrToDate(strNewFromTime).Year.ToString() + "年" + AppGlobal.StrToDate(strNewEndTime).Month.ToString() + "月";
                                     }
@@ -541,7 +541,7 @@ namespace ReportWebService
 
                                 dr2["qd"] = strStateDate;                     //起度
                                 dr2["zd"] = strEndDate;                      //止度
-                                if (strStateDate.ToString() != "" && strEndDate.ToString() != "")
+                                if (strStateDate != "" && strEndDate != "")
                                 {
                                     dr2["qj"] = AppGlobal.StrToDate(strStateDate).Year.ToString() + "年" + AppGlobal.StrToDate(strEndDate).Month.ToString() + "月";
                                 }

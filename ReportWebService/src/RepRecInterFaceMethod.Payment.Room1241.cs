@@ -880,7 +880,7 @@ namespace ReportWebService
                                         {
                                             newRow["qd"] = CrePFromDate;
                                             newRow["zd"] = CrePToDate;
-                                            newRow["qj"] = CrePFromDate.ToString() + "到" + CrePToDate.ToString();
+                                            newRow["qj"] = CrePFromDate + "到" + CrePToDate;
                                             Num = AppGlobal.GetStanMemoValue(TStanMemo, "Num");
                                             if (Num != "")
                                             {
@@ -938,7 +938,7 @@ namespace ReportWebService
                                         dTempSumAmount += dTempUsdAmount;// amount
                                         DataRow newRow = TempTable.NewRow();
                                         newRow["fymc"] = FeesName;
-                                        newRow["qj"] = CrePFromDate.ToString() + "到" + CrePToDate.ToString();
+                                        newRow["qj"] = CrePFromDate + "到" + CrePToDate;
                                         if (EMeterSign1 != "")
                                         {
                                             newRow["qd"] = StartDegree1;// startdegree
@@ -950,7 +950,7 @@ namespace ReportWebService
                                         {
                                             newRow["qd"] = CrePFromDate;
                                             newRow["zd"] = CrePToDate;
-                                            newRow["qj"] = CrePFromDate.ToString() + "到" + CrePToDate.ToString();
+                                            newRow["qj"] = CrePFromDate + "到" + CrePToDate;
                                             Num = AppGlobal.GetStanMemoValue(TStanMemo, "Num");
                                             if (Num != "")
                                             {
@@ -986,7 +986,7 @@ namespace ReportWebService
                                 EndDegree1 = EndDegree;
                                 DataRow newRow = TempTable.NewRow();
                                 newRow["fymc"] = FeesName;
-                                newRow["qj"] = CrePFromDate.ToString() + "到" + CrePToDate.ToString();
+                                newRow["qj"] = CrePFromDate + "到" + CrePToDate;
                                 if (EMeterSign1 != "")
                                 {
                                     newRow["qd"] = StartDegree1;
@@ -998,7 +998,7 @@ namespace ReportWebService
                                 {
                                     newRow["qd"] = CrePFromDate;
                                     newRow["zd"] = CrePToDate;
-                                    newRow["qj"] = CrePFromDate.ToString() + "到" + CrePToDate.ToString();
+                                    newRow["qj"] = CrePFromDate + "到" + CrePToDate;
                                     Num = AppGlobal.GetStanMemoValue(TStanMemo, "Num");
                                     if (Num != "")
                                     {
@@ -1031,7 +1031,7 @@ namespace ReportWebService
                         {
                             DataRow newRow = TempTable.NewRow();
                             newRow["fymc"] = FeesName;
-                            newRow["qj"] = FeesStateDate1.ToString() + "到" + FeesEndDate1.ToString();
+                            newRow["qj"] = FeesStateDate1 + "到" + FeesEndDate1;
                             if (EMeterSign1 != "")
                             {
                                 newRow["qd"] = StartDegree;
@@ -1043,7 +1043,7 @@ namespace ReportWebService
                             {
                                 newRow["qd"] = FeesStateDate1;
                                 newRow["zd"] = FeesEndDate1;
-                                newRow["qj"] = FeesStateDate1.ToString() + "到" + FeesEndDate1.ToString();
+                                newRow["qj"] = FeesStateDate1 + "到" + FeesEndDate1;
                                 Num = AppGlobal.GetStanMemoValue(TStanMemo, "Num");
                                 if (Num != "")
                                 {

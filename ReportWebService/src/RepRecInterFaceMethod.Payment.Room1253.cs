@@ -315,7 +315,7 @@ namespace ReportWebService
                                         drNew["zd"] = endDate;
                                         // This overwrites the period set above with the run's own
                                         // start-to-end span.
-                                        drNew["qj"] = startDate.ToString() + "到" + endDate.ToString();
+                                        drNew["qj"] = startDate + "到" + endDate;
                                         string strNum = AppGlobal.GetStanMemoValue(sStanMemo, "Num");
                                         if (strNum != "")
                                         {
@@ -382,7 +382,7 @@ namespace ReportWebService
                                     deAmountZong += deSum;
                                     DataRow drNew = dt.NewRow();
                                     drNew["fymc"] = strCostName;
-                                    drNew["qj"] = startDate.ToString() + "到" + endDate.ToString();
+                                    drNew["qj"] = startDate + "到" + endDate;
                                     if (strMeterSign1 != "")
                                     {
                                         drNew["qd"] = startNum;
@@ -402,7 +402,7 @@ namespace ReportWebService
                                     {
                                         drNew["qd"] = startDate;
                                         drNew["zd"] = endDate;
-                                        drNew["qj"] = startDate.ToString() + "到" + endDate.ToString();
+                                        drNew["qj"] = startDate + "到" + endDate;
                                         string strNum = AppGlobal.GetStanMemoValue(sStanMemo, "Num");
                                         if (strNum != "")
                                         {
@@ -439,7 +439,7 @@ namespace ReportWebService
                             endNum = strEndNum;
                             DataRow drNew = dt.NewRow();
                             drNew["fymc"] = strCostName;
-                            drNew["qj"] = startDate.ToString() + "到" + endDate.ToString();
+                            drNew["qj"] = startDate + "到" + endDate;
                             if (strMeterSign1 != "")
                             {
                                 drNew["qd"] = startNum;
@@ -459,7 +459,7 @@ namespace ReportWebService
                             {
                                 drNew["qd"] = startDate;
                                 drNew["zd"] = endDate;
-                                drNew["qj"] = startDate.ToString() + "到" + endDate.ToString();
+                                drNew["qj"] = startDate + "到" + endDate;
                                 string strNum = AppGlobal.GetStanMemoValue(sStanMemo, "Num");
                                 if (strNum != "")
                                 {
@@ -488,7 +488,7 @@ namespace ReportWebService
                         DataRow drNew = dt.NewRow();
                         drNew["fymc"] = strCostName;
                         // Plain lines show the bill's own dates joined by 到.
-                        drNew["qj"] = dtStartDate.ToString() + "到" + dtEndDate.ToString();
+                        drNew["qj"] = dtStartDate + "到" + dtEndDate;
                         if (strMeterSign1 != "")
                         {
                             drNew["qd"] = strStartNum;
@@ -508,7 +508,7 @@ namespace ReportWebService
                         {
                             drNew["qd"] = dtStartDate;
                             drNew["zd"] = dtEndDate;
-                            drNew["qj"] = dtStartDate.ToString() + "到" + dtEndDate.ToString();
+                            drNew["qj"] = dtStartDate + "到" + dtEndDate;
                             string strNum = AppGlobal.GetStanMemoValue(sStanMemo, "Num");
                             if (strNum != "")
                             {

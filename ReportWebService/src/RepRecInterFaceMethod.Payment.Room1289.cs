@@ -850,9 +850,7 @@ namespace ReportWebService
                     // condition. A symbol not listed below stores nothing.
                     if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                     {
-                        string strJudge = strCompSymbol;
-
-                        switch (strJudge)
+                        switch (strCompSymbol)
                         {
 
                             case "<>":

@@ -273,7 +273,7 @@ namespace ReportWebService
                                             dtRow2["qd"] = strStartDate;
                                             dtRow2["zd"] = strEndDate;
                                             dtRow2["bb"] = "";
-                                            dtRow2["qj"] = strStartDate.ToString() + "到" + strEndDate.ToString();
+                                            dtRow2["qj"] = strStartDate + "到" + strEndDate;
                                             dtRow2["yl"] = FeesStandardShareDosage;
                                             dtRow2["ddj"] = FeesStandardPrice;
                                         }
@@ -282,7 +282,7 @@ namespace ReportWebService
                                             dtRow2["qd"] = strStartDate;
                                             dtRow2["zd"] = strFeesEndDate;
                                             dtRow2["bb"] = "";
-                                            dtRow2["qj"] = strStartDate.ToString() + "到" + strFeesEndDate.ToString();
+                                            dtRow2["qj"] = strStartDate + "到" + strFeesEndDate;
                                             string strNum = AppGlobal.GetStanMemoValue(OldStandardMemo, "Num");
                                             if (strNum != "")
                                             {
@@ -347,7 +347,7 @@ namespace ReportWebService
 
                                     DataRow dtRow = dtCost.NewRow();
                                     dtRow["fymc"] = CostName;
-                                    dtRow["qj"] = strStartDate.ToString() + "到" + strFeesEndDate.ToString();
+                                    dtRow["qj"] = strStartDate + "到" + strFeesEndDate;
 
                                     if (MeterSign != "")
                                     {
@@ -364,7 +364,7 @@ namespace ReportWebService
                                             dtRow["qd"] = strStartDate;
                                             dtRow["zd"] = strEndDate;
                                             dtRow["bb"] = "";
-                                            dtRow["qj"] = strStartDate.ToString() + "到" + strEndDate.ToString();
+                                            dtRow["qj"] = strStartDate + "到" + strEndDate;
                                             dtRow["yl"] = FeesStandardShareDosage;
                                             dtRow["ddj"] = FeesStandardPrice;
                                         }
@@ -373,7 +373,7 @@ namespace ReportWebService
                                             dtRow["qd"] = strStartDate;
                                             dtRow["zd"] = strFeesEndDate;
                                             dtRow["bb"] = "";
-                                            dtRow["qj"] = strStartDate.ToString() + "到" + strFeesEndDate.ToString();
+                                            dtRow["qj"] = strStartDate + "到" + strFeesEndDate;
                                             string strNum = AppGlobal.GetStanMemoValue(OldStandardMemo, "Num");
                                             if (strNum != "")
                                             {
@@ -417,7 +417,7 @@ namespace ReportWebService
 
                             DataRow dtRow = dtCost.NewRow();
                             dtRow["fymc"] = CostName;
-                            dtRow["qj"] = strStartDate.ToString() + "到" + strFeesEndDate.ToString();
+                            dtRow["qj"] = strStartDate + "到" + strFeesEndDate;
 
                             if (MeterSign != "")
                             {
@@ -436,7 +436,7 @@ namespace ReportWebService
                                     dtRow["qd"] = FeesStandardStartDate;
                                     dtRow["zd"] = FeesStandardStartDate;
                                     dtRow["bb"] = "";
-                                    dtRow["qj"] = strStartDate.ToString() + "到" + strFeesEndDate.ToString();
+                                    dtRow["qj"] = strStartDate + "到" + strFeesEndDate;
                                     dtRow["yl"] = FeesStandardShareDosage;
                                     dtRow["ddj"] = FeesStandardPrice;
                                 }
@@ -445,7 +445,7 @@ namespace ReportWebService
                                     dtRow["qd"] = strStartDate;
                                     dtRow["zd"] = strFeesEndDate;
                                     dtRow["bb"] = "";
-                                    dtRow["qj"] = strStartDate.ToString() + "到" + strFeesEndDate.ToString();
+                                    dtRow["qj"] = strStartDate + "到" + strFeesEndDate;
                                     string strNum = AppGlobal.GetStanMemoValue(OldStandardMemo, "Num");
                                     if (strNum != "")
                                     {
@@ -484,7 +484,7 @@ namespace ReportWebService
                         // usage is the Dosage value from the memo.
                         DataRow dtRow = dtCost.NewRow();
                         dtRow["fymc"] = CostName;
-                        dtRow["qj"] = strFeesStateDate.ToString() + "到" + strEndDate.ToString();
+                        dtRow["qj"] = strFeesStateDate + "到" + strEndDate;
 
                         if (MeterSign != "")
                         {
@@ -501,7 +501,7 @@ namespace ReportWebService
                                 dtRow["qd"] = FeesStandardStartDegree;
                                 dtRow["zd"] = FeesStandardEndDegree;
                                 dtRow["bb"] = "";
-                                dtRow["qj"] = strFeesStateDate.ToString() + "到" + strEndDate.ToString();
+                                dtRow["qj"] = strFeesStateDate + "到" + strEndDate;
                                 dtRow["yl"] = FeesStandardShareDosage;
                                 dtRow["ddj"] = FeesStandardPrice;
                             }
@@ -510,7 +510,7 @@ namespace ReportWebService
                                 dtRow["qd"] = strFeesStateDate;
                                 dtRow["zd"] = strEndDate;
                                 dtRow["bb"] = "";
-                                dtRow["qj"] = strFeesStateDate.ToString() + "到" + strEndDate.ToString();
+                                dtRow["qj"] = strFeesStateDate + "到" + strEndDate;
                                 string strNum = AppGlobal.GetStanMemoValue(OldStandardMemo, "Num");
                                 if (strNum != "")
                                 {
