@@ -628,7 +628,7 @@ namespace ReportWebService
                         // Totals, arrears, cumulative amount and prepaid balance print only on the
                         // final page: when there is one page, or on page k + 1 == j. Earlier pages
                         // get empty total fields.
-                        if (j == 1)//是否多页
+                        if (j == 1)
                         {
                             decimal deTot;
                             deTot = 0;

@@ -255,7 +255,7 @@ namespace ReportWebService
                                             // example "24.1-24.3". A run inside one month is
                                             // labelled "yy.M", such as "24.3", using the end
                                             // month.
-                                            if (AppGlobal.CompDateMonth(CrePFromDate, CrePToDate) > 0) // 如果在同一个月，就只有一个时间
+                                            if (AppGlobal.CompDateMonth(CrePFromDate, CrePToDate) > 0)
                                             {
                                                 newRow["qj"] = AppGlobal.StrToDate(CrePFromDate).Year.ToString().Substring(2, 2) + "." + AppGlobal.StrToDate(CrePFromDate).Month.ToString() + "-" + AppGlobal.StrToDate(CrePToDate).Year.ToString().Substring(2, 2) + "." + AppGlobal.StrToDate(CrePToDate).Month.ToString();
                                             }
@@ -335,7 +335,7 @@ namespace ReportWebService
                                         {
                                             newRow["qd"] = CrePFromDate;
                                             newRow["zd"] = CrePToDate;
-                                            if (AppGlobal.CompDateMonth(CrePFromDate, CrePToDate) > 0) // 如果在同一个月，就只有一个时间
+                                            if (AppGlobal.CompDateMonth(CrePFromDate, CrePToDate) > 0)
                                             {
                                                 newRow["qj"] = AppGlobal.StrToDate(CrePFromDate).Year.ToString().Substring(2, 2) + "." + AppGlobal.StrToDate(CrePFromDate).Month.ToString() + "-" + AppGlobal.StrToDate(CrePToDate).Year.ToString().Substring(2, 2) + "." + AppGlobal.StrToDate(CrePToDate).Month.ToString();
                                             }
@@ -384,7 +384,7 @@ namespace ReportWebService
                                 EndDegree1 = EndDegree;
                                 DataRow newRow = TempTable.NewRow();
                                 newRow["fymc"] = FeesName;
-                                if (AppGlobal.CompDateMonth(CrePFromDate, CrePToDate) > 0) // 如果在同一个月，就只有一个时间
+                                if (AppGlobal.CompDateMonth(CrePFromDate, CrePToDate) > 0)
                                 {
                                     newRow["qj"] = AppGlobal.StrToDate(CrePFromDate).Year.ToString().Substring(2, 2) + "." + AppGlobal.StrToDate(CrePFromDate).Month.ToString() + "-" + AppGlobal.StrToDate(CrePToDate).Year.ToString().Substring(2, 2) + "." + AppGlobal.StrToDate(CrePToDate).Month.ToString();
                                 }
@@ -403,7 +403,7 @@ namespace ReportWebService
                                 {
                                     newRow["qd"] = CrePFromDate;
                                     newRow["zd"] = CrePToDate;
-                                    if (AppGlobal.CompDateMonth(CrePFromDate, CrePToDate) > 0) // 如果在同一个月，就只有一个时间
+                                    if (AppGlobal.CompDateMonth(CrePFromDate, CrePToDate) > 0)
                                     {
                                         newRow["qj"] = AppGlobal.StrToDate(CrePFromDate).Year.ToString().Substring(2, 2) + "." + AppGlobal.StrToDate(CrePFromDate).Month.ToString() + "-" + AppGlobal.StrToDate(CrePToDate).Year.ToString().Substring(2, 2) + "." + AppGlobal.StrToDate(CrePToDate).Month.ToString();
                                     }
