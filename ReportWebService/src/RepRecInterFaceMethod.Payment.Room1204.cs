@@ -128,7 +128,7 @@ namespace ReportWebService
                 decimal deOldPerStanAmount;
                 deOldPerStanAmount = 0;
 
-                string strStanStarDateold = "";
+                string strRangeLabel = "";
                 string strStanMemo = "";
 
                 decimal deDueAmount;
@@ -147,7 +147,7 @@ namespace ReportWebService
                 decimal deOldPerStanAmountdecimal;
                 deOldPerStanAmountdecimal = 0;
                 string strMeterSignoldstring = "";
-                string strstrStanStarDateold = "";
+                string strNextFeesStateDate = "";
 
                 // 结束递增比较
                 string strEndFeesStateDate = "";
@@ -203,10 +203,10 @@ namespace ReportWebService
                     // 截取日期
                     if (strFeesDueDateold != "")
                     {
-                        // Despite the variable name, this label is the whole requested range, not
-                        // the row's own period. It is only built when the row has a due date, and
-                        // otherwise keeps the previous row's value.
-                        strStanStarDateold = AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日");
+                        // This label is the whole requested range, not the row's own period. It is
+                        // only built when the row has a due date, and otherwise keeps the previous
+                        // row's value.
+                        strRangeLabel = AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "至" + AppGlobal.StrToDate(FeesEndDate).ToString("yyyy年MM月dd日");
                     }
 
                     deDueAmount = AppGlobal.StrToDec(dr["DueAmount"].ToString());
@@ -231,7 +231,7 @@ namespace ReportWebService
                         iContIDoldlongint = AppGlobal.StrToLong(drNext["ContID"].ToString());
                         deOldPerStanAmountdecimal = AppGlobal.StrToDec(drNext["PerStanAmount"].ToString());
                         strMeterSignoldstring = drNext["MeterSign"].ToString();
-                        strstrStanStarDateold = AppGlobal.StrDateToDate(drNext["FeesStateDate"].ToString());
+                        strNextFeesStateDate = AppGlobal.StrDateToDate(drNext["FeesStateDate"].ToString());
 
                         // Rows merge only when cost, customer, room, HandID, meter sign, incident,
                         // lease contract, contract and per-standard amount all match. Any
@@ -246,7 +246,7 @@ namespace ReportWebService
                                 // row's end date or on the day after it. Example: the row ends
                                 // 2021-03-31 and the next starts 2021-04-01, so they join. In that
                                 // case the row is added to the run and nothing is emitted yet.
-                                if (j + 1 < tmpCount && (AppGlobal.StrToDate(strstrFeesEndDateold) == AppGlobal.StrToDate(strstrStanStarDateold) || (AppGlobal.StrToDate(strstrFeesEndDateold).AddDays(1) == AppGlobal.StrToDate(strstrStanStarDateold))))
+                                if (j + 1 < tmpCount && (AppGlobal.StrToDate(strstrFeesEndDateold) == AppGlobal.StrToDate(strNextFeesStateDate) || (AppGlobal.StrToDate(strstrFeesEndDateold).AddDays(1) == AppGlobal.StrToDate(strNextFeesStateDate))))
                                 {
                                     if (strEndFeesStateDate == "")
                                     {
@@ -282,7 +282,7 @@ namespace ReportWebService
                                     rowAuthority["fymc"] = strCostNameold;
                                     // qj first gets the request-range label. The non-meter branch
                                     // then overwrites it with a short year.month label.
-                                    rowAuthority["qj"] = strStanStarDateold;
+                                    rowAuthority["qj"] = strRangeLabel;
                                     if (strMeterSignold != "")
                                     {
                                         rowAuthority["qd"] = strStartDegree;
@@ -346,7 +346,7 @@ namespace ReportWebService
                             }
                             else
                             {
-                                if (j + 1 < tmpCount && (AppGlobal.StrToDate(strstrFeesEndDateold) == AppGlobal.StrToDate(strstrStanStarDateold) || (AppGlobal.StrToDate(strstrFeesEndDateold).AddDays(1) == AppGlobal.StrToDate(strstrStanStarDateold))))
+                                if (j + 1 < tmpCount && (AppGlobal.StrToDate(strstrFeesEndDateold) == AppGlobal.StrToDate(strNextFeesStateDate) || (AppGlobal.StrToDate(strstrFeesEndDateold).AddDays(1) == AppGlobal.StrToDate(strNextFeesStateDate))))
                                 {
                                     if (strEndFeesStateDate == "")
                                     {
@@ -378,7 +378,7 @@ namespace ReportWebService
 
                                     DataRow rowAuthority = dtDataSource.NewRow();
                                     rowAuthority["fymc"] = strCostNameold;
-                                    rowAuthority["qj"] = strStanStarDateold;
+                                    rowAuthority["qj"] = strRangeLabel;
                                     if (strMeterSignold != "")
                                     {
                                         rowAuthority["qd"] = strStartDegree;

@@ -559,8 +559,8 @@ namespace ReportWebService
                         int i = 0;
                         StringBuilder strXMLData = new StringBuilder("");
                         StringBuilder strXMLCommand = new StringBuilder("");
-                        decimal deDebtsAmount;
-                        deDebtsAmount = 0;
+                        decimal dePrecAmount;
+                        dePrecAmount = 0;
                         if (g > dtvalue.Rows.Count)
                         {
                             g = dtvalue.Rows.Count;
@@ -623,7 +623,7 @@ namespace ReportWebService
                                 , AppGlobal.StrToLong(strCustID), 0);
                         if (dtPrec.Rows.Count > 0)
                         {
-                            deDebtsAmount = AppGlobal.StrToDec(dtPrec.Rows[0]["PrecAmount"].ToString());
+                            dePrecAmount = AppGlobal.StrToDec(dtPrec.Rows[0]["PrecAmount"].ToString());
                         }
                         // Totals, arrears, cumulative amount and prepaid balance print only on the
                         // final page: when there is one page, or on page k + 1 == j. Earlier pages
@@ -640,7 +640,7 @@ namespace ReportWebService
                             strXMLData.Append("<qqqf>" + deAdd + "</qqqf>");
                             strXMLData.Append("<ljyj>" + deTot.ToString() + "</ljyj>");
                             //查询预缴，抵扣
-                            strXMLData.Append("<yjye>" + deDebtsAmount + "</yjye>");
+                            strXMLData.Append("<yjye>" + dePrecAmount + "</yjye>");
                             strXMLData.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             strXMLData.Append("<xqmc>" + CorpName + " " + strSign + "</xqmc>");
                             strXMLData.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
@@ -656,7 +656,7 @@ namespace ReportWebService
                                 strXMLData.Append("<bcyjdx>" + deTotalAmount + "</bcyjdx>");
                                 strXMLData.Append("<qqqf>" + deAdd + "</qqqf>");
                                 strXMLData.Append("<ljyj>" + deTot.ToString() + "</ljyj>");
-                                strXMLData.Append("<yjye>" + deDebtsAmount + "</yjye>");
+                                strXMLData.Append("<yjye>" + dePrecAmount + "</yjye>");
                                 strXMLData.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                                 strXMLData.Append("<xqmc>" + CorpName + " " + strSign + "</xqmc>");
                                 strXMLData.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");

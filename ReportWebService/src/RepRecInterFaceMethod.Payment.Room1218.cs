@@ -770,7 +770,7 @@ namespace ReportWebService
                 string strSql = "";
                 // This is the number of template rows per notice. It is used in the logo command
                 // to offset by row number.
-                int iRoomCount = 19;
+                int iNoticeRowCount = 19;
                 System.Data.DataTable dt = new System.Data.DataTable();
                 dt.Columns.Add("dybh", typeof(String));
                 dt.Columns.Add("fymc", typeof(String));
@@ -1342,11 +1342,11 @@ namespace ReportWebService
 
 
                         // Only community 121802 gets the logo-image command. The cell row is 2
-                        // plus the row number times iRoomCount.
+                        // plus the row number times iNoticeRowCount.
                         if (strCommID.ToString() == "121802")
                         {
 
-                            strCmdBld.Append("<COMMAND>InsertCellImage ( 2 + $RowNum$ * " + iRoomCount.ToString() + "),2,\"../images/PrivaNixLogo.jpg\",402</COMMAND>");
+                            strCmdBld.Append("<COMMAND>InsertCellImage ( 2 + $RowNum$ * " + iNoticeRowCount.ToString() + "),2,\"../images/PrivaNixLogo.jpg\",402</COMMAND>");
 
                         }
 

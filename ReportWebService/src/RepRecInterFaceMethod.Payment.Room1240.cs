@@ -39,7 +39,7 @@ namespace ReportWebService
             long UseRepID, string strIsComb, string strCompSymbol, decimal deAmount)
         {
             int Sn = 0;
-            string UserName = "";
+            string CustName = "";
             string RoomSign = "";
             string strBuildArea = "";
             TbHSPRCustomerLive clsPSRHousePrint;
@@ -62,14 +62,14 @@ namespace ReportWebService
             if (dtPrint.Rows.Count > 0)
             {
                 DataRow dr = dtPrint.Rows[0];
-                UserName = dr["CustName"].ToString();
+                CustName = dr["CustName"].ToString();
                 RoomSign = dr["RoomSign"].ToString();
                 strBuildArea = dr["BuildArea"].ToString();
             }
 
             StringBuilderNew.Append("<ROW>");
             StringBuilderNew.Append("<head>" + System.Security.SecurityElement.Escape(CommName) + "客户缴费通知单</head>");
-            StringBuilderNew.Append("<yqr>业主姓名:" + System.Security.SecurityElement.Escape(UserName) + "</yqr>");
+            StringBuilderNew.Append("<yqr>业主姓名:" + System.Security.SecurityElement.Escape(CustName) + "</yqr>");
             StringBuilderNew.Append("<dybh>房屋编号:" + System.Security.SecurityElement.Escape(RoomSign) + "</dybh>");
             StringBuilderNew.Append("<jzmj>面积:" + strBuildArea + "</jzmj>");
 
@@ -300,16 +300,16 @@ namespace ReportWebService
                 }
             }
 
-            decimal decFeeswithLateFeeAllThis;
-            decimal decFeeswithLateFeeAllLast;
-            decimal decFeeswithLateFeeAllLastWY;
-            decimal decFeeswithLateFeeAllLastSF;
-            decimal decFeeswithLateFeeAllLastQF;
-            decFeeswithLateFeeAllThis = 0;
-            decFeeswithLateFeeAllLast = 0;
-            decFeeswithLateFeeAllLastWY = 0;
-            decFeeswithLateFeeAllLastSF = 0;
-            decFeeswithLateFeeAllLastQF = 0;
+            decimal decWYTotal;
+            decimal decSFTotal;
+            decimal decDFTotal;
+            decimal decQFTotal;
+            decimal decGrandTotal;
+            decWYTotal = 0;
+            decSFTotal = 0;
+            decDFTotal = 0;
+            decQFTotal = 0;
+            decGrandTotal = 0;
             StringBuilderNew.Append("<fy1hj></fy1hj>");
             StringBuilderNew.Append("<fy2hj></fy2hj>");
             StringBuilderNew.Append("<fy3hj></fy3hj>");
@@ -320,30 +320,27 @@ namespace ReportWebService
             StringBuilderNew.Append("<fyhj></fyhj>");
             // Each category total is current + overdue + late fee. For example, property 100
             // current, 50 overdue and 5 late gives fy1hj = 155.
-            decFeeswithLateFeeAllThis = decWYAmount + decWYAmountWithLate + decWYLatefeeAmount;
-            decFeeswithLateFeeAllLast = decSFAmount + decSFAmountWithLate + decSFLatefeeAmount;
-            // Despite its name, decFeeswithLateFeeAllLastWY holds the electricity total. Likewise
-            // decFeeswithLateFeeAllLastSF holds gas, and decFeeswithLateFeeAllLastQF holds the
-            // grand total.
-            decFeeswithLateFeeAllLastWY = decDFAmount + decDFAmountWithLate + decDFLatefeeAmount;
-            decFeeswithLateFeeAllLastSF = decQFAmount + decQFAmountWithLate + decQFLatefeeAmount;
+            decWYTotal = decWYAmount + decWYAmountWithLate + decWYLatefeeAmount;
+            decSFTotal = decSFAmount + decSFAmountWithLate + decSFLatefeeAmount;
+            decDFTotal = decDFAmount + decDFAmountWithLate + decDFLatefeeAmount;
+            decQFTotal = decQFAmount + decQFAmountWithLate + decQFLatefeeAmount;
             // The grand total sums all current rows, all overdue rows and all late fees.
             // Uncategorised costs are included, so it can exceed fy1hj + fy2hj + fy3hj + fy4hj.
-            decFeeswithLateFeeAllLastQF = decFeeswithLateFeeAll + decFeeswithLateFeeAlldebt + decFeeswithLateFeeAlllatefee;
+            decGrandTotal = decFeeswithLateFeeAll + decFeeswithLateFeeAlldebt + decFeeswithLateFeeAlllatefee;
 
 
-            StringBuilderNew.Append("<fy1hj>" + decFeeswithLateFeeAllThis.ToString() + "</fy1hj>");
-            StringBuilderNew.Append("<fy2hj>" + decFeeswithLateFeeAllLast.ToString() + "</fy2hj>");
-            StringBuilderNew.Append("<fy3hj>" + decFeeswithLateFeeAllLastWY.ToString() + "</fy3hj>");
-            StringBuilderNew.Append("<fy4hj>" + decFeeswithLateFeeAllLastSF.ToString() + "</fy4hj>");
+            StringBuilderNew.Append("<fy1hj>" + decWYTotal.ToString() + "</fy1hj>");
+            StringBuilderNew.Append("<fy2hj>" + decSFTotal.ToString() + "</fy2hj>");
+            StringBuilderNew.Append("<fy3hj>" + decDFTotal.ToString() + "</fy3hj>");
+            StringBuilderNew.Append("<fy4hj>" + decQFTotal.ToString() + "</fy4hj>");
             StringBuilderNew.Append("<fyqfhj>" + decFeeswithLateFeeAll.ToString() + "</fyqfhj>");
             StringBuilderNew.Append("<fyqqhj>" + decFeeswithLateFeeAlldebt.ToString() + "</fyqqhj>");
             StringBuilderNew.Append("<fyznjhj>" + decFeeswithLateFeeAlllatefee.ToString() + "</fyznjhj>");
-            StringBuilderNew.Append("<fyhj>" + decFeeswithLateFeeAllLastQF.ToString() + "</fyhj>");
+            StringBuilderNew.Append("<fyhj>" + decGrandTotal.ToString() + "</fyhj>");
             // The same grand total goes into fyhj, fyhjxx and fyhjdx. No other formatting is
             // applied here.
-            StringBuilderNew.Append("<fyhjxx>" + decFeeswithLateFeeAllLastQF.ToString() + "</fyhjxx>");
-            StringBuilderNew.Append("<fyhjdx>" + decFeeswithLateFeeAllLastQF.ToString() + "</fyhjdx>");
+            StringBuilderNew.Append("<fyhjxx>" + decGrandTotal.ToString() + "</fyhjxx>");
+            StringBuilderNew.Append("<fyhjdx>" + decGrandTotal.ToString() + "</fyhjdx>");
             StringBuilderNew.Append("</ROW>");
             // Sn is 0 when either query returned a row, and 1 when both were empty. Because the
             // data tables were only disposed, their Rows are still readable here.
@@ -367,7 +364,7 @@ namespace ReportWebService
                     switch (strCompSymbol)
                     {
                         case "<>":
-                            if (decFeeswithLateFeeAllLastQF != deAmount)
+                            if (decGrandTotal != deAmount)
                             {
                                 // The row is passed as one string. strSql is still empty at this
                                 // point, and 1 is passed as a fixed argument in every branch.
@@ -375,19 +372,19 @@ namespace ReportWebService
                             }
                             break;
                         case ">=":
-                            if (decFeeswithLateFeeAllLastQF >= deAmount)
+                            if (decGrandTotal >= deAmount)
                             {
                                 InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, StringBuilderNew.ToString(), strSql.ToString(), Sn, 1, UseRepID, LoginSQLConnStr);
                             }
                             break;
                         case ">":
-                            if (decFeeswithLateFeeAllLastQF > deAmount)
+                            if (decGrandTotal > deAmount)
                             {
                                 InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, StringBuilderNew.ToString(), strSql.ToString(), Sn, 1, UseRepID, LoginSQLConnStr);
                             }
                             break;
                         case "=":
-                            if (decFeeswithLateFeeAllLastQF == deAmount)
+                            if (decGrandTotal == deAmount)
                             {
                                 InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, StringBuilderNew.ToString(), strSql.ToString(), Sn, 1, UseRepID, LoginSQLConnStr);
                             }

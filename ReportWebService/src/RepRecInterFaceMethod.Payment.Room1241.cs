@@ -134,7 +134,7 @@ namespace ReportWebService
                     dPerPrice2 = 0;
                     string EMeterSign2 = "";
                     string TStanMemo = "";
-                    string TempFeesMemo = "";
+                    string NextFeesStateDate = "";
                     string StrPeroid = "";
                     string Num = "";
                     int Count = tempFilterTable.Rows.Count;
@@ -192,7 +192,7 @@ namespace ReportWebService
                             iTempContID2 = AppGlobal.StrToLong(rTemp1["ContID"].ToString());
                             dPerPrice2 = AppGlobal.StrToDec(rTemp1["PerStanAmount"].ToString());
                             EMeterSign2 = rTemp1["MeterSign"].ToString();
-                            TempFeesMemo = AppGlobal.StrDateToDate(rTemp1["FeesStateDate"].ToString());
+                            NextFeesStateDate = AppGlobal.StrDateToDate(rTemp1["FeesStateDate"].ToString());
                             // Two rows merge only if every identity field and the unit price
                             // match. A difference in any of these closes the current run and emits
                             // a line.
@@ -205,7 +205,7 @@ namespace ReportWebService
                                     // on 31 March is continued by one starting on 31 March or on 1
                                     // April. Such a row is only accumulated here, and no line is
                                     // emitted yet.
-                                    if (k != 0 && (AppGlobal.StrToDate(FeesEndDate1) == AppGlobal.StrToDate(TempFeesMemo) || AppGlobal.StrToDate(FeesEndDate1).AddDays(1) == AppGlobal.StrToDate(TempFeesMemo)))
+                                    if (k != 0 && (AppGlobal.StrToDate(FeesEndDate1) == AppGlobal.StrToDate(NextFeesStateDate) || AppGlobal.StrToDate(FeesEndDate1).AddDays(1) == AppGlobal.StrToDate(NextFeesStateDate)))
                                     {
                                         // The first row of a run fixes the start date and the
                                         // start reading, and later rows only move the end forward.
@@ -294,7 +294,7 @@ namespace ReportWebService
                                 }
                                 else
                                 {
-                                    if (k != 0 && (AppGlobal.StrToDate(FeesEndDate1) == AppGlobal.StrToDate(TempFeesMemo) || AppGlobal.StrToDate(FeesEndDate1).AddDays(1) == AppGlobal.StrToDate(TempFeesMemo)))
+                                    if (k != 0 && (AppGlobal.StrToDate(FeesEndDate1) == AppGlobal.StrToDate(NextFeesStateDate) || AppGlobal.StrToDate(FeesEndDate1).AddDays(1) == AppGlobal.StrToDate(NextFeesStateDate)))
                                     {
                                         if (CrePFromDate == "")
                                         {
@@ -444,7 +444,7 @@ namespace ReportWebService
                             iTempRoomID2 = 0;
                             iTempHandID2 = 0;
                             EMeterSign2 = "";
-                            TempFeesMemo = "";
+                            NextFeesStateDate = "";
                         }
                         else
                         {
@@ -783,7 +783,7 @@ namespace ReportWebService
                     dPerPrice2 = 0;
                     string EMeterSign2 = "";
                     string TStanMemo = "";
-                    string TempFeesMemo = "";
+                    string NextFeesStateDate = "";
                     string StrPeroid = "";
                     string Num = "";
                     int Count = tempFilterTable.Rows.Count;
@@ -834,12 +834,12 @@ namespace ReportWebService
                             iTempContID2 = AppGlobal.StrToLong(rTemp1["ContID"].ToString());
                             dPerPrice2 = AppGlobal.StrToDec(rTemp1["PerStanAmount"].ToString());
                             EMeterSign2 = rTemp1["MeterSign"].ToString();
-                            TempFeesMemo = AppGlobal.StrDateToDate(rTemp1["FeesStateDate"].ToString());
+                            NextFeesStateDate = AppGlobal.StrDateToDate(rTemp1["FeesStateDate"].ToString());
                             if (iTempCostID1 == iTempCostID2 && iTempCustID1 == iTempCustID2 && iTempRoomID1 == iTempRoomID2 && iTempHandID1 == iTempHandID2 && EMeterSign1 == EMeterSign2 && iTempInciID1 == iTempInciID2 && iTempRentID1 == iTempRentID2 && iTempContID1 == iTempContID2 && dPerPrice1 == dPerPrice2)
                             {
                                 if (EMeterSign1 == "")
                                 {
-                                    if (k != 0 && (AppGlobal.StrToDate(FeesEndDate1) == AppGlobal.StrToDate(TempFeesMemo) || AppGlobal.StrToDate(FeesEndDate1).AddDays(1) == AppGlobal.StrToDate(TempFeesMemo)))
+                                    if (k != 0 && (AppGlobal.StrToDate(FeesEndDate1) == AppGlobal.StrToDate(NextFeesStateDate) || AppGlobal.StrToDate(FeesEndDate1).AddDays(1) == AppGlobal.StrToDate(NextFeesStateDate)))
                                     {
                                         if (CrePFromDate == "")
                                         {
@@ -909,7 +909,7 @@ namespace ReportWebService
                                 }
                                 else
                                 {
-                                    if (k != 0 && (AppGlobal.StrToDate(FeesEndDate1) == AppGlobal.StrToDate(TempFeesMemo) || AppGlobal.StrToDate(FeesEndDate1).AddDays(1) == AppGlobal.StrToDate(TempFeesMemo)))
+                                    if (k != 0 && (AppGlobal.StrToDate(FeesEndDate1) == AppGlobal.StrToDate(NextFeesStateDate) || AppGlobal.StrToDate(FeesEndDate1).AddDays(1) == AppGlobal.StrToDate(NextFeesStateDate)))
                                     {
                                         if (CrePFromDate == "")
                                         {
@@ -1025,7 +1025,7 @@ namespace ReportWebService
                             iTempRoomID2 = 0;
                             iTempHandID2 = 0;
                             EMeterSign2 = "";
-                            TempFeesMemo = "";
+                            NextFeesStateDate = "";
                         }
                         else
                         {

@@ -109,7 +109,7 @@ namespace ReportWebService
             string dtEndDate;
             string strStartNum;
             string strEndNum;
-            string strStan;
+            string strDosage;
 
             long lcostid1;
             long lcustid1;
@@ -133,13 +133,13 @@ namespace ReportWebService
             decimal dePerStanAmount2;
 
             string sStanMemo;
-            string sAge;
+            string sFeesDueDate;
             decimal deAmountZong = 0;
             string startDate;
             string endDate;
             string startNum;
             string endNum;
-            decimal deSum = 0;
+            decimal deDueAmount = 0;
             if (dtFees.Rows.Count > 0)
             {
                 lcostid1 = 0;
@@ -161,7 +161,7 @@ namespace ReportWebService
 
                 dtStartDate = "";
                 dtEndDate = "";
-                sAge = "";
+                sFeesDueDate = "";
                 deAmountZong = 0;
                 startDate = "";
                 endDate = "";
@@ -194,7 +194,7 @@ namespace ReportWebService
                     strCostName = dr["CostName"].ToString();
                     // An empty due date keeps the previous bill's period label, because the label
                     // is not reset between rows.
-                    sAge = dr["FeesDueDate"].ToString();
+                    sFeesDueDate = dr["FeesDueDate"].ToString();
                     // Dates are kept as strings and converted back with StrToDate for the
                     // continuity check.
                     dtStartDate = AppGlobal.StrDateToDate(dr["FeesStateDate"].ToString());
@@ -203,16 +203,16 @@ namespace ReportWebService
                     // the fee memo.
                     strStartNum = AppGlobal.GetStanMemoValue(sStanMemo, "StartDegree");
                     strEndNum = AppGlobal.GetStanMemoValue(sStanMemo, "EndDegree");
-                    strStan = AppGlobal.GetStanMemoValue(sStanMemo, "Dosage");
+                    strDosage = AppGlobal.GetStanMemoValue(sStanMemo, "Dosage");
 
                     //费用名称分账期
-                    if (sAge != "")
+                    if (sFeesDueDate != "")
                     {
-                        strFeesDueDate = AppGlobal.StrToDate(sAge).ToString("yyyy年MM月");
+                        strFeesDueDate = AppGlobal.StrToDate(sFeesDueDate).ToString("yyyy年MM月");
                     }
                     // This amount goes into either the run total or a single line, depending on
                     // the merge setting.
-                    deSum = AppGlobal.StrToDec(dr["DueAmount"].ToString());       //应收金额
+                    deDueAmount = AppGlobal.StrToDec(dr["DueAmount"].ToString());       //应收金额
                     //如果勾选以费用合并显示
                     if (strIsComb == "1")
                     {
@@ -267,7 +267,7 @@ namespace ReportWebService
                                     }
                                     endNum = strEndNum;
 
-                                    deAmountZong += deSum;
+                                    deAmountZong += deDueAmount;
                                 }
                                 else
                                 {
@@ -281,7 +281,7 @@ namespace ReportWebService
                                         startNum = strStartNum;
                                     }
                                     endNum = strEndNum;
-                                    deAmountZong += deSum;
+                                    deAmountZong += deDueAmount;
                                     DataRow drNew = dt.NewRow();
                                     drNew["fymc"] = strCostName;
                                     drNew["qj"] = strFeesDueDate;
@@ -365,7 +365,7 @@ namespace ReportWebService
                                     }
                                     endNum = strEndNum;
 
-                                    deAmountZong += deSum;
+                                    deAmountZong += deDueAmount;
                                 }
                                 else
                                 {
@@ -379,7 +379,7 @@ namespace ReportWebService
                                         startNum = strStartNum;
                                     }
                                     endNum = strEndNum;
-                                    deAmountZong += deSum;
+                                    deAmountZong += deDueAmount;
                                     DataRow drNew = dt.NewRow();
                                     drNew["fymc"] = strCostName;
                                     drNew["qj"] = startDate + "到" + endDate;
@@ -431,7 +431,7 @@ namespace ReportWebService
                                 startDate = dtStartDate;
                             }
                             endDate = dtEndDate;
-                            deAmountZong += deSum;
+                            deAmountZong += deDueAmount;
                             if (startNum == "")
                             {
                                 startNum = strStartNum;
@@ -493,7 +493,7 @@ namespace ReportWebService
                         {
                             drNew["qd"] = strStartNum;
                             drNew["zd"] = strEndNum;
-                            drNew["yl"] = strStan;
+                            drNew["yl"] = strDosage;
                             if (strMeterSign1.Substring(0, 1) != "1")
                             {
                                 drNew["bl"] = AppGlobal.GetStanMemoValue(sStanMemo, "Ratio");
@@ -528,7 +528,7 @@ namespace ReportWebService
                             }
                             drNew["ddj"] = AppGlobal.GetStanMemoValue(sStanMemo, "StanAmount");
                         }
-                        drNew["je"] = deSum.ToString();
+                        drNew["je"] = deDueAmount.ToString();
                         dt.Rows.Add(drNew);
                         dt.AcceptChanges();
                     }

@@ -16,7 +16,7 @@ namespace ReportWebService
 		{
 			int FeesStatus;
 			string Field;
-			decimal AdvAmount;
+			decimal ArrearsAmount;
 			DataTable dt;
 			string strWhere;
 			DataTable dtFees;
@@ -28,7 +28,7 @@ namespace ReportWebService
 			if (strCommID == "126702" || strCommID == "145601" || strCommID == "126701" || strCommID == "126703" || strCommID == "126705")
 			{
 				Field = "";
-				AdvAmount = 0;
+				ArrearsAmount = 0;
 				dt = new DataTable();
 				dt.Columns.Add("fymc", typeof(string));
 				dt.Columns.Add("qj", typeof(string));
@@ -101,7 +101,7 @@ namespace ReportWebService
 					string MStartDegree = "";
 					string MEndDegree = "";
 					decimal sumLateFeeAmount = 0;
-					decimal sumAmount = 0;
+					decimal PerStanAmount = 0;
 					decimal sumCurrAmount = 0;
 					string oMeterSign1 = "";
 					string oFeesStateDate1 = "";
@@ -112,7 +112,7 @@ namespace ReportWebService
 					long oIncidentID1 = 0;
 					long oLeaseContID1 = 0;
 					long oContID1 = 0;
-					decimal DueAmount1 = 0;
+					decimal PerStanAmount1 = 0;
 					int iRecordCount = oDataTable.Rows.Count;
 					int iNow = 0;
 					// With a single row there is nothing to merge with, and the wrap-around would
@@ -131,7 +131,7 @@ namespace ReportWebService
 						oIncidentID = AppGlobal.StrToLong(dr["IncidentID"].ToString());
 						oLeaseContID = AppGlobal.StrToLong(dr["LeaseContID"].ToString());
 						oContID = AppGlobal.StrToLong(dr["ContID"].ToString());
-						sumAmount = AppGlobal.StrToDec(dr["PerStanAmount"].ToString());
+						PerStanAmount = AppGlobal.StrToDec(dr["PerStanAmount"].ToString());
 						oMeterSign = dr["MeterSign"].ToString();
 						StanMemo = dr["StanMemo"].ToString();
 						oCostName = dr["CostName"].ToString();
@@ -171,15 +171,13 @@ namespace ReportWebService
 							oIncidentID1 = AppGlobal.StrToLong(drNext["IncidentID"].ToString());
 							oLeaseContID1 = AppGlobal.StrToLong(drNext["LeaseContID"].ToString());
 							oContID1 = AppGlobal.StrToLong(drNext["ContID"].ToString());
-							DueAmount1 = AppGlobal.StrToDec(drNext["PerStanAmount"].ToString());
+							PerStanAmount1 = AppGlobal.StrToDec(drNext["PerStanAmount"].ToString());
 							oMeterSign1 = drNext["MeterSign"].ToString();
 							oFeesStateDate1 = AppGlobal.StrDateToDate(drNext["FeesStateDate"].ToString());
 							// Two neighbouring rows belong to one printed line only when all of
 							// these match: cost, customer, room, hand, meter sign, incident, lease
-							// contract, contract, and the per-standard amount. The per-standard
-							// amount is sumAmount here, compared with DueAmount1 from the next
-							// row.
-							if ((oCostID1 == oCostID) && (oCustID1 == oCustID) && (oRoomID1 == oRoomID) && (oHandID1 == oHandID) && (oMeterSign1 == oMeterSign) && (oIncidentID == oIncidentID1) && (oLeaseContID == oLeaseContID1) && (oContID == oContID1) && (sumAmount == DueAmount1))
+							// contract, contract, and the per-standard amount.
+							if ((oCostID1 == oCostID) && (oCustID1 == oCustID) && (oRoomID1 == oRoomID) && (oHandID1 == oHandID) && (oMeterSign1 == oMeterSign) && (oIncidentID == oIncidentID1) && (oLeaseContID == oLeaseContID1) && (oContID == oContID1) && (PerStanAmount == PerStanAmount1))
 							{
 								// 费用项目相同且收费单价相同
 								if (oMeterSign == "")
@@ -588,7 +586,7 @@ namespace ReportWebService
 					for (int i = 0; i <= dtFees.Rows.Count - 1; i++)
 					{
 						//往期欠费
-						AdvAmount = AdvAmount + AppGlobal.StrToDec(dtFees.Rows[i]["DebtsAmount"].ToString());
+						ArrearsAmount = ArrearsAmount + AppGlobal.StrToDec(dtFees.Rows[i]["DebtsAmount"].ToString());
 					}
 				}
 				if (dt.Rows.Count > 0)
@@ -741,10 +739,10 @@ namespace ReportWebService
 							AdvAmount_tz = 0;
 							// The running total is this notice's lines plus earlier arrears. For
 							// example, 208 + 50 = 258.
-							AdvAmount_tz = dAmount + AdvAmount;
+							AdvAmount_tz = dAmount + ArrearsAmount;
 							oXML.Append("<bcyj>" + dAmount + "</bcyj>");
 							oXML.Append("<bcyjdx>" + dAmount + "</bcyjdx>");
-							oXML.Append("<qqqf>" + AdvAmount + "</qqqf>");
+							oXML.Append("<qqqf>" + ArrearsAmount + "</qqqf>");
 							// The "bcyjdx" tag gets the same numeric total as "bcyj". No
 							// conversion is applied here.
 							oXML.Append("<ljyj>" + AdvAmount_tz.ToString() + "</ljyj>");
@@ -759,10 +757,10 @@ namespace ReportWebService
 							{
 								decimal AdvAmount_tz;
 								AdvAmount_tz = 0;
-								AdvAmount_tz = dAmount + AdvAmount;
+								AdvAmount_tz = dAmount + ArrearsAmount;
 								oXML.Append("<bcyj>" + dAmount + "</bcyj>");
 								oXML.Append("<bcyjdx>" + dAmount + "</bcyjdx>");
-								oXML.Append("<qqqf>" + AdvAmount + "</qqqf>");
+								oXML.Append("<qqqf>" + ArrearsAmount + "</qqqf>");
 								oXML.Append("<ljyj>" + AdvAmount_tz.ToString() + "</ljyj>");
 								oXML.Append("<yjye>" + AdvAmount_Last + "</yjye>");
 								oXML.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
@@ -828,7 +826,7 @@ namespace ReportWebService
 			else
 			{
 				Field = "";
-				AdvAmount = 0;
+				ArrearsAmount = 0;
 				dt = new DataTable();
 				dt.Columns.Add("fymc", typeof(string));
 				dt.Columns.Add("qj", typeof(string));
@@ -889,7 +887,7 @@ namespace ReportWebService
 					string MStartDegree = "";
 					string MEndDegree = "";
 					decimal sumLateFeeAmount = 0;
-					decimal sumAmount = 0;
+					decimal PerStanAmount = 0;
 					decimal sumCurrAmount = 0;
 					string oMeterSign1 = "";
 					string oFeesStateDate1 = "";
@@ -900,7 +898,7 @@ namespace ReportWebService
 					long oIncidentID1 = 0;
 					long oLeaseContID1 = 0;
 					long oContID1 = 0;
-					decimal DueAmount1 = 0;
+					decimal PerStanAmount1 = 0;
 					int iRecordCount = oDataTable.Rows.Count;
 					int iNow = 0;
 					if (oDataTable.Rows.Count == 1)
@@ -916,7 +914,7 @@ namespace ReportWebService
 						oIncidentID = AppGlobal.StrToLong(dr["IncidentID"].ToString());
 						oLeaseContID = AppGlobal.StrToLong(dr["LeaseContID"].ToString());
 						oContID = AppGlobal.StrToLong(dr["ContID"].ToString());
-						sumAmount = AppGlobal.StrToDec(dr["PerStanAmount"].ToString());
+						PerStanAmount = AppGlobal.StrToDec(dr["PerStanAmount"].ToString());
 						oMeterSign = dr["MeterSign"].ToString();
 						StanMemo = dr["StanMemo"].ToString();
 						oCostName = dr["CostName"].ToString();
@@ -949,10 +947,10 @@ namespace ReportWebService
 							oIncidentID1 = AppGlobal.StrToLong(drNext["IncidentID"].ToString());
 							oLeaseContID1 = AppGlobal.StrToLong(drNext["LeaseContID"].ToString());
 							oContID1 = AppGlobal.StrToLong(drNext["ContID"].ToString());
-							DueAmount1 = AppGlobal.StrToDec(drNext["PerStanAmount"].ToString());
+							PerStanAmount1 = AppGlobal.StrToDec(drNext["PerStanAmount"].ToString());
 							oMeterSign1 = drNext["MeterSign"].ToString();
 							oFeesStateDate1 = AppGlobal.StrDateToDate(drNext["FeesStateDate"].ToString());
-							if ((oCostID1 == oCostID) && (oCustID1 == oCustID) && (oRoomID1 == oRoomID) && (oHandID1 == oHandID) && (oMeterSign1 == oMeterSign) && (oIncidentID == oIncidentID1) && (oLeaseContID == oLeaseContID1) && (oContID == oContID1) && (sumAmount == DueAmount1))
+							if ((oCostID1 == oCostID) && (oCustID1 == oCustID) && (oRoomID1 == oRoomID) && (oHandID1 == oHandID) && (oMeterSign1 == oMeterSign) && (oIncidentID == oIncidentID1) && (oLeaseContID == oLeaseContID1) && (oContID == oContID1) && (PerStanAmount == PerStanAmount1))
 							{
 								// 费用项目相同且收费单价相同
 								if (oMeterSign == "")
@@ -1297,7 +1295,7 @@ namespace ReportWebService
 					for (int i = 0; i <= dtFees.Rows.Count - 1; i++)
 					{
 						//往期欠费
-						AdvAmount = AdvAmount + AppGlobal.StrToDec(dtFees.Rows[i]["DebtsAmount"].ToString());
+						ArrearsAmount = ArrearsAmount + AppGlobal.StrToDec(dtFees.Rows[i]["DebtsAmount"].ToString());
 					}
 				}
 				if (dt.Rows.Count > 0)
@@ -1423,10 +1421,10 @@ namespace ReportWebService
 						{
 							decimal AdvAmount_tz;
 							AdvAmount_tz = 0;
-							AdvAmount_tz = dAmount + AdvAmount;
+							AdvAmount_tz = dAmount + ArrearsAmount;
 							oXML.Append("<bcyj>" + dAmount + "</bcyj>");
 							oXML.Append("<bcyjdx>" + dAmount + "</bcyjdx>");
-							oXML.Append("<qqqf>" + AdvAmount + "</qqqf>");
+							oXML.Append("<qqqf>" + ArrearsAmount + "</qqqf>");
 							oXML.Append("<ljyj>" + AdvAmount_tz.ToString() + "</ljyj>");
 							oXML.Append("<yjye>" + AdvAmount_Last + "</yjye>");
 							oXML.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
@@ -1439,10 +1437,10 @@ namespace ReportWebService
 							{
 								decimal AdvAmount_tz;
 								AdvAmount_tz = 0;
-								AdvAmount_tz = dAmount + AdvAmount;
+								AdvAmount_tz = dAmount + ArrearsAmount;
 								oXML.Append("<bcyj>" + dAmount + "</bcyj>");
 								oXML.Append("<bcyjdx>" + dAmount + "</bcyjdx>");
-								oXML.Append("<qqqf>" + AdvAmount + "</qqqf>");
+								oXML.Append("<qqqf>" + ArrearsAmount + "</qqqf>");
 								oXML.Append("<ljyj>" + AdvAmount_tz.ToString() + "</ljyj>");
 								oXML.Append("<yjye>" + AdvAmount_Last + "</yjye>");
 								oXML.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");

@@ -91,7 +91,7 @@ namespace ReportWebService
                 string strFeesDueDate = "";
                 string strStanMemo = "";
                 string strFeesStateDate = "";
-                string strFeesEndTime = "";
+                string strFeesMonth = "";
                 string strFeesEndDate = "";
                 string strMeterSign = "";
                 long i_CostID = 0;
@@ -165,11 +165,11 @@ namespace ReportWebService
                     strEndDegress = AppGlobal.GetStanMemoValue(strStanMemo, "EndDegree");
                     strDosage = AppGlobal.GetStanMemoValue(strStanMemo, "Dosage");
 
-                    // If a row has no due date, strFeesEndTime keeps the value from an earlier
+                    // If a row has no due date, strFeesMonth keeps the value from an earlier
                     // row.
                     if (strFeesDueDate != "")
                     {
-                        strFeesEndTime = AppGlobal.StrToDate(strFeesDueDate).ToString("yyyy年MM月");
+                        strFeesMonth = AppGlobal.StrToDate(strFeesDueDate).ToString("yyyy年MM月");
                     }
 
                     deDueAmount = AppGlobal.StrToDec(EmployRow["DueAmount"].ToString());
@@ -250,7 +250,7 @@ namespace ReportWebService
 
                                     DataRow dr = dtTem.NewRow();
                                     dr["fymc"] = strCostName;
-                                    dr["qj"] = strFeesEndTime;
+                                    dr["qj"] = strFeesMonth;
                                     if (strMeterSign != "")
                                     {
                                         dr["qd"] = strStartDegress_Min;
@@ -342,7 +342,7 @@ namespace ReportWebService
 
                                     DataRow dr = dtTem.NewRow();
                                     dr["fymc"] = strCostName;
-                                    dr["qj"] = strFeesEndTime;
+                                    dr["qj"] = strFeesMonth;
                                     if (strMeterSign != "")
                                     {
                                         dr["qd"] = strStartDegress_Min;

@@ -122,7 +122,7 @@ namespace ReportWebService
                 string strEndDegree = "";
                 string strDosage = "";
 
-                decimal deAmountTotal = 0;
+                decimal deDueAmount = 0;
 
                 //合并数据的，前面对比的记录
                 string strFeesStateDateTemp = "";
@@ -198,9 +198,9 @@ namespace ReportWebService
                         strFeesDueDate = AppGlobal.StrToDate(tempszFeeDueDate).ToString("yyyy年MM月");
                     }
 
-                    deAmountTotal = AppGlobal.StrToDec(rsProject["DueAmount"].ToString());
+                    deDueAmount = AppGlobal.StrToDec(rsProject["DueAmount"].ToString());
 
-                    deAmountA = deAmountTotal;
+                    deAmountA = deDueAmount;
 
                     // Merge mode compares each row with the next one. While they match and their
                     // periods touch, the amount, start date and start degree are carried forward.
@@ -632,7 +632,7 @@ namespace ReportWebService
 
                         // The amount is the row's own DueAmount, because nothing is carried
                         // forward in this mode.
-                        tempFeeRow["je"] = deAmountTotal.ToString();
+                        tempFeeRow["je"] = deDueAmount.ToString();
                         tempFeeTable.Rows.Add(tempFeeRow);
                         tempFeeTable.AcceptChanges();
                     }
@@ -699,7 +699,7 @@ namespace ReportWebService
                     StringBuilder szPage = new StringBuilder("");
                     StringBuilder szData = new StringBuilder("");
 
-                    decimal deTotalOldAmount = 0;
+                    decimal dePrecAmount = 0;
 
                     if (endRow >= tempFeeTable.Rows.Count)
                     {
@@ -789,7 +789,7 @@ namespace ReportWebService
                     DataTable rstTransfer = new TWBusinRule(LoginSQLConnStr).HSPR_PreCosts_Account_Filter(AppGlobal.StrToInt(strCommID), AppGlobal.StrToLong(strCustID), 0);
                     if (rstTransfer.Rows.Count > 0)
                     {
-                        deTotalOldAmount = AppGlobal.StrToDec(rstTransfer.Rows[0]["PrecAmount"].ToString());
+                        dePrecAmount = AppGlobal.StrToDec(rstTransfer.Rows[0]["PrecAmount"].ToString());
                     }
 
                     // Totals are printed only on the last page, which is also the only page when
@@ -804,7 +804,7 @@ namespace ReportWebService
                         szPage.Append("<bcyjdx>" + deTotalAmount + "</bcyjdx>");
                         szPage.Append("<qqqf>" + tempTotalAmountOld + "</qqqf>");
                         szPage.Append("<ljyj>" + deLastAmount.ToString() + "</ljyj>");
-                        szPage.Append("<yjye>" + deTotalOldAmount + "</yjye>");
+                        szPage.Append("<yjye>" + dePrecAmount + "</yjye>");
                         szPage.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         szPage.Append("<xqmc>" + CorpName + " " + tempOldInscribeName + "</xqmc>");
                         szPage.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
@@ -818,7 +818,7 @@ namespace ReportWebService
                         szPage.Append("<bcyjdx>" + deTotalAmount + "</bcyjdx>");
                         szPage.Append("<qqqf>" + tempTotalAmountOld + "</qqqf>");
                         szPage.Append("<ljyj>" + deLastAmount.ToString() + "</ljyj>");
-                        szPage.Append("<yjye>" + deTotalOldAmount + "</yjye>");
+                        szPage.Append("<yjye>" + dePrecAmount + "</yjye>");
                         szPage.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         szPage.Append("<xqmc>" + CorpName + " " + tempOldInscribeName + "</xqmc>");
                         szPage.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");

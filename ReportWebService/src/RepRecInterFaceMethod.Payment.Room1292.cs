@@ -129,7 +129,7 @@ namespace ReportWebService
                     string str_Comp_FeesEndDate = "";
                     string str_Comp_StanMemoStartDegree = "";
                     string str_Comp_StanMemoEndDegree = "";
-                    decimal dec_Comp_Num = 0;
+                    decimal dec_Comp_AmountSum = 0;
                     decimal dec_Comp_ZnAmountSum = 0;
                     decimal dec_Comp_HjAmountSum = 0;
 
@@ -230,7 +230,7 @@ namespace ReportWebService
                                             str_Comp_StanMemoStartDegree = str_StanMemoStartDegree;
                                         }
                                         str_Comp_StanMemoEndDegree = str_StanMemoEndDegree;
-                                        dec_Comp_Num = dec_Comp_Num + dec_DueAmount;
+                                        dec_Comp_AmountSum = dec_Comp_AmountSum + dec_DueAmount;
                                         dec_Comp_ZnAmountSum = dec_Comp_ZnAmountSum + dec_LateFeeAmount;
                                         dec_Comp_HjAmountSum = dec_Comp_HjAmountSum + dec_HjAmount;
                                     }
@@ -246,7 +246,7 @@ namespace ReportWebService
                                             str_Comp_StanMemoStartDegree = str_StanMemoStartDegree;
                                         }
                                         str_Comp_StanMemoEndDegree = str_StanMemoEndDegree;
-                                        dec_Comp_Num = dec_Comp_Num + dec_DueAmount;
+                                        dec_Comp_AmountSum = dec_Comp_AmountSum + dec_DueAmount;
                                         dec_Comp_ZnAmountSum = dec_Comp_ZnAmountSum + dec_LateFeeAmount;
                                         dec_Comp_HjAmountSum = dec_Comp_HjAmountSum + dec_HjAmount;
                                         DataRow dr_new_data = Dt.NewRow();
@@ -293,7 +293,7 @@ namespace ReportWebService
                                             dr_new_data["ddj"] = AppGlobal.GetStanMemoValue(str_StanMemo, "StanAmount");
 
                                         }
-                                        dr_new_data["je"] = dec_Comp_Num.ToString();
+                                        dr_new_data["je"] = dec_Comp_AmountSum.ToString();
                                         dr_new_data["znj"] = dec_Comp_ZnAmountSum.ToString();
                                         dr_new_data["zhj"] = dec_Comp_HjAmountSum.ToString();
                                         Dt.Rows.Add(dr_new_data);
@@ -307,7 +307,7 @@ namespace ReportWebService
                                         str_Comp_FeesEndDate = "";
                                         str_Comp_StanMemoStartDegree = "";
                                         str_Comp_StanMemoEndDegree = "";
-                                        dec_Comp_Num = 0;
+                                        dec_Comp_AmountSum = 0;
                                         dec_Comp_HjAmountSum = 0;
                                         dec_Comp_ZnAmountSum = 0;
 
@@ -328,7 +328,7 @@ namespace ReportWebService
                                             str_Comp_StanMemoStartDegree = str_StanMemoStartDegree;
                                         }
                                         str_Comp_StanMemoEndDegree = str_StanMemoEndDegree;
-                                        dec_Comp_Num = dec_Comp_Num + dec_DueAmount;
+                                        dec_Comp_AmountSum = dec_Comp_AmountSum + dec_DueAmount;
                                         dec_Comp_ZnAmountSum = dec_Comp_ZnAmountSum + dec_LateFeeAmount;
                                         dec_Comp_HjAmountSum = dec_Comp_HjAmountSum + dec_HjAmount;
                                     }
@@ -344,7 +344,7 @@ namespace ReportWebService
                                             str_Comp_StanMemoStartDegree = str_StanMemoStartDegree;
                                         }
                                         str_Comp_StanMemoEndDegree = str_StanMemoEndDegree;
-                                        dec_Comp_Num = dec_Comp_Num + dec_DueAmount;
+                                        dec_Comp_AmountSum = dec_Comp_AmountSum + dec_DueAmount;
                                         dec_Comp_ZnAmountSum = dec_Comp_ZnAmountSum + dec_LateFeeAmount;
                                         dec_Comp_HjAmountSum = dec_Comp_HjAmountSum + dec_HjAmount;
                                         DataRow dr_new_data = Dt.NewRow();
@@ -378,7 +378,7 @@ namespace ReportWebService
                                             }
                                             dr_new_data["ddj"] = AppGlobal.GetStanMemoValue(str_StanMemo, "StanAmount");
                                         }
-                                        dr_new_data["je"] = dec_Comp_Num.ToString();
+                                        dr_new_data["je"] = dec_Comp_AmountSum.ToString();
                                         dr_new_data["znj"] = dec_Comp_ZnAmountSum.ToString();
                                         dr_new_data["zhj"] = dec_Comp_HjAmountSum.ToString();
                                         Dt.Rows.Add(dr_new_data);
@@ -387,7 +387,7 @@ namespace ReportWebService
                                         str_Comp_FeesEndDate = "";
                                         str_Comp_StanMemoStartDegree = "";
                                         str_Comp_StanMemoEndDegree = "";
-                                        dec_Comp_Num = 0;
+                                        dec_Comp_AmountSum = 0;
                                         dec_Comp_HjAmountSum = 0;
                                         dec_Comp_ZnAmountSum = 0;
 
@@ -406,7 +406,7 @@ namespace ReportWebService
                                     str_Comp_FeesStateDate = str_FeesStateDate;
                                 }
                                 str_Comp_FeesEndDate = str_FeesEndDate;
-                                dec_Comp_Num = dec_Comp_Num + dec_DueAmount;
+                                dec_Comp_AmountSum = dec_Comp_AmountSum + dec_DueAmount;
                                 dec_Comp_ZnAmountSum = dec_Comp_ZnAmountSum + dec_LateFeeAmount;
                                 dec_Comp_HjAmountSum = dec_Comp_HjAmountSum + dec_HjAmount;
                                 if (str_Comp_StanMemoStartDegree == "")
@@ -460,7 +460,7 @@ namespace ReportWebService
                                     }
                                     dr_new_data["ddj"] = AppGlobal.GetStanMemoValue(str_StanMemo, "StanAmount");
                                 }
-                                dr_new_data["je"] = dec_Comp_Num.ToString();
+                                dr_new_data["je"] = dec_Comp_AmountSum.ToString();
                                 dr_new_data["znj"] = dec_Comp_ZnAmountSum.ToString();
                                 dr_new_data["zhj"] = dec_Comp_HjAmountSum.ToString();
                                 Dt.Rows.Add(dr_new_data);
@@ -469,7 +469,7 @@ namespace ReportWebService
                                 str_Comp_FeesEndDate = "";
                                 str_Comp_StanMemoStartDegree = "";
                                 str_Comp_StanMemoEndDegree = "";
-                                dec_Comp_Num = 0;
+                                dec_Comp_AmountSum = 0;
                                 dec_Comp_HjAmountSum = 0;
                                 dec_Comp_ZnAmountSum = 0;
                             }

@@ -507,7 +507,7 @@ namespace ReportWebService
                         // example, with 23 lines page 3 covers indexes 22 to 22.
                         int iMancount = (iNumOne + 1) * 11; 
 
-                        decimal deSumNum = 0; 
+                        decimal dePrecAmount = 0; 
 
                         int iDjSign = 0; 
 
@@ -611,7 +611,7 @@ namespace ReportWebService
                         if (dtTemp.Rows.Count > 0)
                         {
 
-                            deSumNum = AppGlobal.StrToDec(dtTemp.Rows[0]["PrecAmount"].ToString());
+                            dePrecAmount = AppGlobal.StrToDec(dtTemp.Rows[0]["PrecAmount"].ToString());
 
 
                         }
@@ -629,7 +629,7 @@ namespace ReportWebService
                             // example, a page total of 300 and arrears of 120 give 420.
                             de2 = deBalanceAmount + deMainDueAmount;
 
-                            stbTemp.Append("<yjye>" + deSumNum + "</yjye>"); 
+                            stbTemp.Append("<yjye>" + dePrecAmount + "</yjye>"); 
 
                             stbTemp.Append("<qqqf>" + deMainDueAmount + "</qqqf>"); 
 
@@ -657,7 +657,7 @@ namespace ReportWebService
 
                                 de3 = deBalanceAmountAll + deMainDueAmount;
 
-                                stbTemp.Append("<yjye>" + deSumNum + "</yjye>"); 
+                                stbTemp.Append("<yjye>" + dePrecAmount + "</yjye>"); 
 
                                 stbTemp.Append("<qqqf>" + deMainDueAmount + "</qqqf>"); 
 
@@ -1455,7 +1455,7 @@ namespace ReportWebService
                         StringBuilder stbPrintsnum = new StringBuilder(""); 
 
 
-                        decimal deSumNum = 0; 
+                        decimal dePrecAmount = 0; 
 
                         if (iMancount > otbDeliveryB.Rows.Count)
                         {
@@ -1548,7 +1548,7 @@ namespace ReportWebService
                         if (dtTemp.Rows.Count > 0)
                         {
 
-                            deSumNum = AppGlobal.StrToDec(dtTemp.Rows[0]["PrecAmount"].ToString());
+                            dePrecAmount = AppGlobal.StrToDec(dtTemp.Rows[0]["PrecAmount"].ToString());
 
 
                         }
@@ -1575,7 +1575,7 @@ namespace ReportWebService
                             
                             stbTemp.Append("<ljyj>" + de2.ToString() + "</ljyj>");
 
-                            stbTemp.Append("<yjye>" + deSumNum + "</yjye>");
+                            stbTemp.Append("<yjye>" + dePrecAmount + "</yjye>");
 
                             stbTemp.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             stbTemp.Append("<xqmc>" + CorpName + " " + strInscribeN + "</xqmc>");
@@ -1604,7 +1604,7 @@ namespace ReportWebService
                              
                                 stbTemp.Append("<ljyj>" + de3.ToString() + "</ljyj>");
 
-                                stbTemp.Append("<yjye>" + deSumNum + "</yjye>");
+                                stbTemp.Append("<yjye>" + dePrecAmount + "</yjye>");
 
                                 stbTemp.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                                 stbTemp.Append("<xqmc>" + CorpName + " " + strInscribeN + "</xqmc>");

@@ -25,7 +25,7 @@ namespace ReportWebService
         {
 			string fieldname = "";
 			int iBlanknum;
-			decimal PrecAmount = 0;
+			decimal ArrearsAmount = 0;
             string FBlank = strInscribeName;
             DataTable dtbFees = new DataTable();
 			dtbFees.Columns.Add("fymc", typeof(string));
@@ -501,9 +501,9 @@ namespace ReportWebService
             {
                 for (int i = 0; i < dtbResultold.Rows.Count; i++)
                 {
-                    // PrecAmount here is the sum of the earlier arrears, shown as qqqf. It is
+                    // ArrearsAmount here is the sum of the earlier arrears, shown as qqqf. It is
                     // separate from the prepaid balance read later into jehjnew.
-                    PrecAmount = PrecAmount + AppGlobal.StrToDec(dtbResultold.Rows[i]["DebtsAmount"].ToString());
+                    ArrearsAmount = ArrearsAmount + AppGlobal.StrToDec(dtbResultold.Rows[i]["DebtsAmount"].ToString());
                 }
             }
             if (dtbFees.Rows.Count > 0)
@@ -627,13 +627,13 @@ namespace ReportWebService
                     if (itot == 1)
                     {
                         decimal totalsingle; totalsingle = 0.0M;
-                        totalsingle = jehj + PrecAmount;
+                        totalsingle = jehj + ArrearsAmount;
 
                         sb.Append("<bcyj>" + jehj.ToString() + "</bcyj>"); //本次应交
                         // bcyjdx receives the same numeric text as bcyj. No conversion to another
                         // form happens here.
                         sb.Append("<bcyjdx>" + jehj.ToString() + "</bcyjdx>"); //本次应交大写
-                        sb.Append("<qqqf>" + PrecAmount + "</qqqf>");
+                        sb.Append("<qqqf>" + ArrearsAmount + "</qqqf>");
                         sb.Append("<ljyj>" + totalsingle.ToString() + "</ljyj>");
                         sb.Append("<yjye>" + jehjnew + "</yjye>"); //预交余额
                         sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>"); //文字内容
@@ -648,14 +648,14 @@ namespace ReportWebService
                        
                             bcyjhj = jehj;
 
-                            decimal total = bcyjhj + PrecAmount;
+                            decimal total = bcyjhj + ArrearsAmount;
 
 
 
 
                             sb.Append("<bcyj>" + bcyjhj.ToString() + "</bcyj>"); //本次应交
                             sb.Append("<bcyjdx>" + bcyjhj.ToString() + "</bcyjdx>"); //本次应交大写
-                            sb.Append("<qqqf>" + PrecAmount + "</qqqf>");
+                            sb.Append("<qqqf>" + ArrearsAmount + "</qqqf>");
                             sb.Append("<ljyj>" + total.ToString() + "</ljyj>");
                             sb.Append("<yjye>" + jehjnew + "</yjye>"); //预交余额
                             sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>"); //文字内容

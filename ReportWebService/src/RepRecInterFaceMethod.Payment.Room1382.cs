@@ -124,8 +124,8 @@ namespace ReportWebService
 				Decimal SubtotaWaivAmount = 0;
 				string meterSign = "";
 				string stanMemo = "";
-				string prvStanMemo = "";
-				string prvDosage = "";
+				string firStartDegree = "";
+				string firEndDegree = "";
 				string feesYearMonth = "";
 				string startDegree = "";	//读表数
 				string endDegree = "";
@@ -203,11 +203,11 @@ namespace ReportWebService
 										firFeesStateDate = feesStateDate;
 									}
 									firFeesEndDate = feesEndDate;
-									if (prvStanMemo == "")
+									if (firStartDegree == "")
 									{
-										prvStanMemo = startDegree;
+										firStartDegree = startDegree;
 									}
-									prvDosage = endDegree;
+									firEndDegree = endDegree;
 									// Amounts add up across the group and are printed once, when
 									// the group closes.
 									SubtotaDebtsAmount += CompDebtsAmount;
@@ -220,11 +220,11 @@ namespace ReportWebService
 										firFeesStateDate = feesStateDate;
 									}
 									firFeesEndDate = feesEndDate;
-									if (prvStanMemo == "")
+									if (firStartDegree == "")
 									{
-										prvStanMemo = startDegree;
+										firStartDegree = startDegree;
 									}
-									prvDosage = endDegree;
+									firEndDegree = endDegree;
 									SubtotaDebtsAmount += CompDebtsAmount;
 									SubtotaWaivAmount += CompWaivAmount;
 
@@ -236,12 +236,12 @@ namespace ReportWebService
 									dr["qj"] = feesYearMonth;
 									if (meterSign != "")
 									{
-										dr["qd"] = prvStanMemo;
-										dr["zd"] = prvDosage;
+										dr["qd"] = firStartDegree;
+										dr["zd"] = firEndDegree;
 										// The usage on a merged meter line is the last end reading
 										// minus the first start reading. For example, a start of
 										// 120 and an end of 175 give 55.
-										dr["yl"] = (AppGlobal.StrToDec(prvDosage) - AppGlobal.StrToDec(prvStanMemo)).ToString();
+										dr["yl"] = (AppGlobal.StrToDec(firEndDegree) - AppGlobal.StrToDec(firStartDegree)).ToString();
 										dr["ddj"] = AppGlobal.GetStanMemoValue(stanMemo,"Price");
 									}
 									else
@@ -291,8 +291,8 @@ namespace ReportWebService
 									// reading into the next line.
 									firFeesStateDate = "";
 									firFeesEndDate = "";
-									prvStanMemo = "";
-									prvDosage = "";
+									firStartDegree = "";
+									firEndDegree = "";
 									SubtotaDebtsAmount = 0;
 									SubtotaWaivAmount = 0;
 								}
@@ -306,11 +306,11 @@ namespace ReportWebService
 										firFeesStateDate = feesStateDate;
 									}
 									firFeesEndDate = feesEndDate;
-									if (prvStanMemo == "")
+									if (firStartDegree == "")
 									{
-										prvStanMemo = startDegree;
+										firStartDegree = startDegree;
 									}
-									prvDosage = endDegree;
+									firEndDegree = endDegree;
 									SubtotaDebtsAmount += CompDebtsAmount;
 									SubtotaWaivAmount += CompWaivAmount;
 								}
@@ -321,11 +321,11 @@ namespace ReportWebService
 										firFeesStateDate = feesStateDate;
 									}
 									firFeesEndDate = feesEndDate;
-									if (prvStanMemo == "")
+									if (firStartDegree == "")
 									{
-										prvStanMemo = startDegree;
+										firStartDegree = startDegree;
 									}
-									prvDosage = endDegree;
+									firEndDegree = endDegree;
 									SubtotaDebtsAmount += CompDebtsAmount;
 									SubtotaWaivAmount += CompWaivAmount;
 
@@ -334,9 +334,9 @@ namespace ReportWebService
 									dr["qj"] = feesYearMonth;
 									if (meterSign != "")
 									{
-										dr["qd"] = prvStanMemo;
-										dr["zd"] = prvDosage;
-										dr["yl"] = (AppGlobal.StrToDec(prvDosage) - AppGlobal.StrToDec(prvStanMemo)).ToString();
+										dr["qd"] = firStartDegree;
+										dr["zd"] = firEndDegree;
+										dr["yl"] = (AppGlobal.StrToDec(firEndDegree) - AppGlobal.StrToDec(firStartDegree)).ToString();
 										dr["ddj"] = AppGlobal.GetStanMemoValue(stanMemo, "Price");
 									}
 									else
@@ -376,8 +376,8 @@ namespace ReportWebService
 
 									firFeesStateDate = "";
 									firFeesEndDate = "";
-									prvStanMemo = "";
-									prvDosage = "";
+									firStartDegree = "";
+									firEndDegree = "";
 									SubtotaDebtsAmount = 0;
 									SubtotaWaivAmount = 0;
 								}
@@ -395,11 +395,11 @@ namespace ReportWebService
 							firFeesEndDate = feesEndDate;
 							SubtotaDebtsAmount += CompDebtsAmount;
 							SubtotaWaivAmount += CompWaivAmount;
-							if (prvStanMemo == "")
+							if (firStartDegree == "")
 							{
-								prvStanMemo = startDegree;
+								firStartDegree = startDegree;
 							}
-							prvDosage = endDegree;
+							firEndDegree = endDegree;
 
 							DataRow dr = dtReport.NewRow();
 							dr["fymc"] = costName;
@@ -415,9 +415,9 @@ namespace ReportWebService
 
 							if (meterSign != "")
 							{
-								dr["qd"] = prvStanMemo;
-								dr["zd"] = prvDosage;
-								dr["yl"] = (AppGlobal.StrToDec(prvDosage) - AppGlobal.StrToDec(prvStanMemo)).ToString();
+								dr["qd"] = firStartDegree;
+								dr["zd"] = firEndDegree;
+								dr["yl"] = (AppGlobal.StrToDec(firEndDegree) - AppGlobal.StrToDec(firStartDegree)).ToString();
 								dr["ddj"] = AppGlobal.GetStanMemoValue(stanMemo, "Price");
 							}
 							else
@@ -462,8 +462,8 @@ namespace ReportWebService
 
 							firFeesStateDate = "";
 							firFeesEndDate = "";
-							prvStanMemo = "";
-							prvDosage = "";
+							firStartDegree = "";
+							firEndDegree = "";
 							SubtotaDebtsAmount = 0;
 							SubtotaWaivAmount = 0;
 						}

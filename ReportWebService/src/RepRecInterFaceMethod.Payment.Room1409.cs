@@ -93,8 +93,8 @@ namespace ReportWebService
 
                 string CostName = "";
                 string FeesDueDate = "";
-                string FeesStandardStartDate = "";//编号费用计费开始时间
-                string FeesStandardEndDate = "";//编号费用计费结束时间
+                string CombStartDegree = "";
+                string CombEndDegree = "";
                 string FeesStandardStartDegree = "";//编号费用示数开始时间
                 string FeesStandardEndDegree = "";//编号费用结束示数
                 string FeesStandardDosage = "";//编号费用用量
@@ -223,11 +223,11 @@ namespace ReportWebService
                                     }
                                     strFeesEndDate = strEndDate;
 
-                                    if (FeesStandardStartDate == "")
+                                    if (CombStartDegree == "")
                                     {
-                                        FeesStandardStartDate = FeesStandardStartDegree;
+                                        CombStartDegree = FeesStandardStartDegree;
                                     }
-                                    FeesStandardEndDate = FeesStandardEndDegree;
+                                    CombEndDegree = FeesStandardEndDegree;
                                     // The amount is only accumulated here. Nothing is written
                                     // until a later row breaks the run.
                                     AmountCost = AmountCost + DueAmount;
@@ -240,11 +240,11 @@ namespace ReportWebService
                                     }
                                     strFeesEndDate = strEndDate;
 
-                                    if (FeesStandardStartDate == "")
+                                    if (CombStartDegree == "")
                                     {
-                                        FeesStandardStartDate = FeesStandardStartDegree;
+                                        CombStartDegree = FeesStandardStartDegree;
                                     }
-                                    FeesStandardEndDate = FeesStandardEndDegree;
+                                    CombEndDegree = FeesStandardEndDegree;
                                     AmountCost = AmountCost + DueAmount;
 
                                     DataRow dtRow2 = dtCost.NewRow();
@@ -255,13 +255,13 @@ namespace ReportWebService
 
                                     if (MeterSign != "")
                                     {
-                                        dtRow2["qd"] = FeesStandardStartDate;
-                                        dtRow2["zd"] = FeesStandardEndDate;
+                                        dtRow2["qd"] = CombStartDegree;
+                                        dtRow2["zd"] = CombEndDegree;
                                         dtRow2["bb"] = AppGlobal.GetStanMemoValue(OldStandardMemo, "Ratio");
                                         // Usage is the end reading minus the start reading across
                                         // the whole run. For example, readings of 1200 and 1250
                                         // give 50.
-                                        dtRow2["yl"] = (AppGlobal.StrToDec(FeesStandardEndDate) - AppGlobal.StrToDec(FeesStandardStartDate)).ToString();
+                                        dtRow2["yl"] = (AppGlobal.StrToDec(CombEndDegree) - AppGlobal.StrToDec(CombStartDegree)).ToString();
                                         dtRow2["ddj"] = AppGlobal.GetStanMemoValue(OldStandardMemo, "Price");
                                     }
                                     else
@@ -305,8 +305,8 @@ namespace ReportWebService
                                     // with its own start date, reading and amount.
                                     strStartDate = "";
                                     strFeesEndDate = "";
-                                    FeesStandardStartDate = "";
-                                    FeesStandardEndDate = "";
+                                    CombStartDegree = "";
+                                    CombEndDegree = "";
                                     AmountCost = 0;
                                 }
 
@@ -323,11 +323,11 @@ namespace ReportWebService
                                     }
                                     strFeesEndDate = strEndDate;
 
-                                    if (FeesStandardStartDate == "")
+                                    if (CombStartDegree == "")
                                     {
-                                        FeesStandardStartDate = FeesStandardStartDegree;
+                                        CombStartDegree = FeesStandardStartDegree;
                                     }
-                                    FeesStandardEndDate = FeesStandardEndDegree;
+                                    CombEndDegree = FeesStandardEndDegree;
                                     AmountCost = AmountCost + DueAmount;
                                 }
                                 else
@@ -338,11 +338,11 @@ namespace ReportWebService
                                     }
                                     strFeesEndDate = strEndDate;
 
-                                    if (FeesStandardStartDate == "")
+                                    if (CombStartDegree == "")
                                     {
-                                        FeesStandardStartDate = FeesStandardStartDegree;
+                                        CombStartDegree = FeesStandardStartDegree;
                                     }
-                                    FeesStandardEndDate = FeesStandardEndDegree;
+                                    CombEndDegree = FeesStandardEndDegree;
                                     AmountCost = AmountCost + DueAmount;
 
                                     DataRow dtRow = dtCost.NewRow();
@@ -351,10 +351,10 @@ namespace ReportWebService
 
                                     if (MeterSign != "")
                                     {
-                                        dtRow["qd"] = FeesStandardStartDate;
-                                        dtRow["zd"] = FeesStandardEndDate;
+                                        dtRow["qd"] = CombStartDegree;
+                                        dtRow["zd"] = CombEndDegree;
                                         dtRow["bb"] = AppGlobal.GetStanMemoValue(OldStandardMemo, "Ratio");
-                                        dtRow["yl"] = (AppGlobal.StrToDec(FeesStandardEndDate) - AppGlobal.StrToDec(FeesStandardStartDate)).ToString();
+                                        dtRow["yl"] = (AppGlobal.StrToDec(CombEndDegree) - AppGlobal.StrToDec(CombStartDegree)).ToString();
                                         dtRow["ddj"] = AppGlobal.GetStanMemoValue(OldStandardMemo, "Price");
                                     }
                                     else
@@ -392,8 +392,8 @@ namespace ReportWebService
                                     dtCost.AcceptChanges();
                                     strStartDate = "";
                                     strFeesEndDate = "";
-                                    FeesStandardStartDate = "";
-                                    FeesStandardEndDate = "";
+                                    CombStartDegree = "";
+                                    CombEndDegree = "";
                                     AmountCost = 0;
                                 }
                             }
@@ -409,11 +409,11 @@ namespace ReportWebService
                             strFeesEndDate = strEndDate;
                             AmountCost = AmountCost + DueAmount;
 
-                            if (FeesStandardStartDate == "")
+                            if (CombStartDegree == "")
                             {
-                                FeesStandardStartDate = FeesStandardStartDegree;
+                                CombStartDegree = FeesStandardStartDegree;
                             }
-                            FeesStandardEndDate = FeesStandardEndDegree;
+                            CombEndDegree = FeesStandardEndDegree;
 
                             DataRow dtRow = dtCost.NewRow();
                             dtRow["fymc"] = CostName;
@@ -421,10 +421,10 @@ namespace ReportWebService
 
                             if (MeterSign != "")
                             {
-                                dtRow["qd"] = FeesStandardStartDate;
-                                dtRow["zd"] = FeesStandardEndDate;
+                                dtRow["qd"] = CombStartDegree;
+                                dtRow["zd"] = CombEndDegree;
                                 dtRow["bb"] = AppGlobal.GetStanMemoValue(OldStandardMemo, "Ratio");
-                                dtRow["yl"] = (AppGlobal.StrToDec(FeesStandardEndDate) - AppGlobal.StrToDec(FeesStandardStartDate)).ToString();
+                                dtRow["yl"] = (AppGlobal.StrToDec(CombEndDegree) - AppGlobal.StrToDec(CombStartDegree)).ToString();
                                 dtRow["ddj"] = AppGlobal.GetStanMemoValue(OldStandardMemo, "Price");
                             }
                             else
@@ -433,8 +433,8 @@ namespace ReportWebService
                                 {
                                     // In this shared-usage case both the qd and zd columns hold
                                     // the run's start reading.
-                                    dtRow["qd"] = FeesStandardStartDate;
-                                    dtRow["zd"] = FeesStandardStartDate;
+                                    dtRow["qd"] = CombStartDegree;
+                                    dtRow["zd"] = CombStartDegree;
                                     dtRow["bb"] = "";
                                     dtRow["qj"] = strStartDate + "到" + strFeesEndDate;
                                     dtRow["yl"] = FeesStandardShareDosage;
@@ -464,8 +464,8 @@ namespace ReportWebService
                             dtCost.AcceptChanges();
                             strStartDate = "";
                             strFeesEndDate = "";
-                            FeesStandardStartDate = "";
-                            FeesStandardEndDate = "";
+                            CombStartDegree = "";
+                            CombEndDegree = "";
                             AmountCost = 0;
                         }
 

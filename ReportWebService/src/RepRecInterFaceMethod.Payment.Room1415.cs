@@ -100,7 +100,7 @@ namespace ReportWebService
                 string strFeesDueDate = "";
                 string strFeesStateDate = "";
                 string strFeesEndDate = "";
-                string strDosage = "";
+                string strStanMemo = "";
 
 
                 long lCostID = 0;
@@ -128,16 +128,16 @@ namespace ReportWebService
                 string clMeterSign = "";
 
                 string sStateDate = "";
-                string startAmount = "";
-                string endAmount = "";
+                string strStartDegree = "";
+                string strEndDegree = "";
                 string Dosage = "";
 
                 string csFeesStateDate = "";
                 string sminStateDate = "";
                 string sminEndDate = "";
 
-                string cminStateDate = "";
-                string cmaxEndDate = "";
+                string cminStartDegree = "";
+                string cmaxEndDegree = "";
                 decimal deSumAmount = 0;
                 // j is the row count used to decide when the neighbour index wraps, and i tracks
                 // the current row's position during the foreach.
@@ -162,7 +162,7 @@ namespace ReportWebService
 
                     strMeterSign = dlr["MeterSign"].ToString();
 
-                    strDosage = dlr["StanMemo"].ToString();
+                    strStanMemo = dlr["StanMemo"].ToString();
 
                     strCostName = dlr["CostName"].ToString();
 
@@ -170,9 +170,9 @@ namespace ReportWebService
 
                     strFeesStateDate = AppGlobal.StrDateToDate(dlr["FeesStateDate"].ToString());
                     strFeesEndDate = AppGlobal.StrDateToDate(dlr["FeesEndDate"].ToString());
-                    startAmount = AppGlobal.GetStanMemoValue(strDosage, "StartDegree");
-                    endAmount = AppGlobal.GetStanMemoValue(strDosage, "EndDegree");
-                    Dosage = AppGlobal.GetStanMemoValue(strDosage, "Dosage");
+                    strStartDegree = AppGlobal.GetStanMemoValue(strStanMemo, "StartDegree");
+                    strEndDegree = AppGlobal.GetStanMemoValue(strStanMemo, "EndDegree");
+                    Dosage = AppGlobal.GetStanMemoValue(strStanMemo, "Dosage");
 
                     // strTab changes only when a due date is present, so a row without one keeps
                     // the previous row's label.
@@ -244,9 +244,9 @@ namespace ReportWebService
                                     if (sminStateDate == "")
                                         sminStateDate = strFeesStateDate;
                                     sminEndDate = strFeesEndDate;
-                                    if (cminStateDate == "")
-                                        cminStateDate = startAmount;
-                                    cmaxEndDate = endAmount;
+                                    if (cminStartDegree == "")
+                                        cminStartDegree = strStartDegree;
+                                    cmaxEndDegree = strEndDegree;
 
                                     // While the run stays open, its amounts add up here and
                                     // nothing is printed yet.
@@ -259,9 +259,9 @@ namespace ReportWebService
                                     if (sminStateDate == "")
                                         sminStateDate = strFeesStateDate;
                                     sminEndDate = strFeesEndDate;
-                                    if (cminStateDate == "")
-                                        cminStateDate = startAmount;
-                                    cmaxEndDate = endAmount;
+                                    if (cminStartDegree == "")
+                                        cminStartDegree = strStartDegree;
+                                    cmaxEndDegree = strEndDegree;
                                     deSumAmount = deSumAmount + pDueAmount;
                                     //打印页
                                     System.Data.DataRow dtr = dt.NewRow();
@@ -269,12 +269,12 @@ namespace ReportWebService
                                     dtr["qj"] = strTab;//年月
                                     if (strMeterSign != "")
                                     {
-                                        dtr["qd"] = cminStateDate;
-                                        dtr["zd"] = cmaxEndDate;
+                                        dtr["qd"] = cminStartDegree;
+                                        dtr["zd"] = cmaxEndDegree;
                                         // Usage is the last end reading minus the first start
                                         // reading. For example, readings 100 and 120.5 give 20.5.
-                                        dtr["yl"] = (AppGlobal.StrToDec(cmaxEndDate) - AppGlobal.StrToDec(cminStateDate)).ToString();
-                                        dtr["ddj"] = AppGlobal.GetStanMemoValue(strDosage, "Price");
+                                        dtr["yl"] = (AppGlobal.StrToDec(cmaxEndDegree) - AppGlobal.StrToDec(cminStartDegree)).ToString();
+                                        dtr["ddj"] = AppGlobal.GetStanMemoValue(strStanMemo, "Price");
                                     }
                                     else
                                     {
@@ -293,25 +293,25 @@ namespace ReportWebService
                                         }
 
 
-                                        // startAmount is reused here to hold the area figure from
+                                        // strStartDegree is reused here to hold the area figure from
                                         // StanMemo. It no longer holds the meter start reading.
-                                        startAmount = AppGlobal.GetStanMemoValue(strDosage, "Num");
+                                        strStartDegree = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
 
-                                        if (startAmount != "")
+                                        if (strStartDegree != "")
                                         {
                                             // For this community the area cell is left blank;
                                             // everywhere else the area gets a ㎡ suffix.
                                             if (strCommID.ToString() != "100022")
                                             {
-                                                startAmount = startAmount + "㎡";
-                                                dtr["yl"] = startAmount;
+                                                strStartDegree = strStartDegree + "㎡";
+                                                dtr["yl"] = strStartDegree;
                                             }
                                             else
                                             {
                                                 dtr["yl"] = "";
                                             }
                                         }
-                                        dtr["ddj"] = AppGlobal.GetStanMemoValue(strDosage, "StanAmount");
+                                        dtr["ddj"] = AppGlobal.GetStanMemoValue(strStanMemo, "StanAmount");
                                     }
                                     dtr["je"] = deSumAmount.ToString();
 
@@ -325,8 +325,8 @@ namespace ReportWebService
                                     // amounts into the next line.
                                     sminStateDate = "";
                                     sminEndDate = "";
-                                    cminStateDate = "";
-                                    cmaxEndDate = "";
+                                    cminStartDegree = "";
+                                    cmaxEndDegree = "";
                                     deSumAmount = 0;
                                 }
 
@@ -340,9 +340,9 @@ namespace ReportWebService
                                     if (sminStateDate == "")
                                         sminStateDate = strFeesStateDate;
                                     sminEndDate = strFeesEndDate;
-                                    if (cminStateDate == "")
-                                        cminStateDate = startAmount;
-                                    cmaxEndDate = endAmount;
+                                    if (cminStartDegree == "")
+                                        cminStartDegree = strStartDegree;
+                                    cmaxEndDegree = strEndDegree;
                                     deSumAmount = deSumAmount + pDueAmount;
                                 }
                                 else
@@ -350,9 +350,9 @@ namespace ReportWebService
                                     if (sminStateDate == "")
                                         sminStateDate = strFeesStateDate;
                                     sminEndDate = strFeesEndDate;
-                                    if (cminStateDate == "")
-                                        cminStateDate = startAmount;
-                                    cmaxEndDate = endAmount;
+                                    if (cminStartDegree == "")
+                                        cminStartDegree = strStartDegree;
+                                    cmaxEndDegree = strEndDegree;
                                     deSumAmount = deSumAmount + pDueAmount;
                                     //打印页
                                     System.Data.DataRow dtr = dt.NewRow();
@@ -361,10 +361,10 @@ namespace ReportWebService
 
                                     if (strMeterSign != "")
                                     {
-                                        dtr["qd"] = cminStateDate;
-                                        dtr["zd"] = cmaxEndDate;
-                                        dtr["yl"] = (AppGlobal.StrToDec(cmaxEndDate) - AppGlobal.StrToDec(cminStateDate)).ToString();
-                                        dtr["ddj"] = AppGlobal.GetStanMemoValue(strDosage, "Price");
+                                        dtr["qd"] = cminStartDegree;
+                                        dtr["zd"] = cmaxEndDegree;
+                                        dtr["yl"] = (AppGlobal.StrToDec(cmaxEndDegree) - AppGlobal.StrToDec(cminStartDegree)).ToString();
+                                        dtr["ddj"] = AppGlobal.GetStanMemoValue(strStanMemo, "Price");
                                     }
                                     else
                                     {
@@ -381,20 +381,20 @@ namespace ReportWebService
                                         }
 
 
-                                        startAmount = AppGlobal.GetStanMemoValue(strDosage, "Num");
-                                        if (startAmount != "")
+                                        strStartDegree = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
+                                        if (strStartDegree != "")
                                         {
                                             if (strCommID.ToString() != "100022")
                                             {
-                                                startAmount = startAmount + "㎡";
-                                                dtr["yl"] = startAmount;
+                                                strStartDegree = strStartDegree + "㎡";
+                                                dtr["yl"] = strStartDegree;
                                             }
                                             else
                                             {
                                                 dtr["yl"] = "";
                                             }
                                         }
-                                        dtr["ddj"] = AppGlobal.GetStanMemoValue(strDosage, "StanAmount");
+                                        dtr["ddj"] = AppGlobal.GetStanMemoValue(strStanMemo, "StanAmount");
                                     }
                                     dtr["je"] = deSumAmount.ToString();
 
@@ -404,8 +404,8 @@ namespace ReportWebService
 
                                     sminStateDate = "";
                                     sminEndDate = "";
-                                    cminStateDate = "";
-                                    cmaxEndDate = "";
+                                    cminStartDegree = "";
+                                    cmaxEndDegree = "";
                                     deSumAmount = 0;
                                 }
 
@@ -418,9 +418,9 @@ namespace ReportWebService
                             if (sminStateDate == "")
                                 sminStateDate = strFeesStateDate;
                             sminEndDate = strFeesEndDate;
-                            if (cminStateDate == "")
-                                cminStateDate = startAmount;
-                            cmaxEndDate = endAmount;
+                            if (cminStartDegree == "")
+                                cminStartDegree = strStartDegree;
+                            cmaxEndDegree = strEndDegree;
 
                             deSumAmount = deSumAmount + pDueAmount;
                             //打印页
@@ -437,10 +437,10 @@ namespace ReportWebService
                             }
                             if (strMeterSign != "")
                             {
-                                dtr["qd"] = cminStateDate;
-                                dtr["zd"] = cmaxEndDate;
-                                dtr["yl"] = (AppGlobal.StrToDec(cmaxEndDate) - AppGlobal.StrToDec(cminStateDate)).ToString();
-                                dtr["ddj"] = AppGlobal.GetStanMemoValue(strDosage, "Price");
+                                dtr["qd"] = cminStartDegree;
+                                dtr["zd"] = cmaxEndDegree;
+                                dtr["yl"] = (AppGlobal.StrToDec(cmaxEndDegree) - AppGlobal.StrToDec(cminStartDegree)).ToString();
+                                dtr["ddj"] = AppGlobal.GetStanMemoValue(strStanMemo, "Price");
                             }
                             else
                             {
@@ -455,13 +455,13 @@ namespace ReportWebService
                                 {
                                     dtr["qj"] = AppGlobal.StrToDate(sminStateDate).Year.ToString().Substring(2, 2) + '.' + AppGlobal.StrToDate(sminEndDate).Month.ToString() + '.' + AppGlobal.StrToDate(sminEndDate).Day.ToString();
                                 }
-                                startAmount = AppGlobal.GetStanMemoValue(strDosage, "Num");
-                                if (startAmount != "")
+                                strStartDegree = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
+                                if (strStartDegree != "")
                                 {
                                     if (strCommID.ToString() != "100022")
                                     {
-                                        startAmount = startAmount + "㎡";
-                                        dtr["yl"] = startAmount;
+                                        strStartDegree = strStartDegree + "㎡";
+                                        dtr["yl"] = strStartDegree;
                                     }
                                     else
                                     {
@@ -475,7 +475,7 @@ namespace ReportWebService
                                     // which is blank when no area is found.
                                     dtr["yl"] = "";
                                 }
-                                dtr["ddj"] = AppGlobal.GetStanMemoValue(strDosage, "StanAmount");
+                                dtr["ddj"] = AppGlobal.GetStanMemoValue(strStanMemo, "StanAmount");
                             }
                             dtr["je"] = deSumAmount.ToString();
 
@@ -485,8 +485,8 @@ namespace ReportWebService
 
                             sminStateDate = "";
                             sminEndDate = "";
-                            cminStateDate = "";
-                            cmaxEndDate = "";
+                            cminStartDegree = "";
+                            cmaxEndDegree = "";
                             deSumAmount = 0;
                         }
                         #endregion
@@ -525,10 +525,10 @@ namespace ReportWebService
                         {
                             // Metered rows show the raw start reading, end reading and dosage from
                             // StanMemo, with no subtraction.
-                            dtr["qd"] = startAmount;
-                            dtr["zd"] = endAmount;
+                            dtr["qd"] = strStartDegree;
+                            dtr["zd"] = strEndDegree;
                             dtr["yl"] = Dosage;
-                            dtr["ddj"] = AppGlobal.GetStanMemoValue(strDosage, "Price");
+                            dtr["ddj"] = AppGlobal.GetStanMemoValue(strStanMemo, "Price");
                         }
                         else
                         {
@@ -543,13 +543,13 @@ namespace ReportWebService
                                 dtr["qj"] = AppGlobal.StrToDate(strFeesDueDate).Year.ToString().Substring(2, 2) + "年" + AppGlobal.StrToDate(strFeesDueDate).Month.ToString() + "月";//付款期间
                             }
 
-                            startAmount = AppGlobal.GetStanMemoValue(strDosage, "Num");
-                            if (startAmount != "")
+                            strStartDegree = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
+                            if (strStartDegree != "")
                             {
                                 if (strCommID.ToString() != "100022")
                                 {
-                                    startAmount = startAmount + "㎡";
-                                    dtr["yl"] = startAmount;
+                                    strStartDegree = strStartDegree + "㎡";
+                                    dtr["yl"] = strStartDegree;
                                 }
                                 else
                                 {
@@ -560,7 +560,7 @@ namespace ReportWebService
                             {
                                 dtr["yl"] = "";
                             }
-                            dtr["ddj"] = AppGlobal.GetStanMemoValue(strDosage, "StanAmount");
+                            dtr["ddj"] = AppGlobal.GetStanMemoValue(strStanMemo, "StanAmount");
                         }
                         dtr["je"] = cDueAmount.ToString();
 

@@ -104,11 +104,11 @@ namespace ReportWebService
                 long LeaseContID = 0;
                 long ContID = 0;
                 string MeterSign = "";
-                string FeeMemo = "";
+                string StanMemo = "";
 
                 string SDATE = "";
                 decimal PreStan = 0;
-                decimal PrecAmount = 0;
+                decimal DueAmount = 0;
                 string dueMonth = "";
 
                 long COSTID = 0;
@@ -143,15 +143,15 @@ namespace ReportWebService
                     ContID = AppGlobal.StrToLong(item["ContID"].ToString());
                     PreStan = AppGlobal.StrToDec(item["PerStanAmount"].ToString());
                     MeterSign = item["MeterSign"].ToString();
-                    FeeMemo = item["StanMemo"].ToString();
+                    StanMemo = item["StanMemo"].ToString();
                     costName = item["CostName"].ToString();
 
                     fDuedate = item["FeesDueDate"].ToString();
                     SDate = AppGlobal.StrDateToDate(item["FeesStateDate"].ToString());
                     EDate = AppGlobal.StrDateToDate(item["FeesEndDate"].ToString());
-                    sStartDegree = AppGlobal.GetStanMemoValue(FeeMemo, "StartDegree");
-                    sEndDegree = AppGlobal.GetStanMemoValue(FeeMemo, "EndDegree");
-                    sDosage = AppGlobal.GetStanMemoValue(FeeMemo, "Dosage");
+                    sStartDegree = AppGlobal.GetStanMemoValue(StanMemo, "StartDegree");
+                    sEndDegree = AppGlobal.GetStanMemoValue(StanMemo, "EndDegree");
+                    sDosage = AppGlobal.GetStanMemoValue(StanMemo, "Dosage");
 
                     if (fDuedate != "")
                     {
@@ -160,12 +160,12 @@ namespace ReportWebService
                         dueMonth = AppGlobal.StrToDate(fDuedate).ToString("yyyy年MM月");
                     }
                     //金额
-                    PrecAmount = AppGlobal.StrToDec(item["DueAmount"].ToString());
+                    DueAmount = AppGlobal.StrToDec(item["DueAmount"].ToString());
                     // fsum totals the PrecAmount column of every listed charge. It is printed on
                     // the last page and subtracted in the cumulative total.
                     fsum += AppGlobal.StrToDec(item["PrecAmount"].ToString());
 
-                    dDueamount = PrecAmount;
+                    dDueamount = DueAmount;
 
                     //合并
                     if (strIsComb == "1")
@@ -238,7 +238,7 @@ namespace ReportWebService
                                         row["qd"] = startDegree;
                                         row["zd"] = endDegree;
                                         row["yl"] = (AppGlobal.StrToDec(endDegree) - AppGlobal.StrToDec(startDegree)).ToString();
-                                        row["ddj"] = AppGlobal.GetStanMemoValue(FeeMemo, "Price");
+                                        row["ddj"] = AppGlobal.GetStanMemoValue(StanMemo, "Price");
                                     }
                                     else
                                     {
@@ -260,7 +260,7 @@ namespace ReportWebService
                                         {
                                             row["qj"] = AppGlobal.StrToDate(startDate).Year.ToString().Substring(2, 2) + "." + AppGlobal.StrToDate(endDate).Month.ToString() + "." + AppGlobal.StrToDate(endDate).Day.ToString();
                                         }
-                                        string num = AppGlobal.GetStanMemoValue(FeeMemo, "Num");
+                                        string num = AppGlobal.GetStanMemoValue(StanMemo, "Num");
                                         if (num != "")
                                         {
                                             // Community "100022" gets a blank usage cell instead
@@ -277,7 +277,7 @@ namespace ReportWebService
                                             }
                                         }
 
-                                        row["ddj"] = AppGlobal.GetStanMemoValue(FeeMemo, "StanAmount");
+                                        row["ddj"] = AppGlobal.GetStanMemoValue(StanMemo, "StanAmount");
                                     }
                                     row["je"] = d.ToString();
                                     CompanyList.Rows.Add(row);
@@ -323,7 +323,7 @@ namespace ReportWebService
                                         row["qd"] = startDegree;
                                         row["zd"] = endDegree;
                                         row["yl"] = (AppGlobal.StrToDec(endDegree) - AppGlobal.StrToDec(startDegree)).ToString();
-                                        row["ddj"] = AppGlobal.GetStanMemoValue(FeeMemo, "Price");
+                                        row["ddj"] = AppGlobal.GetStanMemoValue(StanMemo, "Price");
                                     }
                                     else
                                     {
@@ -339,7 +339,7 @@ namespace ReportWebService
                                         {
                                             row["qj"] = AppGlobal.StrToDate(startDate).Year.ToString().Substring(2, 2) + "." + AppGlobal.StrToDate(endDate).Month.ToString() + "." + AppGlobal.StrToDate(endDate).Day.ToString();
                                         }
-                                        string num = AppGlobal.GetStanMemoValue(FeeMemo, "Num");
+                                        string num = AppGlobal.GetStanMemoValue(StanMemo, "Num");
                                         if (num != "")
                                         {
                                             if (strCommID.ToString() != "100022")
@@ -353,7 +353,7 @@ namespace ReportWebService
                                                 row["yl"] = num;
                                             }
                                         }
-                                        row["ddj"] = AppGlobal.GetStanMemoValue(FeeMemo, "StanAmount");
+                                        row["ddj"] = AppGlobal.GetStanMemoValue(StanMemo, "StanAmount");
                                     }
                                     row["je"] = d.ToString();
                                     CompanyList.Rows.Add(row);
@@ -396,7 +396,7 @@ namespace ReportWebService
                                 row["qd"] = startDegree;
                                 row["zd"] = endDegree;
                                 row["yl"] = (AppGlobal.StrToDec(endDegree) - AppGlobal.StrToDec(startDegree)).ToString();
-                                row["ddj"] = AppGlobal.GetStanMemoValue(FeeMemo, "Price");                                    
+                                row["ddj"] = AppGlobal.GetStanMemoValue(StanMemo, "Price");                                    
                             }
                             else
                             {
@@ -413,7 +413,7 @@ namespace ReportWebService
                                     row["qj"] = AppGlobal.StrToDate(startDate).Year.ToString().Substring(2, 2) + "." +
                                         AppGlobal.StrToDate(endDate).Month.ToString() + "." + AppGlobal.StrToDate(endDate).Day.ToString();
                                 }
-                                string num = AppGlobal.GetStanMemoValue(FeeMemo, "Num");
+                                string num = AppGlobal.GetStanMemoValue(StanMemo, "Num");
                                 if (num != "")
                                 {
                                     if (strCommID.ToString() != "100022")
@@ -434,7 +434,7 @@ namespace ReportWebService
                                     // which is DBNull and prints as an empty string.
                                     row["yl"] = "";                                    
                                 }
-                                row["ddj"] = AppGlobal.GetStanMemoValue(FeeMemo, "StanAmount");
+                                row["ddj"] = AppGlobal.GetStanMemoValue(StanMemo, "StanAmount");
                             }
                             row["je"] = d.ToString();
                             CompanyList.Rows.Add(row);
@@ -473,7 +473,7 @@ namespace ReportWebService
                             row["qd"] = sStartDegree;
                             row["zd"] = sEndDegree;
                             row["yl"] = sDosage;
-                            row["ddj"] = AppGlobal.GetStanMemoValue(FeeMemo, "Price");
+                            row["ddj"] = AppGlobal.GetStanMemoValue(StanMemo, "Price");
                         }
                         else
                         {
@@ -487,7 +487,7 @@ namespace ReportWebService
                             {
                                 row["qj"] = AppGlobal.StrToDate(fDuedate).Year.ToString().Substring(2, 2) + "年" + AppGlobal.StrToDate(fDuedate).Month.ToString() + "月";
                             }
-                            string num = AppGlobal.GetStanMemoValue(FeeMemo, "Num");
+                            string num = AppGlobal.GetStanMemoValue(StanMemo, "Num");
                             if (num != "")
                             {
                                 if (strCommID.ToString() != "100022")
@@ -506,7 +506,7 @@ namespace ReportWebService
                                 row["yl"] = "";
                             }
 
-                            row["ddj"] = AppGlobal.GetStanMemoValue(FeeMemo, "StanAmount");
+                            row["ddj"] = AppGlobal.GetStanMemoValue(StanMemo, "StanAmount");
                         }
                         // In the unmerged mode the amount comes straight from this row's
                         // DueAmount, and d is never used.

@@ -91,12 +91,12 @@ namespace ReportWebService
             {
                 //自然合并单元格,必须前后同时取值进行对比才能知道改循环内的key-value值
                 string strCostName = "";
-                string strFeesName = "";
+                string strFeesDueDate = "";
                 string strStarDate = "";
                 string strEndDate = "";
                 string strReadingsState = "";
                 string strReadingsEnd = "";
-                string strDebtsYeardeta = "";
+                string strDosage = "";
                 string strRoomSign = "";
                 string strStandMemo = "";
 
@@ -184,15 +184,15 @@ namespace ReportWebService
                     strRoomSign = dr["RoomSign"].ToString();
                     strStandMemo = dr["StanMemo"].ToString();
                     strCostName = dr["CostName"].ToString();
-                    strFeesName = dr["FeesDueDate"].ToString();
+                    strFeesDueDate = dr["FeesDueDate"].ToString();
                     strStarDate = AppGlobal.StrDateToDate(dr["FeesStateDate"].ToString());
                     strEndDate = AppGlobal.StrDateToDate(dr["FeesEndDate"].ToString());
                     strReadingsState = AppGlobal.GetStanMemoValue(strStandMemo, "StartDegree");
                     strReadingsEnd = AppGlobal.GetStanMemoValue(strStandMemo, "EndDegree");
-                    strDebtsYeardeta = AppGlobal.GetStanMemoValue(strStandMemo, "Dosage");
-                    if (strFeesName != "")
+                    strDosage = AppGlobal.GetStanMemoValue(strStandMemo, "Dosage");
+                    if (strFeesDueDate != "")
                     {
-                        Qj = AppGlobal.StrToDate(strFeesName).ToString("yyyy年MM月");
+                        Qj = AppGlobal.StrToDate(strFeesDueDate).ToString("yyyy年MM月");
                     }
                     decAccountsDueAmount = AppGlobal.StrToDec(dr["DueAmount"].ToString());//应收金额
                     decYcsAmount = AppGlobal.StrToDec(dr["LateFeeAmount"].ToString());//收滞纳金额
@@ -508,7 +508,7 @@ namespace ReportWebService
                         }
                         else
                         {
-                            newDr["qj"] = AppGlobal.StrToDate(strFeesName).Year.ToString().Substring(2, 2) + "年" + AppGlobal.StrToDate(strFeesName).Month.ToString() + "月";
+                            newDr["qj"] = AppGlobal.StrToDate(strFeesDueDate).Year.ToString().Substring(2, 2) + "年" + AppGlobal.StrToDate(strFeesDueDate).Month.ToString() + "月";
                         }
 
                         //对比打印方式
@@ -516,7 +516,7 @@ namespace ReportWebService
                         {
                             newDr["qd"] = strReadingsState;
                             newDr["zd"] = strReadingsEnd;
-                            newDr["yl"] = strDebtsYeardeta;
+                            newDr["yl"] = strDosage;
                             newDr["ddj"] = AppGlobal.GetStanMemoValue(strStandMemo, "Price");
                         }
                         else
@@ -529,7 +529,7 @@ namespace ReportWebService
                             }
                             else
                             {
-                                newDr["qj"] = AppGlobal.StrToDate(strFeesName).Year.ToString().Substring(2, 2) + "年" + AppGlobal.StrToDate(strFeesName).Month.ToString() + "月";
+                                newDr["qj"] = AppGlobal.StrToDate(strFeesDueDate).Year.ToString().Substring(2, 2) + "年" + AppGlobal.StrToDate(strFeesDueDate).Month.ToString() + "月";
                             }
 
                             if (AppGlobal.GetStanMemoValue(strStandMemo, "Num") != "")

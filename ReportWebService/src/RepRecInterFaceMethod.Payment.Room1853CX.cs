@@ -103,7 +103,7 @@ namespace ReportWebService
 
                 string strStanMemo = "";
 
-                string strEndDate = "";
+                string strFeesMonth = "";
                 string StartDegree = "";
                 string EndDegree = "";
                 string Dosage = "";
@@ -177,10 +177,10 @@ namespace ReportWebService
                     }
                     Price = AppGlobal.GetStanMemoValue(strStanMemo, "Price");
 
-                    // An empty due date leaves strEndDate holding the value from the previous row.
+                    // An empty due date leaves strFeesMonth holding the value from the previous row.
                     if (FeesDate != "")
                     {
-                        strEndDate = AppGlobal.StrToDate(FeesDate).ToString("yyyy年MM月");
+                        strFeesMonth = AppGlobal.StrToDate(FeesDate).ToString("yyyy年MM月");
                     }
 
                     deAmount1 = AppGlobal.StrToDec(dr["DueAmount"].ToString());
@@ -275,7 +275,7 @@ namespace ReportWebService
                                     DataRow newDr = FeeFrame.NewRow();
                                     newDr["dybh"] = strRoomSign;
                                     newDr["fymc"] = strCostName;
-                                    newDr["qj"] = strEndDate;
+                                    newDr["qj"] = strFeesMonth;
 
                                     if (strMeterSign != "")
                                     {
@@ -505,7 +505,7 @@ namespace ReportWebService
                                         DataRow newDr = FeeFrame.NewRow();
                                         newDr["dybh"] = strRoomSign;
                                         newDr["fymc"] = strCostName;
-                                        newDr["qj"] = strEndDate;
+                                        newDr["qj"] = strFeesMonth;
 
                                         if (strMeterSign != "")
                                         {
@@ -613,7 +613,7 @@ namespace ReportWebService
                                         DataRow newDr = FeeFrame.NewRow();
                                         newDr["dybh"] = strRoomSign;
                                         newDr["fymc"] = strCostName;
-                                        newDr["qj"] = strEndDate;
+                                        newDr["qj"] = strFeesMonth;
 
                                         if (strMeterSign != "")
                                         {

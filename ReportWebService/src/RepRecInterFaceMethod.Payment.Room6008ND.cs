@@ -23,11 +23,11 @@ namespace ReportWebService
             // The fee rows below are built as strings because every column feeds straight into the
             // print XML; nothing here is summed as a typed value except je, which is parsed back
             // per page.
-            string strCoResult = "";
+            string strCostName = "";
             int iRowSum;
             string strField = "";
             decimal deAllFeesAmount = 0;
-            string strConMemo = "";
+            string strStanMemo = "";
 
             // An empty order date falls back to today in the server's short date format, so zbrq
             // is never blank on the printed page.
@@ -102,9 +102,9 @@ namespace ReportWebService
             {
                 string strReceivableDate = "";
                 string strOldStateDate = "";
-                string strQjStateTime = "";
-                string strQjEndTime = "";
-                string strNum = "";
+                string strStartDegree = "";
+                string strEndDegree = "";
+                string strDosage = "";
                 string strOldNewQd = "";
                 string strOldNewZd = "";
                 // Accumulators for the line being merged. strOldNewQd/strOldNewZd hold the first
@@ -118,7 +118,7 @@ namespace ReportWebService
                 long IncidentID = 0;
                 long LeaseContID = 0;
                 long ContID = 0;
-                string strQDAmount = "";
+                string strMeterSign = "";
                 decimal deStanAmount;
                 deStanAmount = 0;
                 decimal deAmount1;
@@ -138,7 +138,7 @@ namespace ReportWebService
                 deNewStanAmount = 0;
                 string strNewStateDate = "";
                 string strNewEndDate = "";
-                string strOldQDAmount = "";
+                string strNewMeterSign = "";
                 string strOldNewStartDegree = "";
                 string strOldNewEndDegree = "";
                 string strNewNum = "";
@@ -164,19 +164,19 @@ namespace ReportWebService
                     LeaseContID = AppGlobal.StrToLong(dr["LeaseContID"].ToString());
                     ContID = AppGlobal.StrToLong(dr["ContID"].ToString());
                     deStanAmount = AppGlobal.StrToDec(dr["PerStanAmount"].ToString());
-                    strQDAmount = dr["MeterSign"].ToString();
+                    strMeterSign = dr["MeterSign"].ToString();
                     strRoomSign = dr["RoomSign"].ToString();
-                    strConMemo = dr["StanMemo"].ToString();
-                    strCoResult = dr["CostName"].ToString();
+                    strStanMemo = dr["StanMemo"].ToString();
+                    strCostName = dr["CostName"].ToString();
                     strField = dr["FeesDueDate"].ToString();
                     strNewStateDate = AppGlobal.StrDateToDate(dr["FeesStateDate"].ToString());
                     strNewEndDate = AppGlobal.StrDateToDate(dr["FeesEndDate"].ToString());
                     // Meter readings and dosage are read out of the StanMemo text by key. A
                     // missing key yields whatever GetStanMemoValue returns for it, and later code
                     // treats "" as absent.
-                    strQjStateTime = AppGlobal.GetStanMemoValue(strConMemo, "StartDegree");
-                    strQjEndTime = AppGlobal.GetStanMemoValue(strConMemo, "EndDegree");
-                    strNum = AppGlobal.GetStanMemoValue(strConMemo, "Dosage");
+                    strStartDegree = AppGlobal.GetStanMemoValue(strStanMemo, "StartDegree");
+                    strEndDegree = AppGlobal.GetStanMemoValue(strStanMemo, "EndDegree");
+                    strDosage = AppGlobal.GetStanMemoValue(strStanMemo, "Dosage");
                     // strReceivableDate keeps its previous value when this row has no FeesDueDate,
                     // so a line can show the month of an earlier row.
                     if (strField != "")
@@ -208,7 +208,7 @@ namespace ReportWebService
                         NewLeaseContID = AppGlobal.StrToLong(drNew["LeaseContID"].ToString());
                         NewContID = AppGlobal.StrToLong(drNew["ContID"].ToString());
                         deNewStanAmount = AppGlobal.StrToDec(drNew["PerStanAmount"].ToString());
-                        strOldQDAmount = drNew["MeterSign"].ToString();
+                        strNewMeterSign = drNew["MeterSign"].ToString();
 
                         strOldStateDate = AppGlobal.StrDateToDate(drNew["FeesStateDate"].ToString());
 
@@ -216,12 +216,12 @@ namespace ReportWebService
                         // lease contract, contract and per-unit standard amount all match. A
                         // change in any one of them ends the line.
                         if (iRowNum != 0 && NewCostID == CostID && NewCustID == CustID && NewRoomID == RoomID &&
-                            NewHandID == HandID && strOldQDAmount == strQDAmount &&
+                            NewHandID == HandID && strNewMeterSign == strMeterSign &&
                             IncidentID == NewIncidentID && LeaseContID == NewLeaseContID && ContID == NewContID &&
                             deStanAmount == deNewStanAmount)
                         {
                             //累计
-                            if (strQDAmount == "")
+                            if (strMeterSign == "")
                             {
                                 // The periods count as contiguous when the next row starts on the
                                 // same day this one ends, or on the following day. For example, an
@@ -240,9 +240,9 @@ namespace ReportWebService
                                     strOldNewZd = strNewEndDate;
                                     if (strOldNewStartDegree == "")
                                     {
-                                        strOldNewStartDegree = strQjStateTime;
+                                        strOldNewStartDegree = strStartDegree;
                                     }
-                                    strOldNewEndDegree = strQjEndTime;
+                                    strOldNewEndDegree = strEndDegree;
                                     deOldLateFeeAmount = deOldLateFeeAmount + deLQAmount;//算滞纳金
                                     // The line amount includes late fees, so je already contains
                                     // znj and must not have it added again.
@@ -257,9 +257,9 @@ namespace ReportWebService
                                     strOldNewZd = strNewEndDate;
                                     if (strOldNewStartDegree == "")
                                     {
-                                        strOldNewStartDegree = strQjStateTime;
+                                        strOldNewStartDegree = strStartDegree;
                                     }
-                                    strOldNewEndDegree = strQjEndTime;
+                                    strOldNewEndDegree = strEndDegree;
                                     deOldLateFeeAmount = deOldLateFeeAmount + deLQAmount;
                                     deTempAmount = deTempAmount + deAmount2 + deLQAmount;
 
@@ -268,17 +268,17 @@ namespace ReportWebService
                                     DataRow drFees = dtPFFees.NewRow();
 
                                     drFees["dybh"] = strRoomSign;
-                                    drFees["fymc"] = strCoResult;
+                                    drFees["fymc"] = strCostName;
                                     drFees["qj"] = strReceivableDate;
                                     // Metered charges show readings and usage, where usage = last
                                     // reading − first reading. For example, 120 to 150 gives 30.
                                     // Other charges show dates and area.
-                                    if (strQDAmount != "")
+                                    if (strMeterSign != "")
                                     {
                                         drFees["qd"] = strOldNewStartDegree;
                                         drFees["zd"] = strOldNewEndDegree;
                                         drFees["yl"] = (AppGlobal.StrToDec(strOldNewEndDegree) - AppGlobal.StrToDec(strOldNewStartDegree)).ToString();
-                                        drFees["ddj"] = AppGlobal.GetStanMemoValue(strConMemo, "Price");
+                                        drFees["ddj"] = AppGlobal.GetStanMemoValue(strStanMemo, "Price");
                                     }
                                     else
                                     {
@@ -311,7 +311,7 @@ namespace ReportWebService
                                                 drFees["qj"] = AppGlobal.StrToDate(strOldNewQd).Year.ToString() + "." + AppGlobal.StrToDate(strOldNewZd).Month;
                                             }
                                         }
-                                        strNewNum = AppGlobal.GetStanMemoValue(strConMemo, "Num");
+                                        strNewNum = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
                                         if (strNewNum != "")
                                         {
                                             // For community 100022 the area column is printed
@@ -327,7 +327,7 @@ namespace ReportWebService
                                                 drFees["yl"] = "";
                                             }
                                         }
-                                        drFees["ddj"] = AppGlobal.GetStanMemoValue(strConMemo, "StanAmount");
+                                        drFees["ddj"] = AppGlobal.GetStanMemoValue(strStanMemo, "StanAmount");
                                     }
 
                                     drFees["znj"] = deOldLateFeeAmount.ToString();
@@ -349,7 +349,7 @@ namespace ReportWebService
                             else
                             {
                                 // Metered branch. The contiguity test and the output are identical
-                                // to the non-metered branch above. Inside the row, strQDAmount
+                                // to the non-metered branch above. Inside the row, strMeterSign
                                 // decides between readings and dates.
                                 if (AppGlobal.StrToDate(strNewEndDate) == AppGlobal.StrToDate(strOldStateDate)
                                     || AppGlobal.StrToDate(strNewEndDate).AddDays(1.0) == AppGlobal.StrToDate(strOldStateDate))
@@ -361,9 +361,9 @@ namespace ReportWebService
                                     strOldNewZd = strNewEndDate;
                                     if (strOldNewStartDegree == "")
                                     {
-                                        strOldNewStartDegree = strQjStateTime;
+                                        strOldNewStartDegree = strStartDegree;
                                     }
-                                    strOldNewEndDegree = strQjEndTime;
+                                    strOldNewEndDegree = strEndDegree;
                                     deOldLateFeeAmount = deOldLateFeeAmount + deLQAmount;
                                     deTempAmount = deTempAmount + deAmount2 + deLQAmount;
                                 }
@@ -376,23 +376,23 @@ namespace ReportWebService
                                     strOldNewZd = strNewEndDate;
                                     if (strOldNewStartDegree == "")
                                     {
-                                        strOldNewStartDegree = strQjStateTime;
+                                        strOldNewStartDegree = strStartDegree;
                                     }
-                                    strOldNewEndDegree = strQjEndTime;
+                                    strOldNewEndDegree = strEndDegree;
                                     deOldLateFeeAmount = deOldLateFeeAmount + deLQAmount;
                                     deTempAmount = deTempAmount + deAmount2 + deLQAmount;
 
                                     DataRow drFees = dtPFFees.NewRow();
 
                                     drFees["dybh"] = strRoomSign;
-                                    drFees["fymc"] = strCoResult;
+                                    drFees["fymc"] = strCostName;
                                     drFees["qj"] = strReceivableDate;
-                                    if (strQDAmount != "")
+                                    if (strMeterSign != "")
                                     {
                                         drFees["qd"] = strOldNewStartDegree;
                                         drFees["zd"] = strOldNewEndDegree;
                                         drFees["yl"] = (AppGlobal.StrToDec(strOldNewEndDegree) - AppGlobal.StrToDec(strOldNewStartDegree)).ToString();
-                                        drFees["ddj"] = AppGlobal.GetStanMemoValue(strConMemo, "Price");
+                                        drFees["ddj"] = AppGlobal.GetStanMemoValue(strStanMemo, "Price");
                                     }
                                     else
                                     {
@@ -420,7 +420,7 @@ namespace ReportWebService
                                                 drFees["qj"] = AppGlobal.StrToDate(strOldNewQd).Year.ToString() + "." + AppGlobal.StrToDate(strOldNewZd).Month;
                                             }
                                         }
-                                        strNewNum = AppGlobal.GetStanMemoValue(strConMemo, "Num");
+                                        strNewNum = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
                                         if (strNewNum != "")
                                         {
                                             if (strCommID.ToString() != "100022")
@@ -434,7 +434,7 @@ namespace ReportWebService
                                                 drFees["yl"] = "";
                                             }
                                         }
-                                        drFees["ddj"] = AppGlobal.GetStanMemoValue(strConMemo, "StanAmount");
+                                        drFees["ddj"] = AppGlobal.GetStanMemoValue(strStanMemo, "StanAmount");
                                     }
 
                                     drFees["znj"] = deOldLateFeeAmount.ToString();  
@@ -463,13 +463,13 @@ namespace ReportWebService
                             deTempAmount = deTempAmount + deAmount2 + deLQAmount;            
                             if (strOldNewStartDegree == "")
                             {
-                                strOldNewStartDegree = strQjStateTime;
+                                strOldNewStartDegree = strStartDegree;
                             }
-                            strOldNewEndDegree = strQjEndTime;
+                            strOldNewEndDegree = strEndDegree;
                             DataRow drFees = dtPFFees.NewRow();
 
                             drFees["dybh"] = strRoomSign;
-                            drFees["fymc"] = strCoResult;
+                            drFees["fymc"] = strCostName;
                             // This first qj value uses strNewEndDate for the end month. For
                             // non-metered rows it is overwritten just below, but metered rows keep
                             // it.
@@ -481,12 +481,12 @@ namespace ReportWebService
                             {
                                 drFees["qj"] = AppGlobal.StrToDate(strOldNewQd).Year.ToString().Substring(2, 2) + "." + AppGlobal.StrToDate(strNewEndDate).Month;
                             }
-                            if (strQDAmount != "")
+                            if (strMeterSign != "")
                             {
                                 drFees["qd"] = strOldNewStartDegree;
                                 drFees["zd"] = strOldNewEndDegree;
                                 drFees["yl"] = (AppGlobal.StrToDec(strOldNewEndDegree) - AppGlobal.StrToDec(strOldNewStartDegree)).ToString();
-                                drFees["ddj"] = AppGlobal.GetStanMemoValue(strConMemo, "Price");
+                                drFees["ddj"] = AppGlobal.GetStanMemoValue(strStanMemo, "Price");
                             }
                             else
                             {
@@ -514,7 +514,7 @@ namespace ReportWebService
                                         drFees["qj"] = AppGlobal.StrToDate(strOldNewQd).Year.ToString() + "." + AppGlobal.StrToDate(strOldNewZd).Month;
                                     }
                                 }
-                                strNewNum = AppGlobal.GetStanMemoValue(strConMemo, "Num");
+                                strNewNum = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
                                 if (strNewNum != "")
                                 {
                                     if (strCommID.ToString() != "100022")
@@ -532,7 +532,7 @@ namespace ReportWebService
                                 {
                                     drFees["yl"] = "";
                                 }
-                                drFees["ddj"] = AppGlobal.GetStanMemoValue(strConMemo, "StanAmount");
+                                drFees["ddj"] = AppGlobal.GetStanMemoValue(strStanMemo, "StanAmount");
                             }
                             drFees["znj"] = deOldLateFeeAmount.ToString();
                             
@@ -551,7 +551,7 @@ namespace ReportWebService
                         NewCustID = 0;
                         NewRoomID = 0;
                         NewHandID = 0;
-                        strOldQDAmount = "";
+                        strNewMeterSign = "";
                         strOldStateDate = "";
                     }
                     else
@@ -559,7 +559,7 @@ namespace ReportWebService
                         //单笔收费
                         DataRow drFees = dtPFFees.NewRow();
                         drFees["dybh"] = strRoomSign;
-                        drFees["fymc"] = strCoResult;
+                        drFees["fymc"] = strCostName;
                         // The month label comes from the period end date. When that is empty it
                         // falls back to FeesDueDate. For example, an end date in month 3 prints
                         // "<yy>年3月".
@@ -571,12 +571,12 @@ namespace ReportWebService
                         {
                             drFees["qj"] = AppGlobal.StrToDate(strField).Year.ToString().Substring(2, 2) + "年" + AppGlobal.StrToDate(strField).Month + "月";
                         }                        
-                        if (strQDAmount != "")
+                        if (strMeterSign != "")
                         {
-                            drFees["qd"] = strQjStateTime;
-                            drFees["zd"] = strQjEndTime;
-                            drFees["yl"] = strNum;
-                            drFees["ddj"] = AppGlobal.GetStanMemoValue(strConMemo, "Price");
+                            drFees["qd"] = strStartDegree;
+                            drFees["zd"] = strEndDegree;
+                            drFees["yl"] = strDosage;
+                            drFees["ddj"] = AppGlobal.GetStanMemoValue(strStanMemo, "Price");
                         }
                         else
                         {
@@ -590,7 +590,7 @@ namespace ReportWebService
                             {
                                 drFees["qj"] = AppGlobal.StrToDate(strField).Year.ToString().Substring(2, 2) + "年" + AppGlobal.StrToDate(strField).Month + "月";
                             }
-                            strNewNum = AppGlobal.GetStanMemoValue(strConMemo, "Num");
+                            strNewNum = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
                             if (strNewNum != "")
                             {
                                 if (strCommID.ToString() != "100022")
@@ -608,7 +608,7 @@ namespace ReportWebService
                             {
                                 drFees["yl"] = "";
                             }
-                            drFees["ddj"] = AppGlobal.GetStanMemoValue(strConMemo, "StanAmount");
+                            drFees["ddj"] = AppGlobal.GetStanMemoValue(strStanMemo, "StanAmount");
                         }
                         drFees["znj"] = deLQAmount.ToString();
                         drFees["je"] = deAmount1.ToString();
