@@ -39,7 +39,7 @@ namespace ReportWebService
         {
             // Remains 0 on every path the shown code takes, because pages are only built when
             // dtDataSource has rows.
-            int iAppendOrder = 0;
+            int iIsEmpty = 0;
             string strCol = "";
             decimal deQqqf;
             deQqqf = 0;
@@ -673,11 +673,11 @@ namespace ReportWebService
 
                     if (dtDataSource.Rows.Count > 0)
                     {
-                        iAppendOrder = 0;
+                        iIsEmpty = 0;
                     }
                     else
                     {
-                        iAppendOrder = 1;
+                        iIsEmpty = 1;
                     }
 
                     // Empty elements fill the remaining slots, so every page always carries all
@@ -785,28 +785,28 @@ namespace ReportWebService
                                     // Each qualifying page is saved as its own report record with
                                     // the page's ROW fragment. strBuild1 is always empty here.
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode,
-                                                          strCustID, strRoomID, strBuild.ToString(), strBuild1.ToString(), iAppendOrder, 1, UseRepID, LoginSQLConnStr);
+                                                          strCustID, strRoomID, strBuild.ToString(), strBuild1.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
                                 if (deNoticeTotal >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode,
-                                                          strCustID, strRoomID, strBuild.ToString(), strBuild1.ToString(), iAppendOrder, 1, UseRepID, LoginSQLConnStr);
+                                                          strCustID, strRoomID, strBuild.ToString(), strBuild1.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
                                 if (deNoticeTotal > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode,
-                                                          strCustID, strRoomID, strBuild.ToString(), strBuild1.ToString(), iAppendOrder, 1, UseRepID, LoginSQLConnStr);
+                                                          strCustID, strRoomID, strBuild.ToString(), strBuild1.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
                                 if (deNoticeTotal == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode,
-                                                          strCustID, strRoomID, strBuild.ToString(), strBuild1.ToString(), iAppendOrder, 1, UseRepID, LoginSQLConnStr);
+                                                          strCustID, strRoomID, strBuild.ToString(), strBuild1.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                         }

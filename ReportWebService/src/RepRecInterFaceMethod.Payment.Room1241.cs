@@ -48,7 +48,7 @@ namespace ReportWebService
             // labels.
             if (strCommID == "124107")
             {
-                int hasBeiZhu; //1有备注0无备注
+                int iIsEmpty;
                 string Field = "";
                 decimal PreAmount;
                 PreAmount = 0;
@@ -581,15 +581,15 @@ namespace ReportWebService
                             TempString.Append("<" + Field + ">" + TempTable.Rows[j]["je"].ToString() + "</" + Field + ">");
                             DuAmount += AppGlobal.StrToDec(TempTable.Rows[j]["je"].ToString());
                         }
-                        // TempTable is never empty inside this block, so hasBeiZhu is always 0
+                        // TempTable is never empty inside this block, so iIsEmpty is always 0
                         // here.
                         if (TempTable.Rows.Count > 0)
                         {
-                            hasBeiZhu = 0;
+                            iIsEmpty = 0;
                         }
                         else
                         {
-                            hasBeiZhu = 1;
+                            iIsEmpty = 1;
                         }
                         // Short pages are padded with empty tags up to 5 slots, so the template
                         // always gets a full set of fields.
@@ -678,25 +678,25 @@ namespace ReportWebService
                                 case "<>":
                                     if (DuAmountAll != deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, TempString.ToString(), StrNowNumPrint.ToString(), hasBeiZhu, 1, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, TempString.ToString(), StrNowNumPrint.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">=":
                                     if (DuAmountAll >= deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, TempString.ToString(), StrNowNumPrint.ToString(), hasBeiZhu, 1, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, TempString.ToString(), StrNowNumPrint.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">":
                                     if (DuAmountAll > deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, TempString.ToString(), StrNowNumPrint.ToString(), hasBeiZhu, 1, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, TempString.ToString(), StrNowNumPrint.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case "=":
                                     if (DuAmountAll == deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, TempString.ToString(), StrNowNumPrint.ToString(), hasBeiZhu, 1, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, TempString.ToString(), StrNowNumPrint.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                             }
@@ -707,7 +707,7 @@ namespace ReportWebService
             }
             else
             {
-                int hasBeiZhu; //1有备注0无备注
+                int iIsEmpty;
                 string Field = "";
                 decimal PreAmount;
                 PreAmount = 0;
@@ -1151,11 +1151,11 @@ namespace ReportWebService
                         }
                         if (TempTable.Rows.Count > 0)
                         {
-                            hasBeiZhu = 0;
+                            iIsEmpty = 0;
                         }
                         else
                         {
-                            hasBeiZhu = 1;
+                            iIsEmpty = 1;
                         }
                         // Pads short pages with empty tags up to 6 slots.
                         for (int j = k + 1; j <= 6; j++)
@@ -1234,25 +1234,25 @@ namespace ReportWebService
                                 case "<>":
                                     if (DuAmountAll != deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, TempString.ToString(), StrNowNumPrint.ToString(), hasBeiZhu, 1, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, TempString.ToString(), StrNowNumPrint.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">=":
                                     if (DuAmountAll >= deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, TempString.ToString(), StrNowNumPrint.ToString(), hasBeiZhu, 1, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, TempString.ToString(), StrNowNumPrint.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">":
                                     if (DuAmountAll > deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, TempString.ToString(), StrNowNumPrint.ToString(), hasBeiZhu, 1, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, TempString.ToString(), StrNowNumPrint.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case "=":
                                     if (DuAmountAll == deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, TempString.ToString(), StrNowNumPrint.ToString(), hasBeiZhu, 1, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, TempString.ToString(), StrNowNumPrint.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                             }

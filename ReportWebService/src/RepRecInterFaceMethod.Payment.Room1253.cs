@@ -39,8 +39,8 @@ namespace ReportWebService
                                                string FeesEndDate, string PrintContent, string IsProperty, string strCostIDs, string CorpName, string CommName,
                                                string UserCode, string strInscribeName, int iFeesDueDateType, int iStartNum, long UseRepID, string strIsComb, string strCompSymbol, decimal deAmount)
         {
-            // rt is set on each page before the store call and is passed as its flag.
-            int rt;
+            // iIsEmpty is set on each page before the store call and is passed as its flag.
+            int iIsEmpty;
             string sElementName = "";
             decimal deQqqf = 0;
             // A copy of the signature is used for the signature element on every page.
@@ -640,11 +640,11 @@ namespace ReportWebService
                     //不足6条数据则补齐空白行
                     if (dt.Rows.Count > 0)
                     {
-                        rt = 0;
+                        iIsEmpty = 0;
                     }
                     else
                     {
-                        rt = 1;
+                        iIsEmpty = 1;
                     }
                     // Empty slots are added so every page has all six numbered element groups. For
                     // example, with 2 lines, slots 3 to 6 are written empty.
@@ -743,28 +743,28 @@ namespace ReportWebService
                                     // same customer, room, period and report ID. The signing text
                                     // is always empty.
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(),
-                                        sbSigning.ToString(), rt, 1, UseRepID, LoginSQLConnStr);
+                                        sbSigning.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
                                 if (deBcbyjAll >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(),
-                                        sbSigning.ToString(), rt, 1, UseRepID, LoginSQLConnStr);
+                                        sbSigning.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
                                 if (deBcbyjAll > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(),
-                                        sbSigning.ToString(), rt, 1, UseRepID, LoginSQLConnStr);
+                                        sbSigning.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
                                 if (deBcbyjAll == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(),
-                                        sbSigning.ToString(), rt, 1, UseRepID, LoginSQLConnStr);
+                                        sbSigning.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                         }

@@ -594,14 +594,14 @@ namespace ReportWebService
                         strRowDate.Append("<" + strUnitName + ">" + dtFees.Rows[i2]["je"].ToString() + "</" + strUnitName + ">");
                         deMonAmount += AppGlobal.StrToDec(dtFees.Rows[i2]["je"].ToString());
                     }
-                    int iPage = 0;
+                    int iIsEmpty = 0;
                     if (dtFees.Rows.Count > 0)
                     {
-                        iPage = 0;
+                        iIsEmpty = 0;
                     }
                     else
                     {
-                        iPage = 1;
+                        iIsEmpty = 1;
                     }
                     // Unused slots up to slot 5 are written as empty elements, so every page
                     // always has fymc1 to je5.
@@ -687,25 +687,25 @@ namespace ReportWebService
                             case "<>":
                                 if (deMonAmountAll != deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID.ToString(), strRoomID.ToString(), strRowDate.ToString(), strArrDate.ToString(), iPage, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID.ToString(), strRoomID.ToString(), strRowDate.ToString(), strArrDate.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
                                 if (deMonAmountAll >= deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID.ToString(), strRoomID.ToString(), strRowDate.ToString(), strArrDate.ToString(), iPage, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID.ToString(), strRoomID.ToString(), strRowDate.ToString(), strArrDate.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
                                 if (deMonAmountAll > deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID.ToString(), strRoomID.ToString(), strRowDate.ToString(), strArrDate.ToString(), iPage, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID.ToString(), strRoomID.ToString(), strRowDate.ToString(), strArrDate.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
                                 if (deMonAmountAll == deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID.ToString(), strRoomID.ToString(), strRowDate.ToString(), strArrDate.ToString(), iPage, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID.ToString(), strRoomID.ToString(), strRowDate.ToString(), strArrDate.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             default:

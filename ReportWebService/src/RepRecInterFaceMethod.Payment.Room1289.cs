@@ -20,7 +20,7 @@ namespace ReportWebService
             // Builds the settled payment reminder for one customer and room. Unpaid charges due in
             // the period become display lines, five lines go on each page, and each page is stored
             // only when the running total meets the strCompSymbol/deAmount condition.
-            int tempPageCount = 0;
+            int tempIsEmpty = 0;
 
             string tempszName = "";
 
@@ -746,15 +746,15 @@ namespace ReportWebService
                         deTotalAmount = deTotalAmount + AppGlobal.StrToDec(tempFeeTable.Rows[i]["je"].ToString());
                     }
 
-                    // Inside this block the line count is always above zero, so the page count
+                    // Inside this block the line count is always above zero, so the empty flag
                     // passed on is 0.
                     if (tempFeeTable.Rows.Count > 0)
                     {
-                        tempPageCount = 0;
+                        tempIsEmpty = 0;
                     }
                     else
                     {
-                        tempPageCount = 1;
+                        tempIsEmpty = 1;
                     }
 
                     // Unused slots are filled with empty tags, so every page carries all five sets
@@ -861,7 +861,7 @@ namespace ReportWebService
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate,
                                             UserCode, strCustID, strRoomID, szPage.ToString(), szData.ToString(),
-                                            tempPageCount, 1, UseRepID, LoginSQLConnStr);
+                                            tempIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 }
@@ -872,7 +872,7 @@ namespace ReportWebService
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate,
                                             UserCode, strCustID, strRoomID, szPage.ToString(), szData.ToString(),
-                                            tempPageCount, 1, UseRepID, LoginSQLConnStr);
+                                            tempIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 }
@@ -882,7 +882,7 @@ namespace ReportWebService
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate,
                                             UserCode, strCustID, strRoomID, szPage.ToString(), szData.ToString(),
-                                            tempPageCount, 1, UseRepID, LoginSQLConnStr);
+                                            tempIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 }
@@ -892,7 +892,7 @@ namespace ReportWebService
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate,
                                               UserCode, strCustID, strRoomID, szPage.ToString(), szData.ToString(),
-                                              tempPageCount, 1, UseRepID, LoginSQLConnStr);
+                                              tempIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 }

@@ -622,16 +622,16 @@ namespace ReportWebService
                             // lines of 300 and 50 with late fees of 20 and 0 give 370.
                             deBcyj1 = deBcyj1 + AppGlobal.StrToDec(Dt.Rows[iData]["je"].ToString()) + AppGlobal.StrToDec(Dt.Rows[iData]["znj"].ToString());
                         }
-                        // Errmt is derived from whether any lines exist. It is passed to the saved
+                        // iIsEmpty is derived from whether any lines exist. It is passed to the saved
                         // report record.
-                        int Errmt = 0;
+                        int iIsEmpty = 0;
                         if (Dt.Rows.Count > 0)
                         {
-                            Errmt = 0;
+                            iIsEmpty = 0;
                         }
                         else
                         {
-                            Errmt = 1;
+                            iIsEmpty = 1;
                         }
                         // Empty tags are added for the unused slots up to 5. This way every page
                         // carries the same fymc1..fymc5 style elements, whatever the number of
@@ -744,17 +744,17 @@ namespace ReportWebService
                             switch (strCompSymbol)
                             {
                                 case "<>":
-                                    if (deBcyj1All != deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), Errmt, 1, UseRepID, LoginSQLConnStr); }
+                                    if (deBcyj1All != deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr); }
                                     break;
                                 case ">=":
-                                    if (deBcyj1All >= deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), Errmt, 1, UseRepID, LoginSQLConnStr); }
+                                    if (deBcyj1All >= deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr); }
                                     break;
                                 case ">":
 
-                                    if (deBcyj1All > deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), Errmt, 1, UseRepID, LoginSQLConnStr); }
+                                    if (deBcyj1All > deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr); }
                                     break;
                                 case "=":
-                                    if (deBcyj1All == deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), Errmt, 1, UseRepID, LoginSQLConnStr); }
+                                    if (deBcyj1All == deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr); }
                                     break;
                             }
                         }
@@ -1350,14 +1350,14 @@ namespace ReportWebService
                             // there is no late-fee column.
                             deBcyj1 = deBcyj1 + AppGlobal.StrToDec(Dt.Rows[iData]["je"].ToString());
                         }
-                        int Errmt = 0;
+                        int iIsEmpty = 0;
                         if (Dt.Rows.Count > 0)
                         {
-                            Errmt = 0;
+                            iIsEmpty = 0;
                         }
                         else
                         {
-                            Errmt = 1;
+                            iIsEmpty = 1;
                         }
                         // Empty slots are padded up to 10 so every page has all ten line elements.
                         for (int iData_New = mt + 1; iData_New <= 10; iData_New++)
@@ -1448,17 +1448,17 @@ namespace ReportWebService
                             switch (strCompSymbol)
                             {
                                 case "<>":
-                                    if (deBcyj1All != deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), Errmt, 1, UseRepID, LoginSQLConnStr); }
+                                    if (deBcyj1All != deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr); }
                                     break;
                                 case ">=":
-                                    if (deBcyj1All >= deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), Errmt, 1, UseRepID, LoginSQLConnStr); }
+                                    if (deBcyj1All >= deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr); }
                                     break;
                                 case ">":
 
-                                    if (deBcyj1All > deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), Errmt, 1, UseRepID, LoginSQLConnStr); }
+                                    if (deBcyj1All > deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr); }
                                     break;
                                 case "=":
-                                    if (deBcyj1All == deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), Errmt, 1, UseRepID, LoginSQLConnStr); }
+                                    if (deBcyj1All == deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTitle.ToString(), sbPictureInfo.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr); }
                                     break;
                             }
                         }

@@ -34,7 +34,7 @@ namespace ReportWebService
              string strCorpID, string FeesStateDate, string FeesEndDate, string PrintContent, string IsProperty,
              string strCostIDs, string CorpName, string CommName,string UserCode, string strInscribeName, int iFeesDueDateType , int iStartNum, long UseRepID,string strIsComb,string strCompSymbol,decimal deAmount)
         {
-            int iPageCount=0;
+            int iIsEmpty=0;
             // strName first holds the month label for the lines, then is reused as the XML tag
             // name while pages are built.
             string strName = "";
@@ -637,11 +637,11 @@ namespace ReportWebService
 
                         if (dataSource.Rows.Count > 0)
                         {
-                            iPageCount = 0;
+                            iIsEmpty = 0;
                         }
                         else
                         {
-                            iPageCount = 1;
+                            iIsEmpty = 1;
                         }
 
 
@@ -761,7 +761,7 @@ namespace ReportWebService
                                         if (deAllAmt != deAmount)
                                         {
                                             InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strBodyContent.ToString(),
-                                                                    strBodyContent1.ToString(), iPageCount, 1, UseRepID, LoginSQLConnStr);
+                                                                    strBodyContent1.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                         }
                                     }
                                     break;
@@ -770,7 +770,7 @@ namespace ReportWebService
                                         if (deAllAmt >= deAmount)
                                         {
                                             InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strBodyContent.ToString(),
-                                                                    strBodyContent1.ToString(), iPageCount, 1, UseRepID, LoginSQLConnStr);
+                                                                    strBodyContent1.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                         }
                                     }
                                     break;
@@ -779,7 +779,7 @@ namespace ReportWebService
                                         if (deAllAmt > deAmount)
                                         {
                                             InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strBodyContent.ToString(),
-                                                                    strBodyContent1.ToString(), iPageCount, 1, UseRepID, LoginSQLConnStr);
+                                                                    strBodyContent1.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                         }
                                     }
                                     break;
@@ -788,7 +788,7 @@ namespace ReportWebService
                                         if (deAllAmt == deAmount)
                                         {
                                             InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strBodyContent.ToString(),
-                                                                    strBodyContent1.ToString(), iPageCount, 1, UseRepID, LoginSQLConnStr);
+                                                                    strBodyContent1.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                         }
                                     }
                                     break;

@@ -30,7 +30,7 @@ namespace ReportWebService
 			string strCompSymbol,
 			decimal deAmount)
 		{
-			int strEndSign;
+			int iIsEmpty;
 			string FieldName;
 			Decimal Debts;
             Debts = 0;
@@ -625,11 +625,11 @@ namespace ReportWebService
 
                     if (dtReport.Rows.Count > 0)
                     {
-                        strEndSign = 0;
+                        iIsEmpty = 0;
                     }
                     else
                     {
-                        strEndSign = 1;
+                        iIsEmpty = 1;
                     }
                     //空白行
                     for (int n = colIndex + 1; n <= 6; n++)
@@ -727,25 +727,25 @@ namespace ReportWebService
                             case "<>":
                                 if (mergeFeesAll != deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbX.ToString(), sbLabels.ToString(), strEndSign, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbX.ToString(), sbLabels.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
                                 if (mergeFeesAll >= deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbX.ToString(), sbLabels.ToString(), strEndSign, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbX.ToString(), sbLabels.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
                                 if (mergeFeesAll > deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbX.ToString(), sbLabels.ToString(), strEndSign, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbX.ToString(), sbLabels.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
                                 if (mergeFeesAll == deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbX.ToString(), sbLabels.ToString(), strEndSign, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbX.ToString(), sbLabels.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             default:
