@@ -45,7 +45,7 @@ namespace ReportWebService
             deQqqf = 0;
             // Inscription text. The last page prints it after CorpName; other pages print it alone
             // in xqmc.
-            string strwithered = strInscribeName;
+            string strInscribe = strInscribeName;
             // Single quotes are doubled so the date strings can sit inside the quoted SQL literals
             // built below.
             string strSqlStateDate = (FeesStateDate ?? "").Replace("'", "''");
@@ -627,8 +627,8 @@ namespace ReportWebService
                     StringBuilder strBuild = new StringBuilder("");
                     StringBuilder strBuild1 = new StringBuilder("");
 
-                    decimal LeaMoney;
-                    LeaMoney = 0;
+                    decimal dePrecAmount;
+                    dePrecAmount = 0;
 
                     if (iTotal > dtDataSource.Rows.Count)
                     {
@@ -712,7 +712,7 @@ namespace ReportWebService
                     DataTable dtPreCosts = new TWBusinRule(LoginSQLConnStr).HSPR_PreCosts_Account_Filter(AppGlobal.StrToInt(strCommID), AppGlobal.StrToLong(strCustID), 0);
                     if (dtPreCosts.Rows.Count > 0)
                     {
-                        LeaMoney = AppGlobal.StrToDec(dtPreCosts.Rows[0]["PrecAmount"].ToString());
+                        dePrecAmount = AppGlobal.StrToDec(dtPreCosts.Rows[0]["PrecAmount"].ToString());
                     }
 
                     // Totals appear only on the last page (a single-page notice is also its own
@@ -731,9 +731,9 @@ namespace ReportWebService
                         strBuild.Append("<bcyjdx>" + sumMoney + "</bcyjdx>");
                         strBuild.Append("<qqqf>" + deQqqf + "</qqqf>");
                         strBuild.Append("<ljyj>" + ljmk.ToString() + "</ljyj>");
-                        strBuild.Append("<yjye>" + LeaMoney + "</yjye>");
+                        strBuild.Append("<yjye>" + dePrecAmount + "</yjye>");
                         strBuild.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
-                        strBuild.Append("<xqmc>" + CorpName + " " + strwithered + "</xqmc>");
+                        strBuild.Append("<xqmc>" + CorpName + " " + strInscribe + "</xqmc>");
                         strBuild.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                     }
                     else
@@ -749,9 +749,9 @@ namespace ReportWebService
                             strBuild.Append("<bcyjdx>" + sumMoney + "</bcyjdx>");
                             strBuild.Append("<qqqf>" + deQqqf + "</qqqf>");
                             strBuild.Append("<ljyj>" + ljmk.ToString() + "</ljyj>");
-                            strBuild.Append("<yjye>" + LeaMoney + "</yjye>");
+                            strBuild.Append("<yjye>" + dePrecAmount + "</yjye>");
                             strBuild.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
-                            strBuild.Append("<xqmc>" + CorpName + " " + strwithered + "</xqmc>");
+                            strBuild.Append("<xqmc>" + CorpName + " " + strInscribe + "</xqmc>");
                             strBuild.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
                         else
@@ -764,7 +764,7 @@ namespace ReportWebService
                             strBuild.Append("<ljyj>" + "</ljyj>");
                             strBuild.Append("<yjye>" + "</yjye>");
                             strBuild.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
-                            strBuild.Append("<xqmc>" + strwithered + "</xqmc>");
+                            strBuild.Append("<xqmc>" + strInscribe + "</xqmc>");
                             strBuild.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
                     }

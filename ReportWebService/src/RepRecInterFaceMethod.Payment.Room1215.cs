@@ -46,10 +46,10 @@ namespace ReportWebService
                 // The report template has exactly ten numbered fee slots (fymc1..fymc10 and so
                 // on); this count also bounds deValue and the blank-slot padding.
                 int iTotalRows = 10;
-                // iRowNumStart and feeHeigt feed the SetRowHeight commands: slot m maps to
+                // iRowNumStart and feeHeight feed the SetRowHeight commands: slot m maps to
                 // template row iRowNumStart + (m - 1), so slot 3 is row 12.
                 int iRowNumStart = 10;
-                int feeHeigt = 37;
+                int feeHeight = 37;
                 string strName = "";//客户名称
                 string strSign = "";//房间
                 DBComTables.House.TbHSPRRoom v_HSPRRoom = new DBComTables.House.TbHSPRRoom();
@@ -196,7 +196,7 @@ namespace ReportWebService
                                 // $RowNum$ is left as a literal placeholder inside the command
                                 // text for the report engine to substitute; only the base row
                                 // number and height are filled in here.
-                                strXMLCommand.Append("<COMMAND>SetRowHeight (" + iRowNum.ToString() + "+ $RowNum$ * " + feeHeigt.ToString() + "),0</COMMAND>");
+                                strXMLCommand.Append("<COMMAND>SetRowHeight (" + iRowNum.ToString() + "+ $RowNum$ * " + feeHeight.ToString() + "),0</COMMAND>");
                             }
                         }
                     }

@@ -623,12 +623,12 @@ namespace ReportWebService
                         // totals empty and sign with the inscribe name only.
                         if (PageCount == 1)
                         {
-                            decimal NMaumont = 0;
-                            NMaumont = DuAmount + PreAmount;
+                            decimal TotalAmount = 0;
+                            TotalAmount = DuAmount + PreAmount;
                             TempString.Append("<bcyj>" + DuAmount + "</bcyj>");
                             TempString.Append("<bcyjdx>" + DuAmount + "</bcyjdx>");
                             TempString.Append("<qqqf>" + PreAmount + "</qqqf>");
-                            TempString.Append("<ljyj>" + NMaumont.ToString() + "</ljyj>");
+                            TempString.Append("<ljyj>" + TotalAmount.ToString() + "</ljyj>");
                             TempString.Append("<yjye>" + dPreAmount + "</yjye>");
                             TempString.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             //********Inscribe***************************
@@ -639,12 +639,12 @@ namespace ReportWebService
                         {
                             if ((i + 1) == PageCount)
                             {
-                                decimal LAmaumont = 0;
-                                LAmaumont = DuAmount + PreAmount;
+                                decimal TotalAmount = 0;
+                                TotalAmount = DuAmount + PreAmount;
                                 TempString.Append("<bcyj>" + DuAmount + "</bcyj>");
                                 TempString.Append("<bcyjdx>" + DuAmount + "</bcyjdx>");
                                 TempString.Append("<qqqf>" + PreAmount + "</qqqf>");
-                                TempString.Append("<ljyj>" + LAmaumont.ToString() + "</ljyj>");
+                                TempString.Append("<ljyj>" + TotalAmount.ToString() + "</ljyj>");
                                 TempString.Append("<yjye>" + dPreAmount + "</yjye>");
                                 TempString.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                                 //********Inscribe***************************
@@ -1183,12 +1183,12 @@ namespace ReportWebService
                         }
                         if (PageCount == 1)
                         {
-                            decimal NMaumont = 0;
-                            NMaumont = DuAmount + PreAmount;
+                            decimal TotalAmount = 0;
+                            TotalAmount = DuAmount + PreAmount;
                             TempString.Append("<bcyj>" + DuAmount + "</bcyj>");
                             TempString.Append("<bcyjdx>" + DuAmount + "</bcyjdx>");
                             TempString.Append("<qqqf>" + PreAmount + "</qqqf>");
-                            TempString.Append("<ljyj>" + NMaumont.ToString() + "</ljyj>");
+                            TempString.Append("<ljyj>" + TotalAmount.ToString() + "</ljyj>");
                             TempString.Append("<yjye>" + dPreAmount + "</yjye>");
                             TempString.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             //********Inscribe***************************
@@ -1199,12 +1199,12 @@ namespace ReportWebService
                         {
                             if ((i + 1) == PageCount)
                             {
-                                decimal LAmaumont = 0;
-                                LAmaumont = DuAmount + PreAmount;
+                                decimal TotalAmount = 0;
+                                TotalAmount = DuAmount + PreAmount;
                                 TempString.Append("<bcyj>" + DuAmount + "</bcyj>");
                                 TempString.Append("<bcyjdx>" + DuAmount + "</bcyjdx>");
                                 TempString.Append("<qqqf>" + PreAmount + "</qqqf>");
-                                TempString.Append("<ljyj>" + LAmaumont.ToString() + "</ljyj>");
+                                TempString.Append("<ljyj>" + TotalAmount.ToString() + "</ljyj>");
                                 TempString.Append("<yjye>" + dPreAmount + "</yjye>");
                                 TempString.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                                 //********Inscribe***************************

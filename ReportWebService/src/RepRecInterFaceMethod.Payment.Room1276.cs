@@ -42,7 +42,7 @@ namespace ReportWebService
         {
             string strUnitName = "";
             decimal deTotPrec = 0;
-            string strFirstCommCorp = strInscribeName;
+            string strInscribe = strInscribeName;
             // Single quotes are doubled because the dates are placed inside quoted SQL literals
             // below. Null is treated as an empty date.
             string strQryStateDate = (FeesStateDate ?? "").Replace("'", "''");
@@ -645,7 +645,7 @@ namespace ReportWebService
                         strRowDate.Append("<ljyj>" + deTotAmount.ToString() + "</ljyj>");
                         strRowDate.Append("<yjye>" + dePre + "</yjye>");
                         strRowDate.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
-                        strRowDate.Append("<xqmc>" + CorpName + " " + strFirstCommCorp + "</xqmc>");
+                        strRowDate.Append("<xqmc>" + CorpName + " " + strInscribe + "</xqmc>");
                         strRowDate.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                     }
                     else
@@ -661,7 +661,7 @@ namespace ReportWebService
                             strRowDate.Append("<ljyj>" + deTotAmount.ToString() + "</ljyj>");
                             strRowDate.Append("<yjye>" + dePre + "</yjye>");
                             strRowDate.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
-                            strRowDate.Append("<xqmc>" + CorpName + " " + strFirstCommCorp + "</xqmc>");
+                            strRowDate.Append("<xqmc>" + CorpName + " " + strInscribe + "</xqmc>");
                             strRowDate.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
                         else
@@ -672,7 +672,7 @@ namespace ReportWebService
                             strRowDate.Append("<ljyj></ljyj>");
                             strRowDate.Append("<yjye></yjye>");
                             strRowDate.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
-                            strRowDate.Append("<xqmc>" + strFirstCommCorp + "</xqmc>");
+                            strRowDate.Append("<xqmc>" + strInscribe + "</xqmc>");
                             strRowDate.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
                     }

@@ -134,7 +134,7 @@ namespace ReportWebService
                     decimal dec_Comp_HjAmountSum = 0;
 
                     long int_count = dt.Rows.Count;
-                    int connBigSum = 0;
+                    int int_index = 0;
                     if (dt.Rows.Count == 1)
                     {
                         // A single fee row cannot merge with anything. Forcing strIsComb to "0"
@@ -177,7 +177,7 @@ namespace ReportWebService
                         dec_HjAmount = dec_DueAmount + dec_LateFeeAmount;
                         if (strIsComb == "1")
                         {
-                            int connNext = connBigSum + 1;
+                            int connNext = int_index + 1;
                             // When the current row is the last one, the "next" row wraps around to
                             // row 0. The last line is therefore compared with the first row of the
                             // result, not with a row that does not exist. This keeps the index
@@ -528,7 +528,7 @@ namespace ReportWebService
                             Dt.Rows.Add(dr_new_data);
                             Dt.AcceptChanges();
                         }
-                        connBigSum++;
+                        int_index++;
                     }
                     #endregion
                 }
@@ -842,7 +842,7 @@ namespace ReportWebService
                     decimal dec_Comp_ddj = 0;
                     decimal dec_Comp_AmountSum = 0;
                     long int_count = dt.Rows.Count;
-                    int connBigSum = 0;
+                    int int_index = 0;
                     if (dt.Rows.Count == 1)
                     {
                         strIsComb = "0";
@@ -881,7 +881,7 @@ namespace ReportWebService
                         dec_Comp_ddj = dec_DueAmount;
                         if (strIsComb == "1")
                         {
-                            int connNext = connBigSum + 1;
+                            int connNext = int_index + 1;
                             if (connNext >= int_count)
                             {
                                 connNext = 0;
@@ -1243,7 +1243,7 @@ namespace ReportWebService
                             Dt.Rows.Add(dr_new_data);
                             Dt.AcceptChanges();
                         }
-                        connBigSum++;
+                        int_index++;
                     }
                     #endregion
                 }

@@ -39,7 +39,7 @@ namespace ReportWebService
             // name while pages are built.
             string strName = "";
             decimal deOldDebts = 0;
-            string strInscribeDate = strInscribeName;
+            string strInscribe = strInscribeName;
 
             // Doubling single quotes lets the period dates sit inside the quoted SQL date literals
             // built below. Null dates become an empty literal rather than throwing.
@@ -92,7 +92,7 @@ namespace ReportWebService
                 BusinessRule.TWBusinRule bus = new BusinessRule.TWBusinRule(LoginSQLConnStr);
                 System.Data.DataTable dt = bus.HSPR_ContributionsFees_Filter(strSql);
 
-                string objcost = "";
+                string strCostName = "";
                 string strFeesDueDate = "";
                 string strFeesStateDate = "";
                 string strFeesEndDate = "";
@@ -156,7 +156,7 @@ namespace ReportWebService
 
                     strStanMemo = dr["StanMemo"].ToString();
 
-                    objcost = dr["CostName"].ToString();
+                    strCostName = dr["CostName"].ToString();
                     strFeesDueDate = dr["FeesDueDate"].ToString();
                     strFeesStateDate = AppGlobal.StrDateToDate(dr["FeesStateDate"].ToString());
                     strFeesEndDate = AppGlobal.StrDateToDate(dr["FeesEndDate"].ToString());
@@ -249,7 +249,7 @@ namespace ReportWebService
                                 deCountAmt = deCountAmt + deTotalAmt;
                                 DataRow drNew = dataSource.NewRow();
 
-                                drNew["fymc"] = objcost;
+                                drNew["fymc"] = strCostName;
                                 drNew["qj"] = strName;
                                 if (strMeterSign != "")
                                 {
@@ -345,7 +345,7 @@ namespace ReportWebService
                                 deCountAmt = deCountAmt + deTotalAmt;
                                 DataRow drNew = dataSource.NewRow();
 
-                                drNew["fymc"] = objcost;
+                                drNew["fymc"] = strCostName;
                                 drNew["qj"] = strName;
                                 if (strMeterSign != "")
                                 {
@@ -419,7 +419,7 @@ namespace ReportWebService
 
                         DataRow drNew = dataSource.NewRow();
 
-                        drNew["fymc"] = objcost;
+                        drNew["fymc"] = strCostName;
                         if (AppGlobal.CompDateMonth(strFeesStateDate_Next, strFeesEndDate_Next) > 0)
                             drNew["qj"] = AppGlobal.StrToDate(strFeesStateDate_Next).Year.ToString().Substring(2, 2) + "." + AppGlobal.StrToDate(strFeesStateDate_Next).Month.ToString() + "-" + AppGlobal.StrToDate(strFeesEndDate_Next).Year.ToString().Substring(2, 2) + "." + AppGlobal.StrToDate(strFeesEndDate_Next).Month.ToString();
                         else
@@ -489,7 +489,7 @@ namespace ReportWebService
                 {
                         DataRow drNew = dataSource.NewRow();
 
-                        drNew["fymc"] = objcost;
+                        drNew["fymc"] = strCostName;
                         // Without merging, the period label is "yy年M月", taken from the end date
                         // when present and from the due date otherwise.
                         if(strFeesEndDate!="")
@@ -694,7 +694,7 @@ namespace ReportWebService
                             strBodyContent.Append("<ljyjdx>" + deTotalQDDe.ToString() + "</ljyjdx>");
                             strBodyContent.Append("<yjye>" + deLeftAmount + "</yjye>");
                             strBodyContent.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
-                            strBodyContent.Append("<xqmc>" + CorpName + " " + strInscribeDate + "</xqmc>");
+                            strBodyContent.Append("<xqmc>" + CorpName + " " + strInscribe + "</xqmc>");
                             strBodyContent.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
                         else
@@ -715,7 +715,7 @@ namespace ReportWebService
                                 strBodyContent.Append("<ljyjdx>" + deTotalQDDe.ToString() + "</ljyjdx>");
                                 strBodyContent.Append("<yjye>" + deLeftAmount + "</yjye>");
                                 strBodyContent.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
-                                strBodyContent.Append("<xqmc>" + CorpName + " " + strInscribeDate + "</xqmc>");
+                                strBodyContent.Append("<xqmc>" + CorpName + " " + strInscribe + "</xqmc>");
                                 strBodyContent.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                                 
                             }
@@ -733,7 +733,7 @@ namespace ReportWebService
                                 strBodyContent.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                                 // Pages before the last show only the inscription, without the
                                 // company name.
-                                strBodyContent.Append("<xqmc>" + strInscribeDate + "</xqmc>");
+                                strBodyContent.Append("<xqmc>" + strInscribe + "</xqmc>");
                                 strBodyContent.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                                 
                                

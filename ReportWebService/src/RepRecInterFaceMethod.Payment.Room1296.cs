@@ -146,14 +146,14 @@ namespace ReportWebService
                     decimal deDueAmountOne = 0;
                     decimal deDueAmountTwo = 0;
 
-                    string strMerge31 = "";
+                    string strSummary = "";
 
                     string strFeesStateDate2_2 = "";
 
                     string strDuedate2 = "";
 
 
-                    int iFirAddUpdate = dtbTemp.Rows.Count;
+                    int iRowCount = dtbTemp.Rows.Count;
                     // With one row there is nothing to merge, so merging is switched off.
                     // Otherwise the look-ahead below would compare the row with itself.
                     if (dtbTemp.Rows.Count == 1)
@@ -163,7 +163,7 @@ namespace ReportWebService
 
                     // Position of the current row in dtbTemp. The merge look-ahead uses it to find
                     // the following row.
-                    int iFirRows = 0;
+                    int iRow = 0;
 
                     foreach (DataRow dr in dtbTemp.Rows)
                     {
@@ -207,12 +207,12 @@ namespace ReportWebService
                         {
                             // On the last row the look-ahead index wraps to 0 so a row can be read,
                             // but the last row always closes its run.
-                            int HHAddUpdate = iFirRows + 1;
-                            if (HHAddUpdate >= iFirAddUpdate)
+                            int iNextRow = iRow + 1;
+                            if (iNextRow >= iRowCount)
                             {
-                                HHAddUpdate = 0;
+                                iNextRow = 0;
                             }
-                            DataRow drNext = dtbTemp.Rows[HHAddUpdate];
+                            DataRow drNext = dtbTemp.Rows[iNextRow];
                             lNextCostID = AppGlobal.StrToLong(drNext["CostID"].ToString());
                             lNextCustID = AppGlobal.StrToLong(drNext["CustID"].ToString());
                             lNextRoomID = AppGlobal.StrToLong(drNext["RoomID"].ToString());
@@ -222,7 +222,7 @@ namespace ReportWebService
 
                             // Rows can merge only when cost, customer, room, meter sign and hand
                             // id all match the next row.
-                            if (HHAddUpdate != 0 && lNextCostID == lCostID && lNextCustID == lCustID
+                            if (iNextRow != 0 && lNextCostID == lCostID && lNextCustID == lCustID
                                 && lNextRoomID == lRoomID && strNextMeterSign == strMeterSign && lNextHandID == lHandID)
                             {
                                 // A next period that starts exactly one day after this one ends
@@ -260,7 +260,7 @@ namespace ReportWebService
                                     dr2["dybh"] = strRoomSign; 
                                     dr2["fymc"] = strCostName; 
 
-                                    strMerge31 = ""; 
+                                    strSummary = ""; 
 
                                     // The period is printed as the start of the run to the end of
                                     // the run, for example "2019-01-01~2019-03-31".
@@ -279,13 +279,13 @@ namespace ReportWebService
                                         // followed by usage and price. Readings are rounded to
                                         // whole units and price to two decimals. The values come
                                         // from the last row of the run, not summed across it.
-                                        strMerge31 += "(" + AppGlobal.Round(AppGlobal.StrToDec(AppGlobal.GetStanMemoValue(strStanMemo, "EndDegree")), 0) + "度";
-                                        strMerge31 += "-" + AppGlobal.Round(AppGlobal.StrToDec(AppGlobal.GetStanMemoValue(strStanMemo, "StartDegree")), 0) + "度)";
-                                        strMerge31 += "*" + AppGlobal.GetStanMemoValue(strStanMemo, "Ratio");
+                                        strSummary += "(" + AppGlobal.Round(AppGlobal.StrToDec(AppGlobal.GetStanMemoValue(strStanMemo, "EndDegree")), 0) + "度";
+                                        strSummary += "-" + AppGlobal.Round(AppGlobal.StrToDec(AppGlobal.GetStanMemoValue(strStanMemo, "StartDegree")), 0) + "度)";
+                                        strSummary += "*" + AppGlobal.GetStanMemoValue(strStanMemo, "Ratio");
 
-                                        strMerge31 += "*" + AppGlobal.GetStanMemoValue(strStanMemo, "Ratio");
-                                        strMerge31 += ";用量:" + AppGlobal.GetStanMemoValue(strStanMemo, "Dosage");
-                                        strMerge31 += "*" + AppGlobal.Round(AppGlobal.StrToDec(AppGlobal.GetStanMemoValue(strStanMemo, "Price")), 2) + "元";
+                                        strSummary += "*" + AppGlobal.GetStanMemoValue(strStanMemo, "Ratio");
+                                        strSummary += ";用量:" + AppGlobal.GetStanMemoValue(strStanMemo, "Dosage");
+                                        strSummary += "*" + AppGlobal.Round(AppGlobal.StrToDec(AppGlobal.GetStanMemoValue(strStanMemo, "Price")), 2) + "元";
                                     }
                                     else
                                     {
@@ -293,16 +293,16 @@ namespace ReportWebService
                                         // empty when there is none.
                                         if (strExplainMemo != "")
                                         {
-                                            strMerge31 += strExplainMemo;
+                                            strSummary += strExplainMemo;
                                         }
                                         else
                                         {
-                                            strMerge31 = "";
+                                            strSummary = "";
                                         }
                                     }
 
                                     dr2["qj"] = strDuedate2;
-                                    dr2["zy"] = strMerge31;
+                                    dr2["zy"] = strSummary;
                                     dr2["je"] = deDueAmountTwo.ToString();
 
                                     otbDeliveryB.Rows.Add(dr2);
@@ -336,7 +336,7 @@ namespace ReportWebService
                                 dr2["dybh"] = strRoomSign; 
                                 dr2["fymc"] = strCostName; 
 
-                                strMerge31 = ""; 
+                                strSummary = ""; 
 
 
                                 strDuedate2 = Convert.ToDateTime(strFeesStateDate2).ToString("yyyy-MM-dd") + "~" + Convert.ToDateTime(strFeesEndDate2).ToString("yyyy-MM-dd"); 
@@ -350,28 +350,28 @@ namespace ReportWebService
                                     strDuedate2 = strFeesStateDate2_2 + "~" + Convert.ToDateTime(AppGlobal.StrToDate(strFeesEndDate2).Year + "-" + AppGlobal.StrToDate(strFeesEndDate2).Month + "-" + "15").ToString("yyyy-MM-dd");
 
 
-                                    strMerge31 += "(" + AppGlobal.Round(AppGlobal.StrToDec(AppGlobal.GetStanMemoValue(strStanMemo, "EndDegree")), 0) + "度";
-                                    strMerge31 += "-" + AppGlobal.Round(AppGlobal.StrToDec(AppGlobal.GetStanMemoValue(strStanMemo, "StartDegree")), 0) + "度)";
-                                    strMerge31 += "*" + AppGlobal.GetStanMemoValue(strStanMemo, "Ratio");
+                                    strSummary += "(" + AppGlobal.Round(AppGlobal.StrToDec(AppGlobal.GetStanMemoValue(strStanMemo, "EndDegree")), 0) + "度";
+                                    strSummary += "-" + AppGlobal.Round(AppGlobal.StrToDec(AppGlobal.GetStanMemoValue(strStanMemo, "StartDegree")), 0) + "度)";
+                                    strSummary += "*" + AppGlobal.GetStanMemoValue(strStanMemo, "Ratio");
 
-                                    strMerge31 += "*" + AppGlobal.GetStanMemoValue(strStanMemo, "Ratio");
-                                    strMerge31 += ";用量:" + AppGlobal.GetStanMemoValue(strStanMemo, "Dosage");
-                                    strMerge31 += "*" + AppGlobal.Round(AppGlobal.StrToDec(AppGlobal.GetStanMemoValue(strStanMemo, "Price")), 2) + "元";
+                                    strSummary += "*" + AppGlobal.GetStanMemoValue(strStanMemo, "Ratio");
+                                    strSummary += ";用量:" + AppGlobal.GetStanMemoValue(strStanMemo, "Dosage");
+                                    strSummary += "*" + AppGlobal.Round(AppGlobal.StrToDec(AppGlobal.GetStanMemoValue(strStanMemo, "Price")), 2) + "元";
                                 }
                                 else
                                 {
                                     if (strExplainMemo != "")
                                     {
-                                        strMerge31 += strExplainMemo;
+                                        strSummary += strExplainMemo;
                                     }
                                     else
                                     {
-                                        strMerge31 = "";
+                                        strSummary = "";
                                     }
                                 }
 
                                 dr2["qj"] = strDuedate2;
-                                dr2["zy"] = strMerge31;
+                                dr2["zy"] = strSummary;
                                 dr2["je"] = deDueAmountTwo.ToString();
 
                                 otbDeliveryB.Rows.Add(dr2);
@@ -449,7 +449,7 @@ namespace ReportWebService
                             otbDeliveryB.AcceptChanges();
                         }
 
-                        iFirRows++;
+                        iRow++;
                     }
 
 
@@ -895,8 +895,8 @@ namespace ReportWebService
                     // Here a single row is not forced out of merge mode. The look-ahead wraps to
                     // row 0, compares the row with itself and ends up on the "not contiguous"
                     // path, which prints it.
-                    int iFirAddUpdate = dtbTemp.Rows.Count;
-                    int iFirRows = 0;
+                    int iRowCount = dtbTemp.Rows.Count;
+                    int iRow = 0;
 
                     foreach (DataRow dr in dtbTemp.Rows)
                     {
@@ -937,12 +937,12 @@ namespace ReportWebService
 
                         if (strIsComb == "1")
                         {
-                            int HHAddUpdate = iFirRows + 1;
-                            if (HHAddUpdate >= iFirAddUpdate)
+                            int iNextRow = iRow + 1;
+                            if (iNextRow >= iRowCount)
                             {
-                                HHAddUpdate = 0;
+                                iNextRow = 0;
                             }
-                            DataRow drNext = dtbTemp.Rows[HHAddUpdate];
+                            DataRow drNext = dtbTemp.Rows[iNextRow];
                             lNextCostID = AppGlobal.StrToLong(drNext["CostID"].ToString());
                             lNextCustID = AppGlobal.StrToLong(drNext["CustID"].ToString());
                             lNextRoomID = AppGlobal.StrToLong(drNext["RoomID"].ToString());
@@ -969,7 +969,7 @@ namespace ReportWebService
                                 {
                                     // A next period that starts on the same day this one ends, or
                                     // the day after, counts as continuous.
-                                    if (HHAddUpdate != 0 && (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strNextFeesStateDate)
+                                    if (iNextRow != 0 && (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strNextFeesStateDate)
                                    || AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(strNextFeesStateDate))
                                    )
                                     {
@@ -1081,7 +1081,7 @@ namespace ReportWebService
                                 }
                                 else
                                 {
-                                    if (HHAddUpdate != 0 && (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strNextFeesStateDate)
+                                    if (iNextRow != 0 && (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strNextFeesStateDate)
                                         || AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(strNextFeesStateDate)))
                                     {
                                         if (strFeesStateDate2 == "")
@@ -1371,7 +1371,7 @@ namespace ReportWebService
                             otbDeliveryB.AcceptChanges();
                         }
 
-                        iFirRows++;
+                        iRow++;
                     }
 
 

@@ -26,7 +26,7 @@ namespace ReportWebService
 			string fieldname = "";
 			int iBlanknum;
 			decimal ArrearsAmount = 0;
-            string FBlank = strInscribeName;
+            string strInscribe = strInscribeName;
             DataTable dtbFees = new DataTable();
 			dtbFees.Columns.Add("fymc", typeof(string));
 			dtbFees.Columns.Add("qj", typeof(string));
@@ -637,7 +637,7 @@ namespace ReportWebService
                         sb.Append("<ljyj>" + totalsingle.ToString() + "</ljyj>");
                         sb.Append("<yjye>" + jehjnew + "</yjye>"); //预交余额
                         sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>"); //文字内容
-                        sb.Append("<xqmc>" + CorpName + " " + FBlank + "</xqmc>");
+                        sb.Append("<xqmc>" + CorpName + " " + strInscribe + "</xqmc>");
                         sb.Append("<nyr>" + DateTime.Now.ToShortDateString().ToString() + "</nyr>");
                     }
                     else
@@ -659,14 +659,14 @@ namespace ReportWebService
                             sb.Append("<ljyj>" + total.ToString() + "</ljyj>");
                             sb.Append("<yjye>" + jehjnew + "</yjye>"); //预交余额
                             sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>"); //文字内容
-                            sb.Append("<xqmc>" + CorpName + " " + FBlank + "</xqmc>");
+                            sb.Append("<xqmc>" + CorpName + " " + strInscribe + "</xqmc>");
                             sb.Append("<nyr>" + DateTime.Now.ToShortDateString().ToString() + "</nyr>");
                         }
                         else
                         {
 
                             // Pages other than the last leave the total fields empty. These pages
-                            // also show only FBlank in xqmc, without CorpName.
+                            // also show only strInscribe in xqmc, without CorpName.
                             sb.Append("<bcyj>" + "" + "</bcyj>"); //本次应交
                             sb.Append("<bcyjdx>" + "" + "</bcyjdx>"); //本次应交大写
 
@@ -674,7 +674,7 @@ namespace ReportWebService
                             sb.Append("<ljyj>" + "" + "</ljyj>");
                             sb.Append("<yjye>" + "" + "</yjye>"); //预交余额
                             sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>"); //文字内容
-                            sb.Append("<xqmc>" + FBlank + "</xqmc>");
+                            sb.Append("<xqmc>" + strInscribe + "</xqmc>");
                             sb.Append("<nyr>" + DateTime.Now.ToShortDateString().ToString() + "</nyr>");
                         }
 

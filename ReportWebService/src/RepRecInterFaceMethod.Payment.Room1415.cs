@@ -57,10 +57,10 @@ namespace ReportWebService
 
             int isNULL;
             string strTab = "";
-            decimal sReplaceCntAmount = 0;//滞纳金
-            string RcntName = strInscribeName;
-            decimal Rcntamount = 0;
-            decimal Rrectotleamount1 = 0;
+            decimal deLateFeeAmount = 0;//滞纳金
+            string strInscribe = strInscribeName;
+            decimal deArrearsLateFee = 0;
+            decimal deArrearsAmount = 0;
             DataTable dt = new DataTable();
             dt.Columns.Add("fymc", typeof(string));
             dt.Columns.Add("qj", typeof(string));
@@ -188,7 +188,7 @@ namespace ReportWebService
 
                     // Late fees from every row in the range are summed here, whether or not the
                     // rows are later merged.
-                    sReplaceCntAmount = sReplaceCntAmount + AppGlobal.StrToDec(dlr["LateFeeAmount"].ToString());
+                    deLateFeeAmount = deLateFeeAmount + AppGlobal.StrToDec(dlr["LateFeeAmount"].ToString());
 
                     pDueAmount = cDueAmount;
 
@@ -591,8 +591,8 @@ namespace ReportWebService
                 {
                     // Earlier unpaid principal and earlier late fees are kept apart. The first
                     // prints as qqqf, and both go into the grand total.
-                    Rrectotleamount1 = Rrectotleamount1 + AppGlobal.StrToDec(dl2.Rows[ii]["DebtsAmount"].ToString());
-                    Rcntamount = Rcntamount + AppGlobal.StrToDec(dl2.Rows[ii]["LateFeeAmount"].ToString());
+                    deArrearsAmount = deArrearsAmount + AppGlobal.StrToDec(dl2.Rows[ii]["DebtsAmount"].ToString());
+                    deArrearsLateFee = deArrearsLateFee + AppGlobal.StrToDec(dl2.Rows[ii]["LateFeeAmount"].ToString());
                 }
             }
             if (dt.Rows.Count > 0)
@@ -688,20 +688,20 @@ namespace ReportWebService
                         decimal yingkouamount = 0;
                         // The grand total is lines plus earlier arrears plus earlier late fees
                         // plus in-range late fees. For example, 600 + 200 + 15 + 5 gives 820.
-                        yingkouamount = sbcyj + Rrectotleamount1 + Rcntamount + sReplaceCntAmount;
+                        yingkouamount = sbcyj + deArrearsAmount + deArrearsLateFee + deLateFeeAmount;
                         decimal wy = 0;
                         // wyj is the combined late fee: earlier arrears' late fees plus those in
                         // the range.
-                        wy = Rcntamount + sReplaceCntAmount;
+                        wy = deArrearsLateFee + deLateFeeAmount;
                         sb.Append("<bcyj>" + sbcyj + "</bcyj>");
                         // bcyjdx receives the same numeric value as bcyj. No conversion to words
                         // happens here.
                         sb.Append("<bcyjdx>" + sbcyj + "</bcyjdx>");
-                        sb.Append("<qqqf>" + Rrectotleamount1 + "</qqqf>");
+                        sb.Append("<qqqf>" + deArrearsAmount + "</qqqf>");
                         sb.Append("<ljyj>" + yingkouamount.ToString() + "</ljyj>");
                         sb.Append("<wyj>" + wy + "</wyj>");
                         sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
-                        sb.Append("<xqmc>" + CorpName + " " + RcntName + "</xqmc>");
+                        sb.Append("<xqmc>" + CorpName + " " + strInscribe + "</xqmc>");
                         sb.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                     }
                     else
@@ -709,17 +709,17 @@ namespace ReportWebService
                         if ((i + 1) == count)
                         {
                             decimal yingkouamount = 0;
-                            yingkouamount = sbcyj + Rrectotleamount1 + Rcntamount + sReplaceCntAmount;
+                            yingkouamount = sbcyj + deArrearsAmount + deArrearsLateFee + deLateFeeAmount;
                             decimal wy = 0;
-                            wy = Rcntamount + sReplaceCntAmount;
+                            wy = deArrearsLateFee + deLateFeeAmount;
 
                             sb.Append("<bcyj>" + sbcyj + "</bcyj>");
                             sb.Append("<bcyjdx>" + sbcyj + "</bcyjdx>");
-                            sb.Append("<qqqf>" + Rrectotleamount1 + "</qqqf>");
+                            sb.Append("<qqqf>" + deArrearsAmount + "</qqqf>");
                             sb.Append("<ljyj>" + yingkouamount.ToString() + "</ljyj>");
                             sb.Append("<wyj>" + wy + "</wyj>");
                             sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
-                            sb.Append("<xqmc>" + CorpName + " " + RcntName + "</xqmc>");
+                            sb.Append("<xqmc>" + CorpName + " " + strInscribe + "</xqmc>");
                             sb.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
 
                         }
@@ -733,7 +733,7 @@ namespace ReportWebService
                             sb.Append("<ljyj></ljyj>");
                             sb.Append("<yjye></yjye>");
                             sb.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
-                            sb.Append("<xqmc>" + RcntName + "</xqmc>");
+                            sb.Append("<xqmc>" + strInscribe + "</xqmc>");
                             sb.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
 
                         }
