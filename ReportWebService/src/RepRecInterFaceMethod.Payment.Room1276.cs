@@ -624,10 +624,10 @@ namespace ReportWebService
                     }
                     // The prepaid balance is read once per page, with the same arguments each
                     // time. Only the first returned row is used. With no rows the balance stays 0.
-                    DataTable drCom = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_PreCosts_Account_Filter(AppGlobal.StrToInt(strCommID), AppGlobal.StrToLong(strCustID), 0);
-                    if (drCom.Rows.Count > 0)
+                    DataTable dtPrec = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_PreCosts_Account_Filter(AppGlobal.StrToInt(strCommID), AppGlobal.StrToLong(strCustID), 0);
+                    if (dtPrec.Rows.Count > 0)
                     {
-                        dePre = AppGlobal.StrToDec(drCom.Rows[0]["PrecAmount"].ToString());
+                        dePre = AppGlobal.StrToDec(dtPrec.Rows[0]["PrecAmount"].ToString());
 
                     }
                     // Totals, arrears and the prepaid balance appear only on the last page, or on

@@ -97,13 +97,13 @@ namespace ReportWebService
                     string str_StanMemoStartDegree = "";
                     string str_StanMemoEndDegree = "";
                     string str_StanMemoDosage = "";
-                    long str_CostID = 0;
-                    long str_CustID = 0;
-                    long str_RoomID = 0;
-                    long str_HandID = 0;
-                    long str_IncidentID = 0;
-                    long str_LeaseContID = 0;
-                    long str_ContID = 0;
+                    long lng_CostID = 0;
+                    long lng_CustID = 0;
+                    long lng_RoomID = 0;
+                    long lng_HandID = 0;
+                    long lng_IncidentID = 0;
+                    long lng_LeaseContID = 0;
+                    long lng_ContID = 0;
                     string str_MeterSign = "";
                     decimal dec_PerStanAmount = 0;
                     decimal dec_DueAmount = 0;
@@ -113,13 +113,13 @@ namespace ReportWebService
                         str_StanMemo = "",
                         str_FeesMemo = "";
 
-                    long str_next_CostID = 0;
-                    long str_next_CustID = 0;
-                    long str_next_RoomID = 0;
-                    long str_next_HandID = 0;
-                    long str_next_IncidentID = 0;
-                    long str_next_LeaseContID = 0;
-                    long str_next_ContID = 0;
+                    long lng_next_CostID = 0;
+                    long lng_next_CustID = 0;
+                    long lng_next_RoomID = 0;
+                    long lng_next_HandID = 0;
+                    long lng_next_IncidentID = 0;
+                    long lng_next_LeaseContID = 0;
+                    long lng_next_ContID = 0;
                     decimal dec_next_PerStanAmount = 0;
                     string str_next_MeterSign = "";
                     string str_next_FeesStateDate = "",
@@ -145,13 +145,13 @@ namespace ReportWebService
                     foreach (DataRow dr in dt.Rows)
                     {
 
-                        str_CostID = AppGlobal.StrToLong(dr["CostID"].ToString());
-                        str_CustID = AppGlobal.StrToLong(dr["CustID"].ToString());
-                        str_RoomID = AppGlobal.StrToLong(dr["RoomID"].ToString());
-                        str_HandID = AppGlobal.StrToLong(dr["HandID"].ToString());
-                        str_IncidentID = AppGlobal.StrToLong(dr["IncidentID"].ToString());
-                        str_LeaseContID = AppGlobal.StrToLong(dr["LeaseContID"].ToString());
-                        str_ContID = AppGlobal.StrToLong(dr["ContID"].ToString());
+                        lng_CostID = AppGlobal.StrToLong(dr["CostID"].ToString());
+                        lng_CustID = AppGlobal.StrToLong(dr["CustID"].ToString());
+                        lng_RoomID = AppGlobal.StrToLong(dr["RoomID"].ToString());
+                        lng_HandID = AppGlobal.StrToLong(dr["HandID"].ToString());
+                        lng_IncidentID = AppGlobal.StrToLong(dr["IncidentID"].ToString());
+                        lng_LeaseContID = AppGlobal.StrToLong(dr["LeaseContID"].ToString());
+                        lng_ContID = AppGlobal.StrToLong(dr["ContID"].ToString());
                         dec_PerStanAmount = AppGlobal.StrToDec(dr["PerStanAmount"].ToString());
                         str_MeterSign = dr["MeterSign"].ToString();
                         str_StanMemo = dr["StanMemo"].ToString();
@@ -188,13 +188,13 @@ namespace ReportWebService
                             }
                             DataRow dr_new = dt.Rows[connNext];
 
-                            str_next_CostID = AppGlobal.StrToLong(dr_new["CostID"].ToString());
-                            str_next_CustID = AppGlobal.StrToLong(dr_new["CustID"].ToString());
-                            str_next_RoomID = AppGlobal.StrToLong(dr_new["RoomID"].ToString());
-                            str_next_HandID = AppGlobal.StrToLong(dr_new["HandID"].ToString());
-                            str_next_IncidentID = AppGlobal.StrToLong(dr_new["IncidentID"].ToString());
-                            str_next_LeaseContID = AppGlobal.StrToLong(dr_new["LeaseContID"].ToString());
-                            str_next_ContID = AppGlobal.StrToLong(dr_new["ContID"].ToString());
+                            lng_next_CostID = AppGlobal.StrToLong(dr_new["CostID"].ToString());
+                            lng_next_CustID = AppGlobal.StrToLong(dr_new["CustID"].ToString());
+                            lng_next_RoomID = AppGlobal.StrToLong(dr_new["RoomID"].ToString());
+                            lng_next_HandID = AppGlobal.StrToLong(dr_new["HandID"].ToString());
+                            lng_next_IncidentID = AppGlobal.StrToLong(dr_new["IncidentID"].ToString());
+                            lng_next_LeaseContID = AppGlobal.StrToLong(dr_new["LeaseContID"].ToString());
+                            lng_next_ContID = AppGlobal.StrToLong(dr_new["ContID"].ToString());
                             dec_next_PerStanAmount = AppGlobal.StrToDec(dr_new["PerStanAmount"].ToString());
                             str_next_MeterSign = dr_new["MeterSign"].ToString();
                             str_next_FeesStateDate = AppGlobal.StrDateToDate(dr_new["FeesStateDate"].ToString());
@@ -204,7 +204,7 @@ namespace ReportWebService
                             // (HandID), meter sign, incident, lease contract, contract and unit
                             // price all match. If any of these differ, the accumulated group is
                             // written out at once.
-                            if (str_next_CostID == str_CostID && str_next_CustID == str_CustID && str_next_RoomID == str_RoomID && str_next_HandID == str_HandID && str_next_MeterSign == str_MeterSign && str_next_IncidentID == str_IncidentID && str_next_LeaseContID == str_LeaseContID && str_next_ContID == str_ContID && dec_next_PerStanAmount == dec_PerStanAmount)
+                            if (lng_next_CostID == lng_CostID && lng_next_CustID == lng_CustID && lng_next_RoomID == lng_RoomID && lng_next_HandID == lng_HandID && str_next_MeterSign == str_MeterSign && lng_next_IncidentID == lng_IncidentID && lng_next_LeaseContID == lng_LeaseContID && lng_next_ContID == lng_ContID && dec_next_PerStanAmount == dec_PerStanAmount)
                             {
                                 #region
                                 if (str_MeterSign == "")
@@ -477,10 +477,10 @@ namespace ReportWebService
                             // The "next" fields are cleared after each comparison. Only some of
                             // them are reset here; the rest are reassigned on the next pass before
                             // they are read.
-                            str_next_CostID = 0;
-                            str_next_CustID = 0;
-                            str_next_RoomID = 0;
-                            str_next_HandID = 0;
+                            lng_next_CostID = 0;
+                            lng_next_CustID = 0;
+                            lng_next_RoomID = 0;
+                            lng_next_HandID = 0;
                             str_next_MeterSign = "";
                             str_next_FeesStateDate = "";
                             str_next_FeesEndDate = "";
@@ -809,13 +809,13 @@ namespace ReportWebService
                     string str_StanMemoStartDegree = "";
                     string str_StanMemoEndDegree = "";
                     string str_StanMemoDosage = "";
-                    long str_CostID = 0;
-                    long str_CustID = 0;
-                    long str_RoomID = 0;
-                    long str_HandID = 0;
-                    long str_IncidentID = 0;
-                    long str_LeaseContID = 0;
-                    long str_ContID = 0;
+                    long lng_CostID = 0;
+                    long lng_CustID = 0;
+                    long lng_RoomID = 0;
+                    long lng_HandID = 0;
+                    long lng_IncidentID = 0;
+                    long lng_LeaseContID = 0;
+                    long lng_ContID = 0;
                     string str_MeterSign = "";
                     decimal dec_PerStanAmount = 0;
                     decimal dec_DueAmount = 0;
@@ -823,13 +823,13 @@ namespace ReportWebService
                         str_StanMemo = "",
                         str_FeesMemo = "";
 
-                    long str_next_CostID = 0;
-                    long str_next_CustID = 0;
-                    long str_next_RoomID = 0;
-                    long str_next_HandID = 0;
-                    long str_next_IncidentID = 0;
-                    long str_next_LeaseContID = 0;
-                    long str_next_ContID = 0;
+                    long lng_next_CostID = 0;
+                    long lng_next_CustID = 0;
+                    long lng_next_RoomID = 0;
+                    long lng_next_HandID = 0;
+                    long lng_next_IncidentID = 0;
+                    long lng_next_LeaseContID = 0;
+                    long lng_next_ContID = 0;
                     decimal dec_next_PerStanAmount = 0;
                     string str_next_MeterSign = "";
                     string str_next_FeesStateDate = "",
@@ -850,13 +850,13 @@ namespace ReportWebService
                     foreach (DataRow dr in dt.Rows)
                     {
 
-                        str_CostID = AppGlobal.StrToLong(dr["CostID"].ToString());
-                        str_CustID = AppGlobal.StrToLong(dr["CustID"].ToString());
-                        str_RoomID = AppGlobal.StrToLong(dr["RoomID"].ToString());
-                        str_HandID = AppGlobal.StrToLong(dr["HandID"].ToString());
-                        str_IncidentID = AppGlobal.StrToLong(dr["IncidentID"].ToString());
-                        str_LeaseContID = AppGlobal.StrToLong(dr["LeaseContID"].ToString());
-                        str_ContID = AppGlobal.StrToLong(dr["ContID"].ToString());
+                        lng_CostID = AppGlobal.StrToLong(dr["CostID"].ToString());
+                        lng_CustID = AppGlobal.StrToLong(dr["CustID"].ToString());
+                        lng_RoomID = AppGlobal.StrToLong(dr["RoomID"].ToString());
+                        lng_HandID = AppGlobal.StrToLong(dr["HandID"].ToString());
+                        lng_IncidentID = AppGlobal.StrToLong(dr["IncidentID"].ToString());
+                        lng_LeaseContID = AppGlobal.StrToLong(dr["LeaseContID"].ToString());
+                        lng_ContID = AppGlobal.StrToLong(dr["ContID"].ToString());
                         dec_PerStanAmount = AppGlobal.StrToDec(dr["PerStanAmount"].ToString());
                         str_MeterSign = dr["MeterSign"].ToString();
                         str_StanMemo = dr["StanMemo"].ToString();
@@ -888,19 +888,19 @@ namespace ReportWebService
                             }
                             DataRow dr_new = dt.Rows[connNext];
 
-                            str_next_CostID = AppGlobal.StrToLong(dr_new["CostID"].ToString());
-                            str_next_CustID = AppGlobal.StrToLong(dr_new["CustID"].ToString());
-                            str_next_RoomID = AppGlobal.StrToLong(dr_new["RoomID"].ToString());
-                            str_next_HandID = AppGlobal.StrToLong(dr_new["HandID"].ToString());
-                            str_next_IncidentID = AppGlobal.StrToLong(dr_new["IncidentID"].ToString());
-                            str_next_LeaseContID = AppGlobal.StrToLong(dr_new["LeaseContID"].ToString());
-                            str_next_ContID = AppGlobal.StrToLong(dr_new["ContID"].ToString());
+                            lng_next_CostID = AppGlobal.StrToLong(dr_new["CostID"].ToString());
+                            lng_next_CustID = AppGlobal.StrToLong(dr_new["CustID"].ToString());
+                            lng_next_RoomID = AppGlobal.StrToLong(dr_new["RoomID"].ToString());
+                            lng_next_HandID = AppGlobal.StrToLong(dr_new["HandID"].ToString());
+                            lng_next_IncidentID = AppGlobal.StrToLong(dr_new["IncidentID"].ToString());
+                            lng_next_LeaseContID = AppGlobal.StrToLong(dr_new["LeaseContID"].ToString());
+                            lng_next_ContID = AppGlobal.StrToLong(dr_new["ContID"].ToString());
                             dec_next_PerStanAmount = AppGlobal.StrToDec(dr_new["PerStanAmount"].ToString());
                             str_next_MeterSign = dr_new["MeterSign"].ToString();
                             str_next_FeesStateDate = AppGlobal.StrDateToDate(dr_new["FeesStateDate"].ToString());
                             str_next_FeesEndDate = AppGlobal.StrDateToDate(dr_new["FeesEndDate"].ToString());
 
-                            if (str_next_CostID == str_CostID && str_next_CustID == str_CustID && str_next_RoomID == str_RoomID && str_next_HandID == str_HandID && str_next_MeterSign == str_MeterSign && str_next_IncidentID == str_IncidentID && str_next_LeaseContID == str_LeaseContID && str_next_ContID == str_ContID && dec_next_PerStanAmount == dec_PerStanAmount)
+                            if (lng_next_CostID == lng_CostID && lng_next_CustID == lng_CustID && lng_next_RoomID == lng_RoomID && lng_next_HandID == lng_HandID && str_next_MeterSign == str_MeterSign && lng_next_IncidentID == lng_IncidentID && lng_next_LeaseContID == lng_LeaseContID && lng_next_ContID == lng_ContID && dec_next_PerStanAmount == dec_PerStanAmount)
                             {
                                 #region
                                 if (str_MeterSign == "")
@@ -1191,10 +1191,10 @@ namespace ReportWebService
                                 dec_Comp_AmountSum = 0;
                             }
 
-                            str_next_CostID = 0;
-                            str_next_CustID = 0;
-                            str_next_RoomID = 0;
-                            str_next_HandID = 0;
+                            lng_next_CostID = 0;
+                            lng_next_CustID = 0;
+                            lng_next_RoomID = 0;
+                            lng_next_HandID = 0;
                             str_next_MeterSign = "";
                             str_next_FeesStateDate = "";
                             str_next_FeesEndDate = "";

@@ -85,7 +85,7 @@ namespace ReportWebService
             long tmpIncidentID = 0;
             long tmpLeaseContID = 0;
             long tmpContID = 0;
-			decimal tmplngPerStanAmount = 0m;
+			decimal tmpPerStanAmount = 0m;
 			string tmpMeterSign = "";
             string tmpstanmemo = "";
 
@@ -112,7 +112,7 @@ namespace ReportWebService
                 tmpIncidentID = AppGlobal.StrToLong(drResult["IncidentID"].ToString());
                 tmpLeaseContID = AppGlobal.StrToLong(drResult["LeaseContID"].ToString());
                 tmpContID = AppGlobal.StrToLong(drResult["ContID"].ToString());
-                tmplngPerStanAmount = AppGlobal.StrToDec(drResult["PerStanAmount"].ToString());
+                tmpPerStanAmount = AppGlobal.StrToDec(drResult["PerStanAmount"].ToString());
                 tmpMeterSign = drResult["MeterSign"].ToString();
 
                 tmpstanmemo = drResult["StanMemo"].ToString();
@@ -145,7 +145,7 @@ namespace ReportWebService
                     long tmpIncidentIDbf = AppGlobal.StrToLong(itemdr["IncidentID"].ToString());
                     long tmpLeaseContIDbf = AppGlobal.StrToLong(itemdr["LeaseContID"].ToString());
                     long tmpContIDbf = AppGlobal.StrToLong(itemdr["ContID"].ToString());
-                    decimal tmplngPerStanAmountbf = AppGlobal.StrToDec(itemdr["PerStanAmount"].ToString());
+                    decimal tmpPerStanAmountbf = AppGlobal.StrToDec(itemdr["PerStanAmount"].ToString());
                     string tmpMeterSignbf = itemdr["MeterSign"].ToString();
                     string tmpFeesStateDatebf = AppGlobal.StrDateToDate(itemdr["FeesStateDate"].ToString());
 
@@ -155,7 +155,7 @@ namespace ReportWebService
                     // flushes the pending run as its own line.
                     if (f != 0 && tmpCostIDbf == tmpCostID && tmpCustIDbf == tmpCustID && tmpRoomIDbf == tmpRoomID
                         && tmpHandIDbf == tmpHandID && tmpMeterSignbf == tmpMeterSign && tmpIncidentIDbf == tmpIncidentID
-                        && tmpLeaseContIDbf == tmpLeaseContID && tmpContIDbf == tmpContID && tmplngPerStanAmountbf == tmplngPerStanAmount
+                        && tmpLeaseContIDbf == tmpLeaseContID && tmpContIDbf == tmpContID && tmpPerStanAmountbf == tmpPerStanAmount
                         )
                     {
                         if (tmpMeterSign == "")
