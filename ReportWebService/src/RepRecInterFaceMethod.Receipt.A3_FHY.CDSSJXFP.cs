@@ -53,7 +53,6 @@ namespace ReportWebService
             int lngCommID = AppGlobal.StrToInt(LoginCommID);
             long lngUseRepID = 0;
             int IsDelete = 0;
-            int intLimitCount = AppGlobal.LimitCount;
             DataTable dt = null;
             // Only receipt types "1" and "3" load a header; any other type leaves dt null and the
             // dt.Rows access below throws.
@@ -356,8 +355,6 @@ namespace ReportWebService
             new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(lngCommID, LoginUserCode);
             //读取收费行数据
             DataTable dtTemp = CreDataTableTemp();
-            // This filter string is built but not passed to the detail query.
-            string SQLCommand = " and CommID = " + lngCommID.ToString() + " and ReceID = " + lngReceID.ToString() + "  ";
             DataTable DtDetail = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(lngCommID, lngReceID, AppGlobal.StrToInt(strReceiptType));
             //打印顺序
             StringBuilder strRepCost1;

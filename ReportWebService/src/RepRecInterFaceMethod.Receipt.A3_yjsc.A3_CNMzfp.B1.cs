@@ -68,7 +68,6 @@ namespace ReportWebService
             int CommID = AppGlobal.StrToInt(LoginCommID);
             long UseRepID = 0;
             int IsDelete = 0;
-            int RowNum = AppGlobal.LimitCount;
             DataTable dsM = null;
 
             #region 设置V_MSasRoom
@@ -252,7 +251,6 @@ namespace ReportWebService
                 }
                 if (Multiples > 1)
                 {
-                    int JRowHeight = 15 + Num * 20;
                     if ((Num + 1) < Multiples)
                     {
                         MainReport.Append("<COMMAND>SetRowHeight (15+(20* $RowNum$)),0</COMMAND>");
@@ -325,7 +323,6 @@ namespace ReportWebService
             int CommID = AppGlobal.StrToInt(LoginCommID);
             long UseRepID = 0;
             int IsDelete = 0;
-            int RowNum = AppGlobal.LimitCount;
             DataTable dsM = null;
 
             #region 设置V_MSasRoom
@@ -501,7 +498,6 @@ namespace ReportWebService
                 }
                 if (Multiples > 1)
                 {
-                    int JRowHeight = 15 + Num * 20;
                     if ((Num + 1) < Multiples)
                     {
                         MainReport.Append("<COMMAND>SetRowHeight (15+(20* $RowNum$)),0</COMMAND>");
@@ -574,7 +570,6 @@ namespace ReportWebService
             int CommID = AppGlobal.StrToInt(LoginCommID);
             long UseRepID = 0;
             int IsDelete = 0;
-            int RowNum = AppGlobal.LimitCount;
             DataTable dsM = null;
 
             #region 设置V_MSasRoom
@@ -641,8 +636,6 @@ namespace ReportWebService
 
             #region 在报表中显示的行
             //缴费情况
-
-            string strFilter = " and CommID = " + CommID + " and ReceID = " + ReceID + "  ";
 
             DataTable dtCC = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(CommID, ReceID, AppGlobal.StrToInt(strReceiptType));
 
@@ -796,8 +789,6 @@ namespace ReportWebService
                 }
                 if (Num1 > 1)
                 {
-                    int JRowHeight = 12 + Num * 18;
-                    int JRowHeight_ = 16 + Num * 18;
                     if ((Num + 1) < Num1)
                     {
                         MainReport.Append("<COMMAND>SetRowHeight ( 12+(18* $RowNum$)),0</COMMAND>");

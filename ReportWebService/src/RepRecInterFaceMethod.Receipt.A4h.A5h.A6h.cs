@@ -56,7 +56,6 @@ namespace ReportWebService
             int intCommID = AppGlobal.StrToInt(LoginCommID);
             long lngUseRepID = 0;
             int intIsDelete = 0;
-            int intLimitCount = (int)AppGlobal.LimitCount;
             DataTable dttExec = null;
             // Receipt type "1" reads the fee receipt table and type "3" reads the advance-payment
             // receipt table. Any other value leaves dttExec unset.
@@ -363,7 +362,6 @@ namespace ReportWebService
             int intCommID = AppGlobal.StrToInt(LoginCommID);
             long lngUseRepID = 0;
             int intIsDelete = 0;
-            int intLimitCount = (int)AppGlobal.LimitCount;
 
             DataTable dttExec = null;
             //从收费收据表中取数据
@@ -631,7 +629,6 @@ namespace ReportWebService
             int intCommID = AppGlobal.StrToInt(LoginCommID);
             long lngUseRepID = 0;
             int intIsDelete = 0;
-            int intLimitCount = (int)AppGlobal.LimitCount;
 
 
             DataTable dttExec = null;

@@ -54,7 +54,6 @@ namespace ReportWebService
             long lngReceID = AppGlobal.StrToLong(strReceID);
             int intCommID = AppGlobal.StrToInt(LoginCommID);
             int intIsDelete = 0;
-            int strLimitCount = AppGlobal.LimitCount; //设置报表行数
             #region "............. 获得预存金额 ..............."
 
             // Receipt type "1" loads a formal receipt and "3" loads an advance-payment receipt.
@@ -321,7 +320,6 @@ namespace ReportWebService
             long lngReceID = AppGlobal.StrToLong(strReceID);
             int intCommID = AppGlobal.StrToInt(LoginCommID);
             int intIsDelete = 0;
-            int strLimitCount = AppGlobal.LimitCount; //设置报表行数
             #region "............. 获得预存金额 ..............."
 
             if (strReceiptType == "1")
@@ -376,8 +374,6 @@ namespace ReportWebService
             new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(intCommID, LoginUserCode);
             tmpTable = CreDataTableTemp();
           
-            // This filter string is built but is not passed to the detail query below.
-            string strQuryFilter = " and CommID = " + intCommID.ToString() + " and ReceID = " + lngReceID.ToString() + "  ";
             DataTable pTable = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(intCommID, lngReceID, AppGlobal.StrToInt(strReceiptType));
             StringBuilder tmpFilter = new StringBuilder("");
             StringBuilder tmpHisFilter = new StringBuilder("");
@@ -633,13 +629,9 @@ namespace ReportWebService
                 }
                 // On multi-page receipts, rows 15 to 17 of every page except the last are
                 // collapsed. This presumably hides the footer lines, so only the final page shows
-                // them. The $RowNum$ placeholder is resolved later, so the three local offsets
-                // below are not used in the commands.
+                // them.
                 if (intMultiples > 1)
                 {
-                    int intTmpRowset1 = 15 + j * 24;//定义每页回行命令每页24行
-                    int intTmpRowset2 = 16 + j * 24;
-                    int intTmpRowset3 = 17 + j * 24;
                     if ((j + 1) < intMultiples)
                     {
                         tmpReportBodyFilter.Append("<COMMAND>SetRowHeight (15+(24* $RowNum$)),0</COMMAND>");

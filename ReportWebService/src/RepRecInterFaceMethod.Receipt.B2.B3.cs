@@ -57,7 +57,6 @@ namespace ReportWebService
             decimal decIntUseRepID = 0;
             int intIsDelete = 0;
             decimal decPrecAmount = 0;  //收款前金额
-            string sqlWhereTemp = "";
 
             long lngCostID = 0;
             long lngCustID = 0;
@@ -100,7 +99,6 @@ namespace ReportWebService
             long lngReceID = AppGlobal.StrToLong(strReceID);
             int intCommID = AppGlobal.StrToInt(LoginCommID);
 
-            int intRowCount = AppGlobal.LimitCount;
             string strMySql = "";
 
 
@@ -189,7 +187,6 @@ namespace ReportWebService
             lobjDataTable.Columns.Add("fy", typeof(string));    //费用名称
             lobjDataTable.Columns.Add("fyzy", typeof(string));  //费用摘要
             lobjDataTable.Columns.Add("je", typeof(string));    //金额
-            sqlWhereTemp = " and CommID = " + intCommID.ToString() + " and ReceID = " + lngReceID.ToString() + "  ";
 
             DataTable lobjDataRow = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter
                 (intCommID, lngReceID, AppGlobal.StrToInt(strReceiptType));
@@ -651,8 +648,6 @@ namespace ReportWebService
 
                 if (Pagecount > 1)
                 {
-                    int inttemp = 16 + j * 21;
-                    int inttemp1 = 17 + j * 21;
                     // On every page but the last, the total rows (16 and 17 of the block) are
                     // collapsed, because those pages carry no totals.
                     if (j + 1 < Pagecount)
@@ -731,7 +726,6 @@ namespace ReportWebService
             long lngReceID = AppGlobal.StrToLong(strReceID);
             int intCommID = AppGlobal.StrToInt(LoginCommID);
 
-            int intRowCount = AppGlobal.LimitCount;
 
             DataTable dtReceipts = null;
             switch (strReceiptType)
@@ -793,7 +787,6 @@ namespace ReportWebService
             lmodBusinRuleB3.Report_Receipt_Base_DeleteMain(intCommID, LoginUserCode);
 
             DataTable lobjDataTable = CreDataTableTemp();
-            string sqlWhereTemp = " and CommID = " + intCommID.ToString() + " and ReceID = " + lngReceID.ToString() + "  ";
             string strRoomId = "";
             string strTempRoomId = "";
 

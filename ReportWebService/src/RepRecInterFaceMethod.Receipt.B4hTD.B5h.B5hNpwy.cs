@@ -61,7 +61,6 @@ namespace ReportWebService
 			string strReceTime="";           //收款时间		
 			long lngReceID=AppGlobal.StrToLong(strReceID);//收费记录ID			
 			int intCommID=AppGlobal.StrToInt(LoginCommID);//小区ID				
-			int intLimitCount=AppGlobal.LimitCount;//价格的小数位数					
 			DataTable dtReceInfo=null;       //收款记录详细资料
 			DataTable dtTemp;//临时文件
 						
@@ -134,7 +133,6 @@ namespace ReportWebService
 			//首先加载详细记录
 			DataTable dtDetail;
 			
-			string strDetail=" and CommID = "+intCommID.ToString()+" and ReceID = "+lngReceID.ToString()+"  ";
 
 			dtDetail = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(intCommID, lngReceID, AppGlobal.StrToInt(strReceiptType));
 
@@ -409,7 +407,6 @@ namespace ReportWebService
 			string strReceTime="";//收款时间		
 			long lngReceID=AppGlobal.StrToLong(strReceID);//收费记录ID			
 			int intCommID=AppGlobal.StrToInt(LoginCommID);//小区ID				
-			int intLimitCount=AppGlobal.LimitCount;//价格的小数位数					
 			DataTable dtReceInfo=null;//收款记录详细资料
 			DataTable dtTemp;//临时文件
 			
@@ -476,7 +473,6 @@ namespace ReportWebService
 			#region 计算需隔行打印行数---------------------			
 			//首先加载详细记录
 			DataTable dtDetail;
-			string strDetail=" and CommID = "+intCommID.ToString()+" and ReceID = "+lngReceID.ToString()+"  ";
 
 			dtDetail = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(intCommID, lngReceID, AppGlobal.StrToInt(strReceiptType));
 		
@@ -695,7 +691,6 @@ namespace ReportWebService
 			string strReceTime="";//收款时间		
 			long lngReceID=AppGlobal.StrToLong(strReceID);//收费记录ID			
 			int intCommID=AppGlobal.StrToInt(LoginCommID);//小区ID				
-			int intLimitCount=AppGlobal.LimitCount;//价格的小数位数					
 			DataTable dtReceInfo=null;//收款记录详细资料
 			DataTable dtTemp;//临时文件
 			
@@ -758,7 +753,6 @@ namespace ReportWebService
 			#region 计算需隔行打印行数---------------------			
 			//首先加载详细记录
 			DataTable dtDetail;
-			string strDetail=" and CommID = "+intCommID.ToString()+" and ReceID = "+lngReceID.ToString()+"  ";
 			
 			dtDetail = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(intCommID, lngReceID, AppGlobal.StrToInt(strReceiptType));
 			

@@ -129,7 +129,6 @@ namespace ReportWebService
             new BusinessRule.TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(PubCommID, LoginUserCode);
             //创建临时表
             DataTable TableD = CreDataTableTemp();
-            string strWherea = " and CommID = " + PubCommID.ToString() + " and ReceID = " + lngReceID.ToString() + "  ";
             DataTable pStrDetModE = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(PubCommID, lngReceID, AppGlobal.StrToInt(strReceiptType));
             StringBuilder feeMemo = new StringBuilder("");
             StringBuilder feeCarSign = new StringBuilder("");
@@ -239,7 +238,6 @@ namespace ReportWebService
             sbReportFoot.Append("<bz>" + strFootRemark + "</bz>");
             StringBuilder sbReportSignInfo = new StringBuilder("");
             sbReportSignInfo.Append("<skr>$UserName$</skr>");
-            StringBuilder strHisPrintTimess = new StringBuilder("");
 
             //生成套打报表
             for (int i = 0; i < PagePrintCount; i++)
@@ -409,7 +407,6 @@ namespace ReportWebService
             new BusinessRule.TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(PubCommID, LoginUserCode);
             //创建临时表
             DataTable TableD = CreDataTableTemp();
-            string strWherea = " and CommID = " + PubCommID.ToString() + " and ReceID = " + lngReceID.ToString() + "  ";
             DataTable pStrDetModE = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(PubCommID, lngReceID, AppGlobal.StrToInt(strReceiptType));
             StringBuilder feeMemo = new StringBuilder("");
             StringBuilder feeCarSign = new StringBuilder("");
@@ -500,7 +497,6 @@ namespace ReportWebService
             sbReportFoot.Append("<bz>" + strFootRemark + "</bz>");
             StringBuilder sbReportSignInfo = new StringBuilder("");
             sbReportSignInfo.Append("<skr>$UserName$</skr>");
-            StringBuilder strHisPrintTimess = new StringBuilder("");
 
             //生成套打报表
             for (int i = 0; i < PagePrintCount; i++)
@@ -668,7 +664,6 @@ namespace ReportWebService
             new BusinessRule.TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(PubCommID, LoginUserCode);
             //创建临时表
             DataTable TableD = CreDataTableTemp();
-            string strWherea = " and CommID = " + PubCommID.ToString() + " and ReceID = " + lngReceID.ToString() + "  ";
             DataTable pStrDetModE = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(PubCommID, lngReceID, AppGlobal.StrToInt(strReceiptType));
             StringBuilder feeMemo = new StringBuilder("");
             StringBuilder feeCarSign = new StringBuilder("");
@@ -764,7 +759,6 @@ namespace ReportWebService
             sbReportFoot.Append("<bz>" + strFootRemark + "</bz>");
             StringBuilder sbReportSignInfo = new StringBuilder("");
             sbReportSignInfo.Append("<skr>$UserName$</skr>");
-            StringBuilder strHisPrintTimess = new StringBuilder("");
 
             //生成套打报表
             for (int i = 0; i < PagePrintCount; i++)

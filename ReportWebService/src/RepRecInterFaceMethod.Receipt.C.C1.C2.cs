@@ -58,7 +58,6 @@ namespace ReportWebService
             int iCommID = AppGlobal.StrToInt(LoginCommID);
             long lngUseRepID = 0;
             int intIsDelete = 0;
-            int intLimitCount = AppGlobal.LimitCount;
             DataTable tabReceipt = null;
             string strBillsDate1 = "";
 
@@ -130,9 +129,6 @@ namespace ReportWebService
             dtbTemp = CreDataTableTemp();
 
             //添加数据
-            string strWhere = "";
-            strWhere = " and CommID = " + iCommID.ToString();
-            strWhere = strWhere + " and ReceID = " + iReceID.ToString() + "  ";
             DataTable dtbFR = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(iCommID, iReceID, AppGlobal.StrToInt(strReceiptType));
             //合帐打印
             StringBuilder detailTemplate1 = new StringBuilder("");//合并清单
@@ -207,7 +203,6 @@ namespace ReportWebService
             StringBuilder EndTemplate = new StringBuilder("");//收款人模版
             EndTemplate.Append("<skr>　　 　　　　　　　　　　　　　　　 　　　　 $UserName$</skr>");
 
-            StringBuilder detailContent1 = new StringBuilder("");//明细部分内容  
             for (int i = 0; i < intPageCountTemp; i++)
             {
                 StringBuilder _oneContent = new StringBuilder("");//明细部分内容  
@@ -299,7 +294,6 @@ namespace ReportWebService
             int iCommID = AppGlobal.StrToInt(LoginCommID);
             long lngUseRepID = 0;
             int intIsDelete = 0;
-            int intLimitCount = AppGlobal.LimitCount;
             DataTable tabReceipt = null;
             string strBillsDate1 = "";
 
@@ -369,9 +363,6 @@ namespace ReportWebService
             dtbTemp = CreDataTableTemp();
 
             //添加数据
-            string strWhere = "";
-            strWhere = " and CommID = " + iCommID.ToString();
-            strWhere = strWhere + " and ReceID = " + iReceID.ToString() + "  ";
             DataTable dtbFR = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(iCommID, iReceID, AppGlobal.StrToInt(strReceiptType));
             //合帐打印
             StringBuilder detailTemplate1 = new StringBuilder("");//合并清单
@@ -444,7 +435,6 @@ namespace ReportWebService
             StringBuilder EndTemplate = new StringBuilder("");//收款人模版
             EndTemplate.Append("<skr>　　 　　　　　　　　　　　　　　　 　　　　 $UserName$</skr>");
 
-            StringBuilder detailContent1 = new StringBuilder("");//明细部分内容  
             for (int i = 0; i < intPageCountTemp; i++)
             {
                 StringBuilder _oneContent = new StringBuilder("");//明细部分内容  
@@ -516,7 +506,6 @@ namespace ReportWebService
             int iCommID = AppGlobal.StrToInt(LoginCommID);
             long lngUseRepID = 0;
             int intIsDelete = 0;
-            int intLimitCount = AppGlobal.LimitCount;
             DataTable tabReceipt = null;
             string strBillsDate1 = "";
 
@@ -586,9 +575,6 @@ namespace ReportWebService
             dtbTemp = CreDataTableTemp();
 
             //添加数据
-            string strWhere = "";
-            strWhere = " and CommID = " + iCommID.ToString();
-            strWhere = strWhere + " and ReceID = " + iReceID.ToString() + "  ";
 
             string strLastRoomNum = "";
             string strRoomSign1 = "";
@@ -685,7 +671,6 @@ namespace ReportWebService
             StringBuilder EndTemplate = new StringBuilder("");//收款人模版
             EndTemplate.Append("<skr>　　 　　　　　　　　　　　　　　　 　　　　 $UserName$</skr>");
 
-            StringBuilder detailContent1 = new StringBuilder("");//明细部分内容  
             for (int i = 0; i < intPageCountTemp; i++)
             {
                 StringBuilder _oneContent = new StringBuilder("");//明细部分内容  

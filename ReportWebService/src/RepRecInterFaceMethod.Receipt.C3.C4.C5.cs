@@ -59,7 +59,6 @@ namespace ReportWebService
                 long lngReceID = (AppGlobal.StrToLong(strReceID));
                 int intCommID = AppGlobal.StrToInt(LoginCommID);
 
-                int intListCount = AppGlobal.LimitCount;
 
                 System.Data.DataTable dt = null;
                
@@ -132,7 +131,6 @@ namespace ReportWebService
 
                 System.Data.DataTable dtb = CreDataTableTemp();
 
-                string filterStr = " and CommID = " + intCommID.ToString() + " and ReceID = " + lngReceID.ToString() + "  ";
 
                 System.Data.DataTable dtI = (new BusinessRule.TWBusinRule(LoginSQLConnStr)).HSPR_New_FeesReceipts_DetailFilter(intCommID, lngReceID, AppGlobal.StrToInt(strReceiptType));
 
@@ -235,7 +233,6 @@ namespace ReportWebService
                 StringBuilder StrTabFoot1 = new StringBuilder("");
                 StrTabFoot1.Append(strSKR);
 
-                StringBuilder UsContentsBuilder = new StringBuilder("");
                 for (int y = 0; y < arListcount; y++)
                 {
                     StringBuilder strTStr = new StringBuilder("");
@@ -342,7 +339,6 @@ namespace ReportWebService
                 long lngReceID = (AppGlobal.StrToLong(strReceID));
                 int intCommID = AppGlobal.StrToInt(LoginCommID);
 
-                int intListCount = AppGlobal.LimitCount;
 
                 System.Data.DataTable dt = null;
 
@@ -411,7 +407,6 @@ namespace ReportWebService
 
                 System.Data.DataTable dtb = CreDataTableTemp();
 
-                string filterStr = " and CommID = " + intCommID.ToString() + " and ReceID = " + lngReceID.ToString() + "  ";
 
                 System.Data.DataTable dtI = (new BusinessRule.TWBusinRule(LoginSQLConnStr)).HSPR_New_FeesReceipts_DetailFilter(intCommID, lngReceID, AppGlobal.StrToInt(strReceiptType));
 
@@ -498,7 +493,6 @@ namespace ReportWebService
                 StringBuilder StrTabFoot1 = new StringBuilder("");
                 StrTabFoot1.Append(strSKR);
 
-                StringBuilder UsContentsBuilder = new StringBuilder("");
                 for (int y = 0; y < arListcount; y++)
                 {
                     StringBuilder strTStr = new StringBuilder("");
@@ -602,7 +596,6 @@ namespace ReportWebService
                 long lngReceID = (AppGlobal.StrToLong(strReceID));
                 int intCommID = AppGlobal.StrToInt(LoginCommID);
 
-                int intListCount = AppGlobal.LimitCount;
 
                 System.Data.DataTable dt = null;
                 
@@ -667,7 +660,6 @@ namespace ReportWebService
 
                 System.Data.DataTable dtb = CreDataTableTemp();
 
-                string filterStr = " and CommID = " + intCommID.ToString() + " and ReceID = " + lngReceID.ToString() + "  ";
 
                 System.Data.DataTable dtI = (new BusinessRule.TWBusinRule(LoginSQLConnStr)).HSPR_New_FeesReceipts_DetailFilter(intCommID, lngReceID, AppGlobal.StrToInt(strReceiptType));
 
@@ -763,7 +755,6 @@ namespace ReportWebService
                 StrTabFoot1.Append(strSKR);
 
 
-                StringBuilder UsContentsBuilder = new StringBuilder("");
                 for (int y = 0; y < arListcount; y++)
                 {
                     StringBuilder strTStr = new StringBuilder("");
@@ -784,11 +775,6 @@ namespace ReportWebService
                     StrTabFoot.Length = strDXSS.Length + strXXSS.Length;
                     int x1 = y;
                     {
-                        // pStr1 is the end line index for page x1, capped at the row count. For
-                        // example, 9 lines give 4, 8 and 9.
-                        int pStr1 = (x1 + 1) * 4;
-                        if (pStr1 > dtb.Rows.Count) { pStr1 = dtb.Rows.Count; }
-
                         //如果末行  非末行时字段内容赋空
                         string VarChar1 = PaidAmount.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture).Replace(".", "").ToString();
 

@@ -64,7 +64,6 @@ namespace ReportWebService
             string strPrintDate = "";
             long lonUseRepID = 0;//优惠用的预收款流水号
             int lonIsDelete = 0;//作废标志
-            int intLimitCount = AppGlobal.LimitCount;
             System.Data.DataTable dtbFeesReceipts = null;
             if (strReceiptType == "1")
             {
@@ -146,7 +145,6 @@ namespace ReportWebService
             //查询收据临时表 
             dtbTempDecp = CreDataTableTemp();
 
-            string strWhere = " and CommID = " + lonCommID.ToString() + " and ReceID = " + lonReceID.ToString() + "  ";
             ////查表数据－－
             System.Data.DataTable dtbReceDetail = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(lonCommID, lonReceID, AppGlobal.StrToInt(strReceiptType));
 
@@ -254,8 +252,6 @@ namespace ReportWebService
             SbinsertLastPageRow.Append(@"<skr>$UserName$</skr>");
             SbinsertLastPageRow.Append(@"<jkr>$RenderCustName$</jkr>");
             SbinsertLastPageRow.Append(@"<sksj>$BillsDate$</sksj>");
-
-            StringBuilder SbReplaceFormat = new StringBuilder("");
 
             for (int i = 0; i < pageCount; i++)
             {
@@ -375,7 +371,6 @@ namespace ReportWebService
         
             long lonUseRepID = 0;//优惠用的预收款流水号
             int lonIsDelete = 0;//作废标志
-            int intLimitCount = AppGlobal.LimitCount;
             System.Data.DataTable dtbFeesReceipts = null;
             if (strReceiptType == "1")
             {
@@ -444,7 +439,6 @@ namespace ReportWebService
             //查询收据临时表 
             dtbTempDecp = CreDataTableTemp();
 
-            string strWhere = " and CommID = " + lonCommID.ToString() + " and ReceID = " + lonReceID.ToString() + "  ";
             ////查表数据－－
             System.Data.DataTable dtbReceDetail = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(lonCommID, lonReceID, AppGlobal.StrToInt(strReceiptType));
 
@@ -603,11 +597,6 @@ namespace ReportWebService
 
                 if (pageCount > 1)
                 {
-                    // These three locals are never used; the appended commands compute the same
-                    // rows from $RowNum$ in the markup instead.
-                    int intToSetFixedRowHeight_1 = 15 + i * 24;
-                    int intToSetFixedRowHeight_2 = 16 + i * 24;
-                    int intToSetFixedRowHeight_3 = 17 + i * 24;
                     // Rows 15 to 17 of every 24-row block are collapsed on all pages but the last,
                     // so that part of the layout shows only once, at the end. With a single page
                     // nothing is collapsed.

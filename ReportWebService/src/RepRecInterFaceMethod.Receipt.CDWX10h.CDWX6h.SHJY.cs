@@ -62,7 +62,6 @@ namespace ReportWebService
             Int64 i64UseRepID = 0;
             int iIsDelete = 0;
             //创建打印表
-            int iPageSize = AppGlobal.LimitCount;
             DataTable tb = null;
             if (strReceiptType == "1")
             {
@@ -130,8 +129,6 @@ namespace ReportWebService
 
             //创建打印临时表
             DataTable Temptb = CreDataTableTemp();
-            string strWhere1;
-            strWhere1 = " and CommID = " + iCommID.ToString() + " and ReceID = " + i64ReceiptID.ToString() + "  ";
 
             //获取收款单详细
 
@@ -222,7 +219,6 @@ namespace ReportWebService
             DZFormatStr3.Append("<skr>$UserName$</skr>");
 
 
-            StringBuilder DZreportStr = new StringBuilder("");
 
             //按页生成打印数据
             for (int i = 0; i < iPageList; i++)
@@ -307,7 +303,6 @@ namespace ReportWebService
             Int64 i64UseRepID = 0;
             int iIsDelete = 0;
             //创建打印表
-            int iPageSize = AppGlobal.LimitCount;
             DataTable tb = null;
             if (strReceiptType == "1")
             {
@@ -372,8 +367,6 @@ namespace ReportWebService
 
             //创建打印临时表
             DataTable Temptb = CreDataTableTemp();
-            string strWhere1;
-            strWhere1 = " and CommID = " + iCommID.ToString() + " and ReceID = " + i64ReceiptID.ToString() + "  ";
 
             //获取收款单详细
 
@@ -448,7 +441,6 @@ namespace ReportWebService
             DZFormatStr3.Append("<skr>$UserName$</skr>");
 
 
-            StringBuilder DZreportStr = new StringBuilder("");
 
             //按页生成打印数据
             for (int i = 0; i < iPageList; i++)
@@ -524,7 +516,6 @@ namespace ReportWebService
             Int64 i64UseRepID = 0;
             int iIsDelete = 0;
             //创建打印表
-            int iPageSize = AppGlobal.LimitCount;
             DataTable tb = null;
             if (strReceiptType == "1")
             {

@@ -46,7 +46,6 @@ namespace ReportWebService
             int lngCommID = AppGlobal.StrToInt(LoginCommID);
             long lngUseRepID = 0;
             int intFeesStateCurr = 1;
-            int limitCount = AppGlobal.LimitCount;
 
             DataTable dtReceRe = null;
             if (strReceiptType == "1")
@@ -117,7 +116,6 @@ namespace ReportWebService
             new BusinessRule.TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(lngCommID, LoginUserCode);
 
             DataTable dtRep = CreDataTableTemp();
-            string strMsgParam = " and CommID = " + lngCommID.ToString() + " and ReceID = " + lngReceID.ToString() + "  ";
             DataTable dtRece = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(lngCommID, lngReceID, AppGlobal.StrToInt(strReceiptType));
             StringBuilder strDetailBefor = new StringBuilder("");
             StringBuilder strDetailAfter = new StringBuilder("");
@@ -197,7 +195,6 @@ namespace ReportWebService
             sbReceiptA4Foot.Append("<bz>" + strRemark + "</bz>");
             StringBuilder sbReceiptA4Foot2 = new StringBuilder("");
             sbReceiptA4Foot2.Append("<skr>$UserName$</skr>");
-            StringBuilder sbMainValues = new StringBuilder("");
 
             for (int d = 0; d < intPagCountA4s; d++)
             {

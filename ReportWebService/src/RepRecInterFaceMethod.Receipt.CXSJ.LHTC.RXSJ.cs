@@ -76,7 +76,6 @@ namespace ReportWebService
 
             long UseRepID = 0;
             int IsDelete = 0;
-            int DetailLimitCount = AppGlobal.LimitCount;
 
             DataTable dt = null;
 
@@ -163,7 +162,6 @@ namespace ReportWebService
             DataTable List = CreDataTableTemp();
 
             DataTable dtDetail;
-            string Filter = " and CommID = " + CommID.ToString() + " and ReceID = " + ReceID.ToString() + "  ";
             dtDetail = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(CommID, ReceID, AppGlobal.StrToInt(strReceiptType));
 
             StringBuilder str = new StringBuilder("");
@@ -304,9 +302,6 @@ namespace ReportWebService
                 // hides nothing here.
                 if (Rownum > 1)
                 {
-                    int row1 = 15 + i * 24;
-                    int row2 = 16 + i * 24;
-                    int row3 = 17 + i * 24;
                     if (i + 1 < Rownum)
                     {
                         foottop.Append("<COMMAND>SetRowHeight (15+(24* $RowNum$)),0</COMMAND>");
@@ -383,7 +378,6 @@ namespace ReportWebService
 
             long UseRepID = 0;
             int IsDelete = 0;
-            int DetailLimitCount = AppGlobal.LimitCount;
 
             DataTable dt = null;
 
@@ -464,7 +458,6 @@ namespace ReportWebService
             DataTable List = CreDataTableTemp();
 
             DataTable dtDetail;
-            string Filter = " and CommID = " + CommID.ToString() + " and ReceID = " + ReceID.ToString() + "  ";
             dtDetail = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(CommID, ReceID, AppGlobal.StrToInt(strReceiptType));
 
             StringBuilder str = new StringBuilder("");
@@ -601,9 +594,6 @@ namespace ReportWebService
                 // above.
                 if (Rownum > 1)
                 {
-                    int row1 = 15 + i * 23;
-                    int row2 = 16 + i * 23;
-                    int row3 = 17 + i * 23;
                     if (i + 1 < Rownum)
                     {
                         foottop.Append("<COMMAND>SetRowHeight (15+(23* $RowNum$)),0</COMMAND>");
@@ -679,7 +669,6 @@ namespace ReportWebService
 
             long UseRepID = 0;
             int IsDelete = 0;
-            int DetailLimitCount = AppGlobal.LimitCount;
 
             DataTable dt = null;
 
@@ -867,9 +856,6 @@ namespace ReportWebService
                 // stride of 24, on every page except the last.
                 if (Rownum > 1)
                 {
-                    int row1 = 15 + i * 24;
-                    int row2 = 16 + i * 24;
-                    int row3 = 17 + i * 24;
                     if (i + 1 < Rownum)
                     {
                         foottop.Append("<COMMAND>SetRowHeight (15+(24* $RowNum$)),0</COMMAND>");

@@ -62,7 +62,6 @@ namespace ReportWebService
             decimal decOffsetTotalAmount = 0;
             int intIsDelete = 0;
 
-            int limit_count = AppGlobal.LimitCount;
 
             string strHandName = "";
             string strLateFeeDate = "";

@@ -63,7 +63,6 @@ namespace ReportWebService
                 Int32 commid = AppGlobal.StrToInt(LoginCommID);
                 Int64 UseRepID = 0;
                 Int32 IsDelete = 0;
-                Int32 LimitCount = AppGlobal.LimitCount;
 
                 string strFeesName = "";
                 string strFeesStateDate = "";
@@ -186,7 +185,6 @@ namespace ReportWebService
                 dtDetail.Columns.Add("zy", typeof(string));
                 dtDetail.Columns.Add("je", typeof(string));
 
-                string strFileterStr = " and CommID = " + commid.ToString() + " and ReceID = " + Rece_ID.ToString() + "  ";
 
 
                 // The detail lines are read by community, receipt id and receipt type. The merge

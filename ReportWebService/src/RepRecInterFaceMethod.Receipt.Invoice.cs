@@ -68,7 +68,6 @@ namespace ReportWebService
             long IncidentID = 0;
             long LeaseContID = 0;
             long ContID = 0;
-            int limitCount = AppGlobal.LimitCount;
             string CostName = "";
             string FeesStateDate = "";
             string FeesEndDate = "";
@@ -160,9 +159,6 @@ namespace ReportWebService
             dtMx.Columns.Add("qj", typeof(string));    //期间(年月-年月)
             dtMx.Columns.Add("je", typeof(string));    //金额
 
-            string lt_strMonth = " and CommID = " + CommID.ToString() +
-                              " and ReceID = " + ReceID.ToString() +
-                              "  ";
 
             System.Data.DataTable dtDetail = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(CommID, ReceID, AppGlobal.StrToInt(strReceiptType));
             beginDate = ""; overDate = "";

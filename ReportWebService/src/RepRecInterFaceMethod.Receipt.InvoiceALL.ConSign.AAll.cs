@@ -64,8 +64,6 @@ namespace ReportWebService
             d_arr_Token = new string[] { "f", "j", "y", "s", "b", "q" };
             d_arr_HJ_Token = new string[] { "dxf", "dxj", "dxy", "dxs", "dxb", "dxq" };
             d_arr_XJ_Token = new string[] { "xxf", "xxj", "xxy", "xxs", "xxb", "xxq" };
-            string CorpFullName = CommName;
-            string CommNickCom = CorpName;
 
             string strSHYM = "";
 
@@ -696,7 +694,6 @@ namespace ReportWebService
             int CommID1 = AppGlobal.StrToInt(LoginCommID);
             long UseRepID = 0;
             int IsDelete = 0;
-            int PageSize = AppGlobal.LimitCount; // 普通纸张打印收据的要求
 
             #region 加载收据信息
             TbHSPRFeesConSign TbD = new TbHSPRFeesConSign();
