@@ -234,7 +234,7 @@ namespace ReportWebService
                 sb.Append("<bcjzye>" + decThisPerSurplus + "</bcjzye>");
                 sb.Append("<skfs>" + strChargeMode + "</skfs>");
                 sb.Append("<zbz>" + System.Security.SecurityElement.Escape(strMemo) + "</zbz>");
-                sb.Append("<skr>" + strUserName.ToString() + "</skr>");
+                sb.Append("<skr>" + strUserName + "</skr>");
                 sb.Append("<sksj>" + strTmpBillsDate + "</sksj>");
                 sb.Append("</ROW>");
                 //将合格数据 生成收据信息表数据 方便打印 导出 报表

@@ -516,7 +516,7 @@ namespace ReportWebService
             }
             else if (intCommID.ToString().Substring(0, 4) == "1579")
             {
-                tmpHeadFilter.Append("<yqr>客户名称:" + System.Security.SecurityElement.Escape(strRoomSign.ToString()) + "(" + System.Security.SecurityElement.Escape(strCustName.ToString()) + ")</yqr>");
+                tmpHeadFilter.Append("<yqr>客户名称:" + System.Security.SecurityElement.Escape(strRoomSign) + "(" + System.Security.SecurityElement.Escape(strCustName) + ")</yqr>");
             }
             else if (intCommID.ToString().Substring(0, 4) == "1706")
             {
@@ -591,7 +591,7 @@ namespace ReportWebService
             tmpFootFilter.Append("<sksj>收款时间:$BillsDate$</sksj>");
             // For prefixes 1296 and 1456, the payer line is left empty instead of showing the
             // payer name.
-            if (LoginCommID.ToString().Substring(0, 4) == "1296" || LoginCommID.ToString().Substring(0, 4)=="1456")
+            if (LoginCommID.Substring(0, 4) == "1296" || LoginCommID.Substring(0, 4)=="1456")
             {
                 tmpFootFilter.Append("<jkr2></jkr2>");
             }

@@ -827,7 +827,7 @@ namespace ReportWebService
                     rowdata.Append("<bcjz>" + PerSurplus.ToString() + "</bcjz>"); //本次结转
                     rowdata.Append("<bcjzye>" + SurplusAmount.ToString() + "</bcjzye>");
 
-                    rowdata.Append("<skfs>" + ChargeMode.ToString() + "</skfs>");
+                    rowdata.Append("<skfs>" + ChargeMode + "</skfs>");
                     rowdata.Append("<dxss>" + SumAmount.ToString() + "</dxss>");
                     rowdata.Append("<xxss>" + SumAmount.ToString() + "</xxss>");
                 }
@@ -845,7 +845,7 @@ namespace ReportWebService
                         rowdata.Append("<scjzye>" + ThisPerSurplus.ToString() + "</scjzye>"); //上次结转
                         rowdata.Append("<bcjz>" + PerSurplus.ToString() + "</bcjz>"); //本次结转
                         rowdata.Append("<bcjzye>" + SurplusAmount.ToString() + "</bcjzye>");
-                        rowdata.Append("<skfs>" + ChargeMode.ToString() + "</skfs>");
+                        rowdata.Append("<skfs>" + ChargeMode + "</skfs>");
                         rowdata.Append("<dxss>" + SumAmount.ToString() + "</dxss>");
                         rowdata.Append("<xxss>" + SumAmount.ToString() + "</xxss>");
                     }
@@ -865,10 +865,10 @@ namespace ReportWebService
                     }
                 }
                 //补充部分
-                rowdata.Append("<zbz>" + System.Security.SecurityElement.Escape(ReceMemo.ToString()) + "</zbz>");
+                rowdata.Append("<zbz>" + System.Security.SecurityElement.Escape(ReceMemo) + "</zbz>");
                 // ReceDateTime uses the "hh" 12-hour format set when the header was read.
-                rowdata.Append("<skr>" + _UserName.ToString() + "  收款时间:" + ReceDateTime.ToString() + "</skr>");
-                rowdata.Append("<jkr2>" + System.Security.SecurityElement.Escape(RenderCustName.ToString()) + "</jkr2>");
+                rowdata.Append("<skr>" + _UserName + "  收款时间:" + ReceDateTime + "</skr>");
+                rowdata.Append("<jkr2>" + System.Security.SecurityElement.Escape(RenderCustName) + "</jkr2>");
 
                 // The note shows the number this print will have. With a stored count of 2 it
                 // reads as the 3rd print. The decrement below restores the count so that every

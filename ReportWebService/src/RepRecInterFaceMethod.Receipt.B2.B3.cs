@@ -397,13 +397,13 @@ namespace ReportWebService
             // whole pages plus 1 partial page, so 3 pages. Zero rows give zero pages, and nothing
             // is inserted for the report.
             int Pagecount = 0;
-            if (AppGlobal.StrToInt(lobjDataTable.Rows.Count.ToString()) % 10 == 0)
+            if (lobjDataTable.Rows.Count % 10 == 0)
             {
-                Pagecount = AppGlobal.StrToInt(lobjDataTable.Rows.Count.ToString()) / 10;
+                Pagecount = lobjDataTable.Rows.Count / 10;
             }
             else
             {
-                Pagecount = AppGlobal.StrToInt(lobjDataTable.Rows.Count.ToString()) / 10 + 1;
+                Pagecount = lobjDataTable.Rows.Count / 10 + 1;
             }
 
 
@@ -524,7 +524,7 @@ namespace ReportWebService
                     lobjRowdata.Append("<bcjzye>" + decSurplusAmount.ToString() + "</bcjzye>");
 
 
-                    lobjRowdata.Append("<skfs>" + strChargeMode.ToString() + "</skfs>");
+                    lobjRowdata.Append("<skfs>" + strChargeMode + "</skfs>");
 
                     lobjRowdata.Append("<dxss>" + decAmount.ToString() + "</dxss>");
                     lobjRowdata.Append("<xxss>" + decAmount.ToString() + "</xxss>");
@@ -547,7 +547,7 @@ namespace ReportWebService
                         lobjRowdata.Append("<bcjz>" + decPerSurplus.ToString() + "</bcjz>");
                         lobjRowdata.Append("<bcjzye>" + decSurplusAmount.ToString() + "</bcjzye>");
 
-                        lobjRowdata.Append("<skfs>" + strChargeMode.ToString() + "</skfs>");
+                        lobjRowdata.Append("<skfs>" + strChargeMode + "</skfs>");
 
                         lobjRowdata.Append("<dxss>" + decAmount.ToString() + "</dxss>");
                         lobjRowdata.Append("<xxss>" + decAmount.ToString() + "</xxss>");
@@ -573,9 +573,9 @@ namespace ReportWebService
                     lobjRowdata.Append("<cqbz></cqbz>");//超期备注
                 }
 
-                lobjRowdata.Append("<zbz>" + System.Security.SecurityElement.Escape(strReceMemo.ToString()) + "</zbz>");
-                lobjRowdata.Append("<skr>" + strOperatorName.ToString() + "  收款时间:" + strPrintDate.ToString() + "</skr>");
-                lobjRowdata.Append("<jkr2>" + System.Security.SecurityElement.Escape(strRenderCustName.ToString()) + "</jkr2>");
+                lobjRowdata.Append("<zbz>" + System.Security.SecurityElement.Escape(strReceMemo) + "</zbz>");
+                lobjRowdata.Append("<skr>" + strOperatorName + "  收款时间:" + strPrintDate + "</skr>");
+                lobjRowdata.Append("<jkr2>" + System.Security.SecurityElement.Escape(strRenderCustName) + "</jkr2>");
 
                 // The reprint notice is added only when PrintTimes is not "1". A voided receipt
                 // also shows its reason and the auditor.
@@ -587,7 +587,7 @@ namespace ReportWebService
                     {
                         PrintSign = PrintSign + " （作废）（作废原因：" + strReferReason + "）";
                         lobjRowdata.Append("<jkr1>审核人：</jkr1>");
-                        lobjRowdata.Append("<jkr2>" + strAuditUserName.ToString() + "</jkr2>");
+                        lobjRowdata.Append("<jkr2>" + strAuditUserName + "</jkr2>");
                     }
 
 
@@ -606,7 +606,7 @@ namespace ReportWebService
                         PrintSign = PrintSign + "　补打人：" + lObjPrint.Rows[0]["UserName"].ToString() + "　" + lObjPrint.Rows[0]["PrintDate"].ToString();
                     }
 
-                    lobjRowdata.Append("<dycs>" + PrintSign.ToString() + "</dycs>");
+                    lobjRowdata.Append("<dycs>" + PrintSign + "</dycs>");
                 }
 
 
@@ -849,13 +849,13 @@ namespace ReportWebService
             // This layout holds five rows per page, with the count rounded up. For example, 12
             // rows give 3 pages.
             int intRowCoun = 5;
-            if (AppGlobal.StrToInt(lobjDataTable.Rows.Count.ToString()) % intRowCoun == 0)
+            if (lobjDataTable.Rows.Count % intRowCoun == 0)
             {
-                intPageCount = AppGlobal.StrToInt(lobjDataTable.Rows.Count.ToString()) / intRowCoun;
+                intPageCount = lobjDataTable.Rows.Count / intRowCoun;
             }
             else
             {
-                intPageCount = AppGlobal.StrToInt(lobjDataTable.Rows.Count.ToString()) / intRowCoun + 1;
+                intPageCount = lobjDataTable.Rows.Count / intRowCoun + 1;
             }
             StringBuilder lobjHearderBuilder = new StringBuilder("");
             lobjHearderBuilder.Append("<head>$RepHead$</head>");

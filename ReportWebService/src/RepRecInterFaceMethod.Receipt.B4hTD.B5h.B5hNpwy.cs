@@ -558,7 +558,7 @@ namespace ReportWebService
 			paramCM.Append("<head>$RepHead$</head>");
 			paramCM.Append("<nyr>$Year$年$Month$月$Day$日</nyr>");
 			// Only community 148302 shows the self-assigned code in the customer line.
-			if (LoginCommID.ToString() == "148302")
+			if (LoginCommID == "148302")
 			{
 				paramCM.Append("<yqr>$CustName$($RoomSign$) 自编号：(" + System.Security.SecurityElement.Escape(strRoomName) + ")</yqr>");
 			}

@@ -718,8 +718,8 @@ namespace ReportWebService
                 // The C5 header is filled with names and room directly, while the date parts stay
                 // placeholders.
                 StrTabHead.Append("<xmmc>"+System.Security.SecurityElement.Escape(AppGlobal.GetCommName(intCommID))+"</xmmc>");
-                StrTabHead.Append("<yqr>"+System.Security.SecurityElement.Escape(strCustName.ToString())+"</yqr>");
-                StrTabHead.Append("<dybh>" + System.Security.SecurityElement.Escape(RoomSign.ToString()) + "</dybh>");
+                StrTabHead.Append("<yqr>"+System.Security.SecurityElement.Escape(strCustName)+"</yqr>");
+                StrTabHead.Append("<dybh>" + System.Security.SecurityElement.Escape(RoomSign) + "</dybh>");
                 StrTabHead.Append("<nd>$Year$</nd>");
                 StrTabHead.Append("<yf>$Month$</yf>");
                 StrTabHead.Append("<ts>$Day$</ts>");
@@ -776,7 +776,7 @@ namespace ReportWebService
                     int x1 = y;
                     {
                         //如果末行  非末行时字段内容赋空
-                        string VarChar1 = PaidAmount.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture).Replace(".", "").ToString();
+                        string VarChar1 = PaidAmount.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture).Replace(".", "");
 
                         char[] sss = VarChar1.ToCharArray();
 
@@ -786,7 +786,7 @@ namespace ReportWebService
                             // xxj 4, xxy 3, xxs 2 and xxb 1.
                             for (int i = sss.Length - 1; i >= 0 && sss.Length - 1 - i < ConName.Length; i--)
                             {
-                                StrTabFoot.Append("<" + ConName[sss.Length - 1 - i].ToString() + ">" + sss[i].ToString() + "</" + ConName[sss.Length - 1 - i].ToString() + ">");
+                                StrTabFoot.Append("<" + ConName[sss.Length - 1 - i] + ">" + sss[i].ToString() + "</" + ConName[sss.Length - 1 - i] + ">");
                             }
                         }
                         else
@@ -798,7 +798,7 @@ namespace ReportWebService
                             {
                                 for (int i = sss.Length - 1; i >= 0 && sss.Length - 1 - i < ConName.Length; i--)
                                 {
-                                    StrTabFoot.Append("<" + ConName[sss.Length - 1 - i].ToString() + ">" + sss[i].ToString() + "</" + ConName[sss.Length - 1 - i].ToString() + ">");
+                                    StrTabFoot.Append("<" + ConName[sss.Length - 1 - i] + ">" + sss[i].ToString() + "</" + ConName[sss.Length - 1 - i] + ">");
                                 }
                             }
                             else

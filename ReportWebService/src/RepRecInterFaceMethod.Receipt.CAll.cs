@@ -496,8 +496,8 @@ namespace ReportWebService
                     zMemo = "本次冲抵金额:" + zOldSumAmount.ToString();
                     zMemo = zMemo + ";本次结转:" + zPreSurplus.ToString();
                     zMemo = zMemo + ";本次结转余额:" + zSurplusAmount.ToString();
-                    zMemo = zMemo + ";收款方式" + zChargeMode.ToString();
-                    xRow.Append("<bz>" + zMemo.ToString() + "</bz>");
+                    zMemo = zMemo + ";收款方式" + zChargeMode;
+                    xRow.Append("<bz>" + zMemo + "</bz>");
                 }
                 else
                 {
@@ -508,8 +508,8 @@ namespace ReportWebService
                         zMemo = "本次冲抵金额:" + zOldSumAmount.ToString();
                         zMemo = zMemo + ";本次结转:" + zPreSurplus.ToString();
                         zMemo = zMemo + ";本次结转余额:" + zSurplusAmount.ToString();
-                        zMemo = zMemo + ";收款方式" + zChargeMode.ToString();
-                        xRow.Append("<bz>" + zMemo.ToString() + "</bz>");
+                        zMemo = zMemo + ";收款方式" + zChargeMode;
+                        xRow.Append("<bz>" + zMemo + "</bz>");
                     }
                     else
                     {
@@ -518,7 +518,7 @@ namespace ReportWebService
                         xRow.Append("<bz></bz>");
                     }
                 }
-                xRow.Append("<skr>\u3000\u3000 \u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000 \u3000\u3000\u3000 " + zUserName.ToString() + "</skr>");
+                xRow.Append("<skr>\u3000\u3000 \u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000 \u3000\u3000\u3000 " + zUserName + "</skr>");
                 xRow.Append("</ROW>");
                 // The template treats each page as 13 rows. These commands mark fixed cells in
                 // rows 5, 11, 12 and 13 of each page block as not printed.

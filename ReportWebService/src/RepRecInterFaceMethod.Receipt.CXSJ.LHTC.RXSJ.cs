@@ -288,7 +288,7 @@ namespace ReportWebService
 
                 GetPageRow(List, Rownum, i, DetailLimit, ref body, ref foottop, BillsTitle, CommName, CustName, RoomSign, BillsDate, BillsSign, SumDueAmount, PaidAmount, 
                     SumWaivAmount, vLastSumPrecAmount, vOffsetPrecAmount, vThisSumPrecAmount, ThisPerSurplus, vLastPerSurplus, SurplusAmount, ChargeMode, BillBankName, 
-                    BankAccount, ReceMemo, UserName, RenderCustName, ReferReason, AuditUserName, PrintHis, Times, IsDelete, CommID, head.ToString(), middle.ToString(), foot.ToString(), vals1, gencols1, true);
+                    BankAccount, ReceMemo, UserName, RenderCustName, ReferReason, AuditUserName, PrintHis, Times, IsDelete, CommID, head, middle.ToString(), foot.ToString(), vals1, gencols1, true);
                 // On a first print (count exactly 1) one row per page is set to zero height. That
                 // row is 23 on page 0 and moves by 24 per page, so it is row 71 on page 2. On a
                 // reprint the row stays visible.
@@ -581,7 +581,7 @@ namespace ReportWebService
 
                 GetPageRow(List, Rownum, i, DetailLimit, ref body, ref foottop, BillsTitle, CommName, CustName, RoomSign, BillsDate, BillsSign, SumDueAmount, PaidAmount,
                     SumWaivAmount, vLastSumPrecAmount, vOffsetPrecAmount, vThisSumPrecAmount, ThisPerSurplus, vLastPerSurplus, SurplusAmount, ChargeMode, BillBankName,
-                    BankAccount, ReceMemo, UserName, RenderCustName, ReferReason, AuditUserName, PrintHis, Times, IsDelete, CommID, head.ToString(), middle.ToString(), foot.ToString(), vals1, gencols1, true);
+                    BankAccount, ReceMemo, UserName, RenderCustName, ReferReason, AuditUserName, PrintHis, Times, IsDelete, CommID, head, middle.ToString(), foot.ToString(), vals1, gencols1, true);
                 // On a first print one row per page is hidden. The stride is 23 here, so the row
                 // is 22 on page 0, 45 on page 1 and 68 on page 2.
                 if (Times == 1)
@@ -851,7 +851,7 @@ namespace ReportWebService
 
                 GetPageRow(List, Rownum, i, DetailLimit, ref body, ref foottop, BillsTitle, CommName, CustName, RoomSign, BillsDate, BillsSign, SumDueAmount, PaidAmount,
                     SumWaivAmount, vLastSumPrecAmount, vOffsetPrecAmount, vThisSumPrecAmount, ThisPerSurplus, vLastPerSurplus, SurplusAmount, ChargeMode, BillBankName,
-                    BankAccount, ReceMemo, UserName, RenderCustName, ReferReason, AuditUserName, PrintHis, Times, IsDelete, CommID, head.ToString(), middle.ToString(), foot.ToString(), vals1, gencols1, true);
+                    BankAccount, ReceMemo, UserName, RenderCustName, ReferReason, AuditUserName, PrintHis, Times, IsDelete, CommID, head, middle.ToString(), foot.ToString(), vals1, gencols1, true);
                 // This format hides no row on a first print. It only hides rows 15 to 17, with a
                 // stride of 24, on every page except the last.
                 if (Rownum > 1)

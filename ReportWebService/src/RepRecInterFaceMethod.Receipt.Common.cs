@@ -459,7 +459,7 @@ namespace ReportWebService
                     string strStanMemo4 = strLocation;
                     // For community prefix 1565, the start reading kept from the first merged row
                     // is left in place. Other communities show the last row's start reading.
-                    if (LoginCommID.ToString().Substring(0, 4) != "1565")
+                    if (LoginCommID.Substring(0, 4) != "1565")
                     {
                         dShareStartDegreeTemp = dShareStartDegree;
                     }
@@ -485,8 +485,8 @@ namespace ReportWebService
                         // keys, which AddNewZCRow reads. The incoming memo uses StartDegree and
                         // EndDegree instead.
                         strStanMemo = "ShareStartDegree:" + dShareStartDegreeTemp.ToString() + "|ShareEndDegree:" + dShareEndDegreeTemp.ToString()
-                            + "|ShareDosage:" + dShareDosageTemp.ToString() + "|Price:" + dSharePriceTemp.ToString() + "|PoolTypeName:" + strPoolTypeNameTemp.ToString()
-                            + "|MeterName:" + strMeterNameTemp.ToString() + "|Location:" + strLocationTemp.ToString() + "";
+                            + "|ShareDosage:" + dShareDosageTemp.ToString() + "|Price:" + dSharePriceTemp.ToString() + "|PoolTypeName:" + strPoolTypeNameTemp
+                            + "|MeterName:" + strMeterNameTemp + "|Location:" + strLocationTemp + "";
                     }
                     else
                     {
@@ -995,8 +995,8 @@ namespace ReportWebService
             tReportReceipt.PrintTimes = 1;
             tReportReceipt.UserCode = LoginUserCode;
             tReportReceipt.BillsSign = strBillsSign;
-            tReportReceipt.Rowdata = tRowData.ToString();
-            tReportReceipt.CommandData = tCommandData.ToString();
+            tReportReceipt.Rowdata = tRowData;
+            tReportReceipt.CommandData = tCommandData;
             new BusinessRule.TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_Insert(ref tReportReceipt);
         }
 

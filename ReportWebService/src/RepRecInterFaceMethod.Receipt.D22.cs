@@ -553,11 +553,11 @@ namespace ReportWebService
                     strHand = "本次冲抵金额:" + decOffsetTotalAmount.ToString();
                     strHand = strHand + ";本次结转:" + decPerSurplus.ToString();
                     strHand = strHand + ";本次结转余额:" + decSurplusAmount.ToString();
-                    strHand = strHand + ";收款方式:" + strChargeMode.ToString();
+                    strHand = strHand + ";收款方式:" + strChargeMode;
                     // A deleted receipt is marked void in the footer note.
                     if (intIsDelete == 1)
                         strHand += "(作废)";
-                    sb.Append("<sm>" + System.Security.SecurityElement.Escape(strHand.ToString()) + "</sm>");
+                    sb.Append("<sm>" + System.Security.SecurityElement.Escape(strHand) + "</sm>");
                 }
                 else
                 {
@@ -568,10 +568,10 @@ namespace ReportWebService
                         strHand = "本次冲抵金额:" + decOffsetTotalAmount.ToString();
                         strHand = strHand + ";本次结转:" + decPerSurplus.ToString();
                         strHand = strHand + ";本次结转余额:" + decSurplusAmount.ToString();
-                        strHand = strHand + ";收款方式:" + strChargeMode.ToString();
+                        strHand = strHand + ";收款方式:" + strChargeMode;
                         if (intIsDelete == 1)
                             strHand += "(作废)";
-                        sb.Append("<sm>" + System.Security.SecurityElement.Escape(strHand.ToString()) + "</sm>");
+                        sb.Append("<sm>" + System.Security.SecurityElement.Escape(strHand) + "</sm>");
                     }
                     else
                     {
@@ -580,7 +580,7 @@ namespace ReportWebService
                         sb.Append("<sm></sm>");
                     }
                 }
-                sb.Append("<skr>" + strUserName.ToString() + "</skr>");
+                sb.Append("<skr>" + strUserName + "</skr>");
                 sb.Append("</ROW>");
 
                 // These commands mark form cells not to print. Each page's rows are offset by 21

@@ -454,7 +454,7 @@ namespace ReportWebService
             }
             else
             {
-                pageCount = (int)(objDetail.Rows.Count / 8 + 1);
+                pageCount = objDetail.Rows.Count / 8 + 1;
             }
 
 
@@ -592,13 +592,13 @@ namespace ReportWebService
                     memo = "本次冲抵金额:" + offsetTotal.ToString();
                     memo = memo + ";本次结转:" + perSurplus.ToString();
                     memo = memo + ";本次结转余额:" + surplusAmount.ToString();
-                    memo = memo + ";收款方式:" + chargeMode.ToString();
+                    memo = memo + ";收款方式:" + chargeMode;
                     // Voided receipts are marked in the note so the printed copy shows it.
                     if (isDelete == 1)
                     {
                         memo = memo + "(作废)";
                     }
-                    xmlRowData.Append("<sm>" + memo.ToString() + "</sm>");
+                    xmlRowData.Append("<sm>" + memo + "</sm>");
                 }
                 else
                 {
@@ -609,13 +609,13 @@ namespace ReportWebService
                         memo = "本次冲抵金额:" + offsetTotal.ToString();
                         memo = memo + ";本次结转:" + perSurplus.ToString();
                         memo = memo + ";本次结转余额:" + surplusAmount.ToString();
-                        memo = memo + ";收款方式:" + chargeMode.ToString();
+                        memo = memo + ";收款方式:" + chargeMode;
 
                         if (isDelete == 1)
                         {
                             memo = memo + "(作废)";
                         }
-                        xmlRowData.Append("<sm>" + memo.ToString() + "</sm>");
+                        xmlRowData.Append("<sm>" + memo + "</sm>");
 
                     }
                     else
@@ -627,7 +627,7 @@ namespace ReportWebService
                 }
 
                 //收款人
-                xmlRowData.Append("<skr>" + cashierName.ToString() + "</skr>");
+                xmlRowData.Append("<skr>" + cashierName + "</skr>");
 
                 xmlRowData.Append("</ROW>");
                 //command

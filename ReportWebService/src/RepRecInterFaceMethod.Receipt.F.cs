@@ -616,7 +616,7 @@ namespace ReportWebService
                         {
                             // The cell name is taken from the digit's distance from the end of the
                             // string, so the last character always lands in "f".
-                            Colname = arrCash[temp.Length - 1 - k].ToString() + g.ToString();
+                            Colname = arrCash[temp.Length - 1 - k] + g.ToString();
                             BuilderRowData.Append("<" + Colname + ">" + temp[k].ToString() + "</" + Colname + ">");
                         }
                     }
@@ -669,7 +669,7 @@ namespace ReportWebService
 
                     // The total's digit cells use the same right-aligned scheme as the line
                     // amounts.
-                    string WRTemp = sumAmount.ToString().Replace(".", "").ToString();
+                    string WRTemp = sumAmount.ToString().Replace(".", "");
 
                     // The capital-character text is placed right to left into the dx cells, so its
                     // last character lands in "dxf".
@@ -682,13 +682,13 @@ namespace ReportWebService
                     {
                         for (int k = charsdx.Length - 1; k >= 0; k--)
                         {
-                            BuilderRowData.Append("<" + arrCashMoneyMoney[charsdx.Length - 1 - k].ToString() + ">" + charsdx[k].ToString() + "</" + arrCashMoneyMoney[charsdx.Length - 1 - k].ToString() + ">");
+                            BuilderRowData.Append("<" + arrCashMoneyMoney[charsdx.Length - 1 - k] + ">" + charsdx[k].ToString() + "</" + arrCashMoneyMoney[charsdx.Length - 1 - k] + ">");
                         }
 
 
                         for (int k = charsx.Length - 1; k >= 0; k--)
                         {
-                            BuilderRowData.Append("<" + arrCashMoney[charsx.Length - 1 - k].ToString() + ">" + charsx[k].ToString() + "</" + arrCashMoney[charsx.Length - 1 - k].ToString() + ">");
+                            BuilderRowData.Append("<" + arrCashMoney[charsx.Length - 1 - k] + ">" + charsx[k].ToString() + "</" + arrCashMoney[charsx.Length - 1 - k] + ">");
                         }
                     }
                     else
@@ -697,13 +697,13 @@ namespace ReportWebService
                         {
                             for (int k = charsdx.Length - 1; k >= 0; k--)
                             {
-                                BuilderRowData.Append("<" + arrCashMoneyMoney[charsdx.Length - 1 - k].ToString() + ">" + charsdx[k].ToString() + "</" + arrCashMoneyMoney[charsdx.Length - 1 - k].ToString() + ">");
+                                BuilderRowData.Append("<" + arrCashMoneyMoney[charsdx.Length - 1 - k] + ">" + charsdx[k].ToString() + "</" + arrCashMoneyMoney[charsdx.Length - 1 - k] + ">");
                             }
 
 
                             for (int k = charsx.Length - 1; k >= 0; k--)
                             {
-                                BuilderRowData.Append("<" + arrCashMoney[charsx.Length - 1 - k].ToString() + ">" + charsx[k].ToString() + "</" + arrCashMoney[charsx.Length - 1 - k].ToString() + ">");
+                                BuilderRowData.Append("<" + arrCashMoney[charsx.Length - 1 - k] + ">" + charsx[k].ToString() + "</" + arrCashMoney[charsx.Length - 1 - k] + ">");
                             }
                         }
                         else
@@ -732,7 +732,7 @@ namespace ReportWebService
 
                     // The remark combines the payment method and the total. A voided receipt adds
                     // a void mark, followed by the receipt memo.
-                    string strPrintMemo = "收款方式:" + strChargeMode.ToString();
+                    string strPrintMemo = "收款方式:" + strChargeMode;
                     strPrintMemo = strPrintMemo + ";金额:" + sumAmount.ToString();
 
 
@@ -743,11 +743,11 @@ namespace ReportWebService
                     }
                     strPrintMemo = strPrintMemo + strReceMemo;
 
-                    BuilderRowData.Append("<bz>" + System.Security.SecurityElement.Escape(strPrintMemo.ToString()) + "</bz>");
+                    BuilderRowData.Append("<bz>" + System.Security.SecurityElement.Escape(strPrintMemo) + "</bz>");
 
 
 
-                    BuilderRowData.Append("<skr>" + strUserName.ToString() + "</skr>");
+                    BuilderRowData.Append("<skr>" + strUserName + "</skr>");
 
                     BuilderRowData.Append("</ROW>");
 

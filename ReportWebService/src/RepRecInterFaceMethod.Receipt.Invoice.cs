@@ -419,7 +419,7 @@ namespace ReportWebService
                     char[] num = dtMx.Rows[j]["je"].ToString().Replace(".", "").ToCharArray();
                     for (int ii = num.Length - 1; ii >= 0 && num.Length - 1 - ii < qjM.Length; ii--)
                     {
-                        strM = qjM[num.Length - 1 - ii].ToString() + k;
+                        strM = qjM[num.Length - 1 - ii] + k;
                         tbRowdataTem.Append("<" + strM + ">" + num[ii].ToString() + "</" + strM + ">");
                     }
                 }
@@ -499,14 +499,14 @@ namespace ReportWebService
                 // The total is written both in Chinese numerals and as plain digits with the point
                 // removed.
                 string daX = AppGlobal.GetNumCHN(alheji.ToString());
-                string daXCom = alheji.ToString().Replace(".", "").ToString();
+                string daXCom = alheji.ToString().Replace(".", "");
                 // When the digit string has fewer than six characters, a leading "零" and "￥" are
                 // added so the slot left of the top digit gets a marker. For example, 123.45 gives
                 // "12345", then "￥12345", filling xxf=5 through xxb=1 and xxq=￥.
                 if (daXCom.Length < 6)
                 {
-                    daX = "零" + daX.ToString();
-                    daXCom = "￥" + daXCom.ToString();
+                    daX = "零" + daX;
+                    daXCom = "￥" + daXCom;
                 }
 
                 char[] hejialogArr = daX.ToCharArray();
@@ -519,12 +519,12 @@ namespace ReportWebService
                 {
                     for (int h = hejialogArr.Length - 1; h >= 0 && hejialogArr.Length - 1 - h < dxqjM.Length; h--)
                     {
-                        tbRowdataTem.Append("<" + dxqjM[hejialogArr.Length - 1 - h].ToString() + ">" + hejialogArr[h] + "</" + dxqjM[hejialogArr.Length - 1 - h].ToString() + ">");
+                        tbRowdataTem.Append("<" + dxqjM[hejialogArr.Length - 1 - h] + ">" + hejialogArr[h] + "</" + dxqjM[hejialogArr.Length - 1 - h] + ">");
                     }
 
                     for (int h = xiaoLogArr.Length - 1; h >= 0 && xiaoLogArr.Length - 1 - h < xxqjM.Length; h--)
                     {
-                        tbRowdataTem.Append("<" + xxqjM[xiaoLogArr.Length - 1 - h].ToString() + ">" + xiaoLogArr[h] + "</" + xxqjM[xiaoLogArr.Length - 1 - h].ToString() + ">");
+                        tbRowdataTem.Append("<" + xxqjM[xiaoLogArr.Length - 1 - h] + ">" + xiaoLogArr[h] + "</" + xxqjM[xiaoLogArr.Length - 1 - h] + ">");
                     }
                 }
                 else
@@ -533,12 +533,12 @@ namespace ReportWebService
                     {
                         for (int h = hejialogArr.Length - 1; h >= 0 && hejialogArr.Length - 1 - h < dxqjM.Length; h--)
                         {
-                            tbRowdataTem.Append("<" + dxqjM[hejialogArr.Length - 1 - h].ToString() + ">" + hejialogArr[h] + "</" + dxqjM[hejialogArr.Length - 1 - h].ToString() + ">");
+                            tbRowdataTem.Append("<" + dxqjM[hejialogArr.Length - 1 - h] + ">" + hejialogArr[h] + "</" + dxqjM[hejialogArr.Length - 1 - h] + ">");
                         }
 
                         for (int h = xiaoLogArr.Length - 1; h >= 0 && xiaoLogArr.Length - 1 - h < xxqjM.Length; h--)
                         {
-                            tbRowdataTem.Append("<" + xxqjM[xiaoLogArr.Length - 1 - h].ToString() + ">" + xiaoLogArr[h] + "</" + xxqjM[xiaoLogArr.Length - 1 - h].ToString() + ">");
+                            tbRowdataTem.Append("<" + xxqjM[xiaoLogArr.Length - 1 - h] + ">" + xiaoLogArr[h] + "</" + xxqjM[xiaoLogArr.Length - 1 - h] + ">");
                         }
                     }
                     else
@@ -568,10 +568,10 @@ namespace ReportWebService
                 {
                     FeesMemo = FeesMemo + "(作废)";
                 }
-                tbRowdataTem.Append("<sm>" + FeesMemo.ToString() + "</sm>");
+                tbRowdataTem.Append("<sm>" + FeesMemo + "</sm>");
 
                 // The leading spaces are part of the printed payee cell text.
-                tbRowdataTem.Append("<skr>         " + UserName.ToString() + "</skr>");
+                tbRowdataTem.Append("<skr>         " + UserName + "</skr>");
                 tbRowdataTem.Append("</ROW>");
 
                 //在起始行起始列添加一个单元格，基准单元格为临时算出的当前左上角坐标

@@ -452,7 +452,7 @@ namespace ReportWebService
 
                     for (int k2 = _iLetter2.Length - 1; k2 >= 0 && _iLetter2.Length - 1 - k2 < d_arr_Token.Length; k2--)
                     {
-                        strToken = d_arr_Token[_iLetter2.Length - 1 - k2].ToString() + index.ToString();
+                        strToken = d_arr_Token[_iLetter2.Length - 1 - k2] + index.ToString();
                         RowHeadValues.Append("<" + strToken + ">" + _iLetter2[k2].ToString() + "</" + strToken + ">");
                     }
                 }
@@ -521,19 +521,19 @@ namespace ReportWebService
                 // The total is written in Chinese numerals and in figures by the same
                 // right-to-left digit layout, and the same six-cell limit applies.
                 char[] _iDigital1 = AppGlobal.GetNumCHN(d_dec_TotalAmount.ToString()).ToCharArray();
-                string str = d_dec_TotalAmount.ToString().Replace(".", "").ToString();
+                string str = d_dec_TotalAmount.ToString().Replace(".", "");
                 char[] _iLetter1 = str.ToCharArray();
                 // The grand total goes only on the last page. Earlier pages get empty total cells.
                 if (iMaxCol == 1)
                 {
                     for (int j = _iDigital1.Length - 1; j >= 0 && _iDigital1.Length - 1 - j < d_arr_HJ_Token.Length; j--)
                     {
-                        RowHeadValues.Append("<" + d_arr_HJ_Token[_iDigital1.Length - 1 - j].ToString() + ">" + _iDigital1[j].ToString() + "</" + d_arr_HJ_Token[_iDigital1.Length - 1 - j].ToString() + ">");
+                        RowHeadValues.Append("<" + d_arr_HJ_Token[_iDigital1.Length - 1 - j] + ">" + _iDigital1[j].ToString() + "</" + d_arr_HJ_Token[_iDigital1.Length - 1 - j] + ">");
                     }
 
                     for (int k1 = _iLetter1.Length - 1; k1 >= 0 && _iLetter1.Length - 1 - k1 < d_arr_XJ_Token.Length; k1--)
                     {
-                        RowHeadValues.Append("<" + d_arr_XJ_Token[_iLetter1.Length - 1 - k1].ToString() + ">" + _iLetter1[k1].ToString() + "</" + d_arr_XJ_Token[_iLetter1.Length - 1 - k1].ToString() + ">");
+                        RowHeadValues.Append("<" + d_arr_XJ_Token[_iLetter1.Length - 1 - k1] + ">" + _iLetter1[k1].ToString() + "</" + d_arr_XJ_Token[_iLetter1.Length - 1 - k1] + ">");
                     }
                 }
                 else
@@ -542,12 +542,12 @@ namespace ReportWebService
                     {
                         for (int j = _iDigital1.Length - 1; j >= 0 && _iDigital1.Length - 1 - j < d_arr_HJ_Token.Length; j--)
                         {
-                            RowHeadValues.Append("<" + d_arr_HJ_Token[_iDigital1.Length - 1 - j].ToString() + ">" + _iDigital1[j].ToString() + "</" + d_arr_HJ_Token[_iDigital1.Length - 1 - j].ToString() + ">");
+                            RowHeadValues.Append("<" + d_arr_HJ_Token[_iDigital1.Length - 1 - j] + ">" + _iDigital1[j].ToString() + "</" + d_arr_HJ_Token[_iDigital1.Length - 1 - j] + ">");
                         }
 
                         for (int k1 = _iLetter1.Length - 1; k1 >= 0 && _iLetter1.Length - 1 - k1 < d_arr_XJ_Token.Length; k1--)
                         {
-                            RowHeadValues.Append("<" + d_arr_XJ_Token[_iLetter1.Length - 1 - k1].ToString() + ">" + _iLetter1[k1].ToString() + "</" + d_arr_XJ_Token[_iLetter1.Length - 1 - k1].ToString() + ">");
+                            RowHeadValues.Append("<" + d_arr_XJ_Token[_iLetter1.Length - 1 - k1] + ">" + _iLetter1[k1].ToString() + "</" + d_arr_XJ_Token[_iLetter1.Length - 1 - k1] + ">");
                         }
                     }
                     else
@@ -575,8 +575,8 @@ namespace ReportWebService
                 {
                     FeesMemo = FeesMemo + "(作废)";
                 }
-                RowHeadValues.Append("<sm>" + FeesMemo.ToString() + "</sm>");
-                RowHeadValues.Append("<skr>" + strUserName.ToString() + "</skr>");
+                RowHeadValues.Append("<sm>" + FeesMemo + "</sm>");
+                RowHeadValues.Append("<skr>" + strUserName + "</skr>");
 
                 RowHeadValues.Append("</ROW>");
                 // ==========================================
