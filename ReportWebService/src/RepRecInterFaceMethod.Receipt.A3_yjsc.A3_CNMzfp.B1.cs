@@ -232,14 +232,9 @@ namespace ReportWebService
                 PubLastSumPrecAmount = PubPrecAmount - PubThisSumPrecAmount;
                 PubThisPerSurplus = PubSurplusAmount - PubPerSurplus;
 
-                decimal Per1 = PubPrecAmount;
-                decimal Per2 = PubThisSumPrecAmount;
-                decimal Per3 = PubLastSumPrecAmount;
-                decimal Per4 = PubPerSurplus;
-
                 GetPageRow(dtRe, Multiples, Num, LastCount, ref SignReport, ref MainReport, file, RepHead, PubCustName, PubRoomSign, PubBillsDate, PubBillsSign,
                     PubDueAmount, PubThisSumPayAmount, PubAllBankQuitAmount,
-                    Per1, Per2, Per3, PubThisPerSurplus, Per4, PubSurplusAmount,
+                    PubPrecAmount, PubThisSumPrecAmount, PubLastSumPrecAmount, PubThisPerSurplus, PubPerSurplus, PubSurplusAmount,
                     PubChargeMode, PubBillBankName, PubBankAccount,PubReceMemo,PubUserName,RenderCustName,PubReferReason,AuditUserName,
                     Temp, TimesPrint, IsDelete, CommID, MainStr.ToString(), BottomStr.ToString(), BottomStrSign.ToString(),
                     CellNameNew, FieldNameNew, true);
@@ -479,14 +474,9 @@ namespace ReportWebService
                 PubLastSumPrecAmount = PubPrecAmount - PubThisSumPrecAmount;
                 PubThisPerSurplus = PubSurplusAmount - PubPerSurplus;
 
-                decimal Per1 = PubPrecAmount;
-                decimal Per2 = PubThisSumPrecAmount;
-                decimal Per3 = PubLastSumPrecAmount;
-                decimal Per4 = PubPerSurplus;
-
                 GetPageRow(dtRe, Multiples, Num, LastCount, ref SignReport, ref MainReport, file, RepHead, PubCustName, PubRoomSign, PubBillsDate, PubBillsSign,
                     PubDueAmount, PubThisSumPayAmount, PubAllBankQuitAmount,
-                    Per1, Per2, Per3, PubThisPerSurplus, Per4, PubSurplusAmount,
+                    PubPrecAmount, PubThisSumPrecAmount, PubLastSumPrecAmount, PubThisPerSurplus, PubPerSurplus, PubSurplusAmount,
                     PubChargeMode, PubBillBankName, PubBankAccount, PubReceMemo, PubUserName, RenderCustName, PubReferReason, AuditUserName,
                     Temp, TimesPrint, IsDelete, CommID, MainStr.ToString(), BottomStr.ToString(), BottomStrSign.ToString(),
                     CellNameNew, FieldNameNew, true);
@@ -732,14 +722,9 @@ namespace ReportWebService
                 PubLastSumPrecAmount = PubPrecAmount - PubThisSumPrecAmount;
                 PubThisPerSurplus = PubSurplusAmount - PubPerSurplus;
 
-                decimal Per1 = PubPrecAmount;
-                decimal Per2 = PubThisSumPrecAmount;
-                decimal Per3 = PubLastSumPrecAmount;
-                decimal Per4 = PubPerSurplus;
-
                 GetPageRow(dtRe, Num1, Num, Num2, ref SignReport, ref MainReport, file, RepHead, PubCustName, PubRoomSign, PubBillsDate, PubBillsSign,
                     PubDueAmount, PubThisSumPayAmount, PubAllBankQuitAmount,
-                    Per1, Per2, Per3, PubThisPerSurplus, Per4, PubSurplusAmount,
+                    PubPrecAmount, PubThisSumPrecAmount, PubLastSumPrecAmount, PubThisPerSurplus, PubPerSurplus, PubSurplusAmount,
                     PubChargeMode, PubBillBankName, PubBankAccount, PubReceMemo, PubUserName, RenderCustName, PubReferReason, AuditUserName, Temp,
                     TimesPrint, IsDelete, CommID, topStr.ToString(), BottomStr.ToString(), bottomStr2.ToString(),
                     cellName1, fieldName1, true);

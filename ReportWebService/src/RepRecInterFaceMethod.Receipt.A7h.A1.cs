@@ -243,13 +243,8 @@ namespace ReportWebService
                 // interest balance.
                 decThisPerSurplus = decSurplusAmount - decLastPerSurplus;
 
-                decimal ReportSettlementAmount = decSumPrecAmount;
-                decimal ReportRealSettlementAmount = decOffsetPrecAmount;
-                decimal ReportSettlmentDealAmount = decThisSumPrecAmount;
-                decimal ReportCurPaidPerSurplus = decLastPerSurplus;
-
                 GetPageRow(tmpTable, intMultiples, j, intRows, ref tmpReportFilter, ref tmpReportBodyFilter, strTmpHead, strAppName, strCustName, strRoomSign, strBillsDate, strBillsSign, decSumDueAmount, decSumPaidAmount,
-                    decOffsetLateFeeAmount, ReportSettlementAmount, ReportRealSettlementAmount, ReportSettlmentDealAmount, decThisPerSurplus, ReportCurPaidPerSurplus, decSurplusAmount, strChargeMode, strBankName, strBankAccount, strRemark, strUserName,
+                    decOffsetLateFeeAmount, decSumPrecAmount, decOffsetPrecAmount, decThisSumPrecAmount, decThisPerSurplus, decLastPerSurplus, decSurplusAmount, strChargeMode, strBankName, strBankAccount, strRemark, strUserName,
                     strRenderCustName, strReferReason, strAuditUserName, tmpTimesHis, intPrintTimes, intIsDelete, intCommID, tmpHeadFilter.ToString(), tmpBodyFilter.ToString(), tmpFootFilter.ToString(),
                     strlsRowKey, strlsRowValue, true);
                 // On a first print, row 23 of each page is collapsed to zero height. The
@@ -610,13 +605,8 @@ namespace ReportWebService
                 decThisSumPrecAmount = decSumPrecAmount - decOffsetPrecAmount;
                 decThisPerSurplus = decSurplusAmount - decLastPerSurplus;
 
-                decimal ReportSettlementAmount = decSumPrecAmount;
-                decimal ReportRealSettlementAmount = decOffsetPrecAmount;
-                decimal ReportSettlmentDealAmount = decThisSumPrecAmount;
-                decimal ReportCurPaidPerSurplus = decLastPerSurplus;
-
                 GetPageRow(tmpTable, intMultiples, j, intRows, ref tmpReportFilter, ref tmpReportBodyFilter, strTmpHead, strAppName, strCustName, strRoomSign, strBillsDate, strBillsSign, decSumDueAmount, decSumPaidAmount,
-                    decOffsetLateFeeAmount, ReportSettlementAmount, ReportRealSettlementAmount, ReportSettlmentDealAmount, decThisPerSurplus, ReportCurPaidPerSurplus, decSurplusAmount, strChargeMode, strBankName, strBankAccount, strRemark, strUserName,
+                    decOffsetLateFeeAmount, decSumPrecAmount, decOffsetPrecAmount, decThisSumPrecAmount, decThisPerSurplus, decLastPerSurplus, decSurplusAmount, strChargeMode, strBankName, strBankAccount, strRemark, strUserName,
                     strRenderCustName, strReferReason, strAuditUserName, tmpTimesHis, intPrintTimes, intIsDelete, intCommID, tmpHeadFilter.ToString(), tmpBodyFilter.ToString(), tmpFootFilter.ToString(),
                     strlsRowKey, strlsRowValue, true);
                 

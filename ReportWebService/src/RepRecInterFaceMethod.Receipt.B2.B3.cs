@@ -894,14 +894,10 @@ namespace ReportWebService
                 decHalvedSameAmount = decTotalAmount + decTotalLateFeeAmount;
                 decPrecBalance = decPrecAmount - decOffsetPrecAmount;
                 decThisPerSurplus = decSurplusAmount - decPerSurplus;
-                decimal fou3 = decPrecAmount;
-                decimal fou4 = decOffsetPrecAmount;
-                decimal fou5 = decPrecBalance;
-                decimal fou6 = decPerSurplus;
                 GetPageRow(lobjDataTable, intPageCount, i, intRowCoun, ref lobjRowdataSub, ref lobjCommandSub, strMyTemp2,
                     strSysCommName, strCustName, strRoomName, strPrintDate, strBillsSign, decHalvedSameAmount,
-                    decAmount, decTotalAmount25, fou3, fou4, fou5, decThisPerSurplus,
-                    fou6, decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strOperatorName, strRenderCustName, strReferReason, strAuditUserName,
+                    decAmount, decTotalAmount25, decPrecAmount, decOffsetPrecAmount, decPrecBalance, decThisPerSurplus,
+                    decPerSurplus, decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strOperatorName, strRenderCustName, strReferReason, strAuditUserName,
                     strOldLine, intPrintTimes, intIsDelete, intCommID, lobjHearderBuilder.ToString(), lobjFooderBuilder.ToString(), strSkr.ToString(), lstrArray1, lstrArray2, true);
 
                 // One report row is inserted for each page, in page order.

@@ -307,18 +307,13 @@ namespace ReportWebService
 				// 45.
 				decTotalPrecAmount = decSurplusAmount - decPerSurplus;
 
-				var decPrecAmountTmp=decPrecAmount;
-				var decTotalPreAmountTmp=decTotalPreAmount;
-				var decTotalSurplusGenerAmountTmp=decTotalSurplusGenerAmount;
-				var decPerSurplusTmp=decPerSurplus;
-				
 
 				// GetPageRow writes the rows of page i, up to rowPerPage lines of dtTemp, into
 				// Datagrp, and writes the cell commands into cell. Both builders are fresh on each
 				// iteration, so pages never share content.
 				GetPageRow(dtTemp, Multiples, i, rowPerPage, ref Datagrp, ref cell, strSupplierName, strCommName, strCustName, strRoomSign, strBillsDate,
 							strBillsSign, decTotalPaidAmount, decTotalShouldPaid, decTotalLateFeeAmount,
-							decPrecAmountTmp, decTotalPreAmountTmp,decTotalSurplusGenerAmountTmp,decTotalPrecAmount,decPerSurplusTmp, decSurplusAmount,
+							decPrecAmount, decTotalPreAmount,decTotalSurplusGenerAmount,decTotalPrecAmount,decPerSurplus, decSurplusAmount,
 							strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName,
 							strRenderCustName, strReferReason, strAuditUserName, strAppend,
 							intPrintTimes, intIsDelete, intCommID, paramCM.ToString(), paramSS.ToString(), sbcell.ToString(), valuestrspilit, valueStrs, true);
@@ -615,18 +610,13 @@ namespace ReportWebService
 				decTotalSurplusGenerAmount=decPrecAmount - decTotalPreAmount;
 				decTotalPrecAmount=decSurplusAmount - decPerSurplus;
 
-				decimal decPrecAmounttmp=decPrecAmount;
-				decimal decTotalPreAmounttmp=decTotalPreAmount;
-				decimal decTotalSurplusGenerAmounttmp=decTotalSurplusGenerAmount;
-				decimal decPerSurplustmp=decPerSurplus;
-
 
 				// Datagrp and cell are new on each page, so each call produces one page's content
 				// only.
 				GetPageRow(dtTemp, Multiples, i, rowPerPage, ref Datagrp, ref cell, strSupplierName, strCommName,
 						   strCustName, strRoomSign, strBillsDate, strBillsSign,
 						   decTotalPaidAmount, decTotalShouldPaid, decTotalLateFeeAmount,
-						   decPrecAmounttmp, decTotalPreAmounttmp, decTotalSurplusGenerAmounttmp, decTotalPrecAmount, decPerSurplustmp,
+						   decPrecAmount, decTotalPreAmount, decTotalSurplusGenerAmount, decTotalPrecAmount, decPerSurplus,
 						   decSurplusAmount,
 						   strChargeMode, strBillBankName, strBankAccount,
 						   strReceMemo, strUserName, strRenderCustName, strReferReason,
@@ -848,9 +838,8 @@ namespace ReportWebService
 			// in the other layouts.
 			string strremark = "本次冲抵:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
 			if (intIsDelete == 1) { strremark += "(作废)"; }
-			string strremark2 = strReceMemo;
 			paramSS.Append("<bz>" + strremark + "</bz>");
-			paramSS.Append("<bz2>" + System.Security.SecurityElement.Escape(strremark2) + "</bz2>");
+			paramSS.Append("<bz2>" + System.Security.SecurityElement.Escape(strReceMemo) + "</bz2>");
 			// The receipt date is printed in 24-hour format here. strBillsDate must parse as a
 			// date through StrToDate.
 			paramSS.Append("<skrq>收款日期:" + AppGlobal.StrToDate(strBillsDate).ToString("yyyy-MM-dd HH:mm") + "</skrq>");
@@ -871,16 +860,11 @@ namespace ReportWebService
 				decTotalSurplusGenerAmount=decPrecAmount - decTotalPreAmount;
 				decTotalPrecAmount=decSurplusAmount - decPerSurplus;
 
-				decimal decPrecAmounttmp=decPrecAmount;
-				decimal decTotalPreAmounttmp=decTotalPreAmount;
-				decimal decTotalSurplusGenerAmounttmp=decTotalSurplusGenerAmount;
-				decimal decPerSurplustmp=decPerSurplus;
-
 								
 				GetPageRow(dtTemp, Multiples, i, rowPerPage, ref Datagrp, ref cell, strSupplierName, strCommName,
 						   strCustName, strRoomSign, strBillsDate, strBillsSign,
 						   decTotalPaidAmount, decTotalShouldPaid, decTotalLateFeeAmount,
-						   decPrecAmounttmp, decTotalPreAmounttmp, decTotalSurplusGenerAmounttmp, decTotalPrecAmount, decPerSurplustmp,
+						   decPrecAmount, decTotalPreAmount, decTotalSurplusGenerAmount, decTotalPrecAmount, decPerSurplus,
 						   decSurplusAmount,
 						   strChargeMode, strBillBankName, strBankAccount,
 						   strReceMemo, strUserName, strRenderCustName, strReferReason,

@@ -257,15 +257,11 @@ namespace ReportWebService
                 // surplus less this receipt's carry-over, so 50 - 5 = 45.
                 pvSurplusAmount = decPrecAmount - pvTotalPrecAmountbala;
                 pvTotalOverflowAmount = decSurplusAmount - decPerSurplus;
-                decimal Para2 = decPrecAmount;
-                decimal Para3 = pvTotalPrecAmountbala;
-                decimal Para4 = pvSurplusAmount;
-                decimal Para5 = decPerSurplus;
                 //打印数据并填充到strMainInfo(主要是相关费用信息)
                 //strPayInfo填充到备注区域
                 GetPageRow(TableD, PagePrintCount, i, PerPagePrintCount, ref strMainInfo, ref strPayInfo, strReportHead
                            , strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign, pvTotalRepAmount
-                           , pvTotalrealAmount, pvTotalVATAmount, Para2, Para3, Para4, pvTotalOverflowAmount, Para5
+                           , pvTotalrealAmount, pvTotalVATAmount, decPrecAmount, pvTotalPrecAmountbala, pvSurplusAmount, pvTotalOverflowAmount, decPerSurplus
                            , decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName
                            , strRenderCustName, strReferReason, strAuditUserName, strHisPrintTimes, pvTimes, intIsDelete
                            , PubCommID, sbReportHeadInfo.ToString(), sbReportFoot.ToString(), sbReportSignInfo.ToString()
@@ -515,15 +511,11 @@ namespace ReportWebService
                 // receipt's carry-over.
                 pvSurplusAmount = decPrecAmount - pvTotalPrecAmountbala;
                 pvTotalOverflowAmount = decSurplusAmount - decPerSurplus;
-                decimal Para2 = decPrecAmount;
-                decimal Para3 = pvTotalPrecAmountbala;
-                decimal Para4 = pvSurplusAmount;
-                decimal Para5 = decPerSurplus;
                 //打印数据并填充到strMainInfo(主要是相关费用信息)
                 //strPayInfo填充到备注区域
                 GetPageRow(TableD, PagePrintCount, i, PerPagePrintCount, ref strMainInfo, ref strPayInfo, strReportHead
                            , strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign, pvTotalRepAmount
-                           , pvTotalrealAmount, pvTotalVATAmount, Para2, Para3, Para4, pvTotalOverflowAmount, Para5
+                           , pvTotalrealAmount, pvTotalVATAmount, decPrecAmount, pvTotalPrecAmountbala, pvSurplusAmount, pvTotalOverflowAmount, decPerSurplus
                            , decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName
                            , strRenderCustName, strReferReason, strAuditUserName, strHisPrintTimes, pvTimes, intIsDelete
                            , PubCommID, sbReportHeadInfo.ToString(), sbReportFoot.ToString(), sbReportSignInfo.ToString()
@@ -776,15 +768,11 @@ namespace ReportWebService
                 // The overflow is the stored surplus less this receipt's carry-over.
                 pvSurplusAmount = decPrecAmount - pvTotalPrecAmountbala;
                 pvTotalOverflowAmount = decSurplusAmount - decPerSurplus;
-                decimal Para2 = decPrecAmount;
-                decimal Para3 = pvTotalPrecAmountbala;
-                decimal Para4 = pvSurplusAmount;
-                decimal Para5 = decPerSurplus;
                 //打印数据并填充到strMainInfo(主要是相关费用信息)
                 //strPayInfo填充到备注区域
                 GetPageRow(TableD, PagePrintCount, i, PerPagePrintCount, ref strMainInfo, ref strPayInfo, strReportHead
                            , strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign, pvTotalRepAmount
-                           , pvTotalrealAmount, pvTotalVATAmount, Para2, Para3, Para4, pvTotalOverflowAmount, Para5
+                           , pvTotalrealAmount, pvTotalVATAmount, decPrecAmount, pvTotalPrecAmountbala, pvSurplusAmount, pvTotalOverflowAmount, decPerSurplus
                            , decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName
                            , strRenderCustName, strReferReason, strAuditUserName, strHisPrintTimes, pvTimes, intIsDelete
                            , PubCommID, sbReportHeadInfo.ToString(), sbReportFoot.ToString(), sbReportSignInfo.ToString()

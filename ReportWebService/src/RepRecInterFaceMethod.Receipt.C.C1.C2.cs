@@ -218,13 +218,8 @@ namespace ReportWebService
                 _decTemp6 = decSumPaidAmount - _decTemp4;
                 _decTemp2 = decSurplusAmount - decCarriedForward;
 
-                decimal _decTemp41 = decSumPaidAmount;
-                decimal _decTemp42 = _decTemp4;
-                decimal _decTemp43 = _decTemp6;
-                decimal _decTemp44 = decCarriedForward;
-
                 GetPageRow(dtbTemp, intPageCountTemp, i, intLimitCountTemp, ref _oneContent, ref _oneContent1, strCommAdd, strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign, _decTemp3, _decTemp5, _decTemp7,
-                    _decTemp41, _decTemp42, _decTemp43, _decTemp2, _decTemp44, decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName, strName2, strReferReason, strAuditUserName, strOriginal, PrintTimes, intIsDelete, iCommID,
+                    decSumPaidAmount, _decTemp4, _decTemp6, _decTemp2, decCarriedForward, decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName, strName2, strReferReason, strAuditUserName, strOriginal, PrintTimes, intIsDelete, iCommID,
                     HeadTemplate.ToString(), TotalTemplate.ToString(), EndTemplate.ToString(), columnsTemplate, TableColumns, true);
 
                 // These seven non-print cell commands are appended after GetPageRow fills the
@@ -447,13 +442,8 @@ namespace ReportWebService
                 _decTemp6 = decSumPaidAmount - _decTemp4;
                 _decTemp2 = decSurplusAmount - decCarriedForward;
 
-                decimal _decTemp41 = decSumPaidAmount;
-                decimal _decTemp42 = _decTemp4;
-                decimal _decTemp43 = _decTemp6;
-                decimal _decTemp44 = decCarriedForward;
-
                 GetPageRow(dtbTemp, intPageCountTemp, i, intLimitCountTemp, ref _oneContent, ref _oneContent1, strCommAdd, strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign, _decTemp3, _decTemp5, _decTemp7,
-                    _decTemp41, _decTemp42, _decTemp43, _decTemp2, _decTemp44, decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName, strName2, strReferReason, strAuditUserName, strOriginal, PrintTimes, intIsDelete, iCommID,
+                    decSumPaidAmount, _decTemp4, _decTemp6, _decTemp2, decCarriedForward, decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName, strName2, strReferReason, strAuditUserName, strOriginal, PrintTimes, intIsDelete, iCommID,
                     HeadTemplate.ToString(), TotalTemplate.ToString(), EndTemplate.ToString(), columnsTemplate, TableColumns, true);
 
                 InsertReportReceipt(iCommID, strBillsDate, strCustID, strRoomID, LoginUserCode, strBillsSign, _oneContent.ToString(), _oneContent1.ToString(), LoginSQLConnStr);
@@ -683,13 +673,8 @@ namespace ReportWebService
                 _decTemp6 = decSumPaidAmount - _decTemp4;
                 _decTemp2 = decSurplusAmount - decCarriedForward;
 
-                decimal _decTemp41 = decSumPaidAmount;
-                decimal _decTemp42 = _decTemp4;
-                decimal _decTemp43 = _decTemp6;
-                decimal _decTemp44 = decCarriedForward;
-
                 GetPageRow(dtbTemp, intPageCountTemp, i, intLimitCountTemp, ref _oneContent, ref _oneContent1, ss, strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign, _decTemp3, _decTemp5, _decTemp7,
-                    _decTemp41, _decTemp42, _decTemp43, _decTemp2, _decTemp44, decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName, strName2, strReferReason, strAuditUserName, strOriginal, PrintTimes, intIsDelete, iCommID,
+                    decSumPaidAmount, _decTemp4, _decTemp6, _decTemp2, decCarriedForward, decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName, strName2, strReferReason, strAuditUserName, strOriginal, PrintTimes, intIsDelete, iCommID,
                     HeadTemplate.ToString(), TotalTemplate.ToString(), EndTemplate.ToString(), columnsTemplate, TableColumns, true);
 
                 // Same seven non-print cell commands as the plain receipt layout, with the same

@@ -248,20 +248,12 @@ namespace ReportWebService
                     ThisSumPrecAmount = PrecAmount - OffsetPrecAmount;
                     ThisPerSurplus = SurplusAmount - PerSurplus;
 
-                    // h1 to h4 keep the argument order GetPageRow expects: prepaid balance,
-                    // offset, remaining prepaid, then the carry-over brought forward.
-                    decimal h1, h2, h3, h4;
-                    h1 = PrecAmount;
-                    h2 = OffsetPrecAmount;
-                    h3 = ThisSumPrecAmount;
-                    h4 = PerSurplus;
-
                     // The 7 must match the divisor used for arListcount. Otherwise lines would be
                     // skipped or pages left empty.
                     GetPageRow(dtb, arListcount, y, 7, ref strTStr, ref strCStr, packSql, CommName,
                         strCustName, RoomSign, BillsDate, strBillsSign,
                         DueAmount, PaidAmount, CombPerSurplus,
-                        h1, h2, h3, ThisPerSurplus, h4, SurplusAmount,
+                        PrecAmount, OffsetPrecAmount, ThisSumPrecAmount, ThisPerSurplus, PerSurplus, SurplusAmount,
                         strChargeMode, BillBankName, BankAccount, strReceMemo, strUserName, RenderCustName, ReferReason,
                         AuditUserName, ReceiptHisBack, iPrintTimes, IsDelete, intCommID,
                         StrTabHead.ToString(), StrTabFoot.ToString(),
@@ -505,17 +497,11 @@ namespace ReportWebService
                     ThisSumPrecAmount = PrecAmount - OffsetPrecAmount;
                     ThisPerSurplus = SurplusAmount - PerSurplus;
 
-                    decimal h1, h2, h3, h4;
-                    h1 = PrecAmount;
-                    h2 = OffsetPrecAmount;
-                    h3 = ThisSumPrecAmount;
-                    h4 = PerSurplus;
-
                     // The 5 must match the divisor used for arListcount.
                     GetPageRow(dtb, arListcount, y, 5, ref strTStr, ref strCStr, packSql, CommName,
                         strCustName, RoomSign, BillsDate, strBillsSign,
                         DueAmount, PaidAmount, CombPerSurplus,
-                        h1, h2, h3, ThisPerSurplus, h4, SurplusAmount,
+                        PrecAmount, OffsetPrecAmount, ThisSumPrecAmount, ThisPerSurplus, PerSurplus, SurplusAmount,
                         strChargeMode, BillBankName, BankAccount, strReceMemo, strUserName, RenderCustName, ReferReason,
                         AuditUserName, ReceiptHisBack, iPrintTimes, IsDelete, intCommID,
                         StrTabHead.ToString(), StrTabFoot.ToString(),
@@ -765,12 +751,6 @@ namespace ReportWebService
                     ThisSumPrecAmount = PrecAmount - OffsetPrecAmount;
                     ThisPerSurplus = SurplusAmount - PerSurplus;
 
-                    decimal h1, h2, h3, h4;
-                    h1 = PrecAmount;
-                    h2 = OffsetPrecAmount;
-                    h3 = ThisSumPrecAmount;
-                    h4 = PerSurplus;
-
                     //大小写
                     StrTabFoot.Length = strDXSS.Length + strXXSS.Length;
                     int x1 = y;
@@ -820,7 +800,7 @@ namespace ReportWebService
                     GetPageRow(dtb, arListcount, y, 4, ref strTStr, ref strCStr, packSql, CommName,
                         strCustName, RoomSign, BillsDate, strBillsSign,
                         DueAmount, PaidAmount, CombPerSurplus,
-                        h1, h2, h3, ThisPerSurplus, h4, SurplusAmount,
+                        PrecAmount, OffsetPrecAmount, ThisSumPrecAmount, ThisPerSurplus, PerSurplus, SurplusAmount,
                         strChargeMode, BillBankName, BankAccount, strReceMemo, strUserName, RenderCustName, ReferReason,
                         AuditUserName, ReceiptHisBack, iPrintTimes, IsDelete, intCommID,
                         StrTabHead.ToString(), StrTabFoot.ToString(),

@@ -45,8 +45,6 @@ namespace ReportWebService
             Decimal zPrecAmount1 = 0;
             Decimal zSumLeftAmount = 0;
 
-            string xCommName = CommName;
-            string xCorpName = CorpName;
             string zBillsDateTime = "";
             Int64 xReceID = ReceID;
             Int32 xCommID = AppGlobal.StrToInt(LoginCommID);

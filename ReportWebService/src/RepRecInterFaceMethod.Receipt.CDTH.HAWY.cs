@@ -272,16 +272,9 @@ namespace ReportWebService
                 dec_ThisSurplusAmount = dec_SurplusAmount - dec_ThisPerSurplus;//本次实收余额
 
 
-                // These copies are what go to GetPageRow, so the loop's own totals stay as
-                // computed even if the page builder works on its own values.
-                decimal dec_SumSurplusQcAmount_New = dec_SumSurplusQcAmount;
-                decimal dec_SumSurplusAmount_New = dec_SumSurplusAmount;
-                decimal dec_SumSurplusQcAmount_Old_New = dec_SumSurplusQcAmount_Old;
-                decimal dec_ThisPerSurplus_New = dec_ThisPerSurplus;
-
                 GetPageRow(dtbTempDecp, pageCount, i, pageSize, ref sbTempRow, ref sbTempRow_New1,
                     strAchieveUnit, strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign, dec_SumTotalAmount, dec_SumWaivAmount,
-                    dec_SumPrice, dec_SumSurplusQcAmount_Old_New, dec_SumSurplusAmount_New, dec_SumSurplusQcAmount_New, dec_ThisSurplusAmount, dec_ThisPerSurplus_New,
+                    dec_SumPrice, dec_SumSurplusQcAmount_Old, dec_SumSurplusAmount, dec_SumSurplusQcAmount, dec_ThisSurplusAmount, dec_ThisPerSurplus,
                     dec_SurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName, strRenderCustName, strReferReason,
                     strAuditUserName, strHistory, printtime, lonIsDelete, lonCommID, SbInsertRow.ToString(), SbinsertRowSum.ToString(), SbinsertLastPageRow.ToString(),
                     SrpStrArray,
@@ -571,14 +564,9 @@ namespace ReportWebService
                 dec_ThisSurplusAmount = dec_SurplusAmount - dec_ThisPerSurplus;//本次实收余额
 
 
-                decimal dec_SumSurplusQcAmount_New = dec_SumSurplusQcAmount;
-                decimal dec_SumSurplusAmount_New = dec_SumSurplusAmount;
-                decimal dec_SumSurplusQcAmount_Old_New = dec_SumSurplusQcAmount_Old;
-                decimal dec_ThisPerSurplus_New = dec_ThisPerSurplus;
-
                 GetPageRow(dtbTempDecp, pageCount, i, pageSize, ref sbTempRow_New, ref sbTempRow_New1,
                     strTitle, strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign, dec_SumTotalAmount, dec_SumWaivAmount,
-                    dec_SumPrice, dec_SumSurplusQcAmount_Old_New, dec_SumSurplusAmount_New, dec_SumSurplusQcAmount_New, dec_ThisSurplusAmount, dec_ThisPerSurplus_New,
+                    dec_SumPrice, dec_SumSurplusQcAmount_Old, dec_SumSurplusAmount, dec_SumSurplusQcAmount, dec_ThisSurplusAmount, dec_ThisPerSurplus,
                     dec_SurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName, strRenderCustName, strReferReason,
                     strAuditUserName, strHistory, printtime, lonIsDelete, lonCommID, SbInsertRow.ToString(), SbinsertRowSum.ToString(), SbinsertLastPageRow.ToString(),
                     SrpStrArray,

@@ -279,15 +279,8 @@ namespace ReportWebService
                 ThisSumPrecAmount = LastSumPrecAmount - OffsetPrecAmount;
                 ThisPerSurplus = SurplusAmount - LastPerSurplus;
 
-                // Copies of the prepaid and earlier-surplus values are passed to GetPageRow, so
-                // the loop variables keep their own values.
-                decimal vLastSumPrecAmount = LastSumPrecAmount;
-                decimal vOffsetPrecAmount = OffsetPrecAmount;
-                decimal vThisSumPrecAmount = ThisSumPrecAmount;
-                decimal vLastPerSurplus = LastPerSurplus;
-
                 GetPageRow(List, Rownum, i, DetailLimit, ref body, ref foottop, BillsTitle, CommName, CustName, RoomSign, BillsDate, BillsSign, SumDueAmount, PaidAmount, 
-                    SumWaivAmount, vLastSumPrecAmount, vOffsetPrecAmount, vThisSumPrecAmount, ThisPerSurplus, vLastPerSurplus, SurplusAmount, ChargeMode, BillBankName, 
+                    SumWaivAmount, LastSumPrecAmount, OffsetPrecAmount, ThisSumPrecAmount, ThisPerSurplus, LastPerSurplus, SurplusAmount, ChargeMode, BillBankName, 
                     BankAccount, ReceMemo, UserName, RenderCustName, ReferReason, AuditUserName, PrintHis, Times, IsDelete, CommID, head, middle.ToString(), foot.ToString(), vals1, gencols1, true);
                 // On a first print (count exactly 1) one row per page is set to zero height. That
                 // row is 23 on page 0 and moves by 24 per page, so it is row 71 on page 2. On a
@@ -574,13 +567,8 @@ namespace ReportWebService
                 ThisSumPrecAmount = LastSumPrecAmount - OffsetPrecAmount;
                 ThisPerSurplus = SurplusAmount - LastPerSurplus;
 
-                decimal vLastSumPrecAmount = LastSumPrecAmount;
-                decimal vOffsetPrecAmount = OffsetPrecAmount;
-                decimal vThisSumPrecAmount = ThisSumPrecAmount;
-                decimal vLastPerSurplus = LastPerSurplus;
-
                 GetPageRow(List, Rownum, i, DetailLimit, ref body, ref foottop, BillsTitle, CommName, CustName, RoomSign, BillsDate, BillsSign, SumDueAmount, PaidAmount,
-                    SumWaivAmount, vLastSumPrecAmount, vOffsetPrecAmount, vThisSumPrecAmount, ThisPerSurplus, vLastPerSurplus, SurplusAmount, ChargeMode, BillBankName,
+                    SumWaivAmount, LastSumPrecAmount, OffsetPrecAmount, ThisSumPrecAmount, ThisPerSurplus, LastPerSurplus, SurplusAmount, ChargeMode, BillBankName,
                     BankAccount, ReceMemo, UserName, RenderCustName, ReferReason, AuditUserName, PrintHis, Times, IsDelete, CommID, head, middle.ToString(), foot.ToString(), vals1, gencols1, true);
                 // On a first print one row per page is hidden. The stride is 23 here, so the row
                 // is 22 on page 0, 45 on page 1 and 68 on page 2.
@@ -844,13 +832,8 @@ namespace ReportWebService
                 ThisSumPrecAmount = LastSumPrecAmount - OffsetPrecAmount;
                 ThisPerSurplus = SurplusAmount - LastPerSurplus;
 
-                decimal vLastSumPrecAmount = LastSumPrecAmount;
-                decimal vOffsetPrecAmount = OffsetPrecAmount;
-                decimal vThisSumPrecAmount = ThisSumPrecAmount;
-                decimal vLastPerSurplus = LastPerSurplus;
-
                 GetPageRow(List, Rownum, i, DetailLimit, ref body, ref foottop, BillsTitle, CommName, CustName, RoomSign, BillsDate, BillsSign, SumDueAmount, PaidAmount,
-                    SumWaivAmount, vLastSumPrecAmount, vOffsetPrecAmount, vThisSumPrecAmount, ThisPerSurplus, vLastPerSurplus, SurplusAmount, ChargeMode, BillBankName,
+                    SumWaivAmount, LastSumPrecAmount, OffsetPrecAmount, ThisSumPrecAmount, ThisPerSurplus, LastPerSurplus, SurplusAmount, ChargeMode, BillBankName,
                     BankAccount, ReceMemo, UserName, RenderCustName, ReferReason, AuditUserName, PrintHis, Times, IsDelete, CommID, head, middle.ToString(), foot.ToString(), vals1, gencols1, true);
                 // This format hides no row on a first print. It only hides rows 15 to 17, with a
                 // stride of 24, on every page except the last.

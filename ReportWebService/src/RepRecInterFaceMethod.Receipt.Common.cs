@@ -107,10 +107,6 @@ namespace ReportWebService
             decimal dStartDegree2 = -9999;
 
 
-            string strStanMemo2 = "";
-
-            string strStanMemo3 = "";
-
             string strCalcArea = "";
             string strCalcAmount = "";
             string strStanAmount = "";
@@ -454,9 +450,6 @@ namespace ReportWebService
                     dPriceTemp = dPrice;
                     dModulusTemp = dModulus;
 
-                    strStanMemo2 = strPoolTypeName;
-                    strStanMemo3 = strMeterName;
-                    string strStanMemo4 = strLocation;
                     // For community prefix 1565, the start reading kept from the first merged row
                     // is left in place. Other communities show the last row's start reading.
                     if (LoginCommID.Substring(0, 4) != "1565")
@@ -467,9 +460,9 @@ namespace ReportWebService
                     dShareEndDegreeTemp = dShareEndDegree;
                     dShareDosageTemp += dShareDosage;
                     dSharePriceTemp = dSharePrice;
-                    strPoolTypeNameTemp = strStanMemo2;
-                    strMeterNameTemp = strStanMemo3;
-                    strLocationTemp = strStanMemo4;
+                    strPoolTypeNameTemp = strPoolTypeName;
+                    strMeterNameTemp = strMeterName;
+                    strLocationTemp = strLocation;
 
                     // The memo is rebuilt from the run: the first start reading, the last end
                     // reading, summed dosages, and the last price and modulus. For example,

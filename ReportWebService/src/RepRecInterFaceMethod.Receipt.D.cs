@@ -255,12 +255,7 @@ namespace ReportWebService
                        // unadjusted SurplusAmount is also passed on below, so both values reach
                        // the page.
                        decimal SurplusAmount2 = SurplusAmount - PerSurplus;
-                       decimal PrecAmount2 = PrecAmount;
-                       decimal PreAmountTotal2 = PreAmountTotal;
-                       decimal RestPreAmount2 = RestPreAmount;
-                       decimal PerSurplus2 = PerSurplus;
-
-                       GetPageRow(DT, iCount, j, iRow, ref SRString, ref CString, strPrintHospitalName, strHospName, strCustName, strRoomSign, strBillsDate, strBillsSign, RealPaidAmount, BalanceAmount, DiscountAmountTotal, PrecAmount2, PreAmountTotal2, RestPreAmount2, SurplusAmount2, PerSurplus2, SurplusAmount, strChargeMode, BillBankName, BankAccount, strReceMemo, strUserName, strRenderCustName, ReferReason, strAuditUserName, strPrintHis, CardPrintNum, strIsDelete, COMM_ID, headerFields.ToString(), strTotalFlag.ToString(), BalanceUserName.ToString(), strSplit, strSplitColumn, true);
+                       GetPageRow(DT, iCount, j, iRow, ref SRString, ref CString, strPrintHospitalName, strHospName, strCustName, strRoomSign, strBillsDate, strBillsSign, RealPaidAmount, BalanceAmount, DiscountAmountTotal, PrecAmount, PreAmountTotal, RestPreAmount, SurplusAmount2, PerSurplus, SurplusAmount, strChargeMode, BillBankName, BankAccount, strReceMemo, strUserName, strRenderCustName, ReferReason, strAuditUserName, strPrintHis, CardPrintNum, strIsDelete, COMM_ID, headerFields.ToString(), strTotalFlag.ToString(), BalanceUserName.ToString(), strSplit, strSplitColumn, true);
                        // Cell positions repeat every 21 rows per page block, so each non-printing
                        // cell is given as an offset plus 21 times $RowNum$; changing the
                        // template's block height means changing all of these.

@@ -39,7 +39,7 @@ namespace ReportWebService
             decimal feeTotal = 0;
             decimal precRemainder = 0;
 
-            string commName = CommName, corpName = CorpName, billsDateTime = "";
+            string billsDateTime = "";
 
             long receId = ReceID;
             int commId = AppGlobal.StrToInt(LoginCommID);
