@@ -485,7 +485,6 @@ namespace ReportWebService
                     {
                         // Plain rows keep the last row's memo. Only the dates and amounts reflect
                         // the whole run.
-                        strStanMemo = strStanMemo;
                     }
 
                     strCalcArea = "";
