@@ -114,13 +114,13 @@ namespace ReportWebService
             decPaidAmount = LoadPreAmount(lngCommID, lngReceID, LoginSQLConnStr);
             int intMultiples = 0;//页数
             //行数 除以 每页的行数
-            if (DtDetail.Rows.Count % 8 == 0)
+            if (DtDetail.Rows.Count % AppGlobal.LimitCount == 0)
             {
-                intMultiples = DtDetail.Rows.Count / 8;
+                intMultiples = DtDetail.Rows.Count / AppGlobal.LimitCount;
             }
             else
             {
-                intMultiples = DtDetail.Rows.Count / 8 + 1;
+                intMultiples = DtDetail.Rows.Count / AppGlobal.LimitCount + 1;
             }
             //生成打印数据
             //*************************
@@ -153,7 +153,7 @@ namespace ReportWebService
                 StringBuilder sbCmd = new StringBuilder("");
                 // Exclusive end index of this page, capped at the row count; with 17 lines the
                 // third page covers rows 16 to 16.
-                int k = (rowspage + 1) * 8;//截止行数
+                int k = (rowspage + 1) * AppGlobal.LimitCount;//截止行数
                 if (k > DtDetail.Rows.Count)
                 {
                     k = DtDetail.Rows.Count;
@@ -167,7 +167,7 @@ namespace ReportWebService
                 sb.Append("<skrq>" + AppGlobal.StrToDate(strBillsDate).ToString("yyyy年MM月dd日") + "</skrq>");
                 sb.Append("<pjh>" + strBillsSign + "</pjh>");
                 int intRewNumber = 0;
-                for (int i = rowspage * 8; i < k; i++)
+                for (int i = rowspage * AppGlobal.LimitCount; i < k; i++)
                 {
                     intRewNumber++;
                     strTmpSpan = "dybh" + intRewNumber.ToString();
@@ -196,7 +196,7 @@ namespace ReportWebService
                     decTmp = decTmp + AppGlobal.StrToDec(DtDetail.Rows[i]["ChargeAmount"].ToString());
                 }
                 //生成打印列
-                for (int i = intRewNumber + 1; i <= 8; i++)
+                for (int i = intRewNumber + 1; i <= AppGlobal.LimitCount; i++)
                 {
                     strTmpSpan = "dybh" + i.ToString();
                     sb.Append("<" + strTmpSpan + "></" + strTmpSpan + ">");

@@ -708,7 +708,7 @@ namespace ReportWebService
             // This layout fits eight fee lines per page, so 17 combined rows give 17 / 8 = 2 with
             // a remainder of 1, or 3 pages. The count is based on the rows that CombRows produced,
             // not on the raw detail rows, so turning merging on can lower the number of pages.
-            int PerPagePrintCount = 8;  //每页票据行数   ----表示一份票据里边有多少个费用项目
+            int PerPagePrintCount = AppGlobal.LimitCount;  //每页票据行数   ----表示一份票据里边有多少个费用项目
             //计算出总页码（第一份票据的页码数）
             if (TableD.Rows.Count % PerPagePrintCount == 0)
             {

@@ -208,7 +208,7 @@ namespace ReportWebService
             }
 
             int Rownum = 0;
-            int DetailLimit = 8;//表体最多能打印 8 行
+            int DetailLimit = AppGlobal.LimitCount;//表体最多能打印 8 行
             // This is ceiling division of the line count by the page size. With 8 lines per page,
             // 16 lines give 2 pages and 17 lines give 3. With no lines the page count is 0, so the
             // loop inserts no page at all.
@@ -498,7 +498,7 @@ namespace ReportWebService
             }
 
             int Rownum = 0;
-            int DetailLimit = 8;//表体最多能打印 8 行
+            int DetailLimit = AppGlobal.LimitCount;//表体最多能打印 8 行
             // This is ceiling division of the line count by 8. For example, 9 lines give 2 pages,
             // and 0 lines give no pages.
             if (List.Rows.Count % DetailLimit == 0)

@@ -186,7 +186,7 @@ namespace ReportWebService
             int iCount = 0;
             // Eight detail rows per printed page; the page count rounds up, e.g. 17 rows give 2
             // full pages plus 1 partial = 3 pages, 16 rows give exactly 2.
-            int iRow = 8;
+            int iRow = AppGlobal.LimitCount;
             if ((DT.Rows.Count % iRow) == 0)
             {
                 iCount = DT.Rows.Count / iRow;

@@ -429,13 +429,13 @@ namespace ReportWebService
 
             //intPageCount 总页数
             int intPageCount = 0;
-            if ((dt5.Rows.Count % 8) == 0)
+            if ((dt5.Rows.Count % AppGlobal.LimitCount) == 0)
             {
-                intPageCount = dt5.Rows.Count / 8;
+                intPageCount = dt5.Rows.Count / AppGlobal.LimitCount;
             }
             else
             {
-                intPageCount = dt5.Rows.Count / 8 + 1;
+                intPageCount = dt5.Rows.Count / AppGlobal.LimitCount + 1;
             }
 
             for (int j = 0; j < intPageCount; j++)
@@ -445,7 +445,7 @@ namespace ReportWebService
 
                 // The page covers rows j*8 up to (j+1)*8 and is cut short at the table end. With
                 // 17 lines, page 3 (j = 2) holds only row 16.
-                int iEndRow = (j + 1) * 8;
+                int iEndRow = (j + 1) * AppGlobal.LimitCount;
                 if (iEndRow > dt5.Rows.Count)
                 {
                     iEndRow = dt5.Rows.Count;
@@ -462,7 +462,7 @@ namespace ReportWebService
                 // The slot numbers run from 1 to 8 on each page. They name the fields of the form,
                 // such as fymc1 through fymc8.
                 int izi = 0;
-                for (int i = j * 8; i < iEndRow; i++)
+                for (int i = j * AppGlobal.LimitCount; i < iEndRow; i++)
                 {
                     izi += 1;
 
@@ -488,7 +488,7 @@ namespace ReportWebService
 
                 // Unused slots on a short page are written as empty elements, so every page
                 // carries all eight sets of fields.
-                for (int n = (izi + 1); n <= 8; n++)
+                for (int n = (izi + 1); n <= AppGlobal.LimitCount; n++)
                 {
                     strHandName = "fymc" + n.ToString();
                     sb.Append("<" + strHandName + "></" + strHandName + ">");

@@ -448,13 +448,13 @@ namespace ReportWebService
             int pageCount = 0;
             // Rounds up to whole pages of eight. For example, 17 lines give 3 pages and 16 give 2.
             // With no lines the count is 0 and no page is saved.
-            if (objDetail.Rows.Count % 8 == 0)
+            if (objDetail.Rows.Count % AppGlobal.LimitCount == 0)
             {
-                pageCount = objDetail.Rows.Count / 8;
+                pageCount = objDetail.Rows.Count / AppGlobal.LimitCount;
             }
             else
             {
-                pageCount = objDetail.Rows.Count / 8 + 1;
+                pageCount = objDetail.Rows.Count / AppGlobal.LimitCount + 1;
             }
 
 
@@ -465,7 +465,7 @@ namespace ReportWebService
 
                 // Exclusive end index for this page, clamped to the line count. With 17 lines,
                 // page index 2 covers only line 16.
-                int rowidx = (pageIdx + 1) * 8;
+                int rowidx = (pageIdx + 1) * AppGlobal.LimitCount;
                 if (rowidx > objDetail.Rows.Count) { rowidx = objDetail.Rows.Count; }
 
                 xmlRowData.Append("<ROW>");
@@ -478,7 +478,7 @@ namespace ReportWebService
                 xmlRowData.Append("<pjh>" + billsSign + "</pjh>");
 
                 int rowcount = 0;
-                for (int i11 = pageIdx * 8; i11 < rowidx; i11++)
+                for (int i11 = pageIdx * AppGlobal.LimitCount; i11 < rowidx; i11++)
                 {
                     rowcount = rowcount + 1;
 
@@ -517,7 +517,7 @@ namespace ReportWebService
                 }
                 // Pads the page with empty tags up to slot 8, so every page carries all 24 line
                 // fields whatever its line count.
-                for (int i11 = rowcount + 1; i11 <= 8; i11++)
+                for (int i11 = rowcount + 1; i11 <= AppGlobal.LimitCount; i11++)
                 {
                     tagName = "fymc" + i11.ToString();
 
