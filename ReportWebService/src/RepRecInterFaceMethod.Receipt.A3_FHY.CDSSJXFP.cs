@@ -389,11 +389,11 @@ namespace ReportWebService
             // counts are converted by StrToInt and skip the history.
             int intPrintTimes = AppGlobal.StrToInt(strPrintTimes);
             string strHisPrintInfo = "";
-            int intUseCost = 1;//打印顺序
+            int intBillType = 1;
             if (intPrintTimes > 1)
             {
                 //加载前N次打印日志 
-                strHisPrintInfo = GetPrintHis(lngReceID, lngCommID, strBillsSign, intPrintTimes, intUseCost, LoginSQLConnStr);
+                strHisPrintInfo = GetPrintHis(lngReceID, lngCommID, strBillsSign, intPrintTimes, intBillType, LoginSQLConnStr);
             }
             //判断行数是否需要分行
             int intMultiples = 0;

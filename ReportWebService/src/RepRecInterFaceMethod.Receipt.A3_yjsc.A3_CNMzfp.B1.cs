@@ -160,9 +160,9 @@ namespace ReportWebService
 
             int TimesPrint = AppGlobal.StrToInt(PubPrintTimes);
             string Temp = "";
-            int Page = 1;
+            int BillType = 1;
             if (TimesPrint > 1)
-            { Temp = GetPrintHis(ReceID, CommID, PubBillsSign, TimesPrint, Page, LoginSQLConnStr); }
+            { Temp = GetPrintHis(ReceID, CommID, PubBillsSign, TimesPrint, BillType, LoginSQLConnStr); }
 
 
 
@@ -404,9 +404,9 @@ namespace ReportWebService
 
             int TimesPrint = AppGlobal.StrToInt(PubPrintTimes);
             string Temp = "";
-            int Page = 1;
+            int BillType = 1;
             if (TimesPrint > 1)
-            { Temp = GetPrintHis(ReceID, CommID, PubBillsSign, TimesPrint, Page, LoginSQLConnStr); }
+            { Temp = GetPrintHis(ReceID, CommID, PubBillsSign, TimesPrint, BillType, LoginSQLConnStr); }
           
             //首先确定有几页数据，每页数据显示10行
             int Multiples = 0;
@@ -655,9 +655,9 @@ namespace ReportWebService
 
             int TimesPrint = AppGlobal.StrToInt(PubPrintTimes);
             string Temp = "";
-            int Page = 1;
+            int BillType = 1;
             if (TimesPrint > 1)
-            { Temp = GetPrintHis(ReceID, CommID, PubBillsSign, TimesPrint, Page, LoginSQLConnStr); }
+            { Temp = GetPrintHis(ReceID, CommID, PubBillsSign, TimesPrint, BillType, LoginSQLConnStr); }
 
             #endregion
 

@@ -202,13 +202,13 @@ namespace ReportWebService
             int intPrintTimes = AppGlobal.StrToInt(strPrintTimes);
             string otherTotalAmount;
             otherTotalAmount = "";
-            int otherTotalAmountMan;
-            otherTotalAmountMan = 1;
+            int intBillType;
+            intBillType = 1;
             // A print count above 1 marks a reprint, and only then is the print history queried
             // for the other-items total. On a first print it stays "".
             if (intPrintTimes > 1)
             {
-                otherTotalAmount = GetPrintHis(lngReceID, intCommID, strBillsSign, intPrintTimes, otherTotalAmountMan, LoginSQLConnStr);
+                otherTotalAmount = GetPrintHis(lngReceID, intCommID, strBillsSign, intPrintTimes, intBillType, LoginSQLConnStr);
             }
 
             int intAllPageNum = 0;
@@ -477,11 +477,11 @@ namespace ReportWebService
             int intPrintTimes = AppGlobal.StrToInt(strPrintTimes);
             string otherTotalAmount;
             otherTotalAmount = "";
-            int otherTotalAmountMan;
-            otherTotalAmountMan = 1;
+            int intBillType;
+            intBillType = 1;
             if (intPrintTimes > 1)//是重打的话
             {
-                otherTotalAmount = GetPrintHis(lngReceID, intCommID, strBillsSign, intPrintTimes, otherTotalAmountMan, LoginSQLConnStr);
+                otherTotalAmount = GetPrintHis(lngReceID, intCommID, strBillsSign, intPrintTimes, intBillType, LoginSQLConnStr);
             }
 
             int intAllPageNum = 0;
@@ -737,11 +737,11 @@ namespace ReportWebService
             int intPrintTimes = AppGlobal.StrToInt(strPrintTimes);
             string otherTotalAmount;
             otherTotalAmount = "";
-            int otherTotalAmountMan;
-            otherTotalAmountMan = 1;
+            int intBillType;
+            intBillType = 1;
             if (intPrintTimes > 1)//是重打的话
             {
-                otherTotalAmount = GetPrintHis(lngReceID, intCommID, strBillsSign, intPrintTimes, otherTotalAmountMan, LoginSQLConnStr);
+                otherTotalAmount = GetPrintHis(lngReceID, intCommID, strBillsSign, intPrintTimes, intBillType, LoginSQLConnStr);
             }
 
             int intAllPageNum = 0;

@@ -144,12 +144,12 @@ namespace ReportWebService
             }
             int intPrintTimes = AppGlobal.StrToInt(strPrintTimes); //打印次数
             string tmpTimesHis = "";
-            int intTmpPrintTimes = 1;     //从第二次打印开始是打印历史
+            int intBillType = 1;
             // Print history is only fetched from the second print on. A first print leaves
             // tmpTimesHis empty.
             if (intPrintTimes >1)
             {
-                tmpTimesHis = GetPrintHis(lngReceID, intCommID, strBillsSign, intPrintTimes, intTmpPrintTimes, LoginSQLConnStr);
+                tmpTimesHis = GetPrintHis(lngReceID, intCommID, strBillsSign, intPrintTimes, intBillType, LoginSQLConnStr);
             }
             int intMultiples = 0;
             int intRows = 7;//最大行数  
@@ -419,10 +419,10 @@ namespace ReportWebService
             }
             int intPrintTimes = AppGlobal.StrToInt(strPrintTimes); //打印次数
             string tmpTimesHis = "";
-            int intTmpPrintTimes = 1;     //从第二次打印开始是打印历史
+            int intBillType = 1;
             if (intPrintTimes > 1)
             {
-                tmpTimesHis = GetPrintHis(lngReceID, intCommID, strBillsSign, intPrintTimes, intTmpPrintTimes, LoginSQLConnStr);
+                tmpTimesHis = GetPrintHis(lngReceID, intCommID, strBillsSign, intPrintTimes, intBillType, LoginSQLConnStr);
             }
             int intMultiples = 0;
             #region "........... 每页行数 ..........."

@@ -161,12 +161,12 @@ namespace ReportWebService
                     ChargeMode = tempChargeMode;
                 int _PrintTimes = AppGlobal.StrToInt(PrintTimes);
                 string strPrint = "";
-                int templog = 1;
+                int BillType = 1;
                 // The reprint history is loaded only when the receipt has already been printed
                 // more than once. For zero or one print, strPrint stays empty.
                 if (_PrintTimes > 1)
                 {
-                    strPrint = GetPrintHis(ReceID, CommID0, BillsSign, _PrintTimes, templog, LoginSQLConnStr);
+                    strPrint = GetPrintHis(ReceID, CommID0, BillsSign, _PrintTimes, BillType, LoginSQLConnStr);
                 }
 
                 //计算总行数

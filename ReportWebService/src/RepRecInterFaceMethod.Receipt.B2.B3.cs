@@ -837,12 +837,12 @@ namespace ReportWebService
 
             int intPrintTimes = AppGlobal.StrToInt(strPrintTimes);
             string strOldLine = "";
-            int intIndex = 1;
+            int intBillType = 1;
             // Reprint history is looked up only when the receipt has already been printed more
             // than once.
             if (intPrintTimes > 1)
             {
-                strOldLine = GetPrintHis(lngReceID, intCommID, strBillsSign, intPrintTimes, intIndex, LoginSQLConnStr);
+                strOldLine = GetPrintHis(lngReceID, intCommID, strBillsSign, intPrintTimes, intBillType, LoginSQLConnStr);
             }
 
             int intPageCount = 0;

@@ -187,13 +187,13 @@ namespace ReportWebService
 			#region 打印补缴的票据内容(记录打印详细)----------------------
 			int intPrintTimes=AppGlobal.StrToInt(strPrintTimes);
 			string strAppend="";
-			int intReCount=1;
+			int intBillType=1;
 			// The earlier print history is appended only for reprints, meaning PrintTimes of 2 or
 			// more. A first print, or an unparsable count that StrToInt turns into 0, gets no
 			// history text.
 			if (intPrintTimes>1)
 			{
-				strAppend=GetPrintHis(lngReceID,intCommID,strBillsSign,intPrintTimes,intReCount, LoginSQLConnStr);
+				strAppend=GetPrintHis(lngReceID,intCommID,strBillsSign,intPrintTimes,intBillType, LoginSQLConnStr);
 			}
 			#endregion 打印补缴的票据内容(记录打印详细)----------------------			
 			
@@ -525,11 +525,11 @@ namespace ReportWebService
 			#region 打印补缴的票据内容(记录打印详细)----------------------
 			int intPrintTimes=AppGlobal.StrToInt(strPrintTimes);
 			string strAppend="";
-			int intReCount=1;
+			int intBillType=1;
 			// Print history is added only from the second print onward.
 			if (intPrintTimes>1)
 			{
-				strAppend=GetPrintHis(lngReceID,intCommID,strBillsSign,intPrintTimes,intReCount, LoginSQLConnStr);
+				strAppend=GetPrintHis(lngReceID,intCommID,strBillsSign,intPrintTimes,intBillType, LoginSQLConnStr);
 			}
 			#endregion 打印补缴的票据内容(记录打印详细)----------------------			
 			
@@ -789,11 +789,11 @@ namespace ReportWebService
 			#region 打印补缴的票据内容(记录打印详细)----------------------
 			int intPrintTimes=AppGlobal.StrToInt(strPrintTimes);
 			string strAppend="";
-			int intReCount=1;
+			int intBillType=1;
 			// History text is added only when the print count is greater than 1.
 			if (intPrintTimes>1)
 			{
-				strAppend=GetPrintHis(lngReceID,intCommID,strBillsSign,intPrintTimes,intReCount, LoginSQLConnStr);
+				strAppend=GetPrintHis(lngReceID,intCommID,strBillsSign,intPrintTimes,intBillType, LoginSQLConnStr);
 			}
 			#endregion 打印补缴的票据内容(记录打印详细)----------------------			
 			

@@ -174,12 +174,12 @@ namespace ReportWebService
             int pvTimes = AppGlobal.StrToInt(strPrintTimes);
             //打印轨迹
             string strHisPrintTimes = "";
-            int pvFun = 1;
+            int intBillType = 1;
             // The print history is fetched only from the second print onward. A first print, where
             // the count is 0 or 1, passes an empty history to GetPageRow.
             if (pvTimes > 1)
             {
-                strHisPrintTimes = GetPrintHis(lngReceID, PubCommID, strBillsSign, pvTimes, pvFun, LoginSQLConnStr);
+                strHisPrintTimes = GetPrintHis(lngReceID, PubCommID, strBillsSign, pvTimes, intBillType, LoginSQLConnStr);
             }
 
             //计算打印的票据份数
@@ -445,10 +445,10 @@ namespace ReportWebService
             int pvTimes = AppGlobal.StrToInt(strPrintTimes);
             //打印轨迹
             string strHisPrintTimes = "";
-            int pvFun = 1;
+            int intBillType = 1;
             if (pvTimes > 1)
             {
-                strHisPrintTimes = GetPrintHis(lngReceID, PubCommID, strBillsSign, pvTimes, pvFun, LoginSQLConnStr);
+                strHisPrintTimes = GetPrintHis(lngReceID, PubCommID, strBillsSign, pvTimes, intBillType, LoginSQLConnStr);
             }
 
             //计算打印的票据份数
@@ -697,10 +697,10 @@ namespace ReportWebService
             int pvTimes = AppGlobal.StrToInt(strPrintTimes);
             //打印轨迹
             string strHisPrintTimes = "";
-            int pvFun = 1;
+            int intBillType = 1;
             if (pvTimes > 1)
             {
-                strHisPrintTimes = GetPrintHis(lngReceID, PubCommID, strBillsSign, pvTimes, pvFun, LoginSQLConnStr);
+                strHisPrintTimes = GetPrintHis(lngReceID, PubCommID, strBillsSign, pvTimes, intBillType, LoginSQLConnStr);
             }
 
             //计算打印的票据份数

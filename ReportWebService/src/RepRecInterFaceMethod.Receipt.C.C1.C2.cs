@@ -157,12 +157,12 @@ namespace ReportWebService
 
             int PrintTimes = AppGlobal.StrToInt(strPrintTimes);
             string strOriginal = "";
-            int intPrintTimes = 1;
+            int intBillType = 1;
             // Print history is looked up only when the receipt has been printed more than once.
             // Otherwise strOriginal stays empty.
             if (PrintTimes > 1)
             {
-                strOriginal = GetPrintHis(iReceID, iCommID, strBillsSign, PrintTimes, intPrintTimes, LoginSQLConnStr);
+                strOriginal = GetPrintHis(iReceID, iCommID, strBillsSign, PrintTimes, intBillType, LoginSQLConnStr);
             }
             //第一联
             int intPageCountTemp;
@@ -386,10 +386,10 @@ namespace ReportWebService
             }
             int PrintTimes = AppGlobal.StrToInt(strPrintTimes);
             string strOriginal = "";
-            int intPrintTimes = 1;
+            int intBillType = 1;
             if (PrintTimes > 1)
             {
-                strOriginal = GetPrintHis(iReceID, iCommID, strBillsSign, PrintTimes, intPrintTimes, LoginSQLConnStr);
+                strOriginal = GetPrintHis(iReceID, iCommID, strBillsSign, PrintTimes, intBillType, LoginSQLConnStr);
             }
             //第一联
             int intPageCountTemp;
@@ -620,10 +620,10 @@ namespace ReportWebService
             }
             int PrintTimes = AppGlobal.StrToInt(strPrintTimes);
             string strOriginal = "";
-            int intPrintTimes = 1;
+            int intBillType = 1;
             if (PrintTimes > 1)
             {
-                strOriginal = GetPrintHis(iReceID, iCommID, strBillsSign, PrintTimes, intPrintTimes, LoginSQLConnStr);
+                strOriginal = GetPrintHis(iReceID, iCommID, strBillsSign, PrintTimes, intBillType, LoginSQLConnStr);
             }
             //第一联
             int intPageCountTemp;

@@ -181,14 +181,14 @@ namespace ReportWebService
                 if (IsDelete == 1) { strBZ += "(作废)"; }
 
                 int iPrintTimes = AppGlobal.StrToInt(PrintTimes);
-                int pageA;
+                int intBillType;
                 string ReceiptHisBack = "";
-                pageA = 1; //起
+                intBillType = 1;
                 // Reprint history is fetched only when the receipt has been printed more than
                 // once. Otherwise ReceiptHisBack stays empty.
                 if (iPrintTimes > 1)
                 {
-                    ReceiptHisBack = GetPrintHis(lngReceID, intCommID, strBillsSign, iPrintTimes, pageA, LoginSQLConnStr);
+                    ReceiptHisBack = GetPrintHis(lngReceID, intCommID, strBillsSign, iPrintTimes, intBillType, LoginSQLConnStr);
                 }
                 int arListcount;
                 arListcount = 0;
@@ -438,12 +438,12 @@ namespace ReportWebService
                 if (IsDelete == 1) { strBZ += "(作废)"; }
 
                 int iPrintTimes = AppGlobal.StrToInt(PrintTimes);
-                int pageA;
+                int intBillType;
                 string ReceiptHisBack = "";
-                pageA = 1; //起
+                intBillType = 1;
                 if (iPrintTimes > 1)
                 {
-                    ReceiptHisBack = GetPrintHis(lngReceID, intCommID, strBillsSign, iPrintTimes, pageA, LoginSQLConnStr);
+                    ReceiptHisBack = GetPrintHis(lngReceID, intCommID, strBillsSign, iPrintTimes, intBillType, LoginSQLConnStr);
                 }
                 int arListcount;
                 arListcount = 0;
@@ -677,12 +677,12 @@ namespace ReportWebService
                 string strXXSS = "<xxss>$PaidAmount$</xxss>";
 
                 int iPrintTimes = AppGlobal.StrToInt(PrintTimes);
-                int pageA;
+                int intBillType;
                 string ReceiptHisBack = "";
-                pageA = 1; //起
+                intBillType = 1;
                 if (iPrintTimes > 1)
                 {
-                    ReceiptHisBack = GetPrintHis(lngReceID, intCommID, strBillsSign, iPrintTimes, pageA, LoginSQLConnStr);
+                    ReceiptHisBack = GetPrintHis(lngReceID, intCommID, strBillsSign, iPrintTimes, intBillType, LoginSQLConnStr);
                 }
                 int arListcount;
                 arListcount = 0;

@@ -191,11 +191,11 @@ namespace ReportWebService
 
             int printtime = AppGlobal.StrToInt(strPrintTimes);
             string strHistory = "";
-            int IsAddHistory = 1;//是否只打印到副本判断
+            int intBillType = 1;
             // Print history is gathered only on reprints, so a first print shows no history text.
             if (printtime > 1)
             {
-                strHistory = GetPrintHis(lonReceID, lonCommID, strBillsSign, printtime, IsAddHistory, LoginSQLConnStr);
+                strHistory = GetPrintHis(lonReceID, lonCommID, strBillsSign, printtime, intBillType, LoginSQLConnStr);
             }
 
 
@@ -482,10 +482,10 @@ namespace ReportWebService
 
             int printtime = AppGlobal.StrToInt(strPrintTimes);
             string strHistory = "";
-            int IsAddHistory = 1;//是否只打印到副本判断
+            int intBillType = 1;
             if (printtime > 1)
             {
-                strHistory = GetPrintHis(lonReceID, lonCommID, strBillsSign, printtime, IsAddHistory, LoginSQLConnStr);
+                strHistory = GetPrintHis(lonReceID, lonCommID, strBillsSign, printtime, intBillType, LoginSQLConnStr);
             }
 
             //计算总页数

@@ -167,12 +167,12 @@ namespace ReportWebService
 
             int iPrintTimes = AppGlobal.StrToInt(strPrintTimes);
             string strPrintHis = "";
-            int iPrintTimes123 = 1;
+            int iBillType = 1;
             // Print history is only looked up when the receipt has already been printed more than
             // once, and a single print leaves it empty.
             if (iPrintTimes > 1)
             {
-                strPrintHis = GetPrintHis(i64ReceiptID, iCommID, strBillsSign, iPrintTimes, iPrintTimes123, LoginSQLConnStr);
+                strPrintHis = GetPrintHis(i64ReceiptID, iCommID, strBillsSign, iPrintTimes, iBillType, LoginSQLConnStr);
             }
 
             int iPageList = 0;
@@ -396,10 +396,10 @@ namespace ReportWebService
 
             int iPrintTimes = AppGlobal.StrToInt(strPrintTimes);
             string strPrintHis = "";
-            int iPrintTimes123 = 1;
+            int iBillType = 1;
             if (iPrintTimes > 1)
             {
-                strPrintHis = GetPrintHis(i64ReceiptID, iCommID, strBillsSign, iPrintTimes, iPrintTimes123, LoginSQLConnStr);
+                strPrintHis = GetPrintHis(i64ReceiptID, iCommID, strBillsSign, iPrintTimes, iBillType, LoginSQLConnStr);
             }
 
             int iPageList = 0;
@@ -603,11 +603,11 @@ namespace ReportWebService
 
             int iPrintTimes = AppGlobal.StrToInt(strPrintTimes);
             string strPrintHis = "";
-            int iPrintTimes123 = 1;
+            int iBillType = 1;
             // Print history is only fetched after more than one print.
             if (iPrintTimes > 1)
             {
-                strPrintHis = GetPrintHis(i64ReceiptID, iCommID, strBillsSign, iPrintTimes, iPrintTimes123, LoginSQLConnStr);
+                strPrintHis = GetPrintHis(i64ReceiptID, iCommID, strBillsSign, iPrintTimes, iBillType, LoginSQLConnStr);
             }
 
             int iPageList = 0;

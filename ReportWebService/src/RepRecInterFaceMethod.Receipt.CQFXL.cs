@@ -45,7 +45,7 @@ namespace ReportWebService
             long lngReceID = AppGlobal.StrToLong(strReceID);
             int lngCommID = AppGlobal.StrToInt(LoginCommID);
             long lngUseRepID = 0;
-            int intFeesStateCurr = 1;
+            int intBillType = 1;
 
             DataTable dtReceRe = null;
             if (strReceiptType == "1")
@@ -144,7 +144,7 @@ namespace ReportWebService
             // Print history is gathered only once the receipt has been printed more than once.
             if (lngPrintCount > 1)
             {
-                strHistory = GetPrintHis(lngReceID, lngCommID, strBillsSign, lngPrintCount, intFeesStateCurr, LoginSQLConnStr);
+                strHistory = GetPrintHis(lngReceID, lngCommID, strBillsSign, lngPrintCount, intBillType, LoginSQLConnStr);
             }
 
             // Pages are rows divided by four rounded up: 9 rows give 3 pages, 8 give 2, and no

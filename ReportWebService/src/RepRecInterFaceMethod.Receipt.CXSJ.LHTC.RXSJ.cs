@@ -198,13 +198,13 @@ namespace ReportWebService
             //打印次数和补打历史
             int Times = AppGlobal.StrToInt(PrintTimes);//当前打印次数
             string PrintHis = "";
-            int StartTimes = 1;//历史打印次数从第几次开始
+            int BillType = 1;
 
             // A print count above 1 marks a reprint, and only then is the reprint history loaded.
             // A count of 0 or 1, or one that does not parse, leaves PrintHis empty.
             if (Times > 1)//补打
             {
-                PrintHis = GetPrintHis(ReceID, CommID, BillsSign, Times, StartTimes, LoginSQLConnStr);
+                PrintHis = GetPrintHis(ReceID, CommID, BillsSign, Times, BillType, LoginSQLConnStr);
             }
 
             int Rownum = 0;
@@ -489,12 +489,12 @@ namespace ReportWebService
             //打印次数和补打历史
             int Times = AppGlobal.StrToInt(PrintTimes);//当前打印次数
             string PrintHis = "";
-            int StartTimes = 1;//历史打印次数从第几次开始
+            int BillType = 1;
 
             // The reprint history is loaded only when the print count is above 1.
             if (Times > 1)//补打
             {
-                PrintHis = GetPrintHis(ReceID, CommID, BillsSign, Times, StartTimes, LoginSQLConnStr);
+                PrintHis = GetPrintHis(ReceID, CommID, BillsSign, Times, BillType, LoginSQLConnStr);
             }
 
             int Rownum = 0;
@@ -766,12 +766,12 @@ namespace ReportWebService
             //打印次数和补打历史
             int Times = AppGlobal.StrToInt(PrintTimes);//当前打印次数
             string PrintHis = "";
-            int StartTimes = 1;//历史打印次数从第几次开始
+            int BillType = 1;
 
             // The reprint history is loaded only when the print count is above 1.
             if (Times > 1)//补打
             {
-                PrintHis = GetPrintHis(ReceID, CommID, BillsSign, Times, StartTimes, LoginSQLConnStr);
+                PrintHis = GetPrintHis(ReceID, CommID, BillsSign, Times, BillType, LoginSQLConnStr);
             }
 
             int Rownum = 0;

@@ -174,14 +174,14 @@ namespace ReportWebService
             int CardPrintNum = AppGlobal.StrToInt(strPrintTimes);
             string strPrintHis = "";
 
-            int i = 1;
+            int BillType = 1;
 
             // Print history is fetched only after the first print, i.e. when the stored print
             // count exceeds one.
             if (CardPrintNum > 1)
             {
                 //打印历史
-                strPrintHis = GetPrintHis(ReceID, COMM_ID, strBillsSign, CardPrintNum, i, LoginSQLConnStr);
+                strPrintHis = GetPrintHis(ReceID, COMM_ID, strBillsSign, CardPrintNum, BillType, LoginSQLConnStr);
             }
             int iCount = 0;
             // Eight detail rows per printed page; the page count rounds up, e.g. 17 rows give 2

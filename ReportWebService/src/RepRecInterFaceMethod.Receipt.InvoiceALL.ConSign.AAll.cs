@@ -791,12 +791,12 @@ namespace ReportWebService
             int i_PrintTimes = AppGlobal.StrToInt(PrintTimes);
             string Pager_Memo = "";
             //补打提示
-            int multiples = 1;
+            int BillType = 1;
             // A history note is fetched only when the receipt has been printed more than once, so
             // first prints carry no reprint note.
             if (i_PrintTimes > 1)
             {
-                Pager_Memo = GetPrintHis(ReceiptID1, CommID1, BillsSign, i_PrintTimes, multiples, LoginSQLConnStr);
+                Pager_Memo = GetPrintHis(ReceiptID1, CommID1, BillsSign, i_PrintTimes, BillType, LoginSQLConnStr);
             }
 
             //计算共有几页
