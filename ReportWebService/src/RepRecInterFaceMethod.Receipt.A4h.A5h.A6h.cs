@@ -188,12 +188,12 @@ namespace ReportWebService
             decLastSumPrecAmount = LoadPreAmount(intCommID, lngReceID, LoginSQLConnStr);
 
             //加载交费方式
-            string intChargeMode = LoadChargeMode(lngReceID, LoginSQLConnStr);
+            string strLoadChargeMode = LoadChargeMode(lngReceID, LoginSQLConnStr);
             // A non-empty payment mode from LoadChargeMode replaces the one read from the receipt
             // row. An empty result keeps the row's value.
-            if (intChargeMode != "")
+            if (strLoadChargeMode != "")
             {
-                strChargeMode = intChargeMode;
+                strChargeMode = strLoadChargeMode;
             }
 
 
@@ -467,10 +467,10 @@ namespace ReportWebService
             decLastSumPrecAmount = LoadPreAmount(intCommID, lngReceID, LoginSQLConnStr);
 
             //加载交费方式
-            string intChargeMode = LoadChargeMode(lngReceID, LoginSQLConnStr);
-            if (intChargeMode != "")
+            string strLoadChargeMode = LoadChargeMode(lngReceID, LoginSQLConnStr);
+            if (strLoadChargeMode != "")
             {
-                strChargeMode = intChargeMode;
+                strChargeMode = strLoadChargeMode;
             }
 
             //获取重打时的其他收费项的合计金额
@@ -727,10 +727,10 @@ namespace ReportWebService
             decLastSumPrecAmount = LoadPreAmount(intCommID, lngReceID, LoginSQLConnStr);
 
             //加载交费方式
-            string intChargeMode = LoadChargeMode(lngReceID, LoginSQLConnStr);
-            if (intChargeMode != "")
+            string strLoadChargeMode = LoadChargeMode(lngReceID, LoginSQLConnStr);
+            if (strLoadChargeMode != "")
             {
-                strChargeMode = intChargeMode;
+                strChargeMode = strLoadChargeMode;
             }
 
             //获取重打时的其他收费项的合计金额

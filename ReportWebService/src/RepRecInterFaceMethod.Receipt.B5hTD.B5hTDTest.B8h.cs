@@ -43,7 +43,7 @@ namespace ReportWebService
             decimal decPerSurplus = 0;
             string strRenderCustName = "";
             decimal decSurplusAmount = 0;
-            long strUseRepID = 0;
+            long lngUseRepID = 0;
             decimal decPrecAmount = 0;
             int intIsDelete = 0;
             decimal pvTotalAmount = 0;
@@ -108,7 +108,7 @@ namespace ReportWebService
                     strRenderCustName = strCustName;
                 }
                 decSurplusAmount = AppGlobal.StrToDec(dt.Rows[0]["SurplusAmount"].ToString());
-                strUseRepID = AppGlobal.StrToLong(dt.Rows[0]["UseRepID"].ToString());
+                lngUseRepID = AppGlobal.StrToLong(dt.Rows[0]["UseRepID"].ToString());
                 decPrecAmount = AppGlobal.StrToDec(dt.Rows[0]["PrecAmount"].ToString());
                 intIsDelete = AppGlobal.StrToInt(dt.Rows[0]["IsDelete"].ToString());
                 strBillBankName = dt.Rows[0]["BillBankName"].ToString();
@@ -324,7 +324,7 @@ namespace ReportWebService
             decimal decPerSurplus = 0;
             string strRenderCustName = "";
             decimal decSurplusAmount = 0;
-            long strUseRepID = 0;
+            long lngUseRepID = 0;
             decimal decPrecAmount = 0;
             int intIsDelete = 0;
             decimal pvTotalAmount = 0;
@@ -384,7 +384,7 @@ namespace ReportWebService
                     strRenderCustName = strCustName;
                 }
                 decSurplusAmount = AppGlobal.StrToDec(dt.Rows[0]["SurplusAmount"].ToString());
-                strUseRepID = AppGlobal.StrToLong(dt.Rows[0]["UseRepID"].ToString());
+                lngUseRepID = AppGlobal.StrToLong(dt.Rows[0]["UseRepID"].ToString());
                 decPrecAmount = AppGlobal.StrToDec(dt.Rows[0]["PrecAmount"].ToString());
                 intIsDelete = AppGlobal.StrToInt(dt.Rows[0]["IsDelete"].ToString());
                 strBillBankName = dt.Rows[0]["BillBankName"].ToString();
@@ -577,7 +577,7 @@ namespace ReportWebService
             decimal decPerSurplus = 0;
             string strRenderCustName = "";
             decimal decSurplusAmount = 0;
-            long strUseRepID = 0;
+            long lngUseRepID = 0;
             decimal decPrecAmount = 0;
             int intIsDelete = 0;
             decimal pvTotalAmount = 0;
@@ -637,7 +637,7 @@ namespace ReportWebService
                     strRenderCustName = strCustName;
                 }
                 decSurplusAmount = AppGlobal.StrToDec(dt.Rows[0]["SurplusAmount"].ToString());
-                strUseRepID = AppGlobal.StrToLong(dt.Rows[0]["UseRepID"].ToString());
+                lngUseRepID = AppGlobal.StrToLong(dt.Rows[0]["UseRepID"].ToString());
                 decPrecAmount = AppGlobal.StrToDec(dt.Rows[0]["PrecAmount"].ToString());
                 intIsDelete = AppGlobal.StrToInt(dt.Rows[0]["IsDelete"].ToString());
                 strBillBankName = dt.Rows[0]["BillBankName"].ToString();

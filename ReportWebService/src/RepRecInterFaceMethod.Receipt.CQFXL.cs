@@ -50,15 +50,15 @@ namespace ReportWebService
             DataTable dtReceRe = null;
             if (strReceiptType == "1")
             {
-                DBComTables.Charges.TbHSPRFeesReceipts strKey = new DBComTables.Charges.TbHSPRFeesReceipts();
-                strKey.ReceID = lngReceID;
-                dtReceRe = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_FeesReceipts_Base_Filter(ref strKey);
+                DBComTables.Charges.TbHSPRFeesReceipts tbKey = new DBComTables.Charges.TbHSPRFeesReceipts();
+                tbKey.ReceID = lngReceID;
+                dtReceRe = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_FeesReceipts_Base_Filter(ref tbKey);
             }
             else if (strReceiptType == "3")
             {
-                DBComTables.Charges.TbHSPRAdvanceFeesReceipts strKey = new DBComTables.Charges.TbHSPRAdvanceFeesReceipts();
-                strKey.ReceID = lngReceID;
-                dtReceRe = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref strKey);
+                DBComTables.Charges.TbHSPRAdvanceFeesReceipts tbKey = new DBComTables.Charges.TbHSPRAdvanceFeesReceipts();
+                tbKey.ReceID = lngReceID;
+                dtReceRe = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref tbKey);
             }
 
             // Only receipt types "1" and "3" load a table; any other type leaves dtReceRe null and

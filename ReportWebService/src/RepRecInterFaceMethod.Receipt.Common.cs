@@ -98,9 +98,9 @@ namespace ReportWebService
             string strFeesEndStateDate = "";
             string strFeesEndEndDate = "";
 
-            decimal strTPaidAmount = 0;
-            decimal strTLateFeeAmount = 0;
-            decimal strTWaivAmount = 0;
+            decimal dTPaidAmount = 0;
+            decimal dTLateFeeAmount = 0;
+            decimal dTWaivAmount = 0;
             decimal dSumDueAmount = 0;
             decimal dSumChargeAmount = 0;
 
@@ -235,7 +235,7 @@ namespace ReportWebService
                 dSumChargeAmount = dSumChargeAmount + dChargeAmounttemp;
                 SumLateAmount += dLateFeeAmount;
                 SumWaivAmount += dWaivAmounttemp;
-                strTWaivAmount = strTWaivAmount + dWaivAmounttemp;
+                dTWaivAmount = dTWaivAmount + dWaivAmounttemp;
                 //判断是否合并
 
                 if (strIsComb == "1")
@@ -311,8 +311,8 @@ namespace ReportWebService
                                     }
                                     strFeesEndEndDate = strFeesEndDate;
 
-                                    strTPaidAmount += dPaidAmount;
-                                    strTLateFeeAmount += dLateFeeAmount;
+                                    dTPaidAmount += dPaidAmount;
+                                    dTLateFeeAmount += dLateFeeAmount;
 
                                     // -9999 marks "no start reading captured yet", so the first
                                     // row of a run supplies the merged start reading. Using 0 as
@@ -349,8 +349,8 @@ namespace ReportWebService
                                     }
                                     strFeesEndEndDate = strFeesEndDate;
 
-                                    strTPaidAmount += dPaidAmount;
-                                    strTLateFeeAmount += dLateFeeAmount;
+                                    dTPaidAmount += dPaidAmount;
+                                    dTLateFeeAmount += dLateFeeAmount;
 
                                     if (dShareStartDegreeTemp == 0)
                                     {
@@ -383,8 +383,8 @@ namespace ReportWebService
                                         strFeesEndStateDate = strFeesStateDate;
                                     }
                                     strFeesEndEndDate = strFeesEndDate;
-                                    strTPaidAmount += dPaidAmount;
-                                    strTLateFeeAmount += dLateFeeAmount;
+                                    dTPaidAmount += dPaidAmount;
+                                    dTLateFeeAmount += dLateFeeAmount;
 
                                     // The room's calc area is loaded when plain rows merge and when a plain line is emitted.
                                     // It is later used as the quantity for non-utility fees.
@@ -426,15 +426,15 @@ namespace ReportWebService
                     }
                     strFeesEndEndDate = strFeesEndDate;
 
-                    if (strTPaidAmount != 0)
-                        strTPaidAmount += dPaidAmount;
+                    if (dTPaidAmount != 0)
+                        dTPaidAmount += dPaidAmount;
                     else
-                        strTPaidAmount = dPaidAmount;
+                        dTPaidAmount = dPaidAmount;
 
-                    if (strTLateFeeAmount != 0)
-                        strTLateFeeAmount += dLateFeeAmount;
+                    if (dTLateFeeAmount != 0)
+                        dTLateFeeAmount += dLateFeeAmount;
                     else
-                        strTLateFeeAmount = dLateFeeAmount;
+                        dTLateFeeAmount = dLateFeeAmount;
 
               
 
@@ -498,11 +498,11 @@ namespace ReportWebService
                     }
 
                     // Argument order matters here: dSumChargeAmount goes into the iPaidAmount
-                    // parameter and the running line total strTPaidAmount goes into iTotalAmount.
+                    // parameter and the running line total dTPaidAmount goes into iTotalAmount.
                     // So the PaidAmount column gets the summed ChargeAmount, and TotalAmount gets
                     // the summed due-or-charge plus late fee.
                     AddNewZCRow(ref dTableTemp, RoomSign, strCostName, strMeterSign, strStanMemo, strMemo,
-                   strTWaivAmount, dSumDueAmount, dSumChargeAmount, strFeesEndStateDate, strFeesEndEndDate, strTPaidAmount, strTLateFeeAmount, LoginCommID,
+                   dTWaivAmount, dSumDueAmount, dSumChargeAmount, strFeesEndStateDate, strFeesEndEndDate, dTPaidAmount, dTLateFeeAmount, LoginCommID,
                    lHandID, strMeterSummary, strOtherSummary, CropID, LoginSQLConnStr, strCalcArea, strCalcAmount, strStanAmount);
 
                     // All run accumulators go back to their initial state, including the -9999
@@ -510,8 +510,8 @@ namespace ReportWebService
                     // strStanAmount are not reset here.
                     strFeesEndStateDate = "";
                     strFeesEndEndDate = "";
-                    strTPaidAmount = 0;
-                    strTLateFeeAmount = 0;
+                    dTPaidAmount = 0;
+                    dTLateFeeAmount = 0;
                     dStartDegree2 = -9999;
                     dEndDegreeTemp = 0;
                     dDosageTemp = 0;
@@ -528,7 +528,7 @@ namespace ReportWebService
                     bFlag = false;
                     dSumDueAmount = 0;
                     dSumChargeAmount = 0;
-                    strTWaivAmount = 0;
+                    dTWaivAmount = 0;
                 }
 
                 iRowIndex = iRowIndex + 1;

@@ -67,7 +67,7 @@ namespace ReportWebService
 
             long ReceID = AppGlobal.StrToLong(strReceID);
             int COMM_ID = AppGlobal.StrToInt(LoginCommID);
-            int strIsDelete = 0;
+            int intIsDelete = 0;
 
             DataTable dt = null;
 
@@ -117,7 +117,7 @@ namespace ReportWebService
                 BillBankName = dr["BillBankName"].ToString();
                 BankAccount = dr["BankAccount"].ToString();
                 ReferReason = dr["ReferReason"].ToString();
-                strIsDelete = IsDelete;
+                intIsDelete = IsDelete;
             }
             // A receipt with no recorded operator falls back to the logged-in user.
             if (strUserCode == "")
@@ -227,7 +227,7 @@ namespace ReportWebService
             String TotalMemo = "本次冲抵金额:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$;收款方式:$ChargeMode$";
 
             // A voided receipt (IsDelete = 1) is marked as void in the memo line of every page.
-            if (strIsDelete == 1)
+            if (intIsDelete == 1)
             {
                 TotalMemo += "(作废)";
             }
@@ -255,7 +255,7 @@ namespace ReportWebService
                        // unadjusted SurplusAmount is also passed on below, so both values reach
                        // the page.
                        decimal SurplusAmount2 = SurplusAmount - PerSurplus;
-                       GetPageRow(DT, iCount, j, iRow, ref SRString, ref CString, strPrintHospitalName, strHospName, strCustName, strRoomSign, strBillsDate, strBillsSign, RealPaidAmount, BalanceAmount, DiscountAmountTotal, PrecAmount, PreAmountTotal, RestPreAmount, SurplusAmount2, PerSurplus, SurplusAmount, strChargeMode, BillBankName, BankAccount, strReceMemo, strUserName, strRenderCustName, ReferReason, strAuditUserName, strPrintHis, CardPrintNum, strIsDelete, COMM_ID, headerFields.ToString(), strTotalFlag.ToString(), BalanceUserName.ToString(), strSplit, strSplitColumn, true);
+                       GetPageRow(DT, iCount, j, iRow, ref SRString, ref CString, strPrintHospitalName, strHospName, strCustName, strRoomSign, strBillsDate, strBillsSign, RealPaidAmount, BalanceAmount, DiscountAmountTotal, PrecAmount, PreAmountTotal, RestPreAmount, SurplusAmount2, PerSurplus, SurplusAmount, strChargeMode, BillBankName, BankAccount, strReceMemo, strUserName, strRenderCustName, ReferReason, strAuditUserName, strPrintHis, CardPrintNum, intIsDelete, COMM_ID, headerFields.ToString(), strTotalFlag.ToString(), BalanceUserName.ToString(), strSplit, strSplitColumn, true);
                        // Cell positions repeat every 21 rows per page block, so each non-printing
                        // cell is given as an offset plus 21 times $RowNum$; changing the
                        // template's block height means changing all of these.
