@@ -200,15 +200,15 @@ namespace ReportWebService
 
             //是否是重收
             int intPrintTimes = AppGlobal.StrToInt(strPrintTimes);
-            string otherTotalAmount;
-            otherTotalAmount = "";
+            string strPrintHis;
+            strPrintHis = "";
             int intBillType;
             intBillType = 1;
-            // A print count above 1 marks a reprint, and only then is the print history queried
-            // for the other-items total. On a first print it stays "".
+            // A print count above 1 marks a reprint, and only then is the print history queried.
+            // On a first print it stays "".
             if (intPrintTimes > 1)
             {
-                otherTotalAmount = GetPrintHis(lngReceID, intCommID, strBillsSign, intPrintTimes, intBillType, LoginSQLConnStr);
+                strPrintHis = GetPrintHis(lngReceID, intCommID, strBillsSign, intPrintTimes, intBillType, LoginSQLConnStr);
             }
 
             int intAllPageNum = 0;
@@ -248,8 +248,8 @@ namespace ReportWebService
 
             // The two arrays are matched by position. Template field k is filled from detail
             // column k, so both must keep the same length and order.
-            string[] strCreateExcelFiled = { "dybh", "fymc", "fyqj", "qd", "zd", "yl", "dj", "znj", "je", "bz" };
-            string[] strRECEIVEDETAIL1Filed = { "RoomSign", "CostName", "YearMonth", "BeginNum", "EndNum", "Amount", "Stand", "LateFeeAmount", "TotalAmount", "Memo" };
+            string[] strCellFields = { "dybh", "fymc", "fyqj", "qd", "zd", "yl", "dj", "znj", "je", "bz" };
+            string[] strColumnFields = { "RoomSign", "CostName", "YearMonth", "BeginNum", "EndNum", "Amount", "Stand", "LateFeeAmount", "TotalAmount", "Memo" };
 
             System.Text.StringBuilder sbdModalFooter1;
             sbdModalFooter1 = new System.Text.StringBuilder("");
@@ -296,7 +296,7 @@ namespace ReportWebService
                 // GetPageRow gets the page index and lines-per-page count so it can pick this
                 // page's slice of dttTemp, and it writes the filled header and lines into the two
                 // builders.
-                GetPageRow(dttTemp, intAllPageNum, i, intInfoNum, ref sbdReceCustRows, ref sbdReceFeeRows, strReportHead, strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign, decOverAmount, decThisSumPrecAmount, decWaivAmount, decLastPerSurplus, decLastSumPrecAmount, decOffAmount, decThisPerSurplus, decPrecAmount, decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName, strRenderCustName, strReferReason, strAuditUserName, otherTotalAmount, intPrintTimes, intIsDelete, intCommID, sbdModalHead.ToString(), sbdModalFooter1.ToString(), sbdModalFooter2.ToString(), strCreateExcelFiled, strRECEIVEDETAIL1Filed, true);
+                GetPageRow(dttTemp, intAllPageNum, i, intInfoNum, ref sbdReceCustRows, ref sbdReceFeeRows, strReportHead, strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign, decOverAmount, decThisSumPrecAmount, decWaivAmount, decLastPerSurplus, decLastSumPrecAmount, decOffAmount, decThisPerSurplus, decPrecAmount, decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName, strRenderCustName, strReferReason, strAuditUserName, strPrintHis, intPrintTimes, intIsDelete, intCommID, sbdModalHead.ToString(), sbdModalFooter1.ToString(), sbdModalFooter2.ToString(), strCellFields, strColumnFields, true);
 
                 // Only on A4, every page of a multi-page receipt except the last gets commands
                 // that set three rows to zero height. Those rows are offsets 9, 10 and 11 within
@@ -475,13 +475,13 @@ namespace ReportWebService
 
             //获取重打时的其他收费项的合计金额
             int intPrintTimes = AppGlobal.StrToInt(strPrintTimes);
-            string otherTotalAmount;
-            otherTotalAmount = "";
+            string strPrintHis;
+            strPrintHis = "";
             int intBillType;
             intBillType = 1;
             if (intPrintTimes > 1)//是重打的话
             {
-                otherTotalAmount = GetPrintHis(lngReceID, intCommID, strBillsSign, intPrintTimes, intBillType, LoginSQLConnStr);
+                strPrintHis = GetPrintHis(lngReceID, intCommID, strBillsSign, intPrintTimes, intBillType, LoginSQLConnStr);
             }
 
             int intAllPageNum = 0;
@@ -536,8 +536,8 @@ namespace ReportWebService
 
             }
 
-            string[] strCreateExcelFiled = { "dybh", "fymc", "fyqj", "qd", "zd", "yl", "dj", "znj", "je", "bz" };
-            string[] strRECEIVEDETAIL1Filed = { "RoomSign", "CostName", "YearMonth", "BeginNum", "EndNum", "Amount", "Stand", "LateFeeAmount", "TotalAmount", "Memo" };
+            string[] strCellFields = { "dybh", "fymc", "fyqj", "qd", "zd", "yl", "dj", "znj", "je", "bz" };
+            string[] strColumnFields = { "RoomSign", "CostName", "YearMonth", "BeginNum", "EndNum", "Amount", "Stand", "LateFeeAmount", "TotalAmount", "Memo" };
 
 
             System.Text.StringBuilder sbdModalFooter1;
@@ -579,7 +579,7 @@ namespace ReportWebService
                 decThisSumPrecAmount = decPaidAmount + decDueAmount + decPrecAmount;
                 decOffAmount = decLastPerSurplus - decLastSumPrecAmount;
                 decThisPerSurplus = decSurplusAmount - decPrecAmount;
-                GetPageRow(dttTemp, intAllPageNum, i, intInfoNum, ref sbdReceCustRows, ref sbdReceFeeRows, strReportHead, strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign, decOverAmount, decThisSumPrecAmount, decWaivAmount, decLastPerSurplus, decLastSumPrecAmount, decOffAmount, decThisPerSurplus, decPrecAmount, decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName, strRenderCustName, strReferReason, strAuditUserName, otherTotalAmount, intPrintTimes, intIsDelete, intCommID, sbdModalHead.ToString(), sbdModalFooter1.ToString(), sbdModalFooter2.ToString(), strCreateExcelFiled, strRECEIVEDETAIL1Filed, true);
+                GetPageRow(dttTemp, intAllPageNum, i, intInfoNum, ref sbdReceCustRows, ref sbdReceFeeRows, strReportHead, strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign, decOverAmount, decThisSumPrecAmount, decWaivAmount, decLastPerSurplus, decLastSumPrecAmount, decOffAmount, decThisPerSurplus, decPrecAmount, decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName, strRenderCustName, strReferReason, strAuditUserName, strPrintHis, intPrintTimes, intIsDelete, intCommID, sbdModalHead.ToString(), sbdModalFooter1.ToString(), sbdModalFooter2.ToString(), strCellFields, strColumnFields, true);
                 InsertReportReceipt(intCommID, strBillsDate, strCustID, strRoomID, LoginUserCode, strBillsSign, sbdReceCustRows.ToString(), sbdReceFeeRows.ToString(), LoginSQLConnStr);
             }
         }
@@ -735,13 +735,13 @@ namespace ReportWebService
 
             //获取重打时的其他收费项的合计金额
             int intPrintTimes = AppGlobal.StrToInt(strPrintTimes);
-            string otherTotalAmount;
-            otherTotalAmount = "";
+            string strPrintHis;
+            strPrintHis = "";
             int intBillType;
             intBillType = 1;
             if (intPrintTimes > 1)//是重打的话
             {
-                otherTotalAmount = GetPrintHis(lngReceID, intCommID, strBillsSign, intPrintTimes, intBillType, LoginSQLConnStr);
+                strPrintHis = GetPrintHis(lngReceID, intCommID, strBillsSign, intPrintTimes, intBillType, LoginSQLConnStr);
             }
 
             int intAllPageNum = 0;
@@ -815,8 +815,8 @@ namespace ReportWebService
                 sbdModalHead.Append("<pjh>$BillsSign$($Page$/$Multiples$)</pjh>");
             }
 
-            string[] strCreateExcelFiled = { "dybh", "fymc", "fyqj", "qd", "zd", "yl", "dj", "znj", "je", "bz" };
-            string[] strRECEIVEDETAIL1Filed = { "RoomSign", "CostName", "YearMonth", "BeginNum", "EndNum", "Amount", "Stand", "LateFeeAmount", "TotalAmount", "Memo" };
+            string[] strCellFields = { "dybh", "fymc", "fyqj", "qd", "zd", "yl", "dj", "znj", "je", "bz" };
+            string[] strColumnFields = { "RoomSign", "CostName", "YearMonth", "BeginNum", "EndNum", "Amount", "Stand", "LateFeeAmount", "TotalAmount", "Memo" };
 
 
             System.Text.StringBuilder sbdModalFooter1;
@@ -857,7 +857,7 @@ namespace ReportWebService
                 decThisSumPrecAmount = decPaidAmount + decDueAmount + decPrecAmount;
                 decOffAmount = decLastPerSurplus - decLastSumPrecAmount;
                 decThisPerSurplus = decSurplusAmount - decPrecAmount;
-                GetPageRow(dttTemp, intAllPageNum, i, intInfoNum, ref sbdReceCustRows, ref sbdReceFeeRows, strReportHead, strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign, decOverAmount, decThisSumPrecAmount, decWaivAmount, decLastPerSurplus, decLastSumPrecAmount, decOffAmount, decThisPerSurplus, decPrecAmount, decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName, strRenderCustName, strReferReason, strAuditUserName, otherTotalAmount, intPrintTimes, intIsDelete, intCommID, sbdModalHead.ToString(), sbdModalFooter1.ToString(), sbdModalFooter2.ToString(), strCreateExcelFiled, strRECEIVEDETAIL1Filed, true);
+                GetPageRow(dttTemp, intAllPageNum, i, intInfoNum, ref sbdReceCustRows, ref sbdReceFeeRows, strReportHead, strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign, decOverAmount, decThisSumPrecAmount, decWaivAmount, decLastPerSurplus, decLastSumPrecAmount, decOffAmount, decThisPerSurplus, decPrecAmount, decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName, strRenderCustName, strReferReason, strAuditUserName, strPrintHis, intPrintTimes, intIsDelete, intCommID, sbdModalHead.ToString(), sbdModalFooter1.ToString(), sbdModalFooter2.ToString(), strCellFields, strColumnFields, true);
                 InsertReportReceipt(intCommID, strBillsDate, strCustID, strRoomID, LoginUserCode, strBillsSign, sbdReceCustRows.ToString(), sbdReceFeeRows.ToString(), LoginSQLConnStr);
             }
         }

@@ -714,8 +714,8 @@ namespace ReportWebService
             decimal decHalvedSameAmount = 0;//项目一合并后合计
             decimal decPerSurplus = 0;//预交金余额
             decimal decPrecBalance = 0; //冲抵后预交余额
-            decimal decTotalAmount25 = 0;
-            decimal decAmount25 = 0;
+            decimal decTotalWaivAmount = 0;
+            decimal decTotalChargeAmount = 0;
             decimal decIntUseRepID = 0;
             int intIsDelete = 0;
             decimal decPrecAmount = 0;  //收款前金额
@@ -823,7 +823,7 @@ namespace ReportWebService
             lobjStanMemo3.Append("$FeesStateDate$至$FeesEndDate$");
             ///数据重汇编
             CombRows(lobjDataRow, strIsComb, LoginCommID, lobjStanMemo2.ToString(), lobjStanMemo3.ToString(), ref lobjDataTable,
-                ref decTotalAmount, ref decAmount25, ref decTotalLateFeeAmount, ref decTotalAmount25, LoginSQLConnStr);
+                ref decTotalAmount, ref decTotalChargeAmount, ref decTotalLateFeeAmount, ref decTotalWaivAmount, LoginSQLConnStr);
 
             string strMyTemp2 = "";
 
@@ -848,28 +848,28 @@ namespace ReportWebService
             int intPageCount = 0;
             // This layout holds five rows per page, with the count rounded up. For example, 12
             // rows give 3 pages.
-            int intRowCoun = 5;
-            if (lobjDataTable.Rows.Count % intRowCoun == 0)
+            int intRowCount = 5;
+            if (lobjDataTable.Rows.Count % intRowCount == 0)
             {
-                intPageCount = lobjDataTable.Rows.Count / intRowCoun;
+                intPageCount = lobjDataTable.Rows.Count / intRowCount;
             }
             else
             {
-                intPageCount = lobjDataTable.Rows.Count / intRowCoun + 1;
+                intPageCount = lobjDataTable.Rows.Count / intRowCount + 1;
             }
-            StringBuilder lobjHearderBuilder = new StringBuilder("");
-            lobjHearderBuilder.Append("<head>$RepHead$</head>");
+            StringBuilder lobjHeaderBuilder = new StringBuilder("");
+            lobjHeaderBuilder.Append("<head>$RepHead$</head>");
             // The $...$ placeholders in the header and footer are left in the text. GetPageRow
             // receives them as templates.
-            lobjHearderBuilder.Append("<nyr>    $Year$    $Month$    $Day$　　　               </nyr>");
-            lobjHearderBuilder.Append("<yqr>　     $CommName$$CustName$　 $RoomSign$　　　　                        收款方式:" + strChargeMode + "</yqr>");
+            lobjHeaderBuilder.Append("<nyr>    $Year$    $Month$    $Day$　　　               </nyr>");
+            lobjHeaderBuilder.Append("<yqr>　     $CommName$$CustName$　 $RoomSign$　　　　                        收款方式:" + strChargeMode + "</yqr>");
 
             string[] lstrArray1 = { "fy", "zy", "je" };
             string[] lstrArray2 = { "CostName", "Summary", "TotalAmount" };
 
-            StringBuilder lobjFooderBuilder = new StringBuilder("");
-            lobjFooderBuilder.Append("<dxss>$PaidAmount$</dxss>");
-            lobjFooderBuilder.Append("<xxss>$PaidAmount$</xxss>");
+            StringBuilder lobjFooterBuilder = new StringBuilder("");
+            lobjFooterBuilder.Append("<dxss>$PaidAmount$</dxss>");
+            lobjFooterBuilder.Append("<xxss>$PaidAmount$</xxss>");
             string strFou1 = "本次冲抵金额:$OffsetPrecAmount$;本次结转:$ThisPerSurplus$;本次结转余额:$SurplusAmount$";
             string strFou2 = strReceMemo;
             // A voided receipt gets "(作废)" appended to its memo on every page.
@@ -877,8 +877,8 @@ namespace ReportWebService
             {
                 strFou2 += "(作废)";
             }
-            lobjFooderBuilder.Append("<bz>" + strFou1 + "</bz>");
-            lobjFooderBuilder.Append("<zbz>" + strFou2 + "</zbz>");
+            lobjFooterBuilder.Append("<bz>" + strFou1 + "</bz>");
+            lobjFooterBuilder.Append("<zbz>" + strFou2 + "</zbz>");
             StringBuilder strSkr = new StringBuilder("");
             strSkr.Append("<skr>请妥善保存，遗失责任自负。　　　　  收款人：$UserName$</skr>");
 
@@ -888,17 +888,17 @@ namespace ReportWebService
                 StringBuilder lobjRowdataSub = new StringBuilder("");
                 StringBuilder lobjCommandSub = new StringBuilder("");
 
-                // The paid amount here uses decAmount25 from CombRows, not decTotalAmount.
+                // The paid amount here uses decTotalChargeAmount from CombRows, not decTotalAmount.
                 // Prepayment carry-over and late fees are added as in the ten-row layout.
-                decAmount = decAmount25 + decTotalLateFeeAmount + decPerSurplus;
+                decAmount = decTotalChargeAmount + decTotalLateFeeAmount + decPerSurplus;
                 decHalvedSameAmount = decTotalAmount + decTotalLateFeeAmount;
                 decPrecBalance = decPrecAmount - decOffsetPrecAmount;
                 decThisPerSurplus = decSurplusAmount - decPerSurplus;
-                GetPageRow(lobjDataTable, intPageCount, i, intRowCoun, ref lobjRowdataSub, ref lobjCommandSub, strMyTemp2,
+                GetPageRow(lobjDataTable, intPageCount, i, intRowCount, ref lobjRowdataSub, ref lobjCommandSub, strMyTemp2,
                     strSysCommName, strCustName, strRoomName, strPrintDate, strBillsSign, decHalvedSameAmount,
-                    decAmount, decTotalAmount25, decPrecAmount, decOffsetPrecAmount, decPrecBalance, decThisPerSurplus,
+                    decAmount, decTotalWaivAmount, decPrecAmount, decOffsetPrecAmount, decPrecBalance, decThisPerSurplus,
                     decPerSurplus, decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strOperatorName, strRenderCustName, strReferReason, strAuditUserName,
-                    strOldLine, intPrintTimes, intIsDelete, intCommID, lobjHearderBuilder.ToString(), lobjFooderBuilder.ToString(), strSkr.ToString(), lstrArray1, lstrArray2, true);
+                    strOldLine, intPrintTimes, intIsDelete, intCommID, lobjHeaderBuilder.ToString(), lobjFooterBuilder.ToString(), strSkr.ToString(), lstrArray1, lstrArray2, true);
 
                 // One report row is inserted for each page, in page order.
                 InsertReportReceipt(intCommID, strPrintDate, strCustID, strRoomID, LoginUserCode, strBillsSign,

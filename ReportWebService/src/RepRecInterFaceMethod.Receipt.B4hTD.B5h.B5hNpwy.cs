@@ -266,10 +266,10 @@ namespace ReportWebService
 				paramCM.Append("<pjh>No.$BillsSign$($Page$/$Multiples$)</pjh>");
 			}
 
-			// valuestrspilit and valueStrs are paired by index. Each tag in the first array (fy,
+			// valuestrsplit and valueStrs are paired by index. Each tag in the first array (fy,
 			// zy, je) is filled from the column with the same position in the second array.
 			// Reordering one array without the other moves data into the wrong column.
-			string[] valuestrspilit = new string[] { "fy", "zy", "je"};
+			string[] valuestrsplit = new string[] { "fy", "zy", "je"};
 			string[] valueStrs = new string[] { "CostName", "Summary", "TotalAmount"};
 
 			StringBuilder paramSS = new StringBuilder("");
@@ -316,7 +316,7 @@ namespace ReportWebService
 							decPrecAmount, decTotalPreAmount,decTotalSurplusGenerAmount,decTotalPrecAmount,decPerSurplus, decSurplusAmount,
 							strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName,
 							strRenderCustName, strReferReason, strAuditUserName, strAppend,
-							intPrintTimes, intIsDelete, intCommID, paramCM.ToString(), paramSS.ToString(), sbcell.ToString(), valuestrspilit, valueStrs, true);
+							intPrintTimes, intIsDelete, intCommID, paramCM.ToString(), paramSS.ToString(), sbcell.ToString(), valuestrsplit, valueStrs, true);
 				
 				#region 对指定小区，报修用款抬头/户号/地址特殊处理
 				// For these four community prefixes, extra cells are marked as not printed, so the
@@ -577,7 +577,7 @@ namespace ReportWebService
 				paramCM.Append("<pjh>No.$BillsSign$($Page$/$Multiples$)</pjh>");
 			}
 
-			string[] valuestrspilit = new string[] { "fy", "zy", "je"};
+			string[] valuestrsplit = new string[] { "fy", "zy", "je"};
 			string[] valueStrs = new string[] { "CostName", "Summary", "TotalAmount"};
 
 			StringBuilder paramSS = new StringBuilder("");
@@ -621,7 +621,7 @@ namespace ReportWebService
 						   strChargeMode, strBillBankName, strBankAccount,
 						   strReceMemo, strUserName, strRenderCustName, strReferReason,
 						   strAuditUserName, strAppend,
-						   intPrintTimes, intIsDelete, intCommID, paramCM.ToString(), paramSS.ToString(), sbcell.ToString(), valuestrspilit, valueStrs,true);
+						   intPrintTimes, intIsDelete, intCommID, paramCM.ToString(), paramSS.ToString(), sbcell.ToString(), valuestrsplit, valueStrs,true);
 				
 				//记录收据打印记录-----------
 				InsertReportReceipt(intCommID,strBillsDate,strCustID,strRoomID,LoginUserCode,strBillsSign,Datagrp.ToString(),cell.ToString(), LoginSQLConnStr);
@@ -825,9 +825,9 @@ namespace ReportWebService
 				paramCM.Append("<pjh>No.$BillsSign$($Page$/$Multiples$)</pjh>");
 			}
 
-			string[] valuestrspilit = new string[] { "fy", "zy", "je"};
+			string[] valuestrsplit = new string[] { "fy", "zy", "je"};
 			// In this layout the fy tag takes Summary and zy takes CostName, the reverse of the
-			// other two layouts. Index pairing with valuestrspilit decides the column.
+			// other two layouts. Index pairing with valuestrsplit decides the column.
 			string[] valueStrs = new string[] { "Summary", "CostName", "TotalAmount"};
 
 			StringBuilder paramSS = new StringBuilder("");
@@ -869,7 +869,7 @@ namespace ReportWebService
 						   strChargeMode, strBillBankName, strBankAccount,
 						   strReceMemo, strUserName, strRenderCustName, strReferReason,
 						   strAuditUserName, strAppend,
-						   intPrintTimes, intIsDelete, intCommID, paramCM.ToString(), paramSS.ToString(), sbcell.ToString(), valuestrspilit, valueStrs, true);
+						   intPrintTimes, intIsDelete, intCommID, paramCM.ToString(), paramSS.ToString(), sbcell.ToString(), valuestrsplit, valueStrs, true);
 				
 				
 				//记录收据打印记录-----------

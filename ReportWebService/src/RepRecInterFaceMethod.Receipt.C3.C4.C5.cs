@@ -152,7 +152,7 @@ namespace ReportWebService
                 // amount formulas in the page loop depend on all four.
                 CombRows(dtI, strIsComb, LoginCommID, strbTStr.ToString(), strbSStr.ToString(), ref dtb, ref FeeTotalAmount, ref PaidTotalAmount, ref PercSurplus, ref CombPerSurplus, LoginSQLConnStr);
 
-                string packSql = "";
+                string strRepHead = "";
 
                 // The offset of prepaid money is read separately from the receipt header, because
                 // the header's PrecAmount is the prepaid balance before this offset.
@@ -250,7 +250,7 @@ namespace ReportWebService
 
                     // The 7 must match the divisor used for arListcount. Otherwise lines would be
                     // skipped or pages left empty.
-                    GetPageRow(dtb, arListcount, y, 7, ref strTStr, ref strCStr, packSql, CommName,
+                    GetPageRow(dtb, arListcount, y, 7, ref strTStr, ref strCStr, strRepHead, CommName,
                         strCustName, RoomSign, BillsDate, strBillsSign,
                         DueAmount, PaidAmount, CombPerSurplus,
                         PrecAmount, OffsetPrecAmount, ThisSumPrecAmount, ThisPerSurplus, PerSurplus, SurplusAmount,
@@ -415,7 +415,7 @@ namespace ReportWebService
 
                 CombRows(dtI, strIsComb, LoginCommID, strbTStr.ToString(), strbSStr.ToString(), ref dtb, ref FeeTotalAmount, ref PaidTotalAmount, ref PercSurplus, ref CombPerSurplus, LoginSQLConnStr);
 
-                string packSql = "";
+                string strRepHead = "";
 
                 OffsetPrecAmount = LoadPreAmount(intCommID, lngReceID, LoginSQLConnStr);
                 string strLoadChargeMode = LoadChargeMode(lngReceID, LoginSQLConnStr);
@@ -498,7 +498,7 @@ namespace ReportWebService
                     ThisPerSurplus = SurplusAmount - PerSurplus;
 
                     // The 5 must match the divisor used for arListcount.
-                    GetPageRow(dtb, arListcount, y, 5, ref strTStr, ref strCStr, packSql, CommName,
+                    GetPageRow(dtb, arListcount, y, 5, ref strTStr, ref strCStr, strRepHead, CommName,
                         strCustName, RoomSign, BillsDate, strBillsSign,
                         DueAmount, PaidAmount, CombPerSurplus,
                         PrecAmount, OffsetPrecAmount, ThisSumPrecAmount, ThisPerSurplus, PerSurplus, SurplusAmount,
@@ -661,7 +661,7 @@ namespace ReportWebService
 
                 CombRows(dtI, strIsComb, LoginCommID, strbTStr.ToString(), strbSStr.ToString(), ref dtb, ref FeeTotalAmount, ref PaidTotalAmount, ref PercSurplus, ref CombPerSurplus, LoginSQLConnStr);
 
-                string packSql = "";
+                string strRepHead = "";
 
                 OffsetPrecAmount = LoadPreAmount(intCommID, lngReceID, LoginSQLConnStr);
                 string strLoadChargeMode = LoadChargeMode(lngReceID, LoginSQLConnStr);
@@ -797,7 +797,7 @@ namespace ReportWebService
                     }
 
                     // The 4 must match the divisor used for arListcount.
-                    GetPageRow(dtb, arListcount, y, 4, ref strTStr, ref strCStr, packSql, CommName,
+                    GetPageRow(dtb, arListcount, y, 4, ref strTStr, ref strCStr, strRepHead, CommName,
                         strCustName, RoomSign, BillsDate, strBillsSign,
                         DueAmount, PaidAmount, CombPerSurplus,
                         PrecAmount, OffsetPrecAmount, ThisSumPrecAmount, ThisPerSurplus, PerSurplus, SurplusAmount,

@@ -30,8 +30,8 @@ namespace ReportWebService
             string zPrintTimes = "";
             string zCustName = "";
             string zRoomSign = "";
-            string zTel = "";
-            string zFax = "";
+            string zBillBankName = "";
+            string zBankAccount = "";
             string zReferReason = "";
             string zAuditUserName = "";
             string zRenderCustName = "";
@@ -132,8 +132,8 @@ namespace ReportWebService
                     zPrecAmount1 = LoadOldSumPrecAmount(xCommID, xReceID, LoginSQLConnStr);
                 }
                 zIsDelete = AppGlobal.StrToInt(sRow["IsDelete"].ToString());
-                zTel = sRow["BillBankName"].ToString();
-                zFax = sRow["BankAccount"].ToString();
+                zBillBankName = sRow["BillBankName"].ToString();
+                zBankAccount = sRow["BankAccount"].ToString();
                 zReferReason = sRow["ReferReason"].ToString();
                 // The "hh" format gives a 12-hour clock value.
                 zBillsDateTime = AppGlobal.StrToDate(sRow["BillsDate"].ToString()).ToString("yyyy-MM-dd hh:mm:ss");

@@ -71,9 +71,9 @@ namespace ReportWebService
             }
             else if (strReceiptType == "3")
             {
-                DBComTables.Charges.TbHSPRAdvanceFeesReceipts pls_query112 = new DBComTables.Charges.TbHSPRAdvanceFeesReceipts();
-                pls_query112.ReceID = i64ReceiptID;
-               tb = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref pls_query112);
+                DBComTables.Charges.TbHSPRAdvanceFeesReceipts pls_query = new DBComTables.Charges.TbHSPRAdvanceFeesReceipts();
+                pls_query.ReceID = i64ReceiptID;
+               tb = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref pls_query);
             }
             if (tb.Rows.Count > 0)
             {
@@ -132,7 +132,7 @@ namespace ReportWebService
 
             //获取收款单详细
 
-            DataTable dt123 = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(iCommID, i64ReceiptID,AppGlobal.StrToInt(strReceiptType));
+            DataTable dtDetail = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(iCommID, i64ReceiptID,AppGlobal.StrToInt(strReceiptType));
             StringBuilder formatStr = new StringBuilder("");
             StringBuilder formatStr2 = new StringBuilder("");
             // The $Name$ placeholders are filled per line later on, and this template and the
@@ -151,18 +151,18 @@ namespace ReportWebService
             // CombRows fills Temptb with the printable lines and accumulates the balance, offset,
             // fee and balance totals through the ref arguments. It has to run before the page
             // loop, which reads all of them.
-            CombRows(dt123, strIsComb, LoginCommID, formatStr.ToString()
+            CombRows(dtDetail, strIsComb, LoginCommID, formatStr.ToString()
                 , formatStr2.ToString(), ref Temptb, ref decThisBalanceAmount, ref decOffsetPrec, ref decTotalFee, ref decThisBalance, LoginSQLConnStr);
 
 
-            string strMargainNumberAmounts = "";
+            string strRepHead = "";
             decTotalPreFee = LoadPreAmount(iCommID, i64ReceiptID, LoginSQLConnStr);
-            string strChargeMode123 = LoadChargeMode(i64ReceiptID, LoginSQLConnStr);
+            string strLoadChargeMode = LoadChargeMode(i64ReceiptID, LoginSQLConnStr);
             // A non-empty charge mode from LoadChargeMode overrides the one stored on the receipt
             // row, and an empty result keeps the row's value.
-            if (strChargeMode123 != "")
+            if (strLoadChargeMode != "")
             {
-                strChargeMode = strChargeMode123;
+                strChargeMode = strLoadChargeMode;
             }
 
             int iPrintTimes = AppGlobal.StrToInt(strPrintTimes);
@@ -240,7 +240,7 @@ namespace ReportWebService
                 // carry-over taken out, for example 90 - 30 = 60.
                 decPreSurplusAmount = decSurplusAmount - decPerSurplus;
 
-                GetPageRow(Temptb, iPageList, i, iPageRow, ref rowNOStr1, ref rowNOStr2, strMargainNumberAmounts, strCommName
+                GetPageRow(Temptb, iPageList, i, iPageRow, ref rowNOStr1, ref rowNOStr2, strRepHead, strCommName
                     , strCustName, strRoomSign, strBillsDate, strBillsSign, decThisPerSurplus, decPaidAmount, decThisBalance,decPrecAmount,decTotalPreFee, decPrecBalance,
                     decPreSurplusAmount,decPerSurplus,decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName, strOnPayCustName, strReferReason, strAuditUserName, strPrintHis, iPrintTimes, iIsDelete, iCommID, DZFormatStr.ToString(), DZFormatStr2.ToString(), DZFormatStr3.ToString(), columnName, tableColumnName, true);
                 // Each page is stored as its own print record, keyed by community, bill date,
@@ -312,9 +312,9 @@ namespace ReportWebService
             }
             else if (strReceiptType == "3")
             {
-                DBComTables.Charges.TbHSPRAdvanceFeesReceipts pls_query112 = new DBComTables.Charges.TbHSPRAdvanceFeesReceipts();
-                pls_query112.ReceID = i64ReceiptID;
-                tb = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref pls_query112);
+                DBComTables.Charges.TbHSPRAdvanceFeesReceipts pls_query = new DBComTables.Charges.TbHSPRAdvanceFeesReceipts();
+                pls_query.ReceID = i64ReceiptID;
+                tb = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref pls_query);
             }
             if (tb.Rows.Count > 0)
             {
@@ -370,7 +370,7 @@ namespace ReportWebService
 
             //获取收款单详细
 
-            DataTable dt123 = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(iCommID, i64ReceiptID,AppGlobal.StrToInt(strReceiptType));
+            DataTable dtDetail = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(iCommID, i64ReceiptID,AppGlobal.StrToInt(strReceiptType));
             StringBuilder formatStr = new StringBuilder("");
             StringBuilder formatStr2 = new StringBuilder("");
             formatStr.Append("起:$StartDegree$");
@@ -382,16 +382,16 @@ namespace ReportWebService
 
             // CombRows fills Temptb and the running totals through ref. The page loop depends on
             // both.
-            CombRows(dt123, strIsComb, LoginCommID, formatStr.ToString()
+            CombRows(dtDetail, strIsComb, LoginCommID, formatStr.ToString()
                 , formatStr2.ToString(), ref Temptb, ref decThisBalanceAmount, ref decOffsetPrec, ref decTotalFee, ref decThisBalance, LoginSQLConnStr);
 
 
-            string strMargainNumberAmounts = "";
+            string strRepHead = "";
             decTotalPreFee = LoadPreAmount(iCommID, i64ReceiptID, LoginSQLConnStr);
-            string strChargeMode123 = LoadChargeMode(i64ReceiptID, LoginSQLConnStr);
-            if (strChargeMode123 != "")
+            string strLoadChargeMode = LoadChargeMode(i64ReceiptID, LoginSQLConnStr);
+            if (strLoadChargeMode != "")
             {
-                strChargeMode = strChargeMode123;
+                strChargeMode = strLoadChargeMode;
             }
 
             int iPrintTimes = AppGlobal.StrToInt(strPrintTimes);
@@ -455,7 +455,7 @@ namespace ReportWebService
                 decPrecBalance = decPrecAmount - decTotalPreFee;
                 decPreSurplusAmount = decSurplusAmount - decPerSurplus;
 
-                GetPageRow(Temptb, iPageList, i, iPageRow, ref rowNOStr1, ref rowNOStr2, strMargainNumberAmounts, strCommName
+                GetPageRow(Temptb, iPageList, i, iPageRow, ref rowNOStr1, ref rowNOStr2, strRepHead, strCommName
                     , strCustName, strRoomSign, strBillsDate, strBillsSign, decThisPerSurplus, decPaidAmount, decThisBalance, decPrecAmount, decTotalPreFee, decPrecBalance,
                     decPreSurplusAmount, decPerSurplus, decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName, strOnPayCustName, strReferReason, strAuditUserName, strPrintHis, iPrintTimes, iIsDelete, iCommID, DZFormatStr.ToString(), DZFormatStr2.ToString(), DZFormatStr3.ToString(), columnName, tableColumnName, true);
                 InsertReportReceipt(iCommID, strBillsDate, strCustID, strRoomID, LoginUserCode, strBillsSign, rowNOStr1.ToString(), rowNOStr2.ToString(), LoginSQLConnStr);
@@ -525,9 +525,9 @@ namespace ReportWebService
             }
             else if (strReceiptType == "3")
             {
-                DBComTables.Charges.TbHSPRAdvanceFeesReceipts pls_query112 = new DBComTables.Charges.TbHSPRAdvanceFeesReceipts();
-                pls_query112.ReceID = i64ReceiptID;
-              tb = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref pls_query112);
+                DBComTables.Charges.TbHSPRAdvanceFeesReceipts pls_query = new DBComTables.Charges.TbHSPRAdvanceFeesReceipts();
+                pls_query.ReceID = i64ReceiptID;
+              tb = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref pls_query);
             }
             if (tb.Rows.Count > 0)
             {
@@ -581,24 +581,24 @@ namespace ReportWebService
 
             //获取收款单详细
 
-            DataTable dt123 = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(iCommID, i64ReceiptID,AppGlobal.StrToInt(strReceiptType));
+            DataTable dtDetail = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(iCommID, i64ReceiptID,AppGlobal.StrToInt(strReceiptType));
             StringBuilder formatStr = new StringBuilder("");
             StringBuilder formatStr2 = new StringBuilder("");
 
             // Both summary templates are empty here, so CombRows receives no summary placeholders
             // to fill for this layout.
-            CombRows(dt123, strIsComb, LoginCommID, formatStr.ToString()
+            CombRows(dtDetail, strIsComb, LoginCommID, formatStr.ToString()
                 , formatStr2.ToString(), ref Temptb, ref decThisBalanceAmount, ref decOffsetPrec, ref decTotalFee, ref decThisBalance, LoginSQLConnStr);
             // The detail table is released once CombRows has copied what it needs into Temptb.
-            dt123.Dispose();
+            dtDetail.Dispose();
 
-            string strMargainNumberAmounts = "";
+            string strRepHead = "";
             decTotalPreFee = LoadPreAmount(iCommID, i64ReceiptID, LoginSQLConnStr);
-            string strChargeMode123 = LoadChargeMode(i64ReceiptID, LoginSQLConnStr);
+            string strLoadChargeMode = LoadChargeMode(i64ReceiptID, LoginSQLConnStr);
             // A non-empty charge mode from LoadChargeMode overrides the receipt row's value.
-            if (strChargeMode123 != "")
+            if (strLoadChargeMode != "")
             {
-                strChargeMode = strChargeMode123;
+                strChargeMode = strLoadChargeMode;
             }
 
             int iPrintTimes = AppGlobal.StrToInt(strPrintTimes);
@@ -658,7 +658,7 @@ namespace ReportWebService
                 decPrecBalance = decPrecAmount - decTotalPreFee;
                 decPreSurplusAmount = decSurplusAmount - decPerSurplus;
 
-                GetPageRow(Temptb, iPageList, i, iPageRow, ref rowNOStr1, ref rowNOStr2, strMargainNumberAmounts, strCommName
+                GetPageRow(Temptb, iPageList, i, iPageRow, ref rowNOStr1, ref rowNOStr2, strRepHead, strCommName
                     , strCustName, strRoomSign, strBillsDate, strBillsSign, decThisPerSurplus, decPaidAmount, decThisBalance,decPrecAmount, decTotalPreFee, decPrecBalance,
                     decPreSurplusAmount,decPerSurplus, decSurplusAmount, strChargeMode, strBillBankName, strBankAccount, strReceMemo, strUserName, strOnPayCustName, strReferReason, strAuditUserName, strPrintHis, iPrintTimes, iIsDelete, iCommID, DZFormatStr.ToString(), DZFormatStr2.ToString(), DZFormatStr3.ToString(), columnName, tableColumnName, true);
                 // Each page becomes one print record holding the row strings GetPageRow built for

@@ -117,20 +117,20 @@ namespace ReportWebService
 
             DataTable dtRep = CreDataTableTemp();
             DataTable dtRece = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(lngCommID, lngReceID, AppGlobal.StrToInt(strReceiptType));
-            StringBuilder strDetailBefor = new StringBuilder("");
+            StringBuilder strDetailBefore = new StringBuilder("");
             StringBuilder strDetailAfter = new StringBuilder("");
-            strDetailBefor.Append("起数:$StartDegree$");
-            strDetailBefor.Append(";止数:$EndDegree$");
-            strDetailBefor.Append(";用量:$Dosage$");
-            strDetailBefor.Append(";单价:$Price$");
+            strDetailBefore.Append("起数:$StartDegree$");
+            strDetailBefore.Append(";止数:$EndDegree$");
+            strDetailBefore.Append(";用量:$Dosage$");
+            strDetailBefore.Append(";单价:$Price$");
             strDetailAfter.Append("$FeesStateEndDate$");
             strDetailAfter.Append("$FeesStanAmount$");
             // CombRows fills dtRep and accumulates the totals, line amount, discount and original
             // discount through the ref arguments; the "$...$" tokens in the detail templates are
             // replaced per row.
-            CombRows(dtRece, strIsComb, LoginCommID, strDetailBefor.ToString(), strDetailAfter.ToString(), ref dtRep, ref TotalCost,ref decolAmount, ref decPerliDiscount, ref decOriDiscountAmount, LoginSQLConnStr);
+            CombRows(dtRece, strIsComb, LoginCommID, strDetailBefore.ToString(), strDetailAfter.ToString(), ref dtRep, ref TotalCost,ref decolAmount, ref decPerliDiscount, ref decOriDiscountAmount, LoginSQLConnStr);
 
-            string strJTSCode = "";
+            string strRepHead = "";
             decimal decPreOweAmount = LoadPreAmount(lngCommID, lngReceID, LoginSQLConnStr);
             // A non-empty payment method from the separate lookup overrides the one stored on the
             // receipt.
@@ -149,15 +149,15 @@ namespace ReportWebService
 
             // Pages are rows divided by four rounded up: 9 rows give 3 pages, 8 give 2, and no
             // rows give 0 pages, so nothing is saved for an empty receipt.
-            int intPagCountA4s = 0;
+            int intPageCountA4s = 0;
             int intRowsCountA4s = 4;
             if (dtRep.Rows.Count % intRowsCountA4s == 0)
             {
-                intPagCountA4s = dtRep.Rows.Count / intRowsCountA4s;
+                intPageCountA4s = dtRep.Rows.Count / intRowsCountA4s;
             }
             else
             {
-                intPagCountA4s = dtRep.Rows.Count / intRowsCountA4s + 1;
+                intPageCountA4s = dtRep.Rows.Count / intRowsCountA4s + 1;
             }
             StringBuilder sbReceiptA4Head = new StringBuilder("");
             sbReceiptA4Head.Append("<head>$RepHead$</head>");
@@ -169,7 +169,7 @@ namespace ReportWebService
             sbReceiptA4Head.Append("<yqr>$CustName$\x3000\x3000\x3000\x3000$RoomSign$</yqr>");
             // The page counter "(page/total)" appears in the bill number only when more than one
             // page is printed.
-            if (intPagCountA4s == 1)
+            if (intPageCountA4s == 1)
             {
                 sbReceiptA4Head.Append("<pjh>No.$BillsSign$</pjh>");
             }
@@ -196,7 +196,7 @@ namespace ReportWebService
             StringBuilder sbReceiptA4Foot2 = new StringBuilder("");
             sbReceiptA4Foot2.Append("<skr>$UserName$</skr>");
 
-            for (int d = 0; d < intPagCountA4s; d++)
+            for (int d = 0; d < intPageCountA4s; d++)
             {
                 StringBuilder tmpA4sRows = new StringBuilder("");
                 StringBuilder tmpA4sRowValues = new StringBuilder("");
@@ -212,7 +212,7 @@ namespace ReportWebService
                 // Current discount shown is the carried surplus after this receipt minus the
                 // surplus carried on it, e.g. 80 - 30 = 50.
                 decimal decPerliDiscountCurr = decSurplusAmount - decPerSurplus;
-                GetPageRow(dtRep, intPagCountA4s, d, intRowsCountA4s, ref tmpA4sRows, ref tmpA4sRowValues, strJTSCode,
+                GetPageRow(dtRep, intPageCountA4s, d, intRowsCountA4s, ref tmpA4sRows, ref tmpA4sRowValues, strRepHead,
                     strCommName, strCustName, strRoomSign, strBillsDate,
                     strBillsSign, decent, decPayMoney, decOriDiscountAmount,decPrecAmount, decPreOweAmount, decPaidAmount,
                     decPerliDiscountCurr, decPerSurplus, decSurplusAmount,

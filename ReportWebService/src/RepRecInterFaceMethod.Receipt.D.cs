@@ -138,14 +138,14 @@ namespace ReportWebService
            
             
                 StringBuilder strSSLB = new StringBuilder("");
-                StringBuilder DiscountAmount = new StringBuilder("");
+                StringBuilder sbOtherSummary = new StringBuilder("");
                 // Date-range placeholder that CombRows fills from each row's start and end dates
                 // for the summary column.
                 strSSLB.Append("$FeesStateDate$-$FeesEndDate$");
             
            
             //对账单合并
-            CombRows(dtb, strIsComb, LoginCommID, strSSLB.ToString(), DiscountAmount.ToString(), ref DT, ref ThisPerSurplus, ref PaidAmountTotal, ref OffsetPrecAmount, ref DiscountAmountTotal, LoginSQLConnStr);
+            CombRows(dtb, strIsComb, LoginCommID, strSSLB.ToString(), sbOtherSummary.ToString(), ref DT, ref ThisPerSurplus, ref PaidAmountTotal, ref OffsetPrecAmount, ref DiscountAmountTotal, LoginSQLConnStr);
             string strPrintHospitalName = "";
             //1-住院普通收据，3-住院预收收据。
             if (strReceiptType == "1")
@@ -164,12 +164,12 @@ namespace ReportWebService
             // prepaid amount.
             PreAmountTotal = LoadPreAmount(COMM_ID, ReceID,LoginSQLConnStr);
             //取最新收费方式
-            string strChargeModeRepoertLoad = LoadChargeMode(ReceID, LoginSQLConnStr);
+            string strChargeModeReportLoad = LoadChargeMode(ReceID, LoginSQLConnStr);
             // A charge mode found in the report data overrides the one on the receipt; an empty
             // result keeps the receipt's value.
-            if (strChargeModeRepoertLoad != "")
+            if (strChargeModeReportLoad != "")
             {
-                strChargeMode = strChargeModeRepoertLoad;
+                strChargeMode = strChargeModeReportLoad;
             }
             int CardPrintNum = AppGlobal.StrToInt(strPrintTimes);
             string strPrintHis = "";

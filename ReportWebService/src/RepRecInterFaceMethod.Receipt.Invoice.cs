@@ -54,8 +54,8 @@ namespace ReportWebService
             string strM = "";
             string beginDate = "";
             string overDate = "";
-            string commID = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
-            string LogUseID = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);
+            string CommName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
+            string CorpRegionName = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);
 
 
             string PrintDate = "";
