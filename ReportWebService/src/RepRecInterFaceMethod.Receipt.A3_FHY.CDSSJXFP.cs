@@ -286,10 +286,10 @@ namespace ReportWebService
             decimal decThisSumPrecAmount = 0;//本次结余预交额
             decimal decFactAmount = 0;//本次结转
             decimal decThisPerSurplus = 0;//本次结转不含预交
-            decimal decDosage = 0;
-            decimal decCurrUpperDegree = 0;
-            decimal decPrviUpperDegree = 0;
-            decimal decAmount = 0;
+            decimal decSumDueAmount = 0;
+            decimal decSumChargeAmount = 0;
+            decimal decSumLateFeeAmount = 0;
+            decimal decSumWaivAmount = 0;
             decimal decTmp = 0;
 
             string strBillBankName = "";
@@ -371,9 +371,9 @@ namespace ReportWebService
             strRepCost1.Append("单价$Price$");
             strRepCost2.Append("$FeesStateDate$至$FeesEndDate$");
             strRepCost2.Append(";$Num$");
-            // CombRows fills dtTemp with the rows to print and returns through ref the dosage,
-            // degree and amount totals used in the per-page figures below.
-            CombRows(DtDetail, strIsComb, LoginCommID, strRepCost1.ToString(), strRepCost2.ToString(), ref dtTemp, ref decDosage, ref decCurrUpperDegree, ref decPrviUpperDegree, ref decAmount, LoginSQLConnStr);
+            // CombRows fills dtTemp with the rows to print and returns through ref the due,
+            // charge, late-fee and waived totals used in the per-page figures below.
+            CombRows(DtDetail, strIsComb, LoginCommID, strRepCost1.ToString(), strRepCost2.ToString(), ref dtTemp, ref decSumDueAmount, ref decSumChargeAmount, ref decSumLateFeeAmount, ref decSumWaivAmount, LoginSQLConnStr);
 
 
             //加载 打印标题
@@ -448,14 +448,14 @@ namespace ReportWebService
                 StringBuilder sbVarLimitCmd = new StringBuilder(""); //控制附属格式
 
                 // These values do not depend on the page, so every page gets the same totals. For
-                // example, current 50, previous 30 and surplus 20 give 100.
-                decTotalAmount = decCurrUpperDegree + decPrviUpperDegree + decPerSurplus;
-                decTmp = decDosage + decPrviUpperDegree;
+                // example, charges 50, late fees 30 and surplus 20 give 100.
+                decTotalAmount = decSumChargeAmount + decSumLateFeeAmount + decPerSurplus;
+                decTmp = decSumDueAmount + decSumLateFeeAmount;
                 // The remaining offset balance is offset minus previous prepaid. For example, 80 -
                 // 100 gives -20, and a negative value is printed as it is.
                 decThisSumPrecAmount = decOffsetPrecAmount - decLastSumPrecAmount;
                 decFactAmount = decThisPerSurplus - decPerSurplus;
-                GetPageRow(dtTemp, intMultiples, intPageNo, intLimitCount, ref strDataRows, ref sbVarLimitCmd, strRepHead, strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign, decTmp, decTotalAmount, decAmount, decOffsetPrecAmount, decLastSumPrecAmount, decThisSumPrecAmount, decFactAmount, decPerSurplus, decThisPerSurplus, strChargeMode, strBillBankName, strBankAccount, strMemo, strUserName, strRenderCustName, strReferReason, strAuditUserName, strHisPrintInfo, intPrintTimes, IsDelete, lngCommID, sbHead.ToString(), sbTotalInfo.ToString(), sbFoot.ToString(), RowCellFields, RowCellValues, true);
+                GetPageRow(dtTemp, intMultiples, intPageNo, intLimitCount, ref strDataRows, ref sbVarLimitCmd, strRepHead, strCommName, strCustName, strRoomSign, strBillsDate, strBillsSign, decTmp, decTotalAmount, decSumWaivAmount, decOffsetPrecAmount, decLastSumPrecAmount, decThisSumPrecAmount, decFactAmount, decPerSurplus, decThisPerSurplus, strChargeMode, strBillBankName, strBankAccount, strMemo, strUserName, strRenderCustName, strReferReason, strAuditUserName, strHisPrintInfo, intPrintTimes, IsDelete, lngCommID, sbHead.ToString(), sbTotalInfo.ToString(), sbFoot.ToString(), RowCellFields, RowCellValues, true);
                 // $RowNum$ is left as a placeholder. Each command hides a fixed cell from
                 // printing, with 13 as the row step of the layout.
                 sbVarLimitCmd.Append("<COMMAND>AddNotPrintCell ( 2+(13* $RowNum$)),2</COMMAND>"); //供应单位
