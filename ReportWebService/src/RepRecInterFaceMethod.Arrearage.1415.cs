@@ -50,7 +50,7 @@ namespace ReportWebService
                 sWhere = sWhere + " and a.CostID in (" + ToIdList(strCostIDs) + ")";
             }
 
-            DataTable myTemp = new TWBusinRule(LoginSQLConnStr).HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), AppGlobal.StrToLong(nCustID.ToString()), AppGlobal.StrToLong(nRoomID.ToString()), sWhere);
+            DataTable myTemp = new TWBusinRule(LoginSQLConnStr).HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), nCustID, nRoomID, sWhere);
             // With zero rows, ReData is never closed or saved.
             if (myTemp.Rows.Count > 0)
             {
@@ -83,8 +83,8 @@ namespace ReportWebService
                 }
                 ReData.Append("<ksrq>" + AppGlobal.StrToDate(vFreeDate).ToString("yyyy年MM月dd日") + "</ksrq>");
                 ReData.Append("<jsrq>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "</jsrq>");
-                ReData.Append("<hjje>"+Math.Round((decimal)vhjje, 2).ToString()+"</hjje>");
-                ReData.Append("<znj>" + Math.Round((decimal)vznj, 2).ToString() + "</znj>");
+                ReData.Append("<hjje>"+Math.Round(vhjje, 2).ToString()+"</hjje>");
+                ReData.Append("<znj>" + Math.Round(vznj, 2).ToString() + "</znj>");
                 ReData.Append("<xqmc>" + System.Security.SecurityElement.Escape(CommName) + "</xqmc>");
                 ReData.Append("<dwmc>" + CorpName + "</dwmc>");
                 ReData.Append("<nyr>" + DateTime.Now.ToString("yyyy年MM月dd日") + "</nyr>");
@@ -92,8 +92,8 @@ namespace ReportWebService
                 // The "2" fields repeat the same values for a second copy on the printed notice.
                 ReData.Append("<ksrq2>" + AppGlobal.StrToDate(vFreeDate).ToString("yyyy年MM月dd日") + "</ksrq2>");
                 ReData.Append("<jsrq2>" + AppGlobal.StrToDate(FeesStateDate).ToString("yyyy年MM月dd日") + "</jsrq2>");
-                ReData.Append("<hjje2>" + Math.Round((decimal)vhjje, 2).ToString() + "</hjje2>");
-                ReData.Append("<znj2>" + Math.Round((decimal)vznj, 2).ToString() + "</znj2>");
+                ReData.Append("<hjje2>" + Math.Round(vhjje, 2).ToString() + "</hjje2>");
+                ReData.Append("<znj2>" + Math.Round(vznj, 2).ToString() + "</znj2>");
                 ReData.Append("<xqmc2>" + System.Security.SecurityElement.Escape(CommName) + "</xqmc2>");
                 ReData.Append("<dwmc2>" + CorpName + "</dwmc2>");
                 ReData.Append("<nyr2>" + DateTime.Now.ToString("yyyy年MM月dd日") + "</nyr2>");

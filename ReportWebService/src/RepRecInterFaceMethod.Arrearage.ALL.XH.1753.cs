@@ -72,9 +72,8 @@ namespace ReportWebService
 
             //读取
             BusinessRule.TWBusinRule AppObj = new BusinessRule.TWBusinRule(LoginSQLConnStr);
-            // Customer and room IDs go through a long-to-string-to-long round trip, which leaves
-            // the value unchanged. Both the customer and the room narrow the fee rows.
-            DataTable dt = AppObj.HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), AppGlobal.StrToLong(lngCustID.ToString()), AppGlobal.StrToLong(lngRoomID.ToString()), strWhere);
+            // Both the customer and the room narrow the fee rows.
+            DataTable dt = AppObj.HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), lngCustID, lngRoomID, strWhere);
             // When no fee row matches, nothing is stored and no notice exists for this room.
             if (dt.Rows.Count > 0)
             {
@@ -272,7 +271,7 @@ namespace ReportWebService
             BusinessRule.TWBusinRule AppObj = new BusinessRule.TWBusinRule(LoginSQLConnStr);
             // Room 0 is passed, so fee rows from all of the customer's rooms are totalled on one
             // notice.
-            DataTable dt = AppObj.HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), AppGlobal.StrToLong(lngCustID.ToString()), 0, strWhere);
+            DataTable dt = AppObj.HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), lngCustID, 0, strWhere);
             if (dt.Rows.Count > 0)
             {
                 // The notice is addressed to the customer name from the first row only.
@@ -366,7 +365,7 @@ namespace ReportWebService
 
             //读取
             BusinessRule.TWBusinRule AppObj = new BusinessRule.TWBusinRule(LoginSQLConnStr);
-            DataTable dt = AppObj.HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), AppGlobal.StrToLong(lngCustID.ToString()), AppGlobal.StrToLong(lngRoomID.ToString()), strWhere);
+            DataTable dt = AppObj.HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), lngCustID, lngRoomID, strWhere);
             if (dt.Rows.Count > 0)
             {
                 // The same 125102 rule applies, but here the name tag never includes the room
@@ -468,7 +467,7 @@ namespace ReportWebService
                 strWhere = strWhere + " and a.CostID in (" + SqlIdList(strCostIDs) + ")";
             //读取
             BusinessRule.TWBusinRule AppObj = new BusinessRule.TWBusinRule(LoginSQLConnStr);
-            DataTable dt = AppObj.HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), AppGlobal.StrToLong(lngCustID.ToString()), 0, strWhere);
+            DataTable dt = AppObj.HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), lngCustID, 0, strWhere);
             if (dt.Rows.Count > 0)
             {
                 sb.Append("<yqr>" + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + "</yqr>");
@@ -564,7 +563,7 @@ namespace ReportWebService
 
             //读取
             BusinessRule.TWBusinRule AppObj = new BusinessRule.TWBusinRule(LoginSQLConnStr);
-            DataTable dt = AppObj.HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), AppGlobal.StrToLong(lngCustID.ToString()), AppGlobal.StrToLong(lngRoomID.ToString()), strWhere);
+            DataTable dt = AppObj.HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), lngCustID, lngRoomID, strWhere);
             if (dt.Rows.Count > 0)
             {
                 if (strCommID == "125102")
@@ -664,7 +663,7 @@ namespace ReportWebService
                 strWhere = strWhere + " and a.CostID in (" + SqlIdList(strCostIDs) + ")";
             //读取
             BusinessRule.TWBusinRule AppObj = new BusinessRule.TWBusinRule(LoginSQLConnStr);
-            DataTable dt = AppObj.HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), AppGlobal.StrToLong(lngCustID.ToString()), 0, strWhere);
+            DataTable dt = AppObj.HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), lngCustID, 0, strWhere);
             if (dt.Rows.Count > 0)
             {
                 sb.Append("<yqr>" + System.Security.SecurityElement.Escape(dt.Rows[0]["CustName"].ToString()) + "</yqr>");

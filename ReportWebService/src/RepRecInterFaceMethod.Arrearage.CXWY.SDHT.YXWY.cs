@@ -61,7 +61,7 @@ namespace ReportWebService
             {
                 sqlWhere += " and a.CostID in (" + SqlIdList(strCostIDs) + ")";
             }
-            DataTable dtbArrearage = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), AppGlobal.StrToLong(lCustID.ToString()), AppGlobal.StrToLong(lRoomID.ToString()), sqlWhere);
+            DataTable dtbArrearage = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), lCustID, lRoomID, sqlWhere);
 
             // With no arrears rows nothing is written and no record is stored. The partly built
             // strRec is simply discarded.
@@ -157,7 +157,7 @@ namespace ReportWebService
             {
                 sqlWhere += " and a.CostID in (" + SqlIdList(strCostIDs) + ")";
             }
-            DataTable dtbArrearage = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), AppGlobal.StrToLong(lCustID.ToString()), AppGlobal.StrToLong(lRoomID.ToString()), sqlWhere);
+            DataTable dtbArrearage = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), lCustID, lRoomID, sqlWhere);
 
             if (dtbArrearage.Rows.Count > 0)
             {
@@ -247,9 +247,7 @@ namespace ReportWebService
                 {
                     sqlWhere += " and a.CostID in (" + SqlIdList(strCostIDs) + ")";
                 }
-                // The customer and room IDs are already parsed to long. They are converted to text
-                // and parsed back here before the call.
-                DataTable dtbArrearage = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), AppGlobal.StrToLong(lCustID.ToString()), AppGlobal.StrToLong(lRoomID.ToString()), sqlWhere);
+                DataTable dtbArrearage = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), lCustID, lRoomID, sqlWhere);
 								
                 if (dtbArrearage.Rows.Count > 0)
                 {

@@ -676,7 +676,7 @@ namespace ReportWebService
             }
 
             DataTable dt = null;
-            dt = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), AppGlobal.StrToLong(CustID.ToString()), AppGlobal.StrToLong(RoomID.ToString()), strAdoFilter);
+            dt = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), CustID, RoomID, strAdoFilter);
 
             // When nothing is in arrears, no record is written for this customer and unit.
             if (dt.Rows.Count > 0)
@@ -778,7 +778,7 @@ namespace ReportWebService
                 strAdoFilter += " and a.CostID in (" + Regex.Replace(strCostIDs ?? "", @"[^0-9,\s\-]", "") + ")";
             }
              DataTable dt = null;           
-            dt = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), AppGlobal.StrToLong(CustID.ToString()), AppGlobal.StrToLong(RoomID.ToString()), strAdoFilter);
+            dt = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_Fees_Arrearage_ReceiveFilter(AppGlobal.StrToInt(strCommID), CustID, RoomID, strAdoFilter);
 
             if (dt.Rows.Count>0)
             {

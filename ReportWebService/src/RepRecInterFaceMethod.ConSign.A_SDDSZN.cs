@@ -53,7 +53,7 @@ namespace ReportWebService
             #endregion 实例化对象
 
             //基础参数赋值（在实际使用时由用户进行赋值）
-            Int64 ReceID2 = AppGlobal.StrToLong(ReceID.ToString());
+            Int64 ReceID2 = ReceID;
             Int32 LoginCommID2 = AppGlobal.StrToInt(LoginCommID);
             Int64 UseRepID = 0;
 

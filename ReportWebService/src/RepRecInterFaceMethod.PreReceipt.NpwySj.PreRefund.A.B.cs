@@ -100,11 +100,11 @@ namespace ReportWebService
                     iUnusuaType = AppGlobal.StrToInt(QueData.Rows[i]["AccountWay"].ToString());
                     // AccountWay values other than PreCosts and PreRefund leave the remark empty
                     // but still emit the tag.
-                    if (iUnusuaType == (int)TypeRule.TWAccountWay.PreCosts)
+                    if (iUnusuaType == TypeRule.TWAccountWay.PreCosts)
                     {
                         szFybz = "预交收款";
                     }
-                    if (iUnusuaType == (int)TypeRule.TWAccountWay.PreRefund)
+                    if (iUnusuaType == TypeRule.TWAccountWay.PreRefund)
                     {
                         szFybz = "预交余额退款";
                     }
