@@ -162,19 +162,19 @@ namespace ReportWebService
                     // When no fee of this type was found, a blank date line is printed so the
                     // field can be filled in by hand. The amount below it still prints as 0.
                     if (PropertyStateDate != "")
-                        sb.Append("<wynyr>" + AppGlobal.StrToDate(PropertyStateDate.ToString()).ToString(" yyyy 年 MM 月 dd 日 ") + "至" + AppGlobal.StrToDate(PropertyEndDate.ToString()).ToString(" yyyy 年 MM 月 dd 日 ") + "</wynyr>");
+                        sb.Append("<wynyr>" + AppGlobal.StrToDate(PropertyStateDate).ToString(" yyyy 年 MM 月 dd 日 ") + "至" + AppGlobal.StrToDate(PropertyEndDate).ToString(" yyyy 年 MM 月 dd 日 ") + "</wynyr>");
                     else
                         sb.Append("<wynyr>     年    月    日 至     年    月    日 </wynyr>");
                     sb.Append("<wyje>" + decimal.Round(PropertyAmount, 2).ToString() + "</wyje>");
 
                     if (WaterStateDate != "")
-                        sb.Append("<sfnyr>" + AppGlobal.StrToDate(WaterStateDate.ToString()).ToString(" yyyy 年 MM 月 dd 日 ") + "至" + AppGlobal.StrToDate(WaterEndDate.ToString()).ToString(" yyyy 年 MM 月 dd 日 ") + "</sfnyr>");
+                        sb.Append("<sfnyr>" + AppGlobal.StrToDate(WaterStateDate).ToString(" yyyy 年 MM 月 dd 日 ") + "至" + AppGlobal.StrToDate(WaterEndDate).ToString(" yyyy 年 MM 月 dd 日 ") + "</sfnyr>");
                     else
                         sb.Append("<sfnyr>     年    月    日 至     年    月    日 </sfnyr>");
                     sb.Append("<sfje>" + decimal.Round(WaterAmount, 2).ToString() + "</sfje>");
 
                     if (ElectricityStateDate != "")
-                        sb.Append("<dfnyr>" + AppGlobal.StrToDate(ElectricityStateDate.ToString()).ToString(" yyyy 年 MM 月 dd 日 ") + "至" + AppGlobal.StrToDate(ElectricityEndDate.ToString()).ToString(" yyyy 年 MM 月 dd 日 ") + "</dfnyr>");
+                        sb.Append("<dfnyr>" + AppGlobal.StrToDate(ElectricityStateDate).ToString(" yyyy 年 MM 月 dd 日 ") + "至" + AppGlobal.StrToDate(ElectricityEndDate).ToString(" yyyy 年 MM 月 dd 日 ") + "</dfnyr>");
                     else
                         sb.Append("<dfnyr>     年    月    日 至     年    月    日 </dfnyr>");
                     sb.Append("<dfje>" + decimal.Round(ElectricityAmount, 2).ToString() + "</dfje>");

@@ -227,7 +227,7 @@ namespace ReportWebService
                         char[] curCharArray = dtHSPR_FeesOnline_Receipts_Detail.Rows[i]["ChargeAmount"].ToString().Replace(".", "").ToCharArray();
                         for (int n = curCharArray.Length - 1; n >= 0 && curCharArray.Length - 1 - n < Col_dxss.Length; n--)
                         {
-                            TempStr = Col_dxss[curCharArray.Length - 1 - n].ToString() + itemindex.ToString();
+                            TempStr = Col_dxss[curCharArray.Length - 1 - n] + itemindex.ToString();
                             RowData.Append("<" + TempStr + ">" + curCharArray[n].ToString() + "</" + TempStr + ">");
                         }
                     }
@@ -286,7 +286,7 @@ namespace ReportWebService
                         RowData.Append("<dxss>" + PrecAmount.ToString() + "</dxss>");
                         for (int n = HJs.Length - 1; n >= 0 && HJs.Length - 1 - n < Col_xxss.Length; n--)
                         {
-                            RowData.Append("<" + Col_xxss[HJs.Length - 1 - n].ToString() + ">" + HJs[n].ToString() + "</" + Col_xxss[HJs.Length - 1 - n].ToString() + ">");
+                            RowData.Append("<" + Col_xxss[HJs.Length - 1 - n] + ">" + HJs[n].ToString() + "</" + Col_xxss[HJs.Length - 1 - n] + ">");
                         }
                     }
                     else
@@ -298,7 +298,7 @@ namespace ReportWebService
                             RowData.Append("<dxss>" + PrecAmount.ToString() + "</dxss>");
                             for (int n = HJs.Length - 1; n >= 0 && HJs.Length - 1 - n < Col_xxss.Length; n--)
                             {
-                                RowData.Append("<" + Col_xxss[HJs.Length - 1 - n].ToString() + ">" + HJs[n].ToString() + "</" + Col_xxss[HJs.Length - 1 - n].ToString() + ">");
+                                RowData.Append("<" + Col_xxss[HJs.Length - 1 - n] + ">" + HJs[n].ToString() + "</" + Col_xxss[HJs.Length - 1 - n] + ">");
                             }
                         }
                         else
@@ -318,7 +318,7 @@ namespace ReportWebService
                         }
 
                     }
-                    RowData.Append("<skr>" + MyUserName.ToString() + "</skr>"); //收款人：
+                    RowData.Append("<skr>" + MyUserName + "</skr>"); //收款人：
                     RowData.Append("</ROW>");
                     #endregion
 

@@ -361,13 +361,13 @@ namespace ReportWebService
                     cellName = "qn" + Z.ToString();
                     // Only the last two digits of the year are printed. For example, 2015 gives
                     // "15".
-                    sbc.Append("<" + cellName + ">" + AppGlobal.StrToDate(dtCost.Rows[b]["qd"].ToString()).Year.ToString().Substring(2).ToString() + "</" + cellName + ">");
+                    sbc.Append("<" + cellName + ">" + AppGlobal.StrToDate(dtCost.Rows[b]["qd"].ToString()).Year.ToString().Substring(2) + "</" + cellName + ">");
                     cellName = "qy" + Z.ToString();
                     sbc.Append("<" + cellName + ">" + AppGlobal.StrToDate(dtCost.Rows[b]["qd"].ToString()).Month.ToString() + "</" + cellName + ">");
                     cellName = "qr" + Z.ToString();
                     sbc.Append("<" + cellName + ">" + AppGlobal.StrToDate(dtCost.Rows[b]["qd"].ToString()).Day.ToString() + "</" + cellName + ">");
                     cellName = "zn" + Z.ToString();
-                    sbc.Append("<" + cellName + ">" + AppGlobal.StrToDate(dtCost.Rows[b]["zd"].ToString()).Year.ToString().Substring(2).ToString() + "</" + cellName + ">");
+                    sbc.Append("<" + cellName + ">" + AppGlobal.StrToDate(dtCost.Rows[b]["zd"].ToString()).Year.ToString().Substring(2) + "</" + cellName + ">");
                     cellName = "zy" + Z.ToString();
                     sbc.Append("<" + cellName + ">" + AppGlobal.StrToDate(dtCost.Rows[b]["zd"].ToString()).Month.ToString() + "</" + cellName + ">");
                     cellName = "zr" + Z.ToString();
@@ -386,7 +386,7 @@ namespace ReportWebService
 
                     for (int t = tmp.Length - 1; t >= 0 && tmp.Length - 1 - t < StrArraySZ.Length; t--)
                     {
-                        cellName = StrArraySZ[tmp.Length - 1 - t].ToString() + Z.ToString();
+                        cellName = StrArraySZ[tmp.Length - 1 - t] + Z.ToString();
                         sbc.Append("<" + cellName + ">" + tmp[t].ToString() + "</" + cellName + ">");
                     }
                 }
@@ -446,7 +446,7 @@ namespace ReportWebService
                 FeesMemo = "";
                 String GetNumCHN = AppGlobal.GetNumCHN(Year.ToString());
 
-                String strAll = Year.ToString().Replace(".", "").ToString();
+                String strAll = Year.ToString().Replace(".", "");
                 // Both strings are filled into their cells from the right, so a prefix added to a
                 // short value lands in the next higher cell. Example: "12345" becomes "￥12345",
                 // and ￥ sits in the q cell just left of the highest digit. The Chinese-capital
@@ -469,11 +469,11 @@ namespace ReportWebService
                 {
                     for (int t = Vv.Length - 1; t >= 0 && Vv.Length - 1 - t < StrArrayZ.Length; t--)
                     {
-                        sbc.Append("<" + StrArrayZ[Vv.Length - 1 - t].ToString() + ">" + Vv[t].ToString() + "</" + StrArrayZ[Vv.Length - 1 - t].ToString() + ">");
+                        sbc.Append("<" + StrArrayZ[Vv.Length - 1 - t] + ">" + Vv[t].ToString() + "</" + StrArrayZ[Vv.Length - 1 - t] + ">");
                     }
                     for (int t = V1.Length - 1; t >= 0 && V1.Length - 1 - t < StrArrayX.Length; t--)
                     {
-                        sbc.Append("<" + StrArrayX[V1.Length - 1 - t].ToString() + ">" + V1[t].ToString() + "</" + StrArrayX[V1.Length - 1 - t].ToString() + ">");
+                        sbc.Append("<" + StrArrayX[V1.Length - 1 - t] + ">" + V1[t].ToString() + "</" + StrArrayX[V1.Length - 1 - t] + ">");
                     }
                 }
                 else
@@ -482,11 +482,11 @@ namespace ReportWebService
                     {
                         for (int t = Vv.Length - 1; t >= 0 && Vv.Length - 1 - t < StrArrayZ.Length; t--)
                         {
-                            sbc.Append("<" + StrArrayZ[Vv.Length - 1 - t].ToString() + ">" + Vv[t].ToString() + "</" + StrArrayZ[Vv.Length - 1 - t].ToString() + ">");
+                            sbc.Append("<" + StrArrayZ[Vv.Length - 1 - t] + ">" + Vv[t].ToString() + "</" + StrArrayZ[Vv.Length - 1 - t] + ">");
                         }
                         for (int t = V1.Length - 1; t >= 0 && V1.Length - 1 - t < StrArrayX.Length; t--)
                         {
-                            sbc.Append("<" + StrArrayX[V1.Length - 1 - t].ToString() + ">" + V1[t].ToString() + "</" + StrArrayX[V1.Length - 1 - t].ToString() + ">");
+                            sbc.Append("<" + StrArrayX[V1.Length - 1 - t] + ">" + V1[t].ToString() + "</" + StrArrayX[V1.Length - 1 - t] + ">");
                         }
                     }
                     else
@@ -511,7 +511,7 @@ namespace ReportWebService
                 }
 
                 sbc.Append("<sm></sm>");
-                sbc.Append("<skr>" + ReceUserName.ToString() + "</skr>");
+                sbc.Append("<skr>" + ReceUserName + "</skr>");
                 sbc.Append("</ROW>");
                 // Every cell reference adds 19 × $RowNum$ to the base row, so the same set of
                 // non-printing cells repeats for each 19-row receipt block. $RowNum$ is left as

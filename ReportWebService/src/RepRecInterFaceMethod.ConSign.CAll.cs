@@ -473,8 +473,8 @@ namespace ReportWebService
                     FeesDescribe = "本次冲抵金额:" + SumDueAmount.ToString();
                     FeesDescribe += ";本次结转:" + PerSurplus.ToString();
                     FeesDescribe += ";本次结转余额:" + SurplusAmount.ToString();
-                    FeesDescribe += ";收款方式" + ChargeMode.ToString();
-                    Row.Append("<bz>" + FeesDescribe.ToString() + "</bz>");
+                    FeesDescribe += ";收款方式" + ChargeMode;
+                    Row.Append("<bz>" + FeesDescribe + "</bz>");
                 }
                 else
                 {
@@ -486,8 +486,8 @@ namespace ReportWebService
                         FeesDescribe = "本次冲抵金额:" + SumDueAmount.ToString();
                         FeesDescribe += ";本次结转:" + PerSurplus.ToString();
                         FeesDescribe += ";本次结转余额:" + SurplusAmount.ToString();
-                        FeesDescribe += ";收款方式" + ChargeMode.ToString();
-                        Row.Append("<bz>" + FeesDescribe.ToString() + "</bz>");
+                        FeesDescribe += ";收款方式" + ChargeMode;
+                        Row.Append("<bz>" + FeesDescribe + "</bz>");
                     }
                     else
                     {
@@ -500,7 +500,7 @@ namespace ReportWebService
                 }
 
 
-                Row.Append("<skr>\u3000\u3000 \u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000 \u3000\u3000 " + UserName2.ToString() + "</skr>");
+                Row.Append("<skr>\u3000\u3000 \u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000 \u3000\u3000 " + UserName2 + "</skr>");
 
                 Row.Append("</ROW>");
 

@@ -545,12 +545,12 @@ namespace ReportWebService
                     fM_ReceiptDate = "本次冲抵金额:" + decOffsetAmount.ToString();
                     fM_ReceiptDate = fM_ReceiptDate + ";" + "本次结转:" + decPerSurplus.ToString();
                     fM_ReceiptDate = fM_ReceiptDate + ";" + "本次结转余额:" + decSurplusAmount.ToString();
-                    fM_ReceiptDate = fM_ReceiptDate + ";" + "收款方式:" + fM_ChargeMode.ToString();
+                    fM_ReceiptDate = fM_ReceiptDate + ";" + "收款方式:" + fM_ChargeMode;
                     if (fM_IsDelete == 1)
                     {
                         fM_ReceiptDate += "(作废)";
                     }
-                    strRowData.Append("<sm>" + fM_ReceiptDate.ToString() + "</sm>");
+                    strRowData.Append("<sm>" + fM_ReceiptDate + "</sm>");
                 }
                 else
                 {
@@ -562,12 +562,12 @@ namespace ReportWebService
                         fM_ReceiptDate = "本次冲抵金额:" + decOffsetAmount.ToString();
                         fM_ReceiptDate = fM_ReceiptDate + ";" + "本次结转:" + decPerSurplus.ToString();
                         fM_ReceiptDate = fM_ReceiptDate + ";" + "本次结转余额:" + decSurplusAmount.ToString();
-                        fM_ReceiptDate = fM_ReceiptDate + ";" + "收款方式:" + fM_ChargeMode.ToString();
+                        fM_ReceiptDate = fM_ReceiptDate + ";" + "收款方式:" + fM_ChargeMode;
                         if (fM_IsDelete == 1)
                         {
                             fM_ReceiptDate += "(作废)";
                         }
-                        strRowData.Append("<sm>" + fM_ReceiptDate.ToString() + "</sm>");
+                        strRowData.Append("<sm>" + fM_ReceiptDate + "</sm>");
                     }
                     else
                     {
@@ -577,7 +577,7 @@ namespace ReportWebService
                     }
                 }
 
-                strRowData.Append("<skr>" + fM_UserName.ToString() + "</skr>"); //收款人
+                strRowData.Append("<skr>" + fM_UserName + "</skr>"); //收款人
                 strRowData.Append("</ROW>");
 
                 // Cell positions repeat every 21 rows per record through $RowNum$. These commands

@@ -780,11 +780,11 @@ namespace ReportWebService
             // opposite orders. All others use the $CustName$ placeholder.
             if (LoginCommID.Substring(0, 4) == "1579")
             {
-                RepHead.Append("<yqr>客户名称:" + System.Security.SecurityElement.Escape(F_RoomSign.ToString()) + "(" + System.Security.SecurityElement.Escape(F_CustName.ToString()) + ")</yqr>");
+                RepHead.Append("<yqr>客户名称:" + System.Security.SecurityElement.Escape(F_RoomSign) + "(" + System.Security.SecurityElement.Escape(F_CustName) + ")</yqr>");
             }
             else if (LoginCommID.Substring(0, 4) == "1698")
             {
-                RepHead.Append("<yqr>客户名称:" + System.Security.SecurityElement.Escape(F_CustName.ToString()) + "(" + System.Security.SecurityElement.Escape(F_RoomSign.ToString()) + ")</yqr>");
+                RepHead.Append("<yqr>客户名称:" + System.Security.SecurityElement.Escape(F_CustName) + "(" + System.Security.SecurityElement.Escape(F_RoomSign) + ")</yqr>");
             }
             else
             {
@@ -831,7 +831,7 @@ namespace ReportWebService
             RepSign.Append("<skr>$UserName$</skr>");
             RepSign.Append("<sksj>收款时间:$BillsDate$</sksj>");
             // Communities starting with 1296 leave the payer cell empty.
-            if (LoginCommID.ToString().Substring(0, 4) != "1296")//不打印交款人
+            if (LoginCommID.Substring(0, 4) != "1296")//不打印交款人
             {
                 RepSign.Append("<jkr2>$RenderCustName$</jkr2>");
             }

@@ -361,7 +361,7 @@ namespace ReportWebService
           char[] carr = dtTemp.Rows[j]["je"] .ToString ().Replace (".","").ToCharArray();
           for (int q = carr.Length - 1; q >= 0 && carr.Length - 1 - q < NumberArr.Length; q--)
           {
-            HashKey1 = NumberArr[carr.Length - 1 - q].ToString() + wIndex.ToString();
+            HashKey1 = NumberArr[carr.Length - 1 - q] + wIndex.ToString();
             rowdata.Append("<" + HashKey1 + ">" + carr[q].ToString() + "</" + HashKey1 + ">");
           }
 
@@ -417,7 +417,7 @@ namespace ReportWebService
         string chargemode = LoadChargeMode(ReceID1, LoginSQLConnStr);
         if (chargemode != "") { ChargeMode = chargemode; }
         //处理大写数字
-        string strTotalAmount = TotalAmount.ToString().Replace(".", "").ToString();
+        string strTotalAmount = TotalAmount.ToString().Replace(".", "");
         char[] tarr = strTotalAmount.ToCharArray();
         if (totalpages == 1)
         {
@@ -432,7 +432,7 @@ namespace ReportWebService
           rowdata.Append("<xxsw></xxsw>");
           for (int q = tarr.Length - 1; q >= 0 && tarr.Length - 1 - q < xNumberArr.Length; q--)
           {
-            rowdata.Append("<" + xNumberArr[tarr.Length - 1 - q].ToString() + ">" + tarr[q].ToString() + "</" + xNumberArr[tarr.Length - 1 - q].ToString() + ">");
+            rowdata.Append("<" + xNumberArr[tarr.Length - 1 - q] + ">" + tarr[q].ToString() + "</" + xNumberArr[tarr.Length - 1 - q] + ">");
           }
         }
         else
@@ -452,7 +452,7 @@ namespace ReportWebService
             rowdata.Append("<xxsw></xxsw>");
             for (int q = tarr.Length - 1; q >= 0 && tarr.Length - 1 - q < xNumberArr.Length; q--)
             {
-              rowdata.Append("<" + xNumberArr[tarr.Length - 1 - q].ToString() + ">" + tarr[q].ToString() + "</" + xNumberArr[tarr.Length - 1 - q].ToString() + ">");
+              rowdata.Append("<" + xNumberArr[tarr.Length - 1 - q] + ">" + tarr[q].ToString() + "</" + xNumberArr[tarr.Length - 1 - q] + ">");
             }
           }
           else
@@ -473,14 +473,14 @@ namespace ReportWebService
         reportdata1 = "本次冲抵金额:" + OffsetPrecAmount.ToString();
         reportdata1 = reportdata1 + ";本次结转:" + PerSurplus.ToString();
         reportdata1 = reportdata1 + ";本次结转余额:" + SurplusAmount.ToString();
-        reportdata1 = reportdata1 + ";收款方式:" + ChargeMode.ToString();
+        reportdata1 = reportdata1 + ";收款方式:" + ChargeMode;
         if (IsDelete == 1)
         {
           // A deleted payment is marked as void in the memo but still produces records.
           reportdata1 = reportdata1 + "(作废)";
         }
-        rowdata.Append("<bz>" + reportdata1.ToString() + "</bz>");
-        rowdata.Append("<skr>" + UserName1.ToString() + "</skr>");
+        rowdata.Append("<bz>" + reportdata1 + "</bz>");
+        rowdata.Append("<skr>" + UserName1 + "</skr>");
         //写入收据
         rowdata.Append("</ROW>");
 

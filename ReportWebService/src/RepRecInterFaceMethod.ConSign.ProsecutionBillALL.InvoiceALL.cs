@@ -388,7 +388,7 @@ namespace ReportWebService
                 }
                 memoText = "";
                 string upperDigits = AppGlobal.GetNumCHN(grandTotal.ToString());
-                string lowerDigits = grandTotal.ToString().Replace(".", "").ToString();
+                string lowerDigits = grandTotal.ToString().Replace(".", "");
                 if (upperDigits.Length == 9)
                 {
                     rowData.Append("<dxf>" + upperDigits[8].ToString() + "</dxf>");
@@ -602,13 +602,13 @@ namespace ReportWebService
                 memoText = "本次冲抵金额:" + offsetAmount.ToString();
                 memoText = memoText + ";本次结转:" + perSurplus.ToString();
                 memoText = memoText + ";本次结转余额:" + surplusAmount.ToString();
-                memoText = memoText + ";收款方式:" + chargeMode.ToString();
+                memoText = memoText + ";收款方式:" + chargeMode;
                 if (isDelete == 1)
                 {
                     memoText += "(作废)";
                 }
-                rowData.Append("<sm>" + memoText.ToString() + "</sm>");
-                rowData.Append("<skr>" + payeeName.ToString() + "</skr>");
+                rowData.Append("<sm>" + memoText + "</sm>");
+                rowData.Append("<skr>" + payeeName + "</skr>");
                 rowData.Append("</ROW>");
                 commandData.Append("<COMMAND>AddNotPrintCell ( 2+(13* $RowNum$)),2</COMMAND>");
                 commandData.Append("<COMMAND>AddNotPrintCell ( 2+(13* $RowNum$)),3</COMMAND>");

@@ -677,7 +677,7 @@ namespace ReportWebService
                 string RepMemo = "本次冲抵金额:" + OffAmount.ToString();
                 RepMemo = RepMemo + ";本次结转:" + PerSurplus.ToString();
                 RepMemo = RepMemo + ";本次结转余额:" + SurplusAmount.ToString();
-                RepMemo = RepMemo + ";收款方式:" + ChargeMode.ToString();
+                RepMemo = RepMemo + ";收款方式:" + ChargeMode;
                 // A receipt flagged as deleted still prints, with the void marker added to the
                 // memo.
                 if (IsDelete == 1)
@@ -685,9 +685,9 @@ namespace ReportWebService
                     RepMemo += "(作废)";
                 }
                 #endregion
-                sb.Append("<sm>" + RepMemo.ToString() + "</sm>");
+                sb.Append("<sm>" + RepMemo + "</sm>");
                 sb.Append("<bz>" + System.Security.SecurityElement.Escape(RecMemo) + "</bz>");
-                sb.Append("<skr>" + RecUserName.ToString() + "</skr>");
+                sb.Append("<skr>" + RecUserName + "</skr>");
                 sb.Append("</ROW>");
 
                 // Each cell row is given as a base plus 10 times $RowNum$, so each receipt block

@@ -439,7 +439,7 @@ namespace ReportWebService
                         // The index (amountChars.Length - 1) - k counts from 0 at the rightmost
                         // character, so the units-of-cents digit always lands in the "f" cell
                         // whatever the length.
-                        command = digitTags[(amountChars.Length - 1) - k].ToString() + slot.ToString();
+                        command = digitTags[(amountChars.Length - 1) - k] + slot.ToString();
                         rowBuilder.Append(string.Concat(new string[] { "<", command, ">", amountChars[k].ToString(), "</", command, ">" }));
                     }
                 }
@@ -489,7 +489,7 @@ namespace ReportWebService
                 {
                     skfs = chargeMode;
                 }
-                string paidDigits = paidTotal.ToString().Replace(".", "").ToString();
+                string paidDigits = paidTotal.ToString().Replace(".", "");
                 char[] paidChars = paidDigits.ToCharArray();
                 // The grand total and its digit cells print only on the last page (a single page
                 // is also the last). Earlier pages get empty total cells.
@@ -501,7 +501,7 @@ namespace ReportWebService
                         // This works the same way as the line amounts, using the "xx" tags: the
                         // rightmost digit goes to "xxf". Only as many digits as totalDigitTags has
                         // cells are laid out.
-                        rowBuilder.Append(string.Concat(new string[] { "<", totalDigitTags[(paidChars.Length - 1) - p].ToString(), ">", paidChars[p].ToString(), "</", totalDigitTags[(paidChars.Length - 1) - p].ToString(), ">" }));
+                        rowBuilder.Append(string.Concat(new string[] { "<", totalDigitTags[(paidChars.Length - 1) - p], ">", paidChars[p].ToString(), "</", totalDigitTags[(paidChars.Length - 1) - p], ">" }));
                     }
                 }
                 else if ((i + 1) == pageCount)
@@ -509,7 +509,7 @@ namespace ReportWebService
                     rowBuilder.Append("<dxss>" + paidTotal.ToString() + "</dxss>");
                     for (int p = paidChars.Length - 1; p >= 0 && paidChars.Length - 1 - p < totalDigitTags.Length; p--)
                     {
-                        rowBuilder.Append(string.Concat(new string[] { "<", totalDigitTags[(paidChars.Length - 1) - p].ToString(), ">", paidChars[p].ToString(), "</", totalDigitTags[(paidChars.Length - 1) - p].ToString(), ">" }));
+                        rowBuilder.Append(string.Concat(new string[] { "<", totalDigitTags[(paidChars.Length - 1) - p], ">", paidChars[p].ToString(), "</", totalDigitTags[(paidChars.Length - 1) - p], ">" }));
                     }
                 }
                 else
@@ -526,15 +526,15 @@ namespace ReportWebService
                 }
                 memo = "本次冲抵金额:" + offsetTotal.ToString();
                 memo = memo + ";本次结转:" + perSurplus.ToString();
-                memo = memo + ";收款方式:" + skfs.ToString();
+                memo = memo + ";收款方式:" + skfs;
                 // Voided receipts (IsDelete = 1) are marked in the memo text that prints on each
                 // page.
                 if (isDelete == 1)
                 {
                     memo = memo + "(作废)";
                 }
-                rowBuilder.Append("<bz>" + memo.ToString() + "</bz>");
-                rowBuilder.Append("<skr>" + skr.ToString() + "</skr>");
+                rowBuilder.Append("<bz>" + memo + "</bz>");
+                rowBuilder.Append("<skr>" + skr + "</skr>");
                 rowBuilder.Append("</ROW>");
                 // These commands use $RowNum$ with a stride of 14, which implies each page
                 // occupies 14 template rows. They mark cells that are not printed.

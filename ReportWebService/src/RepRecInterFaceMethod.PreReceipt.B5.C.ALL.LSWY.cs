@@ -616,7 +616,7 @@ namespace ReportWebService
                         // For k = s.Length - 1 the index is 0, so the last character goes to
                         // strChar[0]. Walking k down moves one position further left in the
                         // amount.
-                        sFeild = strChar[s.Length - 1 - k].ToString() + i.ToString();
+                        sFeild = strChar[s.Length - 1 - k] + i.ToString();
                         strRowdata.Append("<" + sFeild + ">" + s[k].ToString() + "</" + sFeild + ">");
                     }
                     TotalFee += dbTotalDue;
@@ -645,14 +645,14 @@ namespace ReportWebService
                 }
                 // The total is split the same way into the xx-prefixed tags. For 250.00 the text
                 // is "25000", giving xxf=0, xxj=0, xxy=0, xxs=5, xxb=2.
-                string sTotalFee = TotalFee.ToString().Replace(".", "").ToString();
+                string sTotalFee = TotalFee.ToString().Replace(".", "");
                 char[] ch = sTotalFee.ToCharArray();
                 // The same unformatted total goes into both the dxss tag and the per-digit tags.
                 // No amount-in-words text is built here.
                 strRowdata.Append("<dxss>" + TotalFee + "</dxss>");//金额大写
                 for (int k = ch.Length - 1; k >= 0 && ch.Length - 1 - k < strCharXX.Length; k--)
                 {
-                    strRowdata.Append("<" + strCharXX[ch.Length - 1 - k].ToString() + ">" + ch[k].ToString() + "</" + strCharXX[ch.Length - 1 - k].ToString() + ">");
+                    strRowdata.Append("<" + strCharXX[ch.Length - 1 - k] + ">" + ch[k].ToString() + "</" + strCharXX[ch.Length - 1 - k] + ">");
                 }
                 strRowdata.Append("<skr>" + officeDT.Rows[0]["UserName"].ToString() + "</skr>");//制单人
 

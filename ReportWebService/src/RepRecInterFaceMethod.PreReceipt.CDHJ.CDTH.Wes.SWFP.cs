@@ -581,7 +581,7 @@ namespace ReportWebService
                 // The total's digits feed the xx-prefixed tags, while the total also goes whole
                 // into dxss. For example, 130.00 becomes "13000", giving xxf=0, xxj=0, xxy=0,
                 // xxs=3, xxb=1.
-                string strTemKeepValue = decTotal.ToString().Replace(".", "").ToString();
+                string strTemKeepValue = decTotal.ToString().Replace(".", "");
                 char[] charArr = strTemKeepValue.ToCharArray();
                 sb.Append("<dxss>" + decTotal + "</dxss>");
                 for (int i = charArr.Length - 1; i >= Math.Max(0, charArr.Length - strWord1.Length); i--)

@@ -127,7 +127,7 @@ namespace ReportWebService
                         {
                             // The slot index counts from the right end of the string, so index 0
                             // is the last character.
-                            strvalue = strfiled[charArray.Length - 1 - m].ToString() + j.ToString();
+                            strvalue = strfiled[charArray.Length - 1 - m] + j.ToString();
                             RowStr.Append("<" + strvalue + ">" + charArray[m].ToString() + "</" + strvalue + ">");
                         }
                         ramount = ramount + theamount;
@@ -159,7 +159,7 @@ namespace ReportWebService
 
                     // The total is split with the same rule as a line amount. For example, a total
                     // of 300.50 gives the digits 0, 5, 0, 0 and 3, from the lowest slot upward.
-                    string thedxss = ramount.ToString().Replace(".", "").ToString();
+                    string thedxss = ramount.ToString().Replace(".", "");
                     
                     char[] dxssArray = thedxss.ToCharArray();
 
@@ -167,8 +167,8 @@ namespace ReportWebService
                     RowStr.Append("<dxss>" + ramount + "</dxss>");
                     for (int n = dxssArray.Length - 1; n >= 0 && dxssArray.Length - 1 - n < strxxfiled.Length; n--)
                     {
-                        RowStr.Append("<" + strxxfiled[dxssArray.Length - 1 - n].ToString() + ">" + dxssArray[n].ToString() + "</" + strxxfiled[dxssArray.Length - 1 - n].ToString() + ">");
-                        RowStr.Append("<" + strxfiled[dxssArray.Length - 1 - n].ToString() + ">" + dxssArray[n].ToString() + "</" + strxfiled[dxssArray.Length - 1 - n].ToString() + ">");
+                        RowStr.Append("<" + strxxfiled[dxssArray.Length - 1 - n] + ">" + dxssArray[n].ToString() + "</" + strxxfiled[dxssArray.Length - 1 - n] + ">");
+                        RowStr.Append("<" + strxfiled[dxssArray.Length - 1 - n] + ">" + dxssArray[n].ToString() + "</" + strxfiled[dxssArray.Length - 1 - n] + ">");
                     }
 
 
@@ -467,11 +467,11 @@ namespace ReportWebService
 
                     // The total's digits fill the xx slots from the right. For example, 1250.00
                     // gives "125000", so xxf=0, xxj=0, xxy=5, xxs=2, xxb=1 and xxq=0.
-                    string thedxss = ramount.ToString().Replace(".", "").ToString();
+                    string thedxss = ramount.ToString().Replace(".", "");
                     char[] dxssArray = thedxss.ToCharArray();
                     for (int n = dxssArray.Length - 1; n >= 0 && dxssArray.Length - 1 - n < strxxfiled.Length; n--)
                     {
-                        RowStr.Append("<" + strxxfiled[dxssArray.Length - 1 - n].ToString() + ">" + dxssArray[n].ToString() + "</" + strxxfiled[dxssArray.Length - 1 - n].ToString() + ">");
+                        RowStr.Append("<" + strxxfiled[dxssArray.Length - 1 - n] + ">" + dxssArray[n].ToString() + "</" + strxxfiled[dxssArray.Length - 1 - n] + ">");
                     }
                     // This fixed footnote text is printed on every receipt of this layout.
                     string thezbz = "请勿遗失，如遗失须自行登报声明;";

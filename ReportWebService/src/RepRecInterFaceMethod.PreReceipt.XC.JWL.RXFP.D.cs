@@ -553,7 +553,7 @@ namespace ReportWebService
                     // prefix array always receives the rightmost digit.
                     for (int iIndex = notsizzby.Length - 1; iIndex >= 0; iIndex--)
                     {
-                        sValue = notizby[notsizzby.Length - 1 - iIndex].ToString() + iIndexPreCostsDetail.ToString();
+                        sValue = notizby[notsizzby.Length - 1 - iIndex] + iIndexPreCostsDetail.ToString();
                         XMLRow.Append("<" + sValue + ">" + notsizzby[iIndex].ToString() + "</" + sValue + ">");
                     }
                     dHSValue += jea;
@@ -604,7 +604,7 @@ namespace ReportWebService
 
                 // The same right-to-left digit placement is used for the total. The total's string
                 // form sets which cells are filled, just as with the line amounts.
-                string s = dHSValue.ToString().Replace(".", "").ToString();
+                string s = dHSValue.ToString().Replace(".", "");
                 string d = AppGlobal.GetNumCHN(dHSValue.ToString());
                 char[] notti = s.ToCharArray();
                 char[] notti2 = d.ToCharArray();
@@ -613,11 +613,11 @@ namespace ReportWebService
                 // array.
                 for (int iIndex = notti2.Length - 1; iIndex >= 0; iIndex--)
                 {
-                    XMLRow.Append("<" + notsizbyd[notti2.Length - 1 - iIndex].ToString() + ">" + notti2[iIndex].ToString() + "</" + notsizbyd[notti2.Length - 1 - iIndex].ToString() + ">");
+                    XMLRow.Append("<" + notsizbyd[notti2.Length - 1 - iIndex] + ">" + notti2[iIndex].ToString() + "</" + notsizbyd[notti2.Length - 1 - iIndex] + ">");
                 }
                 for (int iIndex = notti.Length - 1; iIndex >= 0; iIndex--)
                 {
-                    XMLRow.Append("<" + notsizby[notti.Length - 1 - iIndex].ToString() + ">" + notti[iIndex].ToString() + "</" + notsizby[notti.Length - 1 - iIndex].ToString() + ">");
+                    XMLRow.Append("<" + notsizby[notti.Length - 1 - iIndex] + ">" + notti[iIndex].ToString() + "</" + notsizby[notti.Length - 1 - iIndex] + ">");
                 }
 
                 // The note repeats the payment mode from the first line and the total amount as
@@ -625,7 +625,7 @@ namespace ReportWebService
                 string bzj = "收款方式:" + dtPreCostsDetail.Rows[0]["ChargeMode"].ToString();
                 bzj += ";金额:" + dHSValue.ToString();
 
-                XMLRow.Append("<bz>" + bzj.ToString() + "</bz>");
+                XMLRow.Append("<bz>" + bzj + "</bz>");
 
                 XMLRow.Append("<skr>" + dtPreCostsDetail.Rows[0]["UserName"].ToString() + "</skr>");
                 XMLRow.Append("</ROW>");

@@ -686,7 +686,7 @@ namespace ReportWebService
                     // (zong[0]) receives the least significant digit.
                     for (int i = ChineseDX.Length - 1; i >= 0 && (ChineseDX.Length) - 1 - i < zong.Length; i--)
                     {
-                        rowKey = zong[(ChineseDX.Length) - 1 - i].ToString() + iIndex.ToString();
+                        rowKey = zong[(ChineseDX.Length) - 1 - i] + iIndex.ToString();
 
                         RowData.Append("<" + rowKey + ">" + ChineseDX[i].ToString() + "</" + rowKey + ">");
                     }
@@ -723,7 +723,7 @@ namespace ReportWebService
                 // The grand total is split into digits the same way as each line amount and placed
                 // into the xx-prefixed cells of xinzong. Only eight digit cells exist, so digits
                 // past the eighth get no cell; dxss still carries the full total.
-                string bigmoney = total.ToString().Replace(".", "").ToString();
+                string bigmoney = total.ToString().Replace(".", "");
                 char[] ChineseDX_2 = bigmoney.ToCharArray();
 
                 RowData.Append("<dxss>" + total + "</dxss>");
@@ -733,7 +733,7 @@ namespace ReportWebService
 
                     // Unlike the per-line cells, these total cells carry no row index, because
                     // only one total appears on the receipt.
-                    RowData.Append("<" + xinzong[(ChineseDX_2.Length) - 1 - i].ToString() + ">" + ChineseDX_2[i].ToString() + "</" + xinzong[(ChineseDX_2.Length) - 1 - i].ToString() + ">");
+                    RowData.Append("<" + xinzong[(ChineseDX_2.Length) - 1 - i] + ">" + ChineseDX_2[i].ToString() + "</" + xinzong[(ChineseDX_2.Length) - 1 - i] + ">");
                 }
                 // The cashier is the user recorded on the first detail row, not the user who is
                 // logged in.

@@ -446,7 +446,7 @@ public partial class RepRecInterFaceMethod : RepRecInterFace
                 m_Sb_Rowdata.Append("<gsmc>示例丁单位</gsmc>");
 
             }
-            else if (LoginCommID.Substring(0, 4).ToString() == "1380" || LoginCommID.Substring(0, 4).ToString() == "1295")
+            else if (LoginCommID.Substring(0, 4) == "1380" || LoginCommID.Substring(0, 4) == "1295")
             {
                 m_Sb_Rowdata.Append("<gsmc></gsmc>");
 
