@@ -58,7 +58,6 @@ namespace ReportWebService
             int MyCommID = AppGlobal.StrToInt(LoginCommID);
             long UseRepID = 0;
             int IsDelete = 0;
-            int iPageRecordNumber = AppGlobal.LimitCount;
             #endregion
 
             #region  1、加载收据表
@@ -416,7 +415,6 @@ namespace ReportWebService
             int MyCommID = AppGlobal.StrToInt(LoginCommID);
             long UseRepID = 0;
             int IsDelete = 0;
-            int iPageRecordNumber = AppGlobal.LimitCount;
             #endregion
 
             #region  1、加载收据表
@@ -727,7 +725,6 @@ namespace ReportWebService
             int MyCommID = AppGlobal.StrToInt(LoginCommID);
             long UseRepID = 0;
             int IsDelete = 0;
-            int iPageRecordNumber = AppGlobal.LimitCount;
             #endregion
 
             #region  1、加载收据表

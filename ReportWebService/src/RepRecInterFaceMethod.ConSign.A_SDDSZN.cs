@@ -60,7 +60,6 @@ namespace ReportWebService
 
             Int32 CircleIsDelete = 0; //是否取状态缴费信息
             String Handelmode = "1";
-            Int32 LimitCount = AppGlobal.LimitCount;
 
             #region 当前缴费信息的内码字符串
             String stCostName = "";

@@ -59,7 +59,6 @@ namespace ReportWebService
             // detail and print-history lookups.
             long TempBillID = ReceID;
             int CommID = AppGlobal.StrToInt(LoginCommID);
-            int MaxCountRows = AppGlobal.LimitCount;
 
 
             #region 协议书收款 
@@ -350,7 +349,6 @@ namespace ReportWebService
 
             long TempBillID = ReceID;
             int CommID = AppGlobal.StrToInt(LoginCommID);
-            int MaxCountRows = AppGlobal.LimitCount;
 
 
             #region 协议书收款 

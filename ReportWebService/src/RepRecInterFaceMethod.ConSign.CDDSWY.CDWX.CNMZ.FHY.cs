@@ -79,7 +79,6 @@ namespace ReportWebService
             long F_UseRepID = 0;
             //删除
             int F_IsDelete = 0;
-            int LimitLoop = AppGlobal.LimitCount;      //最大循环次数
 
             #region ===生成主表信息===
 
@@ -337,7 +336,6 @@ namespace ReportWebService
             long F_UseRepID = 0;
             //删除
             int F_IsDelete = 0;
-            int LimitLoop = AppGlobal.LimitCount;      //最大循环次数
 
             #region ===生成主表信息===
 
@@ -585,7 +583,6 @@ namespace ReportWebService
             long F_UseRepID = 0;
             //删除
             int F_IsDelete = 0;
-            int LimitLoop = AppGlobal.LimitCount;      //最大循环次数
 
             #region ===生成主表信息===
 
@@ -881,7 +878,6 @@ namespace ReportWebService
             long F_UseRepID = 0;
             //删除
             int F_IsDelete = 0;
-            int LimitLoop = AppGlobal.LimitCount;      //最大循环次数
 
             #region ===生成主表信息===
 

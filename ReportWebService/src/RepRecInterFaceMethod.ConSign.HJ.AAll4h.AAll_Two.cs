@@ -59,7 +59,6 @@ namespace ReportWebService
             long reSIdCs = 0;
             int IsDeleteCs = 0;
             // Each page takes its row count from ZX_CountCs below, not from this value.
-            int PagrRowCount = AppGlobal.LimitCount;
 
             #region 获取参数
             DBComTables.Charges.TbHSPRFeesConSign ps = new DBComTables.Charges.TbHSPRFeesConSign();
@@ -389,7 +388,6 @@ namespace ReportWebService
             int CommIDCs = AppGlobal.StrToInt(LoginCommID);
             long reSIdCs = 0;
             int IsDeleteCs = 0;
-            int PagrRowCount = AppGlobal.LimitCount;
 
             #region 获取参数
             DBComTables.Charges.TbHSPRFeesConSign ps = new DBComTables.Charges.TbHSPRFeesConSign();
@@ -671,7 +669,6 @@ namespace ReportWebService
             int CommIDCs = AppGlobal.StrToInt(LoginCommID);
             long reSIdCs = 0;
             int IsDeleteCs = 0;
-            int PagrRowCount = AppGlobal.LimitCount;
 
             #region 获取参数
             DBComTables.Charges.TbHSPRFeesConSign ps = new DBComTables.Charges.TbHSPRFeesConSign();

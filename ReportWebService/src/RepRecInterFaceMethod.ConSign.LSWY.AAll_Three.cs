@@ -31,15 +31,12 @@ namespace ReportWebService
       string CustName = "";
       string RoomSign = "";
       decimal sumamount = 0;
-      decimal lastamount = 0;
       decimal sumlatefee = 0;
-      decimal totalamount = 0;
       decimal PrecAmount = 0;
       decimal OffsetPrecAmount = 0;
       decimal SurplusAmount = 0;
       decimal PerSurplus = 0;
       decimal preamount = 0;
-      decimal amountchinese = 0;
       string[] NumberArr = new string[8] { "f", "j", "y", "s", "b", "q", "w", "sw" };
       string[] xNumberArr = new string[8] { "xxf", "xxj", "xxy", "xxs", "xxb", "xxq", "xxw", "xxsw" };
       string CommName1 = CommName;
@@ -545,7 +542,6 @@ namespace ReportWebService
       int CommID = AppGlobal.StrToInt(LoginCommID);
       long UseRepID = 0;
       int IsDelete = 0;
-      int limitcount = AppGlobal.LimitCount;
 
       TbHSPRFeesConSign Data = new TbHSPRFeesConSign();
       Data.ReceID = ReceID1;

@@ -56,7 +56,6 @@ namespace ReportWebService
             int CommID = AppGlobal.StrToInt(LoginCommID);
             long UseRePid = 0;
             int Isdel = 0;
-            int LimitCount = AppGlobal.LimitCount;
             DBComTables.Charges.TbHSPRFeesConSign FeesConSign = new DBComTables.Charges.TbHSPRFeesConSign();
             FeesConSign.ReceID = jfid;
             DataTable SysFeesConSignReceipt = new TWBusinRule(LoginSQLConnStr).HSPR_FeesConSign_Base_Filter(ref FeesConSign);
@@ -308,7 +307,6 @@ namespace ReportWebService
             int CommID = AppGlobal.StrToInt(LoginCommID);
             long UseRePid = 0;
             int Isdel = 0;
-            int LimitCount = AppGlobal.LimitCount;
             DBComTables.Charges.TbHSPRFeesConSign FeesConSign = new DBComTables.Charges.TbHSPRFeesConSign();
             FeesConSign.ReceID = jfid;
             DataTable SysFeesConSignReceipt = new TWBusinRule(LoginSQLConnStr).HSPR_FeesConSign_Base_Filter(ref FeesConSign);
@@ -547,7 +545,6 @@ namespace ReportWebService
             int CommID = AppGlobal.StrToInt(LoginCommID);
             long UseRePid = 0;
             int Isdel = 0;
-            int LimitCount = AppGlobal.LimitCount;
             DBComTables.Charges.TbHSPRFeesConSign FeesConSign = new DBComTables.Charges.TbHSPRFeesConSign();
             FeesConSign.ReceID = jfid;
             DataTable SysFeesConSignReceipt = new TWBusinRule(LoginSQLConnStr).HSPR_FeesConSign_Base_Filter(ref FeesConSign);

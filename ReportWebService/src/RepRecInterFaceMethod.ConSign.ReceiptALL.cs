@@ -52,7 +52,6 @@ namespace ReportWebService
             Int64 UseRepID = 0;
             int IsDelete = 0;
             string myCheck = "1";
-            int IsNum = 0;
             string CostName = "";
             string DueDate = "";
             string StateDate = "";

@@ -35,7 +35,6 @@ namespace ReportWebService
 
             //输入查询条件
             string strSQLWhere = "";
-            string strFieldName = "";
             int intCommID = AppGlobal.StrToInt(LoginCommID);
             Int64 iReceID = AppGlobal.StrToLong(strReceID);
             strSQLWhere += " and CommID = " + intCommID.ToString();
@@ -175,7 +174,6 @@ namespace ReportWebService
 
             //输入查询条件
             string strSQLWhere = "";
-            string strFieldName = "";
             int intCommID = AppGlobal.StrToInt(LoginCommID);
             Int64 iReceID = AppGlobal.StrToLong(strReceID);
             strSQLWhere += " and CommID = " + intCommID.ToString();
@@ -379,7 +377,6 @@ namespace ReportWebService
 
             //输入查询条件
             string strSQLWhere = "";
-            string strFieldName = "";
             int intCommID = AppGlobal.StrToInt(LoginCommID);
             Int64 iReceID = AppGlobal.StrToLong(strReceID);
             strSQLWhere += " and CommID = " + intCommID.ToString();
@@ -529,7 +526,6 @@ namespace ReportWebService
 
             //输入查询条件
             string strSQLWhere = "";
-            string strFieldName = "";
             // Each array maps a digit position, counted from the last digit of the amount, to a
             // tag prefix. Index 0 takes the last digit and index 7 the eighth from the end, so
             // amounts with up to 8 digits (decimal point removed) get a tag for every digit.
