@@ -514,7 +514,7 @@ namespace ReportWebService
             int iPrintPaper = 0;
             // Eight combined lines fit on a page. For example, 17 lines give 2 + 1 = 3 pages, and
             // an empty dtRowDatas gives zero pages and no record.
-            int iPageRecorder = 8; //1一页的记录数大于记录数，分批打印
+            int iPageRecorder = AppGlobal.LimitCount; //1一页的记录数大于记录数，分批打印
             if (dtRowDatas.Rows.Count % iPageRecorder == 0)
             {
                 iPrintPaper = dtRowDatas.Rows.Count / iPageRecorder;

@@ -408,13 +408,13 @@ namespace ReportWebService
             int intRows1 = 0;
             // Eight lines per page, rounded up: 17 lines give 3 pages, and 0 lines give 0 pages,
             // so nothing is stored.
-            if (dtS.Rows.Count % 8 == 0)
+            if (dtS.Rows.Count % AppGlobal.LimitCount == 0)
             {
-                intRows1 = dtS.Rows.Count / 8;
+                intRows1 = dtS.Rows.Count / AppGlobal.LimitCount;
             }
             else
             {
-                intRows1 = dtS.Rows.Count / 8 + 1;
+                intRows1 = dtS.Rows.Count / AppGlobal.LimitCount + 1;
             }
 
             for (int i = 0; i < intRows1; i++)
@@ -425,7 +425,7 @@ namespace ReportWebService
                 // This page covers lines i*8 up to, but not including, irows. On the last page
                 // irows is capped at the line count; with 17 lines the third page holds line 16
                 // only.
-                int irows = (i + 1) * 8;
+                int irows = (i + 1) * AppGlobal.LimitCount;
                 if (irows > dtS.Rows.Count)
                 {
                     irows = dtS.Rows.Count;
@@ -441,7 +441,7 @@ namespace ReportWebService
                 strRowData.Append("<pjh>" + fM_BillsSign + "</pjh>"); //票据号
 
                 int j = 0;
-                for (int irow = i * 8; irow < irows; irow++)
+                for (int irow = i * AppGlobal.LimitCount; irow < irows; irow++)
                 {
                     j = j + 1;
                     // Slot tags are numbered 1..8 within the page (fymc1..fymc8 and so on), not by
@@ -471,7 +471,7 @@ namespace ReportWebService
                     strRowData.Append("<" + fy + ">" + System.Security.SecurityElement.Escape(dtS.Rows[irow]["bz"].ToString()) + "</" + fy + ">"); //备注
                 }
                 // Pad the unused slots with empty tags so every page emits all eight sets of tags.
-                for (int j1 = j + 1; j1 <= 8; j1++)
+                for (int j1 = j + 1; j1 <= AppGlobal.LimitCount; j1++)
                 {
                     fy = "fymc" + j1.ToString();
                     strRowData.Append("<" + fy + "></" + fy + ">");
