@@ -261,13 +261,13 @@ namespace ReportWebService
             }
             string WhereStr = "";
             string NodeName = "";
-            int strLoginCommID = AppGlobal.StrToInt(LoginCommID);
-            long strReceIDs = AppGlobal.StrToLong(strReceID);
+            int iLoginCommID = AppGlobal.StrToInt(LoginCommID);
+            long lngReceID = AppGlobal.StrToLong(strReceID);
 
             // The filter is built by concatenation, but only from the parsed int and long values,
             // so no raw text from the caller reaches the SQL. Only rows that are not deleted and
             // have SourceType 0 or null are included.
-            WhereStr += " and CommID = " + strLoginCommID + " and ReceID = " + strReceIDs + " and IsDelete = 0 and isnull(SourceType,0) = 0 ";
+            WhereStr += " and CommID = " + iLoginCommID + " and ReceID = " + lngReceID + " and IsDelete = 0 and isnull(SourceType,0) = 0 ";
             StringBuilder CSreateManggerRuleRow = new StringBuilder("");
             StringBuilder CSreateManggerRuleCell = new StringBuilder("");
             DBComTables.Charges.TbHSPRPreCostsDetail Rec00 = new DBComTables.Charges.TbHSPRPreCostsDetail();
@@ -368,7 +368,7 @@ namespace ReportWebService
                     CSreateManggerRuleCell.Append("<COMMAND>InsertCellImage 1,2,\"../images/logo_hj01.jpg\",402</COMMAND>");
                 }
 
-                int PrecAmount11 = 0;
+                int iAccountWay = 0;
                 // Detail slots are numbered from 1 (fymc1, zy1, je1). The template has five, so a
                 // sixth detail row makes node names the template may not have.
                 for (int i = 0; i < Tab.Rows.Count; i++)
@@ -387,16 +387,16 @@ namespace ReportWebService
 
                     NodeName = "zy" + Templatetype.ToString();
                     string strZY = "";
-                    // This variable holds AccountWay, not an amount. After the loop it keeps the
-                    // last row's value, which decides the time label below.
-                    PrecAmount11 = AppGlobal.StrToInt(Tab.Rows[i]["AccountWay"].ToString());
+                    // After the loop this keeps the last row's AccountWay, which decides the time
+                    // label below.
+                    iAccountWay = AppGlobal.StrToInt(Tab.Rows[i]["AccountWay"].ToString());
 
 
-                    if (PrecAmount11 == TypeRule.TWAccountWay.PreCosts)
+                    if (iAccountWay == TypeRule.TWAccountWay.PreCosts)
                     {
                         strZY += "预交收款";
                     }
-                    if (PrecAmount11 == TypeRule.TWAccountWay.PreRefund)
+                    if (iAccountWay == TypeRule.TWAccountWay.PreRefund)
                     {
                         strZY += "预交余额退款";
                     }
@@ -438,7 +438,7 @@ namespace ReportWebService
                
 
                 string ChargeMode = Tab.Rows[0]["ChargeMode"].ToString();
-                string ChargeMode_Change = LoadPrecChargeMode(strReceIDs, LoginSQLConnStr);
+                string ChargeMode_Change = LoadPrecChargeMode(lngReceID, LoginSQLConnStr);
                 if (ChargeMode_Change != "") ChargeMode = ChargeMode_Change;
                 else ChargeMode = Tab.Rows[0]["ChargeMode"].ToString();
                 string PaperRule = "付款方式：" + ChargeMode + "；付款银行：" + Tab.Rows[0]["BankName"].ToString() + "；帐号：" + Tab.Rows[0]["BankAccount"].ToString();
@@ -448,11 +448,11 @@ namespace ReportWebService
                 CSreateManggerRuleRow.Append("<skr>" + Tab.Rows[0]["UserName"].ToString() + "</skr>");
 
                 string JZStr = "";
-                if(PrecAmount11 == TypeRule.TWAccountWay.PreCosts)
+                if(iAccountWay == TypeRule.TWAccountWay.PreCosts)
                 {
                     JZStr = "收款时间:" + Tab.Rows[0]["PrecDate"].ToString();
                 }
-                if (PrecAmount11 == TypeRule.TWAccountWay.PreRefund)
+                if (iAccountWay == TypeRule.TWAccountWay.PreRefund)
                 {
                     JZStr = "退款时间:" + Tab.Rows[0]["PrecDate"].ToString();
                 }
@@ -494,10 +494,10 @@ namespace ReportWebService
                 return;
             string WhereStr = "";
             string NodeName = "";
-            int strLoginCommID = AppGlobal.StrToInt(LoginCommID);
-            long strReceIDs = AppGlobal.StrToLong(strReceID);
+            int iLoginCommID = AppGlobal.StrToInt(LoginCommID);
+            long lngReceID = AppGlobal.StrToLong(strReceID);
 
-            WhereStr += " and CommID = " + strLoginCommID + " and ReceID = " + strReceIDs + " and IsDelete = 0 and isnull(SourceType,0) = 0 ";
+            WhereStr += " and CommID = " + iLoginCommID + " and ReceID = " + lngReceID + " and IsDelete = 0 and isnull(SourceType,0) = 0 ";
             StringBuilder sb_Rom = new StringBuilder("");
             StringBuilder sb_Cell = new StringBuilder("");
             var recPreCosDetail = new TbHSPRPreCostsDetail();
@@ -551,15 +551,15 @@ namespace ReportWebService
                     var rowIndex = preCosDetail.Rows.IndexOf(row);
                     foreach (var col in dicCol.Keys)
                     {
-                        var fileldName = dicCol[col];
+                        var fieldName = dicCol[col];
                         NodeName = col + (rowIndex + 1).ToString();
                         var colValue = string.Empty;
                         // A mapped column missing from the result still writes an empty node, so
                         // every slot keeps all ten fields.
-                        if (preCosDetail.Columns.Contains(fileldName))
+                        if (preCosDetail.Columns.Contains(fieldName))
                         {
-                            var valueObj = AppGlobal.ObjToStr(row[fileldName]);
-                            switch (fileldName)
+                            var valueObj = AppGlobal.ObjToStr(row[fieldName]);
+                            switch (fieldName)
                             {
                                 case "RepCostNames":
                                     colValue = !string.IsNullOrEmpty(valueObj) ? valueObj : "全部费用";
@@ -630,9 +630,9 @@ namespace ReportWebService
                 var chargeMode = AppGlobal.ObjToStr(preRow["ChargeMode"]);
                 // The charge-mode lookup runs twice when it returns a value. A blank or whitespace
                 // result keeps the row's ChargeMode.
-                if (!string.IsNullOrWhiteSpace(LoadPrecChargeMode(strReceIDs, LoginSQLConnStr)))
+                if (!string.IsNullOrWhiteSpace(LoadPrecChargeMode(lngReceID, LoginSQLConnStr)))
                 {
-                    chargeMode = LoadPrecChargeMode(strReceIDs, LoginSQLConnStr);
+                    chargeMode = LoadPrecChargeMode(lngReceID, LoginSQLConnStr);
                 }
 
                 sb_Rom.AppendFormat("<skfs>{0}</skfs>", chargeMode);
@@ -691,10 +691,10 @@ namespace ReportWebService
             }
             string WhereStr = "";
             string NodeName = "";
-            int strLoginCommID = AppGlobal.StrToInt(LoginCommID);
-            long strReceIDs = AppGlobal.StrToLong(strReceID);
+            int iLoginCommID = AppGlobal.StrToInt(LoginCommID);
+            long lngReceID = AppGlobal.StrToLong(strReceID);
 
-            WhereStr += " and CommID = " + strLoginCommID + " and ReceID = " + strReceIDs + " and IsDelete = 0 and isnull(SourceType,0) = 0 ";
+            WhereStr += " and CommID = " + iLoginCommID + " and ReceID = " + lngReceID + " and IsDelete = 0 and isnull(SourceType,0) = 0 ";
             StringBuilder CSreateManggerRuleRow = new StringBuilder("");
             StringBuilder CSreateManggerRuleCell = new StringBuilder("");
             DBComTables.Charges.TbHSPRPreCostsDetail Rec00 = new DBComTables.Charges.TbHSPRPreCostsDetail();
@@ -733,15 +733,15 @@ namespace ReportWebService
 
                     NodeName = "zy" + Templatetype.ToString();
                     string strZY = "";
-                    int PrintPrePrecAmount = 0;
-                    PrintPrePrecAmount = AppGlobal.StrToInt(Tab.Rows[i]["AccountWay"].ToString());
+                    int iAccountWay = 0;
+                    iAccountWay = AppGlobal.StrToInt(Tab.Rows[i]["AccountWay"].ToString());
 
 
-                    if (PrintPrePrecAmount == TypeRule.TWAccountWay.PreCosts)
+                    if (iAccountWay == TypeRule.TWAccountWay.PreCosts)
                     {
                         strZY += "预交收款";
                     }
-                    if (PrintPrePrecAmount == TypeRule.TWAccountWay.PreRefund)
+                    if (iAccountWay == TypeRule.TWAccountWay.PreRefund)
                     {
                         strZY += "预交余额退款";
                     }

@@ -206,7 +206,7 @@ namespace ReportWebService
 	                sbGridRowContent.Append("<nyr> " + AppGlobal.StrToDate(dtCust.Rows[0]["PrecDate"].ToString()).Year + "  " + AppGlobal.StrToDate(dtCust.Rows[0]["PrecDate"].ToString()).Month + "　" + AppGlobal.StrToDate(dtCust.Rows[0]["PrecDate"].ToString()).Day + "　　　　　　</nyr>");
 	                sbGridRowContent.Append("<pjh>No." + dtCust.Rows[0]["BillsSign"].ToString() + "</pjh>");
 
-	                int iIsCharge = 0;
+	                int iAccountWay = 0;
 	                decimal decOldPrecAmount = 0;
 	                decimal decAllAmount;
 	                //增加表体
@@ -231,11 +231,11 @@ namespace ReportWebService
 
 	                    rowTagFy = "fybz" + iRowCount.ToString();
 	                    string strRemark = "";
-	                    iIsCharge = AppGlobal.StrToInt(dtCust.Rows[i]["AccountWay"].ToString());
+	                    iAccountWay = AppGlobal.StrToInt(dtCust.Rows[i]["AccountWay"].ToString());
 	                    // Here the remark holds only the entry kind. The memo is handled
 	                    // separately as the period field below.
-	                    if (iIsCharge == TypeRule.TWAccountWay.PreCosts) { strRemark = "预交收款"; }
-	                    if (iIsCharge == TypeRule.TWAccountWay.PreRefund) { strRemark = "预交余额退款"; }
+	                    if (iAccountWay == TypeRule.TWAccountWay.PreCosts) { strRemark = "预交收款"; }
+	                    if (iAccountWay == TypeRule.TWAccountWay.PreRefund) { strRemark = "预交余额退款"; }
 	                    sbGridRowContent.Append("<" + rowTagFy + ">" + strRemark + "</" + rowTagFy + ">");
 
 	                    rowTagFy = "fyqj" + iRowCount.ToString();

@@ -74,7 +74,7 @@ namespace ReportWebService
                 //票据号码
                 FieldData.Append("<pjh>No." + QueData.Rows[0]["BillsSign"].ToString() + "</pjh>");
 
-                int iUnusuaType = 0;
+                int iAccountWay = 0;
                 decimal dec2Amount = 0;
                 decimal decAmount_All = 0;
                 
@@ -97,14 +97,14 @@ namespace ReportWebService
 
                     FieldRow = "fybz" + Number.ToString();
                     string szFybz = "";
-                    iUnusuaType = AppGlobal.StrToInt(QueData.Rows[i]["AccountWay"].ToString());
+                    iAccountWay = AppGlobal.StrToInt(QueData.Rows[i]["AccountWay"].ToString());
                     // AccountWay values other than PreCosts and PreRefund leave the remark empty
                     // but still emit the tag.
-                    if (iUnusuaType == TypeRule.TWAccountWay.PreCosts)
+                    if (iAccountWay == TypeRule.TWAccountWay.PreCosts)
                     {
                         szFybz = "预交收款";
                     }
-                    if (iUnusuaType == TypeRule.TWAccountWay.PreRefund)
+                    if (iAccountWay == TypeRule.TWAccountWay.PreRefund)
                     {
                         szFybz = "预交余额退款";
                     }
