@@ -141,7 +141,7 @@ namespace ReportWebService
 
             // The stored print count drives both the history lookup and the single-copy row hiding
             // below. A non-numeric value becomes whatever StrToInt returns for it.
-            int pageCountCs = AppGlobal.StrToInt(F_PrintTimes);
+            int printTimesCs = AppGlobal.StrToInt(F_PrintTimes);
 
             #region 获取打印历史记录
             //获取打印历史记录
@@ -149,9 +149,9 @@ namespace ReportWebService
             int waterSignStart = 1;
             // Print history is looked up only for a receipt already printed more than once.
             // Otherwise the watermark text stays empty.
-            if (pageCountCs > 1)
+            if (printTimesCs > 1)
             {
-                waterSignBz = GetPrintHis(ReceIDCs, CommIDCs, F_BillsSign, pageCountCs, waterSignStart, LoginSQLConnStr);
+                waterSignBz = GetPrintHis(ReceIDCs, CommIDCs, F_BillsSign, printTimesCs, waterSignStart, LoginSQLConnStr);
             }
             #endregion
 
@@ -283,11 +283,11 @@ namespace ReportWebService
                            , SumPaidAmount, SumPayableAmount, SumWaivAmount, F_PrecAmountBuf, F_PrecPerSurplusBuf, F_PerSurplusByBuf, F_SurplusAmountBy
                            , F_PerSurplusBuf, F_SurplusAmount, F_ChargeMode, F_ALLChargeMode
                            , F_ALLLateFeeAmount, F_ReceMemo, F_UserName, F_RenderCustName, F_BankName, F_BankAccount
-                           , waterSignBz, pageCountCs, IsDeleteCs, CommIDCs, RepHead.ToString(), RepFoot.ToString(), RepSign.ToString(), tab_ColName, dt_ColName, true);
+                           , waterSignBz, printTimesCs, IsDeleteCs, CommIDCs, RepHead.ToString(), RepFoot.ToString(), RepSign.ToString(), tab_ColName, dt_ColName, true);
 
                 // On a first print, one row is hidden per page. For example, page i = 1 hides row
                 // 14 + 8 + 24 = 46, because each page block spans 24 rows.
-                if (pageCountCs == 1)
+                if (printTimesCs == 1)
                 {
                     int RowSeCs = 14 + 8 + i * 24; //单栏签收信息打印高度
                     cmCs.Append("<COMMAND> SetRowHeight " + RowSeCs + ",0</COMMAND>");
@@ -463,15 +463,15 @@ namespace ReportWebService
                 F_ChargeMode = sChargeModeStr;
             }
 
-            int pageCountCs = AppGlobal.StrToInt(F_PrintTimes);
+            int printTimesCs = AppGlobal.StrToInt(F_PrintTimes);
 
             #region 获取打印历史记录
             //获取打印历史记录
             string waterSignBz = "";
             int waterSignStart = 1;
-            if (pageCountCs > 1)
+            if (printTimesCs > 1)
             {
-                waterSignBz = GetPrintHis(ReceIDCs, CommIDCs, F_BillsSign, pageCountCs, waterSignStart, LoginSQLConnStr);
+                waterSignBz = GetPrintHis(ReceIDCs, CommIDCs, F_BillsSign, printTimesCs, waterSignStart, LoginSQLConnStr);
             }
             #endregion
 
@@ -571,11 +571,11 @@ namespace ReportWebService
                            , SumPaidAmount, SumPayableAmount, SumWaivAmount, F_PrecAmountBuf, F_PrecPerSurplusBuf, F_PerSurplusByBuf, F_SurplusAmountBy
                            , F_PerSurplusBuf, F_SurplusAmount, F_ChargeMode, F_ALLChargeMode
                            , F_ALLLateFeeAmount, F_ReceMemo, F_UserName, F_RenderCustName, F_BankName, F_BankAccount
-                           , waterSignBz, pageCountCs, IsDeleteCs, CommIDCs, RepHead.ToString(), RepFoot.ToString(), RepSign.ToString(), tab_ColName, dt_ColName, true);
+                           , waterSignBz, printTimesCs, IsDeleteCs, CommIDCs, RepHead.ToString(), RepFoot.ToString(), RepSign.ToString(), tab_ColName, dt_ColName, true);
 
                 // Here each page block is 18 rows, so page i = 2 hides row 17 + 36 = 53 on a first
                 // print.
-                if (pageCountCs == 1)
+                if (printTimesCs == 1)
                 {
                     int RowSeCs = 17 + i * 18;
                     cmCs.Append("<COMMAND> SetRowHeight " + RowSeCs + ",0</COMMAND>");
@@ -749,15 +749,15 @@ namespace ReportWebService
                 F_ChargeMode = sChargeModeStr;
             }
 
-            int pageCountCs = AppGlobal.StrToInt(F_PrintTimes);
+            int printTimesCs = AppGlobal.StrToInt(F_PrintTimes);
 
             #region 获取打印历史记录
             //获取打印历史记录
             string waterSignBz = "";
             int waterSignStart = 1;
-            if (pageCountCs > 1)
+            if (printTimesCs > 1)
             {
-                waterSignBz = GetPrintHis(ReceIDCs, CommIDCs, F_BillsSign, pageCountCs, waterSignStart, LoginSQLConnStr);
+                waterSignBz = GetPrintHis(ReceIDCs, CommIDCs, F_BillsSign, printTimesCs, waterSignStart, LoginSQLConnStr);
             }
             #endregion
 
@@ -860,9 +860,9 @@ namespace ReportWebService
                            , SumPaidAmount, SumPayableAmount, SumWaivAmount, F_PrecAmountBuf, F_PrecPerSurplusBuf, F_PerSurplusByBuf, F_SurplusAmountBy
                            , F_PerSurplusBuf, F_SurplusAmount, F_ChargeMode, F_ALLChargeMode
                            , F_ALLLateFeeAmount, F_ReceMemo, F_UserName, F_RenderCustName, F_BankName, F_BankAccount
-                           , waterSignBz, pageCountCs, IsDeleteCs, CommIDCs, RepHead.ToString(), RepFoot.ToString(), RepSign.ToString(), tab_ColName, dt_ColName, true);
+                           , waterSignBz, printTimesCs, IsDeleteCs, CommIDCs, RepHead.ToString(), RepFoot.ToString(), RepSign.ToString(), tab_ColName, dt_ColName, true);
 
-                if (pageCountCs == 1)
+                if (printTimesCs == 1)
                 {
                     // The block height here is 23, so page i = 1 hides row 22 + 23 = 45 on a first
                     // print.

@@ -599,14 +599,14 @@ namespace ReportWebService
       string chargemode = LoadChargeMode(ReceID1, LoginSQLConnStr);
       if (chargemode != "") { ChargeMode = chargemode; }
       //打印次数大于1需要判断打印作废
-      int curpage = AppGlobal.StrToInt(PrintTimes);
+      int iPrintTimes = AppGlobal.StrToInt(PrintTimes);
 
       string PrintHisStr = "";
       int renderindex = 1;
       // Print history is looked up only for receipts printed more than once.
-      if (curpage > 1)
+      if (iPrintTimes > 1)
       {
-         PrintHisStr = GetPrintHis(ReceID1, CommID, BillsSign, curpage, renderindex, LoginSQLConnStr);
+         PrintHisStr = GetPrintHis(ReceID1, CommID, BillsSign, iPrintTimes, renderindex, LoginSQLConnStr);
       }
       int totalpages;
       // Five lines per page, rounded up. For example, 11 lines give 3 pages.
@@ -677,8 +677,8 @@ namespace ReportWebService
         // 80 - 5 gives 75.
         lastamount = SurplusAmount - PerSurplus;
 
-        GetPageRow(dtTemp, totalpages, rep, pagerows, ref Rowdata, ref CommandData, reportname, commname, CustName, RoomSign, BillsDate, BillsSign, paidamount, receiptamount, preamount, PrecAmount, lastprecamount, thisprecamount, lastamount, PerSurplus, SurplusAmount, ChargeMode, bankname, bankaccount, ReceMemo, UserName1, RenderCustName, RepHead, HashKey1, PrintHisStr, curpage, IsDelete, CommID, setMHX.ToString(), setMHY.ToString(), setMHZ.ToString(), setDataPopup, setDataFrame, true);
-       if (curpage==1)
+        GetPageRow(dtTemp, totalpages, rep, pagerows, ref Rowdata, ref CommandData, reportname, commname, CustName, RoomSign, BillsDate, BillsSign, paidamount, receiptamount, preamount, PrecAmount, lastprecamount, thisprecamount, lastamount, PerSurplus, SurplusAmount, ChargeMode, bankname, bankaccount, ReceMemo, UserName1, RenderCustName, RepHead, HashKey1, PrintHisStr, iPrintTimes, IsDelete, CommID, setMHX.ToString(), setMHY.ToString(), setMHZ.ToString(), setDataPopup, setDataFrame, true);
+       if (iPrintTimes==1)
         {
           // Each page block is treated as 23 rows, so page rep's row 22 sits at 22 + rep * 23. On
           // a first print this row's height is set to 0.

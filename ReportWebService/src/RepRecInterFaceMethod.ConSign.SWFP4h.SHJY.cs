@@ -582,14 +582,14 @@ namespace ReportWebService
         /// </summary>
         public void CreFeesConSignReceiptPrint_SHJY(long ReceID, string LoginSQLConnStr, string LoginCommID, string LoginUserCode, string CommName, string CorpName, string UserName)
         {
-            string yqr = "";
+            string receMemo = "";
             string pjh = "";
             string custIDText = "";
             string roomIDText = "";
             string skfs = "";
             string skr = "";
             string sksj = "";
-            string dybh = "";
+            string printTimesText = "";
             string custName = "";
             string roomSign = "";
             decimal chargeSum = 0M;
@@ -615,14 +615,14 @@ namespace ReportWebService
             if (signTable.Rows.Count > 0)
             {
                 DataRow row = signTable.Rows[0];
-                yqr = row["ReceMemo"].ToString();
+                receMemo = row["ReceMemo"].ToString();
                 pjh = row["BillsSign"].ToString();
                 custIDText = row["CustID"].ToString();
                 roomIDText = row["RoomID"].ToString();
                 skfs = row["ChargeMode"].ToString();
                 skr = row["UserName"].ToString();
                 sksj = row["BillsDate"].ToString();
-                dybh = row["PrintTimes"].ToString();
+                printTimesText = row["PrintTimes"].ToString();
                 custName = row["CustName"].ToString();
                 roomSign = row["RoomSign"].ToString();
                 perSurplus = AppGlobal.StrToDec(row["PerSurplus"].ToString());
@@ -645,7 +645,7 @@ namespace ReportWebService
                 skfs = chargeMode;
             }
             string title = corpName + commName + "专用收据";
-            int printTimes = AppGlobal.StrToInt(dybh);
+            int printTimes = AppGlobal.StrToInt(printTimesText);
             string printHis = "";
             int printStartNum = 1;
             // Print history is looked up only for receipts printed more than once.
@@ -696,7 +696,7 @@ namespace ReportWebService
                 decimal angYin = angYinAmount;
                 decimal should = shouldAmount;
                 decimal leases = perSurplus;
-                this.GetPageRow(lineTable, pageCount, i, rowCount, ref pageRowBuilder, ref pageCommandBuilder, title, commName, custName, roomSign, sksj, pjh, chargeLateAmount, paidAmount, dueSum, benCi, angYin, should, surplusBalance, leases, surplusAmount, skfs, "", "", yqr, skr, custName, "", "", printHis, printTimes, isDelete, commID, headerBuilder.ToString(), amountBuilder.ToString(), footerBuilder.ToString(), cellNameArray, colNameArray, true);
+                this.GetPageRow(lineTable, pageCount, i, rowCount, ref pageRowBuilder, ref pageCommandBuilder, title, commName, custName, roomSign, sksj, pjh, chargeLateAmount, paidAmount, dueSum, benCi, angYin, should, surplusBalance, leases, surplusAmount, skfs, "", "", receMemo, skr, custName, "", "", printHis, printTimes, isDelete, commID, headerBuilder.ToString(), amountBuilder.ToString(), footerBuilder.ToString(), cellNameArray, colNameArray, true);
                 Charges.TbReportReceipt receipt = new Charges.TbReportReceipt();
                 receipt.CommID = commID;
                 receipt.RepID = 0L;

@@ -168,8 +168,8 @@ namespace ReportWebService
                     // bookkeeping, the reprinting user and the current server time are appended.
                     // Convert.ToInt32 throws if PrintTime is empty or not numeric. The earlier
                     // StrToInt result is not used here.
-                    int ItimeWaterNumNOPrint = System.Convert.ToInt32(dtReceipt.Rows[0]["PrintTime"].ToString());
-                    strPrintTime = strPrintTime + " 第" + ItimeWaterNumNOPrint.ToString() + "次打印，请避免重复做帐。";
+                    int printCount = System.Convert.ToInt32(dtReceipt.Rows[0]["PrintTime"].ToString());
+                    strPrintTime = strPrintTime + " 第" + printCount.ToString() + "次打印，请避免重复做帐。";
                     strPrintTime = strPrintTime + "补打人：" + LoginUserName + "　" + System.DateTime.Now.ToString();
                 }
                 sbReport.Append("<cs>" + strPrintTime + "</cs>");
@@ -378,8 +378,8 @@ namespace ReportWebService
                 }
                 else
                 {
-                    int ItimeWaterNumNOPrint = System.Convert.ToInt32(dtReceipt.Rows[0]["PrintTime"].ToString());
-                    strPrintTime = strPrintTime + " 第" + ItimeWaterNumNOPrint.ToString() + "次打印，请避免重复做帐。";
+                    int printCount = System.Convert.ToInt32(dtReceipt.Rows[0]["PrintTime"].ToString());
+                    strPrintTime = strPrintTime + " 第" + printCount.ToString() + "次打印，请避免重复做帐。";
                     strPrintTime = strPrintTime + "补打人：" + UserName + "　" + System.DateTime.Now.ToString();
                 }
                 sbReport.Append("<cs>" + strPrintTime + "</cs>");
@@ -539,8 +539,8 @@ namespace ReportWebService
                 }
                 else
                 {
-                    int ItimeWaterNumNOPrint = System.Convert.ToInt32(dtReceipt.Rows[0]["PrintTime"].ToString());
-                    strPrintTime = strPrintTime + " 第" + ItimeWaterNumNOPrint.ToString() + "次打印，请避免重复做帐。";
+                    int printCount = System.Convert.ToInt32(dtReceipt.Rows[0]["PrintTime"].ToString());
+                    strPrintTime = strPrintTime + " 第" + printCount.ToString() + "次打印，请避免重复做帐。";
                     strPrintTime = strPrintTime + "补打人：" + UserName + "　" + System.DateTime.Now.ToString();
                 }
                 sbReport.Append("<cs>" + strPrintTime + "</cs>");
