@@ -124,7 +124,7 @@ namespace ReportWebService
                 long StrtHandID = 0;
                 string StrtMeterSign = "";
 
-                string StrtStateDate = "";
+                string nextStateDate = "";
                 string StrtEndDate = "";
 
                 string EstateDate = "";
@@ -187,7 +187,7 @@ namespace ReportWebService
                     nextContID = AppGlobal.StrToLong(ndr["ContID"].ToString());
                     nextPerStanAmount = AppGlobal.StrToDec(ndr["PerStanAmount"].ToString()); ;
                     nextMeterSign = ndr["MeterSign"].ToString();
-                    StrtStateDate = AppGlobal.StrDateToDate(ndr["FeesStateDate"].ToString());
+                    nextStateDate = AppGlobal.StrDateToDate(ndr["FeesStateDate"].ToString());
                     StrtEndDate = AppGlobal.StrDateToDate(ndr["FeesEndDate"].ToString());
                     // A row merges with the next only when every key here matches: cost, customer,
                     // unit, meter reading, meter sign, incident, both contract ids and the
@@ -202,7 +202,7 @@ namespace ReportWebService
                             // this end date or falls one day after it. For example, an end of
                             // 2023-03-31 and a next start of 2023-04-01 merge. A gap of two days
                             // or more closes the group.
-                            if (AppGlobal.StrToDate(myEndDate) == AppGlobal.StrToDate(StrtStateDate)||AppGlobal.StrToDate(myEndDate).AddDays(1)==AppGlobal.StrToDate(StrtStateDate))
+                            if (AppGlobal.StrToDate(myEndDate) == AppGlobal.StrToDate(nextStateDate)||AppGlobal.StrToDate(myEndDate).AddDays(1)==AppGlobal.StrToDate(nextStateDate))
                             {
 
                                 // Inside a merged group the first start date and first start
@@ -311,7 +311,7 @@ namespace ReportWebService
                             // This branch holds metered charges. The merge rule is the same as for
                             // unmetered charges, and only the printed columns differ (readings in
                             // place of dates).
-                            if (AppGlobal.StrToDate(myEndDate) == AppGlobal.StrToDate(StrtStateDate) || AppGlobal.StrToDate(myEndDate).AddDays(1) == AppGlobal.StrToDate(StrtStateDate))
+                            if (AppGlobal.StrToDate(myEndDate) == AppGlobal.StrToDate(nextStateDate) || AppGlobal.StrToDate(myEndDate).AddDays(1) == AppGlobal.StrToDate(nextStateDate))
                             {
                                 if (myStateDate2 == "")
                                 {
@@ -501,7 +501,7 @@ namespace ReportWebService
                     nextRoomID = 0;
                     nextHandID = 0;
                     nextMeterSign = "";
-                    StrtStateDate = "";
+                    nextStateDate = "";
                     StrtEndDate = "";
                     noup++;
                 }

@@ -32,7 +32,7 @@ namespace ReportWebService
             String ReceUserName = "";
             String CustName = "";
             String RoomSign = "";
-            Decimal Year = 0;
+            Decimal ReceiptTotal = 0;
             Decimal BillDueAmount = 0;
             Decimal AllDueAmount = 0;
             Decimal Multiply = 0;
@@ -153,8 +153,8 @@ namespace ReportWebService
                                                                                                  LoginCommID2, ReceID2, 4);
             string FstateDate = "";
             string FendDate = "";
-            decimal PstateDate = 0;
-            decimal PendDate = 0;
+            decimal GroupLateFee = 0;
+            decimal GroupTotal = 0;
             Int32 DisCount = dtMAX.Rows.Count;
             int countNow = 0;
             // This loop merges fee lines of the same cost, customer and room whose periods follow
@@ -224,8 +224,8 @@ namespace ReportWebService
                                 FstateDate = stPrintFeesStateDate;
                             }
                             FendDate = stPrintFeesEndDate;
-                            PstateDate += CircleLateFeeAmount;
-                            PendDate += CircleTotal;
+                            GroupLateFee += CircleLateFeeAmount;
+                            GroupTotal += CircleTotal;
 
                         }
                         else
@@ -238,8 +238,8 @@ namespace ReportWebService
                                 FstateDate = stPrintFeesStateDate;
                             }
                             FendDate = stPrintFeesEndDate;
-                            PstateDate += CircleLateFeeAmount;
-                            PendDate += CircleTotal;
+                            GroupLateFee += CircleLateFeeAmount;
+                            GroupTotal += CircleTotal;
                             DataRow drc = dtCost.NewRow();
                             drc["fy"] = stCostName;
                             drc["qd"] = FstateDate;
@@ -247,13 +247,13 @@ namespace ReportWebService
                             // The standard amount comes from this line's StanMemo, which is the
                             // last line of the group.
                             drc["bz"] = AppGlobal.GetStanMemoValue(StanMemo, "StanAmount");
-                            drc["je"] = PendDate.ToString();
+                            drc["je"] = GroupTotal.ToString();
                             dtCost.Rows.Add(drc);
                             dtCost.AcceptChanges();
                             FstateDate = "";
                             FendDate = "";
-                            PstateDate = 0;
-                            PendDate = 0;
+                            GroupLateFee = 0;
+                            GroupTotal = 0;
                         }
                     }
                     else
@@ -265,20 +265,20 @@ namespace ReportWebService
                             FstateDate = stPrintFeesStateDate;
                         }
                         FendDate = stPrintFeesEndDate;
-                        PstateDate += CircleLateFeeAmount;
-                        PendDate += CircleTotal;
+                        GroupLateFee += CircleLateFeeAmount;
+                        GroupTotal += CircleTotal;
                         DataRow drc = dtCost.NewRow();
                         drc["fy"] = stCostName;
                         drc["qd"] = FstateDate;
                         drc["zd"] = FendDate;
                         drc["bz"] = AppGlobal.GetStanMemoValue(StanMemo, "StanAmount");
-                        drc["je"] = PendDate.ToString();
+                        drc["je"] = GroupTotal.ToString();
                         dtCost.Rows.Add(drc);
                         dtCost.AcceptChanges();
                         FstateDate = "";
                         FendDate = "";
-                        PstateDate = 0;
-                        PendDate = 0;
+                        GroupLateFee = 0;
+                        GroupTotal = 0;
 
                     }
                     PrevCostID = CircleCostID;
@@ -299,14 +299,14 @@ namespace ReportWebService
                         FstateDate = stPrintFeesStateDate;
                     }
                     FendDate = stPrintFeesEndDate;
-                    PstateDate = CircleLateFeeAmount;
-                    PendDate = CircleTotal;
+                    GroupLateFee = CircleLateFeeAmount;
+                    GroupTotal = CircleTotal;
                     DataRow drc = dtCost.NewRow();
                     drc["fy"] = stCostName;
                     drc["qd"] = FstateDate;
                     drc["zd"] = FendDate;
                     drc["bz"] = AppGlobal.GetStanMemoValue(StanMemo, "StanAmount");
-                    drc["je"] = PendDate.ToString();
+                    drc["je"] = GroupTotal.ToString();
                     dtCost.Rows.Add(drc);
                     dtCost.AcceptChanges();
                 }
@@ -429,7 +429,7 @@ namespace ReportWebService
                 // The total printed in words and digits is the sum of due amounts, late fees and
                 // PerSurplus over all fee lines of the payment. It is the same figure on every
                 // receipt of this payment.
-                Year = AllAmount + AllLateFeeAmount + PayAll;
+                ReceiptTotal = AllAmount + AllLateFeeAmount + PayAll;
                 AllDueAmount = AllAmount + AllLateFeeAmount;
                 Total = AllTotal - AllDisAmount;
                 Multiply = BillDueAmount - PayAll;
@@ -443,16 +443,16 @@ namespace ReportWebService
                 }
 
                 FeesMemo = "";
-                String GetNumCHN = AppGlobal.GetNumCHN(Year.ToString());
+                String TotalChn = AppGlobal.GetNumCHN(ReceiptTotal.ToString());
 
-                String strAll = Year.ToString().Replace(".", "");
+                String strAll = ReceiptTotal.ToString().Replace(".", "");
                 // Both strings are filled into their cells from the right, so a prefix added to a
                 // short value lands in the next higher cell. Example: "12345" becomes "￥12345",
                 // and ￥ sits in the q cell just left of the highest digit. The Chinese-capital
                 // form gets a leading 零 in the same way.
-                if (GetNumCHN.Length < 8)
+                if (TotalChn.Length < 8)
                 {
-                    GetNumCHN = "零" + GetNumCHN;
+                    TotalChn = "零" + TotalChn;
                 }
                 if (strAll.Length < 8)
                 {
@@ -460,7 +460,7 @@ namespace ReportWebService
                 }
                 // Like the fee digits, only as many characters as StrArrayZ and StrArrayX have
                 // cell names are laid out.
-                char[] Vv = GetNumCHN.ToCharArray();
+                char[] Vv = TotalChn.ToCharArray();
                 char[] V1 = strAll.ToCharArray();
                 // The total is printed only on the last receipt of the payment. Earlier receipts
                 // get empty total cells, so a multi-page payment shows its total only once.

@@ -71,7 +71,7 @@ namespace ReportWebService
             string StanMemo = "";
             string MeterSign = "";
             string FeesMemo = "";
-            string myDueDate = "";
+            string myNextStateDate = "";
             string myNextEndDate = "";
             string myStateDate = "";
             string myEndDate = "";
@@ -171,7 +171,7 @@ namespace ReportWebService
                         CostID1 = AppGlobal.StrToLong(dr1["CostID"].ToString()); ;
                         CustID1 = AppGlobal.StrToLong(dr1["CustID"].ToString());
                         RoomID1 = AppGlobal.StrToLong(dr1["RoomID"].ToString());
-                        myDueDate = AppGlobal.StrDateToDate(dr1["FeesStateDate"].ToString());
+                        myNextStateDate = AppGlobal.StrDateToDate(dr1["FeesStateDate"].ToString());
                         myNextEndDate = AppGlobal.StrDateToDate(dr1["FeesEndDate"].ToString());
                         // Lines continue one period only when CostID, CustID and RoomID all match
                         // the next line; any difference starts a new period from this line's own
@@ -181,7 +181,7 @@ namespace ReportWebService
                             // Periods count as contiguous when this end date plus one day equals
                             // the next start date, e.g. an end of 2020-01-31 followed by a start
                             // of 2020-02-01; a gap of even one day takes the else branch.
-                            if (AppGlobal.StrToDate(EndDate).AddDays(1) == AppGlobal.StrToDate(myDueDate))
+                            if (AppGlobal.StrToDate(EndDate).AddDays(1) == AppGlobal.StrToDate(myNextStateDate))
                             {
                                 // PayDate keeps the first start date of a run and is only set
                                 // while empty, so it must be cleared after each stored row or the
@@ -241,7 +241,7 @@ namespace ReportWebService
                         CostID1 = 0;
                         CustID1 = 0;
                         RoomID1 = 0;
-                        myDueDate = "";
+                        myNextStateDate = "";
                         myNextEndDate = "";
                     }
                     else //最后一步

@@ -189,7 +189,7 @@ namespace ReportWebService
 
                 string CorpRegionName = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);
 
-                string strRefId = "";
+                string strSubMemo = "";
                 string RefundUser = "";
 
                 // This looks up the audited refund record whose SubAmount equals RefundPrecAmount
@@ -205,7 +205,7 @@ namespace ReportWebService
                     // Only the first matching audit row is used, even if several rows share the
                     // same amount.
                     DataRow r = tbs_max.Rows[0];
-                    strRefId = r["SubMemo"].ToString();
+                    strSubMemo = r["SubMemo"].ToString();
                     RefundUser = r["AuditUserName"].ToString();
                 }
 
@@ -294,7 +294,7 @@ namespace ReportWebService
                     rowKey = "tkbz" + iIndex.ToString();
                     // The same refund remark from the audit lookup is repeated on every line,
                     // because it is fetched once, for row 0.
-                    RowData.Append("<" + rowKey + ">" + System.Security.SecurityElement.Escape(strRefId) + "</" + rowKey + ">");
+                    RowData.Append("<" + rowKey + ">" + System.Security.SecurityElement.Escape(strSubMemo) + "</" + rowKey + ">");
                 }
 
                 // 已退金额
@@ -680,15 +680,15 @@ namespace ReportWebService
                     // "0" goes to f, "5" to j and "4" to y. This assumes the amount text always
                     // carries exactly two decimals. Only eight cells exist, so digits past the
                     // eighth get no cell.
-                    char[] ChineseDX = (amount.ToString().Replace(".", "")).ToCharArray();
+                    char[] amountDigits = (amount.ToString().Replace(".", "")).ToCharArray();
 
                     // The loop counts i down from the last character, so the first cell written
                     // (zong[0]) receives the least significant digit.
-                    for (int i = ChineseDX.Length - 1; i >= 0 && (ChineseDX.Length) - 1 - i < zong.Length; i--)
+                    for (int i = amountDigits.Length - 1; i >= 0 && (amountDigits.Length) - 1 - i < zong.Length; i--)
                     {
-                        rowKey = zong[(ChineseDX.Length) - 1 - i] + iIndex.ToString();
+                        rowKey = zong[(amountDigits.Length) - 1 - i] + iIndex.ToString();
 
-                        RowData.Append("<" + rowKey + ">" + ChineseDX[i].ToString() + "</" + rowKey + ">");
+                        RowData.Append("<" + rowKey + ">" + amountDigits[i].ToString() + "</" + rowKey + ">");
                     }
 
                     total += amount;
@@ -724,16 +724,16 @@ namespace ReportWebService
                 // into the xx-prefixed cells of xinzong. Only eight digit cells exist, so digits
                 // past the eighth get no cell; dxss still carries the full total.
                 string bigmoney = total.ToString().Replace(".", "");
-                char[] ChineseDX_2 = bigmoney.ToCharArray();
+                char[] totalDigits = bigmoney.ToCharArray();
 
                 RowData.Append("<dxss>" + total + "</dxss>");
 
-                for (int i = (ChineseDX_2.Length - 1); i >= 0 && (ChineseDX_2.Length) - 1 - i < xinzong.Length; i--)
+                for (int i = (totalDigits.Length - 1); i >= 0 && (totalDigits.Length) - 1 - i < xinzong.Length; i--)
                 {
 
                     // Unlike the per-line cells, these total cells carry no row index, because
                     // only one total appears on the receipt.
-                    RowData.Append("<" + xinzong[(ChineseDX_2.Length) - 1 - i] + ">" + ChineseDX_2[i].ToString() + "</" + xinzong[(ChineseDX_2.Length) - 1 - i] + ">");
+                    RowData.Append("<" + xinzong[(totalDigits.Length) - 1 - i] + ">" + totalDigits[i].ToString() + "</" + xinzong[(totalDigits.Length) - 1 - i] + ">");
                 }
                 // The cashier is the user recorded on the first detail row, not the user who is
                 // logged in.
