@@ -66,7 +66,7 @@ namespace ReportWebService
             decimal F_WaivAmount = 0;
             decimal F_SumAmount = 0;
 
-            //公司名称
+            //小区名称
             string CommName_C = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
             //企业名称
             string F_CorpName = CorpName;
@@ -323,7 +323,7 @@ namespace ReportWebService
             decimal F_WaivAmount = 0;
             decimal F_SumAmount = 0;
 
-            //公司名称
+            //小区名称
             string CommName_C = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
             //企业名称
             string F_CorpName = CorpName;
@@ -570,7 +570,7 @@ namespace ReportWebService
             decimal F_WaivAmount = 0;
             decimal F_SumAmount = 0;
 
-            //公司名称
+            //小区名称
             string CommName_C = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
             //企业名称
             string F_CorpName = CorpName;
@@ -865,7 +865,7 @@ namespace ReportWebService
             decimal F_WaivAmount = 0;
             decimal F_SumAmount = 0;
 
-            //公司名称
+            //小区名称
             string CommName_C = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
             //企业名称
             string F_CorpName = CorpName;

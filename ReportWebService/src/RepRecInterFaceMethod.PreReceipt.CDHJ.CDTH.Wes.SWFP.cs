@@ -31,13 +31,13 @@ namespace ReportWebService
 
             string strTemp = "";
             string strTemp1 = "";
-            int intHospArea = AppGlobal.StrToInt(LoginCommID);
+            int intCommID = AppGlobal.StrToInt(LoginCommID);
             long lngId = AppGlobal.StrToLong(strReceID);
 
             // The filter keeps only this site's rows for the one receipt that are not deleted and
             // whose SourceType is 0 or null. The numbers are parsed first, so only their parsed
             // values reach the filter text.
-            strTemp += " and CommID = " + intHospArea + " and ReceID = " + lngId + " and IsDelete = 0 and isnull(SourceType,0) = 0 ";
+            strTemp += " and CommID = " + intCommID + " and ReceID = " + lngId + " and IsDelete = 0 and isnull(SourceType,0) = 0 ";
 
             StringBuilder sb = new StringBuilder("");
             StringBuilder sbCom = new StringBuilder("");
@@ -57,11 +57,11 @@ namespace ReportWebService
                 // This value is read but not used in building the output.
                 int intPrintTimes = AppGlobal.StrToInt(dtdata.Rows[0]["PrintTimes"].ToString()); //打印次数
 
-                string HospitalName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);//医院名称
-                string DepName = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);//科室名称
+                string strCommName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);//小区名称
+                string strCorpName = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);//公司名称
                 sb.Append("<ROW>");
 
-                sb.Append("<xmmc>" + System.Security.SecurityElement.Escape(HospitalName) + "</xmmc>");
+                sb.Append("<xmmc>" + System.Security.SecurityElement.Escape(strCommName) + "</xmmc>");
                 sb.Append("<year>" + AppGlobal.StrToDate(dtdata.Rows[0]["PrecDate"].ToString()).Year + "</year>");
                 sb.Append("<month>" + AppGlobal.StrToDate(dtdata.Rows[0]["PrecDate"].ToString()).Month + "</month>");
                 sb.Append("<day>" + AppGlobal.StrToDate(dtdata.Rows[0]["PrecDate"].ToString()).Day + "</day>");
@@ -188,10 +188,10 @@ namespace ReportWebService
 
             string strTemp = "";
             string strTemp1 = "";
-            int intHospArea = AppGlobal.StrToInt(LoginCommID);
+            int intCommID = AppGlobal.StrToInt(LoginCommID);
             long lngId = AppGlobal.StrToLong(strReceID);
 
-            strTemp += " and CommID = " + intHospArea + " and ReceID = " + lngId + " and IsDelete = 0 and isnull(SourceType,0) = 0 ";
+            strTemp += " and CommID = " + intCommID + " and ReceID = " + lngId + " and IsDelete = 0 and isnull(SourceType,0) = 0 ";
 
             StringBuilder sb = new StringBuilder("");
             StringBuilder sbCom = new StringBuilder("");
@@ -207,8 +207,8 @@ namespace ReportWebService
             {
                 int intPrintTimes = AppGlobal.StrToInt(dtdata.Rows[0]["PrintTimes"].ToString()); //打印次数
 
-                string HospitalName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);//医院名称
-                string DepName = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);//科室名称
+                string strCommName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);//小区名称
+                string strCorpName = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);//公司名称
                 sb.Append("<ROW>");
                 sb.Append("<year>" + AppGlobal.StrToDate(dtdata.Rows[0]["PrecDate"].ToString()).Year + "</year>");
                 sb.Append("<month>" + AppGlobal.StrToDate(dtdata.Rows[0]["PrecDate"].ToString()).Month + "</month>");
@@ -321,10 +321,10 @@ namespace ReportWebService
 
             string strTemp = "";
             string strTemp1 = "";
-            int intHospArea = AppGlobal.StrToInt(LoginCommID);
+            int intCommID = AppGlobal.StrToInt(LoginCommID);
             long lngId = AppGlobal.StrToLong(strReceID);
 
-            strTemp += " and CommID = " + intHospArea + " and ReceID = " + lngId + " and IsDelete = 0 and isnull(SourceType,0) = 0 ";
+            strTemp += " and CommID = " + intCommID + " and ReceID = " + lngId + " and IsDelete = 0 and isnull(SourceType,0) = 0 ";
 
             StringBuilder sb = new StringBuilder("");
             StringBuilder sbCom = new StringBuilder("");
@@ -340,11 +340,11 @@ namespace ReportWebService
             {
                 int intPrintTimes = AppGlobal.StrToInt(dtdata.Rows[0]["PrintTimes"].ToString()); //打印次数
 
-                string HospitalName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);//医院名称
-                string DepName = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);//科室名称
+                string strCommName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);//小区名称
+                string strCorpName = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);//公司名称
                 sb.Append("<ROW>");
 
-                sb.Append("<xqmc>" + System.Security.SecurityElement.Escape(HospitalName) + "</xqmc>");
+                sb.Append("<xqmc>" + System.Security.SecurityElement.Escape(strCommName) + "</xqmc>");
                 sb.Append("<nd>" + AppGlobal.StrToDate(dtdata.Rows[0]["PrecDate"].ToString()).Year + "</nd>");
                 sb.Append("<yf>" + AppGlobal.StrToDate(dtdata.Rows[0]["PrecDate"].ToString()).Month + "</yf>");
                 sb.Append("<ts>" + AppGlobal.StrToDate(dtdata.Rows[0]["PrecDate"].ToString()).Day + "</ts>");
@@ -480,10 +480,10 @@ namespace ReportWebService
             // carry the "xx" prefix so they stay apart from the per-line ones.
             string[] strWord = new string[7] { "f", "j", "y", "s", "b", "q", "w" };
             string[] strWord1 = new string[7] { "xxf", "xxj", "xxy", "xxs", "xxb", "xxq", "xxw" };
-            int intHospArea = AppGlobal.StrToInt(LoginCommID);
+            int intCommID = AppGlobal.StrToInt(LoginCommID);
             long lngId = AppGlobal.StrToLong(strReceID);
 
-            strTemp += " and CommID = " + intHospArea + " and ReceID = " + lngId + " and IsDelete = 0 and isnull(SourceType,0) = 0 ";
+            strTemp += " and CommID = " + intCommID + " and ReceID = " + lngId + " and IsDelete = 0 and isnull(SourceType,0) = 0 ";
 
             StringBuilder sb = new StringBuilder("");
             StringBuilder sbCom = new StringBuilder("");
@@ -500,8 +500,8 @@ namespace ReportWebService
             {
                 int intPrintTimes = AppGlobal.StrToInt(dtdata.Rows[0]["PrintTimes"].ToString()); //打印次数
 
-                string HospitalName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);//医院名称
-                string DepName = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);//科室名称
+                string strCommName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);//小区名称
+                string strCorpName = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);//公司名称
 
                 sb.Append("<ROW>");
                 sb.Append("<year>" + AppGlobal.StrToDate(dtdata.Rows[0]["PrecDate"].ToString()).Year + "</year>");
