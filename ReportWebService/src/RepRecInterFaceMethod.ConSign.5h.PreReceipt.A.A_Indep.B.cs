@@ -195,8 +195,8 @@ namespace ReportWebService
 
             for (int K = 0; K < PageNumNum; K++)
             {
-                StringBuilder Command = new StringBuilder("");
-                StringBuilder CellDateaTemp = new StringBuilder("");
+                StringBuilder RowData = new StringBuilder("");
+                StringBuilder CommandData = new StringBuilder("");
                 // These totals come only from the bill header and the CombRows sums, so they are
                 // recomputed the same on every page; each page repeats the whole-bill totals, not
                 // a per-page share.
@@ -214,9 +214,9 @@ namespace ReportWebService
                 decimal ThisPrecBalance = PrecBalance;
                 decimal LastPerSurplus = PerSurplus;
 
-                // GetPageRow fills Command with row data and CellDateaTemp with cell commands for
+                // GetPageRow fills RowData with row data and CommandData with cell commands for
                 // page K only, so it must run before the record below reads them.
-                GetPageRow(CommTable, PageNumNum, K, PageRowNum, ref Command, ref CellDateaTemp, HeadTitle, CommNameTitle, CustName,
+                GetPageRow(CommTable, PageNumNum, K, PageRowNum, ref RowData, ref CommandData, HeadTitle, CommNameTitle, CustName,
                     RoomSign, BillsDate, BillsSign, PaidAmount, Arrears, DeductAmount,
                     OffsetPrecAmount, ThisOffsetPrecAmount, ThisPrecBalance,
                     ThisPerSurplus, LastPerSurplus, SurplusAmount, ChargeMode, StateDate,
@@ -235,8 +235,8 @@ namespace ReportWebService
                 // IsEmpty -2 tags these rows as fee-receipt output, separate from the -1 used by
                 // the prepayment receipts below.
                 Tb.IsEmpty = -2;
-                Tb.Rowdata = Command.ToString();
-                Tb.CommandData = CellDateaTemp.ToString();
+                Tb.Rowdata = RowData.ToString();
+                Tb.CommandData = CommandData.ToString();
 
                 // One print record is inserted per page, so a three-page receipt writes three rows
                 // sharing the same BillsSign.

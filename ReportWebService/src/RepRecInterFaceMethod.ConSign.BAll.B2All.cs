@@ -135,18 +135,18 @@ namespace ReportWebService
                 MsgInfo = GetPrintHis(TempBillID, CommID, BillsSign, IntTimes, Iter, LoginSQLConnStr);
             }
 
-            int click11 = 0;
+            int PageCount = 0;
             int MaxRow = 6;
             // Ceiling division of detail rows into pages: 13 rows at 6 per page gives 13 / 6 + 1 =
             // 3 pages, and 12 rows gives exactly 2. With no rows the count is 0, the loop below
             // never runs and nothing is saved.
             if (RentFeesTable.Rows.Count % MaxRow == 0)
             {
-                click11 = RentFeesTable.Rows.Count / MaxRow;
+                PageCount = RentFeesTable.Rows.Count / MaxRow;
             }
             else
             {
-                click11 = RentFeesTable.Rows.Count / MaxRow + 1;
+                PageCount = RentFeesTable.Rows.Count / MaxRow + 1;
             }
             #region printP
 
@@ -157,7 +157,7 @@ namespace ReportWebService
             HeadRemark2.Append("<nyr> $Year$  $Month$　$Day$　　　　　　</nyr>");
             // A single-page receipt shows only the bill number. Multi-page receipts add a
             // "page/total" counter through $Page$ and $Multiples$.
-            if (click11 == 1)
+            if (PageCount == 1)
             {
                 HeadRemark2.Append("<pjh>No.$BillsSign$</pjh>");
             }
@@ -192,7 +192,7 @@ namespace ReportWebService
             StamRemark3.Append("<jkr2>$RenderCustName$</jkr2>");
             #endregion
 
-            for (int cs = 0; cs < click11; cs++)
+            for (int cs = 0; cs < PageCount; cs++)
             {
                 // Fresh builders for every page keep one page's row data and commands from
                 // carrying into the next saved record.
@@ -215,7 +215,7 @@ namespace ReportWebService
                 decimal ThisOffsetPrecAmount = OffsetPrecAmount;
                 decimal ThisPerSurplus = PerSurplus;
                 
-                GetPageRow(RentFeesTable, click11, cs, MaxRow, ref RowdataPrintP, ref CommandPrintP, RepHead, CommName2, CustName, RoomSign, BillsDate, BillsSign,
+                GetPageRow(RentFeesTable, PageCount, cs, MaxRow, ref RowdataPrintP, ref CommandPrintP, RepHead, CommName2, CustName, RoomSign, BillsDate, BillsSign,
                    RecAmount, TotalSsAmount, SumWaivAmount, ThisSumPrecAmount, LastPerSurplus, ThisOffsetPrecAmount,
                    OffsetAmount, ThisPerSurplus, SurplusAmount, ChargeMode, ShouldTitle, PaidTitle, ReceMemo,
                    TheName, PersonRemark, WaivTitle, PayerRemark, MsgInfo, IntTimes, IsDelete, CommID, HeadRemark2.ToString(), StamRemark2.ToString(), StamRemark3.ToString(), RefTags5, RefFields5, true);
@@ -267,14 +267,14 @@ namespace ReportWebService
                     int Line_RowIndex = 17 + cs * 18;
                     CommandPrintP.Append("<COMMAND> SetRowHeight " + Line_RowIndex + ",0</COMMAND>");
                 }
-                if (click11 > 1)
+                if (PageCount > 1)
                 {
                     int Line_RowIndex = 12 + cs * 18;
                     int Line_RowIndex2 = 16 + cs * 18;
                     // On every page except the last one, rows 12 and 16 of the block are
                     // collapsed, so those rows show only on the final page of a multi-page
                     // receipt. A single-page receipt never enters this branch.
-                    if (cs + 1 < click11)
+                    if (cs + 1 < PageCount)
                     {
                         CommandPrintP.Append("<COMMAND>SetRowHeight (12+(18* $RowNum$)),0</COMMAND>");
                         CommandPrintP.Append("<COMMAND>SetRowHeight (16+(18* $RowNum$)),0</COMMAND>");
@@ -421,17 +421,17 @@ namespace ReportWebService
                 MsgInfo = GetPrintHis(TempBillID, CommID, BillsSign, IntTimes, Iter, LoginSQLConnStr);
             }
 
-            int click11 = 0;
+            int PageCount = 0;
             int MaxRow = 5;
             // The same ceiling division at 5 rows per page for this layout: 12 rows gives 12 / 5 +
             // 1 = 3 pages, and 10 rows gives 2.
             if (RentFeesTable.Rows.Count % MaxRow == 0)
             {
-                click11 = RentFeesTable.Rows.Count / MaxRow;
+                PageCount = RentFeesTable.Rows.Count / MaxRow;
             }
             else
             {
-                click11 = RentFeesTable.Rows.Count / MaxRow + 1;
+                PageCount = RentFeesTable.Rows.Count / MaxRow + 1;
             }
             #region printP
 
@@ -469,7 +469,7 @@ namespace ReportWebService
             StamRemark3.Append("<skr>请妥善保存，遗失责任自负。　　　　  收款人：$UserName$</skr>");
             #endregion
 
-            for (int cs = 0; cs < click11; cs++)
+            for (int cs = 0; cs < PageCount; cs++)
             {
                 StringBuilder RowdataPrintP = new StringBuilder("");
                 StringBuilder CommandPrintP = new StringBuilder("");
@@ -486,7 +486,7 @@ namespace ReportWebService
                 decimal ThisOffsetPrecAmount = OffsetPrecAmount;
                 decimal ThisPerSurplus = PerSurplus;
 
-                GetPageRow(RentFeesTable, click11, cs, MaxRow, ref RowdataPrintP, ref CommandPrintP, RepHead, CommName2, CustName, RoomSign, BillsDate, BillsSign,
+                GetPageRow(RentFeesTable, PageCount, cs, MaxRow, ref RowdataPrintP, ref CommandPrintP, RepHead, CommName2, CustName, RoomSign, BillsDate, BillsSign,
                    RecAmount, TotalSsAmount, SumWaivAmount, ThisSumPrecAmount, LastPerSurplus, ThisOffsetPrecAmount,
                    OffsetAmount, ThisPerSurplus, SurplusAmount, ChargeMode, ShouldTitle, PaidTitle, ReceMemo,
                    TheName, PersonRemark, WaivTitle, PayerRemark, MsgInfo, IntTimes, IsDelete, CommID, HeadRemark2.ToString(), StamRemark2.ToString(), StamRemark3.ToString(), RefTags5, RefFields5, true);

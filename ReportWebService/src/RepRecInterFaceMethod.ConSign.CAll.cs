@@ -374,21 +374,21 @@ namespace ReportWebService
             dt.Dispose();
 
             //5条为一页
-            int totlePage = 0;
+            int totalPage = 0;
             // Ceiling of lines over five. 12 lines give 3 pages and 10 give 2. No lines give 0
             // pages, so nothing is stored.
             if (dtNew.Rows.Count % 5 == 0)
             {
-                totlePage = dtNew.Rows.Count / 5;
+                totalPage = dtNew.Rows.Count / 5;
             }
             else
             {
-                totlePage = (dtNew.Rows.Count / 5) + 1;
+                totalPage = (dtNew.Rows.Count / 5) + 1;
             }
 
             //写入数据到临时表、打印数据
 
-            for (int mm = 0; mm < totlePage; mm++)
+            for (int mm = 0; mm < totalPage; mm++)
             {
                 StringBuilder Row = new StringBuilder("");
                 StringBuilder Space = new StringBuilder("");
@@ -465,7 +465,7 @@ namespace ReportWebService
                 }
                 // A single page and the last of several pages get the same totals and memo.
                 // Earlier pages get empty total and memo tags, so every page has the same tag set.
-                if (totlePage == 1)
+                if (totalPage == 1)
                 {
                     // The same figure fills both total tags as plain decimal text.
                     Row.Append("<dxss>" + SumRecvAmount.ToString() + "</dxss>");
@@ -479,7 +479,7 @@ namespace ReportWebService
                 else
                 {
                     //最后一条
-                    if ((mm + 1) == totlePage)
+                    if ((mm + 1) == totalPage)
                     {
                         Row.Append("<dxss>" + SumRecvAmount.ToString() + "</dxss>");
                         Row.Append("<xxss>" + SumRecvAmount.ToString() + "</xxss>");

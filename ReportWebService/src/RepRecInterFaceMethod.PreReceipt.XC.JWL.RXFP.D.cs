@@ -29,10 +29,10 @@ namespace ReportWebService
             string SQLExHSPR_PreCostsDetail = "";
             string sValue = "";
             int iLoginCommID = AppGlobal.StrToInt(LoginCommID);
-            long intReceID = AppGlobal.StrToLong(strReceID);
+            long lngReceID = AppGlobal.StrToLong(strReceID);
             // The filter keeps only undeleted lines of this receipt in the login community. A null
             // SourceType counts as 0, so those lines are kept too.
-            SQLExHSPR_PreCostsDetail += " and CommID = " + iLoginCommID + " and ReceID = " + intReceID + " and IsDelete = 0 and isnull(SourceType,0) = 0 ";
+            SQLExHSPR_PreCostsDetail += " and CommID = " + iLoginCommID + " and ReceID = " + lngReceID + " and IsDelete = 0 and isnull(SourceType,0) = 0 ";
 
             StringBuilder XMLRow = new StringBuilder("");
             StringBuilder XMLCommand = new StringBuilder("");
@@ -171,8 +171,8 @@ namespace ReportWebService
             string SQLExHSPR_PreCostsDetail = "";
             string sValue = "";
             int iLoginCommID = AppGlobal.StrToInt(LoginCommID);
-            long intReceID = AppGlobal.StrToLong(strReceID);
-            SQLExHSPR_PreCostsDetail += " and CommID = " + iLoginCommID + " and ReceID = " + intReceID + " and IsDelete = 0 and isnull(SourceType,0) = 0 ";
+            long lngReceID = AppGlobal.StrToLong(strReceID);
+            SQLExHSPR_PreCostsDetail += " and CommID = " + iLoginCommID + " and ReceID = " + lngReceID + " and IsDelete = 0 and isnull(SourceType,0) = 0 ";
 
             StringBuilder XMLRow = new StringBuilder("");
             StringBuilder XMLCommand = new StringBuilder("");
@@ -307,8 +307,8 @@ namespace ReportWebService
             StringBuilder XMLCommand = new StringBuilder("");
 
             int iLoginCommID = AppGlobal.StrToInt(LoginCommID);
-            long intReceID = AppGlobal.StrToLong(strReceID);
-            SQLExHSPR_PreCostsDetail += " and CommID = " + iLoginCommID + " and ReceID = " + intReceID + " and IsDelete = 0 and isnull(SourceType,0) = 0 ";
+            long lngReceID = AppGlobal.StrToLong(strReceID);
+            SQLExHSPR_PreCostsDetail += " and CommID = " + iLoginCommID + " and ReceID = " + lngReceID + " and IsDelete = 0 and isnull(SourceType,0) = 0 ";
 
             TbHSPRPreCostsDetail HSPRPreCostsDetail = new TbHSPRPreCostsDetail();
             HSPRPreCostsDetail.SQLEx = SQLExHSPR_PreCostsDetail;
@@ -413,7 +413,7 @@ namespace ReportWebService
                 // A payment mode found for this receipt number replaces the mode stored on the
                 // first detail line. The line's mode is used only when the lookup returns an empty
                 // string.
-                string zfbfs = LoadChargeMode(intReceID, LoginSQLConnStr);
+                string zfbfs = LoadChargeMode(lngReceID, LoginSQLConnStr);
 
                 if (zfbfs != "")
                 {
@@ -463,17 +463,17 @@ namespace ReportWebService
 
             // The cell prefixes run from the lowest digit to the highest: the first prefix gets
             // the last digit of the amount. Nine prefixes cover at most nine digits.
-            string[] notizby = { "f", "j", "y", "s", "b", "q", "w", "sw", "bw" };
+            string[] digitTags = { "f", "j", "y", "s", "b", "q", "w", "sw", "bw" };
             // These are the total's lower-case digit cells, in the same low-to-high order as the
             // line digits.
-            string[] notsizby = { "xxf", "xxj", "xxy", "xxs", "xxb", "xxq", "xxw", "xxsw", "xxbw" };
+            string[] lowerTags = { "xxf", "xxj", "xxy", "xxs", "xxb", "xxq", "xxw", "xxsw", "xxbw" };
             // These upper-case total cells take the characters of the converted total, also filled
             // from the right.
-            string[] notsizbyd = { "dxf", "dxj", "dxy", "dxs", "dxb", "dxq", "dxw", "dxsw", "dxbw" };
+            string[] upperTags = { "dxf", "dxj", "dxy", "dxs", "dxb", "dxq", "dxw", "dxsw", "dxbw" };
 
             int iLoginCommID = AppGlobal.StrToInt(LoginCommID);
-            long intReceID = AppGlobal.StrToLong(strReceID);
-            SQLExHSPR_PreCostsDetail += " and CommID = " + iLoginCommID + " and ReceID = " + intReceID + " and IsDelete = 0 and isnull(SourceType,0) = 0 ";
+            long lngReceID = AppGlobal.StrToLong(strReceID);
+            SQLExHSPR_PreCostsDetail += " and CommID = " + iLoginCommID + " and ReceID = " + lngReceID + " and IsDelete = 0 and isnull(SourceType,0) = 0 ";
 
             StringBuilder XMLRow = new StringBuilder("");
             StringBuilder XMLCommand = new StringBuilder("");
@@ -547,14 +547,14 @@ namespace ReportWebService
                     // cell. For 123.45 the digits are 12345: f=5, j=4, y=3, s=2, b=1. The cells
                     // line up with the template's decimal places only when the amount's text has
                     // two decimals. An amount printed as 100 would put 0 in f, 0 in j and 1 in y.
-                    char[] notsizzby = jea.ToString().Replace(".", "").ToCharArray();
+                    char[] amountDigits = jea.ToString().Replace(".", "").ToCharArray();
 
                     // The loop runs from the last character to the first, so that index 0 of the
                     // prefix array always receives the rightmost digit.
-                    for (int iIndex = notsizzby.Length - 1; iIndex >= 0; iIndex--)
+                    for (int iIndex = amountDigits.Length - 1; iIndex >= 0; iIndex--)
                     {
-                        sValue = notizby[notsizzby.Length - 1 - iIndex] + iIndexPreCostsDetail.ToString();
-                        XMLRow.Append("<" + sValue + ">" + notsizzby[iIndex].ToString() + "</" + sValue + ">");
+                        sValue = digitTags[amountDigits.Length - 1 - iIndex] + iIndexPreCostsDetail.ToString();
+                        XMLRow.Append("<" + sValue + ">" + amountDigits[iIndex].ToString() + "</" + sValue + ">");
                     }
                     dHSValue += jea;
                 }
@@ -606,18 +606,18 @@ namespace ReportWebService
                 // form sets which cells are filled, just as with the line amounts.
                 string s = dHSValue.ToString().Replace(".", "");
                 string d = AppGlobal.GetNumCHN(dHSValue.ToString());
-                char[] notti = s.ToCharArray();
-                char[] notti2 = d.ToCharArray();
+                char[] totalDigits = s.ToCharArray();
+                char[] totalChnDigits = d.ToCharArray();
                 // The characters of the converted total are placed from the right into the
                 // upper-case cells. A result longer than nine characters would run past the prefix
                 // array.
-                for (int iIndex = notti2.Length - 1; iIndex >= 0; iIndex--)
+                for (int iIndex = totalChnDigits.Length - 1; iIndex >= 0; iIndex--)
                 {
-                    XMLRow.Append("<" + notsizbyd[notti2.Length - 1 - iIndex] + ">" + notti2[iIndex].ToString() + "</" + notsizbyd[notti2.Length - 1 - iIndex] + ">");
+                    XMLRow.Append("<" + upperTags[totalChnDigits.Length - 1 - iIndex] + ">" + totalChnDigits[iIndex].ToString() + "</" + upperTags[totalChnDigits.Length - 1 - iIndex] + ">");
                 }
-                for (int iIndex = notti.Length - 1; iIndex >= 0; iIndex--)
+                for (int iIndex = totalDigits.Length - 1; iIndex >= 0; iIndex--)
                 {
-                    XMLRow.Append("<" + notsizby[notti.Length - 1 - iIndex] + ">" + notti[iIndex].ToString() + "</" + notsizby[notti.Length - 1 - iIndex] + ">");
+                    XMLRow.Append("<" + lowerTags[totalDigits.Length - 1 - iIndex] + ">" + totalDigits[iIndex].ToString() + "</" + lowerTags[totalDigits.Length - 1 - iIndex] + ">");
                 }
 
                 // The note repeats the payment mode from the first line and the total amount as

@@ -38,9 +38,9 @@ namespace ReportWebService
 
             TbHSPRPreCostsDetail tb = new TbHSPRPreCostsDetail();
             tb.SQLEx = strSQLEx;
-            BusinessRule.TWBusinRule lngbin = new BusinessRule.TWBusinRule(LoginSQLConnStr);
+            BusinessRule.TWBusinRule busin = new BusinessRule.TWBusinRule(LoginSQLConnStr);
 
-            DataTable tables = lngbin.HSPR_PreCostsDetail_Base_Filter(ref tb);
+            DataTable tables = busin.HSPR_PreCostsDetail_Base_Filter(ref tb);
             // When no lines match, nothing is written and the call returns silently.
             if (tables.Rows.Count > 0)
             {
@@ -148,7 +148,7 @@ namespace ReportWebService
                 body.CommandData = CommandData.ToString();
                 // This persists the built row and command XML. B1 sends an empty command list, so
                 // no cells are hidden.
-                lngbin.HSPR_Report_PreReceipt_Insert(ref body);
+                busin.HSPR_Report_PreReceipt_Insert(ref body);
 
             }
         }
@@ -177,9 +177,9 @@ namespace ReportWebService
 
             TbHSPRPreCostsDetail tb = new TbHSPRPreCostsDetail();
             tb.SQLEx = strSQLEx;
-            BusinessRule.TWBusinRule lngbin = new BusinessRule.TWBusinRule(LoginSQLConnStr);
+            BusinessRule.TWBusinRule busin = new BusinessRule.TWBusinRule(LoginSQLConnStr);
 
-            DataTable tables = lngbin.HSPR_PreCostsDetail_Base_Filter(ref tb);
+            DataTable tables = busin.HSPR_PreCostsDetail_Base_Filter(ref tb);
             if (tables.Rows.Count > 0)
             {
                 int iIndex = 0;
@@ -199,7 +199,7 @@ namespace ReportWebService
                     + " and IsAudit = 1 and IsDelete = 0 and SubAmount = " + tables.Rows[0]["RefundPrecAmount"].ToString() + " ";
                 TbHSPRPrecRefundAudit tb_max = new TbHSPRPrecRefundAudit();
                 tb_max.SQLEx = sqlEx_max;
-                DataTable tbs_max = lngbin.HSPR_PrecRefundAudit_Filter(ref tb_max);
+                DataTable tbs_max = busin.HSPR_PrecRefundAudit_Filter(ref tb_max);
                 if (tbs_max.Rows.Count > 0)
                 {
                     // Only the first matching audit row is used, even if several rows share the
@@ -386,7 +386,7 @@ namespace ReportWebService
                 body.CommandData = CommandData.ToString();
                 body.BillsSign = tables.Rows[0]["BillsSign"].ToString();
                 body.Rowdata = RowData.ToString();
-                lngbin.HSPR_Report_PreReceipt_Insert(ref body);
+                busin.HSPR_Report_PreReceipt_Insert(ref body);
             }
         }
         /// <summary>
@@ -415,9 +415,9 @@ namespace ReportWebService
 
             TbHSPRPreCostsDetail tb = new TbHSPRPreCostsDetail();
             tb.SQLEx = strSQLEx;
-            BusinessRule.TWBusinRule lngbin = new BusinessRule.TWBusinRule(LoginSQLConnStr);
+            BusinessRule.TWBusinRule busin = new BusinessRule.TWBusinRule(LoginSQLConnStr);
 
-            DataTable tables = lngbin.HSPR_PreCostsDetail_Base_Filter(ref tb);
+            DataTable tables = busin.HSPR_PreCostsDetail_Base_Filter(ref tb);
             if (tables.Rows.Count > 0)
             {
                 int iIndex = 0;
@@ -584,7 +584,7 @@ namespace ReportWebService
 
                 body.Rowdata = RowData.ToString();
                 body.CommandData = CommandData.ToString();
-                lngbin.HSPR_Report_PreReceipt_Insert(ref body);
+                busin.HSPR_Report_PreReceipt_Insert(ref body);
             }
         }
         /// <summary>
@@ -615,9 +615,9 @@ namespace ReportWebService
 
             TbHSPRPreCostsDetail tb = new TbHSPRPreCostsDetail();
             tb.SQLEx = strSQLEx;
-            BusinessRule.TWBusinRule lngbin = new BusinessRule.TWBusinRule(LoginSQLConnStr);
+            BusinessRule.TWBusinRule busin = new BusinessRule.TWBusinRule(LoginSQLConnStr);
 
-            DataTable tables = lngbin.HSPR_PreCostsDetail_Base_Filter(ref tb);
+            DataTable tables = busin.HSPR_PreCostsDetail_Base_Filter(ref tb);
             if (tables.Rows.Count > 0)
             {
                 int iIndex = 0;
@@ -755,7 +755,7 @@ namespace ReportWebService
                 body.Rowdata = RowData.ToString();
                 body.CommandData = CommandData.ToString();
 
-                lngbin.HSPR_Report_PreReceipt_Insert(ref body);
+                busin.HSPR_Report_PreReceipt_Insert(ref body);
             }
         }
     }
