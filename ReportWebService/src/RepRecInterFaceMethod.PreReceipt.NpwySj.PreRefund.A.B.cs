@@ -183,8 +183,7 @@ namespace ReportWebService
                 {
                     szChargeMode = QueData.Rows[0]["ChargeMode"].ToString();
                 }
-                string szReceDate = szChargeMode;
-                FieldData.Append("<skfs>" + szReceDate + "</skfs>");
+                FieldData.Append("<skfs>" + szChargeMode + "</skfs>");
                 string szCashier = QueData.Rows[0]["UserName"].ToString();
                 FieldData.Append("<skr>" + szCashier + "</skr>");
 
@@ -335,8 +334,7 @@ namespace ReportWebService
                 {
                     szChargeMode = QueData.Rows[0]["ChargeMode"].ToString();
                 }
-                string szReceDate = szChargeMode;
-                FieldData.Append("<skfs>" + szReceDate + "</skfs>");
+                FieldData.Append("<skfs>" + szChargeMode + "</skfs>");
                 // The remark uses the raw chargemode column, not the LoadPrecChargeMode override
                 // written to skfs.
                 FieldData.Append("<bz>" + QueData.Rows[0]["chargemode"].ToString() + "，" + System.Security.SecurityElement.Escape(QueData.Rows[0]["ReceMemo"].ToString()) + "</bz>");
