@@ -33,9 +33,7 @@ namespace ReportWebService
             // strFieldName is reused to build each numbered tag name for the page.
             string strFieldName = "";  
             decimal decBzAmount = 0;
-            decimal qfhj = 0;
 
-            string strInscribeDesc = strInscribeName;
              DataTable dt = new DataTable();
              dt.Columns.Add("fymc", typeof(string));
              dt.Columns.Add("qj", typeof(string));
@@ -107,8 +105,6 @@ namespace ReportWebService
 
                 string myStanMemo = "";
                 string myFeesMemo = "";
-                string myStateDate1 = "";
-                string myEndDate1 = "";
 
                 string myStateDate2 = "";
                 string myEndDate2 = "";
@@ -118,14 +114,8 @@ namespace ReportWebService
 
                 decimal writeAmount = 0;
 
-                long StrtCostID = 0;
-                long StrtCustID = 0;
-                long StrtRoomID = 0;
-                long StrtHandID = 0;
-                string StrtMeterSign = "";
 
                 string nextStateDate = "";
-                string StrtEndDate = "";
 
                 string EstateDate = "";
                 decimal totalAmount = 0;
@@ -151,7 +141,6 @@ namespace ReportWebService
                      myEndDate  = AppGlobal.StrDateToDate(dr["FeesEndDate"].ToString());
                     strSDegree = AppGlobal.GetStanMemoValue(myStanMemo, "StartDegree");
                     strEDegree = AppGlobal.GetStanMemoValue(myStanMemo, "EndDegree");
-                    string strDosage = AppGlobal.GetStanMemoValue(myStanMemo, "Dosage");
                     if (myFeesDueDate != "")
                     {
                         EstateDate = AppGlobal.StrToDate(myFeesDueDate).ToString("yyyy年MM月");
@@ -188,7 +177,6 @@ namespace ReportWebService
                     nextPerStanAmount = AppGlobal.StrToDec(ndr["PerStanAmount"].ToString()); ;
                     nextMeterSign = ndr["MeterSign"].ToString();
                     nextStateDate = AppGlobal.StrDateToDate(ndr["FeesStateDate"].ToString());
-                    StrtEndDate = AppGlobal.StrDateToDate(ndr["FeesEndDate"].ToString());
                     // A row merges with the next only when every key here matches: cost, customer,
                     // unit, meter reading, meter sign, incident, both contract ids and the
                     // per-standard amount. If any one differs, the current row closes its group
@@ -487,14 +475,7 @@ namespace ReportWebService
 
                     }
                     //上条记录
-                    StrtCostID = myCostID;
-                    StrtCustID = myCustID;
-                    StrtRoomID = myRoomID;
-                    StrtHandID = myHandID;
-                    StrtMeterSign = myMeterSign;
 
-                    myStateDate1 = myStateDate;
-                    myEndDate1 = myEndDate;
 
                     nextCostID = 0;
                     nextCustID = 0;
@@ -502,7 +483,6 @@ namespace ReportWebService
                     nextHandID = 0;
                     nextMeterSign = "";
                     nextStateDate = "";
-                    StrtEndDate = "";
                     noup++;
                 }
             }
@@ -598,8 +578,6 @@ namespace ReportWebService
                         }
                         if (welcnt == 1)
                         {
-                            decimal total = 0;
-                            total = allAmount + qfhj;
                             dstr.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                             dstr.Append("<dxje>" + AppGlobal.convertsum(allAmount.ToString()) + "</dxje>");
                             dstr.Append("<xxje>" + allAmount + "</xxje>");
@@ -610,8 +588,6 @@ namespace ReportWebService
                             // Earlier pages leave both tags empty.
                             if (i + 1 == welcnt)
                             {
-                                decimal total = 0;
-                                total = allAmount + qfhj;
                                 dstr.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                                 dstr.Append("<dxje>" + AppGlobal.convertsum(allAmount.ToString()) + "</dxje>");
                                 dstr.Append("<xxje>" + allAmount + "</xxje>");

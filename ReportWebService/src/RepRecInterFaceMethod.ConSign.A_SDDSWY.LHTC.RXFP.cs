@@ -52,7 +52,6 @@ namespace ReportWebService
             string[] Col_xxss = new string[]{"xxf", "xxj", "xxy", "xxs", "xxb", "xxq", "xxw" };
             string TempStr = "";
             string MyCommName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
-            string MyCorpName = CorpName;
             string MyBillsDate = "";
             long MyReceID = ReceID;
             int MyCommID = AppGlobal.StrToInt(LoginCommID);
@@ -641,13 +640,9 @@ namespace ReportWebService
                         CommandData.Append("<COMMAND> SetRowHeight " + xindex + ",0</COMMAND>");
                     }
                     // Each page spans 23 template rows. On every page except the last, rows 15 to
-                    // 17 are hidden through the $RowNum$ offset. i15, i16 and i17 are computed but
-                    // not used by these commands.
+                    // 17 are hidden through the $RowNum$ offset.
                     if (iPrintPaper > 1)
                     {
-                        int i15 = (15 + k * 23);
-                        int i16 = (16 + k * 23);
-                        int i17 = (17 + k * 23);
                         if (k + 1 < iPrintPaper)
                         {
                             CommandData.Append("<COMMAND>SetRowHeight (15+(23* $RowNum$)),0</COMMAND>");
@@ -719,7 +714,6 @@ namespace ReportWebService
 
 
             string MyCommName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
-            string MyCorpName = CorpName;
             string MyBillsDate = "";
             long MyReceID = ReceID;
             int MyCommID = AppGlobal.StrToInt(LoginCommID);
@@ -916,12 +910,9 @@ namespace ReportWebService
                      TheCell, TheField, true);
 
                       // Each page spans 17 template rows. Rows 9 to 11 are hidden on every page
-                      // except the last. i9, i10 and i11 are not used by the commands.
+                      // except the last.
                       if (iPrintPaper > 1)
                     {
-                        int i9 = (9 + k * 17);
-                        int i10 = (10 + k * 17);
-                        int i11 = (11 + k * 17);
                         if (k + 1 < iPrintPaper)
                         {
                             CommandData.Append("<COMMAND>SetRowHeight (9+(17* $RowNum$)),0</COMMAND>");

@@ -74,11 +74,6 @@ namespace ReportWebService
             Int64 CircleRoomID = 0;
             Int64 CircleHandID = 0;
 
-            String CirclestPrintFeesStateDate = "";
-            String CirclestPrintFeesEndDate = "";
-            Int64 PrevCostID = 0;
-            Int64 PrevCustID = 0;
-            Int64 PrevRoomID = 0;
 
             Decimal CircleLateFeeAmount = 0;
             Decimal CircleDueAmount = 0;
@@ -281,11 +276,6 @@ namespace ReportWebService
                         GroupTotal = 0;
 
                     }
-                    PrevCostID = CircleCostID;
-                    PrevCustID = CircleCustID;
-                    PrevRoomID = CircleRoomID;
-                    CirclestPrintFeesStateDate = stPrintFeesStateDate;
-                    CirclestPrintFeesEndDate = stPrintFeesEndDate;
                     NextCostID = 0;
                     NextCustID = 0;
                     NextRoomID = 0;
@@ -371,9 +361,6 @@ namespace ReportWebService
                     sbc.Append("<" + cellName + ">" + AppGlobal.StrToDate(dtCost.Rows[b]["zd"].ToString()).Month.ToString() + "</" + cellName + ">");
                     cellName = "zr" + Z.ToString();
                     sbc.Append("<" + cellName + ">" + AppGlobal.StrToDate(dtCost.Rows[b]["zd"].ToString()).Day.ToString() + "</" + cellName + ">");
-                    DateTime start = AppGlobal.StrToDate(dtCost.Rows[b]["qd"].ToString());
-                    DateTime end = AppGlobal.StrToDate(dtCost.Rows[b]["zd"].ToString());
-                    int days = AppGlobal.CompDateDay(start, end) + 1;
                     cellName = "bz" + Z.ToString();
                     sbc.Append("<" + cellName + ">" + dtCost.Rows[b]["bz"].ToString() + "</" + cellName + ">");
                     // The amount is split into digits with the decimal point removed. The digits

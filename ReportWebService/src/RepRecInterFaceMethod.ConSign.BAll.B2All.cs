@@ -269,8 +269,6 @@ namespace ReportWebService
                 }
                 if (PageCount > 1)
                 {
-                    int Line_RowIndex = 12 + cs * 18;
-                    int Line_RowIndex2 = 16 + cs * 18;
                     // On every page except the last one, rows 12 and 16 of the block are
                     // collapsed, so those rows show only on the final page of a multi-page
                     // receipt. A single-page receipt never enters this branch.
@@ -344,7 +342,6 @@ namespace ReportWebService
             decimal OffsetAmount = 0;
 
             string CommName2 = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
-            string CorpName2 = CorpName;
             string HadBillsDate = "";
 
             long TempBillID = ReceID;

@@ -49,10 +49,7 @@ namespace ReportWebService
             decimal LastSurplusAmount = 0;//存储冲抵后余额
             decimal PrecAmount = 0;
 
-            string CommName2 = CommName;
-            string CorpName2 = CorpName;
             string CommAddr = "";
-            long ReceID2 = ReceID;
 
             int CommID = AppGlobal.StrToInt(LoginCommID);
             long UseRepID = 0;
@@ -80,11 +77,6 @@ namespace ReportWebService
             long CRoomID = 0;
             string CStateDate = "";
             string CEndDate = "";
-            string OStateDate = "";
-            string OEndDate = "";
-            long OCostID = 0;
-            long OCustID = 0;
-            long ORoomID = 0;
             string StateDate = "";
             string EndDate = "";
             string DueDate = "";
@@ -307,11 +299,6 @@ namespace ReportWebService
                         SLateFeeAmount = 0;
                         SChargeAmount = 0;
                     }
-                    OCostID = CostID;
-                    OCustID = CustID2;
-                    ORoomID = RoomID2;
-                    OStateDate = FeesStateDate;
-                    OEndDate = FeesEndDate;
 
                     CCostID = 0;
                     CCustID = 0;

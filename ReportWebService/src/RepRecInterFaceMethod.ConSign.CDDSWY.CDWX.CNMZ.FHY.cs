@@ -68,8 +68,6 @@ namespace ReportWebService
 
             //小区名称
             string CommName_C = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
-            //企业名称
-            string F_CorpName = CorpName;
             //收费日期
             string F_ReceiptTime = "";
 
@@ -325,8 +323,6 @@ namespace ReportWebService
 
             //小区名称
             string CommName_C = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
-            //企业名称
-            string F_CorpName = CorpName;
             //收费日期
             string F_ReceiptTime = "";
 
@@ -457,8 +453,6 @@ namespace ReportWebService
             StringBuilder FootItm1 = new StringBuilder("");
             //收款人
             FootItm1.Append("<skr>$UserName$</skr>");
-
-            StringBuilder FootItm2 = new StringBuilder("");
 
             for (int tt = 0; tt < F_Multiples; tt++)
             {
@@ -771,9 +765,6 @@ namespace ReportWebService
                 if (F_Multiples > 1)
                 {
                     //多张收据需隐藏签名空行
-                    int rowNum15 = 15 + (tt * 24);
-                    int rowNum16 = 16 + (tt * 24);
-                    int rowNum17 = 17 + (tt * 24);
                     // Every page except the last gets the three signature rows hidden. The row
                     // number is left as a $RowNum$ expression for the print side to resolve, so
                     // only the last page shows the signature.
@@ -1065,9 +1056,6 @@ namespace ReportWebService
                 if (F_Multiples > 1)
                 {
                     //多张收据需隐藏签名空行
-                    int rowNum15 = 15 + (tt * 24);
-                    int rowNum16 = 16 + (tt * 24);
-                    int rowNum17 = 17 + (tt * 24);
                     // Every page except the last gets the three signature rows hidden. The row
                     // number is left as a $RowNum$ expression for the print side to resolve, so
                     // only the last page shows the signature.

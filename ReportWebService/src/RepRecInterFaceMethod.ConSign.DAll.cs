@@ -48,8 +48,6 @@ namespace ReportWebService
             decimal decAmountHj = 0;
             decimal decOffsetHj = 0;
 
-            string fM_CommName = CommName;
-            string fM_CorpName = CorpName;
             string fM_ReceiptDate = "";
 
             long fM_ReceID = ReceID;
@@ -76,10 +74,6 @@ namespace ReportWebService
             string strFeesStateDate2 = "";
             string strFeesEndDate2 = "";
 
-            string dM_CostID = "";
-            string dM_CustID = "";
-            string dM_RoomID = "";
-            string dM_StanMemo = "";
             string dM_MeterSign = "";
 
 
@@ -327,11 +321,6 @@ namespace ReportWebService
                         decZjeHjFyMemo = 0;
                         decZnjHjFyMemo = 0;
                     }
-
-                    dM_CostID = Convert.ToString(intCostID);
-                    dM_CustID = Convert.ToString(intCustID);
-                    dM_RoomID = Convert.ToString(intRoomID);
-                    dM_StanMemo = strStanMemo;
 
                     fM_ReceiptDate = strZfDate;
                     // strStartDate is reassigned from the next row's data at the top of the loop,

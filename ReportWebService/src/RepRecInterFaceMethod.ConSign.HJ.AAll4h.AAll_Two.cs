@@ -298,9 +298,6 @@ namespace ReportWebService
                 if (RowNumCs > 1)
                 {
                     //多栏打印
-                    int y1 = 15 + i * 24;
-                    int y2 = 16 + i * 24;
-                    int y3 = 17 + i * 24;
 
                     if ((i + 1) < RowNumCs)
                     {
@@ -584,9 +581,6 @@ namespace ReportWebService
                 if (RowNumCs > 1)
                 {
                     //多栏打印
-                    int y1 = 9 + i * 18;
-                    int y2 = 10 + i * 18;
-                    int y3 = 11 + i * 18;
 
                     if ((i + 1) < RowNumCs)
                     {
@@ -874,8 +868,6 @@ namespace ReportWebService
                 if (RowNumCs > 1)
                 {
                     //多栏打印
-                    int y1 = 15 + i * 23;
-                    int y2 = 16 + i * 23;
 
 
                     if ((i + 1) < RowNumCs)

@@ -39,8 +39,6 @@ namespace ReportWebService
       decimal preamount = 0;
       string[] NumberArr = new string[8] { "f", "j", "y", "s", "b", "q", "w", "sw" };
       string[] xNumberArr = new string[8] { "xxf", "xxj", "xxy", "xxs", "xxb", "xxq", "xxw", "xxsw" };
-      string CommName1 = CommName;
-      string CorpName1 = CorpName;
       string reportdata1 = "";
       long ReceID1 = ReceID;
       int CommID = AppGlobal.StrToInt(LoginCommID);
@@ -77,13 +75,8 @@ namespace ReportWebService
       long nextprecontid = 0;
       decimal nextstanamount = 0;
       string nextmetersign = "";
-      string prestatedate = "";
-      string preenddate = "";
       string patchstatedate = "";
       string patchenddate = "";
-      long precostid = 0;
-      long precustid = 0;
-      long preroomid = 0;
       decimal runamount = 0;
       decimal runlatefee = 0;
       int wRow = 0;
@@ -241,11 +234,6 @@ namespace ReportWebService
             runamount = 0;
           }
           //合并结束
-          precostid = lastcostid;
-          precustid = lastcustid;
-          preroomid = lastroomid;
-          prestatedate = feesstatedate;
-          preenddate = feesenddate;
           nextcostid = 0;
           nextcustid = 0;
           nextroomid = 0;
@@ -285,7 +273,6 @@ namespace ReportWebService
         i++;
       }
       dt.Dispose();
-      string reportname = CorpName1 + CommName1 + "专用收据";
 
       //总收据页数
       int totalpages;
@@ -687,10 +674,7 @@ namespace ReportWebService
         }
        if (totalpages > 1)
         {
-          int zdqx = 15 + rep * 23;
-          int zdhx = 16 + rep * 23;
-          // Every page except the last hides rows 15 and 16 of its block. The command works these
-          // out from $RowNum$, not from zdqx and zdhx.
+          // Every page except the last hides rows 15 and 16 of its block.
           if (rep + 1 < totalpages)
           {
             CommandData.Append("<COMMAND>SetRowHeight (15+(23* $RowNum$)),0</COMMAND>");

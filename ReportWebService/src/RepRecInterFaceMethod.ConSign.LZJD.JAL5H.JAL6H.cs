@@ -236,9 +236,6 @@ namespace ReportWebService
                 if (Multiples > 1)
                 {
                     //继续才打印
-                    int cwRow = 15 + 23 * i;
-                    int cwRow2 = 16 + 23 * i;
-                    int cwRow3 = 17 + 23 * i;
                     if (i + 1 < Multiples)
                     {
                         // Only pages before the last get these three rows collapsed, so the rows
@@ -480,8 +477,6 @@ namespace ReportWebService
                 if (Multiples > 1)
                 {
                     //继续才打印
-                    int cwRow = 15 + 23 * i;
-                    int cwRow2 = 16 + 23 * i;
                     if (i + 1 < Multiples)
                     {
                         // Only pages before the last get these two rows collapsed, so the rows

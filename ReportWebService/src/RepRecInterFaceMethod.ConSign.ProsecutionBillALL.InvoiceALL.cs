@@ -55,8 +55,6 @@ namespace ReportWebService
                 "sw",
                 "bw"
             };
-            string commName = CommName;
-            string corpName = CorpName;
             string billsDateTime = "";
             long receId = ReceID;
             int commId = AppGlobal.StrToInt(LoginCommID);
@@ -84,7 +82,6 @@ namespace ReportWebService
             long nextCostId = 0L;
             long nextCustId = 0L;
             long nextRoomId = 0L;
-            string prevStateDate = "";
             string prevEndDate = "";
             long prevCostId = 0L;
             long prevCustId = 0L;
@@ -214,7 +211,6 @@ namespace ReportWebService
                         prevCostId = costId;
                         prevCustId = detailCustId;
                         prevRoomId = detailRoomId;
-                        prevStateDate = feesStateDate;
                         prevEndDate = feesEndDate;
                         nextCostId = 0L;
                         nextCustId = 0L;

@@ -44,8 +44,6 @@ namespace ReportWebService
             decimal myPerSurplus = 0;
             decimal Payable = 0;
             decimal NewPayAmount = 0;
-            string CommName1 = CommName;
-            string CorpName2 = CorpName;
             string BillsDate = "";
             Int64 myReceID = ReceID; //2017年2月22日
             int myCommID = AppGlobal.StrToInt(LoginCommID); //2017年2月22日
@@ -73,7 +71,6 @@ namespace ReportWebService
             string FeesMemo = "";
             string myNextStateDate = "";
             string myNextEndDate = "";
-            string myStateDate = "";
             string myEndDate = "";
             Int64 myCostID = 0;
             Int64 myCustID = 0;
@@ -236,7 +233,6 @@ namespace ReportWebService
                         myCostID = CostID;
                         myCustID = CustID2;
                         myRoomID = RoomID2;
-                        myStateDate = StateDate;
                         myEndDate = EndDate;
                         CostID1 = 0;
                         CustID1 = 0;

@@ -268,8 +268,6 @@ namespace ReportWebService
                 FieldData.Append("<RoomSign>" + System.Security.SecurityElement.Escape(QueData.Rows[0]["RoomSign"].ToString()) + "</RoomSign>");
                 FieldData.Append("<ChargeMode>" + QueData.Rows[0]["ChargeMode"].ToString() + "</ChargeMode>");
 
-                decimal dec2Amount = 0;
-                decimal decAmount_All = 0;
                 for (int i = 0; i < QueData.Rows.Count; i++)
                 {
                     Number++;
@@ -315,9 +313,6 @@ namespace ReportWebService
                     FieldData.Append("<" + FieldRow + "></" + FieldRow + ">");
                 }
 
-                // dec2Amount is never added to in this method, so decAmount_All always equals
-                // decAmount here.
-                decAmount_All = dec2Amount + decAmount;
                 //大写金额,小写金额,大写实收,小写实收
                 FieldData.Append("<dxje>" + decAmount + "</" + "dxje>");
                 FieldData.Append("<xxje>" + decAmount + "</" + "xxje>");

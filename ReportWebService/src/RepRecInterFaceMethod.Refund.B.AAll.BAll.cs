@@ -417,7 +417,6 @@ namespace ReportWebService
             System.Text.StringBuilder sbShowRowData = new StringBuilder("");
 
             string strCommName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);
-            string strCorpName = CorpName;
 
             //补打次数           
             new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_RefundFees_UpdateTimes(ReceID, LoginUserCode);
