@@ -57,7 +57,7 @@ namespace ReportWebService
 	                int PrintTimes = AppGlobal.StrToInt(dtCust.Rows[0]["PrintTimes"].ToString());
 
 	                string strCommName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);  		//小区"
-	                string strCorpRegionCode = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);   //单位代码"
+	                string strCorpRegionCode = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);   //单位名称"
 
 	                //增加页首
 	                sbGridRowContent.Append("<ROW>");
@@ -195,7 +195,7 @@ namespace ReportWebService
 	                int PrintTimes = AppGlobal.StrToInt(dtCust.Rows[0]["PrintTimes"].ToString());
 
 	                string strCommName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);   //小区"
-	                string strCorpRegionCode = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);   //单位代码"
+	                string strCorpRegionCode = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);   //单位名称"
 
 	                //增加页首
 	                sbGridRowContent.Append("<ROW>");
@@ -415,7 +415,7 @@ namespace ReportWebService
 	                int PrintTimes = AppGlobal.StrToInt(dtCust.Rows[0]["PrintTimes"].ToString());
 
 	                string strCommName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);  		//小区"
-	                string strCorpRegionCode = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);   //单位代码"
+	                string strCorpRegionCode = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);   //单位名称"
 
 	                //增加页首
 	                sbGridRowContent.Append("<ROW>");
@@ -544,7 +544,7 @@ namespace ReportWebService
 	                int PrintTimes = AppGlobal.StrToInt(dtCust.Rows[0]["PrintTimes"].ToString());
 
 	                string strCommName = AppGlobal.GetCommName(AppGlobal.StrToInt(LoginCommID), LoginSQLConnStr);  		//小区"
-	                string strCorpRegionCode = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);   //单位代码"
+	                string strCorpRegionCode = AppGlobal.GetCorpRegionCode(LoginCorpRegionCode, LoginSQLConnStr);   //单位名称"
 
 	                //增加页首
 	                sbGridRowContent.Append("<ROW>");
