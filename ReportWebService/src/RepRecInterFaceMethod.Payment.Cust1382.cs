@@ -277,7 +277,7 @@ namespace ReportWebService
                                     {
                                         rowlist["qj"] = AppGlobal.StrToDate(sezd).Year.ToString().Substring(2, 2) + "年" + AppGlobal.StrToDate(syll).Month.ToString() + "月";
                                     }
-                                    if (_MeterSign.ToString() != "")
+                                    if (_MeterSign != "")
                                     {
                                         // For metered rows in this branch, the readings, usage and
                                         // price come from this row's memo only, not from the whole
@@ -377,7 +377,7 @@ namespace ReportWebService
                                     {
                                         rowlist["qj"] = AppGlobal.StrToDate(sezd).Year.ToString().Substring(2, 2) + "年" + AppGlobal.StrToDate(syll).Month.ToString() + "月";
                                     }
-                                    if (_MeterSign.ToString() != "")
+                                    if (_MeterSign != "")
                                     {
                                         rowlist["qd"] = ssdj;
                                         rowlist["zd"] = szdj;
@@ -446,7 +446,7 @@ namespace ReportWebService
                             {
                                 rowlist["qj"] = AppGlobal.StrToDate(sezd).Year.ToString().Substring(2, 2) + "年" + AppGlobal.StrToDate(syll).Month.ToString() + "月";
                             }
-                            if (_MeterSign.ToString() != "")
+                            if (_MeterSign != "")
                             {
                                 rowlist["qd"] = ssdj;
                                 rowlist["zd"] = szdj;
@@ -501,7 +501,7 @@ namespace ReportWebService
                         {
                             rowlist["qj"] = AppGlobal.StrToDate(FeesDueDate).Year.ToString().Substring(2, 2) + "年" + AppGlobal.StrToDate(FeesDueDate).Month.ToString() + "月";
                         }
-                        if (_MeterSign.ToString() != "")
+                        if (_MeterSign != "")
                         {
                             rowlist["qd"] = sStartDegree;
                             rowlist["zd"] = sEndDegree;

@@ -222,7 +222,7 @@ namespace ReportWebService
                                     // This branch closes a run, so the current line's amount is
                                     // added to the open sum, or starts it when the sum is still
                                     // zero, before the merged row is written.
-                                    if (deBepLastSumB != (Decimal)0)
+                                    if (deBepLastSumB != 0)
                                     {
                                         deBepLastSumB = deBepLastSumB + decStanAmount;
                                     }
@@ -326,7 +326,7 @@ namespace ReportWebService
                                         strFeesStateDate = strStateDate;
                                     }
                                     strFeesEndDate = strEndDate;
-                                    if (deBepLastSumB != (Decimal)0)
+                                    if (deBepLastSumB != 0)
                                     {
                                         deBepLastSumB = deBepLastSumB + decStanAmount;
                                     }
@@ -692,7 +692,7 @@ namespace ReportWebService
 
                     // The prepaid balance is read once per page with a contract ID of 0; only the
                     // first returned row is used, and it stays 0 when nothing is returned.
-                    DataTable dtYE = wh_TWBusinRule.HSPR_PreCosts_Account_Filter(AppGlobal.StrToInt(strCommID), AppGlobal.StrToLong(strCustID), (long)0);//预存款余额
+                    DataTable dtYE = wh_TWBusinRule.HSPR_PreCosts_Account_Filter(AppGlobal.StrToInt(strCommID), AppGlobal.StrToLong(strCustID), 0);//预存款余额
                     if (dtYE.Rows.Count > 0)
                     {
                         decYE = AppGlobal.StrToDec(dtYE.Rows[0]["PrecAmount"].ToString());

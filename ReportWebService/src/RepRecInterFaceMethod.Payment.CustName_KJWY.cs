@@ -255,7 +255,7 @@ namespace ReportWebService
                                             }
                                         }
 
-                                        frFRow["zy"] = wzContent.ToString();
+                                        frFRow["zy"] = wzContent;
                                         frFRow["je"] = deAmount2.ToString();
                                         frFRow["jmje"] = deAmount1.ToString();
 
@@ -319,7 +319,7 @@ namespace ReportWebService
                                             }
                                         }
 
-                                        frFRow["zy"] = wzContent.ToString();
+                                        frFRow["zy"] = wzContent;
                                         frFRow["je"] = deAmount2.ToString();
                                         frFRow["jmje"] = deAmount1.ToString();
 
@@ -372,7 +372,7 @@ namespace ReportWebService
                                     }
                                 }
 
-                                frFRow["zy"] = wzContent.ToString();
+                                frFRow["zy"] = wzContent;
                                 frFRow["je"] = deAmount2.ToString();
                                 frFRow["jmje"] = deAmount1.ToString();
                                 dtRep.Rows.Add(frFRow);
@@ -395,7 +395,7 @@ namespace ReportWebService
                             frFRow["dybh"] = RoomSign;
                             frFRow["fymc"] = CostName;
 
-                            wzContent = wzContent + "期间:" + wzStateDate.ToString() + "---" + wzEndDate.ToString();
+                            wzContent = wzContent + "期间:" + wzStateDate + "---" + wzEndDate;
                             if (MeterSign != "")//表记
                             {
                                 wzContent = wzContent + ";起数:" + StartNum;
@@ -415,7 +415,7 @@ namespace ReportWebService
                                 }
                             }
 
-                            frFRow["zy"] = wzContent.ToString();
+                            frFRow["zy"] = wzContent;
                             frFRow["je"] = deDueAmount.ToString();
                             frFRow["jmje"] = deWaivMortAmount.ToString();
                             dtRep.Rows.Add(frFRow);

@@ -86,19 +86,19 @@ namespace ReportWebService
             string x = "";
             for (int i = 1; i < 14; i++)
             {
-                x = ("a0y" + i) + "";
+                x = "a0y" + i;
                 RowContent.Append("<" + x + "></" + x + ">");
-                x = ("a1y" + i) + "";
+                x = "a1y" + i;
                 RowContent.Append("<" + x + "></" + x + ">");
-                x = ("a2y" + i) + "";
+                x = "a2y" + i;
                 RowContent.Append("<" + x + "></" + x + ">");
-                x = ("x0y" + i) + "";
+                x = "x0y" + i;
                 RowContent.Append("<" + x + "></" + x + ">");
-                x = ("x1y" + i) + "";
+                x = "x1y" + i;
                 RowContent.Append("<" + x + "></" + x + ">");
                 for (int j = 1; j < 17; j++)
                 {
-                    x = "T" + j + "y" + i + "";
+                    x = "T" + j + "y" + i;
                     RowContent.Append("<" + x + "></" + x + ">");
                 }
             }

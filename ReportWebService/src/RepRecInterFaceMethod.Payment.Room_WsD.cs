@@ -234,7 +234,7 @@ namespace ReportWebService
                                     // je holds the whole run's total, not this row's DueAmount
                                     // alone.
                                     dr1["je"] = totalAmount.ToString();
-                                    dr1["zy"] = itemS.ToString();
+                                    dr1["zy"] = itemS;
                                     AcctTable.Rows.Add(dr1);
                                     AcctTable.AcceptChanges();
 
@@ -284,14 +284,14 @@ namespace ReportWebService
                                 // by a dot.
                                 if (AppGlobal.CompDateMonth(ustartNum, uendNum) > 0)
                                 {
-                                    dr1["qj"] = ustartNum + "～" + uendNum + "";
+                                    dr1["qj"] = ustartNum + "～" + uendNum;
                                 }
                                 else
                                 {
-                                    dr1["qj"] = AppGlobal.StrToDate(ustartNum).Year.ToString() + "." + AppGlobal.StrToDate(uendNum).Month.ToString() + "";
+                                    dr1["qj"] = AppGlobal.StrToDate(ustartNum).Year.ToString() + "." + AppGlobal.StrToDate(uendNum).Month.ToString();
                                 }
                                 dr1["je"] = totalAmount.ToString();
-                                dr1["zy"] = itemS.ToString();
+                                dr1["zy"] = itemS;
                                 AcctTable.Rows.Add(dr1);
 
                                 AcctTable.AcceptChanges();
@@ -694,14 +694,14 @@ namespace ReportWebService
                                         // run's dates.
                                         if (AppGlobal.CompDateMonth(ustatedate, uendate) > 0)
                                         {
-                                            dr1["qj"] = ustatedate + "～" + uendate + "";
+                                            dr1["qj"] = ustatedate + "～" + uendate;
                                         }
                                         else
                                         {
                                             // A single-month period is joined with a dot here,
                                             // while the different-charge path below writes 年 and
                                             // 月.
-                                            dr1["qj"] = AppGlobal.StrToDate(ustatedate).Year.ToString() + "." + AppGlobal.StrToDate(uendate).Month.ToString() + "";
+                                            dr1["qj"] = AppGlobal.StrToDate(ustatedate).Year.ToString() + "." + AppGlobal.StrToDate(uendate).Month.ToString();
                                         }
                                         string Num1 = AppGlobal.GetStanMemoValue(Afeesmemo, "Num");
                                         if (Num1 != "")
@@ -749,11 +749,11 @@ namespace ReportWebService
                                 // those charges, the later value is the one stored.
                                 if (AppGlobal.CompDateMonth(ustatedate, uendate) > 0)
                                 {
-                                    dr1["qj"] = ustatedate + "～" + uendate + "";
+                                    dr1["qj"] = ustatedate + "～" + uendate;
                                 }
                                 else
                                 {
-                                    dr1["qj"] = AppGlobal.StrToDate(ustatedate).Year.ToString() + "." + AppGlobal.StrToDate(uendate).Month.ToString() + "";
+                                    dr1["qj"] = AppGlobal.StrToDate(ustatedate).Year.ToString() + "." + AppGlobal.StrToDate(uendate).Month.ToString();
                                 }
 
                                 if (Ausemeter != "")
@@ -769,7 +769,7 @@ namespace ReportWebService
                                     dr1["zd"] = uendate;
                                     if (AppGlobal.CompDateMonth(ustatedate, uendate) > 0)
                                     {
-                                        dr1["qj"] = ustatedate + "～" + uendate + "";
+                                        dr1["qj"] = ustatedate + "～" + uendate;
                                     }
                                     else
                                     {
