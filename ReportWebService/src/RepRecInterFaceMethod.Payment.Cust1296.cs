@@ -42,7 +42,6 @@ namespace ReportWebService
             int iRecCount = 0;
             string strTagName = "";
             decimal HistoryAmount = 0;
-            string payer = strInscribeName;
             string PreferentialGiveAmount = "0";
             // These columns hold room, fee name, memo, period month and amount, one row per
             // printed item.

@@ -807,7 +807,7 @@ namespace ReportWebService
                     string strStatus = o["status"].ToString();
                     strZTCode2 = o["data"].ToString();
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                     strZTCode2 = "服务器返回错误!";
                 }

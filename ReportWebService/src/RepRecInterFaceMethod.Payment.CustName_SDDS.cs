@@ -26,7 +26,6 @@ namespace ReportWebService
 
             decimal deBDA;
             deBDA = 0;
-            string strShushi = strInscribeName;
             decimal deBDAmount;
             deBDAmount = 0;
             string strContent = "0";

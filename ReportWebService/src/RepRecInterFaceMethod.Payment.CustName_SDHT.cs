@@ -8,7 +8,6 @@ namespace ReportWebService
             string s_field = "";
             decimal d_preWaterAmount;
             d_preWaterAmount = 0;
-            string s_InscribeName = strInscribeName;
             System.Data.DataTable dt_temp = new System.Data.DataTable();
             dt_temp.Columns.Add("fymc", typeof(string));
             dt_temp.Columns.Add("qj", typeof(string));

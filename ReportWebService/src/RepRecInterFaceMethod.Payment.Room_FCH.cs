@@ -31,7 +31,6 @@ namespace ReportWebService
             // query below.
             decimal deNDebtTotalAmount = 0;
 
-            string strInscribeName1 = strInscribeName;
 
 
             // One row per printed line. Columns: fymc charge name, qj period label, qd/zd start
@@ -149,7 +148,6 @@ namespace ReportWebService
                 string StrPEndDate = "";
                 string StrPStartDegree = "";
                 string StrPEndDegree = "";
-                string StrPMeterSign = "";
                 decimal DePAmount = 0;
                 decimal DeTempAmount = 0;
                 decimal DeqmjAmount = 0;

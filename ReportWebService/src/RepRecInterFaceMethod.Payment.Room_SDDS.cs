@@ -47,7 +47,6 @@ namespace ReportWebService
             decimal deTotalAmountPrec = 0;
 
 
-            string strInscribeName1 = strInscribeName;
 
             DataTable dtPrintData = new DataTable();
             dtPrintData.Columns.Add("fymc", typeof(string));

@@ -54,7 +54,6 @@ namespace ReportWebService
                 string bduedate = "";
                 decimal prefeesamount = 0;
                 decimal totalAmount = 0;
-                string strInscribe = strInscribeName;
                 System.Data.DataTable AcctTable = new System.Data.DataTable();
                 AcctTable.Columns.Add("fymc", typeof(string));
                 AcctTable.Columns.Add("qj", typeof(string));
@@ -535,7 +534,6 @@ namespace ReportWebService
                 int i;
                 string bduedate = "";
                 decimal totalAmount = 0;
-                string strInscribe = strInscribeName;
                 System.Data.DataTable AcctTable = new System.Data.DataTable();
                 AcctTable.Columns.Add("fymc", typeof(string));
                 AcctTable.Columns.Add("qj", typeof(string));
