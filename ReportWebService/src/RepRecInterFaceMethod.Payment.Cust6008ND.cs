@@ -669,13 +669,13 @@ namespace ReportWebService
             #endregion
 
             //循环临时表，提取数据
-            int MaxRowCount = 8;
+            int MaxRowCount = AppGlobal.LimitCount;
             // Both branches give eight lines per page, the same as the default.
             if (strCommID == "127202")
             { MaxRowCount = 8; }
             else
             {
-                MaxRowCount = 8;
+                MaxRowCount = AppGlobal.LimitCount;
             }
             if (sTable.Rows.Count > 0)
             {
