@@ -42,7 +42,7 @@ namespace ReportWebService
             int iRecCount = 0;
             string strTagName = "";
             decimal HistoryAmount = 0;
-            string PreferentialGiveAmount = "0";
+            string strRoomID = "0";
             // These columns hold room, fee name, memo, period month and amount, one row per
             // printed item.
             System.Data.DataTable dtContent = new System.Data.DataTable();
@@ -508,19 +508,19 @@ namespace ReportWebService
                         {
                             case "<>":
                                 if (deAccountSum != deAmount)
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, PreferentialGiveAmount, XBRB.ToString(), ssql.ToString(), iRecCount, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, XBRB.ToString(), ssql.ToString(), iRecCount, 1, UseRepID, LoginSQLConnStr);
                                 break;
                             case ">=":
                                 if (deAccountSum >= deAmount)
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, PreferentialGiveAmount, XBRB.ToString(), ssql.ToString(), iRecCount, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, XBRB.ToString(), ssql.ToString(), iRecCount, 1, UseRepID, LoginSQLConnStr);
                                 break;
                             case ">":
                                 if (deAccountSum > deAmount)
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, PreferentialGiveAmount, XBRB.ToString(), ssql.ToString(), iRecCount, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, XBRB.ToString(), ssql.ToString(), iRecCount, 1, UseRepID, LoginSQLConnStr);
                                 break;
                             case "=":
                                 if (deAccountSum == deAmount)
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, PreferentialGiveAmount, XBRB.ToString(), ssql.ToString(), iRecCount, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, XBRB.ToString(), ssql.ToString(), iRecCount, 1, UseRepID, LoginSQLConnStr);
                                 break;
                         }
                     }

@@ -44,7 +44,7 @@ namespace ReportWebService
             string sColValue = "";
             decimal PreceAmount = 0;     //期前欠费
             string sInscribeName = strInscribeName; //盖章责任人
-            string strtype = "0";
+            string strRoomID = "0";
 
             #region 添加固定的列
             DataTable dtReport = new DataTable();
@@ -726,25 +726,25 @@ namespace ReportWebService
                                 // test against deAmount, so a bill is stored whole or not at all.
                                 if (deAllTotalAmount != deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strtype, stringBuilder.ToString(), strXlsAttach.ToString(), iempt, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, stringBuilder.ToString(), strXlsAttach.ToString(), iempt, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
                                 if (deAllTotalAmount >= deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strtype, stringBuilder.ToString(), strXlsAttach.ToString(), iempt, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, stringBuilder.ToString(), strXlsAttach.ToString(), iempt, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
                                 if (deAllTotalAmount > deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strtype, stringBuilder.ToString(), strXlsAttach.ToString(), iempt, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, stringBuilder.ToString(), strXlsAttach.ToString(), iempt, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
                                 if (deAllTotalAmount == deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strtype, stringBuilder.ToString(), strXlsAttach.ToString(), iempt, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, stringBuilder.ToString(), strXlsAttach.ToString(), iempt, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             default:

@@ -46,7 +46,7 @@ namespace ReportWebService
             #region 变量定义
             // This value is passed to InsertReportPayment as the flow-slip flag and stays "0"
             // throughout.
-            string strFlowdm = "0";//是否打印流水单
+            string strRoomID = "0";
             #endregion
 
             #region 内存表
@@ -714,7 +714,7 @@ namespace ReportWebService
                                 {
                                     if (decTotalAmountAll != deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strFlowdm, sbrw.ToString(), skrw.ToString(), intNodataImg, 1,  UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbrw.ToString(), skrw.ToString(), intNodataImg, 1,  UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 }
@@ -723,7 +723,7 @@ namespace ReportWebService
                                 {
                                     if (decTotalAmountAll >= deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strFlowdm, sbrw.ToString(), skrw.ToString(), intNodataImg, 1, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbrw.ToString(), skrw.ToString(), intNodataImg, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 }
@@ -731,7 +731,7 @@ namespace ReportWebService
                                 {
                                     if (decTotalAmountAll > deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strFlowdm, sbrw.ToString(), skrw.ToString(), intNodataImg, 1, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbrw.ToString(), skrw.ToString(), intNodataImg, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 }
@@ -739,7 +739,7 @@ namespace ReportWebService
                                 {
                                     if (decTotalAmountAll == deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strFlowdm, sbrw.ToString(), skrw.ToString(), intNodataImg, 1,  UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbrw.ToString(), skrw.ToString(), intNodataImg, 1,  UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 }

@@ -43,7 +43,7 @@ namespace ReportWebService
 
             string OutInscribeName = strInscribeName;
 
-            String strType = "0";
+            String strRoomID = "0";
 
             DataTable dt = new DataTable();
 
@@ -733,25 +733,25 @@ namespace ReportWebService
                             case "<>":
                                 if (decNoticeTotal != deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strType, strXMLRecs11.ToString(), strXMLRecs22.ToString(), iLock, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXMLRecs11.ToString(), strXMLRecs22.ToString(), iLock, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
                                 if (decNoticeTotal >= deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strType, strXMLRecs11.ToString(), strXMLRecs22.ToString(), iLock, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXMLRecs11.ToString(), strXMLRecs22.ToString(), iLock, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
                                 if (decNoticeTotal > deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strType, strXMLRecs11.ToString(), strXMLRecs22.ToString(), iLock, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXMLRecs11.ToString(), strXMLRecs22.ToString(), iLock, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
                                 if (decNoticeTotal == deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strType, strXMLRecs11.ToString(), strXMLRecs22.ToString(), iLock, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXMLRecs11.ToString(), strXMLRecs22.ToString(), iLock, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                         }

@@ -22,7 +22,7 @@ namespace ReportWebService
             decDegree = 0;
             #region 报表参数
             string strInscribeName1 = strInscribeName;
-            string MeteID = "0";
+            string strRoomID = "0";
             #endregion
 
             DataTable dt1 = new DataTable();
@@ -748,26 +748,26 @@ namespace ReportWebService
                                 // is saved or none is.
                                 if (deNoticeAmounts != deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, MeteID, sb.ToString(), sb1.ToString(), nPageCount, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), sb1.ToString(), nPageCount, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
 
                             case ">=":
                                 if (deNoticeAmounts >= deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, MeteID, sb.ToString(), sb1.ToString(), nPageCount, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), sb1.ToString(), nPageCount, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
                                 if (deNoticeAmounts > deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, MeteID, sb.ToString(), sb1.ToString(), nPageCount, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), sb1.ToString(), nPageCount, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
                                 if (deNoticeAmounts == deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, MeteID, sb.ToString(), sb1.ToString(), nPageCount, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), sb1.ToString(), nPageCount, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             default:

@@ -22,7 +22,7 @@ namespace ReportWebService
             decimal deBepLastAmount;
             deBepLastAmount = 0;
             string strInscribe = strInscribeName;
-            string strw_Left = "0";
+            string strRoomID = "0";
             // Single quotes are doubled because both dates are pasted into SQL text; a null date
             // becomes an empty string.
             string strSafeStateDate = (FeesStateDate ?? "").Replace("'", "''");
@@ -775,7 +775,7 @@ namespace ReportWebService
                                 {
                                     if (decAllBJ != deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strw_Left, sb.ToString(), stb.ToString(), sign, 2, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), stb.ToString(), sign, 2, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 }
@@ -783,7 +783,7 @@ namespace ReportWebService
                                 {
                                     if (decAllBJ >= deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strw_Left, sb.ToString(), stb.ToString(), sign, 2, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), stb.ToString(), sign, 2, UseRepID, LoginSQLConnStr);
 
                                     }
                                     break;
@@ -792,7 +792,7 @@ namespace ReportWebService
                                 {
                                     if (decAllBJ > deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strw_Left, sb.ToString(), stb.ToString(), sign, 2, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), stb.ToString(), sign, 2, UseRepID, LoginSQLConnStr);
 
                                     }
                                     break;
@@ -801,7 +801,7 @@ namespace ReportWebService
                                 {
                                     if (decAllBJ == deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strw_Left, sb.ToString(), stb.ToString(), sign, 2, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), stb.ToString(), sign, 2, UseRepID, LoginSQLConnStr);
 
                                     }
                                     break;

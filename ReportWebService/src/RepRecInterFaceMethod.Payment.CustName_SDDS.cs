@@ -22,7 +22,7 @@ namespace ReportWebService
         {
             int cnt;
             string celdrName = "";
-            string celdrValue = "0";
+            string strRoomID = "0";
 
             decimal deBDA;
             deBDA = 0;
@@ -512,25 +512,25 @@ namespace ReportWebService
                             case "<>":
                                 if (deJine != deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, celdrValue, builder.ToString(), builderPont.ToString(), cnt, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, builder.ToString(), builderPont.ToString(), cnt, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
                                 if (deJine >= deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, celdrValue, builder.ToString(), builderPont.ToString(), cnt, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, builder.ToString(), builderPont.ToString(), cnt, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
                                 if (deJine > deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, celdrValue, builder.ToString(), builderPont.ToString(), cnt, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, builder.ToString(), builderPont.ToString(), cnt, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
                                 if (deJine == deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, celdrValue, builder.ToString(), builderPont.ToString(), cnt, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, builder.ToString(), builderPont.ToString(), cnt, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                         }
