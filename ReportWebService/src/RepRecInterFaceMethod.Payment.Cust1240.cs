@@ -545,7 +545,7 @@ namespace ReportWebService
                 {
                     iMod = dtFeesS.Rows.Count / 7 + 1;
                 }
-                decimal deAccountAmontS = 0;
+                decimal deAccountAmountS = 0;
                 // The total of every line of the notice, which each page's comparison uses.
                 decimal deNoticeAmount = 0;
                 for (int k = 0; k < dtFeesS.Rows.Count; k++)
@@ -592,7 +592,7 @@ namespace ReportWebService
                         Content1.Append("<" + strPrintItem + ">" + dtFeesS.Rows[j]["je"].ToString() + "</" + strPrintItem + ">");
                         // Every line's amount is added to the running total that the totals
                         // tags use.
-                        deAccountAmontS += AppGlobal.StrToDec(dtFeesS.Rows[j]["je"].ToString());
+                        deAccountAmountS += AppGlobal.StrToDec(dtFeesS.Rows[j]["je"].ToString());
                     }
 
                     int index;
@@ -643,14 +643,14 @@ namespace ReportWebService
                     // Earlier pages get empty total tags.
                     if (iMod == 1)
                     {
-                        decimal dQQQF = 0;
-                        dQQQF = deAccountAmontS + totalAmount;
-                        Content1.Append("<bcyj>" + deAccountAmontS + "</bcyj>");  //本次应交
+                        decimal deLJYJ = 0;
+                        deLJYJ = deAccountAmountS + totalAmount;
+                        Content1.Append("<bcyj>" + deAccountAmountS + "</bcyj>");  //本次应交
                         // The amount-in-words tag receives the same numeric value as the figure
                         // tag.
-                        Content1.Append("<bcyjdx>" + deAccountAmontS + "</bcyjdx>");  //本次应交大写
+                        Content1.Append("<bcyjdx>" + deAccountAmountS + "</bcyjdx>");  //本次应交大写
                         Content1.Append("<qqqf>" + totalAmount + "</qqqf>");    //欠缴费用
-                        Content1.Append("<ljyj>" + dQQQF.ToString() + "</ljyj>");    //累计应交
+                        Content1.Append("<ljyj>" + deLJYJ.ToString() + "</ljyj>");    //累计应交
                         Content1.Append("<yjye>" + PrecAmount + "</yjye>");    //余交余额
                         Content1.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");   //文字内容
                         Content1.Append("<xqmc>" + CorpName + " " + strInscribeName + "</xqmc>"); //小区名称
@@ -661,12 +661,12 @@ namespace ReportWebService
                     {
                         if ((iI + 1) == iMod)
                         {
-                            decimal dQQQF = 0;
-                            dQQQF = deAccountAmontS + totalAmount;
-                            Content1.Append("<bcyj>" + deAccountAmontS + "</bcyj>");
-                            Content1.Append("<bcyjdx>" + deAccountAmontS + "</bcyjdx>");  //本次应交大写
+                            decimal deLJYJ = 0;
+                            deLJYJ = deAccountAmountS + totalAmount;
+                            Content1.Append("<bcyj>" + deAccountAmountS + "</bcyj>");
+                            Content1.Append("<bcyjdx>" + deAccountAmountS + "</bcyjdx>");  //本次应交大写
                             Content1.Append("<qqqf>" + totalAmount + "</qqqf>");
-                            Content1.Append("<ljyj>" + dQQQF.ToString() + "</ljyj>");    //累计应交
+                            Content1.Append("<ljyj>" + deLJYJ.ToString() + "</ljyj>");    //累计应交
                             Content1.Append("<yjye>" + PrecAmount + "</yjye>");
                             Content1.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             Content1.Append("<xqmc>" + CorpName + " " + strInscribeName + "</xqmc>"); //小区名称

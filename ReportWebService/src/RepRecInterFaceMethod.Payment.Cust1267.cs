@@ -74,7 +74,7 @@ namespace ReportWebService
 
 
 
-            string chargetName = "";
+            string chargeName = "";
             long costid = 0;
             long custid = 0;
             long roomid = 0;
@@ -161,7 +161,7 @@ namespace ReportWebService
                 meterSign = dr1["MeterSign"].ToString();
                 memo = dr1["StanMemo"].ToString();
                 fmemo = dr1["FeesMemo"].ToString();
-                chargetName = dr1["CostName"].ToString();
+                chargeName = dr1["CostName"].ToString();
 
                 fDueDate = dr1["FeesDueDate"].ToString();
                 fStateDate = AppGlobal.StrDateToDate(dr1["FeesStateDate"].ToString());
@@ -253,7 +253,7 @@ namespace ReportWebService
                                 // accumulated total. All pending state is then cleared, so the
                                 // next row starts a new chain.
                                 DataRow retRow = tempdt.NewRow();
-                                retRow["fymc"] = chargetName;
+                                retRow["fymc"] = chargeName;
                                 retRow["qj"] = fDueMonth;
                                 if (meterSign != "")
                                 {
@@ -350,7 +350,7 @@ namespace ReportWebService
                                 SumAmountNew += DueAmount;
 
                                 DataRow retRow = tempdt.NewRow();
-                                retRow["fymc"] = chargetName;
+                                retRow["fymc"] = chargeName;
                                 retRow["qj"] = fDueMonth;
                                 if (meterSign != "")
                                 {
@@ -416,7 +416,7 @@ namespace ReportWebService
                         }
                         nexttime = endDegree;
                         DataRow retRow = tempdt.NewRow();
-                        retRow["fymc"] = chargetName;
+                        retRow["fymc"] = chargeName;
                         if (AppGlobal.CompDateMonth(fStateDate_Pub, fEndDate_Pub) > 0)
                         {
                             retRow["qj"] = AppGlobal.StrToDate(fStateDate_Pub).Year.ToString().Substring(2, 2) + "." + AppGlobal.StrToDate(fStateDate_Pub).Month.ToString() + "." + AppGlobal.StrToDate(fStateDate_Pub).Day.ToString() + "-" + AppGlobal.StrToDate(fEndDate_Pub).Year.ToString().Substring(2, 2) + "." + AppGlobal.StrToDate(fEndDate_Pub).Month.ToString() + "." + AppGlobal.StrToDate(fEndDate_Pub).Day.ToString();
@@ -503,7 +503,7 @@ namespace ReportWebService
                     // yy年M月, taken from the fee end date, or from the due date when the end date
                     // is blank.
                     DataRow retRow = tempdt.NewRow();
-                    retRow["fymc"] = chargetName;
+                    retRow["fymc"] = chargeName;
                     if(fEndDate != "")
                     {
                         retRow["qj"] = AppGlobal.StrToDate(fEndDate).Year.ToString().Substring(2, 2) + "年" + AppGlobal.StrToDate(fEndDate).Month.ToString() + "月";

@@ -593,7 +593,7 @@ namespace ReportWebService
                     int iRowsNo = 0;    //明细行数
                     StringBuilder stringBuilder = new StringBuilder("");    //根节点下的子节点拼接串
                     StringBuilder strXlsAttach = new StringBuilder("");     //根节点下的欠费帐亦附件信息子节点拼接串
-                    decimal sPreceAmount = 0;    //期前欠费
+                    decimal dePrecAmount = 0;    //预交余额
                     if (maxRow > dtReport.Rows.Count)
                     {
                         maxRow = dtReport.Rows.Count;
@@ -664,7 +664,7 @@ namespace ReportWebService
                     DataTable dtPreceAmount = new TWBusinRule(LoginSQLConnStr).HSPR_PreCosts_Account_Filter(AppGlobal.StrToInt(strCommID), AppGlobal.StrToLong(strCustID), 0);
                     if (dtPreceAmount.Rows.Count > 0)
                     {
-                        sPreceAmount = AppGlobal.StrToDec(dtPreceAmount.Rows[0]["PrecAmount"].ToString());
+                        dePrecAmount = AppGlobal.StrToDec(dtPreceAmount.Rows[0]["PrecAmount"].ToString());
                     }
                     /*============期前的数据放到最后一段上==========*/
                     if (Pages == 1)
@@ -672,11 +672,11 @@ namespace ReportWebService
                         decimal sumPreceAmount = 0;
                         // The cumulative amount equals the current total plus the earlier arrears
                         // minus the prepaid balance. For example, 300 + 50 - 20 = 330.
-                        sumPreceAmount = deSumTotalAmount + PreceAmount - sPreceAmount;
+                        sumPreceAmount = deSumTotalAmount + PreceAmount - dePrecAmount;
                         stringBuilder.Append("<bcyj>" + deSumTotalAmount + "</bcyj>");
                         stringBuilder.Append("<qqqf>" + PreceAmount + "</qqqf>");
                         stringBuilder.Append("<ljyj>" + sumPreceAmount.ToString() + "</ljyj>");
-                        stringBuilder.Append("<yjye>" + sPreceAmount + "</yjye>");
+                        stringBuilder.Append("<yjye>" + dePrecAmount + "</yjye>");
                         stringBuilder.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                         stringBuilder.Append("<xqmc>" + System.Security.SecurityElement.Escape(sInscribeName) + "</xqmc>");
                         stringBuilder.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
@@ -689,11 +689,11 @@ namespace ReportWebService
                         if ((i + 1) == Pages)
                         {
                             decimal sumPreceAmount = 0;
-                            sumPreceAmount = deSumTotalAmount + PreceAmount - sPreceAmount;
+                            sumPreceAmount = deSumTotalAmount + PreceAmount - dePrecAmount;
                             stringBuilder.Append("<bcyj>" + deSumTotalAmount + "</bcyj>");
                             stringBuilder.Append("<qqqf>" + PreceAmount + "</qqqf>");
                             stringBuilder.Append("<ljyj>" + sumPreceAmount.ToString() + "</ljyj>");
-                            stringBuilder.Append("<yjye>" + sPreceAmount + "</yjye>");
+                            stringBuilder.Append("<yjye>" + dePrecAmount + "</yjye>");
                             stringBuilder.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
                             stringBuilder.Append("<xqmc>" + System.Security.SecurityElement.Escape(sInscribeName) + "</xqmc>");
                             stringBuilder.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");

@@ -51,7 +51,7 @@ namespace ReportWebService
             int i_per = 0;
             string strFieldName = "";
             decimal deWYFQQHJ = 0;  //物业前期已欠费用
-            string per_fsyz = strInscribeName; //发送邮政
+            string strInscribe = strInscribeName;
 
             string strPrec = "0";
 
@@ -694,7 +694,7 @@ namespace ReportWebService
                         buffer.Append("<ljyj>" + _deFYHJ.ToString() + "</ljyj>");
                         buffer.Append("<yjye>" + _deQYPrec + "</yjye>");
                         buffer.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
-                        buffer.Append("<xqmc>" + per_fsyz + "</xqmc>");
+                        buffer.Append("<xqmc>" + strInscribe + "</xqmc>");
                         buffer.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                     }
                     else
@@ -708,7 +708,7 @@ namespace ReportWebService
                             buffer.Append("<ljyj>" + _deFYHJ.ToString() + "</ljyj>");
                             buffer.Append("<yjye>" + _deQYPrec + "</yjye>");
                             buffer.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
-                            buffer.Append("<xqmc>" + per_fsyz + "</xqmc>");
+                            buffer.Append("<xqmc>" + strInscribe + "</xqmc>");
                             buffer.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
                         else
@@ -718,7 +718,7 @@ namespace ReportWebService
                             buffer.Append("<ljyj></ljyj>");
                             buffer.Append("<yjye></yjye>");
                             buffer.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
-                            buffer.Append("<xqmc>" + per_fsyz + "</xqmc>");
+                            buffer.Append("<xqmc>" + strInscribe + "</xqmc>");
                             buffer.Append("<nyr>" + System.DateTime.Now.ToShortDateString() + "</nyr>");
                         }
                     }

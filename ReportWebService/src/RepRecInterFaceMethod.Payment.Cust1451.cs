@@ -285,16 +285,16 @@ namespace ReportWebService
                                         {
                                             drtemp["qj"] = AppGlobal.StrToDate(strOldStateDate).Year.ToString().Substring(2, 2) + "." + AppGlobal.StrToDate(strOldEndDate).Month.ToString() + "." + AppGlobal.StrToDate(strOldEndDate).Day.ToString();
                                         }
-                                        string strstanmemo = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
-                                        if (strstanmemo != "")
+                                        string strNum = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
+                                        if (strNum != "")
                                         {
                                             // Community 100022 leaves the quantity column blank.
                                             // All other communities show the Num value with a ㎡
                                             // suffix, e.g. "85.5㎡".
                                             if (strCommID.ToString() != "100022")
                                             {
-                                                strstanmemo = strstanmemo + "㎡";
-                                                drtemp["yl"] = strstanmemo;
+                                                strNum = strNum + "㎡";
+                                                drtemp["yl"] = strNum;
                                             }
                                             else
                                             {
@@ -373,13 +373,13 @@ namespace ReportWebService
                                         {
                                             drtemp["qj"] = AppGlobal.StrToDate(strOldStateDate).Year.ToString().Substring(2, 2) + "." + AppGlobal.StrToDate(strOldEndDate).Month.ToString() + "." + AppGlobal.StrToDate(strOldEndDate).Day.ToString();
                                         }
-                                        string strstanmemo = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
-                                        if (strstanmemo != "")
+                                        string strNum = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
+                                        if (strNum != "")
                                         {
                                             if (strCommID.ToString() != "100022")
                                             {
-                                                strstanmemo = strstanmemo + "㎡";
-                                                drtemp["yl"] = strstanmemo;
+                                                strNum = strNum + "㎡";
+                                                drtemp["yl"] = strNum;
                                             }
                                             else
                                             {
@@ -451,13 +451,13 @@ namespace ReportWebService
                                 {
                                     drtemp["qj"] = AppGlobal.StrToDate(strOldStateDate).Year.ToString().Substring(2, 2) + "." + AppGlobal.StrToDate(strOldEndDate).Month.ToString() + "." + AppGlobal.StrToDate(strOldEndDate).Day.ToString();
                                 }
-                                string strstanmemo = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
-                                if (strstanmemo != "")
+                                string strNum = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
+                                if (strNum != "")
                                 {
                                     if (strCommID.ToString() != "100022")
                                     {
-                                        strstanmemo = strstanmemo + "㎡";
-                                        drtemp["yl"] = strstanmemo;
+                                        strNum = strNum + "㎡";
+                                        drtemp["yl"] = strNum;
                                     }
                                     else
                                     {
@@ -516,13 +516,13 @@ namespace ReportWebService
                             {
                                 drtemp["qj"] = AppGlobal.StrToDate(strAccountsDueDate).Year.ToString().Substring(2, 2) + "年" + AppGlobal.StrToDate(strAccountsDueDate).Month.ToString() + "月";
                             }
-                            string strstanmemo = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
-                            if (strstanmemo != "")
+                            string strNum = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
+                            if (strNum != "")
                             {
                                 if (strCommID.ToString() != "100022")
                                 {
-                                    strstanmemo = strstanmemo + "㎡";
-                                    drtemp["yl"] = strstanmemo;
+                                    strNum = strNum + "㎡";
+                                    drtemp["yl"] = strNum;
                                 }
                                 else
                                 {

@@ -18,8 +18,8 @@ namespace ReportWebService
         {
             string strSql;
             string strfymc, strfyqj = "", strfydj, strfyje;
-            decimal dePrecAmount = 0;
-            string strInscribeNameVaule = strInscribeName;
+            decimal deArrearsAmount = 0;
+            string strInscribeNameValue = strInscribeName;
 
             System.Data.DataTable dt1 = new System.Data.DataTable();
             dt1.Columns.Add("fymc", typeof(string));
@@ -568,7 +568,7 @@ namespace ReportWebService
                 {
                     // The outstanding debts are summed into the earlier-arrears figure. For example,
                     // 120 and 80 give 200.
-                    dePrecAmount += AppGlobal.StrToDec(dt3.Rows[i]["DebtsAmount"].ToString());
+                    deArrearsAmount += AppGlobal.StrToDec(dt3.Rows[i]["DebtsAmount"].ToString());
                 }
 
             }
@@ -683,14 +683,14 @@ namespace ReportWebService
                         decimal deall = 0;
                         // The cumulative due amount is this range's total plus the earlier
                         // arrears. For example, 1000 plus 200 gives 1200.
-                        deall = Cost_jeall + dePrecAmount;
+                        deall = Cost_jeall + deArrearsAmount;
                         strXML.Append("<bcyj>" + Cost_jeall + "</bcyj>");
                         strXML.Append("<bcyjdx>" + Cost_jeall + "</bcyjdx>");
-                        strXML.Append("<qqqf>" + dePrecAmount + "</qqqf>");
+                        strXML.Append("<qqqf>" + deArrearsAmount + "</qqqf>");
                         strXML.Append("<ljyj>" + deall.ToString() + "</ljyj>");
                         strXML.Append("<yjye>" + qqk_je + "</yjye>");
                         strXML.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
-                        strXML.Append("<xqmc>" + CorpName + " " + strInscribeNameVaule + "</xqmc>");
+                        strXML.Append("<xqmc>" + CorpName + " " + strInscribeNameValue + "</xqmc>");
                         strXML.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
 
                     }
@@ -700,14 +700,14 @@ namespace ReportWebService
                         if (j + 1 == irow)
                         {
                             decimal deall = 0;
-                            deall = Cost_jeall + dePrecAmount;
+                            deall = Cost_jeall + deArrearsAmount;
                             strXML.Append("<bcyj>" + Cost_jeall + "</bcyj>");
                             strXML.Append("<bcyjdx>" + Cost_jeall + "</bcyjdx>");
-                            strXML.Append("<qqqf>" + dePrecAmount + "</qqqf>");
+                            strXML.Append("<qqqf>" + deArrearsAmount + "</qqqf>");
                             strXML.Append("<ljyj>" + deall.ToString() + "</ljyj>");
                             strXML.Append("<yjye>" + qqk_je + "</yjye>");
                             strXML.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
-                            strXML.Append("<xqmc>" + CorpName + " " + strInscribeNameVaule + "</xqmc>");
+                            strXML.Append("<xqmc>" + CorpName + " " + strInscribeNameValue + "</xqmc>");
                             strXML.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
 
                         }
@@ -722,7 +722,7 @@ namespace ReportWebService
                             strXML.Append("<ljyj>" + "</ljyj>");
                             strXML.Append("<yjye>" + "</yjye>");
                             strXML.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
-                            strXML.Append("<xqmc>" + strInscribeNameVaule + "</xqmc>");
+                            strXML.Append("<xqmc>" + strInscribeNameValue + "</xqmc>");
                             strXML.Append("<nyr>" + DateTime.Now.ToShortDateString() + "</nyr>");
                         }
                     }

@@ -50,7 +50,7 @@ namespace ReportWebService
             string Caption = "";
             
             decimal StanAmount = 0; //定额
-            decimal strAllAmount = 0;   //往期欠费
+            decimal deAllAmount = 0;   //往期欠费
             string strinscribename = strInscribeName;
             //验证制表日期参数
             if (string.IsNullOrEmpty(OrderDate))
@@ -146,7 +146,7 @@ namespace ReportWebService
                 decimal PerAmountPre = 0;
                 string strMeterSignPre = "";
 
-                string strMonitor = "";
+                string strFeesDueMonth = "";
                 string startDateMinPre = "";
                 string endDateMaxPre = "";
 
@@ -219,9 +219,9 @@ namespace ReportWebService
 
                     if (strFeesDueDate != "")
                     {
-                        // strMonitor is updated only when a due date exists. A row without one
+                        // strFeesDueMonth is updated only when a due date exists. A row without one
                         // keeps the previous row's month.
-                        strMonitor = AppGlobal.StrToDate(strFeesDueDate).ToString("yyyy年MM月");
+                        strFeesDueMonth = AppGlobal.StrToDate(strFeesDueDate).ToString("yyyy年MM月");
                     }
 
                     dueAmount = AppGlobal.StrToDec(r["DueAmount"].ToString());
@@ -309,7 +309,7 @@ namespace ReportWebService
                                     DataRow sRowPre = sTable.NewRow();
                                     sRowPre["dybh"] = strRoomSign;
                                     sRowPre["fymc"] = strCostName;
-                                    sRowPre["qj"] = strMonitor;
+                                    sRowPre["qj"] = strFeesDueMonth;
                                     if (strMeterSign != "")
                                     {
                                         sRowPre["qd"] = StartDegreePre;
@@ -407,7 +407,7 @@ namespace ReportWebService
                                     DataRow sRowPre = sTable.NewRow();
                                     sRowPre["dybh"] = strRoomSign;
                                     sRowPre["fymc"] = strCostName;
-                                    sRowPre["qj"] = strMonitor;
+                                    sRowPre["qj"] = strFeesDueMonth;
                                     if (strMeterSign != "")
                                     {
                                         sRowPre["qd"] = StartDegreePre;
@@ -662,7 +662,7 @@ namespace ReportWebService
                 {
                     // The arrears total is the sum of DebtsAmount over all matching earlier rows.
                     // With no rows it stays 0.
-                    strAllAmount = strAllAmount + AppGlobal.StrToDec(sFeesTable2.Rows[ic]["DebtsAmount"].ToString());
+                    deAllAmount = deAllAmount + AppGlobal.StrToDec(sFeesTable2.Rows[ic]["DebtsAmount"].ToString());
 
                 }
             }
@@ -801,11 +801,11 @@ namespace ReportWebService
                     {
 
                         var dpAmount = default(decimal);
-                        dpAmount = sumAmount + strAllAmount;
+                        dpAmount = sumAmount + deAllAmount;
 
                         sPara.Append("<bcyj>" + sumAmount + "</bcyj>");
                         sPara.Append("<bcyjdx>" + sumAmount + "</bcyjdx>");
-                        sPara.Append("<qqqf>" + strAllAmount + "</qqqf>");
+                        sPara.Append("<qqqf>" + deAllAmount + "</qqqf>");
                         sPara.Append("<ljyj>" + dpAmount.ToString() + "</ljyj>");
                         sPara.Append("<yjye>" + PrepareAmount + "</yjye>");
                         sPara.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");
@@ -820,11 +820,11 @@ namespace ReportWebService
                         if (i + 1 == nPageCount)
                         {
                             var dpAmount = default(decimal);
-                            dpAmount = sumAmount + strAllAmount;
+                            dpAmount = sumAmount + deAllAmount;
 
                             sPara.Append("<bcyj>" + sumAmount + "</bcyj>");
                             sPara.Append("<bcyjdx>" + sumAmount + "</bcyjdx>");
-                            sPara.Append("<qqqf>" + strAllAmount + "</qqqf>");
+                            sPara.Append("<qqqf>" + deAllAmount + "</qqqf>");
                             sPara.Append("<ljyj>" + dpAmount.ToString() + "</ljyj>");
                             sPara.Append("<yjye>" + PrepareAmount + "</yjye>");
                             sPara.Append("<wznr>" + System.Security.SecurityElement.Escape(PrintContent) + "</wznr>");

@@ -594,7 +594,7 @@ namespace ReportWebService
                     // _num is the end index of this page's rows, capped at the row count for the
                     // last page, e.g. 25 rows give 24 to 25 on page three.
                     int _num = (df + 1) * 12;
-                    int strG = 0;
+                    int iPageRow = 0;
                     StringBuilder sb = new StringBuilder("");
                     StringBuilder stb = new StringBuilder("");
                     decimal decYE;
@@ -611,29 +611,29 @@ namespace ReportWebService
 
                     for (int j = (df * 12); j < _num; j++)
                     {
-                        strG = strG + 1;
-                        fieldName = "dybh" + strG.ToString();
+                        iPageRow = iPageRow + 1;
+                        fieldName = "dybh" + iPageRow.ToString();
                         sb.Append("<" + fieldName + ">" + System.Security.SecurityElement.Escape(pft.Rows[j]["dybh"].ToString()) + "</" + fieldName + ">");
 
-                        fieldName = "fymc" + strG.ToString();
+                        fieldName = "fymc" + iPageRow.ToString();
                         sb.Append("<" + fieldName + ">" + System.Security.SecurityElement.Escape(pft.Rows[j]["fymc"].ToString()) + "</" + fieldName + ">");
 
-                        fieldName = "qj" + strG.ToString();
+                        fieldName = "qj" + iPageRow.ToString();
                         sb.Append("<" + fieldName + ">" + pft.Rows[j]["qj"].ToString() + "</" + fieldName + ">");
 
-                        fieldName = "qd" + strG.ToString();
+                        fieldName = "qd" + iPageRow.ToString();
                         sb.Append("<" + fieldName + ">" + pft.Rows[j]["qd"].ToString() + "</" + fieldName + ">");
 
-                        fieldName = "zd" + strG.ToString();
+                        fieldName = "zd" + iPageRow.ToString();
                         sb.Append("<" + fieldName + ">" + pft.Rows[j]["zd"].ToString() + "</" + fieldName + ">");
 
-                        fieldName = "yl" + strG.ToString();
+                        fieldName = "yl" + iPageRow.ToString();
                         sb.Append("<" + fieldName + ">" + pft.Rows[j]["yl"].ToString() + "</" + fieldName + ">");
 
-                        fieldName = "dj" + strG.ToString();
+                        fieldName = "dj" + iPageRow.ToString();
                         sb.Append("<" + fieldName + ">" + pft.Rows[j]["ddj"].ToString() + "</" + fieldName + ">");
 
-                        fieldName = "je" + strG.ToString();
+                        fieldName = "je" + iPageRow.ToString();
                         sb.Append("<" + fieldName + ">" + pft.Rows[j]["je"].ToString() + "</" + fieldName + ">");
 
 
@@ -657,7 +657,7 @@ namespace ReportWebService
                     // Unused slots up to twelve are written as empty tags so every page has the
                     // full set of template fields; e.g. one row on a page leaves slots 2 to 12
                     // empty.
-                    for (int a = strG + 1; a <= 12; a++)
+                    for (int a = iPageRow + 1; a <= 12; a++)
                     {
                         fieldName = "dybh" + a.ToString();
                         sb.Append("<" + fieldName + "></" + fieldName + ">");

@@ -439,8 +439,8 @@ namespace ReportWebService
                     {
                         i1 = dtRep.Rows.Count / 6 + 1;
                     }
-                    decimal iTotalSF = 0;
-                    decimal iTotalJM = 0;
+                    decimal deTotalSF = 0;
+                    decimal deTotalJM = 0;
                     decimal tt = 0;
                     decimal deFullSF = 0;
                     foreach (DataRow drRep in dtRep.Rows)
@@ -485,8 +485,8 @@ namespace ReportWebService
 
                             // The totals are never reset between pages, and only the last page
                             // prints the full total.
-                            iTotalSF = iTotalSF + AppGlobal.StrToDec(dtRep.Rows[K]["je"].ToString());
-                            iTotalJM = iTotalJM + AppGlobal.StrToDec(dtRep.Rows[K]["jmje"].ToString());
+                            deTotalSF = deTotalSF + AppGlobal.StrToDec(dtRep.Rows[K]["je"].ToString());
+                            deTotalJM = deTotalJM + AppGlobal.StrToDec(dtRep.Rows[K]["jmje"].ToString());
                         }
 
                         // This block only runs when dtRep has rows, so iIsNull is always 0 here.
@@ -517,18 +517,18 @@ namespace ReportWebService
 
                         // This is the net payable, that is, the amount due minus the waived
                         // amount, taken from the running totals.
-                        tt = iTotalSF - iTotalJM;
+                        tt = deTotalSF - deTotalJM;
                         // Totals are printed only on the single page or on the last page. Earlier
                         // pages get empty total tags but still carry the content, community name
                         // and date.
                         if (i1 == 1)
                         {
                             //大写,小写
-                            builder1.Append("<ysdx>" + iTotalSF.ToString() + "</ysdx>");
-                            builder1.Append("<ysje>" + iTotalSF.ToString() + "</ysje>");
+                            builder1.Append("<ysdx>" + deTotalSF.ToString() + "</ysdx>");
+                            builder1.Append("<ysje>" + deTotalSF.ToString() + "</ysje>");
 
-                            builder1.Append("<jmdx>" + iTotalJM.ToString() + "</jmdx>");
-                            builder1.Append("<jmje>" + iTotalJM.ToString() + "</jmje>");
+                            builder1.Append("<jmdx>" + deTotalJM.ToString() + "</jmdx>");
+                            builder1.Append("<jmje>" + deTotalJM.ToString() + "</jmje>");
 
                             builder1.Append("<hjje>" + tt.ToString() + "</hjje>");
                             builder1.Append("<hjxxje>" + tt.ToString() + "</hjxxje>");
@@ -541,11 +541,11 @@ namespace ReportWebService
                         {
                             if ((j + 1) == i1)
                             {
-                                builder1.Append("<ysdx>" + iTotalSF.ToString() + "</ysdx>");
-                                builder1.Append("<ysje>" + iTotalSF.ToString() + "</ysje>");
+                                builder1.Append("<ysdx>" + deTotalSF.ToString() + "</ysdx>");
+                                builder1.Append("<ysje>" + deTotalSF.ToString() + "</ysje>");
 
-                                builder1.Append("<jmdx>" + iTotalJM.ToString() + "</jmdx>");
-                                builder1.Append("<jmje>" + iTotalJM.ToString() + "</jmje>");
+                                builder1.Append("<jmdx>" + deTotalJM.ToString() + "</jmdx>");
+                                builder1.Append("<jmje>" + deTotalJM.ToString() + "</jmje>");
 
                                 builder1.Append("<hjje>" + tt.ToString() + "</hjje>");
                                 builder1.Append("<hjxxje>" + tt.ToString() + "</hjxxje>");
@@ -807,7 +807,7 @@ namespace ReportWebService
                     {
                         i1 = dtRep.Rows.Count / 4 + 1;
                     }
-                    decimal iTotalSF = 0;
+                    decimal deTotalSF = 0;
                     decimal deFullSF = 0;
                     foreach (DataRow drRep in dtRep.Rows)
                     {
@@ -860,7 +860,7 @@ namespace ReportWebService
 
                             // Just as on receipts, this total runs across pages, and only the
                             // last page prints it.
-                            iTotalSF = iTotalSF + AppGlobal.StrToDec(dtRep.Rows[K]["je"].ToString());
+                            deTotalSF = deTotalSF + AppGlobal.StrToDec(dtRep.Rows[K]["je"].ToString());
                         }
 
                         if (dtRep.Rows.Count > 0)
@@ -904,14 +904,14 @@ namespace ReportWebService
                         if (i1 == 1)
                         {
                             //本期应缴
-                            builder1.Append("<bqyj>" + iTotalSF + "</bqyj>");
+                            builder1.Append("<bqyj>" + deTotalSF + "</bqyj>");
 
                             //上期欠费
                             builder1.Append("<qqqf>" + deQCSF + "</qqqf>");
                             decimal tt;
                             tt = 0;
 
-                            tt = iTotalSF + deQCSF;//上期欠费和本期应缴的合计
+                            tt = deTotalSF + deQCSF;//上期欠费和本期应缴的合计
                             builder1.Append("<dxje>" + tt.ToString() + "</dxje>");
                             builder1.Append("<xxje>" + tt.ToString() + "</xxje>");
                         }
@@ -920,7 +920,7 @@ namespace ReportWebService
                             if ((j + 1) == i1)
                             {
                                 //本期应缴
-                                builder1.Append("<bqyj>" + iTotalSF + "</bqyj>");
+                                builder1.Append("<bqyj>" + deTotalSF + "</bqyj>");
 
                                 //上期欠费
                                 builder1.Append("<qqqf>" + deQCSF + "</qqqf>");
@@ -928,7 +928,7 @@ namespace ReportWebService
                                 decimal tt;
                                 tt = 0;
 
-                                tt = iTotalSF + deQCSF;//上期欠费和本期应缴的合计
+                                tt = deTotalSF + deQCSF;//上期欠费和本期应缴的合计
                                 builder1.Append("<dxje>" + tt.ToString() + "</dxje>");
                                 builder1.Append("<xxje>" + tt.ToString() + "</xxje>");
                             }

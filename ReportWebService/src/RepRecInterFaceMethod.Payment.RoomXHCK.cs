@@ -364,13 +364,13 @@ namespace ReportWebService
                                         // Num from the standard memo is shown with a square-metre
                                         // unit. Community 100022 prints it blank. An empty Num
                                         // leaves yl unset here.
-                                        string iNum = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
-                                        if (iNum != "")
+                                        string strNum = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
+                                        if (strNum != "")
                                         {
                                             if (strCommID.ToString() != "100022")
                                             {
-                                                iNum = iNum + "㎡";
-                                                dtFeesDetailrow["yl"] = iNum;
+                                                strNum = strNum + "㎡";
+                                                dtFeesDetailrow["yl"] = strNum;
                                             }
                                             else
                                             {
@@ -482,13 +482,13 @@ namespace ReportWebService
                                             }
                                         }
 
-                                        string iNum = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
-                                        if (iNum != "")
+                                        string strNum = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
+                                        if (strNum != "")
                                         {
                                             if (strCommID.ToString() != "100022")
                                             {
-                                                iNum = iNum + "㎡";
-                                                dtFeesDetailrow["yl"] = iNum;
+                                                strNum = strNum + "㎡";
+                                                dtFeesDetailrow["yl"] = strNum;
                                             }
                                             else
                                             {
@@ -591,13 +591,13 @@ namespace ReportWebService
                                         dtFeesDetailrow["yue"] = AppGlobal.StrToDate(strDueDate1).ToString("MM月");
                                     }
                                 }
-                                string iNum = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
-                                if (iNum != "")
+                                string strNum = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
+                                if (strNum != "")
                                 {
                                     if (strCommID.ToString() != "100022")
                                     {
-                                        iNum = iNum + "㎡";
-                                        dtFeesDetailrow["yl"] = iNum;
+                                        strNum = strNum + "㎡";
+                                        dtFeesDetailrow["yl"] = strNum;
                                     }
                                     else
                                     {
@@ -694,13 +694,13 @@ namespace ReportWebService
                             dtFeesDetailrow["nian"] = AppGlobal.StrToDate(strFeesStateDate).ToString("yyyy年");
                             dtFeesDetailrow["yue"] = AppGlobal.StrToDate(strFeesStateDate).ToString("MM月");
 
-                            string iNum = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
-                            if (iNum != "")
+                            string strNum = AppGlobal.GetStanMemoValue(strStanMemo, "Num");
+                            if (strNum != "")
                             {
                                 if (strCommID.ToString() != "100022")
                                 {
-                                    iNum = iNum + "㎡";
-                                    dtFeesDetailrow["yl"] = iNum;
+                                    strNum = strNum + "㎡";
+                                    dtFeesDetailrow["yl"] = strNum;
                                 }
                                 else
                                 {

@@ -524,16 +524,16 @@ namespace ReportWebService
             }
             if (dtDetial.Rows.Count > 0)
             {
-                int strMaxCount = 0;
+                int iPageCount = 0;
                 // The number of pages is the row count divided by 6, rounded up. For example, 13
                 // lines give 2 full pages plus 1 partial page, so 3 pages.
                 if (dtDetial.Rows.Count % 6 == 0)
                 {
-                    strMaxCount = dtDetial.Rows.Count / 6;
+                    iPageCount = dtDetial.Rows.Count / 6;
                 }
                 else
                 {
-                    strMaxCount = dtDetial.Rows.Count / 6 + 1;
+                    iPageCount = dtDetial.Rows.Count / 6 + 1;
                 }
                 // This total is declared outside the page loop, so it keeps growing across pages.
                 // On page j it holds the sum of every line up to the end of that page.
@@ -544,7 +544,7 @@ namespace ReportWebService
                     deTotalAmount += AppGlobal.StrToDec(drTotal["je"].ToString());
                 }
 
-                for (int j = 0; j < strMaxCount; j++)
+                for (int j = 0; j < iPageCount; j++)
                 {
                     // Page j covers rows j*6 up to (j+1)*6, capped at the row count. With 13 rows,
                     // the third page holds only row 12.
@@ -622,7 +622,7 @@ namespace ReportWebService
                     {
                         deQianQianmoney = AppGlobal.StrToDec(dtPrec.Rows[0]["PrecAmount"].ToString());
                     }
-                    if (strMaxCount == 1)
+                    if (iPageCount == 1)
                     {
                         decimal deljyj; deljyj = 0;
                         // The cumulative amount due is the running total plus arrears. For
@@ -643,7 +643,7 @@ namespace ReportWebService
                         // On multi-page notices only the last page shows the totals, arrears and
                         // balance. Earlier pages leave those fields empty but still carry the
                         // message text, signature name and date.
-                        if ((j + 1) == strMaxCount) //最后一段长度
+                        if ((j + 1) == iPageCount) //最后一段长度
                         {
                             decimal deljyj; deljyj = 0;
                             deljyj = deyje + deQQmoney;

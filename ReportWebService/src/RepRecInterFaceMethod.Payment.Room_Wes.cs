@@ -26,7 +26,7 @@ namespace ReportWebService
             // strCompSymbol against deAmount.
             string strCustName = "", strRoomSign = "";
             int iBillOK = 0; // 是否成功 0:成功 1:失败
-            int iPrintNum = AppGlobal.StrToInt(strCommID);
+            int iCommID = AppGlobal.StrToInt(strCommID);
             long CustID = AppGlobal.StrToLong(strCustID);
             long RoomID = AppGlobal.StrToLong(strRoomID);
 
@@ -120,7 +120,7 @@ namespace ReportWebService
             decimal deljsum = 0;
 
             //从Fees_MeterRec表取值
-            DataTable dtTemp = new TWBusinRule(LoginSQLConnStr).HSPR_Fees_MeterFilter(iPrintNum, CustID, RoomID, FeesStateDate, FeesEndDate);
+            DataTable dtTemp = new TWBusinRule(LoginSQLConnStr).HSPR_Fees_MeterFilter(iCommID, CustID, RoomID, FeesStateDate, FeesEndDate);
             // With no charge rows, no section is filled, the total stays 0 and iBillOK becomes 1
             // further down.
             if (dtTemp.Rows.Count > 0)
