@@ -106,15 +106,15 @@ namespace ReportWebService
                 string strStartDegree = "";
                 string strEndDegree = "";
                 string strDosage = "";
-                long strCostID = 0;
-                long strCustID1 = 0;
-                long strRoomID1 = 0;
-                long strHandID = 0;
-                long strIncidentID = 0;
-                long strLeaseContID = 0;
-                long strContID = 0;
-                decimal strPerStanAmount;
-                strPerStanAmount = 0;
+                long lCostID = 0;
+                long lCustID = 0;
+                long lRoomID = 0;
+                long lHandID = 0;
+                long lIncidentID = 0;
+                long lLeaseContID = 0;
+                long lContID = 0;
+                decimal dePerStanAmount;
+                dePerStanAmount = 0;
                 string strMeterSign = "";
                 string strStanMemo = "";
                 string strFeesMemo = "";
@@ -132,15 +132,15 @@ namespace ReportWebService
                 string strDayZd = "";
 
 
-                long strCostID1 = 0;
-                long strCustID2 = 0;
-                long strRoomID2 = 0;
-                long strHandID1 = 0;
-                long strIncidentID1 = 0;
-                long strLeaseContID1 = 0;
-                long strContID1 = 0;
-                decimal strPerStanAmount1;
-                strPerStanAmount1 = 0;
+                long lNextCostID = 0;
+                long lNextCustID = 0;
+                long lNextRoomID = 0;
+                long lNextHandID = 0;
+                long lNextIncidentID = 0;
+                long lNextLeaseContID = 0;
+                long lNextContID = 0;
+                decimal deNextPerStanAmount;
+                deNextPerStanAmount = 0;
                 string strMeterSign1 = "";
 
 
@@ -185,20 +185,20 @@ namespace ReportWebService
                 {
                     //将相邻的费项信息进行循环
                     //费项ID
-                    strCostID = AppGlobal.StrToLong(objRow["CostID"].ToString());
+                    lCostID = AppGlobal.StrToLong(objRow["CostID"].ToString());
                     //客户ID
-                    strCustID1 = AppGlobal.StrToLong(objRow["CustID"].ToString());
+                    lCustID = AppGlobal.StrToLong(objRow["CustID"].ToString());
                     //房间ID
-                    strRoomID1 = AppGlobal.StrToLong(objRow["RoomID"].ToString());
+                    lRoomID = AppGlobal.StrToLong(objRow["RoomID"].ToString());
                     //合同ID
-                    strHandID = AppGlobal.StrToLong(objRow["HandID"].ToString());
+                    lHandID = AppGlobal.StrToLong(objRow["HandID"].ToString());
                     //事项ID
-                    strIncidentID = AppGlobal.StrToLong(objRow["IncidentID"].ToString());
+                    lIncidentID = AppGlobal.StrToLong(objRow["IncidentID"].ToString());
                     //租赁合同ID
-                    strLeaseContID = AppGlobal.StrToLong(objRow["LeaseContID"].ToString());
+                    lLeaseContID = AppGlobal.StrToLong(objRow["LeaseContID"].ToString());
                     //租赁期次ID
-                    strContID = AppGlobal.StrToLong(objRow["ContID"].ToString());
-                    strPerStanAmount = AppGlobal.StrToDec(objRow["PerStanAmount"].ToString());
+                    lContID = AppGlobal.StrToLong(objRow["ContID"].ToString());
+                    dePerStanAmount = AppGlobal.StrToDec(objRow["PerStanAmount"].ToString());
                     //计费方式
                     strMeterSign = objRow["MeterSign"].ToString();
                     strStanMemo = objRow["StanMemo"].ToString();
@@ -245,20 +245,20 @@ namespace ReportWebService
                         }
                         DataRow objRow1 = objTable1.Rows[k];
                         //费项ID
-                        strCostID1 = AppGlobal.StrToLong(objRow1["CostID"].ToString());
+                        lNextCostID = AppGlobal.StrToLong(objRow1["CostID"].ToString());
                         //客户ID
-                        strCustID2 = AppGlobal.StrToLong(objRow1["CustID"].ToString());
+                        lNextCustID = AppGlobal.StrToLong(objRow1["CustID"].ToString());
                         //房间ID
-                        strRoomID2 = AppGlobal.StrToLong(objRow1["RoomID"].ToString());
+                        lNextRoomID = AppGlobal.StrToLong(objRow1["RoomID"].ToString());
                         //合同ID
-                        strHandID1 = AppGlobal.StrToLong(objRow1["HandID"].ToString());
+                        lNextHandID = AppGlobal.StrToLong(objRow1["HandID"].ToString());
                         //事项ID
-                        strIncidentID1 = AppGlobal.StrToLong(objRow1["IncidentID"].ToString());
+                        lNextIncidentID = AppGlobal.StrToLong(objRow1["IncidentID"].ToString());
                         //租赁合同ID
-                        strLeaseContID1 = AppGlobal.StrToLong(objRow1["LeaseContID"].ToString());
+                        lNextLeaseContID = AppGlobal.StrToLong(objRow1["LeaseContID"].ToString());
                         //租赁期次ID
-                        strContID1 = AppGlobal.StrToLong(objRow1["ContID"].ToString());
-                        strPerStanAmount1 = AppGlobal.StrToDec(objRow1["PerStanAmount"].ToString());
+                        lNextContID = AppGlobal.StrToLong(objRow1["ContID"].ToString());
+                        deNextPerStanAmount = AppGlobal.StrToDec(objRow1["PerStanAmount"].ToString());
                         //计费方式
                         strMeterSign1 = objRow1["MeterSign"].ToString();
                         //开始日期
@@ -267,8 +267,8 @@ namespace ReportWebService
                         strQJFeesEndDate1 = AppGlobal.StrDateToDate(objRow1["FeesEndDate"].ToString());
 
                         //判断是否是相同项目，计费方式是否是相同的。合并到一条里面
-                        if (strCostID1 == strCostID && strCustID2 == strCustID1 && strRoomID2 == strRoomID1 && strHandID1 == strHandID && strMeterSign1 == strMeterSign
-                            && strIncidentID1 == strIncidentID && strLeaseContID1 == strLeaseContID && strContID1 == strContID && strPerStanAmount1 == strPerStanAmount && k != 0)
+                        if (lNextCostID == lCostID && lNextCustID == lCustID && lNextRoomID == lRoomID && lNextHandID == lHandID && strMeterSign1 == strMeterSign
+                            && lNextIncidentID == lIncidentID && lNextLeaseContID == lLeaseContID && lNextContID == lContID && deNextPerStanAmount == dePerStanAmount && k != 0)
                         {
 
                             if (strMeterSign == "")
@@ -636,19 +636,19 @@ namespace ReportWebService
                         }
                         // These saved copies of the current row are never read, and neither are
                         // the cleared look-ahead fields.
-                        StrCostID2 = strCostID;
-                        StrCustID3 = strCustID1;
-                        StrRoomID3 = strRoomID1;
-                        StrHandID3 = strHandID;
+                        StrCostID2 = lCostID;
+                        StrCustID3 = lCustID;
+                        StrRoomID3 = lRoomID;
+                        StrHandID3 = lHandID;
                         strMeterSign2 = strMeterSign;
                         strQJFeesStateDate = strFeesStateDate;
                         strQJFeesEndDate = strFeesEndDate;
 
 
-                        strCostID1 = 0;
-                        strCustID2 = 0;
-                        strRoomID2 = 0;
-                        strHandID1 = 0;
+                        lNextCostID = 0;
+                        lNextCustID = 0;
+                        lNextRoomID = 0;
+                        lNextHandID = 0;
                         strMeterSign1 = "";
                         strQJFeesStateDate1 = "";
                         strQJFeesEndDate1 = "";
