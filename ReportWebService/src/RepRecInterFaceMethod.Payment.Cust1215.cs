@@ -335,7 +335,7 @@ namespace ReportWebService
                     Int64 iLastCustID = 0;
                     Int64 iLastRoomID = 0;
                     Int64 iLastHandID = 0;
-                    string strLastMeterSign = "";
+                    string strNextMeterSign = "";
                     string strLastFeesEndDate = "";
                     string strLastFeesStateDate = "";
 
@@ -351,8 +351,8 @@ namespace ReportWebService
                     Int64 MyLeaseContIDClass = 0;
                     Int64 MyContIDClass = 0;
 
-                    string strLeastFeesEndDate = "";
-                    string strLeastFeesStateDate = "";
+                    string strNextFeesEndDate = "";
+                    string strNextFeesStateDate = "";
 
                     decimal deSPerStanValue = 0;
                     int IRows = MyFeesTable.Rows.Count;//SQL条件刷选出来的记录数
@@ -457,22 +457,22 @@ namespace ReportWebService
 
                             deSPerStanValue = AppGlobal.StrToDec(MyCRow["PerStanAmount"].ToString());
 
-                            strLastMeterSign = MyCRow["MeterSign"].ToString();
-                            strLeastFeesStateDate = AppGlobal.StrDateToDate(MyCRow["FeesStateDate"].ToString());
-                            strLeastFeesEndDate = AppGlobal.StrDateToDate(MyCRow["FeesEndDate"].ToString());
+                            strNextMeterSign = MyCRow["MeterSign"].ToString();
+                            strNextFeesStateDate = AppGlobal.StrDateToDate(MyCRow["FeesStateDate"].ToString());
+                            strNextFeesEndDate = AppGlobal.StrDateToDate(MyCRow["FeesEndDate"].ToString());
 
                             // Rows belong to one merge group only if the cost, customer, room,
                             // reading batch, meter, incident, lease, contract and per-standard
                             // amount all match. The meter sign is compared with the next row's,
                             // while the amount is compared with this row's.
-                            if (MyCostIDClass == iCost2ID && MyCustIDClass == iCust2ID && MyRoomIDClass == iRoom2ID && MyHandIDClass == iHand2ID && strLastMeterSign == strMeter2Sign && MyIncidentIDClass == iIncident2ID && MyLeaseContIDClass == iLeaseCont2ID && MyContIDClass == iCont2ID && deValue == deSPerStanValue)
+                            if (MyCostIDClass == iCost2ID && MyCustIDClass == iCust2ID && MyRoomIDClass == iRoom2ID && MyHandIDClass == iHand2ID && strNextMeterSign == strMeter2Sign && MyIncidentIDClass == iIncident2ID && MyLeaseContIDClass == iLeaseCont2ID && MyContIDClass == iCont2ID && deValue == deSPerStanValue)
                             {
                                 if (strMeterSign == "")
                                 {
                                     // Periods count as adjacent when the next row starts on this
                                     // row's end date or on the day after it. Example: an end of
                                     // 2024-01-31 with a next start of 2024-02-01 merges.
-                                    if (aRow != 0 && (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strLeastFeesStateDate) || AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(strLeastFeesStateDate)))//区间相邻
+                                    if (aRow != 0 && (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strNextFeesStateDate) || AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(strNextFeesStateDate)))//区间相邻
                                     {
                                         // The group start is taken from the first row only. Later
                                         // rows extend just the end date and the end reading.
@@ -589,7 +589,7 @@ namespace ReportWebService
                                     // This branch handles metered rows. It follows the same
                                     // adjacency rule and emits the same kind of line as the
                                     // unmetered branch above.
-                                    if (aRow != 0 && (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strLeastFeesStateDate) || AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(strLeastFeesStateDate)))//区间相邻
+                                    if (aRow != 0 && (AppGlobal.StrToDate(strFeesEndDate) == AppGlobal.StrToDate(strNextFeesStateDate) || AppGlobal.StrToDate(strFeesEndDate).AddDays(1) == AppGlobal.StrToDate(strNextFeesStateDate)))//区间相邻
                                     {
                                         if (strLastFeesStateDate == "")
                                         {
@@ -778,7 +778,7 @@ namespace ReportWebService
                             iLastRoomID = iRoomID;
                             iLastHandID = iHandID;
 
-                            strLastMeterSign = strMeterSign;
+                            strNextMeterSign = strMeterSign;
 
                             //当下一种费用时，将累计日期清除
                             MyCostIDClass = 0;
@@ -787,8 +787,8 @@ namespace ReportWebService
                             MyHandIDClass = 0;
                             strMeter2Sign = "";
 
-                            strLeastFeesEndDate = "";
-                            strLeastFeesStateDate = "";
+                            strNextFeesEndDate = "";
+                            strNextFeesStateDate = "";
 
                         }
                         else
