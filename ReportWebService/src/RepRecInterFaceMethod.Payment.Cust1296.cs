@@ -160,7 +160,7 @@ namespace ReportWebService
                         int next = temp + 1;
                         // On the last row, the "next" row wraps to row 0. The last row is then
                         // compared against the first row, not against nothing. With a single row
-                        // the row is compared with itself, which is why line 121 turns merging off
+                        // the row is compared with itself, which is why merging is turned off above
                         // when only one row exists.
                         if (next >= iCount)
                         {

@@ -98,7 +98,7 @@ namespace ReportWebService
             {
                 strSQLEx2 = strSQLEx2 + " or NewAccountsDuedate between " + "'" + strSafeStateDate + "'" + " and " + "'" + strSafeEndDate + "'" + " ";
             }
-            // The parentheses keep the OR from 87 inside the date test. Without them the OR would
+            // The parentheses keep the OR added above inside the date test. Without them the OR would
             // bind looser than the AND filters, and rows from other customers or paid rows could
             // match through NewAccountsDuedate.
             strSQLEx = strSQLEx + " and (" + strSQLEx2 + ")";
@@ -309,7 +309,7 @@ namespace ReportWebService
                                     dt_ReportContent.Rows.Add(drtemp);
                                     dt_ReportContent.AcceptChanges();
                                     // Clearing these fields makes the next row start a new run.
-                                    // Lines 200-207 depend on the empty string as the start
+                                    // The run-start checks above rely on the empty string as the start
                                     // marker.
                                     strOldStateDate = "";
                                     strOldEndDate = "";

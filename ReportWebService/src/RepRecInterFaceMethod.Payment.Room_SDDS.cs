@@ -504,7 +504,7 @@ namespace ReportWebService
                     StringBuilder sbPrintContent = new StringBuilder("");
                     StringBuilder sbPrintCommand = new StringBuilder("");
 
-                    decimal deFeesAmount = 0;//总计
+                    decimal deFeesAmount = 0;//预交余额
 
                     if (iEnd > dtPrintData.Rows.Count)
                     {
