@@ -23,7 +23,7 @@ namespace ReportWebService
             if (strCommID == "121503" || strCommID == "121504" || strCommID == "121505")//合并房屋，客户名，公司名称，及所有费用。并没加数量逻辑关系
             {
                 int iLine = 0;
-                int iOutQueryRecCount;
+                int iIsEmpty;
                 string strTmp = "";
 
                 // BeginRowNum is the template row of the first charge line, and RealCount is the
@@ -149,14 +149,14 @@ namespace ReportWebService
                 // a notice stored.
                 if (MyTable.Rows.Count > 0)
                 {
-                    iOutQueryRecCount =0;
+                    iIsEmpty =0;
                 }
                 else
                 {
-                    iOutQueryRecCount = 1;
+                    iIsEmpty = 1;
                 }
 
-                if (iOutQueryRecCount == 0)
+                if (iIsEmpty == 0)
                 {
                     for (int j = 1; j <= RealCount; j++)
                     {
@@ -186,7 +186,7 @@ namespace ReportWebService
 
                 sbData.Append("</ROW>");
 
-                if (iOutQueryRecCount == 0)
+                if (iIsEmpty == 0)
                 {
                     // A decimal always formats to a non-empty string, so only the symbol decides
                     // here. An empty or unrecognised symbol stores nothing.
@@ -197,25 +197,25 @@ namespace ReportWebService
                             case "<>":	// 不等于					
                                 if (deTotalPayAmount != deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbDataCmd.ToString(), iOutQueryRecCount, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbDataCmd.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":// 大大于等于								
                                 if (deTotalPayAmount >= deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbDataCmd.ToString(), iOutQueryRecCount, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbDataCmd.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":// 大于							
                                 if (deTotalPayAmount > deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbDataCmd.ToString(), iOutQueryRecCount, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbDataCmd.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":	// 等于							
                                 if (deTotalPayAmount == deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbDataCmd.ToString(), iOutQueryRecCount, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbDataCmd.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                         }
@@ -227,7 +227,7 @@ namespace ReportWebService
             }
             else
             {
-                int iOut = 0;
+                int iIsEmpty = 0;
                 string strTmp = "";
                 decimal deTotalPayAmount;
                 deTotalPayAmount = 0;
@@ -975,15 +975,15 @@ namespace ReportWebService
 
 
 
-                        // Rows.Count is always above zero inside this block, so iOut is always 0
+                        // Rows.Count is always above zero inside this block, so iIsEmpty is always 0
                         // here.
                         if (MyRepTable.Rows.Count > 0)
                         {
-                            iOut = 0;
+                            iIsEmpty = 0;
                         }
                         else
                         {
-                            iOut = 1;
+                            iIsEmpty = 1;
                         }
 
 
@@ -1097,28 +1097,28 @@ namespace ReportWebService
                                 case "<>":	// 不等于					
                                     if (deTotalPayAmount != deAmount)
                                     {
-                                        // The literal 1 and iOut are passed unchanged for every
+                                        // The literal 1 and iIsEmpty are passed unchanged for every
                                         // page, and each page that meets the condition is stored
                                         // as its own notice.
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbDataCmd.ToString(), iOut, 1, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbDataCmd.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">=":	// 大大于等于								
                                     if (deTotalPayAmount >= deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbDataCmd.ToString(), iOut, 1, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbDataCmd.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">":	// 大于							
                                     if (deTotalPayAmount > deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbDataCmd.ToString(), iOut, 1, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbDataCmd.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case "=":	// 等于							
                                     if (deTotalPayAmount == deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbDataCmd.ToString(), iOut, 1, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbDataCmd.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 default:

@@ -595,15 +595,15 @@ namespace ReportWebService
                         deAccountAmountS += AppGlobal.StrToDec(dtFeesS.Rows[j]["je"].ToString());
                     }
 
-                    int index;
-                    // Inside this block dtFeesS always has rows, so index is always 0.
+                    int iIsEmpty;
+                    // Inside this block dtFeesS always has rows, so iIsEmpty is always 0.
                     if (dtFeesS.Rows.Count > 0)
                     {
-                        index = 0;
+                        iIsEmpty = 0;
                     }
                     else
                     {
-                        index = 1;
+                        iIsEmpty = 1;
                     }
 
                     // Unused slots on a short page are written as empty tags, so that every page
@@ -702,7 +702,7 @@ namespace ReportWebService
                                     if (deNoticeAmount != deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode,
-                                            strCustID, strRoomID, Content1.ToString(), Content2.ToString(), index, 1, UseRepID,LoginSQLConnStr);
+                                            strCustID, strRoomID, Content1.ToString(), Content2.ToString(), iIsEmpty, 1, UseRepID,LoginSQLConnStr);
                                     }
                                 }
                                 break;
@@ -711,7 +711,7 @@ namespace ReportWebService
                                     if (deNoticeAmount >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode,
-                                            strCustID, strRoomID, Content1.ToString(), Content2.ToString(), index, 1, UseRepID, LoginSQLConnStr);
+                                            strCustID, strRoomID, Content1.ToString(), Content2.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                 }
                                 break;
@@ -720,7 +720,7 @@ namespace ReportWebService
                                     if (deNoticeAmount > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode,
-                                            strCustID, strRoomID, Content1.ToString(), Content2.ToString(), index, 1, UseRepID, LoginSQLConnStr);
+                                            strCustID, strRoomID, Content1.ToString(), Content2.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                 }
                                 break;
@@ -729,7 +729,7 @@ namespace ReportWebService
                                     if (deNoticeAmount == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode,
-                                            strCustID, strRoomID, Content1.ToString(), Content2.ToString(), index, 1, UseRepID, LoginSQLConnStr);
+                                            strCustID, strRoomID, Content1.ToString(), Content2.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                 }
                                 break;

@@ -22,7 +22,7 @@ namespace ReportWebService
                                         string strCostIDs, string CorpName, string CommName, string UserCode,string strInscribeName,int iFeesDueDateType,int iStartNum,
                                         long UseRepID, string strIsComb, string strCompSymbol, decimal deAmount)
         {
-            int rownum;
+            int iIsEmpty;
             string tempStr = "";
 
             string tempInscribeName = strInscribeName;
@@ -656,15 +656,15 @@ namespace ReportWebService
                         reportParam1.Append("<" + tempStr + ">" + tempdt.Rows[i]["je"].ToString() + "</" + tempStr + ">");
                         jeamount = jeamount + AppGlobal.StrToDec(tempdt.Rows[i]["je"].ToString());
                     }
-                    // This code runs inside the block guarded by tempdt.Rows.Count > 0, so rownum
+                    // This code runs inside the block guarded by tempdt.Rows.Count > 0, so iIsEmpty
                     // is set to 0 here.
                     if (tempdt.Rows.Count > 0)
                     {
-                        rownum = 0;
+                        iIsEmpty = 0;
                     }
                     else
                     {
-                        rownum = 1;
+                        iIsEmpty = 1;
                     }
                     for (int i = row + 1; i <= curPageRow; i++)
                     {
@@ -756,28 +756,28 @@ namespace ReportWebService
                                     if (totalJeAmount != deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, reportParam1.ToString(),
-                                            reportParam2.ToString(), rownum, 1, UseRepID, LoginSQLConnStr); 
+                                            reportParam2.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr); 
                                     }
                                     break;
                                 case ">=":
                                      if (totalJeAmount >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, reportParam1.ToString(),
-                                            reportParam2.ToString(), rownum, 1, UseRepID, LoginSQLConnStr); 
+                                            reportParam2.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr); 
                                     }
                                     break;
                                 case ">":
                                      if (totalJeAmount > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, reportParam1.ToString(),
-                                            reportParam2.ToString(), rownum, 1, UseRepID, LoginSQLConnStr); 
+                                            reportParam2.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr); 
                                     }
                                     break;
                                 case "=":
                                      if (totalJeAmount == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, reportParam1.ToString(),
-                                            reportParam2.ToString(), rownum, 1, UseRepID, LoginSQLConnStr); 
+                                            reportParam2.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr); 
                                     }
                                     break;
                             }

@@ -39,7 +39,7 @@ namespace ReportWebService
                                              , string strCompSymbol
                                              , decimal deAmount)
         {
-            int iRecCount = 0;
+            int iIsEmpty = 0;
             string strTagName = "";
             decimal HistoryAmount = 0;
             string strRoomID = "0";
@@ -430,11 +430,11 @@ namespace ReportWebService
                     }
                     if (dtContent.Rows.Count > 0)
                     {
-                        iRecCount = 0;
+                        iIsEmpty = 0;
                     }
                     else
                     {
-                        iRecCount = 1;
+                        iIsEmpty = 1;
                     }
                     // Empty tags pad the page up to slot 11, so the report template always
                     // receives all 11 slots.
@@ -508,19 +508,19 @@ namespace ReportWebService
                         {
                             case "<>":
                                 if (deAccountSum != deAmount)
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, XBRB.ToString(), ssql.ToString(), iRecCount, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, XBRB.ToString(), ssql.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 break;
                             case ">=":
                                 if (deAccountSum >= deAmount)
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, XBRB.ToString(), ssql.ToString(), iRecCount, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, XBRB.ToString(), ssql.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 break;
                             case ">":
                                 if (deAccountSum > deAmount)
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, XBRB.ToString(), ssql.ToString(), iRecCount, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, XBRB.ToString(), ssql.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 break;
                             case "=":
                                 if (deAccountSum == deAmount)
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, XBRB.ToString(), ssql.ToString(), iRecCount, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, XBRB.ToString(), ssql.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 break;
                         }
                     }

@@ -48,7 +48,7 @@ namespace ReportWebService
             decimal deAmount
             )
         {
-            int i_per = 0;
+            int iIsEmpty = 0;
             string strFieldName = "";
             decimal deWYFQQHJ = 0;  //物业前期已欠费用
             string strInscribe = strInscribeName;
@@ -638,14 +638,14 @@ namespace ReportWebService
                     }
 
 
-                    // i_per is always 0 here, because this block only runs when tbrl has rows.
+                    // iIsEmpty is always 0 here, because this block only runs when tbrl has rows.
                     if (tbrl.Rows.Count > 0)
                     {
-                        i_per = 0;
+                        iIsEmpty = 0;
                     }
                     else
                     {
-                        i_per = 1;
+                        iIsEmpty = 1;
                     }
 
                     // The remaining numbered slots up to 12 are filled with empty tags, so the
@@ -756,7 +756,7 @@ namespace ReportWebService
                              strPrec,
                              buffer.ToString(),
                              buffer2.ToString(),
-                             i_per,
+                             iIsEmpty,
                              2,
                              UseRepID,
                              LoginSQLConnStr
@@ -776,7 +776,7 @@ namespace ReportWebService
                                  strPrec,
                                  buffer.ToString(),
                                  buffer2.ToString(),
-                                 i_per,
+                                 iIsEmpty,
                                  2,
                                  UseRepID,
                                  LoginSQLConnStr
@@ -796,7 +796,7 @@ namespace ReportWebService
                                  strPrec,
                                  buffer.ToString(),
                                  buffer2.ToString(),
-                                 i_per,
+                                 iIsEmpty,
                                  2,
                                  UseRepID,
                                  LoginSQLConnStr
@@ -816,7 +816,7 @@ namespace ReportWebService
                                      strPrec,
                                      buffer.ToString(),
                                      buffer2.ToString(),
-                                     i_per,
+                                     iIsEmpty,
                                      2,
                                      UseRepID,
                                      LoginSQLConnStr

@@ -641,14 +641,14 @@ namespace ReportWebService
                     }
                     // The flag is always 0 inside this block, because the detail table is known to
                     // be non-empty.
-                    int strFlag = 0;
+                    int iIsEmpty = 0;
                     if (dt1.Rows.Count > 0)
                     {
-                        strFlag = 0;
+                        iIsEmpty = 0;
                     }
                     else
                     {
-                        strFlag = 1;
+                        iIsEmpty = 1;
                     }
                     // Unused slots up to seven are written as empty tags, so every page carries
                     // the same fixed set of fields.
@@ -750,7 +750,7 @@ namespace ReportWebService
                                         // at all.
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate,
                                            UserCode, strCustID, strRoomID, strXML.ToString(),
-                                           strGLInfo.ToString(), strFlag, 1, UseRepID, LoginSQLConnStr);
+                                           strGLInfo.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
 
                                     }
                                     break;
@@ -762,7 +762,7 @@ namespace ReportWebService
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate,
                                            UserCode, strCustID, strRoomID, strXML.ToString(),
-                                           strGLInfo.ToString(), strFlag, 1, UseRepID, LoginSQLConnStr);
+                                           strGLInfo.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
 
                                     }
                                     break;
@@ -773,7 +773,7 @@ namespace ReportWebService
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate,
                                            UserCode, strCustID, strRoomID, strXML.ToString(),
-                                           strGLInfo.ToString(), strFlag, 1, UseRepID, LoginSQLConnStr);
+                                           strGLInfo.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
 
                                     }
                                     break;
@@ -785,7 +785,7 @@ namespace ReportWebService
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate,
                                            UserCode, strCustID, strRoomID, strXML.ToString(),
-                                           strGLInfo.ToString(), strFlag, 1, UseRepID, LoginSQLConnStr);
+                                           strGLInfo.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
 
                                     }
                                     break;

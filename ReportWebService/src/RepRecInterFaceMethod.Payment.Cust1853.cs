@@ -17,7 +17,7 @@ namespace ReportWebService
             string FeesIds = "";
             //彰泰专用
             string strData = "";
-            int istatus;
+            int iIsEmpty;
             string MsgTitle = "";
             decimal BeforeBalance;
             BeforeBalance = 0;
@@ -696,14 +696,14 @@ namespace ReportWebService
                         PageAmount = PageAmount + AppGlobal.StrToDec(mydt.Rows[i]["je"].ToString());
                     }
 
-                    // Inside this block mydt always has rows, so istatus is always 0 here.
+                    // Inside this block mydt always has rows, so iIsEmpty is always 0 here.
                     if (mydt.Rows.Count > 0)
                     {
-                        istatus = 0;
+                        iIsEmpty = 0;
                     }
                     else
                     {
-                        istatus = 1;
+                        iIsEmpty = 1;
                     }
 
 
@@ -813,25 +813,25 @@ namespace ReportWebService
                             case "<>":
                                 if (PageAmount != deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, cXml.ToString(), CustIDs.ToString(), istatus, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, cXml.ToString(), CustIDs.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
                                 if (PageAmount >= deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, cXml.ToString(), CustIDs.ToString(), istatus, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, cXml.ToString(), CustIDs.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
                                 if (PageAmount > deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, cXml.ToString(), CustIDs.ToString(), istatus, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, cXml.ToString(), CustIDs.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
                                 if (PageAmount == deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, cXml.ToString(), CustIDs.ToString(), istatus, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, cXml.ToString(), CustIDs.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                         }

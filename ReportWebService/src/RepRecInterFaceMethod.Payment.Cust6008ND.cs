@@ -46,7 +46,7 @@ namespace ReportWebService
         {
             string strFeesId = "";      //统筹ID
             string strReplaceSign = "";
-            int intFeesRows;
+            int iIsEmpty;
             string Caption = "";
             
             decimal StanAmount = 0; //定额
@@ -760,11 +760,11 @@ namespace ReportWebService
                     }
 
 
-                    // intFeesRows is always 0 here, because this block runs only when sTable has
+                    // iIsEmpty is always 0 here, because this block runs only when sTable has
                     // rows.
                     if (sTable.Rows.Count > 0)
-                    { intFeesRows = 0; }
-                    else { intFeesRows = 1; }
+                    { iIsEmpty = 0; }
+                    else { iIsEmpty = 1; }
 
                     //空白行处理
                     for (int k = NotEmptyCol + 1; k <= MaxRowCount; k++)
@@ -879,25 +879,25 @@ namespace ReportWebService
                                 // meets the chosen comparison against deAmount.
                                 if (totalAmount != deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sPara.ToString(), sName.ToString(), intFeesRows, 1,  UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sPara.ToString(), sName.ToString(), iIsEmpty, 1,  UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
                                 if (totalAmount >= deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sPara.ToString(), sName.ToString(), intFeesRows, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sPara.ToString(), sName.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
                                 if (totalAmount > deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sPara.ToString(), sName.ToString(), intFeesRows, 1,  UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sPara.ToString(), sName.ToString(), iIsEmpty, 1,  UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
                                 if (totalAmount == deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sPara.ToString(), sName.ToString(), intFeesRows, 1,  UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sPara.ToString(), sName.ToString(), iIsEmpty, 1,  UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                         }

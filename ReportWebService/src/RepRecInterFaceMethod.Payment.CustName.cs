@@ -36,7 +36,7 @@ namespace ReportWebService
         public void CrePaymentRepName_CustName(string LoginSQLConnStr, string strCustID, string strCommID, string strCorpID, string FeesStateDate, string FeesEndDate, string PrintContent, string IsProperty,
             string strCostIDs, string CorpName, string CommName, string UserCode, string strImage,string strInscribeName, int iFeesDueDateType, int iStartNum, long UseRepID, string strIsComb, string strCompSymbol, decimal deAmount,string RoomState)
         {
-            int iLock;
+            int iIsEmpty;
             string dName = "";
 
             decimal deYinQiao = 0;
@@ -636,11 +636,11 @@ namespace ReportWebService
                     }
                     if (dt.Rows.Count > 0)
                     {
-                        iLock = 0;
+                        iIsEmpty = 0;
                     }
                     else
                     {
-                        iLock = 1;
+                        iIsEmpty = 1;
                     }
                     // Unused cells up to 12 are written as empty elements, so the template always
                     // receives the same set of tag names.
@@ -733,25 +733,25 @@ namespace ReportWebService
                             case "<>":
                                 if (decNoticeTotal != deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXMLRecs11.ToString(), strXMLRecs22.ToString(), iLock, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXMLRecs11.ToString(), strXMLRecs22.ToString(), iIsEmpty, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
                                 if (decNoticeTotal >= deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXMLRecs11.ToString(), strXMLRecs22.ToString(), iLock, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXMLRecs11.ToString(), strXMLRecs22.ToString(), iIsEmpty, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
                                 if (decNoticeTotal > deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXMLRecs11.ToString(), strXMLRecs22.ToString(), iLock, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXMLRecs11.ToString(), strXMLRecs22.ToString(), iIsEmpty, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
                                 if (decNoticeTotal == deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXMLRecs11.ToString(), strXMLRecs22.ToString(), iLock, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXMLRecs11.ToString(), strXMLRecs22.ToString(), iIsEmpty, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                         }

@@ -16,7 +16,7 @@ namespace ReportWebService
         #region 多收单
         public void CrePaymentRepName_CustNameQJE(string LoginSQLConnStr, string strCustID, string strCommID, string strCorpID, string FeesStateDate, string FeesEndDate, string PrintContent, string IsProperty, string strCostIDs, string CorpName, string CommName, string UserCode, string strImage, string strInscribeName, int iFeesDueDateType, int iStartNum, long UseRepID, string strIsComb, string strCompSymbol, decimal deAmount)
         {
-            int nPageCount;
+            int iIsEmpty;
             string CELLID;
             decimal decDegree;
             decDegree = 0;
@@ -626,14 +626,14 @@ namespace ReportWebService
 
                     if (dt1.Rows.Count > 0)
                     {
-                        // dt1 always has rows inside this block, so nPageCount is always 0 when
+                        // dt1 always has rows inside this block, so iIsEmpty is always 0 when
                         // passed to InsertReportPayment.
-                        nPageCount = 0;
+                        iIsEmpty = 0;
 
                     }
                     else
                     {
-                        nPageCount = 1;
+                        iIsEmpty = 1;
                     }
 
                     // Unused slots up to 12 are written as empty elements, so every page carries
@@ -748,26 +748,26 @@ namespace ReportWebService
                                 // is saved or none is.
                                 if (deNoticeAmounts != deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), sb1.ToString(), nPageCount, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), sb1.ToString(), iIsEmpty, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
 
                             case ">=":
                                 if (deNoticeAmounts >= deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), sb1.ToString(), nPageCount, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), sb1.ToString(), iIsEmpty, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
                                 if (deNoticeAmounts > deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), sb1.ToString(), nPageCount, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), sb1.ToString(), iIsEmpty, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
                                 if (deNoticeAmounts == deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), sb1.ToString(), nPageCount, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), sb1.ToString(), iIsEmpty, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             default:

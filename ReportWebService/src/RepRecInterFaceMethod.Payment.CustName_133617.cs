@@ -17,7 +17,7 @@ namespace ReportWebService
         public void CrePaymentRepName_CustName_133617(string LoginSQLConnStr, string strCustID, string strCommID, string strCorpID, string FeesStateDate, string FeesEndDate, string PrintContent, string IsProperty, string strCostIDs,
                                    string CorpName,string CommName, string UserCode, string strImage, string strInscribeName, int iFeesDueDateType, int iStartNum, long UseRepID, string strIsComb, string strCompSymbol, decimal deAmount)
         {
-            int sign;
+            int iIsEmpty;
             string fieldName;
             decimal deBepLastAmount;
             deBepLastAmount = 0;
@@ -643,15 +643,15 @@ namespace ReportWebService
                         decBJ = decBJ + AppGlobal.StrToDec(pft.Rows[j]["je"].ToString());
                     }
 
-                    // sign is 0 whenever there are rows to print, which is always the case inside
+                    // iIsEmpty is 0 whenever there are rows to print, which is always the case inside
                     // this loop.
                     if (pft.Rows.Count > 0)
                     {
-                        sign = 0;
+                        iIsEmpty = 0;
                     }
                     else
                     {
-                        sign = 1;
+                        iIsEmpty = 1;
                     }
 
                     // Unused slots up to twelve are written as empty tags so every page has the
@@ -775,7 +775,7 @@ namespace ReportWebService
                                 {
                                     if (decAllBJ != deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), stb.ToString(), sign, 2, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), stb.ToString(), iIsEmpty, 2, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 }
@@ -783,7 +783,7 @@ namespace ReportWebService
                                 {
                                     if (decAllBJ >= deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), stb.ToString(), sign, 2, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), stb.ToString(), iIsEmpty, 2, UseRepID, LoginSQLConnStr);
 
                                     }
                                     break;
@@ -792,7 +792,7 @@ namespace ReportWebService
                                 {
                                     if (decAllBJ > deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), stb.ToString(), sign, 2, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), stb.ToString(), iIsEmpty, 2, UseRepID, LoginSQLConnStr);
 
                                     }
                                     break;
@@ -801,7 +801,7 @@ namespace ReportWebService
                                 {
                                     if (decAllBJ == deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), stb.ToString(), sign, 2, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sb.ToString(), stb.ToString(), iIsEmpty, 2, UseRepID, LoginSQLConnStr);
 
                                     }
                                     break;

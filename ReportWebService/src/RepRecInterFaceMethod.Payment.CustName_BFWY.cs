@@ -21,7 +21,7 @@ namespace ReportWebService
         public void CrePaymentRepName_CustName_BFWY(string LoginSQLConnStr,string strCustID, string strRoomID, string strCommID, string strCorpID, string FeesStateDate, string FeesEndDate, string PrintContent, string IsProperty, string strCostIDs, string CorpName, string CommName, string UserCode, string strImage, string strInscribeName, int iFeesDueDateType, int iStartNum, int iCreat, long UseRepID, string strIsComb, string strCompSymbol, decimal deAmount)
         {
             
-            int PageType = 0;
+            int iIsEmpty = 0;
             string RowValueStr = "";
             decimal violate_Total = 0;
             // The signature text is printed on every page.
@@ -665,14 +665,14 @@ namespace ReportWebService
                         strRow.Append("<" + RowValueStr + ">" + PrintTable.Rows[row]["je"].ToString() + "</" + RowValueStr + ">");
                         CurFeesAmount += AppGlobal.StrToDec(PrintTable.Rows[row]["je"].ToString());
                     }
-                    // Inside this block PrintTable always has rows, so PageType is always 0 here.
+                    // Inside this block PrintTable always has rows, so iIsEmpty is always 0 here.
                     if (PrintTable.Rows.Count > 0)
                     {
-                        PageType = 0;
+                        iIsEmpty = 0;
                     }
                     else
                     {
-                        PageType = 1;
+                        iIsEmpty = 1;
                     }
                     // Unused line slots up to 12 are emitted as empty tags so every page has the
                     // same tag set. Only these filler slots include a bz tag.
@@ -768,7 +768,7 @@ namespace ReportWebService
                                                                   FeesEndDate,
                                                                   UserCode,
                                                                   strCustID,
-                                                                  strRoomID, strRow.ToString(), strRowImage.ToString(), PageType, iCreat, UseRepID, LoginSQLConnStr);
+                                                                  strRoomID, strRow.ToString(), strRowImage.ToString(), iIsEmpty, iCreat, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
@@ -779,7 +779,7 @@ namespace ReportWebService
                                                                   FeesEndDate,
                                                                   UserCode,
                                                                   strCustID,
-                                                                  strRoomID, strRow.ToString(), strRowImage.ToString(), PageType, iCreat, UseRepID, LoginSQLConnStr);
+                                                                  strRoomID, strRow.ToString(), strRowImage.ToString(), iIsEmpty, iCreat, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
@@ -790,7 +790,7 @@ namespace ReportWebService
                                                                   FeesEndDate,
                                                                   UserCode,
                                                                   strCustID,
-                                                                  strRoomID, strRow.ToString(), strRowImage.ToString(), PageType, iCreat, UseRepID, LoginSQLConnStr);
+                                                                  strRoomID, strRow.ToString(), strRowImage.ToString(), iIsEmpty, iCreat, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
@@ -801,7 +801,7 @@ namespace ReportWebService
                                                                   FeesEndDate,
                                                                   UserCode,
                                                                   strCustID,
-                                                                  strRoomID, strRow.ToString(), strRowImage.ToString(), PageType, iCreat, UseRepID, LoginSQLConnStr);
+                                                                  strRoomID, strRow.ToString(), strRowImage.ToString(), iIsEmpty, iCreat, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                         }

@@ -132,7 +132,7 @@ namespace ReportWebService
         /// </summary>
         public void CrePaymentRepName_Room1295(string LoginSQLConnStr, string strCustID, string strRoomID, string strCommID, string strCorpID, string FeesStateDate, string FeesEndDate, string PrintContent, string IsProperty, string strCostIDs, string CorpName, string CommName, string UserCode, string strInscribeName, int iFeesDueDateType, int iStartNum, long UseRepID, string strIsComb, string strCompSymbol, decimal deAmount)
         {
-            Int32 iPrintFormat = 0; //1：普通
+            Int32 iIsEmpty = 0;
             String strDataFiled = "";
             decimal deHisAmount = 0;
             // strInscribeName is shown next to the corp name in the footer of the notice.
@@ -688,15 +688,15 @@ namespace ReportWebService
                         deBCYJSum = deBCYJSum + AppGlobal.StrToDec(TmpCostDt.Rows[i]["je"].ToString());
 
                     }
-                    // Inside this block the table always has rows, so iPrintFormat is always 0
+                    // Inside this block the table always has rows, so iIsEmpty is always 0
                     // here.
                     if (TmpCostDt.Rows.Count > 0)
                     {
-                        iPrintFormat = 0;
+                        iIsEmpty = 0;
                     }
                     else
                     {
-                        iPrintFormat = 1;
+                        iIsEmpty = 1;
                     }
 
                     // Unused slots up to 7 get empty tags, so the template finds every field on
@@ -809,10 +809,10 @@ namespace ReportWebService
                     {
                         switch (strCompSymbol)
                         {
-                            case "<>": if (deAllSum != deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbData1.ToString(), iPrintFormat, 1, UseRepID, LoginSQLConnStr); } break;
-                            case ">=": if (deAllSum >= deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbData1.ToString(), iPrintFormat, 1, UseRepID, LoginSQLConnStr); } break;
-                            case ">": if (deAllSum > deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbData1.ToString(), iPrintFormat, 1, UseRepID, LoginSQLConnStr); } break;
-                            case "=": if (deAllSum == deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbData1.ToString(), iPrintFormat, 1, UseRepID, LoginSQLConnStr); } break;
+                            case "<>": if (deAllSum != deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbData1.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr); } break;
+                            case ">=": if (deAllSum >= deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbData1.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr); } break;
+                            case ">": if (deAllSum > deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbData1.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr); } break;
+                            case "=": if (deAllSum == deAmount) { InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbData.ToString(), sbData1.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr); } break;
                         }
 
                     }

@@ -20,7 +20,7 @@ namespace ReportWebService
             , string FeesEndDate, string PrintContent, string IsProperty, string strCostIDs, string CorpName, string CommName, string UserCode
             , string strImage, string strInscribeName, int iFeesDueDateType, int iStartNum, long UseRepID, string strIsComb, string strCompSymbol, decimal deAmount)
         {
-            int cnt;
+            int iIsEmpty;
             string celdrName = "";
             string strRoomID = "0";
 
@@ -380,11 +380,11 @@ namespace ReportWebService
                     }
                     if (tempTB.Rows.Count > 0)
                     {
-                        cnt = 0;
+                        iIsEmpty = 0;
                     }
 
                     else
-                        cnt = 1;
+                        iIsEmpty = 1;
                     // Unused slots up to eleven are written as empty mc/zy/qj/je elements, so
                     // every page has the same set of cells.
                     for (int j = cnt1 + 1; j <= 11; j++)
@@ -512,25 +512,25 @@ namespace ReportWebService
                             case "<>":
                                 if (deJine != deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, builder.ToString(), builderPont.ToString(), cnt, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, builder.ToString(), builderPont.ToString(), iIsEmpty, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
                                 if (deJine >= deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, builder.ToString(), builderPont.ToString(), cnt, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, builder.ToString(), builderPont.ToString(), iIsEmpty, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
                                 if (deJine > deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, builder.ToString(), builderPont.ToString(), cnt, 2, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, builder.ToString(), builderPont.ToString(), iIsEmpty, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
                                 if (deJine == deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, builder.ToString(), builderPont.ToString(), cnt, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, builder.ToString(), builderPont.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                         }

@@ -4,7 +4,7 @@ namespace ReportWebService
     {
         public void CrePaymentRepName_CustName_SDHT(string LoginSQLConnStr, string strCustID, string strRoomID, string strCommID, string strCorpID, string FeesStateDate, string FeesEndDate, string PrintContent, string IsProperty, string strCostIDs, string CorpName, string CommName, string UserCode, string strInscribeName, int iFeesDueDateType, int iStartNum, long UseRepID, string strIsComb, string strCompSymbol, decimal deAmount)
         {
-            int i_repErr;
+            int iIsEmpty;
             string s_field = "";
             decimal d_preWaterAmount;
             d_preWaterAmount = 0;
@@ -510,11 +510,11 @@ namespace ReportWebService
                     }
                     if (dt_temp.Rows.Count > 0)
                     {
-                        i_repErr = 0;
+                        iIsEmpty = 0;
                     }
                     else
                     {
-                        i_repErr = 1;
+                        iIsEmpty = 1;
                     }
 
                     #region 处理空值
@@ -597,7 +597,7 @@ namespace ReportWebService
                                     if (d_allAmount != deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strRowValue.ToString(),
-                                                                                            strNullValue.ToString(), i_repErr, 1, UseRepID, LoginSQLConnStr);
+                                                                                            strNullValue.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 }
@@ -606,7 +606,7 @@ namespace ReportWebService
                                     if (d_allAmount >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strRowValue.ToString(),
-                                                                                            strNullValue.ToString(), i_repErr, 1, UseRepID, LoginSQLConnStr);
+                                                                                            strNullValue.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 }
@@ -615,7 +615,7 @@ namespace ReportWebService
                                     if (d_allAmount > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strRowValue.ToString(),
-                                                                                            strNullValue.ToString(), i_repErr, 1, UseRepID, LoginSQLConnStr);
+                                                                                            strNullValue.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 }
@@ -624,7 +624,7 @@ namespace ReportWebService
                                     if (d_allAmount == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strRowValue.ToString(),
-                                                                                            strNullValue.ToString(), i_repErr, 1, UseRepID, LoginSQLConnStr);
+                                                                                            strNullValue.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 }

@@ -49,7 +49,7 @@ namespace ReportWebService
             // in the range and optionally merges contiguous periods of the same charge. It then
             // pages the rows, adds prior arrears and the prepaid balance, and stores each page
             // that meets the amount comparison.
-            int iPNum;
+            int iIsEmpty;
             string strTmp = "";
             decimal deFYDebtsAmount = 0;
             string strFootReportContent = strInscribeName;
@@ -758,11 +758,11 @@ namespace ReportWebService
                     }
                     if (dtbl.Rows.Count > 0)
                     {
-                        iPNum = 0;
+                        iIsEmpty = 0;
                     }
                     else
                     {
-                        iPNum = 1;
+                        iIsEmpty = 1;
                     }
                     // Unused slots up to the page size are written as empty elements. This way
                     // every page carries the same set of fields, 1 to zrs.
@@ -874,25 +874,25 @@ namespace ReportWebService
                                 {
                                     // Each qualifying page is inserted as a separate report record
                                     // under the same range, customer and room.
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXml.ToString(), strFName.ToString(), iPNum, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXml.ToString(), strFName.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
                                 if (deTotalAmount >= deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXml.ToString(), strFName.ToString(), iPNum, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXml.ToString(), strFName.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
                                 if (deTotalAmount > deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXml.ToString(), strFName.ToString(), iPNum, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXml.ToString(), strFName.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
                                 if (deTotalAmount == deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXml.ToString(), strFName.ToString(), iPNum, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXml.ToString(), strFName.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             default:

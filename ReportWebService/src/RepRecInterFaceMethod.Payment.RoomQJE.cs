@@ -20,7 +20,7 @@ namespace ReportWebService
             )
         {
             //生成报表成功
-            int resultCount = 0;
+            int iIsEmpty = 0;
             string itemsName = "";
 
             string strMemo = "";
@@ -807,14 +807,14 @@ namespace ReportWebService
 
 
 
-                    // Inside this block dt always has rows, so resultCount is 0 here.
+                    // Inside this block dt always has rows, so iIsEmpty is 0 here.
                     if (dt.Rows.Count > 0)
                     {
-                        resultCount = 0;
+                        iIsEmpty = 0;
                     }
                     else
                     {
-                        resultCount = 1;
+                        iIsEmpty = 1;
                     }
                     // Unused slots up to 7 are written as empty elements, so every page carries
                     // the same 70 line fields.
@@ -947,19 +947,19 @@ namespace ReportWebService
                         {
                             case "<>":
                                 if (tdNoticeAmount != deAmount)
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXML.ToString(), strXML2.ToString(), resultCount, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXML.ToString(), strXML2.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 break;
                             case ">=":
                                 if (tdNoticeAmount >= deAmount)
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXML.ToString(), strXML2.ToString(), resultCount, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXML.ToString(), strXML2.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 break;
                             case ">":
                                 if (tdNoticeAmount > deAmount)
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXML.ToString(), strXML2.ToString(), resultCount, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXML.ToString(), strXML2.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 break;
                             case "=":
                                 if (tdNoticeAmount == deAmount)
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXML.ToString(), strXML2.ToString(), resultCount, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, strXML.ToString(), strXML2.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 break;
                         }
                     }

@@ -33,7 +33,7 @@ namespace ReportWebService
         public void CrePaymentRepName_RoomXH(string LoginSQLConnStr, string strCustID, string strRoomID, string strCommID, string strCorpID, string FeesStateDate, string FeesEndDate, string PrintContent, string IsProperty, string strCostIDs, string CorpName, string CommName, string UserCode, string strInscribeName, Int32 iFeesDueDateType, Int32 iStartNum, Int64 UseRepID, string strIsComb, string strCompSymbol, decimal deAmount, string RoomState)
         {
             int MaxRowNumber;
-            int TotalRow;
+            int iIsEmpty;
             string strNum = "";
             decimal SumAccountsAmount = 0;
             string strAddress = "";
@@ -842,14 +842,14 @@ namespace ReportWebService
 
                         TotalAccount = TotalAccount + AppGlobal.StrToDec(tb.Rows[j]["je"].ToString());
                     }
-                    // TotalRow is always 0 here, because this block runs only when tb has rows.
+                    // iIsEmpty is always 0 here, because this block runs only when tb has rows.
                     if (tb.Rows.Count > 0)
                     {
-                        TotalRow = 0;
+                        iIsEmpty = 0;
                     }
                     else
                     {
-                        TotalRow = 1;
+                        iIsEmpty = 1;
                     }
                     // Unused line slots up to MaxNum are written as empty tags, so the layout
                     // finds every numbered tag on each page.
@@ -956,26 +956,26 @@ namespace ReportWebService
                                 {
                                     // XML is always passed as an empty string, and the page flag
                                     // is always 1.
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, queryString.ToString(), XML.ToString(), TotalRow, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, queryString.ToString(), XML.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
                                 if (AllAccount >= deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, queryString.ToString(), XML.ToString(), TotalRow, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, queryString.ToString(), XML.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
 
                                 }
                                 break;
                             case ">":
                                 if (AllAccount > deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, queryString.ToString(), XML.ToString(), TotalRow, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, queryString.ToString(), XML.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
                                 if (AllAccount == deAmount)
                                 {
-                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, queryString.ToString(), XML.ToString(), TotalRow, 1, UseRepID, LoginSQLConnStr);
+                                    InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, queryString.ToString(), XML.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                         }

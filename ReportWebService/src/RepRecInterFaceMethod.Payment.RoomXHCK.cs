@@ -23,7 +23,7 @@ namespace ReportWebService
                                                string strInscribeName, int iFeesDueDateType, int iStartNum, long UseRepID, string strIsComb, string strCompSymbol, decimal deAmount, string RoomState)
         {
             #region 变量
-            int ibRecordCount;
+            int iIsEmpty;
             string strindex = "";//索引
 
             decimal ScaCost = 0;
@@ -879,11 +879,11 @@ namespace ReportWebService
                     // count passed on is always 0 here.
                     if (dtFees.Rows.Count > 0)
                     {
-                        ibRecordCount = 0;
+                        iIsEmpty = 0;
                     }
                     else
                     {
-                        ibRecordCount = 1;
+                        iIsEmpty = 1;
                     }
                     // Pads the remaining slots up to the page size with empty tags so the template
                     // always finds every numbered slot. For example, 3 lines on a 10-line page pad
@@ -997,7 +997,7 @@ namespace ReportWebService
                                 {
                                     //执行插入
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, StrXmlData.ToString(),
-                                                        strPicData.ToString(), ibRecordCount, 1, UseRepID, LoginSQLConnStr);
+                                                        strPicData.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             // Stores the page when the full total is at least deAmount.
@@ -1006,7 +1006,7 @@ namespace ReportWebService
                                 {
                                     //执行插入
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, StrXmlData.ToString(),
-                                                        strPicData.ToString(), ibRecordCount, 1, UseRepID, LoginSQLConnStr);
+                                                        strPicData.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             // Strictly greater. A total equal to deAmount is not stored.
@@ -1015,7 +1015,7 @@ namespace ReportWebService
                                 {
                                     //执行插入
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, StrXmlData.ToString(),
-                                                        strPicData.ToString(), ibRecordCount, 1, UseRepID, LoginSQLConnStr);
+                                                        strPicData.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             // Exact decimal equality, so the scale does not matter. For example,
@@ -1025,7 +1025,7 @@ namespace ReportWebService
                                 {
                                     //执行插入
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, StrXmlData.ToString(),
-                                                        strPicData.ToString(), ibRecordCount, 1, UseRepID, LoginSQLConnStr);
+                                                        strPicData.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                         }

@@ -23,7 +23,7 @@ namespace ReportWebService
         /// </summary>
         public void CrePaymentRepName_RoomYH(string LoginSQLConnStr, string strCustID, string strRoomID, string strCommID, string strCorpID, string FeesStateDate, string FeesEndDate, string PrintContent, string IsProperty, string strCostIDs, string CorpName, string CommName, string UserCode, string strInscribeName, int iFeesDueDateType, int iStartNum, Int64 UseRepID, string strIsComb, string strCompSymbol, decimal deAmount, string RoomState)
         {
-            int i_count;
+            int iIsEmpty;
             string strRowID = "";
             decimal decNoAmount;
             decNoAmount = 0;
@@ -873,15 +873,15 @@ namespace ReportWebService
                         stra.Append("<" + strRowID + ">" + objTable.Rows[j]["je"].ToString() + "</" + strRowID + ">");
                         decFeesTotalAmount = decFeesTotalAmount + AppGlobal.StrToDec(objTable.Rows[j]["je"].ToString());
                     }
-                    // i_count is always 0 at this point, because paging only runs when objTable
+                    // iIsEmpty is always 0 at this point, because paging only runs when objTable
                     // has rows.
                     if (objTable.Rows.Count > 0)
                     {
-                        i_count = 0;
+                        iIsEmpty = 0;
                     }
                     else
                     {
-                        i_count = 1;
+                        iIsEmpty = 1;
                     }
                     // Empty tags pad the page to i_ColCount entries, so short last pages still
                     // supply every field the template expects.
@@ -994,25 +994,25 @@ namespace ReportWebService
                                 {
                                     // strb is never appended to, so an empty string is always
                                     // passed for that argument.
-                                    this.InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, stra.ToString(), strb.ToString(), i_count, 1, UseRepID, LoginSQLConnStr);
+                                    this.InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, stra.ToString(), strb.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
                                 if (decAllFeesAmount >= deAmount)
                                 {
-                                    this.InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, stra.ToString(), strb.ToString(), i_count, 1, UseRepID, LoginSQLConnStr);
+                                    this.InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, stra.ToString(), strb.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
                                 if (decAllFeesAmount > deAmount)
                                 {
-                                    this.InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, stra.ToString(), strb.ToString(), i_count, 1, UseRepID, LoginSQLConnStr);
+                                    this.InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, stra.ToString(), strb.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
                                 if (decAllFeesAmount == deAmount)
                                 {
-                                    this.InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, stra.ToString(), strb.ToString(), i_count, 1, UseRepID, LoginSQLConnStr);
+                                    this.InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, stra.ToString(), strb.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                         }

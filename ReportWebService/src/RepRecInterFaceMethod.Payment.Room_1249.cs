@@ -28,7 +28,7 @@ namespace ReportWebService
         public void CrePaymentRepName_Room_1249(string LoginSQLConnStr, string strCustID, string strRoomID, string strCommID, string strCorpID, string FeesStateDate, string FeesEndDate,
             string PrintContent, string IsProperty, string strCostIDs, string CorpName, string CommName, string UserCode, string strInscribeName, int iFeesDueDateType, int iStartNum, long UseRepID,string strIsComb,string strCompSymbol, decimal deAmount)
         {
-            int iRecType;
+            int iIsEmpty;
             string ColName = "";
             decimal deQQmoney; deQQmoney = 0;
             string strCommName = strInscribeName;
@@ -589,11 +589,11 @@ namespace ReportWebService
                     {
                         // This branch only runs when detail lines exist, so the record type here
                         // is 0.
-                        iRecType = 0;
+                        iIsEmpty = 0;
                     }
                     else
                     {
-                        iRecType = 1;
+                        iIsEmpty = 1;
                     }
                     // Unused slots up to 6 are written as empty elements, so every page carries
                     // the same set of fields.
@@ -687,7 +687,7 @@ namespace ReportWebService
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate,
                                             FeesEndDate, UserCode, strCustID, strRoomID, strXmlSB.ToString(),
-                                            strMemoXmlSB.ToString(), iRecType, 1, UseRepID, LoginSQLConnStr);
+                                            strMemoXmlSB.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
 
                                     break;
@@ -697,7 +697,7 @@ namespace ReportWebService
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate,
                                             FeesEndDate, UserCode, strCustID, strRoomID, strXmlSB.ToString(),
-                                            strMemoXmlSB.ToString(), iRecType, 1, UseRepID, LoginSQLConnStr);
+                                            strMemoXmlSB.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
 
                                     break;
@@ -707,7 +707,7 @@ namespace ReportWebService
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate,
                                             FeesEndDate, UserCode, strCustID, strRoomID, strXmlSB.ToString(),
-                                            strMemoXmlSB.ToString(), iRecType, 1, UseRepID, LoginSQLConnStr);
+                                            strMemoXmlSB.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
 
                                     break;
@@ -717,7 +717,7 @@ namespace ReportWebService
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate,
                                             FeesEndDate, UserCode, strCustID, strRoomID, strXmlSB.ToString(),
-                                            strMemoXmlSB.ToString(), iRecType, 1, UseRepID, LoginSQLConnStr);
+                                            strMemoXmlSB.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
 
                                     break;

@@ -42,7 +42,7 @@ namespace ReportWebService
             string FeesStateDate, string FeesEndDate, string PrintContent, string IsProperty, string strCostIDs, string CorpName, string CommName,
             string UserCode, string strInscribeName, int iFeesDueDateType, int iStartNum, long UseRepID, string strIsComb, string strCompSymbol, decimal deAmount)
         {
-            int iRowsNum;
+            int iIsEmpty;
             string strValue = "";
             decimal deTotalAmountPrec = 0;
 
@@ -542,14 +542,14 @@ namespace ReportWebService
                         deTotalAmount += AppGlobal.StrToDec(dtPrintData.Rows[j]["je"].ToString());
                     }
 
-                    // Inside this block dtPrintData always has rows, so iRowsNum is always 0 here.
+                    // Inside this block dtPrintData always has rows, so iIsEmpty is always 0 here.
                     if (dtPrintData.Rows.Count > 0)
                     {
-                        iRowsNum = 0;
+                        iIsEmpty = 0;
                     }
                     else
                     {
-                        iRowsNum = 1;
+                        iIsEmpty = 1;
                     }
 
                     // Unused slots up to 11 still get empty tags, so every page carries all eleven
@@ -713,14 +713,14 @@ namespace ReportWebService
                                 if (deTotalAmount != deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode
-                                       , strCustID, strRoomID, sbPrintContent.ToString(), sbPrintCommand.ToString(), iRowsNum, 1, UseRepID, LoginSQLConnStr);
+                                       , strCustID, strRoomID, sbPrintContent.ToString(), sbPrintCommand.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">="://大于等于
                                 if (deTotalAmount >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode
-                                     , strCustID, strRoomID, sbPrintContent.ToString(), sbPrintCommand.ToString(), iRowsNum, 1, UseRepID, LoginSQLConnStr);
+                                     , strCustID, strRoomID, sbPrintContent.ToString(), sbPrintCommand.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
 
                                 }
                                 break;
@@ -728,7 +728,7 @@ namespace ReportWebService
                                 if (deTotalAmount > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode
-                                         , strCustID, strRoomID, sbPrintContent.ToString(), sbPrintCommand.ToString(), iRowsNum, 1, UseRepID, LoginSQLConnStr);
+                                         , strCustID, strRoomID, sbPrintContent.ToString(), sbPrintCommand.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
 
                                 }
                                 break;
@@ -736,7 +736,7 @@ namespace ReportWebService
                                 if (deTotalAmount == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode
-                                            , strCustID, strRoomID, sbPrintContent.ToString(), sbPrintCommand.ToString(), iRowsNum, 1, UseRepID, LoginSQLConnStr);
+                                            , strCustID, strRoomID, sbPrintContent.ToString(), sbPrintCommand.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             default:

@@ -50,7 +50,7 @@ namespace ReportWebService
             // and zy columns.
             if (strCommID == "122706")
             {
-                int i;
+                int iIsEmpty;
                 string bduedate = "";
                 decimal prefeesamount = 0;
                 decimal totalAmount = 0;
@@ -435,15 +435,15 @@ namespace ReportWebService
                             // running total of all lines up to and including that page.
                             lastamount += AppGlobal.StrToDec(AcctTable.Rows[tri]["je"].ToString());
                         }
-                        // The lines table is known to be non-empty here, so i is always 0 when it
+                        // The lines table is known to be non-empty here, so iIsEmpty is always 0 when it
                         // is passed on.
                         if (AcctTable.Rows.Count > 0)
                         {
-                            i = 0;
+                            iIsEmpty = 0;
                         }
                         else
                         {
-                            i = 1;
+                            iIsEmpty = 1;
                         }
                         // Unused slots up to 10 are written as empty tags, so every page carries
                         // the same full set of tags.
@@ -500,25 +500,25 @@ namespace ReportWebService
                                     {
                                         // Each page that meets the condition is stored as its own
                                         // record, together with its XML row and its command text.
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTR.ToString(), sbF.ToString(), i, 1, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTR.ToString(), sbF.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">=":
                                     if (lastamountAll >= deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTR.ToString(), sbF.ToString(), i, 1, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTR.ToString(), sbF.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">":
                                     if (lastamountAll > deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTR.ToString(), sbF.ToString(), i, 1, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTR.ToString(), sbF.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case "=":
                                     if (lastamountAll == deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTR.ToString(), sbF.ToString(), i, 1, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTR.ToString(), sbF.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                             }
@@ -531,7 +531,7 @@ namespace ReportWebService
             {
                 // This is the general layout. It adds the start reading, end reading, usage and
                 // unit price columns alongside the name, period and amount.
-                int i;
+                int iIsEmpty;
                 string bduedate = "";
                 decimal totalAmount = 0;
                 System.Data.DataTable AcctTable = new System.Data.DataTable();
@@ -953,11 +953,11 @@ namespace ReportWebService
                         }
                         if (AcctTable.Rows.Count > 0)
                         {
-                            i = 0;
+                            iIsEmpty = 0;
                         }
                         else
                         {
-                            i = 1;
+                            iIsEmpty = 1;
                         }
                         // Unused slots up to 6 are written as empty tags for every column.
                         for (int fh = fyh + 1; fh <= 6; fh++)
@@ -1035,25 +1035,25 @@ namespace ReportWebService
                                 case "<>":
                                     if (lastamountAll != deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTR.ToString(), sbF.ToString(), i, 1, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTR.ToString(), sbF.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">=":
                                     if (lastamountAll >= deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTR.ToString(), sbF.ToString(), i, 1, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTR.ToString(), sbF.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">":
                                     if (lastamountAll > deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTR.ToString(), sbF.ToString(), i, 1, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTR.ToString(), sbF.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case "=":
                                     if (lastamountAll == deAmount)
                                     {
-                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTR.ToString(), sbF.ToString(), i, 1, UseRepID, LoginSQLConnStr);
+                                        InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTR.ToString(), sbF.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                             }
