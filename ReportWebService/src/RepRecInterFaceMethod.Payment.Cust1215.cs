@@ -331,10 +331,6 @@ namespace ReportWebService
                     decimal deDueAmount = 0;
                     string strFeesDueDateSection = "";
 
-                    Int64 iLastCostID = 0;
-                    Int64 iLastCustID = 0;
-                    Int64 iLastRoomID = 0;
-                    Int64 iLastHandID = 0;
                     string strNextMeterSign = "";
                     string strLastFeesEndDate = "";
                     string strLastFeesStateDate = "";
@@ -772,11 +768,6 @@ namespace ReportWebService
                                 deChargeAmount = 0;
                                 deDueAmount = 0;
                             }
-
-                            iLastCostID = iCostID;
-                            iLastCustID = iCustID;
-                            iLastRoomID = iRoomID;
-                            iLastHandID = iHandID;
 
                             strNextMeterSign = strMeterSign;
 

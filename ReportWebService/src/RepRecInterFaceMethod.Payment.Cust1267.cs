@@ -119,13 +119,6 @@ namespace ReportWebService
             string fStateDate_Pub = "";
             string fEndDate_Pub = "";
 
-            string temp4 = "";
-            string temp5 = "";
-            long temp6 = 0;
-            long temp7 = 0;
-            long temp8 = 0;
-            long temp9 = 0;
-            string temp14 = "";
             string meterSign_Sym = "";
             string fStateDate_Sym_Pub = "";
             string fEndDate_Sym_Pub = "";
@@ -479,13 +472,6 @@ namespace ReportWebService
 
                     // The key fields and the next-row values are cleared after each row. Only the
                     // pending merge state carries over to the next iteration.
-                    temp6 = costid;
-                    temp7 = custid;
-                    temp8 = roomid;
-                    temp9 = handid;
-                    temp14 = meterSign;
-                    temp4 = fStateDate;
-                    temp5 = fEndDate;
 
                     costid1 = 0;
                     custid1 = 0;

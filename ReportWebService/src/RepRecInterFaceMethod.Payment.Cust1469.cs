@@ -100,10 +100,6 @@ namespace ReportWebService
                 long lContID_b = 0;
                 decimal dePerStanAmount_b = 0;
                 string strMeterSign_b = "";
-                long lCostID_b_b = 0;
-                long lCustID_b_b = 0;
-                long lRoomID_b_b = 0;
-                long lHandID_b_b = 0;
                 string strFeesStateDate_b = "";
                 string strFeesEndDate_b = "";
                 string strStartDegree_b = "";
@@ -114,9 +110,6 @@ namespace ReportWebService
                 decimal dePrecAmount_b = 0;
                 decimal deAmount_Sum = 0;
                 decimal deAmount_ALL = 0;
-                string strMeterSign_temp = "";
-                string strFeesStateDate_S = "";
-                string strFeesEndDate_S = "";
 
                 #region 如果合并输出ddd
                 int costcount = dt.Rows.Count;
@@ -464,17 +457,8 @@ namespace ReportWebService
                             deAmount_Sum = 0;
 
                         }
-                        // The current row's keys and dates are kept, and the next-row fields are
-                        // zeroed before moving on, so no value from this comparison carries into
-                        // the next row.
-                        lCostID_b_b = lCostID;
-                        lCustID_b_b = lCustID;
-                        lRoomID_b_b = lRoomID;
-                        lHandID_b_b = lHandID;
-                        strMeterSign_temp = strMeterSign;
-
-                        strFeesStateDate_S = strFeesStateDate;
-                        strFeesEndDate_S = strFeesEndDate;
+                        // The next-row fields are zeroed before moving on, so no value from this
+                        // comparison carries into the next row.
                         lCostID_b = 0;
                         lCustID_b = 0;
                         lRoomID_b = 0;

@@ -115,13 +115,6 @@ namespace ReportWebService
                 decimal nextPerStanAmount;
                 nextPerStanAmount = 0;
                 string nextMeterSign = "";
-                string oldPerFeesStateDate = "";
-                string oldPerFeesEndDate = "";
-                long oldCostID = 0;
-                long oldCustID = 0;
-                long oldRoomID = 0;
-                long oldHandID = 0;
-                string oldMeterSign = "";
                 string oldFeesStateDate = "";
                 string oldFeesEndDate = "";
                 string oldStartDegree = "";
@@ -484,15 +477,6 @@ namespace ReportWebService
                             CombUpDate = 0;
                             CombAmount = 0;
                         }
-
-                        //本次用于保存用作比较
-                        oldCostID = CostID;
-                        oldCustID = CustID;
-                        oldRoomID = RoomID;
-                        oldHandID = HandID;
-                        oldMeterSign = MeterSign;
-                        oldPerFeesStateDate = PerFeesStateDate;
-                        oldPerFeesEndDate = PerFeesEndDate;
 
                         nextCostID = 0;
                         nextCustID = 0;

@@ -92,7 +92,6 @@ namespace ReportWebService
                 string strStartDegree = "";
                 string strEndDegree = "";
                 string strNum = "";
-                string strMeterID = "";
                 string strRoomSign = "";
                 long iCostID = 0;
                 long iCustID = 0;
@@ -107,8 +106,6 @@ namespace ReportWebService
                 decimal decDueAmount;
                 decimal decCellAmount;
                 decCellAmount = 0;
-                string strStateDate_1 = "";
-                string strFeesEndDate_1 = "";
 
                 string strPrice = "";
 
@@ -135,11 +132,6 @@ namespace ReportWebService
 
                 string strQiDu = "";
                 string strZhiDu = "";
-                //第一项的key 
-                long Old_CostID = 0;
-                long Old_CustID = 0;
-                long Old_RoomID = 0;
-                long Old_HandID = 0;
                 decimal deUnitStanAmount;
                 deUnitStanAmount = 0;
 
@@ -706,15 +698,6 @@ namespace ReportWebService
                                 decTotCellAmount = 0;
                             }
                         }
-
-                        // The current row's keys and dates are kept after each comparison.
-                        Old_CostID = iCostID;
-                        Old_CustID = iCustID;
-                        Old_RoomID = iRoomID;
-                        Old_HandID = iHandID;
-                        strMeterID = strMeterSign;
-                        strStateDate_1 = strStateDate;
-                        strFeesEndDate_1 = strFeesEndDate;
 
                         // The look-ahead fields are cleared so values from this comparison cannot
                         // leak into the next one.

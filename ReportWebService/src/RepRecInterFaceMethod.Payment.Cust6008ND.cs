@@ -151,15 +151,6 @@ namespace ReportWebService
                 string endDateMaxPre = "";
 
                 #region
-                string strStartDegreePre = "";
-                string strEndDegreePre = "";
-
-                long intIDPre = 0;
-                long intNoCustIDPre = 0;
-                long intIncidentIDPCPre = 0;
-                long intConstractIDPre = 0;
-
-                string strMeterSignPre2 = "";
 
                 
                 #endregion
@@ -548,15 +539,6 @@ namespace ReportWebService
                             curAmountPre = default(decimal);
                         }
 
-                        // These copies of the current row's keys are kept but not read anywhere in
-                        // this method.
-                        intIDPre = intCostID;
-                        intNoCustIDPre = intfeesCustID;
-                        intIncidentIDPCPre = intRoomID;
-                        intConstractIDPre = intHandID;
-                        strMeterSignPre2 = strMeterSign;
-                        strStartDegreePre = strFeesStartDate;
-                        strEndDegreePre = strFeesEndDate;
                         //使前面的数据为空，
                         intCostIDPre = 0;
                         intCustIDPre = 0;

@@ -125,13 +125,6 @@ namespace ReportWebService
                 long compContID = 0;
                 decimal compPerStanAmount = 0;
                 string compMeterSign = "";
-                long lastCompsID = 0;
-                long lastCompCusts = 0;
-                long lastCompRoomsID = 0;
-                long lastCompHandsID = 0;
-                string lastCompMeterSign = "";
-                string lastCompStartDate = "";
-                string lastCompEndDate = "";
                 decimal totalLastCompAmount = 0;
                 int tempCount = dt_Fees.Rows.Count;
                 int cycTemp = 0;
@@ -358,16 +351,8 @@ namespace ReportWebService
                             d_tempTotal = 0;
                             totalLastCompAmount = 0;
                         }
-                        // These values record the last row processed. The comparison fields are
-                        // cleared so that no value from this row is carried into the next
-                        // comparison.
-                        lastCompsID = l_CostID;
-                        lastCompCusts = l_CustID;
-                        lastCompRoomsID = l_RoomID;
-                        lastCompHandsID = l_HandID;
-                        lastCompMeterSign = meterSign;
-                        lastCompStartDate = s_FeesStateDate;
-                        lastCompEndDate = s_FeesEndDate;
+                        // The comparison fields are cleared so that no value from this row is
+                        // carried into the next comparison.
                         //以下列变量归0
                         compCostsID = 0;
                         compCustsID = 0;

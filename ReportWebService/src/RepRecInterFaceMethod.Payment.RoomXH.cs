@@ -127,7 +127,6 @@ namespace ReportWebService
                 Int64 iPrevContID = 0;
                 decimal deAccounts = 0;
                 decimal deAccountsPer = 0;
-                decimal deAccountsOld = 0;
                 string sMeterSignPrev = "";
                 string strVceptDateMemo = "";
                 string sStanMemoPrev = "";
@@ -146,14 +145,6 @@ namespace ReportWebService
                 string sMeterSignNow = "";
                 string sStateDate = "";
                 string sEndDate = "";
-
-                Int64 iNowCostIDs = 0;
-                Int64 iNowCustIDs = 0;
-                Int64 iNowRoomIDs = 0;
-                Int64 iNowHandIDs = 0;
-                string sNowMeterSigns = "";
-                string sStateDates = "";
-                string sEndDates = "";
 
                 string sTmpStartDate = "";
                 string sTmpEndDate = "";
@@ -221,7 +212,6 @@ namespace ReportWebService
                     // SumAccountsAmount adds up every row's DueAmount, whether or not the rows are
                     // merged.
                     SumAccountsAmount = SumAccountsAmount + deAccounts;
-                    deAccountsOld = deAccounts;
 
                     if (strIsComb == "1")
                     {
@@ -614,13 +604,6 @@ namespace ReportWebService
                         }
                         // The Now and Last fields are cleared here. The next iteration reloads all
                         // of them from its own row before using them.
-                        iNowCostIDs = iPrevCostID;
-                        iNowCustIDs = iPrevCustID;
-                        iNowRoomIDs = iPrevRoomID;
-                        iNowHandIDs = iPrevHandID;
-                        sNowMeterSigns = sMeterSignPrev;
-                        sStateDates = strFeesStateDate;
-                        sEndDates = strFeesEndDate;
 
                         iNowCostID = 0;
                         iNowCustID = 0;

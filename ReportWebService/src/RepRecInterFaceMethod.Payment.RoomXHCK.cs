@@ -148,12 +148,6 @@ namespace ReportWebService
                 // date, strPrinPriod2 the latest end date, strMeterNum1/2 the first and last meter
                 // degrees, and decTemp the summed amount. They are cleared each time a line is
                 // written.
-                long ilPrinCostID = 0;
-                long ilPrinCustID = 0;
-                long ilPrinRoomID = 0;
-                long ilPrinHandID = 0;
-                string strPrinMeterSign = "";
-                string strPrinPriod1 = "";
                 string strPrinPriod2 = "";
                 string strMeterNum1 = "";
                 string strMeterNum2 = "";
@@ -629,12 +623,6 @@ namespace ReportWebService
                         // Remembers the row just handled. The next row's b-values are re-read from
                         // the table on every pass, so clearing them below has no effect on the
                         // comparison.
-                        ilPrinCostID = ilCostID;
-                        ilPrinCustID = ilCustID;
-                        ilPrinRoomID = ilRoomID;
-                        ilPrinHandID = ilHandID;
-                        strPrinMeterSign = StrMeterSign;
-                        strPrinPriod1 = strFeesStateDate;
                         strPrinPriod2 = strFeesEndDate;
 
                         ilbCostID = 0;

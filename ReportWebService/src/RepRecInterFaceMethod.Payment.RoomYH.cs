@@ -126,8 +126,6 @@ namespace ReportWebService
                 string strQj = "";
                 string strSumStartDegree = "";
                 string strSumEndDegree = "";
-                string strQJFeesStateDate = "";
-                string strQJFeesEndDate = "";
                 string strDayQd = "";
                 string strDayZd = "";
 
@@ -147,12 +145,6 @@ namespace ReportWebService
                 string strQJFeesStateDate1 = "";
                 string strQJFeesEndDate1 = "";
 
-
-                long StrCostID2 = 0;
-                long StrCustID3 = 0;
-                long StrRoomID3 = 0;
-                long StrHandID3 = 0;
-                string strMeterSign2 = "";
 
                 decimal deAmount1;
                 deAmount1 = 0;
@@ -634,17 +626,7 @@ namespace ReportWebService
                             deAmount1 = 0;
                             deAmount2 = 0;
                         }
-                        // These saved copies of the current row are never read, and neither are
-                        // the cleared look-ahead fields.
-                        StrCostID2 = lCostID;
-                        StrCustID3 = lCustID;
-                        StrRoomID3 = lRoomID;
-                        StrHandID3 = lHandID;
-                        strMeterSign2 = strMeterSign;
-                        strQJFeesStateDate = strFeesStateDate;
-                        strQJFeesEndDate = strFeesEndDate;
-
-
+                        // The cleared look-ahead fields are never read.
                         lNextCostID = 0;
                         lNextCustID = 0;
                         lNextRoomID = 0;

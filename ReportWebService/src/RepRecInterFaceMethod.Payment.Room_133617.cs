@@ -132,15 +132,7 @@ namespace ReportWebService
                 string strNewBeginDate2 = "";
                 string strNewEndDate2 = "";
 
-                long nT_CostID = 0;
-                long nT_CustID = 0;
-                long nT_RoomID = 0;
-                long nT_HandID = 0;
-                string strT_BeginDate = "";
-                string strT_EndDate = "";
-
                 decimal dcT_StanAmount = 0;
-                string strT_MeterSign = "";
 
 
                 int dcRow = dtbALLResult.Rows.Count;
@@ -535,14 +527,6 @@ namespace ReportWebService
                             dcSumTotAMount = 0;
                             #endregion
                         }
-
-                        nT_CostID = nCostID;
-                        nT_CustID = nCustID;
-                        nT_RoomID = nRoomID;
-                        nT_HandID = nHandID;
-                        strT_MeterSign = strMeterSign;
-                        strT_BeginDate = strBeginDate;
-                        strT_EndDate = strEndDate;
 
                         // The lookahead values are cleared so that nothing read from the previous
                         // next row survives into the next iteration.

@@ -136,14 +136,6 @@ namespace ReportWebService
                 string StrDFeesStateDate1 = "";
                 string StrDFeesEndDate1 = "";
 
-                long LCostID2 = 0;
-                long LCustID2 = 0;
-                long LRoomID2 = 0;
-                long LHandID2 = 0;
-                string StrMeterSign2 = "";
-                string StrDFeesStateDate2 = "";
-                string StrDFeesEndDate2 = "";
-
                 string StrPStateDate = "";
                 string StrPEndDate = "";
                 string StrPStartDegree = "";
@@ -588,15 +580,6 @@ namespace ReportWebService
                             #endregion
                         }
                         #endregion
-
-                        // These *2 fields hold the values of the row just processed.
-                        LCostID2 = LCostID;
-                        LCustID2 = LCustID;
-                        LRoomID2 = LRoomID;
-                        LHandID2 = LHandID;
-                        StrMeterSign2 = StrMeterSign;
-                        StrDFeesStateDate2 = StrDFeesStateDate;
-                        StrDFeesEndDate2 = StrDFeesEndDate;
 
                         // Clear the look-ahead values so that the next iteration reads its own
                         // next row.

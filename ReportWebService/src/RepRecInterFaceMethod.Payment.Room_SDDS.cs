@@ -106,11 +106,6 @@ namespace ReportWebService
                 long HandIDSeco = 0;//计表记录ID（下笔）
                 string strFeesEndDateSeco = "";//费用结束时间（下笔）
 
-                long iCostIDPrev = 0;//费用类型（上笔）
-                long iCustIDPrev = 0;//客户ID(上笔)
-                long iRoomIDPrev = 0;//房ID(上笔)
-                string strMeterSignPrev = "";//表号(上笔)
-                long HandIDPrev = 0;//计表记录ID（上笔）
                 string strFeesStateDatePrev = "";//费用开始时间(上笔)
                 string strFeesEndDatePrev = "";//费用结束时间（上笔）
                 string strStartDegreePrev = "";//起始度数(上笔)
@@ -120,9 +115,6 @@ namespace ReportWebService
                 decimal deDueAmountPrec = 0;//预收金额
                 decimal deTotalDueAmount = 0;//总计金额
                 decimal deTotalRowDueAmount = 0;//在不同的费用类型时的总金额
-
-                string strAccoDueDateStatePrev = "";//会计开始时间（上笔）
-                string strAccoDueDateEndPrev = "";//会计结束时间（上笔）
 
                 string strAccoDueDateState = "";//会计开始时间
 
@@ -369,14 +361,6 @@ namespace ReportWebService
                             deTotalAmountPrec = 0;
 
                         }
-                        //暂存为最后一笔
-                        iCostIDPrev = iCostID;
-                        iCustIDPrev = iCustID;
-                        iRoomIDPrev = iRoomID;
-                        HandIDPrev = HandID;
-                        strMeterSignPrev = strMeterSign;
-                        strAccoDueDateStatePrev = strFeesStateDate;
-                        strAccoDueDateEndPrev = strFeesEndDate;
 
                         //最后一笔清零 
                         iCostIDSeco = 0;
