@@ -82,6 +82,7 @@ namespace ReportWebService
             string strReceiptType
             )
         {
+            RepImpl.CheckLoginSQLConnStr(LoginSQLConnStr);
 
             switch (strRepName)
             {
@@ -370,6 +371,7 @@ namespace ReportWebService
         [WebMethod]
         public void ALLSetRepName(string strRepName, long ReceID, string LoginSQLConnStr, string LoginCommID, string LoginUserCode, string CommName, string CorpName, string UserName)
         {
+            RepImpl.CheckLoginSQLConnStr(LoginSQLConnStr);
             switch (strRepName)
             {
                 case "收据补打列表":
@@ -424,6 +426,7 @@ namespace ReportWebService
         [WebMethod]
         public void ALLSetFeesConSignRepName(string strRepName, long ReceID, string LoginSQLConnStr, string LoginCommID, string LoginUserCode, string CommName, string CorpName, string UserName)
         {
+            RepImpl.CheckLoginSQLConnStr(LoginSQLConnStr);
             switch (strRepName)
             {
                 case "通用收据":
@@ -537,6 +540,7 @@ namespace ReportWebService
            string strRepType
            )
         {
+            RepImpl.CheckLoginSQLConnStr(LoginSQLConnStr);
             if (strRepType == "1")
             {
                 switch (strRepName)
@@ -704,6 +708,7 @@ namespace ReportWebService
             string strReceiptType
             )
         {
+            RepImpl.CheckLoginSQLConnStr(LoginSQLConnStr);
             switch (strRepName)
             {
                 #region 退款凭据
@@ -733,6 +738,7 @@ namespace ReportWebService
         [WebMethod]
         public void ALLSetRefundRepName(string strRepName, long ReceID, string LoginSQLConnStr, string LoginCommID, string LoginUserCode, string CommName, string CorpName, string UserName)
         {
+            RepImpl.CheckLoginSQLConnStr(LoginSQLConnStr);
             switch (strRepName)
             {
                 case "退款凭据补打列表":
@@ -798,6 +804,7 @@ namespace ReportWebService
             decimal deAmount,
             string RoomState, string OrderDate)
         {
+            RepImpl.CheckLoginSQLConnStr(LoginSQLConnStr);
             if (strCommID == "133617" || strCommID == "122701" || strCommID == "122710")
             {
                 switch (strRepName)
@@ -1711,6 +1718,7 @@ namespace ReportWebService
             string strInscribeName
             )
         {
+            RepImpl.CheckLoginSQLConnStr(LoginSQLConnStr);
             if (strCommID == "145101" || strCommID == "145102")
             {
                 switch (iCreat)

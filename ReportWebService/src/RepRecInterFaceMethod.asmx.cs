@@ -38,6 +38,7 @@ namespace ReportWebService
 		public void CreReceiptPrintA(string LoginSQLConnStr, string LoginCorpRegionCode, string LoginCommID, string LoginUserCode, string strReceID, 
 			string strRepType, string strIsComb, string strReceiptType)
 		{
+			CheckLoginSQLConnStr(LoginSQLConnStr);
 			if ((strReceID == "") || (strReceID == "0"))
 			{
 				return;

@@ -30,6 +30,22 @@ namespace ReportWebService
         }
 
         /// <summary>
+        /// The service connects only to the databases that web.config's connectionStrings list: a WebMethod
+        /// refuses a caller's login connection string that is not one of them.
+        /// </summary>
+        public void CheckLoginSQLConnStr(string LoginSQLConnStr)
+        {
+            foreach (ConnectionStringSettings pConnStr in ConfigurationManager.ConnectionStrings)
+            {
+                if (pConnStr.ConnectionString == LoginSQLConnStr)
+                {
+                    return;
+                }
+            }
+            throw new ArgumentException("LoginSQLConnStr is not a database this service serves.");
+        }
+
+        /// <summary>
         /// HTTP POST请求
         /// </summary>
         /// <param name="url"></param>

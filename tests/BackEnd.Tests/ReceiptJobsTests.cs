@@ -126,6 +126,20 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void WebMethods_RefuseADatabaseThatWebConfigDoesNotList()
+        {
+            const string OtherDb = "Server=127.0.0.1;Port=5432;Database=postgres;User Id=backend;Password=backend";
+
+            Exception e = Assert.Throws<InvalidOperationException>(() => Soap.Call("ReceiveService.asmx", "SetRepName", "LoginSQLConnStr", OtherDb,
+                "LoginCorpRegionCode", "01", "LoginCommID", 991103, "LoginUserCode", "j1", "strRepName", "收款收据", "strReceID", 1, "strRepType", "1",
+                "strIsComb", "0", "strReceiptType", "1"));
+            Assert.Contains("not a database this service serves", e.Message);
+            e = Assert.Throws<InvalidOperationException>(() => Soap.Call("RepRecInterFaceMethod.asmx", "CreReceiptPrintA", "LoginSQLConnStr", OtherDb,
+                "LoginCorpRegionCode", "01", "LoginCommID", 991103, "LoginUserCode", "j1", "strReceID", 1, "strRepType", "1", "strIsComb", "0", "strReceiptType", "1"));
+            Assert.Contains("not a database this service serves", e.Message);
+        }
+
+        [Fact]
         public void SetRepName_WithoutAReceiptStoresNothingAndKeepsEarlierPages()
         {
             const int CommID = 991104;
