@@ -122,6 +122,18 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void PaymentNoticeOfCorporation1244AddsPriorArrearsToTheTotals()
+        {
+            long custID = NewID();
+            SeedRoom(9320, custID, custID, "B-202");
+
+            Payment(1, 9320, "1244", custID, custID, ">", 0);
+
+            string row = (string)TestDb.Scalar("select rowdata from tbreportpayment where commid = 9320");
+            Assert.Contains("<dxje>393.00</dxje><xxje>393.00</xxje>", row);
+        }
+
+        [Fact]
         public void PaymentNoticeIsNotStoredWhenItsTotalFailsTheAmountComparison()
         {
             long custID = NewID();
