@@ -584,14 +584,14 @@ namespace ReportWebService
                                     break;
                                 case "PrecAmount":
                                     amount = AppGlobal.StrToDec(valueObj);
-                                    // total adds the signed amount before the sign flip, unlike
-                                    // CreReceiptPrePrintA. A refund of -100 with a payment of 300
-                                    // gives a total of 200, while the lines show 100 and 300.
-                                    total += amount;
+                                    // Refunds are stored as negatives; as in CreReceiptPrePrintA,
+                                    // the line shows them as positive and the total adds the
+                                    // printed values.
                                     if (amount < 0)
                                     {
                                         amount = 0 - amount;
                                     }
+                                    total += amount;
                                     colValue = amount.ToString("0.00");
                                     break;
                                 default:
