@@ -97,9 +97,10 @@ namespace ReportWebService
             string strMeterLocation = "";
 
             string strCurStanMemo = "";
-            // -9999 marks "no start reading yet for the current run". The first row of a run
-            // replaces it with its own start degree, and it is set back after each line is
-            // written. A real start reading of exactly -9999 would be read as that marker.
+            // -9999 marks "no start reading yet for the current run", for the meter and the
+            // shared start reading alike. The first row of a run replaces it with its own start
+            // degree, and it is set back after each line is written. A real start reading of
+            // exactly -9999 would be read as that marker.
             decimal lCurStartDegree = -9999;
             decimal lCurEndDegree = 0;
             decimal lCurDosage = 0;
@@ -108,7 +109,7 @@ namespace ReportWebService
             decimal lCurPrice = 0;
             decimal lCurModulus = 0;
 
-            decimal lCurShareStartDegree = 0;
+            decimal lCurShareStartDegree = -9999;
             decimal lCurShareEndDegree = 0;
             decimal lCurShareDosage = 0;
             decimal lCurSharePrice = 0;
@@ -288,7 +289,10 @@ namespace ReportWebService
                                     dCurChargeAmount += SumDueAmount;
                                     dCurLateFeeAmount += dSelLateFeeAmount;
 
-                                    lCurShareStartDegree = lSelShareStartDegree;
+                                    if (lCurShareStartDegree == -9999)
+                                    {
+                                        lCurShareStartDegree = lSelShareStartDegree;
+                                    }
                                     lCurShareEndDegree = lSelShareEndDegree;
 
                                     lCurShareDosage += lSelShareDosage;
@@ -373,7 +377,10 @@ namespace ReportWebService
                     lCurPrice = lSelPrice;
                     lCurModulus = lSelModulus;
 
-                    lCurShareStartDegree = lSelShareStartDegree;
+                    if (lCurShareStartDegree == -9999)
+                    {
+                        lCurShareStartDegree = lSelShareStartDegree;
+                    }
                     lCurShareEndDegree = lSelShareEndDegree;
 
                     lCurShareDosage += lSelShareDosage;
@@ -422,7 +429,7 @@ namespace ReportWebService
                     dCurLateFeeAmount = 0;
 
                     lCurShareDosage = 0;
-                    lCurShareStartDegree = 0;
+                    lCurShareStartDegree = -9999;
                     lCurShareEndDegree = 0;
                     lCurSharePrice = 0;
                     lCurStartDegree = -9999;

@@ -125,6 +125,26 @@ namespace BackEnd.Tests
             AssertReceiptPage(Pages(CommID, "j1"));
         }
 
+        /// <summary>Adds two shared-meter lines of one pool to the receipt, reading 100 to 150 and then 150 to 180.</summary>
+        private static void SeedShareLines(int commID, long receID)
+        {
+            TestDb.Exec("insert into tbhsprfeesreceiptsdetail (commid, receid, custid, roomid, roomsign, costid, costname, metersign, stanmemo, feesstatedate, feesenddate, dueamount, chargeamount) values"
+                + " (@p0, @p1, 31, 41, 'A-101', 3, '公摊水费', '', 'StartDegree:100|EndDegree:150|ShareDosage:50|Price:2', '2024-01-01', '2024-01-31', 100, 100),"
+                + " (@p0, @p1, 31, 41, 'A-101', 3, '公摊水费', '', 'StartDegree:150|EndDegree:180|ShareDosage:30|Price:2', '2024-02-01', '2024-02-29', 60, 60)", commID, receID);
+        }
+
+        [Fact]
+        public void MergedSharedMeterLinesShowTheRunsFirstAndLastReadings()
+        {
+            const int CommID = 991108;
+            long receID = SeedReceipt(CommID, "tbhsprfeesreceipts");
+            SeedShareLines(CommID, receID);
+
+            Soap.Call("ReceiveService.asmx", "SetRepName", "LoginSQLConnStr", TestDb.ConnStr, "LoginCorpRegionCode", "01", "LoginCommID", CommID,
+                "LoginUserCode", "j2", "strRepName", "收款收据2", "strReceID", receID, "strRepType", "1", "strIsComb", "1", "strReceiptType", "1");
+            Assert.Contains("<qd3>100</qd3><zd3>180</zd3><yl3>80</yl3>", Pages(CommID, "j2"));
+        }
+
         [Fact]
         public void WebMethods_RefuseADatabaseThatWebConfigDoesNotList()
         {
