@@ -538,7 +538,7 @@ namespace ReportWebService
             decimal lCurPrice = 0;
             decimal lCurModulus = 0;
 
-            decimal lCurShareStartDegree = 0;
+            decimal lCurShareStartDegree = -9999;
             decimal lCurShareEndDegree = 0;
             decimal lCurShareDosage = 0;
             decimal lCurSharePrice = 0;
@@ -751,7 +751,10 @@ namespace ReportWebService
                                         dCurChargeAmount += SumDueAmount;
                                         dCurLateFeeAmount += dSelLateFeeAmount;
 
-                                        lCurShareStartDegree = lSelShareStartDegree;
+                                        if (lCurShareStartDegree == -9999)
+                                        {
+                                            lCurShareStartDegree = lSelShareStartDegree;
+                                        }
                                         lCurShareEndDegree = lSelShareEndDegree;
 
                                         lCurShareDosage += lSelShareDosage;
@@ -832,7 +835,10 @@ namespace ReportWebService
                     lCurPrice = lSelPrice;
                     lCurModulus = lSelModulus;
 
-                    lCurShareStartDegree = lSelShareStartDegree;
+                    if (lCurShareStartDegree == -9999)
+                    {
+                        lCurShareStartDegree = lSelShareStartDegree;
+                    }
                     lCurShareEndDegree = lSelShareEndDegree;
 
                     lCurShareDosage += lSelShareDosage;
@@ -871,7 +877,7 @@ namespace ReportWebService
                     dCurLateFeeAmount = 0;
 
                     lCurShareDosage = 0;
-                    lCurShareStartDegree = 0;
+                    lCurShareStartDegree = -9999;
                     lCurShareEndDegree = 0;
                     lCurSharePrice = 0;
                     lCurStartDegree = -9999;

@@ -143,6 +143,10 @@ namespace BackEnd.Tests
             Soap.Call("ReceiveService.asmx", "SetRepName", "LoginSQLConnStr", TestDb.ConnStr, "LoginCorpRegionCode", "01", "LoginCommID", CommID,
                 "LoginUserCode", "j2", "strRepName", "收款收据2", "strReceID", receID, "strRepType", "1", "strIsComb", "1", "strReceiptType", "1");
             Assert.Contains("<qd3>100</qd3><zd3>180</zd3><yl3>80</yl3>", Pages(CommID, "j2"));
+
+            Soap.Call("RepRecInterFaceMethod.asmx", "CreReceiptPrintA", "LoginSQLConnStr", TestDb.ConnStr, "LoginCorpRegionCode", "01", "LoginCommID", CommID,
+                "LoginUserCode", "j3", "strReceID", receID, "strRepType", "1", "strIsComb", "1", "strReceiptType", "1");
+            Assert.Contains("<qd3>100</qd3><zd3>180</zd3><yl3>80</yl3>", Pages(CommID, "j3"));
         }
 
         [Fact]
