@@ -85,6 +85,21 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void SetRepName_PrintsTheInvoiceOfTenThousandAndMore()
+        {
+            const int CommID = 991108;
+            long receID = SeedReceipt(CommID, "tbhsprfeesreceipts", 12345.67m);
+
+            Soap.Call("ReceiveService.asmx", "SetRepName", "LoginSQLConnStr", TestDb.ConnStr, "LoginCorpRegionCode", "01", "LoginCommID", CommID,
+                "LoginUserCode", "j1", "strRepName", "发票", "strReceID", receID, "strRepType", "1", "strIsComb", "0", "strReceiptType", "1");
+
+            string pages = Pages(CommID, "j1");
+            Assert.StartsWith("1:", pages);
+            Assert.Contains("<b1>3</b1><q1>2</q1>", pages);
+            Assert.Contains("<xxb>3</xxb><xxq>2</xxq>", pages);
+        }
+
+        [Fact]
         public void SetRepName_PrintsTheLZJDReceiptForReceiptTypeAll()
         {
             const int CommID = 991107;
