@@ -98,6 +98,22 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void ConsignmentInvoicesOfAHundredThousandAndMoreStoreTheirPages()
+        {
+            foreach (string repName in new[] { "时代大厦物业发票", "成都市地方税务局通用发票4行" })
+            {
+                long receID = SeedConsignment(9329, "T0004");
+                TestDb.Exec("update tbhsprfeesconsigndetail set dueamount = 123456.78, chargeamount = 123456.78 where commid = 9329 and receid = @p0 and costid = 1", receID);
+
+                Soap.Call("ReceiveService.asmx", "ALLSetFeesConSignRepName", "strRepName", repName, "ReceID", receID, "LoginSQLConnStr", TestDb.ConnStr,
+                    "LoginCommID", "9329", "LoginUserCode", UserCode, "CommName", "测试小区", "CorpName", "测试公司", "UserName", "王五");
+
+                string row = (string)TestDb.Scalar("select rowdata from tbreportreceipt where commid = 9329 and usercode = @p0", UserCode);
+                Assert.Contains("<w1>2</w1>", row);
+            }
+        }
+
+        [Fact]
         public void PrepaidReceiptStoresOnePageWithEachPrepaidLine()
         {
             long receID = NewID();
