@@ -414,8 +414,8 @@ namespace ReportWebService
 
                     // The amount is written one digit per cell, right to left, after the decimal
                     // point is dropped. For example, "123.45" becomes "12345", which fills f=5,
-                    // j=4, y=3, s=2 and b=1 with suffix k. qjM has six slots, so an amount can
-                    // have at most six digits once the point is removed.
+                    // j=4, y=3, s=2 and b=1 with suffix k. qjM has six slots, so an amount of more
+                    // digits fills them with its low six.
                     char[] num = dtMx.Rows[j]["je"].ToString().Replace(".", "").ToCharArray();
                     for (int ii = num.Length - 1; ii >= 0 && num.Length - 1 - ii < qjM.Length; ii--)
                     {
