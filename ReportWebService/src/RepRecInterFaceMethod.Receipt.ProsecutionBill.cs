@@ -119,7 +119,7 @@ namespace ReportWebService
                 }
             }
             // When no receipt row is found, all header fields keep their empty or zero defaults.
-            if (pDataTable.Rows.Count > 0)
+            if (pDataTable != null && pDataTable.Rows.Count > 0)
             {
                 DataRow dr = pDataTable.Rows[0];
                 ReceiptMemo = dr["ReceMemo"].ToString();
@@ -155,7 +155,7 @@ namespace ReportWebService
             {
                 UserCode = LoginUserCode;
             }
-            pDataTable.Dispose();
+            if (pDataTable != null) { pDataTable.Dispose(); }
 
             //删除临时表
             new BusinessRule.TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(CommID, LoginUserCode);
