@@ -62,8 +62,8 @@ namespace ReportWebService
             }
 
             // Only receipt types "1" and "3" load a table; any other type leaves dtReceRe null and
-            // this line throws.
-            if (dtReceRe.Rows.Count > 0)
+            // no header fields are read.
+            if (dtReceRe != null && dtReceRe.Rows.Count > 0)
             {
                 DataRow drReceRe = dtReceRe.Rows[0];
                 strReceMemo = drReceRe["ReceMemo"].ToString();
@@ -109,7 +109,7 @@ namespace ReportWebService
             {
                 strUserCode = LoginUserCode;
             }
-            dtReceRe.Dispose();
+            if (dtReceRe != null) { dtReceRe.Dispose(); }
 
             // Earlier saved report rows for this community and user are removed before the new
             // pages are inserted, so each run starts from an empty set.

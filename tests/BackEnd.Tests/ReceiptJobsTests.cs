@@ -115,6 +115,21 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void SetRepName_PrintsTheCQFXLReceiptForReceiptTypeAll()
+        {
+            const int CommID = 991162;
+            long receID = SeedReceipt(CommID, "tbhsprfeesreceipts");
+
+            Soap.Call("ReceiveService.asmx", "SetRepName", "LoginSQLConnStr", TestDb.ConnStr, "LoginCorpRegionCode", "01", "LoginCommID", CommID,
+                "LoginUserCode", "j1", "strRepName", "重庆风向林收款收据", "strReceID", receID, "strRepType", "1", "strIsComb", "0", "strReceiptType", "0");
+
+            string pages = Pages(CommID, "j1");
+            Assert.StartsWith("1:", pages);
+            Assert.Contains("<fy1>物业费</fy1>", pages);
+            Assert.Contains("<je2>36.00</je2>", pages);
+        }
+
+        [Fact]
         public void ALLSetRepName_PrintsTheReprintListOfAFeeReceipt()
         {
             const int CommID = 991102;
