@@ -140,7 +140,7 @@ namespace ReportWebService
                 dt = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref tb);
             }
 
-            if (dt.Rows.Count > 0)
+            if (dt != null && dt.Rows.Count > 0)
             {
                 DataRow dr = dt.Rows[0];
                 strReceMemo = dr["ReceMemo"].ToString();
@@ -195,7 +195,7 @@ namespace ReportWebService
             }
             // The header row has already been copied into locals, so the table is released before
             // the detail query runs.
-            dt.Dispose();
+            if (dt != null) { dt.Dispose(); }
             #endregion
             #region 删除表Report.TbReportReceipt数据
             // This clears the report rows for this CommID and login user before any pages are
