@@ -106,7 +106,7 @@ namespace ReportWebService
 
             // Every header field is read from the first row only. When no row matches, the fields
             // keep their empty or zero defaults and the rows are still built.
-            if (receiptTable.Rows.Count > 0)
+            if (receiptTable != null && receiptTable.Rows.Count > 0)
             {
                 DataRow mDr = receiptTable.Rows[0];
                 bzText = mDr["ReceMemo"].ToString();            //收费备注
@@ -145,7 +145,7 @@ namespace ReportWebService
             {
                 userCode = LoginUserCode;
             }
-            receiptTable.Dispose();
+            if (receiptTable != null) { receiptTable.Dispose(); }
             System.Data.DataTable printTable = new System.Data.DataTable();
             printTable.Columns.Add("zy", typeof(string));
             printTable.Columns.Add("je", typeof(string));
