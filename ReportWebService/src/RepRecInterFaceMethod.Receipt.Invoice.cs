@@ -112,7 +112,7 @@ namespace ReportWebService
                 myA.ReceID = ReceID;
                 dt = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref myA);
             }
-            if (dt.Rows.Count > 0)
+            if (dt != null && dt.Rows.Count > 0)
             {
                 DataRow dr = dt.Rows[0];
                 ReceMemo = dr["ReceMemo"].ToString();
@@ -146,7 +146,7 @@ namespace ReportWebService
             {
                 UserCode = LoginUserCode;
             }
-            dt.Dispose();
+            if (dt != null) { dt.Dispose(); }
             // This clears the stored print rows for this community and login user before new ones
             // are inserted, so each call leaves only this receipt's sheets. It must stay ahead of
             // the insert loop.
