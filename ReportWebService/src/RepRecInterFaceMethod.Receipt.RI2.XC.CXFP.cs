@@ -59,7 +59,7 @@ namespace ReportWebService
             Int64 lngUseRepID = 0;
             DataTable DTemp = null;
             // Only receipt types "1" (fees) and "3" (advance fees) load a header. Any other value
-            // leaves DTemp null, and the Rows access below then throws.
+            // leaves DTemp null, and no header fields are read.
             if (strReceiptType == "1")
             {
                 TbHSPRFeesReceipts clsTbHSPRFeesReceipts = new TbHSPRFeesReceipts();
@@ -74,7 +74,7 @@ namespace ReportWebService
             }
             // With no header row every field keeps its empty default, and the pages are still
             // built with blank header values.
-            if (DTemp.Rows.Count > 0)
+            if (DTemp != null && DTemp.Rows.Count > 0)
             {
                 strMemo = DTemp.Rows[0]["ReceMemo"].ToString();                                 // 备注
                 strBillsSign = DTemp.Rows[0]["BillsSign"].ToString();                           // 票据编号
@@ -106,7 +106,7 @@ namespace ReportWebService
             // Falls back to the caller's code when the stored receipt has no payee code.
             if (strUserCode == "")
                 strUserCode = LoginUserCode;
-            DTemp.Dispose();
+            if (DTemp != null) { DTemp.Dispose(); }
             //
             new BusinessRule.TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(intCommID, LoginUserCode);
             //
@@ -394,7 +394,7 @@ namespace ReportWebService
                 clsTbHSPRAdvanceFeesReceipts.ReceID = lngReceID;
                 DTemp = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref clsTbHSPRAdvanceFeesReceipts);                
             }
-            if (DTemp.Rows.Count > 0)
+            if (DTemp != null && DTemp.Rows.Count > 0)
             {
                 strMemo = DTemp.Rows[0]["ReceMemo"].ToString();                                 // 备注
                 strBillsSign = DTemp.Rows[0]["BillsSign"].ToString();                           // 票据编号
@@ -427,7 +427,7 @@ namespace ReportWebService
             }
             if (strUserCode == "")
                 strUserCode = LoginUserCode;
-            DTemp.Dispose();
+            if (DTemp != null) { DTemp.Dispose(); }
             //
             new BusinessRule.TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(intCommID, LoginUserCode);
             //
@@ -638,7 +638,7 @@ namespace ReportWebService
                 clsTbHSPRAdvanceFeesReceipts.ReceID = lngReceID;
                 DTemp = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref clsTbHSPRAdvanceFeesReceipts);                
             }
-            if (DTemp.Rows.Count > 0)
+            if (DTemp != null && DTemp.Rows.Count > 0)
             {
                 strMemo = DTemp.Rows[0]["ReceMemo"].ToString();                                 // 备注
                 strBillsSign = DTemp.Rows[0]["BillsSign"].ToString();                           // 票据编号
@@ -671,7 +671,7 @@ namespace ReportWebService
             }
             if (strUserCode == "")
                 strUserCode = LoginUserCode;
-            DTemp.Dispose();
+            if (DTemp != null) { DTemp.Dispose(); }
             //
             new BusinessRule.TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(intCommID, LoginUserCode);
             //
