@@ -60,8 +60,8 @@ namespace ReportWebService
                 int IsDelete = 0;
 
                 System.Data.DataTable dt_receipt = null;
-                // strReceiptType must be "1" (paid receipt) or "3" (advance payment). For any
-                // other value dt_receipt stays null and the Rows access below throws.
+                // Only "1" (paid receipt) and "3" (advance payment) load a header. For any
+                // other value dt_receipt stays null and no header fields are read.
                 if (strReceiptType == "1")
                 {
                     DBComTables.Charges.TbHSPRFeesReceipts _TbHSPRFeesReceipts = new DBComTables.Charges.TbHSPRFeesReceipts();
@@ -77,7 +77,7 @@ namespace ReportWebService
 
                 // With no header row, every field keeps its default: empty strings and zero
                 // amounts. Pages are still built from whatever detail rows exist.
-                if (dt_receipt.Rows.Count > 0)
+                if (dt_receipt != null && dt_receipt.Rows.Count > 0)
                 {
                     DataRow dr0 = dt_receipt.Rows[0];
                     RoomName = dr0["RoomName"].ToString();
@@ -126,7 +126,7 @@ namespace ReportWebService
 
                 // Falls back to the logged-in user when the receipt carries no user code.
                 if (UserCode == "") UserCode = LoginUserCode;
-                dt_receipt.Dispose();
+                if (dt_receipt != null) { dt_receipt.Dispose(); }
 
                 DataTable dt_new = (new BusinessRule.TWBusinRule(LoginSQLConnStr)).HSPR_New_FeesReceipts_DetailFilter(CommID0, ReceID, AppGlobal.StrToInt(strReceiptType));
                 StringBuilder tempXML1 = new StringBuilder("");
@@ -377,8 +377,8 @@ namespace ReportWebService
 
             int _PrintTimes = 0;
 
-            // As in style A, strReceiptType must be "1" or "3". Otherwise dt_receipt stays null
-            // and the next line throws.
+            // As in style A, only "1" and "3" load a header. Otherwise dt_receipt stays null
+            // and no header fields are read.
             DataTable dt_receipt = null;
             if (strReceiptType == "1")
             {
@@ -393,7 +393,7 @@ namespace ReportWebService
                 dt_receipt = (new BusinessRule.TWBusinRule(LoginSQLConnStr)).HSPR_AdvanceFeesReceipts_Base_Filter(ref _TbHSPRAdvanceFeesReceipts);
             }
 
-            if (dt_receipt.Rows.Count > 0)
+            if (dt_receipt != null && dt_receipt.Rows.Count > 0)
             {
                 DataRow dr0 = dt_receipt.Rows[0];
                 ReceMemo = dr0["ReceMemo"].ToString();
@@ -427,7 +427,7 @@ namespace ReportWebService
             }
 
             if (UserCode == "") UserCode = LoginUserCode;
-            dt_receipt.Dispose();
+            if (dt_receipt != null) { dt_receipt.Dispose(); }
 
             // dt2 holds the merged lines for style B. Its column names are read back by name when
             // the pages are written.
