@@ -63,8 +63,8 @@ namespace ReportWebService {
             tempReceipts = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref tbReceipts);
         }
 
-        // strReceiptType must be "1" or "3". Any other value leaves tempReceipts null.
-        if (tempReceipts.Rows.Count > 0) {
+        // Only "1" and "3" load a header. Any other value leaves tempReceipts null.
+        if (tempReceipts != null && tempReceipts.Rows.Count > 0) {
             strReceMemo = tempReceipts.Rows[0]["ReceMemo"].ToString();
             strBillsSign = tempReceipts.Rows[0]["BillsSign"].ToString();
             strCustID = tempReceipts.Rows[0]["CustID"].ToString();
@@ -99,7 +99,7 @@ namespace ReportWebService {
         // If the record has no user code, the logged-in user's code is used.
         if (strUserCode == "")
             strUserCode = LoginUserCode;
-        tempReceipts.Dispose();
+        if (tempReceipts != null) { tempReceipts.Dispose(); }
 
         #region 读取交费明细表数据,根据明细表 先删除原来打印的回执记录
 
