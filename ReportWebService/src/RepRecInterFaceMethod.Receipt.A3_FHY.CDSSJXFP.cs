@@ -54,8 +54,8 @@ namespace ReportWebService
             long lngUseRepID = 0;
             int IsDelete = 0;
             DataTable dt = null;
-            // Only receipt types "1" and "3" load a header; any other type leaves dt null and the
-            // dt.Rows access below throws.
+            // Only receipt types "1" and "3" load a header; any other type leaves dt null and no
+            // header fields are read.
             if (strReceiptType == "1")
             {
                 TbHSPRFeesReceipts tbFeesReceipts = new TbHSPRFeesReceipts();
@@ -68,7 +68,7 @@ namespace ReportWebService
                 tbAdvanceFeesReceipts.ReceID = lngReceID;
                 dt = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref tbAdvanceFeesReceipts);
             }
-            if (dt.Rows.Count > 0)
+            if (dt != null && dt.Rows.Count > 0)
             {
                 DataRow dr = dt.Rows[0];
                 strMemo = dr["ReceMemo"].ToString();
@@ -99,7 +99,7 @@ namespace ReportWebService
             }
             // strUserCode falls back to the login user when the receipt has no user code.
             if (strUserCode == "") { strUserCode = LoginUserCode; }
-            dt.Dispose();
+            if (dt != null) { dt.Dispose(); }
 
             //删除该用户所有收据打印临时记录
             new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(lngCommID, LoginUserCode);
@@ -305,8 +305,8 @@ namespace ReportWebService
             int IsDelete = 0;
             int intLimitCount = AppGlobal.LimitCount;
             DataTable dt = null;
-            // Only types "1" and "3" load a header; any other type leaves dt null and the dt.Rows
-            // access below throws.
+            // Only types "1" and "3" load a header; any other type leaves dt null and no header
+            // fields are read.
             if (strReceiptType == "1")
             {
                 TbHSPRFeesReceipts tbFeesReceipts = new TbHSPRFeesReceipts();
@@ -319,7 +319,7 @@ namespace ReportWebService
                 tbAdvanceFeesReceipts.ReceID = lngReceID;
                 dt = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref tbAdvanceFeesReceipts);
             }
-            if (dt.Rows.Count > 0)
+            if (dt != null && dt.Rows.Count > 0)
             {
                 DataRow dr = dt.Rows[0];
                 strMemo = dr["ReceMemo"].ToString();
@@ -349,7 +349,7 @@ namespace ReportWebService
                 strTmpBillsDate = AppGlobal.StrToDate(dr["BillsDate"].ToString()).ToString("yyyy-MM-dd hh:mm:ss");
             }
             if (strUserCode == "") { strUserCode = LoginUserCode; }
-            dt.Dispose();
+            if (dt != null) { dt.Dispose(); }
 
             //删除该用户所有收据打印临时记录
             new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(lngCommID, LoginUserCode);

@@ -85,7 +85,7 @@ namespace ReportWebService
                 dsM = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref model);
             }
 
-            if (dsM.Rows.Count > 0)
+            if (dsM != null && dsM.Rows.Count > 0)
             {
                 DataRow dr = dsM.Rows[0];
                 PubReceMemo = dr["ReceMemo"].ToString();
@@ -124,7 +124,7 @@ namespace ReportWebService
             }
 
             if (PubUserCode == "") { PubUserCode = LoginUserCode; }
-            dsM.Dispose();
+            if (dsM != null) { dsM.Dispose(); }
             #endregion
 
             //设置临时表
@@ -335,7 +335,7 @@ namespace ReportWebService
                 dsM = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref model);
             }
 
-            if (dsM.Rows.Count > 0)
+            if (dsM != null && dsM.Rows.Count > 0)
             {
                 DataRow dr = dsM.Rows[0];
                 PubReceMemo = dr["ReceMemo"].ToString();
@@ -373,7 +373,7 @@ namespace ReportWebService
             }
 
             if (PubUserCode == "") { PubUserCode = LoginUserCode; }
-            dsM.Dispose();
+            if (dsM != null) { dsM.Dispose(); }
             #endregion
 
             //设置临时表
@@ -577,7 +577,7 @@ namespace ReportWebService
                 dsM = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref model);
             }
 
-            if (dsM.Rows.Count > 0)
+            if (dsM != null && dsM.Rows.Count > 0)
             {
                 DataRow dr = dsM.Rows[0];
                 PubReceMemo = dr["ReceMemo"].ToString();
@@ -616,7 +616,7 @@ namespace ReportWebService
             }
           
             if (PubUserCode == "") { PubUserCode = LoginUserCode; }
-            dsM.Dispose();
+            if (dsM != null) { dsM.Dispose(); }
             #endregion
          
             //设置临时表

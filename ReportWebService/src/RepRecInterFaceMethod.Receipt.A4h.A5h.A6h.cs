@@ -76,7 +76,7 @@ namespace ReportWebService
 
             // Only the first row is used. If no row comes back, every header field keeps its empty
             // or zero default, and the receipt still goes on to be laid out.
-            if (dttExec.Rows.Count > 0)
+            if (dttExec != null && dttExec.Rows.Count > 0)
             {
                 DataRow dtrExec;
                 dtrExec = dttExec.Rows[0];
@@ -128,7 +128,7 @@ namespace ReportWebService
                 strUserCode = LoginUserCode;
             }
 
-            dttExec.Dispose();
+            if (dttExec != null) { dttExec.Dispose(); }
 
 
             TWBusinRule TWBusinRule; 
@@ -381,7 +381,7 @@ namespace ReportWebService
 
             // The A5 loading mirrors A4. The same column-to-variable crossover applies to
             // PerSurplus and PrecAmount.
-            if (dttExec.Rows.Count > 0)
+            if (dttExec != null && dttExec.Rows.Count > 0)
             {
                 DataRow dtrExec;
                 dtrExec = dttExec.Rows[0];
@@ -424,7 +424,7 @@ namespace ReportWebService
                 strUserCode = LoginUserCode;
             }
 
-            dttExec.Dispose();
+            if (dttExec != null) { dttExec.Dispose(); }
 
 
             TWBusinRule TWBusinRule;
@@ -647,7 +647,7 @@ namespace ReportWebService
             }
            
 
-            if (dttExec.Rows.Count > 0)
+            if (dttExec != null && dttExec.Rows.Count > 0)
             {
                 DataRow dtrExec;
                 dtrExec = dttExec.Rows[0];
@@ -697,7 +697,7 @@ namespace ReportWebService
                 strUserCode = LoginUserCode;
             }
 
-            dttExec.Dispose();
+            if (dttExec != null) { dttExec.Dispose(); }
 
 
             TWBusinRule TWBusinRule;

@@ -73,7 +73,7 @@ namespace ReportWebService
 
             // Only the first row is read. With no row, every header field keeps its empty or zero
             // default, and the receipt still prints with blank fields.
-            if (tmpDataTable.Rows.Count > 0)
+            if (tmpDataTable != null && tmpDataTable.Rows.Count > 0)
             {
                 DataRow tmpDataRow = tmpDataTable.Rows[0];
                 strRemark = tmpDataRow["ReceMemo"].ToString();
@@ -106,7 +106,7 @@ namespace ReportWebService
             }
             // If the receipt carries no collector code, the logged-in user's code is used.
             if (strUserCode == "") { strUserCode = LoginUserCode; }
-            tmpDataTable.Dispose();
+            if (tmpDataTable != null) { tmpDataTable.Dispose(); }
             #endregion
             // This clears the earlier report rows for this community and login user before new
             // pages are inserted. Without it, pages from a previous print would mix with this one.
@@ -330,7 +330,7 @@ namespace ReportWebService
                 tmpDataTable = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref pTbHSPRAdvanceFeesReceipts);
             }
 
-            if (tmpDataTable.Rows.Count > 0)
+            if (tmpDataTable != null && tmpDataTable.Rows.Count > 0)
             {
                 DataRow tmpDataRow = tmpDataTable.Rows[0];
                 strRemark = tmpDataRow["ReceMemo"].ToString();
@@ -362,7 +362,7 @@ namespace ReportWebService
                 strReceiptDate = AppGlobal.StrToDate(tmpDataRow["BillsDate"].ToString()).ToString("yyyy-MM-dd hh:mm:ss");
             }
             if (strUserCode == "") { strUserCode = LoginUserCode; }
-            tmpDataTable.Dispose();
+            if (tmpDataTable != null) { tmpDataTable.Dispose(); }
             #endregion
             // Earlier report rows for this community and user are removed first, so only this
             // receipt's pages remain for printing.

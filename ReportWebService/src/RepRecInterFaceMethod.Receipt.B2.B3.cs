@@ -131,7 +131,7 @@ namespace ReportWebService
             }
 
             // With no receipt row found, all header fields stay empty and the amounts stay 0.
-            if (dtReceipts.Rows.Count > 0)
+            if (dtReceipts != null && dtReceipts.Rows.Count > 0)
             {
                 DataRow dr = dtReceipts.Rows[0];
                 strReceMemo = dr["ReceMemo"].ToString();
@@ -173,7 +173,7 @@ namespace ReportWebService
             {
                 strOperator = LoginUserCode;
             }
-            dtReceipts.Dispose();
+            if (dtReceipts != null) { dtReceipts.Dispose(); }
 
             TWBusinRule lmodBusinRuleB2 = new TWBusinRule(LoginSQLConnStr);
             // The user's earlier report rows for this community are deleted first. The pages
@@ -742,7 +742,7 @@ namespace ReportWebService
                     break;
             }
 
-            if (dtReceipts.Rows.Count > 0)
+            if (dtReceipts != null && dtReceipts.Rows.Count > 0)
             {
                 DataRow dr = dtReceipts.Rows[0];
                 strReceMemo = dr["ReceMemo"].ToString();
@@ -781,7 +781,7 @@ namespace ReportWebService
             {
                 strOperator = LoginUserCode;
             }
-            dtReceipts.Dispose();
+            if (dtReceipts != null) { dtReceipts.Dispose(); }
 
             TWBusinRule lmodBusinRuleB3 = new TWBusinRule(LoginSQLConnStr);
             lmodBusinRuleB3.Report_Receipt_Base_DeleteMain(intCommID, LoginUserCode);

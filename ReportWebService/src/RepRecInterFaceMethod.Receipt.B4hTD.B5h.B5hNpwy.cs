@@ -84,7 +84,7 @@ namespace ReportWebService
 			}
 						
 
-			if (dtReceInfo.Rows.Count>0)//存在收款记录
+			if (dtReceInfo != null && dtReceInfo.Rows.Count>0)//存在收款记录
 			{
 				// Only the first row is used. A receipt id is expected to match one header row.
 				// When no row matches, every field keeps its empty or zero default and the pages
@@ -123,7 +123,7 @@ namespace ReportWebService
 			if (strUserCode=="") { strUserCode=LoginUserCode; }
 			
 			//释放收款信息临时表--------------------------------------- 
-			dtReceInfo.Dispose();
+			if (dtReceInfo != null) { dtReceInfo.Dispose(); }
 			//释放根据小区和用户登陆ID删除临时表---------------------------
 			new BusinessRule.TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(intCommID, LoginUserCode);			
 						
@@ -423,7 +423,7 @@ namespace ReportWebService
 
 			// Only the first matching header row is read. If nothing matches, the defaults stay
 			// and the pages print blank fields.
-			if (dtReceInfo.Rows.Count>0)//存在收款记录
+			if (dtReceInfo != null && dtReceInfo.Rows.Count>0)//存在收款记录
 			{
 				DataRow drReceInfo=dtReceInfo.Rows[0];//第一条收款记录
 				strReceMemo=drReceInfo["ReceMemo"].ToString();//票据备注
@@ -459,7 +459,7 @@ namespace ReportWebService
 			if (strUserCode=="") { strUserCode=LoginUserCode; }			
 
 			//释放收款信息临时表--------------------------------------- 
-			dtReceInfo.Dispose();
+			if (dtReceInfo != null) { dtReceInfo.Dispose(); }
 			//释放根据小区和用户登陆ID删除临时表---------------------------
 			new BusinessRule.TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(intCommID, LoginUserCode);			
 						
@@ -699,7 +699,7 @@ namespace ReportWebService
 			}
 			
 			// If the header row is missing, the fields keep their empty or zero defaults.
-			if (dtReceInfo.Rows.Count>0)//存在收款记录
+			if (dtReceInfo != null && dtReceInfo.Rows.Count>0)//存在收款记录
 			{
 				DataRow drReceInfo=dtReceInfo.Rows[0];//第一条收款记录
 				strReceMemo=drReceInfo["ReceMemo"].ToString();//票据备注
@@ -734,7 +734,7 @@ namespace ReportWebService
 			if (strUserCode=="") { strUserCode=LoginUserCode; }
 			
 			//释放收款信息临时表--------------------------------------- 
-			dtReceInfo.Dispose();
+			if (dtReceInfo != null) { dtReceInfo.Dispose(); }
 			//释放根据小区和用户登陆ID删除临时表---------------------------
 			new BusinessRule.TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(intCommID, LoginUserCode);			
 						

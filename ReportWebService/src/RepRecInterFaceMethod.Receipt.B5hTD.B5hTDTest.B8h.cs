@@ -80,11 +80,11 @@ namespace ReportWebService
                 dt = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref pStrMod);
             }
 
-            // This assumes that a receipt type other than "1" or "3" never reaches this point. For
-            // any other value dt is still null here, and this line throws. If the receipt row is
+            // For a receipt type other than "1" or "3" dt is still null here, and no header fields
+            // are read. If the receipt row is
             // not found, every header field keeps its empty default and printing carries on with
             // blanks.
-            if (dt.Rows.Count > 0)
+            if (dt != null && dt.Rows.Count > 0)
             {
                 strReceMemo = dt.Rows[0]["ReceMemo"].ToString();
                 strBillsSign = dt.Rows[0]["BillsSign"].ToString();//票据号
@@ -123,7 +123,7 @@ namespace ReportWebService
             {
                 strUserCode = LoginUserCode;
             }
-            dt.Dispose();
+            if (dt != null) { dt.Dispose(); }
 
             //先删除临时表里的数据
             new BusinessRule.TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(PubCommID, LoginUserCode);
@@ -361,9 +361,9 @@ namespace ReportWebService
                 dt = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref pStrMod);
             }
 
-            // Only receipt types "1" and "3" assign dt. Any other value leaves it null, and this
-            // line throws. If no row is found, the header fields stay empty.
-            if (dt.Rows.Count > 0)
+            // Only receipt types "1" and "3" assign dt. Any other value leaves it null, and no
+            // header fields are read. If no row is found, the header fields stay empty.
+            if (dt != null && dt.Rows.Count > 0)
             {
                 strReceMemo = dt.Rows[0]["ReceMemo"].ToString();
                 strBillsSign = dt.Rows[0]["BillsSign"].ToString();//票据号
@@ -397,7 +397,7 @@ namespace ReportWebService
             {
                 strUserCode = LoginUserCode;
             }
-            dt.Dispose();
+            if (dt != null) { dt.Dispose(); }
 
             //先删除临时表里的数据
             new BusinessRule.TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(PubCommID, LoginUserCode);
@@ -614,9 +614,9 @@ namespace ReportWebService
                 dt = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref pStrMod);
             }
 
-            // Only receipt types "1" and "3" assign dt. Any other value leaves it null, and this
-            // line throws. If no row is found, the header fields stay empty.
-            if (dt.Rows.Count > 0)
+            // Only receipt types "1" and "3" assign dt. Any other value leaves it null, and no
+            // header fields are read. If no row is found, the header fields stay empty.
+            if (dt != null && dt.Rows.Count > 0)
             {
                 strReceMemo = dt.Rows[0]["ReceMemo"].ToString();
                 strBillsSign = dt.Rows[0]["BillsSign"].ToString();//票据号
@@ -650,7 +650,7 @@ namespace ReportWebService
             {
                 strUserCode = LoginUserCode;
             }
-            dt.Dispose();
+            if (dt != null) { dt.Dispose(); }
 
             //先删除临时表里的数据
             new BusinessRule.TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(PubCommID, LoginUserCode);

@@ -78,9 +78,9 @@ namespace ReportWebService
             }
 
             // tabReceipt is still null when strReceiptType is neither "1" nor "3", so this line
-            // and the Dispose below only work for those two types. If no header row is found,
+            // and the Dispose below skip it for other types. If no header row is found,
             // every field keeps its empty or zero default and the receipt still prints.
-            if (tabReceipt.Rows.Count > 0)
+            if (tabReceipt != null && tabReceipt.Rows.Count > 0)
             {
                 DataRow row = tabReceipt.Rows[0];
                 strReceMemo = row["ReceMemo"].ToString();
@@ -119,7 +119,7 @@ namespace ReportWebService
             {
                 strUserCode = LoginUserCode;
             }
-            tabReceipt.Dispose();
+            if (tabReceipt != null) { tabReceipt.Dispose(); }
             TWBusinRule TWBusinRule1 = new TWBusinRule(LoginSQLConnStr);
             // Clears this user's earlier report rows for the community before the new pages go in.
             // It must run before InsertReportReceipt, or stale pages would mix with this receipt.
@@ -309,9 +309,9 @@ namespace ReportWebService
             }
 
             // tabReceipt is still null when strReceiptType is neither "1" nor "3", so this line
-            // and the Dispose below only work for those two types. If no header row is found,
+            // and the Dispose below skip it for other types. If no header row is found,
             // every field keeps its empty or zero default and the receipt still prints.
-            if (tabReceipt.Rows.Count > 0)
+            if (tabReceipt != null && tabReceipt.Rows.Count > 0)
             {
                 DataRow row = tabReceipt.Rows[0];
                 strReceMemo = row["ReceMemo"].ToString();
@@ -348,7 +348,7 @@ namespace ReportWebService
             {
                 strUserCode = LoginUserCode;
             }
-            tabReceipt.Dispose();
+            if (tabReceipt != null) { tabReceipt.Dispose(); }
             TWBusinRule TWBusinRule1 = new TWBusinRule(LoginSQLConnStr);
             // Clears this user's earlier report rows for the community before the new pages go in.
             // It must run before InsertReportReceipt, or stale pages would mix with this receipt.
@@ -516,9 +516,9 @@ namespace ReportWebService
             }
 
             // tabReceipt is still null when strReceiptType is neither "1" nor "3", so this line
-            // and the Dispose below only work for those two types. If no header row is found,
+            // and the Dispose below skip it for other types. If no header row is found,
             // every field keeps its empty or zero default and the receipt still prints.
-            if (tabReceipt.Rows.Count > 0)
+            if (tabReceipt != null && tabReceipt.Rows.Count > 0)
             {
                 DataRow row = tabReceipt.Rows[0];
                 strReceMemo = row["ReceMemo"].ToString();
@@ -555,7 +555,7 @@ namespace ReportWebService
             {
                 strUserCode = LoginUserCode;
             }
-            tabReceipt.Dispose();
+            if (tabReceipt != null) { tabReceipt.Dispose(); }
             TWBusinRule TWBusinRule1 = new TWBusinRule(LoginSQLConnStr);
             // Clears this user's earlier report rows for the community before the new pages go in.
             // It must run before InsertReportReceipt, or stale pages would mix with this receipt.

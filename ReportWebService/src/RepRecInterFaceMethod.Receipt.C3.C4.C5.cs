@@ -78,7 +78,7 @@ namespace ReportWebService
                     dt = (new BusinessRule.TWBusinRule(LoginSQLConnStr)).HSPR_AdvanceFeesReceipts_Base_Filter(ref myAFeesReceipts);
                 }
 
-                if (dt.Rows.Count > 0)
+                if (dt != null && dt.Rows.Count > 0)
                 {
                     DataRow dr = dt.Rows[0];
                     strReceMemo = dr["ReceMemo"].ToString();//摘要
@@ -122,7 +122,7 @@ namespace ReportWebService
                     strUserCode = LoginUserCode;
                 }
 
-                dt.Dispose();
+                if (dt != null) { dt.Dispose(); }
 
                 //2010-1-29增加
 
@@ -349,7 +349,7 @@ namespace ReportWebService
                     dt = (new BusinessRule.TWBusinRule(LoginSQLConnStr)).HSPR_AdvanceFeesReceipts_Base_Filter(ref myAFeesReceipts);
                 }
 
-                if (dt.Rows.Count > 0)
+                if (dt != null && dt.Rows.Count > 0)
                 {
                     DataRow dr = dt.Rows[0];
                     strReceMemo = dr["ReceMemo"].ToString();//摘要
@@ -390,7 +390,7 @@ namespace ReportWebService
                     strUserCode = LoginUserCode;
                 }
 
-                dt.Dispose();
+                if (dt != null) { dt.Dispose(); }
 
                 //2010-1-29增加
 
@@ -598,7 +598,7 @@ namespace ReportWebService
                     dt = (new BusinessRule.TWBusinRule(LoginSQLConnStr)).HSPR_AdvanceFeesReceipts_Base_Filter(ref myAFeesReceipts);
                 }
 
-                if (dt.Rows.Count > 0)
+                if (dt != null && dt.Rows.Count > 0)
                 {
                     DataRow dr = dt.Rows[0];
                     strReceMemo = dr["ReceMemo"].ToString();//摘要
@@ -637,7 +637,7 @@ namespace ReportWebService
                     strUserCode = LoginUserCode;
                 }
 
-                dt.Dispose();
+                if (dt != null) { dt.Dispose(); }
 
                 //2010-1-29增加
 

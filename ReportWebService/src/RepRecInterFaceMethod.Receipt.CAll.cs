@@ -101,7 +101,7 @@ namespace ReportWebService
                 xTbHSPRAdvanceFeesReceipts.ReceID = xReceID;
                 ReceiptTbl = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref xTbHSPRAdvanceFeesReceipts);
             }
-            if (ReceiptTbl.Rows.Count > 0)
+            if (ReceiptTbl != null && ReceiptTbl.Rows.Count > 0)
             {
                 sRow = ReceiptTbl.Rows[0];
 
@@ -146,7 +146,7 @@ namespace ReportWebService
 
 
             // The table variable is reused below for the detail rows.
-            ReceiptTbl.Dispose();
+            if (ReceiptTbl != null) { ReceiptTbl.Dispose(); }
             
 
 

@@ -77,10 +77,10 @@ namespace ReportWebService
                 tb.ReceID = lonReceID;
                 dtbFeesReceipts = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref tb);
             }
-            // dtbFeesReceipts stays null when strReceiptType is neither "1" nor "3", and reading
-            // Rows then throws a NullReferenceException. With an empty table, every field keeps
+            // dtbFeesReceipts stays null when strReceiptType is neither "1" nor "3", and no header
+            // fields are read. With an empty table, every field keeps
             // its "" or 0 default and the rest of the method still runs.
-            if (dtbFeesReceipts.Rows.Count > 0)
+            if (dtbFeesReceipts != null && dtbFeesReceipts.Rows.Count > 0)
             {
                 strReceMemo = dtbFeesReceipts.Rows[0]["ReceMemo"].ToString();
                 strBillsSign = dtbFeesReceipts.Rows[0]["BillsSign"].ToString();
@@ -130,7 +130,7 @@ namespace ReportWebService
             {
                 strUserCode = LoginUserCode;
             }
-            dtbFeesReceipts.Dispose();
+            if (dtbFeesReceipts != null) { dtbFeesReceipts.Dispose(); }
 
             //删除临时表中的数据
             TWBusinRule rule = new TWBusinRule(LoginSQLConnStr);
@@ -377,7 +377,7 @@ namespace ReportWebService
                 tb.ReceID = lonReceID;
                 dtbFeesReceipts = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref tb);
             }
-            if (dtbFeesReceipts.Rows.Count > 0)
+            if (dtbFeesReceipts != null && dtbFeesReceipts.Rows.Count > 0)
             {
                 strReceMemo = dtbFeesReceipts.Rows[0]["ReceMemo"].ToString();
                 strBillsSign = dtbFeesReceipts.Rows[0]["BillsSign"].ToString();
@@ -420,7 +420,7 @@ namespace ReportWebService
             {
                 strUserCode = LoginUserCode;
             }
-            dtbFeesReceipts.Dispose();
+            if (dtbFeesReceipts != null) { dtbFeesReceipts.Dispose(); }
 
             //删除临时表中的数据
             TWBusinRule rule = new TWBusinRule(LoginSQLConnStr);

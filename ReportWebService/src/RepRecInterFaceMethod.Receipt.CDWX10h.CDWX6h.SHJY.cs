@@ -75,7 +75,7 @@ namespace ReportWebService
                 pls_query.ReceID = i64ReceiptID;
                tb = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref pls_query);
             }
-            if (tb.Rows.Count > 0)
+            if (tb != null && tb.Rows.Count > 0)
             {
                 DataRow dr = tb.Rows[0];
                 strReceMemo = dr["ReceMemo"].ToString();
@@ -120,7 +120,7 @@ namespace ReportWebService
             {
                 strUserCode = LoginUserCode;
             }
-            tb.Dispose();
+            if (tb != null) { tb.Dispose(); }
 
             // This deletes the logged-in user's earlier print records for this community before
             // any page is inserted, so the stored print set holds only this receipt's pages. It
@@ -316,7 +316,7 @@ namespace ReportWebService
                 pls_query.ReceID = i64ReceiptID;
                 tb = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref pls_query);
             }
-            if (tb.Rows.Count > 0)
+            if (tb != null && tb.Rows.Count > 0)
             {
                 DataRow dr = tb.Rows[0];
                 strReceMemo = dr["ReceMemo"].ToString();
@@ -359,7 +359,7 @@ namespace ReportWebService
             {
                 strUserCode = LoginUserCode;
             }
-            tb.Dispose();
+            if (tb != null) { tb.Dispose(); }
 
             // This clears the user's earlier print records for the community before the pages
             // below are inserted, and it has to stay ahead of the loop.
@@ -529,7 +529,7 @@ namespace ReportWebService
                 pls_query.ReceID = i64ReceiptID;
               tb = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref pls_query);
             }
-            if (tb.Rows.Count > 0)
+            if (tb != null && tb.Rows.Count > 0)
             {
                 DataRow dr = tb.Rows[0];
                 strReceMemo = dr["ReceMemo"].ToString();
@@ -570,7 +570,7 @@ namespace ReportWebService
             {
                 strUserCode = LoginUserCode;
             }
-            tb.Dispose();
+            if (tb != null) { tb.Dispose(); }
 
             // This deletes the user's earlier print records for the community before any page is
             // inserted below.

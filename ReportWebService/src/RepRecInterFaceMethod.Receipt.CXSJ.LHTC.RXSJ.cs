@@ -95,7 +95,7 @@ namespace ReportWebService
             // Only the first header row is read. If no row comes back, every text field stays
             // empty, every amount stays zero, and the page count then depends only on the detail
             // lines.
-            if (dt.Rows.Count > 0)
+            if (dt != null && dt.Rows.Count > 0)
             {
                 //收费单主表信息
                 DataRow row = dt.Rows[0];
@@ -151,7 +151,7 @@ namespace ReportWebService
                 UserCode = LoginUserCode;
             }
 
-            dt.Dispose();//析构
+            if (dt != null) { dt.Dispose(); }//析构
 
             #region 生成报表数据源
 
@@ -387,7 +387,7 @@ namespace ReportWebService
                 TbHSPRAdvanceFeesReceiptsObj.ReceID = ReceID;
                 dt = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref TbHSPRAdvanceFeesReceiptsObj);
             }
-            if (dt.Rows.Count > 0)
+            if (dt != null && dt.Rows.Count > 0)
             {
                 //收费单主表信息
                 DataRow row = dt.Rows[0];
@@ -440,7 +440,7 @@ namespace ReportWebService
                 UserCode = LoginUserCode;
             }
 
-            dt.Dispose();//析构
+            if (dt != null) { dt.Dispose(); }//析构
 
             #region 生成报表数据源
 
@@ -673,7 +673,7 @@ namespace ReportWebService
                 TbHSPRAdvanceFeesReceiptsObj.ReceID = ReceID;
                 dt = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref TbHSPRAdvanceFeesReceiptsObj);
             }
-            if (dt.Rows.Count > 0)
+            if (dt != null && dt.Rows.Count > 0)
             {
                 //收费单主表信息
                 DataRow row = dt.Rows[0];
@@ -726,7 +726,7 @@ namespace ReportWebService
                 UserCode = LoginUserCode;
             }
 
-            dt.Dispose();//析构
+            if (dt != null) { dt.Dispose(); }//析构
 
             #region 生成报表数据源
 

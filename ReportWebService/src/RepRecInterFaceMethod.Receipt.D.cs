@@ -86,9 +86,9 @@ namespace ReportWebService
             }
                 
 
-            // dt stays null when strReceiptType is neither "1" nor "3", so only those two values
-            // reach this point without an exception.
-            if (dt.Rows.Count > 0)
+            // dt stays null when strReceiptType is neither "1" nor "3", and no header fields
+            // are read for any other value.
+            if (dt != null && dt.Rows.Count > 0)
             {
                 DataRow dr = dt.Rows[0];
                 strReceMemo = dr["ReceMemo"].ToString();
@@ -124,7 +124,7 @@ namespace ReportWebService
             {
                 strUserCode = LoginUserCode;
             }
-            dt.Dispose();
+            if (dt != null) { dt.Dispose(); }
             // Earlier report rows for this community and user are deleted before new pages are
             // built, so each run replaces rather than adds to the previous print data.
             new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(COMM_ID, LoginUserCode);

@@ -105,8 +105,8 @@ namespace ReportWebService
 
             System.Data.DataTable My_Dt = null;
 
-            // Only types "1" and "3" load a table. Any other value leaves My_Dt null, and the row
-            // count check below then throws.
+            // Only types "1" and "3" load a table. Any other value leaves My_Dt null, and no
+            // header fields are read.
             if (strReceiptType == "1")
             {
                 DBComTables.Charges.TbHSPRFeesReceipts tb = new DBComTables.Charges.TbHSPRFeesReceipts();
@@ -121,7 +121,7 @@ namespace ReportWebService
             }
             // When the receipt row is missing, every header field keeps its empty or zero default
             // and the pages are still built from the detail lines.
-            if (My_Dt.Rows.Count > 0)
+            if (My_Dt != null && My_Dt.Rows.Count > 0)
             {
                 System.Data.DataRow My_dr = My_Dt.Rows[0];
                 strReceMemo = My_dr["ReceMemo"].ToString();
@@ -160,7 +160,7 @@ namespace ReportWebService
             if (strUserCode == "")
                 strUserCode = LoginUserCode;
 
-            My_Dt.Dispose();
+            if (My_Dt != null) { My_Dt.Dispose(); }
             // This clears this user's earlier print rows for the community before new pages are
             // inserted, so a reprint does not pile up old pages.
             new BusinessRule.TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(intCommID, LoginUserCode);

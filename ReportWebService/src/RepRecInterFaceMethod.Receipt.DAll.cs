@@ -13,7 +13,7 @@ namespace ReportWebService
         /// <summary>
         /// Builds the printable pages for one receipt. Fee lines are merged, split into pages of
         /// eight, and each page is saved as row data plus print commands. Only receipt types "1"
-        /// and "3" load a header; the header table is used below without a null check.
+        /// and "3" load a header; for any other type the header fields stay blank.
         /// </summary>
         public void CreReceiptPrintDAll(long ReceID, string LoginSQLConnStr, string LoginCommID, string LoginUserCode, string CommName, string CorpName, string UserName, string strReceiptType)
         {
@@ -83,7 +83,7 @@ namespace ReportWebService
                     tmpObjTable = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref tmpVO);//单据打印
                 }
             }
-            if (tmpObjTable.Rows.Count > 0)
+            if (tmpObjTable != null && tmpObjTable.Rows.Count > 0)
             {
                 DataRow tmpObjRow = tmpObjTable.Rows[0];
 
@@ -127,7 +127,7 @@ namespace ReportWebService
             {
                 userCode = LoginUserCode;
             }
-            tmpObjTable.Dispose();
+            if (tmpObjTable != null) { tmpObjTable.Dispose(); }
 
             //单据明细
             DataTable objDetail = new DataTable();

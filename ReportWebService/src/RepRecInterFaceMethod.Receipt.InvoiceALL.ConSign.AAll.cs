@@ -131,7 +131,7 @@ namespace ReportWebService
                 TbD.ReceID = ReceiptID1;
                 dtPrintDetail = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref TbD);
             }
-            if (dtPrintDetail.Rows.Count > 0)
+            if (dtPrintDetail != null && dtPrintDetail.Rows.Count > 0)
             {
                 //收据备注
                 Rows = dtPrintDetail.Rows;
@@ -192,7 +192,7 @@ namespace ReportWebService
             {
                 strUserCode = LoginUserCode;
             }
-            dtPrintDetail.Dispose();
+            if (dtPrintDetail != null) { dtPrintDetail.Dispose(); }
 
             #region 计算每项费用的结束月份
             DataTable dtFeeDetail = new DataTable();
@@ -624,7 +624,7 @@ namespace ReportWebService
                 // IsEmpty marks where the stored page came from: -1 for a normal fee receipt and
                 // -3 … -2 for an advance receipt. The page is stored as -2 when strReceiptType is
                 // "3". Any other receipt type leaves IsEmpty unset. An unexpected type also leaves
-                // dtPrintDetail null, which throws at the row count check.
+                // dtPrintDetail null, so no header fields are read.
                 if (strReceiptType == "1")
                 {
                     TbR.IsEmpty = -1;

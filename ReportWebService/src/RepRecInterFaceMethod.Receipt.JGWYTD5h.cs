@@ -118,8 +118,8 @@ namespace ReportWebService
             decimal cAmount = 0;
 
             DataTable dt = null;
-            // Only types "1" and "3" load a receipt. Any other value leaves dt null and the row
-            // count check below throws.
+            // Only types "1" and "3" load a receipt. Any other value leaves dt null and no
+            // header fields are read.
             if (strReceiptType == "1")
             {
                 DBComTables.Charges.TbHSPRFeesReceipts vComm = new DBComTables.Charges.TbHSPRFeesReceipts();
@@ -135,7 +135,7 @@ namespace ReportWebService
 
             // Every receipt field keeps its empty default when no row is found, and printing still
             // goes on with those blanks.
-            if (dt.Rows.Count > 0)
+            if (dt != null && dt.Rows.Count > 0)
             {
                 DataRow drReceipt = dt.Rows[0];
                 strReceMemo = drReceipt["ReceMemo"].ToString();                     //收据备注
@@ -178,7 +178,7 @@ namespace ReportWebService
             {
                 strUserCode = LoginUserCode;
             }
-            dt.Dispose();
+            if (dt != null) { dt.Dispose(); }
             // Clears this user's earlier print rows for the community before inserting new pages.
             // Without this, pages from a previous run would stay in the report alongside the new
             // ones.

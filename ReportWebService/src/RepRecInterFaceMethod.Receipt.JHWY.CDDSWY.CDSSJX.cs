@@ -63,7 +63,7 @@ namespace ReportWebService
 			}
 			// With no receipt row found, every field keeps its empty or zero default, and pages
 			// are still built from whatever detail lines exist.
-			if (dataTable.Rows.Count > 0)
+			if (dataTable != null && dataTable.Rows.Count > 0)
 			{
 				DataRow dataRow = dataTable.Rows[0];
 				memo = dataRow["ReceMemo"].ToString();
@@ -92,7 +92,7 @@ namespace ReportWebService
 				bankAccount = dataRow["BankAccount"].ToString();
 				referReason = dataRow["ReferReason"].ToString();
 			}
-			dataTable.Dispose();
+			if (dataTable != null) { dataTable.Dispose(); }
 			// Clears this user's previously prepared receipt pages for the community before new
 			// pages are inserted. Without it, pages from an earlier print would be stored
 			// alongside these.
@@ -319,7 +319,7 @@ namespace ReportWebService
 				tbHSPRAdvanceFeesReceipts.ReceID = receID;
 				dataTable = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref tbHSPRAdvanceFeesReceipts);
 			}
-			if (dataTable.Rows.Count > 0)
+			if (dataTable != null && dataTable.Rows.Count > 0)
 			{
 				DataRow dataRow = dataTable.Rows[0];
 				memo = dataRow["ReceMemo"].ToString();
@@ -352,7 +352,7 @@ namespace ReportWebService
 				bankAccount = dataRow["BankAccount"].ToString();
 				referReason = dataRow["ReferReason"].ToString();
 			}
-			dataTable.Dispose();
+			if (dataTable != null) { dataTable.Dispose(); }
 			new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(commID, LoginUserCode);
 			DataTable receiptTable = CreDataTableTemp();
 			// This layout reads its detail lines through the CDDS filter instead of the general
@@ -486,7 +486,7 @@ namespace ReportWebService
 				tbHSPRAdvanceFeesReceipts.ReceID = receID;
 				dataTable = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref tbHSPRAdvanceFeesReceipts);
 			}
-			if (dataTable.Rows.Count > 0)
+			if (dataTable != null && dataTable.Rows.Count > 0)
 			{
 				DataRow dataRow = dataTable.Rows[0];
 				memo = dataRow["ReceMemo"].ToString();
@@ -513,7 +513,7 @@ namespace ReportWebService
 				bankAccount = dataRow["BankAccount"].ToString();
 				referReason = dataRow["ReferReason"].ToString();
 			}
-			dataTable.Dispose();
+			if (dataTable != null) { dataTable.Dispose(); }
 			new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(commID, LoginUserCode);
 			DataTable receiptTable = CreDataTableTemp();
 			DataTable detailTable = new TWBusinRule(LoginSQLConnStr).HSPR_New_FeesReceipts_DetailFilter(commID, receID, AppGlobal.StrToInt(strReceiptType));

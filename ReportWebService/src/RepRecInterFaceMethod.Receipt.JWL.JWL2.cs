@@ -75,7 +75,7 @@ namespace ReportWebService
 
             string BillsDateString = "";
             // Every field keeps its empty or zero default when the receipt has no row.
-            if (loadMainDataTable1.Rows.Count > 0)
+            if (loadMainDataTable1 != null && loadMainDataTable1.Rows.Count > 0)
             {
                 DataRow myRow1 = loadMainDataTable1.Rows[0];
 
@@ -113,7 +113,7 @@ namespace ReportWebService
                 UserCode = LoginUserCode;
             }
 
-            loadMainDataTable1.Dispose();
+            if (loadMainDataTable1 != null) { loadMainDataTable1.Dispose(); }
 
             //删除临时表数据
             TWBusinRule ReportBaseRule1 = new TWBusinRule(LoginSQLConnStr);
@@ -406,7 +406,7 @@ namespace ReportWebService
             string strReferReason = "";
 
             string BillsDateString = "";
-            if (loadMainDataTable1.Rows.Count > 0)
+            if (loadMainDataTable1 != null && loadMainDataTable1.Rows.Count > 0)
             {
                 DataRow myRow1 = loadMainDataTable1.Rows[0];
 
@@ -444,7 +444,7 @@ namespace ReportWebService
                 UserCode = LoginUserCode;
             }
 
-            loadMainDataTable1.Dispose();
+            if (loadMainDataTable1 != null) { loadMainDataTable1.Dispose(); }
 
             //删除临时表数据
             TWBusinRule ReportBaseRule1 = new TWBusinRule(LoginSQLConnStr);

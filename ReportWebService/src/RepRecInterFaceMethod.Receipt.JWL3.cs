@@ -88,7 +88,7 @@ namespace ReportWebService
                     dtblReceipt = clsFeeReceiptIDRule.HSPR_AdvanceFeesReceipts_Base_Filter(ref clsReceipts);
                 } 
             
-            if (dtblReceipt.Rows.Count > 0)
+            if (dtblReceipt != null && dtblReceipt.Rows.Count > 0)
             {
                 DataRow ddRow = dtblReceipt.Rows[0];
                 strReMark = ddRow["ReceMemo"].ToString();
@@ -124,7 +124,7 @@ namespace ReportWebService
                 {
                     strUserCode = LoginUserCode;
                 }
-                dtblReceipt.Dispose();
+                if (dtblReceipt != null) { dtblReceipt.Dispose(); }
             #region DataTable 明细
             // Clears the report rows this user already holds for the community before new pages
             // are inserted. Without this, pages from an earlier print would mix with this one.

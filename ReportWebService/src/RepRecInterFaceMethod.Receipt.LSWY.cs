@@ -155,7 +155,7 @@ namespace ReportWebService
                 pobjIn.ReceID = lngReceID;
                 filterTable = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref pobjIn);
             }
-            if (filterTable.Rows.Count > 0)
+            if (filterTable != null && filterTable.Rows.Count > 0)
             {
                 DataRow pobj = filterTable.Rows[0];
                 strReceMemo = pobj["ReceMemo"].ToString();
@@ -199,7 +199,7 @@ namespace ReportWebService
             {
                 strUserCode = LoginUserCode;
             }
-            filterTable.Dispose();
+            if (filterTable != null) { filterTable.Dispose(); }
 
             // DeleteTable
             new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(iCommID, LoginUserCode);

@@ -128,8 +128,8 @@ namespace ReportWebService
          
             #region  赋值表头
              DataTable dt_Header = null;
-             // Only types "1" and "3" load a header. Any other type leaves dt_Header null, and the
-             // Rows access that follows throws.
+             // Only types "1" and "3" load a header. Any other type leaves dt_Header null, and no
+             // header fields are read.
              if (strReceiptType == "1")
              {
                  DBComTables.Charges.TbHSPRFeesReceipts objHead = new DBComTables.Charges.TbHSPRFeesReceipts();
@@ -145,7 +145,7 @@ namespace ReportWebService
            
             // With no header row, every header field keeps its empty or zero default. Only the
             // user code falls back, to the login user.
-            if (dt_Header.Rows.Count > 0)
+            if (dt_Header != null && dt_Header.Rows.Count > 0)
             {
                 DataRow dr = dt_Header.Rows[0];
                 dr_Memo = dr["ReceMemo"].ToString();
@@ -186,7 +186,7 @@ namespace ReportWebService
                 dr_UserCode = LoginUserCode;
             }
 
-            dt_Header.Dispose();
+            if (dt_Header != null) { dt_Header.Dispose(); }
 
 
             #endregion

@@ -104,7 +104,7 @@ namespace ReportWebService
             }
 
 
-            if (SourceDataTable.Rows.Count > 0)
+            if (SourceDataTable != null && SourceDataTable.Rows.Count > 0)
             {
                 DataRow dr = SourceDataTable.Rows[0];
                 strShowMemo = dr["ReceMemo"].ToString();
@@ -142,7 +142,7 @@ namespace ReportWebService
             {
                 strUserCode = LoginUserCode;
             }
-            SourceDataTable.Dispose();
+            if (SourceDataTable != null) { SourceDataTable.Dispose(); }
 
             ////删除临时表中登陆员以前的数据
             new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(intCommID, LoginUserCode);

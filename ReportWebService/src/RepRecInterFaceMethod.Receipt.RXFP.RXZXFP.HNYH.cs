@@ -75,7 +75,7 @@ namespace ReportWebService
 
             // Only the first row of the receipt table is read; with no row, every header field
             // keeps the default set above and the pages are still built from the detail lines.
-            if (dt.Rows.Count > 0)
+            if (dt != null && dt.Rows.Count > 0)
             {
                 DataRow dtrow = dt.Rows[0];
                 ReceMemo = dtrow["ReceMemo"].ToString();
@@ -110,7 +110,7 @@ namespace ReportWebService
             }
             // Falls back to the logged-in user's code when the receipt has no user code.
             if (UserCode == "") UserCode = LoginUserCode;
-            dt.Dispose();
+            if (dt != null) { dt.Dispose(); }
 
             #region 创建临时数据集
 
@@ -320,7 +320,7 @@ namespace ReportWebService
                 dt = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref oTbAdvanceRec);
             }
 
-            if (dt.Rows.Count > 0)
+            if (dt != null && dt.Rows.Count > 0)
             {
                 DataRow dtrow = dt.Rows[0];
                 ReceMemo = dtrow["ReceMemo"].ToString();
@@ -354,7 +354,7 @@ namespace ReportWebService
                 QueryDate = AppGlobal.StrToDate(dtrow["BillsDate"].ToString()).ToString("yyyy-MM-dd hh:mm:ss");
             }
             if (UserCode == "") UserCode = LoginUserCode;
-            dt.Dispose();
+            if (dt != null) { dt.Dispose(); }
 
             #region 创建临时数据集
 
@@ -580,7 +580,7 @@ namespace ReportWebService
                 dt = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref oTbAdvanceRec);
             }
 
-            if (dt.Rows.Count > 0)
+            if (dt != null && dt.Rows.Count > 0)
             {
                 DataRow dtrow = dt.Rows[0];
                 ReceMemo = dtrow["ReceMemo"].ToString();
@@ -608,7 +608,7 @@ namespace ReportWebService
                 QueryDate = AppGlobal.StrToDate(dtrow["BillsDate"].ToString()).ToString("yyyy-MM-dd hh:mm:ss");
             }
             if (UserCode == "") UserCode = LoginUserCode;
-            dt.Dispose();
+            if (dt != null) { dt.Dispose(); }
 
             #region 创建临时数据集
 

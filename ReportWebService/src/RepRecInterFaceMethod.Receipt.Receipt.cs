@@ -127,7 +127,7 @@ namespace ReportWebService
                 dtFees = (new TWBusinRule(LoginSQLConnStr)).HSPR_AdvanceFeesReceipts_Base_Filter(ref oTbHSPRAdvanceFeesReceipts);
             }
 
-            if (dtFees.Rows.Count > 0)
+            if (dtFees != null && dtFees.Rows.Count > 0)
             {
                 DataRow item = dtFees.Rows[0];
                 strReceMemo = item["ReceMemo"].ToString();
@@ -170,7 +170,7 @@ namespace ReportWebService
                 strUserCode = LoginUserCode;
             }
 
-            dtFees.Dispose();
+            if (dtFees != null) { dtFees.Dispose(); }
 
             //先删除原有的记录
             (new TWBusinRule(LoginSQLConnStr)).Report_Receipt_Base_DeleteMain(intCommID, LoginUserCode);

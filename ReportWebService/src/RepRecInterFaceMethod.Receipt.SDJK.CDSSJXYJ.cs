@@ -159,7 +159,7 @@ namespace ReportWebService
                 data = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref lHSPRFeesReceiptsPrec);
                 #endregion
             }
-            if (data.Rows.Count > 0)
+            if (data != null && data.Rows.Count > 0)
             {
 
                 System.Data.DataRow dtr = data.Rows[0];
@@ -203,7 +203,7 @@ namespace ReportWebService
                 strUserCode = LoginUserCode;
             }
 
-            data.Dispose();
+            if (data != null) { data.Dispose(); }
             BusinessRule.TWBusinRule lTWBusinRule = new BusinessRule.TWBusinRule(LoginSQLConnStr);
             // Any pending report rows for this community and user are deleted first. Each call
             // therefore leaves only the pages of the current receipt queued for printing.
@@ -802,7 +802,7 @@ namespace ReportWebService
                 dtlTemp = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref lHSPRFeesReceiptsPrec);
                 #endregion
             }
-            if (dtlTemp.Rows.Count > 0)
+            if (dtlTemp != null && dtlTemp.Rows.Count > 0)
             {
                 System.Data.DataRow dtr = dtlTemp.Rows[0];
                 strReceMemo = dtr["ReceMemo"].ToString();
@@ -839,7 +839,7 @@ namespace ReportWebService
                 strUserCode = LoginUserCode;
             }
 
-            dtlTemp.Dispose();
+            if (dtlTemp != null) { dtlTemp.Dispose(); }
             BusinessRule.TWBusinRule lTWBusinRule = new BusinessRule.TWBusinRule(LoginSQLConnStr);
             lTWBusinRule.Report_Receipt_Base_DeleteMain(lintCommID, LoginUserCode);
 

@@ -132,7 +132,7 @@ namespace ReportWebService
                 }
                 // Only the first header row is used. When no row is found, every header field
                 // keeps its empty or zero default.
-                if (dr_Main.Rows.Count > 0)
+                if (dr_Main != null && dr_Main.Rows.Count > 0)
                 {
                     DataRow drMain = dr_Main.Rows[0];
                     strPayTrustMemo = drMain["ReceMemo"].ToString();//票据打印数据        
@@ -171,7 +171,7 @@ namespace ReportWebService
                 }
                 // The header table is released before the detail work starts; every value needed
                 // later has already been copied into locals.
-                dr_Main.Dispose();
+                if (dr_Main != null) { dr_Main.Dispose(); }
                 //1.3清除之前的记录
                 new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(intCommID, LoginUserCode);
 

@@ -152,7 +152,7 @@ namespace ReportWebService
 
             // When the receipt is not found, all header fields keep their empty defaults and the
             // layout is still built from the detail rows.
-            if (dtTmp.Rows.Count > 0)
+            if (dtTmp != null && dtTmp.Rows.Count > 0)
             {
                 DataRow dr = dtTmp.Rows[0];
                 ReceMemo = (dr["ReceMemo"].ToString());
@@ -196,7 +196,7 @@ namespace ReportWebService
                 UserCode = LoginUserCode;
             }
 
-            dtTmp.Dispose();
+            if (dtTmp != null) { dtTmp.Dispose(); }
 
             // Any stored layout rows for this community and login user are removed before the new
             // pages are inserted, so only this receipt's pages remain.

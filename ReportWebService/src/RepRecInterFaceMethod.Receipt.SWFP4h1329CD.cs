@@ -141,9 +141,9 @@ namespace ReportWebService
                 oldTable.ReceID = ReceID;
                 oldDT = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref oldTable);
             }
-            // oldDT stays null when strReceiptType is neither "1" nor "3", so reading Rows here
-            // would throw.
-            if (oldDT.Rows.Count > 0)
+            // oldDT stays null when strReceiptType is neither "1" nor "3", and no header fields
+            // are read.
+            if (oldDT != null && oldDT.Rows.Count > 0)
             {
                 DataRow oldDR = oldDT.Rows[0];
                 ReceMemo = oldDR["ReceMemo"].ToString();
@@ -191,7 +191,7 @@ namespace ReportWebService
             // has none.
             if (UserCode == "") UserCode = LoginUserCode;
 
-            oldDT.Dispose();
+            if (oldDT != null) { oldDT.Dispose(); }
 
             //先删除当前已经打印的单据
             new BusinessRule.TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(CommID, LoginUserCode);

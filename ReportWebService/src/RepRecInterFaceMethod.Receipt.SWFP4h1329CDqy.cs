@@ -59,7 +59,7 @@ namespace ReportWebService
                 receipt = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref advanceReceipt);
             }
 
-            if (receipt.Rows.Count > 0)
+            if (receipt != null && receipt.Rows.Count > 0)
             {
                 DataRow receiptRow = receipt.Rows[0];
                 billsSign = receiptRow["BillsSign"].ToString();
@@ -74,7 +74,7 @@ namespace ReportWebService
                 surplusAmount = AppGlobal.StrToDec(receiptRow["SurplusAmount"].ToString());
                 isDelete = AppGlobal.StrToInt(receiptRow["IsDelete"].ToString());
             }
-            receipt.Dispose();
+            if (receipt != null) { receipt.Dispose(); }
 
             // This clears earlier report rows for this community and user before any page is
             // inserted, so the saved pages belong to this receipt only. It runs even when the

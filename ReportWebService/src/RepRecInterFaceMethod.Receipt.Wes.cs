@@ -96,7 +96,7 @@ namespace ReportWebService
             // If no receipt row is found, every header field keeps its empty or zero default and
             // the page build still goes ahead. dttemp is null when strReceiptType is neither "1"
             // nor "3".
-            if (dttemp.Rows.Count > 0)
+            if (dttemp != null && dttemp.Rows.Count > 0)
             {
                 DataRow dr = dttemp.Rows[0];
                 strReceMemo = dr["ReceMemo"].ToString();
@@ -137,7 +137,7 @@ namespace ReportWebService
             {
                 strUserCode = LoginUserCode;
             }
-            dttemp.Dispose();
+            if (dttemp != null) { dttemp.Dispose(); }
 
             TWBusinRule TWbu = new TWBusinRule(LoginSQLConnStr);
             // The receipt rows for this community and user are deleted before anything is built.

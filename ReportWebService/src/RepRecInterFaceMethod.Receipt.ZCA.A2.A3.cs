@@ -117,7 +117,7 @@ namespace ReportWebService
             }
             // If no header row is found, every field keeps its empty or zero default. Pages are
             // still built from the fee lines.
-            if (ReceTable.Rows.Count > 0)
+            if (ReceTable != null && ReceTable.Rows.Count > 0)
             {
                 strReceMemo = ReceTable.Rows[0]["ReceMemo"].ToString();
                 strBillsSign = ReceTable.Rows[0]["BillsSign"].ToString();
@@ -166,7 +166,7 @@ namespace ReportWebService
             {
                 strUserCode = LoginUserCode;
             }
-            ReceTable.Dispose();
+            if (ReceTable != null) { ReceTable.Dispose(); }
             #endregion
 
             //预删除打印临时表数据
@@ -583,7 +583,7 @@ namespace ReportWebService
                 ReceTable = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref obj);
             }
             // If no header row is found, the fields keep their empty or zero defaults.
-            if (ReceTable.Rows.Count > 0)
+            if (ReceTable != null && ReceTable.Rows.Count > 0)
             {
                 strReceMemo = ReceTable.Rows[0]["ReceMemo"].ToString();
                 strBillsSign = ReceTable.Rows[0]["BillsSign"].ToString();
@@ -631,7 +631,7 @@ namespace ReportWebService
             {
                 strUserCode = LoginUserCode;
             }
-            ReceTable.Dispose();
+            if (ReceTable != null) { ReceTable.Dispose(); }
             #endregion
 
             //预删除打印临时表数据
@@ -936,7 +936,7 @@ namespace ReportWebService
                 obj.ReceID = lngReceID;
                 ReceTable = new BusinessRule.TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref obj);
             }
-            if (ReceTable.Rows.Count > 0)
+            if (ReceTable != null && ReceTable.Rows.Count > 0)
             {
                 strReceMemo = ReceTable.Rows[0]["ReceMemo"].ToString();
                 strBillsSign = ReceTable.Rows[0]["BillsSign"].ToString();
@@ -976,7 +976,7 @@ namespace ReportWebService
             {
                 strUserCode = LoginUserCode;
             }
-            ReceTable.Dispose();
+            if (ReceTable != null) { ReceTable.Dispose(); }
             #endregion
 
             //预删除打印临时表数据

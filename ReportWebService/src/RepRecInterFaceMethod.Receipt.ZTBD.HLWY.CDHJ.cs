@@ -113,7 +113,7 @@ namespace ReportWebService {
                 }
                 // With no matching receipt row, every field keeps the empty or zero default set
                 // above and the report is still built from the detail lines.
-                if ((TempTable.Rows.Count > 0)) {
+                if ((TempTable != null && TempTable.Rows.Count > 0)) {
                     DataRow TempRow = TempTable.Rows[0];
                     strReceMemo = TempRow["ReceMemo"].ToString();
                     strBillsSign = TempRow["BillsSign"].ToString();
@@ -147,7 +147,7 @@ namespace ReportWebService {
                 }
                 // The receipt table is disposed as soon as its fields are copied into locals;
                 // nothing below reads it again.
-                TempTable.Dispose();
+                if (TempTable != null) { TempTable.Dispose(); }
                 string strRegionName = "";
                 TbHSPRRoom TempRoom = new TbHSPRRoom();
                 TempRoom.RoomID = ReportWebService.AppGlobal.StrToLong(strRoomID);
@@ -391,7 +391,7 @@ namespace ReportWebService {
                         TempTable = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref TempReceipt);
                     }
                 }
-                if ((TempTable.Rows.Count > 0)) {
+                if ((TempTable != null && TempTable.Rows.Count > 0)) {
                     DataRow TempRow = TempTable.Rows[0];
                     strReceMemo = TempRow["ReceMemo"].ToString();
                     strBillsSign = TempRow["BillsSign"].ToString();
@@ -419,7 +419,7 @@ namespace ReportWebService {
                     strBankAccount = TempRow["BankAccount"].ToString();
                     strReferReason = TempRow["ReferReason"].ToString();
                 }
-                TempTable.Dispose();
+                if (TempTable != null) { TempTable.Dispose(); }
                 new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(intCommID, LoginUserCode);
                 DataTable TempReportReceiptTable;
                 TempReportReceiptTable = CreDataTableTemp();
@@ -619,7 +619,7 @@ namespace ReportWebService {
                         TempTable = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref TempReceipt);
                     }
                 }
-                if ((TempTable.Rows.Count > 0)) {
+                if ((TempTable != null && TempTable.Rows.Count > 0)) {
                     DataRow TempRow = TempTable.Rows[0];
                     strReceMemo = TempRow["ReceMemo"].ToString();
                     strBillsSign = TempRow["BillsSign"].ToString();
@@ -647,7 +647,7 @@ namespace ReportWebService {
                     strBankAccount = TempRow["BankAccount"].ToString();
                     strReferReason = TempRow["ReferReason"].ToString();
                 }
-                TempTable.Dispose();
+                if (TempTable != null) { TempTable.Dispose(); }
                 new TWBusinRule(LoginSQLConnStr).Report_Receipt_Base_DeleteMain(intCommID, LoginUserCode);
                 DataTable TempReportReceiptTable;
                 TempReportReceiptTable = CreDataTableTemp();

@@ -87,7 +87,7 @@ namespace ReportWebService
 				dt = new TWBusinRule(LoginSQLConnStr).HSPR_AdvanceFeesReceipts_Base_Filter(ref tModel);
 			}
 
-			if (dt.Rows.Count > 0)
+			if (dt != null && dt.Rows.Count > 0)
 			{
 				DataRow dr = dt.Rows[0];
 
@@ -127,7 +127,7 @@ namespace ReportWebService
 				}
 				ReferReason = dr["ReferReason"].ToString();
 			}
-			dt.Dispose();
+			if (dt != null) { dt.Dispose(); }
 			TWBusinRule op = new TWBusinRule(LoginSQLConnStr);
 			op.Report_Receipt_Base_DeleteMain(iCommID, LoginUserCode);
 
