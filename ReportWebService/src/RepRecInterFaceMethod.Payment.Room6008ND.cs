@@ -611,7 +611,7 @@ namespace ReportWebService
                             drFees["ddj"] = AppGlobal.GetStanMemoValue(strStanMemo, "StanAmount");
                         }
                         drFees["znj"] = deLQAmount.ToString();
-                        drFees["je"] = deAmount1.ToString();
+                        drFees["je"] = (deAmount1 + deLQAmount).ToString();
                         dtPFFees.Rows.Add(drFees);
                         dtPFFees.AcceptChanges();
                     }

@@ -27,12 +27,13 @@ namespace BackEnd.Tests
             TestDb.Exec("insert into tbhsprprecostsaccount (commid, custid, roomid, precamount) values (@p0, @p1, @p2, 50)", commID, custID, roomID);
         }
 
-        private static void Payment(int iCreat, int commID, string corpID, long custID, long roomID, string compSymbol, decimal amount, string isComb = "1")
+        private static void Payment(int iCreat, int commID, string corpID, long custID, long roomID, string compSymbol, decimal amount, string isComb = "1",
+            string corpName = "测试物业", string costIDs = "1,2")
         {
             TestDb.Exec("delete from tbreportpayment where commid = @p0", commID);
             Soap.Call("ReceiveService.asmx", "ALLSetPaymentRepName", "strRepName", "交费通知单", "iCreat", iCreat, "LoginSQLConnStr", TestDb.ConnStr,
                 "strCustID", custID, "strRoomID", roomID, "strCommID", commID, "strCorpID", corpID, "FeesStateDate", "2024-01-01", "FeesEndDate", "2024-12-31",
-                "PrintContent", "请按时缴费", "IsProperty", "0", "strCostIDs", "1,2", "CorpName", "测试物业", "CommName", "测试小区", "UserCode", UserCode,
+                "PrintContent", "请按时缴费", "IsProperty", "0", "strCostIDs", costIDs, "CorpName", corpName, "CommName", "测试小区", "UserCode", UserCode,
                 "UserName", "张收", "strImage", "", "strInscribeName", "物业中心", "iFeesDueDateType", 1, "iStartNum", 1, "MeterStartDate", "2024-01-01",
                 "MeterEndDate", "2024-12-31", "UseRepID", 7, "strIsComb", isComb, "strCompSymbol", compSymbol, "deAmount", amount, "RoomState", "", "OrderDate", "2024-03-10");
         }
@@ -156,6 +157,21 @@ namespace BackEnd.Tests
             Payment(1, 9316, "1000", custID, custID, ">", 105);
 
             Assert.Equal(2L, TestDb.Scalar("select count(*) from tbreportpayment where commid = 9316"));
+        }
+
+        [Fact]
+        public void PaymentNoticeOfNuodeWithoutMergingAddsTheLateFeeToTheLineAmountAsMergedLinesDo()
+        {
+            long custID = NewID();
+            TestDb.Exec("insert into tbhsprfees (commid, custid, roomid, costid, costname, custname, roomsign, address, feesduedate, accountsduedate,"
+                + " feesstatedate, feesenddate, dueamount, debtsamount, latefeeamount) values"
+                + " (9321, @p0, @p0, 1, '物业费', '李四', 'B-202', '东区2栋', '2024-02-01', '2024-02-01', '2024-02-01', '2024-02-29', 120, 120, 5)", custID);
+
+            Payment(1, 9321, "9999", custID, custID, ">", 0, "0", "诺德物业");
+
+            string row = (string)TestDb.Scalar("select rowdata from tbreportpayment where commid = 9321");
+            Assert.Contains("<znj1>5.00</znj1><je1>125.00</je1>", row);
+            Assert.Contains("<bcyj>125.00</bcyj>", row);
         }
 
         [Fact]
