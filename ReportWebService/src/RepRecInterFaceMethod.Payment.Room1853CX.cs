@@ -249,8 +249,8 @@ namespace ReportWebService
                                     // sums due plus late fee. For example, runs of 100+5 and 100+3
                                     // give znj 8 and je 208.
                                     deAmount4 += deAmount3;
-                                    // A merged line's je includes late fees. An unmerged line (the
-                                    // else branch below) puts only DueAmount in je.
+                                    // A merged line's je includes late fees, as an unmerged line's
+                                    // (the else branch below) does.
                                     deAmount5 = deAmount5 + deAmount2 + deAmount3;
                                 }
                                 else
@@ -837,10 +837,10 @@ namespace ReportWebService
 
                             newDr["ddj"] = AppGlobal.GetStanMemoValue(strStanMemo, "StanAmount");
                         }
-                        // Unmerged lines list the late fee separately, and je holds the due amount
-                        // only.
+                        // Unmerged lines also list the late fee separately, and je holds the due
+                        // amount plus the late fee, as on merged lines.
                         newDr["znj"] = deAmount3.ToString();
-                        newDr["je"] = deAmount1.ToString();
+                        newDr["je"] = (deAmount1 + deAmount3).ToString();
                         FeeFrame.Rows.Add(newDr);
                         FeeFrame.AcceptChanges();
 
