@@ -561,9 +561,9 @@ namespace ReportWebService
 								dr1["ddj"] = AppGlobal.GetStanMemoValue(StanMemo, "StanAmount");
 							}
 							dr1["znj"] = LateFeeAmount.ToString();
-							// Unmerged rows print the due amount and the late fee in separate
-							// columns. Here "je" excludes the late fee, unlike merged lines.
-							dr1["je"] = DueAmount.ToString();
+							// Unmerged rows print the late fee in its own column too, and "je"
+							// includes it, as on merged lines.
+							dr1["je"] = (DueAmount + LateFeeAmount).ToString();
 							dt.Rows.Add(dr1);
 							dt.AcceptChanges();
 						}
