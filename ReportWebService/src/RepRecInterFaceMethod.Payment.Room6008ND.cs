@@ -73,9 +73,8 @@ namespace ReportWebService
                 tsWhere = tsWhere + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
             // Only digits and commas survive in the cost id list before it is pasted into IN
-            // (...). A null list is not equal to "" and so reaches the filter, where ?? turns it
-            // into an empty IN ().
-            if (strCostIDs != "")
+            // (...). An empty or null list adds no cost filter.
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 tsWhere = tsWhere + " and CostID in ( " + new string((strCostIDs ?? "").Where(c => (c >= '0' && c <= '9') || c == ',').ToArray()) + ")";
             }

@@ -175,6 +175,18 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void PaymentNoticeOfNuodeWithoutACostIdListListsEveryCharge()
+        {
+            long custID = NewID();
+            SeedRoom(9322, custID, custID, "B-202");
+
+            Payment(1, 9322, "9999", custID, custID, ">", 0, "1", "诺德物业", null);
+
+            string row = (string)TestDb.Scalar("select rowdata from tbreportpayment where commid = 9322");
+            Assert.Contains("<bcyj>273.00</bcyj>", row);
+        }
+
+        [Fact]
         public void PaymentNoticeOfCorporation2155PrintsWhatThePayCodeServiceAnswers()
         {
             long custID = NewID();

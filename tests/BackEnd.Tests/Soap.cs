@@ -15,12 +15,17 @@ namespace BackEnd.Tests
 
         /// <summary>
         /// Calls WebMethod method of the .asmx page with the named arguments, in order; returns the response body.
+        /// An argument whose value is null is left out of the call, as a caller that omits it.
         /// </summary>
         public static string Call(string asmx, string method, params object[] nameValuePairs)
         {
             StringBuilder args = new StringBuilder();
             for (int i = 0; i < nameValuePairs.Length; i += 2)
             {
+                if (nameValuePairs[i + 1] == null)
+                {
+                    continue;
+                }
                 args.AppendFormat("<{0}>{1}</{0}>", nameValuePairs[i], SecurityElement.Escape(Convert.ToString(nameValuePairs[i + 1])));
             }
             string body = "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\">"
