@@ -66,7 +66,7 @@ namespace ReportWebService
             {
                 Filter = Filter + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 Filter = Filter + " and CostID in ( " + ToIdList(strCostIDs) + ")";
             }
