@@ -70,7 +70,7 @@ namespace ReportWebService
             }
 
             /*===若有选择特定的费用项目则查询出的数据只包含要打印的项目==*/
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // The cost id list is rebuilt from parsed numbers, so only numeric ids reach the
                 // SQL text.
