@@ -86,7 +86,7 @@ namespace ReportWebService
             }
             // An empty list skips the cost filter. Otherwise only digits, commas, whitespace and
             // hyphens reach the IN clause, e.g. "3, 7" stays "3, 7".
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 strSQLEx = strSQLEx + " and CostID in ( " + System.Text.RegularExpressions.Regex.Replace(strCostIDs ?? "", "[^0-9,\\s-]", "") + ")";
             }
