@@ -46,7 +46,7 @@ namespace ReportWebService
             {
                 strSql = strSql + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Everything except digits and commas is stripped, so only an ID list can reach
                 // the IN clause.
