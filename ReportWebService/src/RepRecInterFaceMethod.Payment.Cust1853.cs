@@ -51,7 +51,7 @@ namespace ReportWebService
                 FeesSql = FeesSql + " And   isnull(IsProperty,0) = " + AppGlobal.StrToLong(IsProperty).ToString() + " ";
             }
 
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Each comma-separated cost ID is trimmed and converted to a number before it is
                 // joined into the IN list.
