@@ -62,7 +62,7 @@ namespace ReportWebService
             {
                 strFilter = strFilter + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";                
             }
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Everything except digits and commas is removed from the cost id list before it
                 // is placed inside "in ( )".
