@@ -83,7 +83,7 @@ namespace ReportWebService
                 SQLEx = SQLEx + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
 
-            if (strCostIDs != "") //费用ID
+            if (!string.IsNullOrEmpty(strCostIDs)) //费用ID
             {
                 // The cost ID list is reduced to digits, commas and spaces before it is placed
                 // inside IN ( ).
