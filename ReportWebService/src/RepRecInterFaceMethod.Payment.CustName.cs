@@ -74,7 +74,7 @@ namespace ReportWebService
             {
                 strsql0 = strsql0 + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Everything except digits, commas and whitespace is removed, so only a list of
                 // numeric IDs reaches the IN clause.
