@@ -50,7 +50,7 @@ namespace ReportWebService
             {
                 strSQL1 = strSQL1 + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty.ToString()).ToString() + " ";
             }
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Only digits and commas survive FilterSqlIdList. For example, "3,7 ;9" becomes
                 // "3,79" before it goes into the IN list.
