@@ -64,7 +64,7 @@ namespace ReportWebService
 
                 // Cost ids are cut down to digits and commas before they are placed in the IN
                 // list.
-                if (strCostIDs != "")
+                if (!string.IsNullOrEmpty(strCostIDs))
                 {
                     sqlWhere = sqlWhere + " and CostID in ( " + FilterIdList(strCostIDs) + ")";
                 }
@@ -646,7 +646,7 @@ namespace ReportWebService
                 {
                     sqlWhere = sqlWhere + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
                 }
-                if (strCostIDs != "")
+                if (!string.IsNullOrEmpty(strCostIDs))
                 {
                     sqlWhere = sqlWhere + " and CostID in ( " + FilterIdList(strCostIDs) + ")";
 
@@ -776,7 +776,7 @@ namespace ReportWebService
                 // one has no IsProperty filter.
                 sqlWhere_Fees = sqlWhere_Fees + " and AccountsDueDate < '" + EscapeSqlText(FeesStateDate) + "' ";
                 sqlWhere_Fees += "  and isnull(IsPrec,0) = 0  ";//把优惠前往来排除
-                if (strCostIDs != "")
+                if (!string.IsNullOrEmpty(strCostIDs))
                 {
                     sqlWhere_Fees = sqlWhere_Fees + " and CostID in ( " + FilterIdList(strCostIDs) + ")";
                 }
