@@ -37,7 +37,7 @@ namespace ReportWebService
                 // converted to an int and filtered on.
                 strSQLEx += " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Only digits and commas are kept from the cost ID list before it is placed inside
                 // the IN clause.
