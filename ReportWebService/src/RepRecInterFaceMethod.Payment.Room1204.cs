@@ -81,7 +81,7 @@ namespace ReportWebService
                 tmpAuthority += " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty.ToString()).ToString() + " ";
             }
 
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Every character except digits and commas is removed before the ids are placed
                 // inside the IN list.
