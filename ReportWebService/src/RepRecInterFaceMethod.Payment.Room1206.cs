@@ -59,7 +59,7 @@ namespace ReportWebService
 
             // An empty ID list means every charge type is included. Otherwise SqlIdList rebuilds
             // the list from parsed longs.
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 strFilter = strFilter + " and CostID in ( " + SqlIdList(strCostIDs) + ")";
             }
