@@ -78,9 +78,8 @@ namespace ReportWebService
                 {
                     TempPaySQL = TempPaySQL + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
                 }
-                // When strCostIDs is empty, no cost filter is added. A null strCostIDs is not
-                // equal to "", so a null list would still add an empty "in ()" clause.
-                if (strCostIDs != "")
+                // When strCostIDs is empty or null, no cost filter is added.
+                if (!string.IsNullOrEmpty(strCostIDs))
                 {
                     TempPaySQL = TempPaySQL + " and CostID in ( " + strCostIDs + ")";
                 }
@@ -732,7 +731,7 @@ namespace ReportWebService
                 {
                     TempPaySQL = TempPaySQL + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
                 }
-                if (strCostIDs != "")
+                if (!string.IsNullOrEmpty(strCostIDs))
                 {
                     TempPaySQL = TempPaySQL + " and CostID in ( " + strCostIDs + ")";
                 }
