@@ -51,7 +51,7 @@ namespace ReportWebService
 				}
 				// An empty cost list means every cost item. Otherwise only the listed CostIDs are
 				// kept.
-				if (strCostIDs != "")
+				if (!string.IsNullOrEmpty(strCostIDs))
 				{
 					//有选择收费明细项目
 					strWhere = strWhere + " and CostID in ( " + SqlIdList_Room1267(strCostIDs) + ")";
@@ -844,7 +844,7 @@ namespace ReportWebService
 				{
 					strWhere = strWhere + " And   isnull(IsProperty,0) = " + SqlIdList_Room1267(IsProperty) + " ";
 				}
-				if (strCostIDs != "")
+				if (!string.IsNullOrEmpty(strCostIDs))
 				{
 					strWhere = strWhere + " and CostID in ( " + SqlIdList_Room1267(strCostIDs) + ")";
 				}
