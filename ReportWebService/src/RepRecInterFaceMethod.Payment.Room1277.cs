@@ -63,7 +63,7 @@ namespace ReportWebService
             }
 
 
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Everything except digits and commas is removed from the cost list before it goes
                 // inside IN ( ).
