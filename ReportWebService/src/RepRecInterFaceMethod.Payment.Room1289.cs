@@ -67,7 +67,7 @@ namespace ReportWebService
                 tempWhere = tempWhere + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
 
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Only digits, commas and spaces are kept from the cost ID list, so the IN clause
                 // gets nothing else. If nothing survives, the list is empty.
