@@ -70,7 +70,7 @@ namespace ReportWebService
                 }
 
                 // An empty strCostIDs means all costs are included.
-                if (strCostIDs != "")
+                if (!string.IsNullOrEmpty(strCostIDs))
                 {
                     strSql = strSql + " and a.CostID in ( " + SqlIdList(strCostIDs) + ")";
                 }
@@ -786,7 +786,7 @@ namespace ReportWebService
                     strSql = strSql + " And   isnull(IsProperty,0) = " + SqlIdList(IsProperty) + " ";
                 }
 
-                if (strCostIDs != "")
+                if (!string.IsNullOrEmpty(strCostIDs))
                 {
                     strSql = strSql + " and CostID in ( " + SqlIdList(strCostIDs) + ")";
                 }
