@@ -72,7 +72,7 @@ namespace ReportWebService
                 }
 
                 //欠费类型
-                if (strCostIDs != "")
+                if (!string.IsNullOrEmpty(strCostIDs))
                 {
                     // Only digits and commas from the charge-type list reach the IN clause. A list
                     // that strips down to nothing gives "in ( )".
