@@ -68,9 +68,8 @@ namespace ReportWebService
                 sqlWhere = sqlWhere + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
             // Every character except digits and commas is stripped before the list goes into IN
-            // (...). An empty string skips this filter. A null value passes the != "" test but is
-            // turned into an empty list.
-            if (strCostIDs != "")
+            // (...). An empty or null string skips this filter.
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 sqlWhere = sqlWhere + " and CostID in ( " + Regex.Replace(strCostIDs ?? "", "[^0-9,]", "") + ")";
             }
