@@ -53,7 +53,7 @@ namespace ReportWebService
             {
                 SQLEx = SQLEx + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Only digits, commas and minus signs are kept from the cost ID list before it
                 // goes into IN (...). An input of only commas would leave a list with no IDs in
