@@ -69,7 +69,7 @@ namespace ReportWebService
             }
             // Cost IDs keep only their digit characters; items left empty are dropped before the
             // IN list is built.
-            if (strCostIDs != ""){ // 指定费用项目打印
+            if (!string.IsNullOrEmpty(strCostIDs)){ // 指定费用项目打印
                 StringBuilder sbCostIDs = new StringBuilder("");
                 foreach (string costItem in (strCostIDs ?? "").Split(','))
                 {
