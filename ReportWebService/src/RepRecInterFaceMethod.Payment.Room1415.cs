@@ -83,7 +83,7 @@ namespace ReportWebService
             // A value of 2 means all fee kinds, so the property/rent filter is skipped.
             if (IsProperty != "2")
                 sFilter = sFilter + " And   isnull(a.IsProperty,0) = " + new string(IsProperty.ToString().Where(char.IsDigit).ToArray()) + " ";
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Only digits and commas survive from the ID list. An input made only of other
                 // characters leaves an empty IN list.
