@@ -82,7 +82,7 @@ namespace ReportWebService
                 // The list goes inside "in ( )", so a string that is non-empty but holds only
                 // commas would produce an empty or zero list. An empty strCostIDs skips the filter
                 // and allows all cost types.
-                if (strCostIDs != "")
+                if (!string.IsNullOrEmpty(strCostIDs))
                 {
                     strVal = strVal + " and CostID in ( " + sqlNumberList(strCostIDs) + ")";
                 }
