@@ -56,7 +56,7 @@ namespace ReportWebService
             {
                 strSQL = strSQL + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Removes every character except digits, commas, quotes and spaces before the IDs
                 // go into the IN list.
