@@ -59,7 +59,7 @@ namespace ReportWebService
             {
                 strWhere = strWhere + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Every cost id is re-rendered from its numeric conversion, so only numbers reach
                 // the IN list. Surrounding spaces are trimmed before the conversion.
