@@ -67,7 +67,7 @@ namespace ReportWebService
                 strWhere = strWhere + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
             // An empty strCostIDs applies no cost filter.
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Everything except digits and commas is stripped. For example, "12, 3a" becomes
                 // "12,3".
