@@ -75,7 +75,7 @@ namespace ReportWebService
             {
                 strsql = strsql + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Everything except digits and commas is stripped before the list goes into IN
                 // (...). For example "12, 34a" becomes "12,34". A string left empty or with stray
