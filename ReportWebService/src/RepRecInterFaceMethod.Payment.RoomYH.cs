@@ -53,7 +53,7 @@ namespace ReportWebService
             {
                 strSQlex += " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Only digits and commas survive the regex. For example, "12, 34;x" becomes
                 // "12,34" before it goes into the IN list. A string with no digits leaves "in (
