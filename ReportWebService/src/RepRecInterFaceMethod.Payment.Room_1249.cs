@@ -45,7 +45,7 @@ namespace ReportWebService
             {
                 strWhere = strWhere + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Each cost ID is trimmed of spaces and quotes and then parsed to long. This keeps
                 // the IN list numeric.
