@@ -66,7 +66,7 @@ namespace ReportWebService
 
             // strCostIDs may be a comma-separated list. SqlNumber keeps the commas, so the list is
             // usable inside IN (...).
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 strFilter = strFilter + " and CostID in ( " + SqlNumber(strCostIDs) + ")";
             }
