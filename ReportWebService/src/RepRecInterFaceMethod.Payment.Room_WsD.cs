@@ -77,7 +77,7 @@ namespace ReportWebService
                 }
                 // An empty string skips the cost filter. Any other value uses the digit-and-comma
                 // form built above.
-                if (strCostIDs != "")
+                if (!string.IsNullOrEmpty(strCostIDs))
                 {
                     sSql = sSql + " and CostID in ( " + sqlCostIDs + ")";
                 }
@@ -550,7 +550,7 @@ namespace ReportWebService
                 {
                     sSql = sSql + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
                 }
-                if (strCostIDs != "")
+                if (!string.IsNullOrEmpty(strCostIDs))
                 {
                     sSql = sSql + " and CostID in ( " + sqlCostIDs + ")";
                 }
