@@ -263,7 +263,7 @@ namespace ReportWebService
                     strContioneres = strContioneres + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
                 }
 
-                if (strCostIDs != "")
+                if (!string.IsNullOrEmpty(strCostIDs))
                 {
                     // Each comma-separated ID is converted to a long before it is joined. Only
                     // numbers reach the SQL, and a part that does not parse becomes whatever
