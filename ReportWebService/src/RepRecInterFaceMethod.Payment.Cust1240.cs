@@ -53,7 +53,7 @@ namespace ReportWebService
             // IsProperty "2" means no filter on IsProperty. Any other value is matched as an
             // integer.
             if (IsProperty != "2") { strSqlStr = strSqlStr + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty.ToString()).ToString() + " "; }
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Each cost ID is converted to a long before being placed in the IN list, so only
                 // numbers reach the SQL text. A blank item becomes whatever StrToLong returns for
