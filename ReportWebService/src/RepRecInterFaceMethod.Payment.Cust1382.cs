@@ -84,7 +84,7 @@ namespace ReportWebService
             }
             // Each comma-separated cost ID is trimmed and converted to a number before it goes
             // into the IN list.
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 SQLWhere += " and CostID in ( " + string.Join(",", (strCostIDs ?? "").Split(',').Select(id => AppGlobal.StrToLong(id.Trim()).ToString())) + ")";
             }
