@@ -53,7 +53,7 @@ namespace ReportWebService
                 strWhereEx1 = strWhereEx1 + " And   isnull(a.IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
 
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Each cost ID is trimmed of spaces and quotes and reparsed as a long before it is
                 // joined into the IN list.
