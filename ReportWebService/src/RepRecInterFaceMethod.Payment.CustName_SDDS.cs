@@ -51,7 +51,7 @@ namespace ReportWebService
             {
                 strSQLEx = strSQLEx + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Each comma-separated cost ID is parsed to a long before it is put into the IN
                 // list. This keeps the list numeric even when it has spaces around the items.
