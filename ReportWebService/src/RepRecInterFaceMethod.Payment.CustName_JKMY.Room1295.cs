@@ -43,7 +43,7 @@ namespace ReportWebService
             {
                 strCondition += " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " "; //公物业
             }
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // ToSqlIdList keeps only digits and commas, so "1, 2;3" becomes "1,23".
                 strCondition += " and CostID in ( " + ToSqlIdList(strCostIDs) + ")"; //费用
@@ -160,7 +160,7 @@ namespace ReportWebService
             {
                 strCondition += " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " "; //公物业
             }
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 strCondition += " and CostID in ( " + ToSqlIdList(strCostIDs) + ")"; //费用
             }
