@@ -80,7 +80,7 @@ namespace ReportWebService
             {
                 whereStr += " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Each comma-separated cost ID is parsed to a number before joining, so the IN
                 // list holds only numeric text.
