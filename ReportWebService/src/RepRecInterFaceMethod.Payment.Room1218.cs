@@ -64,9 +64,8 @@ namespace ReportWebService
                 {
                     strSql = strSql + " And   isnull(IsProperty,0) = " + AppGlobal.StrToLong(IsProperty).ToString() + " ";
                 }
-                // An empty strCostIDs means all cost items. A null strCostIDs is not empty, so it
-                // still reaches ToSqlIdList, which gives "0".
-                if (strCostIDs != "")
+                // An empty or null strCostIDs means all cost items.
+                if (!string.IsNullOrEmpty(strCostIDs))
                 {
                     strSql = strSql + " and CostID in ( " + ToSqlIdList(strCostIDs) + ")";
                 }
@@ -793,7 +792,7 @@ namespace ReportWebService
                 {
                     strSql = strSql + " And   isnull(IsProperty,0) = " + AppGlobal.StrToLong(IsProperty).ToString() + " ";
                 }
-                if (strCostIDs != "")
+                if (!string.IsNullOrEmpty(strCostIDs))
                 {
                     strSql = strSql + " and CostID in ( " + ToSqlIdList(strCostIDs) + ")";
                 }
