@@ -77,7 +77,7 @@ namespace ReportWebService
             {
                 strItemFilter += " And   isnull(IsProperty,0) = " + AppGlobal.StrToLong(IsProperty) + " ";
             }
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Each cost ID is trimmed, stripped of quotes and converted to a number before
                 // being joined back together. For example, "3, '5'" becomes "3,5".
