@@ -70,7 +70,7 @@ namespace ReportWebService
                 strFEres = strFEres + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
 
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Each comma-separated cost ID is trimmed and parsed to a number. For example,
                 // "12, 7" becomes "in ( 12,7)". An empty strCostIDs skips this filter.
