@@ -89,9 +89,9 @@ namespace ReportWebService
                     strCondition = strCondition + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
                 }
 
-                // The cost filter is added only for a non-empty list. A null list also passes this
-                // test and falls back to the sanitized value built above.
-                if (strCostIDs != "")
+                // The cost filter is added only for a non-empty list, with the sanitized value
+                // built above.
+                if (!string.IsNullOrEmpty(strCostIDs))
                 {
                     strCondition = strCondition + " and CostID in ( " + strSafeCostIDs + ")";
                 }
@@ -818,7 +818,7 @@ namespace ReportWebService
                     strCondition = strCondition + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
                 }
 
-                if (strCostIDs != "")
+                if (!string.IsNullOrEmpty(strCostIDs))
                 {
                     strCondition = strCondition + " and CostID in ( " + strSafeCostIDs + ")";
                 }
