@@ -71,7 +71,7 @@ namespace ReportWebService
             }
             // An empty cost-ID list means all fee items. A list with no numeric parts becomes "in
             // (0)".
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 strFilter = strFilter + " and CostID in ( " + ToSqlIdList(strCostIDs) + ")";
             }
