@@ -58,10 +58,8 @@ namespace ReportWebService
             {
                 sWhere += " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
-            // An empty cost list means no CostID filter. A null list differs from "" here, so it
-            // takes this branch and becomes an IN list of whatever StrToLong gives for an empty
-            // string.
-            if (strCostIDs != "")
+            // An empty or null cost list means no CostID filter.
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 string[] costIDs = (strCostIDs ?? "").Split(',');
                 for (int k = 0; k < costIDs.Length; k++)
