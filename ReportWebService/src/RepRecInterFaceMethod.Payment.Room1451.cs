@@ -65,12 +65,10 @@ namespace ReportWebService
             {
                 strSQLCondition = strSQLCondition + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty.ToString()).ToString() + " ";
             }
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Each comma-separated ID is trimmed of spaces and single quotes, then reparsed to
-                // a long. Example: " '12', 7" becomes "12,7". A null list is not caught by the
-                // check above, because null != "" is true; the ?? then turns it into "", which
-                // yields the single ID from StrToLong("").
+                // a long. Example: " '12', 7" becomes "12,7".
                 string sqlCostIDs = string.Join(",", (strCostIDs ?? "").Split(',').Select(x => AppGlobal.StrToLong(x.Trim().Trim('\'')).ToString()));
                 strSQLCondition = strSQLCondition + " and CostID in ( " + sqlCostIDs + ")";
             }
