@@ -63,7 +63,7 @@ namespace ReportWebService
             }
 
             // An empty cost list means no cost filter at all.
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Each comma-separated id is trimmed and turned into a number. For example, " 12,
                 // 7" becomes "12,7".
