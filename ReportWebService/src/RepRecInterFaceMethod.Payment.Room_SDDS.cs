@@ -69,7 +69,7 @@ namespace ReportWebService
             {
                 strSQLWhere_Fees = strSQLWhere_Fees + " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty.ToString()).ToString() + " ";
             }
-            if (strCostIDs != "")//根据费用类型获取数据
+            if (!string.IsNullOrEmpty(strCostIDs))//根据费用类型获取数据
             {
                 // Each cost ID is trimmed of spaces and single quotes and converted to a number
                 // before joining, so "'3', 5" becomes "3,5".
