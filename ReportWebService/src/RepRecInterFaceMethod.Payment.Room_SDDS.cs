@@ -476,6 +476,12 @@ namespace ReportWebService
                 {
                     iRowCount = (dtPrintData.Rows.Count / 11) + 1;//当不能被11整除时
                 }
+                // The total of every line of the notice, which each page's comparison uses.
+                decimal deNoticeTotal = 0;
+                foreach (DataRow drLine in dtPrintData.Rows)
+                {
+                    deNoticeTotal += AppGlobal.StrToDec(drLine["je"].ToString());
+                }
 
                 for (int i = 0; i < iRowCount; i++)
                 {
@@ -689,19 +695,19 @@ namespace ReportWebService
                     // any page is saved. An empty or unknown symbol saves nothing.
                     if ((strCompSymbol.ToString() != "") && (deAmount.ToString() != ""))
                     {
-                        // The test runs once per page against that page's total. One request can
-                        // therefore save some pages of a customer's notice and skip others.
+                        // The test runs once per page against the whole notice's total, so the
+                        // pages of one customer's notice are saved or skipped together.
                         switch (strCompSymbol)
                         {
                             case "<>"://不等于 
-                                if (deTotalAmount != deAmount)
+                                if (deNoticeTotal != deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode
                                        , strCustID, strRoomID, sbPrintContent.ToString(), sbPrintCommand.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">="://大于等于
-                                if (deTotalAmount >= deAmount)
+                                if (deNoticeTotal >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode
                                      , strCustID, strRoomID, sbPrintContent.ToString(), sbPrintCommand.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
@@ -709,7 +715,7 @@ namespace ReportWebService
                                 }
                                 break;
                             case ">"://大于
-                                if (deTotalAmount > deAmount)
+                                if (deNoticeTotal > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode
                                          , strCustID, strRoomID, sbPrintContent.ToString(), sbPrintCommand.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
@@ -717,7 +723,7 @@ namespace ReportWebService
                                 }
                                 break;
                             case "="://等于
-                                if (deTotalAmount == deAmount)
+                                if (deNoticeTotal == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode
                                             , strCustID, strRoomID, sbPrintContent.ToString(), sbPrintCommand.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);

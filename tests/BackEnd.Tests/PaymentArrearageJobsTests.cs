@@ -160,6 +160,20 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void PaymentNoticeOfCorporation1210OfTwoPagesIsStoredWholeWhenItsTotalPassesTheAmountComparison()
+        {
+            long custID = NewID();
+            // Twelve monthly 物业费 lines of 10 that do not join, so 11 lines on page one and 1 on page two.
+            TestDb.Exec("insert into tbhsprfees (commid, custid, roomid, costid, costname, custname, roomsign, address, feesduedate, accountsduedate,"
+                + " feesstatedate, feesenddate, dueamount, debtsamount) select 9320, @p0, @p0, 1, '物业费', '李四', 'B-202', '东区2栋', d, d, d, d + interval '9 days', 10, 10"
+                + " from generate_series(timestamp '2024-01-01', timestamp '2024-12-01', interval '1 month') d", custID);
+
+            Payment(1, 9320, "1210", custID, custID, ">", 115);
+
+            Assert.Equal(2L, TestDb.Scalar("select count(*) from tbreportpayment where commid = 9320"));
+        }
+
+        [Fact]
         public void PaymentNoticeOfNuodeWithoutMergingAddsTheLateFeeToTheLineAmountAsMergedLinesDo()
         {
             long custID = NewID();
