@@ -337,6 +337,12 @@ namespace ReportWebService
                 {
                     PageCnt = tempTB.Rows.Count / 11 + 1;
                 }
+                // The total of every line of the notice, which each page's comparison uses.
+                decimal deNoticeTotal = 0;
+                foreach (DataRow drLine in tempTB.Rows)
+                {
+                    deNoticeTotal += AppGlobal.StrToDec(drLine["je"].ToString());
+                }
                 for (int di = 0; di < PageCnt; di++)
                 {
                     // end_i is clamped to the line count, so the last page stops at the final line
@@ -374,8 +380,7 @@ namespace ReportWebService
 
                         celdrName = "je" + cnt1.ToString();
                         builder.Append("<" + celdrName + ">" + tempTB.Rows[i]["je"].ToString() + "</" + celdrName + ">");
-                        // deJine is the total of this page only. It is compared with deAmount for
-                        // this page alone, not for the whole receipt.
+                        // deJine is the total of this page only.
                         deJine = deJine + AppGlobal.StrToDec(tempTB.Rows[i]["je"].ToString());
                     }
                     if (tempTB.Rows.Count > 0)
@@ -502,33 +507,34 @@ namespace ReportWebService
                     builderPont.Append("<COMMAND>AddNotPrintCell ( 50+(51* $RowNum$)),3</COMMAND>");
                     builderPont.Append("<COMMAND>AddNotPrintCell ( 51+(51* $RowNum$)),3</COMMAND>");
 
-                    // A page is stored only when its total meets the chosen comparison. An unknown
-                    // symbol stores nothing. The "=" case passes 1 as the second-to-last flag, and
+                    // A page is stored only when the notice's total meets the chosen comparison,
+                    // so all pages of one notice are stored or none. An unknown symbol stores
+                    // nothing. The "=" case passes 1 as the second-to-last flag, and
                     // the other cases pass 2.
                     if ((strCompSymbol.ToString() != "") && (deAmount.ToString() != ""))
                     {
                         switch (strCompSymbol)
                         {
                             case "<>":
-                                if (deJine != deAmount)
+                                if (deNoticeTotal != deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, builder.ToString(), builderPont.ToString(), iIsEmpty, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
-                                if (deJine >= deAmount)
+                                if (deNoticeTotal >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, builder.ToString(), builderPont.ToString(), iIsEmpty, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
-                                if (deJine > deAmount)
+                                if (deNoticeTotal > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, builder.ToString(), builderPont.ToString(), iIsEmpty, 2, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
-                                if (deJine == deAmount)
+                                if (deNoticeTotal == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, builder.ToString(), builderPont.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
