@@ -624,10 +624,15 @@ namespace ReportWebService
 
             
                 // PageAmount is declared outside the page loop, so it is never reset. It holds the
-                // running total up to the current page, so the last page's bcyj covers every line,
-                // and the stored comparison below uses the running total.
+                // running total up to the current page, so the last page's bcyj covers every line.
                 decimal PageAmount;
                 PageAmount = 0;
+                // The total of every line of the notice, which each page's comparison uses.
+                decimal decNoticeTotal = 0;
+                foreach (DataRow drLine in mydt.Rows)
+                {
+                    decNoticeTotal += AppGlobal.StrToDec(drLine["je"].ToString());
+                }
 	            for (int CurrRepCount = 0;CurrRepCount<MaxRepNum;CurrRepCount++)
 	            {
 		            // The last page stops at the row count, so it may hold fewer lines than
@@ -787,7 +792,7 @@ namespace ReportWebService
                     cXml.Append("</ROW>");
 
                     tbFeesInfo.Dispose();
-                    // A page is stored only when the running amount passes the chosen comparison
+                    // A page is stored only when the notice's total passes the chosen comparison
                     // against deAmount. A symbol that is not listed stores nothing, and so does an
                     // empty symbol.
                     if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
@@ -795,25 +800,25 @@ namespace ReportWebService
                         switch (strCompSymbol)
                         {
                             case "<>":
-                                if (PageAmount != deAmount)
+                                if (decNoticeTotal != deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, cXml.ToString(), CustIDs.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
-                                if (PageAmount >= deAmount)
+                                if (decNoticeTotal >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, cXml.ToString(), CustIDs.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
-                                if (PageAmount > deAmount)
+                                if (decNoticeTotal > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, cXml.ToString(), CustIDs.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
-                                if (PageAmount == deAmount)
+                                if (decNoticeTotal == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, cXml.ToString(), CustIDs.ToString(), iIsEmpty, 1, UseRepID, LoginSQLConnStr);
                                 }
