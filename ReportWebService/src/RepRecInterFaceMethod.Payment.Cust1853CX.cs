@@ -24,8 +24,8 @@ namespace ReportWebService
     public partial class RepRecInterFaceMethod : RepRecInterFace
     {
         /// <summary>
-        /// Builds the payment-notice pages for one customer over a fee date range and saves each
-        /// page whose running total passes the strCompSymbol/deAmount comparison. Unpaid rows can
+        /// Builds the payment-notice pages for one customer over a fee date range and saves the
+        /// pages when the notice's total passes the strCompSymbol/deAmount comparison. Unpaid rows can
         /// be merged when strIsComb is "1". Earlier arrears and the prepaid balance are shown on
         /// the last page only.
         /// </summary>
@@ -839,6 +839,12 @@ namespace ReportWebService
                 //记录分页累计金额
                 decimal decTotalAmount;
                 decTotalAmount = 0;
+                // The total of every line of the notice, which each page's comparison uses.
+                decimal decNoticeTotal = 0;
+                foreach (DataRow drLine in TempTablePub.Rows)
+                {
+                    decNoticeTotal += AppGlobal.StrToDec(drLine["je"].ToString());
+                }
                 for (int i = 0; i < intPageCount; i++)
                 {
 
@@ -994,13 +1000,13 @@ namespace ReportWebService
                     // decides whether a comparison runs. A symbol not listed below saves no page.
                     if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                     {
-                        // Each page is compared against the running total up to and including that
-                        // page and is saved on its own when the comparison holds.
+                        // Each page is compared against the total of the whole notice, so all pages
+                        // of one notice are saved or none.
                         switch (strCompSymbol)
                         {
                             case "<>":
                                 {
-                                    if (decTotalAmount != deAmount)
+                                    if (decNoticeTotal != deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTemp.ToString(), sbTempPub.ToString(), iStartNum, 1, UseRepID, LoginSQLConnStr);
                                     }
@@ -1008,7 +1014,7 @@ namespace ReportWebService
                                 }
                             case ">=":
                                 {
-                                    if (decTotalAmount >= deAmount)
+                                    if (decNoticeTotal >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTemp.ToString(), sbTempPub.ToString(), iStartNum, 1, UseRepID, LoginSQLConnStr);
                                     }
@@ -1016,7 +1022,7 @@ namespace ReportWebService
                                 }
                             case ">":
                                 {
-                                    if (decTotalAmount > deAmount)
+                                    if (decNoticeTotal > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTemp.ToString(), sbTempPub.ToString(), iStartNum, 1, UseRepID, LoginSQLConnStr);
                                     }
@@ -1024,7 +1030,7 @@ namespace ReportWebService
                                 }
                             case "=":
                                 {
-                                    if (decTotalAmount == deAmount)
+                                    if (decNoticeTotal == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, sbTemp.ToString(), sbTempPub.ToString(), iStartNum, 1, UseRepID, LoginSQLConnStr);
                                     }
