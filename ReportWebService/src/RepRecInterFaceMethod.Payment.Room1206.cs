@@ -22,8 +22,8 @@ namespace ReportWebService
         /// <summary>
         /// Builds the arrears notice for one customer and room. It collects unpaid fees, optionally
         /// merges runs of the same charge, and adds prior arrears and the prepaid balance. Output
-        /// is laid out six lines per page, and a page is saved only when its running total meets
-        /// the strCompSymbol/deAmount condition.
+        /// is laid out six lines per page, and the pages are saved only when the notice's total
+        /// meets the strCompSymbol/deAmount condition.
         /// </summary>
         public void CrePaymentRepName_Room1206(string LoginSQLConnStr, string strCustID, string strRoomID, string strCommID, string strCorpID, string FeesStateDate, string FeesEndDate, string PrintContent
     , string IsProperty, string strCostIDs, string CorpName, string CommName, string UserCode, string strInscribeName, int iFeesDueDateType, int iStartNum, long UseRepID, string strIsComb, string strCompSymbol, decimal deAmount)
@@ -463,6 +463,12 @@ namespace ReportWebService
                 // dec is never reset between pages, so each page's value is the running total of
                 // all lines up to and including that page.
                 decimal dec = 0;
+                // The total of every line of the notice, which each page's comparison uses.
+                decimal deNoticeTotal = 0;
+                foreach (DataRow drLine in dtFees.Rows)
+                {
+                    deNoticeTotal += AppGlobal.StrToDec(drLine["je"].ToString());
+                }
                 for (int iTableI = 0; iTableI < iTable; iTableI++)
                 {
                     int regRowEnd = (iTableI + 1) * 6;
@@ -605,32 +611,32 @@ namespace ReportWebService
                     printContent.Append("</ROW>");
 
                     dtHSPRFees.Dispose();
-                    // A page is saved only when its dec satisfies the chosen comparison against
-                    // deAmount. An unrecognised symbol saves nothing.
+                    // A page is saved only when the notice's total satisfies the chosen comparison
+                    // against deAmount. An unrecognised symbol saves nothing.
                     if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                     {
                         switch (strCompSymbol)
                         {
                             case "<>":
-                                if (dec != deAmount)
+                                if (deNoticeTotal != deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, printContent.ToString(), printContent2.ToString(), IsNull, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">=":
-                                if (dec >= deAmount)
+                                if (deNoticeTotal >= deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, printContent.ToString(), printContent2.ToString(), IsNull, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case ">":
-                                if (dec > deAmount)
+                                if (deNoticeTotal > deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, printContent.ToString(), printContent2.ToString(), IsNull, 1, UseRepID, LoginSQLConnStr);
                                 }
                                 break;
                             case "=":
-                                if (dec == deAmount)
+                                if (deNoticeTotal == deAmount)
                                 {
                                     InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate, FeesEndDate, UserCode, strCustID, strRoomID, printContent.ToString(), printContent2.ToString(), IsNull, 1, UseRepID, LoginSQLConnStr);
                                 }
