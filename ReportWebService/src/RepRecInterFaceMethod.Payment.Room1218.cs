@@ -19,8 +19,8 @@ namespace ReportWebService
         /// writes one report record per page of ten lines. Communities 121801 and 121803 take the
         /// first branch, which writes full day-level period text. Every other community takes the
         /// second branch, which uses two-digit years and can add a logo command for 121802. When
-        /// strIsComb is "1", consecutive fee rows that match are merged into one line. A page is
-        /// written only when strCompSymbol and deAmount accept the running total.
+        /// strIsComb is "1", consecutive fee rows that match are merged into one line. The pages are
+        /// written only when strCompSymbol and deAmount accept the notice's total.
         /// </summary>
         public void CrePaymentRepName_Room1218(string LoginSQLConnStr, string strCustID, string strRoomID, string strCommID,
                                                 string strCorpID, string FeesStateDate, string FeesEndDate, string PrintContent,
@@ -593,10 +593,16 @@ namespace ReportWebService
                         ii1 = ( dt.Rows.Count / 10) + 1;
                     }
 
-                    // deSumAmount is not reset between pages. Each page's comparison and total use
-                    // the running sum of all lines up to and including that page.
+                    // deSumAmount is not reset between pages. Each page's total uses the running
+                    // sum of all lines up to and including that page.
                     decimal deSumAmount;
                     deSumAmount = new decimal();
+                    // The total of every line of the notice, which each page's comparison uses.
+                    decimal deNoticeTotal = 0;
+                    foreach (System.Data.DataRow drLine in dt.Rows)
+                    {
+                        deNoticeTotal += AppGlobal.StrToDec(drLine["je"].ToString());
+                    }
                     for (int k = 0; k < ii1; k++)
                     {
                         int iA = (k + 1) * 10;
@@ -718,35 +724,35 @@ namespace ReportWebService
                         // decides whether pages are filtered. An unknown symbol writes nothing.
                         if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                         {
-                            // Each page is written only when the running total meets the chosen
+                            // Each page is written only when the notice's total meets the chosen
                             // comparison with deAmount. For example, with ">=" and a threshold of
-                            // 100, a first page summing 60 is skipped, and a second page that
-                            // brings the total to 130 is written.
+                            // 100, pages summing 60 and 70 are both written, as the notice's total
+                            // is 130.
                             switch (strCompSymbol)
                             {
                                 case "<>":
-                                    if (deSumAmount != deAmount)
+                                    if (deNoticeTotal != deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate,
                                         FeesEndDate, UserCode, strCustID, strRoomID, strBodyBld.ToString(), strCmdBld.ToString(), iStartNum, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">=":
-                                    if (deSumAmount >= deAmount)
+                                    if (deNoticeTotal >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate,
                                         FeesEndDate, UserCode, strCustID, strRoomID, strBodyBld.ToString(), strCmdBld.ToString(), iStartNum, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">":
-                                    if (deSumAmount > deAmount)
+                                    if (deNoticeTotal > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate,
                                         FeesEndDate, UserCode, strCustID, strRoomID, strBodyBld.ToString(), strCmdBld.ToString(), iStartNum, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case "=":
-                                    if (deSumAmount == deAmount)
+                                    if (deNoticeTotal == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate,
                                         FeesEndDate, UserCode, strCustID, strRoomID, strBodyBld.ToString(), strCmdBld.ToString(), iStartNum, 1, UseRepID, LoginSQLConnStr);
@@ -1234,6 +1240,11 @@ namespace ReportWebService
 
                     decimal deSumAmount;
                     deSumAmount = new decimal();
+                    decimal deNoticeTotal = 0;
+                    foreach (System.Data.DataRow drLine in dt.Rows)
+                    {
+                        deNoticeTotal += AppGlobal.StrToDec(drLine["je"].ToString());
+                    }
                     for (int k = 0; k < ii1; k++)
                     {
                         int iA = (k + 1) * 10;
@@ -1349,35 +1360,35 @@ namespace ReportWebService
 
                         }
 
-                        // Pages are filtered by the running total, as in the first branch. The
+                        // Pages are filtered by the notice's total, as in the first branch. The
                         // image command, if any, is passed with each page that is written.
                         if (strCompSymbol.ToString() != "" && deAmount.ToString() != "")
                         {
                             switch (strCompSymbol)
                             {
                                 case "<>":
-                                    if (deSumAmount != deAmount)
+                                    if (deNoticeTotal != deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate,
                                         FeesEndDate, UserCode, strCustID, strRoomID, strBodyBld.ToString(), strCmdBld.ToString(), iStartNum, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">=":
-                                    if (deSumAmount >= deAmount)
+                                    if (deNoticeTotal >= deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate,
                                         FeesEndDate, UserCode, strCustID, strRoomID, strBodyBld.ToString(), strCmdBld.ToString(), iStartNum, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case ">":
-                                    if (deSumAmount > deAmount)
+                                    if (deNoticeTotal > deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate,
                                         FeesEndDate, UserCode, strCustID, strRoomID, strBodyBld.ToString(), strCmdBld.ToString(), iStartNum, 1, UseRepID, LoginSQLConnStr);
                                     }
                                     break;
                                 case "=":
-                                    if (deSumAmount == deAmount)
+                                    if (deNoticeTotal == deAmount)
                                     {
                                         InsertReportPayment(AppGlobal.StrToInt(strCommID), FeesStateDate,
                                         FeesEndDate, UserCode, strCustID, strRoomID, strBodyBld.ToString(), strCmdBld.ToString(), iStartNum, 1, UseRepID, LoginSQLConnStr);
