@@ -43,7 +43,7 @@ namespace ReportWebService
                 sWhere = sWhere + " And   isnull(a.IsProperty,0)= " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
 
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Only entries that parse as long reach the IN list, so the SQL gets digits and
                 // commas.

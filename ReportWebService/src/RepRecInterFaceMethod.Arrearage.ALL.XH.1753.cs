@@ -67,7 +67,7 @@ namespace ReportWebService
             if (IsProperty != "2")
                 strWhere = strWhere + " And   isnull(a.IsProperty,0)= " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             //费用项目
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
                 strWhere = strWhere + " and a.CostID in (" + SqlIdList(strCostIDs) + ")";
 
             //读取
@@ -265,7 +265,7 @@ namespace ReportWebService
             if (IsProperty != "2")
                 strWhere = strWhere + " And   isnull(a.IsProperty,0)= " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             //费用项目
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
                 strWhere = strWhere + " and a.CostID in (" + SqlIdList(strCostIDs) + ")";
             //读取
             BusinessRule.TWBusinRule AppObj = new BusinessRule.TWBusinRule(LoginSQLConnStr);
@@ -360,7 +360,7 @@ namespace ReportWebService
             if (IsProperty != "2")
                 strWhere = strWhere + " And   isnull(a.IsProperty,0)= " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             //费用项目
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
                 strWhere = strWhere + " and a.CostID in (" + SqlIdList(strCostIDs) + ")";
 
             //读取
@@ -463,7 +463,7 @@ namespace ReportWebService
             if (IsProperty != "2")
                 strWhere = strWhere + " And   isnull(a.IsProperty,0)= " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             //费用项目
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
                 strWhere = strWhere + " and a.CostID in (" + SqlIdList(strCostIDs) + ")";
             //读取
             BusinessRule.TWBusinRule AppObj = new BusinessRule.TWBusinRule(LoginSQLConnStr);
@@ -558,7 +558,7 @@ namespace ReportWebService
             if (IsProperty != "2")
                 strWhere = strWhere + " And   isnull(a.IsProperty,0)= " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             //费用项目
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
                 strWhere = strWhere + " and a.CostID in (" + SqlIdList(strCostIDs) + ")";
 
             //读取
@@ -659,7 +659,7 @@ namespace ReportWebService
             if (IsProperty != "2")
                 strWhere = strWhere + " And   isnull(a.IsProperty,0)= " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             //费用项目
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
                 strWhere = strWhere + " and a.CostID in (" + SqlIdList(strCostIDs) + ")";
             //读取
             BusinessRule.TWBusinRule AppObj = new BusinessRule.TWBusinRule(LoginSQLConnStr);

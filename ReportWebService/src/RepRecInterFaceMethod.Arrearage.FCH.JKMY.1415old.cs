@@ -56,7 +56,7 @@ namespace ReportWebService
             {
                 strAdoFilter += " And   isnull(IsProperty,0) = " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 // Cost ids are stripped to digits, commas, whitespace and minus signs before being
                 // placed in the IN list.
@@ -646,7 +646,7 @@ namespace ReportWebService
             {
                 strAdoFilter += " And   isnull(a.IsProperty,0)= " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 strAdoFilter += " and a.CostID in (" + Regex.Replace(strCostIDs ?? "", @"[^0-9,\s\-]", "") + ")";
             }
@@ -749,7 +749,7 @@ namespace ReportWebService
             {
                 strAdoFilter += " And   isnull(a.IsProperty,0)= " + AppGlobal.StrToInt(IsProperty).ToString() + " ";
             }
-            if (strCostIDs != "")
+            if (!string.IsNullOrEmpty(strCostIDs))
             {
                 strAdoFilter += " and a.CostID in (" + Regex.Replace(strCostIDs ?? "", @"[^0-9,\s\-]", "") + ")";
             }

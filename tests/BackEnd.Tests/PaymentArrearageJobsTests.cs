@@ -243,5 +243,18 @@ namespace BackEnd.Tests
             Assert.Contains("<fyqj>2023年12月至2024年03月</fyqj>", row);
             Assert.Contains("<yjye>(截至预交余额：50.00元)</yjye><hjje>393.00元。</hjje>", row);
         }
+
+        [Fact]
+        public void ArrearageNoticeWithoutACostIdListListsEveryCharge()
+        {
+            long custID = NewID();
+            SeedRoom(9316, custID, custID, "B-202");
+
+            Soap.Call("ReceiveService.asmx", "ALLSetArrearageRepName", "iCreat", 1, "LoginSQLConnStr", TestDb.ConnStr, "strCustID", custID, "strRoomID", custID,
+                "strCommID", 9316, "strCorpID", "9999", "FeesStateDate", "2024-12-31", "PrintContent", "请按时缴费", "IsProperty", "0", "strCostIDs", null,
+                "CorpName", "测试物业", "CommName", "测试小区", "UserCode", UserCode, "strImage", "", "strInscribeName", "物业中心");
+
+            Assert.Contains("<hjje>393.00元。</hjje>", (string)TestDb.Scalar("select rowdata from tbreportarrearage where commid = 9316"));
+        }
     }
 }
