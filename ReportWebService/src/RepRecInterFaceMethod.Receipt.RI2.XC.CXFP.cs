@@ -130,6 +130,9 @@ namespace ReportWebService
                 intPagePRows = DtHSPR_FeesReceiptsDetail.Rows.Count / 4 + 1;
             }
             #endregion
+            // decAmount runs on across the pages, so the total printed on the last page covers
+            // every line of the receipt.
+            decimal decAmount = 0;
             for (int i = 0; i <= intPagePRows - 1; i++)
             {
                 StringBuilder strRows = new StringBuilder("");
@@ -139,9 +142,6 @@ namespace ReportWebService
                 Int32 intLimitForIndex = (i + 1) * 4;
                 if (intLimitForIndex > DtHSPR_FeesReceiptsDetail.Rows.Count)
                     intLimitForIndex = DtHSPR_FeesReceiptsDetail.Rows.Count;
-                // decAmount restarts on every page, so it is the sum of this page's lines only,
-                // not of the whole receipt.
-                decimal decAmount = 0;
                 strRows.Append("<ROW>");
                 strRows.Append("<yqr>" + System.Security.SecurityElement.Escape(strCustName) + "</yqr>");
                 strRows.Append("<fh>房号:" + System.Security.SecurityElement.Escape(strRoomSign) + "</fh>");
@@ -249,9 +249,7 @@ namespace ReportWebService
                 //计算总和
                 string StrD = decAmount.ToString().Replace(".", "");
                 char[] char1 = StrD.ToCharArray();
-                // The total is printed only on the last page; earlier pages get empty total tags,
-                // so a multi-page receipt shows the sum of the last page's lines, not the whole
-                // receipt.
+                // The total is printed only on the last page; earlier pages get empty total tags.
                 if (intPagePRows == 1)
                 {
                     //合计单价前增加 "小写"

@@ -100,6 +100,22 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void SetRepName_PrintsTheWholeTotalOnTheLastPageOfAFiveLineRI2Receipt()
+        {
+            const int CommID = 991110;
+            long receID = SeedReceipt(CommID, "tbhsprfeesreceipts");
+            TestDb.Exec("insert into tbhsprfeesreceiptsdetail (commid, receid, custid, roomid, roomsign, costid, costname, feesstatedate, feesenddate, dueamount, chargeamount)"
+                + " select @p0, @p1, 31, 41, 'A-101', 3, '车位费', '2024-02-01', '2024-02-29', 10, 10 from generate_series(1, 3)", CommID, receID);
+
+            Soap.Call("ReceiveService.asmx", "SetRepName", "LoginSQLConnStr", TestDb.ConnStr, "LoginCorpRegionCode", "01", "LoginCommID", CommID,
+                "LoginUserCode", "j1", "strRepName", "华电物业发票", "strReceID", receID, "strRepType", "1", "strIsComb", "0", "strReceiptType", "1");
+
+            string pages = Pages(CommID, "j1");
+            Assert.StartsWith("2:", pages);
+            Assert.Contains("<dxss>266.00</dxss>", pages);
+        }
+
+        [Fact]
         public void SetRepName_PrintsTheLZJDReceiptForReceiptTypeAll()
         {
             const int CommID = 991107;
@@ -166,7 +182,7 @@ namespace BackEnd.Tests
         [Fact]
         public void MergedSharedMeterLinesShowTheRunsFirstAndLastReadings()
         {
-            const int CommID = 991108;
+            const int CommID = 991109;
             long receID = SeedReceipt(CommID, "tbhsprfeesreceipts");
             SeedShareLines(CommID, receID);
 
