@@ -111,9 +111,10 @@ namespace ReportWebService
 
                     // When LoadOldSumPrecAmount returns a non-zero sum, PrecAmount is replaced by
                     // it. Otherwise the header's PrecAmount is kept.
-                    if (LoadOldSumPrecAmount(CommID0, ReceID, LoginSQLConnStr) != 0)
+                    decimal OldSumPrecAmount = LoadOldSumPrecAmount(CommID0, ReceID, LoginSQLConnStr);
+                    if (OldSumPrecAmount != 0)
                     {
-                        PrecAmount = LoadOldSumPrecAmount(CommID0, ReceID, LoginSQLConnStr);
+                        PrecAmount = OldSumPrecAmount;
                     }
                     IsDelete = AppGlobal.StrToInt(dr0["IsDelete"].ToString());
                     BillBankName = dr0["BillBankName"].ToString();
