@@ -127,9 +127,10 @@ namespace ReportWebService
                 zSurplusAmount = AppGlobal.StrToDec(sRow["SurplusAmount"].ToString());
                 zUseRepID = AppGlobal.StrToLong(sRow["UseRepID"].ToString());
                 zPrecAmount1 = AppGlobal.StrToDec(sRow["PrecAmount"].ToString());
-                if (LoadOldSumPrecAmount(xCommID, xReceID, LoginSQLConnStr) == 0)
+                decimal OldSumPrecAmount = LoadOldSumPrecAmount(xCommID, xReceID, LoginSQLConnStr);
+                if (OldSumPrecAmount != 0)
                 {
-                    zPrecAmount1 = LoadOldSumPrecAmount(xCommID, xReceID, LoginSQLConnStr);
+                    zPrecAmount1 = OldSumPrecAmount;
                 }
                 zIsDelete = AppGlobal.StrToInt(sRow["IsDelete"].ToString());
                 zBillBankName = sRow["BillBankName"].ToString();
