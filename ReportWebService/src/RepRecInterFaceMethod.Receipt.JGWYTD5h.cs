@@ -160,11 +160,12 @@ namespace ReportWebService
                 vUseRepID = AppGlobal.StrToLong(drReceipt["UseRepID"].ToString());
 
                 PrecAmount = AppGlobal.StrToDec(drReceipt["PrecAmount"].ToString());
-                // A zero from LoadOldSumPrecAmount replaces the receipt's PrecAmount with zero.
-                // Any other result keeps the value read from the row.
-                if (LoadOldSumPrecAmount(CommID, vReceID, LoginSQLConnStr) == 0)    //老数据抵冲金额为0时
+                // A non-zero sum from LoadOldSumPrecAmount replaces the receipt's PrecAmount.
+                // A zero result keeps the value read from the row.
+                decimal OldSumPrecAmount = LoadOldSumPrecAmount(CommID, vReceID, LoginSQLConnStr);
+                if (OldSumPrecAmount != 0)    //老数据抵冲金额不为0时
                 {
-                    PrecAmount = LoadOldSumPrecAmount(CommID, vReceID, LoginSQLConnStr);
+                    PrecAmount = OldSumPrecAmount;
                 }
                 vIsDelete = AppGlobal.StrToInt(drReceipt["IsDelete"].ToString());
                 BillBankName = drReceipt["BillBankName"].ToString();
