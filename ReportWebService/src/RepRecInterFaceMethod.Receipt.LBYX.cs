@@ -165,9 +165,10 @@ namespace ReportWebService
                 SurplusAmount = AppGlobal.StrToDec(dr["SurplusAmount"].ToString());
                 UseRepID = AppGlobal.StrToLong(dr["UseRepID"].ToString());
                 decimal decPrecAmount = AppGlobal.StrToDec(dr["PrecAmount"].ToString());
-                if (LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr) == 0)
+                decimal OldSumPrecAmount = LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr);
+                if (OldSumPrecAmount != 0)
                 {
-                    decPrecAmount = LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr);
+                    decPrecAmount = OldSumPrecAmount;
                 }
                 PrecAmount = decPrecAmount;
                 bIsDelete = AppGlobal.StrToInt(dr["IsDelete"].ToString());
