@@ -186,9 +186,10 @@ namespace ReportWebService
                 dcSurplusAmount = AppGlobal.StrToDec(dtr["SurplusAmount"].ToString());
                 lintUseRepID = AppGlobal.StrToLong(dtr["UseRepID"].ToString());
                 dcPerAmount = AppGlobal.StrToDec(dtr["PrecAmount"].ToString());
-                if (LoadOldSumPrecAmount(lintCommID, lintReceiptID, LoginSQLConnStr) == 0)
+                decimal OldSumPrecAmount = LoadOldSumPrecAmount(lintCommID, lintReceiptID, LoginSQLConnStr);
+                if (OldSumPrecAmount != 0)
                 {
-                    dcPerAmount = LoadOldSumPrecAmount(lintCommID, lintReceiptID, LoginSQLConnStr);
+                    dcPerAmount = OldSumPrecAmount;
                 }
                 lintIsDelete = AppGlobal.StrToInt(dtr["IsDelete"].ToString());
                 strBillBankName = dtr["BillBankName"].ToString();
