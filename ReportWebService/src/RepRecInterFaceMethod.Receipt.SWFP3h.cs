@@ -154,9 +154,10 @@ namespace ReportWebService
                     decSurplusAmount = AppGlobal.StrToDec(drMain["SurplusAmount"].ToString());
                     lngUseRepID = AppGlobal.StrToLong(drMain["UseRepID"].ToString());
                     decPrecAmount = AppGlobal.StrToDec(drMain["PrecAmount"].ToString());
-                    if (LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr) == 0)
+                    decimal OldSumPrecAmount = LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr);
+                    if (OldSumPrecAmount != 0)
                     {
-                        decPrecAmount = LoadOldSumPrecAmount(intCommID, lngReceID, LoginSQLConnStr);
+                        decPrecAmount = OldSumPrecAmount;
                     }
                     intIsDelete = AppGlobal.StrToInt(drMain["IsDelete"].ToString());
                     strBillBankName = drMain["BillBankName"].ToString();
