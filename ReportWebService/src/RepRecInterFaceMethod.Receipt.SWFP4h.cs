@@ -178,9 +178,10 @@ namespace ReportWebService
                 SurplusAmount = AppGlobal.StrToDec((dr["SurplusAmount"].ToString()));
                 UseRepID = AppGlobal.StrToLong((dr["UseRepID"].ToString()));
                 PrecAmount = AppGlobal.StrToDec((dr["PrecAmount"].ToString()));
-                if (LoadOldSumPrecAmount(CommID, ReceID, LoginSQLConnStr) == 0)
+                decimal OldSumPrecAmount = LoadOldSumPrecAmount(CommID, ReceID, LoginSQLConnStr);
+                if (OldSumPrecAmount != 0)
                 {
-                    PrecAmount = LoadOldSumPrecAmount(CommID, ReceID, LoginSQLConnStr);
+                    PrecAmount = OldSumPrecAmount;
                 }
 
                 IsDelete = AppGlobal.StrToInt(dr["IsDelete"].ToString());
