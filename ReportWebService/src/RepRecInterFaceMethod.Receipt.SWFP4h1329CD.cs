@@ -171,11 +171,12 @@ namespace ReportWebService
 
                 PrecAmount = AppGlobal.StrToDec(oldDR["PrecAmount"].ToString());
 
-                // Calls LoadOldSumPrecAmount once for the test and again for the value. When it
-                // returns 0, PrecAmount is replaced by that same value, which sets it to zero.
-                if (LoadOldSumPrecAmount(CommID, ReceID, LoginSQLConnStr) == 0)
+                // Calls LoadOldSumPrecAmount once. A non-zero sum replaces PrecAmount; a zero
+                // result keeps the value read from the row.
+                decimal OldSumPrecAmount = LoadOldSumPrecAmount(CommID, ReceID, LoginSQLConnStr);
+                if (OldSumPrecAmount != 0)
                 {
-                    PrecAmount = LoadOldSumPrecAmount(CommID, ReceID, LoginSQLConnStr);
+                    PrecAmount = OldSumPrecAmount;
                 }
                 IsDelete = AppGlobal.StrToInt(oldDR["IsDelete"].ToString());
                 BillBankName = oldDR["BillBankName"].ToString();
