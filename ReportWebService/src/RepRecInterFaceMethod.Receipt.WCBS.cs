@@ -85,8 +85,9 @@ namespace ReportWebService {
             fSurplusAmount = AppGlobal.StrToDec(tempReceipts.Rows[0]["SurplusAmount"].ToString());
             LoginUseRepID = AppGlobal.StrToLong(tempReceipts.Rows[0]["UseRepID"].ToString());
             fPrecAmount = AppGlobal.StrToDec(tempReceipts.Rows[0]["PrecAmount"].ToString());
-            if (LoadOldSumPrecAmount(AppGlobal.StrToInt(LoginCommID), AppGlobal.StrToLong(strReceID), LoginSQLConnStr) == 0)
-                fPrecAmount = LoadOldSumPrecAmount(AppGlobal.StrToInt(LoginCommID), AppGlobal.StrToLong(strReceID), LoginSQLConnStr);
+            decimal OldSumPrecAmount = LoadOldSumPrecAmount(AppGlobal.StrToInt(LoginCommID), AppGlobal.StrToLong(strReceID), LoginSQLConnStr);
+            if (OldSumPrecAmount != 0)
+                fPrecAmount = OldSumPrecAmount;
 
             IsDelete = AppGlobal.StrToInt(tempReceipts.Rows[0]["IsDelete"].ToString());
             strBillBankName = tempReceipts.Rows[0]["BillBankName"].ToString();
