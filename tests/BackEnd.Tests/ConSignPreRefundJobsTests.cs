@@ -139,15 +139,15 @@ namespace BackEnd.Tests
         public void PrepaidReceiptOfARefundTotalsTheAmountItPrints()
         {
             long receID = NewID();
-            SeedNames(9329);
+            SeedNames(9335);
             TestDb.Exec("insert into tbhsprprecostsdetail (commid, receid, custname, roomname, billssign, precdate, precamount, precmemo, chargemode, accountway, repcostnames, printtimes, username)"
-                + " values (9329, @p0, '赵六', 'D栋301', 'Y0004', '2024-03-06', -100, '', '现金', 8, '物业费', 1, '王五')", receID);
-            TestDb.Exec("delete from tbreportprereceipt where commid = 9329 and usercode = @p0", UserCode);
+                + " values (9335, @p0, '赵六', 'D栋301', 'Y0004', '2024-03-06', -100, '', '现金', 8, '物业费', 1, '王五')", receID);
+            TestDb.Exec("delete from tbreportprereceipt where commid = 9335 and usercode = @p0", UserCode);
 
-            Soap.Call("ReceiveService.asmx", "SetPreRepName", "LoginSQLConnStr", TestDb.ConnStr, "LoginCorpRegionCode", "01", "LoginCommID", "9329",
+            Soap.Call("ReceiveService.asmx", "SetPreRepName", "LoginSQLConnStr", TestDb.ConnStr, "LoginCorpRegionCode", "01", "LoginCommID", "9335",
                 "LoginUserName", "王五", "LoginUserCode", UserCode, "strRepName", "预交收据", "strReceID", receID, "strRepType", "1");
 
-            string row = (string)TestDb.Scalar("select rowdata from tbreportprereceipt where commid = 9329 and usercode = @p0", UserCode);
+            string row = (string)TestDb.Scalar("select rowdata from tbreportprereceipt where commid = 9335 and usercode = @p0", UserCode);
             Assert.Contains("<je1>100.00</je1>", row);
             Assert.Contains("<dxys>100.00</dxys>", row);
             Assert.Contains("<xxss>100.00</xxss>", row);

@@ -126,11 +126,11 @@ namespace BackEnd.Tests
         public void PaymentNoticeOfCorporation1244AddsPriorArrearsToTheTotals()
         {
             long custID = NewID();
-            SeedRoom(9320, custID, custID, "B-202");
+            SeedRoom(9330, custID, custID, "B-202");
 
-            Payment(1, 9320, "1244", custID, custID, ">", 0);
+            Payment(1, 9330, "1244", custID, custID, ">", 0);
 
-            string row = (string)TestDb.Scalar("select rowdata from tbreportpayment where commid = 9320");
+            string row = (string)TestDb.Scalar("select rowdata from tbreportpayment where commid = 9330");
             Assert.Contains("<dxje>393.00</dxje><xxje>393.00</xxje>", row);
         }
 
@@ -165,12 +165,12 @@ namespace BackEnd.Tests
             long custID = NewID();
             // Twelve monthly 物业费 lines of 10 that do not join, so 11 lines on page one and 1 on page two.
             TestDb.Exec("insert into tbhsprfees (commid, custid, roomid, costid, costname, custname, roomsign, address, feesduedate, accountsduedate,"
-                + " feesstatedate, feesenddate, dueamount, debtsamount) select 9320, @p0, @p0, 1, '物业费', '李四', 'B-202', '东区2栋', d, d, d, d + interval '9 days', 10, 10"
+                + " feesstatedate, feesenddate, dueamount, debtsamount) select 9331, @p0, @p0, 1, '物业费', '李四', 'B-202', '东区2栋', d, d, d, d + interval '9 days', 10, 10"
                 + " from generate_series(timestamp '2024-01-01', timestamp '2024-12-01', interval '1 month') d", custID);
 
-            Payment(1, 9320, "1210", custID, custID, ">", 115);
+            Payment(1, 9331, "1210", custID, custID, ">", 115);
 
-            Assert.Equal(2L, TestDb.Scalar("select count(*) from tbreportpayment where commid = 9320"));
+            Assert.Equal(2L, TestDb.Scalar("select count(*) from tbreportpayment where commid = 9331"));
         }
 
         [Fact]
@@ -179,11 +179,11 @@ namespace BackEnd.Tests
             long custID = NewID();
             TestDb.Exec("insert into tbhsprfees (commid, custid, roomid, costid, costname, custname, roomsign, address, feesduedate, accountsduedate,"
                 + " feesstatedate, feesenddate, dueamount, debtsamount, latefeeamount) values"
-                + " (9321, @p0, @p0, 1, '物业费', '李四', 'B-202', '东区2栋', '2024-02-01', '2024-02-01', '2024-02-01', '2024-02-29', 120, 120, 5)", custID);
+                + " (9332, @p0, @p0, 1, '物业费', '李四', 'B-202', '东区2栋', '2024-02-01', '2024-02-01', '2024-02-01', '2024-02-29', 120, 120, 5)", custID);
 
-            Payment(1, 9321, "9999", custID, custID, ">", 0, "0", "诺德物业");
+            Payment(1, 9332, "9999", custID, custID, ">", 0, "0", "诺德物业");
 
-            string row = (string)TestDb.Scalar("select rowdata from tbreportpayment where commid = 9321");
+            string row = (string)TestDb.Scalar("select rowdata from tbreportpayment where commid = 9332");
             Assert.Contains("<znj1>5.00</znj1><je1>125.00</je1>", row);
             Assert.Contains("<bcyj>125.00</bcyj>", row);
         }
@@ -192,11 +192,11 @@ namespace BackEnd.Tests
         public void PaymentNoticeOfNuodeWithoutACostIdListListsEveryCharge()
         {
             long custID = NewID();
-            SeedRoom(9322, custID, custID, "B-202");
+            SeedRoom(9333, custID, custID, "B-202");
 
-            Payment(1, 9322, "9999", custID, custID, ">", 0, "1", "诺德物业", null);
+            Payment(1, 9333, "9999", custID, custID, ">", 0, "1", "诺德物业", null);
 
-            string row = (string)TestDb.Scalar("select rowdata from tbreportpayment where commid = 9322");
+            string row = (string)TestDb.Scalar("select rowdata from tbreportpayment where commid = 9333");
             Assert.Contains("<bcyj>273.00</bcyj>", row);
         }
 
@@ -248,13 +248,13 @@ namespace BackEnd.Tests
         public void ArrearageNoticeWithoutACostIdListListsEveryCharge()
         {
             long custID = NewID();
-            SeedRoom(9316, custID, custID, "B-202");
+            SeedRoom(9334, custID, custID, "B-202");
 
             Soap.Call("ReceiveService.asmx", "ALLSetArrearageRepName", "iCreat", 1, "LoginSQLConnStr", TestDb.ConnStr, "strCustID", custID, "strRoomID", custID,
-                "strCommID", 9316, "strCorpID", "9999", "FeesStateDate", "2024-12-31", "PrintContent", "请按时缴费", "IsProperty", "0", "strCostIDs", null,
+                "strCommID", 9334, "strCorpID", "9999", "FeesStateDate", "2024-12-31", "PrintContent", "请按时缴费", "IsProperty", "0", "strCostIDs", null,
                 "CorpName", "测试物业", "CommName", "测试小区", "UserCode", UserCode, "strImage", "", "strInscribeName", "物业中心");
 
-            Assert.Contains("<hjje>393.00元。</hjje>", (string)TestDb.Scalar("select rowdata from tbreportarrearage where commid = 9316"));
+            Assert.Contains("<hjje>393.00元。</hjje>", (string)TestDb.Scalar("select rowdata from tbreportarrearage where commid = 9334"));
         }
     }
 }
