@@ -362,7 +362,7 @@ namespace ReportWebService {
                                 Memo = Memo + ";单价:" + Price;
                             }
                             else {
-                                Memo = Memo + AppGlobal.StrToDate(FeesStateDate).ToShortDateString() + "-" + AppGlobal.StrToDate(FeesEndDate).ToShortDateString();
+                                Memo = Memo + AppGlobal.StrToDate(StartTime).ToShortDateString() + "-" + AppGlobal.StrToDate(EndTime).ToShortDateString();
                             }
                             if (LateFeeSum.ToString() != "0") {
                                     Memo = Memo + ";滞纳金:" + Convert.ToString(LateFeeSum);

@@ -196,6 +196,19 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void MergedWCBSLineFollowedByAnotherFeeShowsTheRunsWholePeriod()
+        {
+            const int CommID = 991111;
+            long receID = SeedReceipt(CommID, "tbhsprfeesreceipts");
+            TestDb.Exec("insert into tbhsprfeesreceiptsdetail (commid, receid, custid, roomid, roomsign, costid, costname, feesstatedate, feesenddate, dueamount, chargeamount)"
+                + " values (@p0, @p1, 31, 41, 'A-101', 1, '物业费', '2024-01-01', '2024-01-31', 200, 200)", CommID, receID);
+
+            Soap.Call("ReceiveService.asmx", "SetRepName", "LoginSQLConnStr", TestDb.ConnStr, "LoginCorpRegionCode", "01", "LoginCommID", CommID,
+                "LoginUserCode", "j1", "strRepName", "文昌百盛物业收款收据", "strReceID", receID, "strRepType", "1", "strIsComb", "1", "strReceiptType", "1");
+            Assert.Contains("物业费" + new DateTime(2024, 1, 1).ToShortDateString() + "-" + new DateTime(2024, 2, 29).ToShortDateString(), Pages(CommID, "j1"));
+        }
+
+        [Fact]
         public void WebMethods_RefuseADatabaseThatWebConfigDoesNotList()
         {
             const string OtherDb = "Server=127.0.0.1;Port=5432;Database=postgres;User Id=backend;Password=backend";
