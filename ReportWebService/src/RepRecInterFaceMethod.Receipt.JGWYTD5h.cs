@@ -538,13 +538,16 @@ namespace ReportWebService
 
                 sbRowDate.Append("<ROW>");
                 // Substring(0, 4) throws if the community ID is shorter than four characters. For
-                // IDs starting with "1660", a two-digit year tag is written, and the four-digit
-                // tag below is still added after it.
+                // IDs starting with "1660", a two-digit year tag is written instead of the
+                // four-digit one.
                 if (LoginCommID.Substring(0, 4) == "1660")
                 {
                     sbRowDate.Append("<year>" + AppGlobal.StrToDate(strBillsDate).Year.ToString().Substring(2, 2) + "</year>");
                 }
-                sbRowDate.Append("<year>" + AppGlobal.StrToDate(strBillsDate).Year + "</year>");
+                else
+                {
+                    sbRowDate.Append("<year>" + AppGlobal.StrToDate(strBillsDate).Year + "</year>");
+                }
                 sbRowDate.Append("<month>" + AppGlobal.StrToDate(strBillsDate).Month + "</month>");
                 sbRowDate.Append("<day>" + AppGlobal.StrToDate(strBillsDate).Day + "</day>");
                 sbRowDate.Append("<yqr>" + System.Security.SecurityElement.Escape(strCustName) + "(" + System.Security.SecurityElement.Escape(strRoomSign) + ")" + "</yqr>");

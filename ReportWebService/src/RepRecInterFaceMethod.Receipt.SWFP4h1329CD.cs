@@ -434,9 +434,9 @@ namespace ReportWebService
                             }
                             else
                             {
-                                if (FeesStateDate != "" && FeesEndDate != "")
+                                if (ZAFeesStateDate != "" && ZAFeesEndDate != "")
                                 {
-                                    strzy = strzy + "(" + AppGlobal.StrToDate(FeesStateDate).ToShortDateString() + "至" + AppGlobal.StrToDate(FeesEndDate).ToShortDateString() + ")";
+                                    strzy = strzy + "(" + AppGlobal.StrToDate(ZAFeesStateDate).ToShortDateString() + "至" + AppGlobal.StrToDate(ZAFeesEndDate).ToShortDateString() + ")";
                                 }
                             }
                             if (SumLateFeeAmount.ToString() != "0") strzy = strzy + "滞纳金:" + SumLateFeeAmount.ToString();

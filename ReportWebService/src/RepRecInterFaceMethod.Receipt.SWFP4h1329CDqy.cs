@@ -153,9 +153,9 @@ namespace ReportWebService
                         {
                             summary += AppGlobal.StrToDate(stateDate).ToShortDateString() + "至" + AppGlobal.StrToDate(endDate).ToShortDateString();
                         }
-                        if (mergedLateFee.ToString() != "0")
+                        if (lateFeeAmount.ToString() != "0")
                         {
-                            summary += "滞纳金:" + mergedLateFee.ToString();
+                            summary += "滞纳金:" + lateFeeAmount.ToString();
                         }
                         AddReceiptLine(lines, summary, lineAmount.ToString());
                     }

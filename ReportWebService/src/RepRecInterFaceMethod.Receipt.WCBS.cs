@@ -88,6 +88,7 @@ namespace ReportWebService {
             decimal OldSumPrecAmount = LoadOldSumPrecAmount(AppGlobal.StrToInt(LoginCommID), AppGlobal.StrToLong(strReceID), LoginSQLConnStr);
             if (OldSumPrecAmount != 0)
                 fPrecAmount = OldSumPrecAmount;
+            fOffsetAmount = LoadPreAmount(AppGlobal.StrToInt(LoginCommID), AppGlobal.StrToLong(strReceID), LoginSQLConnStr);
 
             IsDelete = AppGlobal.StrToInt(tempReceipts.Rows[0]["IsDelete"].ToString());
             strBillBankName = tempReceipts.Rows[0]["BillBankName"].ToString();

@@ -196,16 +196,59 @@ namespace BackEnd.Tests
         }
 
         [Fact]
-        public void MergedWCBSLineFollowedByAnotherFeeShowsTheRunsWholePeriod()
+        public void MergedLineFollowedByAnotherFeeShowsTheRunsWholePeriod()
         {
             const int CommID = 991111;
             long receID = SeedReceipt(CommID, "tbhsprfeesreceipts");
             TestDb.Exec("insert into tbhsprfeesreceiptsdetail (commid, receid, custid, roomid, roomsign, costid, costname, feesstatedate, feesenddate, dueamount, chargeamount)"
                 + " values (@p0, @p1, 31, 41, 'A-101', 1, '物业费', '2024-01-01', '2024-01-31', 200, 200)", CommID, receID);
+            string start = new DateTime(2024, 1, 1).ToShortDateString(), end = new DateTime(2024, 2, 29).ToShortDateString();
 
             Soap.Call("ReceiveService.asmx", "SetRepName", "LoginSQLConnStr", TestDb.ConnStr, "LoginCorpRegionCode", "01", "LoginCommID", CommID,
                 "LoginUserCode", "j1", "strRepName", "文昌百盛物业收款收据", "strReceID", receID, "strRepType", "1", "strIsComb", "1", "strReceiptType", "1");
-            Assert.Contains("物业费" + new DateTime(2024, 1, 1).ToShortDateString() + "-" + new DateTime(2024, 2, 29).ToShortDateString(), Pages(CommID, "j1"));
+            Assert.Contains("物业费" + start + "-" + end, Pages(CommID, "j1"));
+
+            Soap.Call("ReceiveService.asmx", "SetRepName", "LoginSQLConnStr", TestDb.ConnStr, "LoginCorpRegionCode", "01", "LoginCommID", CommID,
+                "LoginUserCode", "j2", "strRepName", "金辉地产专用收款收据", "strReceID", receID, "strRepType", "1", "strIsComb", "1", "strReceiptType", "1");
+            Assert.Contains("物业费(" + start + "至" + end + ")", Pages(CommID, "j2"));
+        }
+
+        [Fact]
+        public void MergedReceiptOfOneLineShowsItsLateFee()
+        {
+            const int CommID = 991112;
+            long receID = SeedReceipt(CommID, "tbhsprfeesreceipts");
+            TestDb.Exec("delete from tbhsprfeesreceiptsdetail where receid = @p0 and costid = 2", receID);
+            TestDb.Exec("update tbhsprfeesreceiptsdetail set latefeeamount = 5 where receid = @p0", receID);
+
+            Soap.Call("ReceiveService.asmx", "SetRepName", "LoginSQLConnStr", TestDb.ConnStr, "LoginCorpRegionCode", "01", "LoginCommID", CommID,
+                "LoginUserCode", "j1", "strRepName", "金辉地产千元发票", "strReceID", receID, "strRepType", "1", "strIsComb", "1", "strReceiptType", "1");
+            Assert.Contains("滞纳金:5.00", Pages(CommID, "j1"));
+        }
+
+        [Fact]
+        public void WCBSReceiptShowsThePrepaidOffsetInItsRemark()
+        {
+            const int CommID = 991113;
+            long receID = SeedReceipt(CommID, "tbhsprfeesreceipts");
+            TestDb.Exec("insert into tbhsproffsetpredetail (commid, receid, custid, roomid, offsetamount) values (@p0, @p1, 31, 41, 50)", CommID, receID);
+
+            Soap.Call("ReceiveService.asmx", "SetRepName", "LoginSQLConnStr", TestDb.ConnStr, "LoginCorpRegionCode", "01", "LoginCommID", CommID,
+                "LoginUserCode", "j1", "strRepName", "文昌百盛物业收款收据", "strReceID", receID, "strRepType", "1", "strIsComb", "0", "strReceiptType", "1");
+            Assert.Contains("<bz>本次冲抵金额:50.00;", Pages(CommID, "j1"));
+        }
+
+        [Fact]
+        public void JGWYReceiptOfACommunity1660PrintsOnlyTheTwoDigitYear()
+        {
+            const int CommID = 166011;
+            long receID = SeedReceipt(CommID, "tbhsprfeesreceipts");
+
+            Soap.Call("ReceiveService.asmx", "SetRepName", "LoginSQLConnStr", TestDb.ConnStr, "LoginCorpRegionCode", "01", "LoginCommID", CommID,
+                "LoginUserCode", "j1", "strRepName", "金港物业收款收据5行套打", "strReceID", receID, "strRepType", "1", "strIsComb", "0", "strReceiptType", "1");
+            string pages = Pages(CommID, "j1");
+            Assert.Contains("<year>24</year>", pages);
+            Assert.DoesNotContain("<year>2024</year>", pages);
         }
 
         [Fact]
