@@ -160,12 +160,11 @@ namespace ReportWebService
                         {
                             summary = summary + "时间:" + AppGlobal.StrToDate(feesStateDate).Year.ToString() + "/" + AppGlobal.StrToDate(feesStateDate).Month.ToString() + "-" + AppGlobal.StrToDate(feesEndDate).Year.ToString() + "/" + AppGlobal.StrToDate(feesEndDate).Month.ToString();
                         }
-                        // mergeLateFee is still zero on this path, so the late-fee text is
-                        // normally never added. Note that a zero decimal with scale (for example
-                        // "0.00") would not equal "0".
-                        if (mergeLateFee.ToString() != "0")
+                        // Note that a zero decimal with scale (for example "0.00") would not
+                        // equal "0".
+                        if (lateFeeAmount.ToString() != "0")
                         {
-                            summary = summary + "滞纳金:" + mergeLateFee.ToString();
+                            summary = summary + "滞纳金:" + lateFeeAmount.ToString();
                         }
                         singleRow["zy"] = summary;
                         singleRow["je"] = rowAmount.ToString();

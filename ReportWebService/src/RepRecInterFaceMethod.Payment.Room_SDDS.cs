@@ -304,6 +304,10 @@ namespace ReportWebService
                                 strFeesStateDatePrev = strFeesStateDate;
                             }
                             strFeesEndDatePrev = strFeesEndDate;
+                            if (strStartDegreePrev == "")
+                            {
+                                strStartDegreePrev = strStartDegree;
+                            }
                             deTotalAmountPrec = deTotalAmountPrec + deTotalDueAmount;
                             DataRow dtrData = dtPrintData.NewRow();
                             dtrData["fymc"] = strCostName;
@@ -325,7 +329,7 @@ namespace ReportWebService
                                                 AppGlobal.StrToDate(strFeesEndDatePrev).Month + "-15").ToString("yyyy-MM-dd");
                                 }
                                 strValue = strValue + "(" + AppGlobal.Round(AppGlobal.StrToDec(AppGlobal.GetStanMemoValue(strStanMemo, "EndDegree")), 0) + "度";
-                                strValue = strValue + "-" + AppGlobal.Round(AppGlobal.StrToDec(AppGlobal.GetStanMemoValue(strStanMemo, "StartDegree")), 0) + "度)*" + AppGlobal.GetStanMemoValue(strStanMemo, "Ratio");
+                                strValue = strValue + "-" + AppGlobal.Round(AppGlobal.StrToDec(strStartDegreePrev), 0) + "度)*" + AppGlobal.GetStanMemoValue(strStanMemo, "Ratio");
                                 strValue = strValue + "*" + AppGlobal.Round(AppGlobal.StrToDec(AppGlobal.GetStanMemoValue(strStanMemo, "Price")), 2) + "元";
                             }
                             else

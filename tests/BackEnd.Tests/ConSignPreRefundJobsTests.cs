@@ -98,6 +98,20 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void SWFP4hConsignmentReceiptOfOneLineShowsItsLateFee()
+        {
+            long receID = SeedConsignment(9337, "T0005");
+            TestDb.Exec("delete from tbhsprfeesconsigndetail where commid = 9337 and receid = @p0 and costid = 2", receID);
+            TestDb.Exec("update tbhsprfeesconsigndetail set latefeeamount = 5 where commid = 9337 and receid = @p0", receID);
+
+            Soap.Call("ReceiveService.asmx", "ALLSetFeesConSignRepName", "strRepName", "成都市地方税务局通用发票4行", "ReceID", receID, "LoginSQLConnStr", TestDb.ConnStr,
+                "LoginCommID", "9337", "LoginUserCode", UserCode, "CommName", "测试小区", "CorpName", "测试公司", "UserName", "王五");
+
+            string row = (string)TestDb.Scalar("select rowdata from tbreportreceipt where commid = 9337 and usercode = @p0", UserCode);
+            Assert.Contains("滞纳金:5.00", row);
+        }
+
+        [Fact]
         public void ConsignmentInvoicesOfAHundredThousandAndMoreStoreTheirPages()
         {
             foreach (string repName in new[] { "时代大厦物业发票", "成都市地方税务局通用发票4行" })

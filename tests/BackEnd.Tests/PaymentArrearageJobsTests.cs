@@ -174,6 +174,23 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void PaymentNoticeOfCorporation1210PrintsAMergedMeterRunFromItsFirstReading()
+        {
+            long custID = NewID();
+            // Two joining 水费 readings of one meter, followed by another charge.
+            TestDb.Exec("insert into tbhsprfees (commid, custid, roomid, costid, costname, custname, roomsign, address, feesduedate, accountsduedate,"
+                + " feesstatedate, feesenddate, dueamount, debtsamount, metersign, stanmemo) values"
+                + " (9336, @p0, @p0, 1, '水费', '李四', 'B-202', '东区2栋', '2024-01-01', '2024-01-01', '2024-01-01', '2024-01-31', 33, 33, '1001', 'StartDegree:100|EndDegree:111|Price:3'),"
+                + " (9336, @p0, @p0, 1, '水费', '李四', 'B-202', '东区2栋', '2024-02-01', '2024-02-01', '2024-02-01', '2024-02-29', 57, 57, '1001', 'StartDegree:111|EndDegree:130|Price:3'),"
+                + " (9336, @p0, @p0, 2, '物业费', '李四', 'B-202', '东区2栋', '2024-03-01', '2024-03-01', '2024-03-01', '2024-03-31', 120, 120, null, null)", custID);
+
+            Payment(1, 9336, "1210", custID, custID, ">", 0);
+
+            string row = (string)TestDb.Scalar("select rowdata from tbreportpayment where commid = 9336");
+            Assert.Contains("(130度-100度)", row);
+        }
+
+        [Fact]
         public void PaymentNoticeOfNuodeWithoutMergingAddsTheLateFeeToTheLineAmountAsMergedLinesDo()
         {
             long custID = NewID();
